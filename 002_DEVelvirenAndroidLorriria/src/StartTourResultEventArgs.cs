@@ -1,0 +1,34 @@
+using System;
+using Android.Runtime;
+
+namespace DE.Velviren.Android.Lorriria
+{
+	/// <summary>
+	/// Immutable two-value carrier; constructor arguments are stored unchanged, with no validation
+	/// of either value.
+	/// </summary>
+	public  class StartTourResultEventArgs : EventArgs
+	{
+
+		private int p0;
+		private DE.Velviren.Android.Lorriria.Enums.ApiError p1;
+
+		public StartTourResultEventArgs (int p0, DE.Velviren.Android.Lorriria.Enums.ApiError p1)
+		{
+			this.p0 = p0;
+			this.p1 = p1;
+		}
+
+		public int P0 { 
+			get { 
+				return this.p0; 
+			}
+		}
+
+		public DE.Velviren.Android.Lorriria.Enums.ApiError P1 { 
+			get { 
+				return this.p1; 
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace PriveVel.Effects
+{
+    /// <summary>
+    /// Phases of a touch gesture as passed to effects.
+    /// </summary>
+    public enum TouchType
+    {
+        Up,
+        Down,
+        Cancel
+    };
+}

@@ -1,0 +1,15 @@
+using Interfaces;
+
+namespace PriveVel.Interfaces
+{
+    /// <summary>
+    /// Adds font access to IWkEditText so callers can restyle the editor.
+    /// </summary>
+    public interface IEditText : IWkEditText
+    {
+        string FontFamily { get; set; }
+        double FontSize { get; set; }
+
+        void SetTextStyle(string fontFamily, string fontStyle);
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+
+using Interfaces;
+using PageBase;
+
+using JalreRio;
+
+namespace BusinessLogik {
+	/// <summary>
+	/// Parks a tractor; the caller reads the chosen vehicle, site and spot from the public
+	/// properties after an Ok result.
+	/// </summary>
+	public class CFahrzeugAbstellen
+		:PrabordBasePage, IWkModalDlg {
+		private IWkModalDlgEventHandler m_ModalEvent;
+		private string m_IstFZID;
+
+		public String m_strFahrzeugNr {
+			get;
+			private set;
+		}
+		
+		public String m_strStandortNr {
+			get;
+			private set;
+		}
+
+		public String m_strStandortTyp {
+			get;
+			private set;
+		}
+		
+		public String m_strStandortBez {
+			get;
+			private set;
+		}
+		
+		public String m_StrStellpatz {
+			get;
+			private set;
+		}
+		public static CFahrzeugAbstellen ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent,
+			string strFahrzeugNr, string strStandortNr, string strStandortTyp)
+			{
+			return new CFahrzeugAbstellen(grafikAdapter, parent, strFahrzeugNr, strStandortNr, strStandortTyp);
+		}
+
+		// Modales Warten
+		public new WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter) {
+			m_ModalEvent = weiter;
+
+			return this;
+		}
+
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		public CFahrzeugAbstellen(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strFahrzeugNr,
+			string strStandortNr, string strStandortTyp)
+			:base (61, grafikAdapter, parent, false) {
+
+			// Vorbelegung. Keine Dialog-Elemente vorhanden, die die Standort-Werte setzen,
+			m_strStandortNr = "";
+			m_strStandortBez = "";
+			m_strStandortTyp = "";
+
+			// Kept even if the site lookup fails, so the vehicle preselection always reaches the
+			// page.
+			m_strFahrzeugNr = strFahrzeugNr;
+			
+			// The site is taken only if its description can be found; otherwise the site fields
+			// stay empty.
+			if (!String.IsNullOrEmpty(strStandortNr)) {
+			    if (strStandortTyp == null) {
+					strStandortTyp = "";
+			    }
+				String strNewStandortBez = TourenUtils.GetStandortBez(strStandortNr, strStandortTyp);
+			    if (strNewStandortBez != null) {
+			    	m_strStandortTyp = strStandortTyp;
+				    m_strStandortBez = strNewStandortBez;
+				    m_strStandortNr = strStandortNr;
+				}
+			}
+
+			InitializePage();
+		}
+
+		#region Action Handling.
+		public override void SetActionBar(string dlgtitel)
+		{
+		}
+		#endregion
+
+		public void OnFahrzeug(object sender, EventArgs args) {
+			CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_strFahrzeugNr, m_IstFZID, 0, true).DoModalNotBlocking(
+			    delegate (IWkModalDlg s, WkModalDlgResult r)
+		     	{
+				if (r.Status == WkModalDlgResult.OK) {
+					CTrailerAuswahl _CTrailerAuswahl = (CTrailerAuswahl)s;
+					m_strFahrzeugNr = _CTrailerAuswahl.m_strSelectedRessourcenID;
+					string strFahrzeugBezeichnung = _CTrailerAuswahl.m_strSelected_KENNZEICHEN;
+
+					// Aktuelle Liste aktualisieren
+					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_FZ_ID")),
+				    	strFahrzeugBezeichnung+CWKLNG.NOWKT(" (")+m_strFahrzeugNr + CWKLNG.BRE);
+				}
+				s.ReturnToParent(false);
+			});
+		}
+		
+		public void OnStandort(object sender, EventArgs args) {
+		    CStandortAuswahl.ShowDialog(m_GrafikAdapter, this).DoModalNotBlocking(
+		    delegate (IWkModalDlg s, WkModalDlgResult r)
+		    {
+				if (r.Status == WkModalDlgResult.CANCEL) {
+				    s.ReturnToParent(false);
+					return;
+				}
+
+				if (r.Status == WkModalDlgResult.OK) {
+					m_strStandortNr = ((string[])r.Value)[0];	// NR
+					// Only the site number is kept; the description is shown but the property
+					// keeps its old value.
+					string sStandortBez = ((string[])r.Value)[1];	// Bez
+					// Aktuelle Liste aktualisieren
+					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STANDORT")),
+					    sStandortBez+CWKLNG.NOWKT(" (") + m_strStandortNr +CWKLNG.BRE);
+				}
+			});
+		}
+
+		public void OnStellplatz(object sender, EventArgs args) {
+			if (String.IsNullOrEmpty(m_strStandortNr)) {
+				ShowError(LNG.DE(CWKLNG.WKT_(73085)));
+				return;
+			}
+		    CStellplatzAuswahl.ShowDialog(m_GrafikAdapter, this, m_strStandortNr).DoModalNotBlocking(
+		        delegate (IWkModalDlg s, WkModalDlgResult r) {
+				if (r.Status == WkModalDlgResult.CANCEL) {
+				    s.ReturnToParent(false);
+					return;
+				}
+
+				if (r.Status == WkModalDlgResult.OK) {
+					m_StrStellpatz = ((string[])r.Value)[0];
+					// Aktuelle Liste aktualisieren
+					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STELLPLATZ")), m_StrStellpatz);
+				}
+			});
+		}
+
+		public override void OnCancel(object sender, EventArgs args) {
+		    // Vorhandene, offene Softkeyboards schliessen
+		    m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+
+			if (m_ModalEvent == null)
+			  {
+				ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name));
+				ReturnToParent(false);
+			  }
+			else 
+				m_ModalEvent(this, WkModalDlgResult.Cancel);
+
+			Dispose();
+		  } 
+
+		private void OnOk(object sender, EventArgs args) {
+		    // Vorhandene, offene Softkeyboards schliessen
+		    m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+
+			// Either a spot or a site is enough; only both missing keeps the dialog open.
+			if (String.IsNullOrEmpty(m_StrStellpatz) && String.IsNullOrEmpty(m_strStandortNr)) {
+			    ShowInformation(LNG.DE(CWKLNG.NOWKT("Bitte geben Sie einen Stellplatz oder Standort ein!")));
+			    return;
+			}
+
+			if (m_ModalEvent == null)
+			  {
+				ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name));
+				ReturnToParent(false);
+			  }
+			else 
+			  m_ModalEvent(this, WkModalDlgResult.Ok);
+
+			Dispose();
+		}
+        bool IWkModalDlg.ReturnToParent(bool refreshDialog) { return base.ReturnToParent(refreshDialog);}
+
+	}
+}

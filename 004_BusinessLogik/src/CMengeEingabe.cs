@@ -1,0 +1,303 @@
+using Interfaces;
+using PageBase;
+using JalreRio;
+using System;
+using CommonUtilities;
+
+namespace BusinessLogik
+{
+	/// <summary>
+	/// Mengeneingabe.
+	/// </summary>
+	public class CMengeEingabe : PrabordBasePage, IWkModalDlg
+	{
+		private string m_strTitel;
+		private string m_strText;
+		private bool m_bScanEnable;
+		private bool m_bInputField;
+		private bool m_bAlphaNum;
+		/// <summary>
+		/// Result read by the caller after OK; holds the typed, picked or scanned quantity as text.
+		/// </summary>
+		public  string m_strMenge{get; private set;}
+		public  string m_strMenge2{get; private set;}
+		/// <summary>
+		/// True for keyboard, picker or skipped-scan entry; false only when the quantity came from
+		/// a scan.
+		/// </summary>
+		public  bool   Manuell {get; private set;}
+		private string m_strMengenEinheit;
+		private string m_strMengenEinheit2;
+		private string m_editboxLabel;
+		private int    m_iCurrentItemIndex;
+		public string m_strVKSTKommentar{get; private set;}
+		#region IWkModalDlg members ----------------------------------------
+		public WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
+		{
+			m_ModalEvent = weiter;
+			return this;
+		}
+
+		private double m_dBreiteEingabefeld = 0.3;
+		private double m_iSchrittweite      = 1;
+
+		private IWkModalDlgEventHandler m_ModalEvent;
+		#endregion
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+			IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+			double dBreiteEingabefeld, bool bScanEnable)
+		{
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, true, false, 1, null, null, 0, null,0);
+		}
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+			IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+			double dBreiteEingabefeld, bool bScanEnable, string editboxLabel)
+		{
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, true, false, 1, null, editboxLabel, 0, null,0);
+		}
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField)
+		{
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, false, 1, null, null, 0, null,0);
+		}
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum)
+		{
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, 1, null, null, 0, null,0);
+		}
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
+		                                       double iSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2)
+		{
+			// A step of zero or less is replaced by 1.
+			if (iSchrittweite <= 0)
+			{
+				iSchrittweite = 1;
+			}
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, iSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,0);
+		}
+
+		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
+		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
+		                                       double iSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2,
+		                                       int iCurrentItemIndex)
+		{
+			if (iSchrittweite <= 0)
+			{
+				iSchrittweite = 1;
+			}
+			return new CMengeEingabe(grafikAdapter, parent, strTitel,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, iSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,
+			                        iCurrentItemIndex);
+		}
+
+		public CMengeEingabe(IWkGrafik grafikAdapter,
+		                     IWkBasicDialog parent, string strTitel, string strText, string strMenge,
+		                     double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
+		                     double iSchrittweite, string strMengenEinheit, string editBoxLabel, int iMenge2, string strMengenEinheit2,
+		                     int iCurrentItemIndex)
+			: base((int)Dialoge.DLG_BLMENGENEING,
+			       grafikAdapter,
+			       parent,
+			       true)
+		{
+			m_bInputField = bInputField;
+			m_bAlphaNum = bAlphaNum;
+			m_strTitel = strTitel;
+			m_strText = strText;
+			m_iCurrentItemIndex = iCurrentItemIndex;
+
+			// For the firm COOP-RETAIL every "VKST" in the prompt text is shown as "VST"; a null
+			// text would throw here.
+			if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"),CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("COOP-RETAIL")) { // Sonderregelung Coop-Retail
+				m_strText = m_strText.Replace(CWKLNG.NOWKT("VKST"), CWKLNG.NOWKT("VST"));
+			}
+
+			m_strMenge = strMenge;
+			if (iMenge2 > 0)
+			{
+				// A second quantity of zero or less is kept as null.
+				m_strMenge2 = iMenge2.ToString();
+			}
+			else
+			{
+				m_strMenge2 = null;
+			}
+			m_iSchrittweite = iSchrittweite;
+			m_strMengenEinheit = strMengenEinheit;
+			m_strMengenEinheit2 = strMengenEinheit2;
+			m_dBreiteEingabefeld = dBreiteEingabefeld;
+			m_editboxLabel = editBoxLabel;
+
+			// The field width is a fraction of the screen and must lie in (0, 1]; any other value
+			// falls back to 0.3.
+			if (m_dBreiteEingabefeld <= 0 || m_dBreiteEingabefeld > 1)
+			{
+				m_dBreiteEingabefeld = 0.3;
+			}
+			if (m_bInputField)
+			{
+				// Scanning is allowed only with a text input field; with pickers scans are
+				// ignored.
+				m_bScanEnable = bScanEnable;
+			}
+			else
+			{
+				m_bScanEnable = false;
+			}
+			InitializePage();
+		}
+
+		public void OnScanUeberspringen(object sender, EventArgs args)
+		{
+			CVKSTKommentar.ShowDialog(m_GrafikAdapter, this).DoModalNotBlocking(
+				(s, r) =>
+				{
+					if (r.Status == WkModalDlgResult.CANCEL)
+					{
+						s.ReturnToParent(true);
+						return;
+					}
+
+					// Muss gecastet werden, um an den Grund zu kommen
+					CVKSTKommentar com = (CVKSTKommentar)s;
+
+					if (r.Status == WkModalDlgResult.OK)
+					{
+						// Skipping the scan needs a reason from CVKSTKommentar; the dialog then
+						// closes as OK with the entered quantity unchanged and the reason kept for
+						// the caller.
+						Manuell = true;
+						m_strVKSTKommentar = com.m_strGrund;
+						DialogBeenden();
+					}
+				});
+		}
+
+		#region IPageBase members
+
+		#region Scannen ----------------------------------------
+
+		private void OnProcessScanning(IWkScanResult scanResult)
+		{
+			if (scanResult == null || !m_bScanEnable || !IamForeground())
+			{
+				return;
+			}
+			string strBarcode = scanResult.Barcode;
+
+			// An empty scan is rejected and keeps the dialog open so the driver can retry.
+			if (string.IsNullOrEmpty(strBarcode))
+			{
+				string strMessage = LNG.DE(CWKLNG.WKT_(73040));
+				ShowError(strMessage);
+				return;
+			}
+			Manuell = false;
+			m_strMenge = strBarcode;
+			ProcessMenge();
+		}
+		#endregion
+
+		#region Menge eingeben ----------------------------------------
+
+		private void OnChangeMenge(object sender, EventArgs args)
+		{
+		}
+
+		private void OnFertig(object sender, EventArgs args)
+		{
+			OnOk(sender, args);
+		}
+
+		public void OnOk(object sender, EventArgs e)
+		{
+			if (m_bInputField)
+			{
+				m_strMenge = ((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_MENGE"))).Text;
+			}
+			else
+			{
+				m_GrafikAdapter.ClearCurrentFocus();
+				m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+				IWkStringItemContainer cbmengen = (IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_MENGE"));
+				m_strMenge = cbmengen.Items[cbmengen.CurrentItemIndex];
+				// The second picker is read only if the layout created it; otherwise m_strMenge2
+				// keeps the constructor value.
+				if (ExistsElement(CWKLNG.NOWKT("IDC_MENGE2")))
+				{
+					cbmengen = (IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_MENGE2"));
+					m_strMenge2 = cbmengen.Items[cbmengen.CurrentItemIndex];
+				}
+			}
+			Manuell = true;
+			ProcessMenge();
+		}
+
+		private void ProcessMenge()
+		{
+			m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+			// An empty quantity keeps the dialog open; only a non-empty value closes it.
+			if (string.IsNullOrEmpty(m_strMenge))
+			{
+				ShowError(LNG.DE(CWKLNG.WKT_(77019))); // Bitte eine Menge angeben.
+				return;
+			}
+			DialogBeenden();
+		}
+
+		public void DialogBeenden()
+		{
+			if (m_ModalEvent == null)
+			{
+				// Without a callback the error is shown and the dialog returns to its parent
+				// itself, so the driver is never stuck.
+				ShowError(LNG.DE(CWKLNG.WKT_(72958))); // Fatal: ModalEvent ist nicht gesetzt!
+				ReturnToParent(false);
+			}
+			else
+			{
+				m_ModalEvent(this, WkModalDlgResult.Ok);
+			}
+			Dispose();
+		}
+
+		#endregion
+
+		#endregion
+
+		public override void OnCancel(object sender, EventArgs args)
+		{
+			m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+			if (m_ModalEvent == null)
+			{
+				ShowError(LNG.DE(CWKLNG.WKT_(74182),GetType().Name)); // m_ModalEvent ist nicht gesetzt {0}.DoModal()?
+				ReturnToParent (false);
+			}
+			else
+			{
+				m_ModalEvent(this, WkModalDlgResult.Cancel);
+			}
+			Dispose();
+		}
+
+		bool IWkModalDlg.ReturnToParent(bool refreshDialog)
+		{
+			return ReturnToParent(refreshDialog);
+		}
+	}
+}

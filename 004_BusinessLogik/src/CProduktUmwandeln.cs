@@ -1,0 +1,121 @@
+using System;
+using Interfaces;
+using PageBase;
+using PrabordBase;
+using JalreRio;
+
+namespace BusinessLogik
+{
+    /// <summary>
+    /// Dialog for choosing the target of a product conversion; the chosen article number is read by
+    /// the caller in its OK callback.
+    /// </summary>
+    public class CProduktUmwandeln : PrabordBasePage, IWkModalDlg
+    {
+        private string m_strArtikelNr;
+
+        private string m_strArtikelName;
+
+        /// <summary>
+        /// Filled only after the user confirms a choice; it is taken from the name of the tapped
+        /// element.
+        /// </summary>
+        public string m_strUmwgewandelteArtikelNr;
+
+        private IWkModalDlgEventHandler m_ModalEvent;
+
+        public static CProduktUmwandeln ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strArtikelNr)
+        {
+            var page = new CProduktUmwandeln(grafikAdapter, parent, strArtikelNr);
+            return page;
+        }
+
+        public CProduktUmwandeln(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strArtikelNr)
+            : base(726, grafikAdapter, parent, true)
+        {
+            m_strArtikelNr = strArtikelNr;
+            InitializeData();
+            InitializePage();
+        }
+
+        public PageBase.WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
+        {
+            m_ModalEvent = weiter;
+            return this;
+        }
+
+        private void InitializeData()
+        {
+            ARTIKEL_DATA artikelDatenZ = new ARTIKEL_DATA();
+            artikelDatenZ = ARTIKEL_DATA.GetArtikelDaten(m_strArtikelNr);
+            m_strArtikelName = StammdatenUebersetzung(100, m_strArtikelNr, artikelDatenZ.strArtikelName1);
+        }
+
+        /// <summary>
+        /// Asks for confirmation showing the old article and the tapped entry's text. The name of
+        /// the tapped element is used as the new article number.
+        /// </summary>
+        private void OnUmwandeln(Object sender, EventArgs args)
+        {
+            string strID = ((IWkGrafikElement)sender).Name;
+			string strArtikelText = ((IWkHasText)GetElement(strID)).Text;
+
+            string strTxtArtikelNrAlt = CWKLNG.WKT_(320) + CWKLNG.COLON + CWKLNG.CRLF + "   " + m_strArtikelNr + " | " + m_strArtikelName;
+            string strTxtArtikelNrNeu = CWKLNG.WKT_(96519) + CWKLNG.COLON + CWKLNG.CRLF + "   " + strArtikelText;
+            string sMessage = CWKLNG.WKT_(96465) + CWKLNG.CRLF + CWKLNG.CRLF + strTxtArtikelNrAlt + CWKLNG.CRLF + CWKLNG.CRLF + strTxtArtikelNrNeu;
+
+            ShowQuestion(sMessage
+                       , (s, r) => // yes
+                       {
+                           {
+                               m_strUmwgewandelteArtikelNr = ((IWkGrafikElement)sender).Name;
+                               OnOk(sender, args);
+                           }
+                       }
+                       , (s1, r2) => // no
+                       {
+                       }
+                       );
+        }
+
+        /// <summary>
+        /// Hands OK to the caller and disposes the page. Without a registered callback, an error is
+        /// shown and control goes back to the parent.
+        /// </summary>
+        private void OnOk(Object sender, EventArgs args)
+        {
+            if (m_ModalEvent == null)
+            {
+                ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name));
+
+                ReturnToParent(false);
+            }
+            else
+            {
+                m_ModalEvent(this, WkModalDlgResult.Ok);
+            }
+
+            Dispose();
+        }
+
+        public override void OnCancel(Object sender, EventArgs args)
+        {
+            if (m_ModalEvent == null)
+            {
+                ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name));
+                ReturnToParent(false);
+            }
+            else
+            {
+                m_ModalEvent(this, WkModalDlgResult.Cancel);
+            }
+
+            Dispose();
+        }
+
+        bool IWkModalDlg.ReturnToParent(bool refreshDialog)
+        {
+            return base.ReturnToParent(refreshDialog);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BusinessLogik
+{
+    /// <summary>
+    /// Mail event exposing only its short message text.
+    /// </summary>
+    public interface IWkMailEvent
+    {
+        string shortMsg { get; }
+    }
+}

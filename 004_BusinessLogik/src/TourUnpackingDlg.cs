@@ -1,0 +1,144 @@
+using System;
+using System.Data;
+using CommonUtilities;
+using Interfaces;
+using JalreRio;
+using Valralix.RemotingUtils;
+using PageBase;
+
+namespace BusinessLogik
+{
+    /// <summary>
+    /// scannen der Zielvpe
+    /// </summary>
+    public partial class TourUnpackingDlg : PrabordBasePage, IWkModalDlg
+    {
+        public string Barcode { get; private set; }
+
+        private string m_ShuttleOrderNo;
+        private string m_ShuttleOrderSubNo;
+        private string m_SourceVpe;
+
+        private IWkModalDlgEventHandler m_ModalEvent;
+        private DataTable m_packageTable;
+
+
+
+
+
+        public static TourUnpackingDlg ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string sourceVpe, string shuttleOrderNo, string shuttleOrderSubNo, DataTable packageTable)
+        {
+            return new TourUnpackingDlg(grafikAdapter, parent, sourceVpe, shuttleOrderNo, shuttleOrderSubNo, packageTable);
+        }
+
+
+
+
+
+
+        public TourUnpackingDlg(IWkGrafik grafikAdapter, IWkBasicDialog parent, string sourceVpe, string shuttleOrderNo, string shuttleOrderSubNo, DataTable packageTable)
+            : base(4570, grafikAdapter, parent, true)
+        {
+            m_packageTable = packageTable;
+            m_ShuttleOrderNo = shuttleOrderNo;
+            m_ShuttleOrderSubNo = shuttleOrderSubNo;
+            m_SourceVpe = sourceVpe;
+
+            InitializePage();
+        }
+
+        public WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
+        {
+            m_ModalEvent = weiter;
+            return this;
+        }
+
+        /// <summary>
+        /// Scans are ignored while the page is not in the foreground. A non-empty scan fills the
+        /// target field and confirms straight away, so no separate tap on Ok is needed.
+        /// </summary>
+        private void OnProcessScanning(IWkScanResult scanResult)
+        {
+            if (scanResult == null || !IamForeground()) return;
+            String barcode = scanResult.Barcode;
+
+            if (string.IsNullOrEmpty(barcode)) return;
+            m_GrafikAdapter.UpdateText(GetElement("LT_TBTARGETVP"), barcode);
+            OnOk(this, EventArgs.Empty);
+        }
+
+
+        private void OnOk(object sender, EventArgs args)
+        {
+            m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+            string zielplatz = ((IWkHasText)GetElement("LT_TBTARGETVP")).Text;
+            Barcode = zielplatz;
+            if (string.IsNullOrEmpty(Barcode))
+            {
+                ShowError(LNG.DE("geben Sie bitte eine gültige Vpe Bezeichnung ein"));
+                return;
+            }
+
+            // The unpacking runs inside the wait-cursor callback. The modal handler call and
+            // Dispose below are not ordered after that callback, so the caller can be notified
+            // before the unpacking has finished.
+            MobileMain.GetOsAdapter().WaitCursor().Start(LNG.DE("Lade Vpe/LGT") + " ..", 20000
+, (c1, c2) =>
+{
+    try
+    {
+        // Unpacks the source unit into the scanned target unit for the shuttle order and
+        // sub-order. A status other than OK shows the server's message and keeps the page open.
+        CWkErr res = LagfunkHandler.BaseInstance.UnpackingVpe(
+                                                                m_SourceVpe,
+                                                                zielplatz,
+                                                                m_ShuttleOrderNo,
+                                                                m_ShuttleOrderSubNo);
+                                    if (res.Status != CWkErr.OK)
+    {
+        ShowError(res.Message);
+    }
+    else
+    {
+        m_GrafikAdapter.RunOnUiThread(() => { ReturnToParent(true); });
+    }
+}
+catch (Exception ex)
+{
+    ShowError(ex.ToString());
+}
+});
+
+            if (m_ModalEvent == null)
+            {
+                ShowError(LNG.DE("{0}: modal event not set", GetType().Name));
+                ReturnToParent(false);
+            }
+            else
+            {
+                m_ModalEvent(this, WkModalDlgResult.Ok);
+            }
+            this.Dispose();
+        }
+
+        public override void OnCancel(object sender, EventArgs args)
+        {
+            m_GrafikAdapter.GetKbdManager().HideSoftKbd();
+            if (m_ModalEvent == null)
+            {
+                ShowError(LNG.DE("{0}: modal event not set", GetType().Name));
+                ReturnToParent(false);
+            }
+            else
+            {
+                m_ModalEvent(this, WkModalDlgResult.Cancel);
+            }
+            this.Dispose();
+        }
+
+        bool IWkModalDlg.ReturnToParent(bool refreshDialog)
+        {
+            return ReturnToParent(refreshDialog);
+        }
+    }
+}

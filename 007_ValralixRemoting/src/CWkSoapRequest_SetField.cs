@@ -1,0 +1,42 @@
+using Valralix.Mobile.Utils;
+namespace Valralix.Remoting
+{
+	/// <summary>
+	/// Request body for the SetField* calls, named per field type by the caller like the GetField
+	/// requests.
+	/// </summary>
+	public class CWkSoapRequest_SetField : CWkSoapRequest
+	{
+		protected CWkXml m_aXml_sObjInstanceId;
+		protected CWkXml m_aXml_nFieldId;
+		protected CWkXml m_aXml_aValue;
+		
+		public CWkSoapRequest_SetField(string sFunctionName) :
+			base
+			(
+				"<" + sFunctionName +" xmlns=\"http://tempuri.org/\">" +
+				"<sObjInstanceId></sObjInstanceId>" +
+				"<nFieldId></nFieldId>" +
+				"<nFieldIdSpecified>true</nFieldIdSpecified>" +
+				"<aValue></aValue>" +
+				"<aValueSpecified>true</aValueSpecified>" +
+				"</"+ sFunctionName +">"
+			)
+		{
+			m_aXml_sObjInstanceId = XmlFunc.GetSubTag("sObjInstanceId", true);
+			m_aXml_nFieldId = XmlFunc.GetSubTag("nFieldId", true);
+			m_aXml_aValue = XmlFunc.GetSubTag("aValue", true);
+		}
+
+		/// <summary>
+		/// The value is sent as its ToString() text, so the wire format of bool, double and
+		/// DateTime follows the current culture; a null aValue throws here.
+		/// </summary>
+		public void SetParameters<T>(string sObjInstanceId, int nFieldId, T aValue)
+		{
+			m_aXml_sObjInstanceId.SetValue(sObjInstanceId);
+			m_aXml_nFieldId.SetValue(nFieldId);
+			m_aXml_aValue.SetValue(aValue.ToString());
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Interfaces
+{
+	public interface IWkHasFontStyle : IWkHasText,IWkHasBgColor
+	{
+		/// <summary>
+		/// setzt den Style mittels Namenskonvention
+		/// </summary>
+		/// <param name="fontStyle">Font style.</param>
+		void SetFontStyle(string fontStyle);
+	}
+}

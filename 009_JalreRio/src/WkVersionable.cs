@@ -1,0 +1,10 @@
+using WkInterop;
+
+namespace JalreRio {
+    /// <summary>
+    /// Per-instance counterpart of the static WkVersion.GetVersion.
+    /// </summary>
+    public interface WkVersionable {
+        WkVersion GetVersion();
+    }
+}
