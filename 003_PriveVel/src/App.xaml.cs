@@ -66,7 +66,7 @@ namespace PriveVel
                 {
                     // A theme set explicitly by the user is kept; only FollowSystem reloads
                     // resources when the system theme changes.
-                    if (WkEnvironment.Instance.AppTheme == AppTheme.FollowSystem)
+                    if (WkEnvironment.Instance.AppTheme == AppTheme.System)
                     {
                         XFormsWkResources.Instance.InitTheme(WkEnvironment.Instance.AppTheme);
                     }

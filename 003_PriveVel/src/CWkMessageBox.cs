@@ -21,6 +21,19 @@ namespace PriveVel
         /// overwrites it without disposing the old one.
         /// </summary>
         private IDisposable dialog; 
+
+        /// <summary>
+        /// Shows the open box again with another title; the dialogs take no new title once shown.
+        /// </summary>
+        private Action<string> showWithTitle;
+
+        public void SetTitle(string title)
+        {
+            if (dialog == null || showWithTitle == null)
+                return;
+            Close();
+            showWithTitle(title);
+        }
         public void Close()
         {
             // Disposal is marshalled to the UI thread, because Close is also called from the
@@ -77,6 +90,8 @@ namespace PriveVel
             string strTextBtn1, EventHandler evHndBtn1, string strTextBtn2, EventHandler evHndBtn2, string strTextBtn3,
             EventHandler evHndBtn3)
         {
+            showWithTitle = title => ShowMessageBoxAutoClose(iIcon, title, strMessage, timeMillis, strTextBtn1, evHndBtn1,
+                strTextBtn2, evHndBtn2, strTextBtn3, evHndBtn3);
             Thread.RunORunOnUiThreadAsync(() =>
             {
                 // All three texts set gives an action sheet. Texts 1 and 2 give a confirm dialog.

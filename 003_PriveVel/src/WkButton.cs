@@ -15,6 +15,14 @@ namespace PriveVel
     /// </summary>
     public class WkButton : Button, IWkGrafikElement, IWkHasElementSize, IWkHasText, IWkHasBgColor, IWkEventClick, IWkEventTextChanged, IDisposable
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

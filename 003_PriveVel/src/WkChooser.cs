@@ -1,10 +1,9 @@
 using System;
-using Constants;
 using Interfaces;
 using JalreRio;
+using static PriveVel.Constants;
 using PriveVel.Effects;
 using PriveVel.Utils;
-using Constants;
 using Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
@@ -364,7 +363,7 @@ namespace PriveVel
                                                   {
                                                     switch (type)
                                                     {
-                                                       case TouchType.Down:
+                                                       case TouchType.Started:
                                                           // The current colour is saved only if the panel is
                                                           // not already grey, so repeated downs do not save
                                                           // the grey itself as the colour to restore.

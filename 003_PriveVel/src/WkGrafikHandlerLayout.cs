@@ -10,7 +10,6 @@ using PageBase;
 using JalreRio;
 using PriveVel.Controls;
 using PriveVel.Interfaces;
-using PriveVel.UserDialogs;
 using PriveVel.Utils;
 using Xamarin.Forms;
 

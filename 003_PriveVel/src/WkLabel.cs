@@ -1,10 +1,8 @@
 using System;
-using Constants;
 using Interfaces;
 using JalreRio;
 using PriveVel.Effects;
 using PriveVel.Utils;
-using Constants;
 using Interfaces;
 using JalreRio;
 using PriveVel.Effects;
@@ -28,6 +26,14 @@ namespace PriveVel
     /// </summary>
     public class WkLabel : Label, IWkGrafikElement,IWkHasElementSize, IWkHasFontStyle, IWkHasText, IWkHasBgColor, IWkEventClick, IWkEventTextChanged
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList layoutRules;
         private readonly LayoutRuleList layoutRulesLandscape;
         private readonly WkElementProperties m_WkElementProperties;

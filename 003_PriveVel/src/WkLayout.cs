@@ -2,12 +2,10 @@ using CommonUtilities;
 using PriveVel.Controls.Ancillary;
 using PriveVel.Effects;
 using PriveVel.Utils;
-using PriveVel.Views;
 
 namespace PriveVel
 {
     using global::Interfaces;
-    using Pages;
     using System;
     using System.Linq;
     using System.Threading.Tasks;
@@ -71,7 +69,7 @@ namespace PriveVel
 
         public void ClearFocus()
         {
-            WkThreadRunner.RunOnUiThread(base.Unfocus);
+            Utils.Thread.RunOnUiThread(base.Unfocus);
         }
 
         public void Dispose()

@@ -1,6 +1,6 @@
 namespace PriveVel
 {
-    public class WkLayoutRulesAdapter : Interfaces.IWkLayoutRules
+    public class WkLayoutRulesAdapter : global::Interfaces.IWkLayoutRules
     {
         /// <summary>
         /// Rule codes as ints. True is -1, so LeftOf is 0 and the rest count up in declaration

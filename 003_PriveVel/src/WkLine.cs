@@ -13,6 +13,14 @@ namespace PriveVel
     /// </summary>
     public class WkLine : BoxView, IWkGrafikElement, IWkHasElementSize, IWkEventClick
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

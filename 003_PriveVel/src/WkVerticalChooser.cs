@@ -2,7 +2,7 @@ using System;
 
 using Interfaces;
 
-using Constants;
+using static PriveVel.Constants;
 
 using PriveVel.Effects;
 using PriveVel.Utils;
@@ -562,7 +562,7 @@ namespace PriveVel
             // press rather than overwritten.
             TouchCommand = new Command<TouchType>(type =>
             {
-                if (type == TouchType.Down)
+                if (type == TouchType.Started)
                 {
                     if (this.BackgroundColor != InterfaceColors.ValralixEisGrau)
                     {

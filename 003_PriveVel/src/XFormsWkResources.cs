@@ -119,7 +119,7 @@ namespace PriveVel
                 }
                 // Android gets the radius scaled by screen density, iOS the raw value; for example
                 // radius 8 at density 2.5 gives 20px.
-                float radius = WkEnvironment.Instance.OS == OS.IOS ? PrimaryCornerRadius : PrimaryCornerRadius * WkEnvironment.Instance.Density;
+                float radius = WkEnvironment.Instance.OS == WkEnvironment.OS_IOS ? PrimaryCornerRadius : PrimaryCornerRadius * WkEnvironment.Instance.Density;
                 result = result.Replace("#PrimaryCornerRadius", $"{radius}px");
                 return result;
             }
@@ -490,9 +490,9 @@ namespace PriveVel
                 case AppTheme.Dark:
                     nightMode = true;
                     break;
-                case AppTheme.Unspecified:
+                case AppTheme.System:
                     nightMode = false;
-                    // Unspecified follows the system setting, which is read synchronously on the
+                    // System follows the system setting, which is read synchronously on the
                     // UI thread so nightMode is set before the theme is chosen.
                     Thread.RunOnUiThreadSync(() =>
                     {
@@ -500,7 +500,7 @@ namespace PriveVel
                     });
                     break;
                 default:
-                    // Only Light, Dark and Unspecified are handled; any other value stops the
+                    // Only Light, Dark and System are handled; any other value stops the
                     // update with an exception.
                     throw new NotSupportedException($"AppTheme: {appTheme} isn't supported");
             }

@@ -1,10 +1,7 @@
 using System;
 using JalreRio;
-using WkGrafik;
 using WkBase;
 using PageBase;
-using Controls;
-using PrabordDB;
 
 namespace BusinessLogik
 {

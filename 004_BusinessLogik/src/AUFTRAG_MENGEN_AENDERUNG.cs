@@ -4,7 +4,6 @@ using System.Collections;
 
 namespace BusinessLogik
 {
-	using ObdemexDB;
 
 	/// <summary>
 	/// Holds the quantity changes of one tour stop for one direction (loading or unloading), backed

@@ -1,17 +1,5 @@
 using System;
-using Android.Widget;
-using Android.Views;
-using Android.Content;
-using ObdemexHelpers;
-using ObdemexSOAPTool;
-using WkBCTP001;
-using WkCwBde;
-using WkCwBdeWWS;
 
-using ObdemexDB;
-using ObdemexStatus;
-using ObdemexHSD;
-using WkCwService;
 
 namespace BusinessLogik
 {
@@ -79,11 +67,11 @@ namespace BusinessLogik
                 using (CDbCursorSql oC = new CDbCursorSql())
                 {
                     oC.Open(String.Format(
-                        ObdemexDB.CWKLNG.NOWKT("SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID = {0}"), this.iStatus));
+                        PrabordDB.CWKLNG.NOWKT("SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID = {0}"), this.iStatus));
 
                     if (oC.MoveFirst())
                     {
-                        return oC.GetString(ObdemexDB.CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"));
+                        return oC.GetString(PrabordDB.CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"));
                     }
                 }
                 return "";

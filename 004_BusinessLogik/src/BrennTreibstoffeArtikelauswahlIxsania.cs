@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WkBaseShared;
 using Interfaces;
 using JalreRio;
 

@@ -4,11 +4,8 @@ using System.Diagnostics;
 using System.Windows;
 using JalreRio;
 using Interfaces;
-using WkGrafik;
 using WkBase;
 using PageBase;
-using PrabordDB;
-using Controls;
 
 namespace BusinessLogik
 {

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml.Xsl;
 using System.IO.Compression;
 using System.Runtime.CompilerServices;
-using Android.Content;
 using JalreRio;
 using WkBase;
 using Interfaces;

@@ -1,6 +1,5 @@
 using System;
 using JalreRio;
-using Android.Graphics;
 using Interfaces;
 
 namespace BusinessLogik

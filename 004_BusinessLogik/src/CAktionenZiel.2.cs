@@ -1,12 +1,7 @@
 using System;
-using Android.Views;
-using Android.Widget;
-using Android.OS;
-using Android.Util;
 using JalreRio;
 using CommonUtilities;
 using Interfaces;
-using InterfacesBase;
 
 namespace BusinessLogik
 {

@@ -1,8 +1,6 @@
 using System;
 using CommonUtilities;
-using DbInterface;
 using Interfaces;
-using Service_Common;
 using WkDbInterface;
 using JalreRio;
 

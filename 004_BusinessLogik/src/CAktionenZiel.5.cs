@@ -2,12 +2,9 @@ using System;
 using System.Text;
 using System.Data;
 
-using CWKLNG = PrabordDB.CWKLNG;
 
 using JalreRio;
-using Graphics = WkBase.Graphics.Graphics;
 
-using Interfaces = JalreRio.Interfaces;
 
 namespace BusinessLogik
 {

@@ -2,9 +2,7 @@ using System;
 using System.Text;
 
 using JalreRio;
-using JalreRio.Grafik;
 
-using PrabordGrafik;
 
 namespace BusinessLogik
 {

@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using CdVariableDefs;
 using JalreRio;
 using Interfaces;
 using CommonUtilities;
-using BcClasses;
-using CdDictionaries;
 
 using WkSmartDefaultValue = CdVariableDefs.WkSmartDefaultValue;
 using WkVariableKind = CdVariableDefs.WkVariableKind;

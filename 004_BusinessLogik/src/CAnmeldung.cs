@@ -5,7 +5,6 @@ using System.Data;
 using System.Text;
 using System.Collections;
 
-using Valralix.DB;
 using JalreRio;
 
 using Interfaces;

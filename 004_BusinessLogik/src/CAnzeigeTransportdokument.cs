@@ -1,7 +1,6 @@
 using Interfaces;
 using PageBase;
 using System;
-using WkStructs;
 using JalreRio;
 
 /// <summary>

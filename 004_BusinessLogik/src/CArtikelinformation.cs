@@ -5,7 +5,6 @@ using System.Data;
 using JalreRio;
 using Interfaces;
 using PageBase;
-using WkApp2;
 
 namespace BusinessLogik
 {

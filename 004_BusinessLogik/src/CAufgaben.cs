@@ -2,11 +2,8 @@ using Interfaces;
 
 using PageBase;
 
-using PrabordBase;
 
-using PrabordBasePage;
 
-using PrabordDB;
 
 using System;
 using System.Collections.Generic;

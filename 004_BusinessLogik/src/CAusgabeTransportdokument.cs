@@ -2,7 +2,6 @@ using Interfaces;
 using PageBase;
 using System;
 using System.Collections;
-using WkStructs;
 using JalreRio;
 
 /// <summary>

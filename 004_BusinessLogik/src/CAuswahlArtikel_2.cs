@@ -1,11 +1,5 @@
 using Interfaces;
 using System;
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
 using JalreRio;
 using WkDbInterface;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Linq;
 using Interfaces;
-using Modulname;
 using WkDbInterface;
 using JalreRio;
 

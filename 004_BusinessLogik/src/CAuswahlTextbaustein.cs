@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using BusinessLogik;
 using Interfaces;
-using Modulname;
 using WkDbInterface;
 using JalreRio;
 

@@ -1,12 +1,10 @@
 using System;
 using BusinessLogik;
 using Interfaces;
-using Modulname;
 using WkDbInterface;
 using JalreRio;
 
 using PageBase;
-using CWKLNG = global::CWKLNG;
 
 namespace BusinessLogik
 {

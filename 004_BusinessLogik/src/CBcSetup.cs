@@ -217,11 +217,11 @@ namespace BusinessLogik {
    string strSQL;
    string ObdemexVersion;
 
-   strSQL = ObdemexDB.CWKLNG.NOWKT("SELECT SETUP_VERSION FROM Setup");
+   strSQL = PrabordDB.CWKLNG.NOWKT("SELECT SETUP_VERSION FROM Setup");
    using (nChild = new CDbCursorSql ()) {
     nChild.Open (strSQL);
     if (nChild.MoveFirst ()) {
-      ObdemexVersion = nChild.GetString (ObdemexDB.CWKLNG.NOWKT("SETUP_VERSION"));
+      ObdemexVersion = nChild.GetString (PrabordDB.CWKLNG.NOWKT("SETUP_VERSION"));
       return ObdemexVersion;
       }
     }
@@ -238,7 +238,7 @@ namespace BusinessLogik {
 
    // This cursor is not wrapped in using, unlike the one in ReadObdemexVersion.
    nChild  = new CDbCursorSql ();
-   strSQL  = ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Setup");
+   strSQL  = PrabordDB.CWKLNG.NOWKT("SELECT * FROM Setup");
    nChild.Open (strSQL);
 
    //------------------------------------------------
@@ -250,18 +250,18 @@ namespace BusinessLogik {
       }
    else {
     // ...sonst die einzelnen Felder umspeichern
-    m_nSetupID        = nChild.GetInt   (ObdemexDB.CWKLNG.NOWKT("SETUP_ID"));
-    m_strTourID       = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_ID"));
-    m_strLastDoneTourID = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_ID"));
-    m_strTourPosID    = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_POS_ID"));
-    m_strLastDoneTourPosID= nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID"));
-    m_strRichtung      = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_RICHTUNG_FAZ"));
-    m_nGeschwindigkeit = nChild.GetInt   (ObdemexDB.CWKLNG.NOWKT("SETUP_GESCWINDIGKEIT"));
-    m_dLatitude        = nChild.GetDouble(ObdemexDB.CWKLNG.NOWKT("SETUP_LATITUDE"));
-    m_dLongitude       = nChild.GetDouble(ObdemexDB.CWKLNG.NOWKT("SETUP_LONGITUDE"));
-    m_strZuletztAngemeldeterFahrer = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_FAHRER_NR"));
-    m_strZuletztAngemeldetesFahrzeug = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_FAZ_NR"));
-    m_strFahrer        = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRER_NR"));
+    m_nSetupID        = nChild.GetInt   (PrabordDB.CWKLNG.NOWKT("SETUP_ID"));
+    m_strTourID       = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_ID"));
+    m_strLastDoneTourID = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_ID"));
+    m_strTourPosID    = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_POS_ID"));
+    m_strLastDoneTourPosID= nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID"));
+    m_strRichtung      = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_RICHTUNG_FAZ"));
+    m_nGeschwindigkeit = nChild.GetInt   (PrabordDB.CWKLNG.NOWKT("SETUP_GESCWINDIGKEIT"));
+    m_dLatitude        = nChild.GetDouble(PrabordDB.CWKLNG.NOWKT("SETUP_LATITUDE"));
+    m_dLongitude       = nChild.GetDouble(PrabordDB.CWKLNG.NOWKT("SETUP_LONGITUDE"));
+    m_strZuletztAngemeldeterFahrer = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_FAHRER_NR"));
+    m_strZuletztAngemeldetesFahrzeug = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_FAZ_NR"));
+    m_strFahrer        = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_FAHRER_NR"));
     // Without a driver number, the stored role is ignored and reset to -1, so no role is preset.
     // In foreign-driver mode (IstFremdfahrer), the stored role is kept even when the driver number
     // is empty.
@@ -270,32 +270,32 @@ namespace BusinessLogik {
       m_iRolle         = -1;   // keine Voreinstellung
       }
     else {
-      m_iRolle         = nChild.GetInt(ObdemexDB.CWKLNG.NOWKT("SETUP_ROLLE"));
+      m_iRolle         = nChild.GetInt(PrabordDB.CWKLNG.NOWKT("SETUP_ROLLE"));
       }
 
-    m_iLastDoneRolle   = nChild.GetInt(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_DONE_ROLLE"));   
-    m_strBeifahrer     = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_BEIFAHRER_NR"));
-    m_nActivity        = nChild.GetInt   (ObdemexDB.CWKLNG.NOWKT("SETUP_AKTION"));
-    m_nKzEingabeKm     = nChild.GetInt   (ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_EINGABE_KM"));
-    m_nKzReihenfolgeAenderbar= nChild.GetInt(ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_REIHENFOLGE"));
-    m_strFahrzeug      = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRZEUG"));
-    m_strTrailer       = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_HAENGER"));
-    m_strFahrzeugNrFremd = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRZEUG_NRFREMD"));
-    m_strTrailerNrFremd  = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_HAENGER_NRFREMD"));
+    m_iLastDoneRolle   = nChild.GetInt(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_DONE_ROLLE"));   
+    m_strBeifahrer     = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_BEIFAHRER_NR"));
+    m_nActivity        = nChild.GetInt   (PrabordDB.CWKLNG.NOWKT("SETUP_AKTION"));
+    m_nKzEingabeKm     = nChild.GetInt   (PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_EINGABE_KM"));
+    m_nKzReihenfolgeAenderbar= nChild.GetInt(PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_REIHENFOLGE"));
+    m_strFahrzeug      = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_FAHRZEUG"));
+    m_strTrailer       = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_HAENGER"));
+    m_strFahrzeugNrFremd = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_FAHRZEUG_NRFREMD"));
+    m_strTrailerNrFremd  = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_HAENGER_NRFREMD"));
     
-    m_strWABFahrzeug   = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_WAB_FAHRZEUG"));
-    m_strWABTrailer    = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_WAB_HAENGER"));
+    m_strWABFahrzeug   = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_WAB_FAHRZEUG"));
+    m_strWABTrailer    = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_WAB_HAENGER"));
     
-    m_strPlombennummer_Fahrzeug		 = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_PLOMBE_FAHRZEUG"));
-    m_strPlombennummer_Trailer		 = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_PLOMBE_HAENGER"));
-    m_strPlombennummer_WABFahrzeug	 = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_FAHRZEUG"));
-    m_strPlombennummer_WABTrailer	 = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_HAENGER"));
+    m_strPlombennummer_Fahrzeug		 = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_FAHRZEUG"));
+    m_strPlombennummer_Trailer		 = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_HAENGER"));
+    m_strPlombennummer_WABFahrzeug	 = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_FAHRZEUG"));
+    m_strPlombennummer_WABTrailer	 = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_HAENGER"));
     
-    m_LaufendeKm       = nChild.GetDouble(ObdemexDB.CWKLNG.NOWKT("SETUP_LAUFENDE_KM"));
-    m_LaufendeKmManuell= nChild.GetDouble(ObdemexDB.CWKLNG.NOWKT("SETUP_KM_MANUELL"));
+    m_LaufendeKm       = nChild.GetDouble(PrabordDB.CWKLNG.NOWKT("SETUP_LAUFENDE_KM"));
+    m_LaufendeKmManuell= nChild.GetDouble(PrabordDB.CWKLNG.NOWKT("SETUP_KM_MANUELL"));
 	 
     // Version aus der DB
-    m_ObdemexVersion = nChild.GetString(ObdemexDB.CWKLNG.NOWKT("SETUP_VERSION"));
+    m_ObdemexVersion = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_VERSION"));
     WkEnvironment.Instance.Logger.log ("Readsetup SETUP_VERSION=" + this.m_ObdemexVersion);
     }
     
@@ -309,34 +309,34 @@ namespace BusinessLogik {
 
      // The VALUES list must stay in the same order and count as the 26 column names above. Adding
      // or removing a column means changing both lists together.
-     string SQLCmd = ObdemexDB.CWKLNG.NOWKT("INSERT INTO Setup( ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_ID, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_POS_ID, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID, ")
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRZEUG, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_HAENGER, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_RICHTUNG_FAZ, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_GESCWINDIGKEIT, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_LATITUDE, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_LONGITUDE, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRER_NR, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_BEIFAHRER_NR, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_AKTION, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_REIHENFOLGE, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_LAUFENDE_KM, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_EINGABE_KM, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_XE_NR, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_XF_NR, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_WAB_FAHRZEUG, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_WAB_HAENGER, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_FAHRZEUG_NRFREMD, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_HAENGER_NRFREMD, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_ROLLE, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_KM_MANUELL, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_SEQ_NR_POR, ") 
-      + ObdemexDB.CWKLNG.NOWKT("SETUP_SEQ_NR_ESP) VALUES( ")
-      + ObdemexDB.CWKLNG.NOWKT("'', '', '', '', '', '12', 80, ")
-      + ObdemexDB.CWKLNG.NOWKT("0, 0, '', '', 0, 1, 0, 1, '', '', '', '', '', '', -1, 0, '', '') ")
+     string SQLCmd = PrabordDB.CWKLNG.NOWKT("INSERT INTO Setup( ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_ID, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_POS_ID, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID, ")
+      + PrabordDB.CWKLNG.NOWKT("SETUP_FAHRZEUG, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_HAENGER, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_RICHTUNG_FAZ, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_GESCWINDIGKEIT, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_LATITUDE, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_LONGITUDE, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_FAHRER_NR, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_BEIFAHRER_NR, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_AKTION, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_REIHENFOLGE, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_LAUFENDE_KM, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_KZ_EINGABE_KM, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_XE_NR, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_XF_NR, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_WAB_FAHRZEUG, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_WAB_HAENGER, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_FAHRZEUG_NRFREMD, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_HAENGER_NRFREMD, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_ROLLE, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_KM_MANUELL, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_SEQ_NR_POR, ") 
+      + PrabordDB.CWKLNG.NOWKT("SETUP_SEQ_NR_ESP) VALUES( ")
+      + PrabordDB.CWKLNG.NOWKT("'', '', '', '', '', '12', 80, ")
+      + PrabordDB.CWKLNG.NOWKT("0, 0, '', '', 0, 1, 0, 1, '', '', '', '', '', '', -1, 0, '', '') ")
       ;
      DBTR1.SQLExecute (SQLCmd);
      }
@@ -640,14 +640,14 @@ namespace BusinessLogik {
 
    // ueber SELECT-Cursor-Klasse den Eintrag holen fuer "Update"
    nChild  = new CDbCursorSql ();
-   s    = ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Setup ");
+   s    = PrabordDB.CWKLNG.NOWKT("SELECT * FROM Setup ");
    nChild.Open (s);
    // ...wenn Hauptschluessel-Daten fehlen --> Fehler  
    if ( nChild.MoveFirst () == false ) {
     throw new WkException(LNG.DE(CWKLNG.NOWKT("Es sind keine Setup-Daten vorhanden!")));
     }
    // Setup-Daten zusammenstellen aus Text und Parameter
-   s = string.Format (ObdemexDB.CWKLNG.NOWKT("UPDATE Setup SET "));
+   s = string.Format (PrabordDB.CWKLNG.NOWKT("UPDATE Setup SET "));
    s += strData;
    // The update runs inside a TR transaction bracket. The cursor is only used here to check that a
    // row exists and to execute the statement.

@@ -189,7 +189,7 @@ namespace BusinessLogik
 
                 double dMenge = oCursor.GetDouble(LNG.NOWKT("BELEG_MENGE"));
 
-                ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart450(strTourID,
+                PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart450(strTourID,
                                                                              odtLeistungsDatum,
                                                                              iKategorieID,
                                                                              strKategorie,

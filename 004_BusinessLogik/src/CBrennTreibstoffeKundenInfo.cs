@@ -2,7 +2,6 @@ using Interfaces;
 using PageBase;
 
 using JalreRio;
-using ObdemexDB;
 
 namespace BusinessLogik
 {

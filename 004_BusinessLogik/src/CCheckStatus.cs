@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Interfaces;
 using PageBase;
-using PrabordDB;
 using JalreRio;
 
 namespace BusinessLogik

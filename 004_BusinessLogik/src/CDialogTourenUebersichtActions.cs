@@ -6,7 +6,6 @@ using PageBase;
 using JalreRio;
 using WkDbInterface;
 using CommonUtilities;
-using PrabordDB;
 using static CWKLNG;
 using cwkl = CWKLNG;
 
@@ -342,7 +341,7 @@ namespace BusinessLogik
 					CBcSetup.Instance.WriteSetup(strWhere);
 					strWhere			= string.Format(cwkl.NOWKT("SETUP_HAENGER = '{0}'"),SqlText(CBcSetup.Instance.m_strTrailer));
 					CBcSetup.Instance.WriteSetup(strWhere);
-					CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
+					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 					RefreshDialog();
 				}
 				else
@@ -384,7 +383,7 @@ namespace BusinessLogik
 					TourenUtils.SetTourFazTrailer(m_SelectedTourID, CBcSetup.Instance.m_strFahrzeug, m_aDBTourFazTrailerDaten.strTrailerNummer);
 					string strWhere = string.Format(cwkl.NOWKT("SETUP_FAHRZEUG = '{0}'"),SqlText(CBcSetup.Instance.m_strFahrzeug));
 					CBcSetup.Instance.WriteSetup(strWhere);
-					CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
+					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 
 					RefreshDialog();
 				}
@@ -1081,7 +1080,7 @@ namespace BusinessLogik
 
 					// Record 190 is written with the old trailer before the trailer is cleared in
 					// memory, in setup and on the tour.
-					CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190(CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell, "", 0);
+					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190(CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell, "", 0);
 
 					CBcSetup.Instance.m_strTrailer		= "";
 					CBcSetup.Instance.WriteSetup(cwkl.NOWKT("SETUP_HAENGER = ''"));
@@ -1136,7 +1135,7 @@ namespace BusinessLogik
 
 				// Record 100 is sent before the tour is deleted; the global tour, position and
 				// last-done position are then cleared, and the status is set to 0.
-				CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart100(7, m_SelectedTourID, CBcSetup.Instance.m_iRolle);
+				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart100(7, m_SelectedTourID, CBcSetup.Instance.m_iRolle);
 
 				// Touren aus DB loeschen
 				TourenUtils.DeleteTour(m_SelectedTourID);
@@ -1148,7 +1147,7 @@ namespace BusinessLogik
 
 				CBcSetup.Instance.m_iTourStatus					= 0;
 
-				CPrabordDB.Instance.m_Nachrichtenverarbeitung.AktualisiereZieladresseNurText();
+				PrabordDB.Instance.m_Nachrichtenverarbeitung.AktualisiereZieladresseNurText();
 				TourenUtils.FahrerAbmeldenAutomatik(true);
 
 				ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
@@ -1241,7 +1240,7 @@ namespace BusinessLogik
 			}
 
 			// Tour AcceptFlag setzen.
-			CPrabordDB.Instance.m_Nachrichtenverarbeitung.SetTourAttachmentStatus(strTempTourId, 1);
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.SetTourAttachmentStatus(strTempTourId, 1);
 
 
 
@@ -1303,7 +1302,7 @@ namespace BusinessLogik
 				ThreadData.Instance.m_dLetzteLaufendeKM	= ThreadData.Instance.m_dLaufendeKM;
 			}
 			// Schreibe Datensatz 110
-			CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(m_SelectedTourID, 0, 0, 0, "", 0, 0);
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(m_SelectedTourID, 0, 0, 0, "", 0, 0);
 
 			// The page is rebuilt before auto-activation. OnTourAktivieren then runs on this
 			// disposed instance, using its own fields and value map.
@@ -1396,7 +1395,7 @@ namespace BusinessLogik
 						// A tour without sources always gets record 110 with the tank level.
 						if( TourenUtils.GetAnzTourQuellen(CBcSetup.Instance.m_strTourID, false) == 0)
 						{
-							CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, 0, 0, "XENR=", 0, 0);
+							PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, 0, 0, "XENR=", 0, 0);
 						}
 						else
 						{
@@ -1421,7 +1420,7 @@ namespace BusinessLogik
 							if( !string.IsNullOrEmpty(tourPosID) &&
 								( cwkl.NOWKT("Q") != TourenUtils.GetTourPosKdArt(tourPosID, CBcSetup.Instance.m_strTourID).Trim().ToUpper()) )
 							{
-								CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, 0, 0, "XENR=", 0, 0);
+								PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, 0, 0, "XENR=", 0, 0);
 							}
 						}
 
@@ -1525,7 +1524,7 @@ namespace BusinessLogik
 						}
 						if( bWriteSA120 )
 						{
-							CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID,
+							PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID,
 								CBcSetup.Instance.m_strTourPosID, "", "", false, 0, dKmStandManuell, parN_TK_Grad, parN_FD_Grad);
 						}
 						TDN_Erfassen(lTankfuellstand, dKmStandManuell, dMautManuell);
@@ -1536,7 +1535,7 @@ namespace BusinessLogik
 
 			if( bWriteSA120 )
 			{
-				CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID,
+				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID,
 					CBcSetup.Instance.m_strTourPosID, "", "", false, 0, dKmStandManuell, -999, -999);
 			}
 			TDN_Erfassen(lTankfuellstand, dKmStandManuell, dMautManuell);
@@ -1739,7 +1738,7 @@ namespace BusinessLogik
 				TourenUtils.UpdateTourStat(TourStatus.eAKZEPTIERT, m_SelectedTourID);
 				m_mapValues[cwkl.NOWKT("TOUR_STATUS")]			= TourStatus.eAKZEPTIERT.ToString();
 
-				CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(m_mapValues[cwkl.NOWKT("TOUR_ID")], 0, 0, 0, "", 0, 0);
+				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(m_mapValues[cwkl.NOWKT("TOUR_ID")], 0, 0, 0, "", 0, 0);
 			}
 
 			if( (m_iGasRueckerfassung == 8) || (m_iGasRueckerfassung == 9) ||
@@ -1866,7 +1865,7 @@ namespace BusinessLogik
 							return;
 						}
 						TourenUtils.SetKmManuell(kilometerBearb.dKmStandManuell);
-						CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190("", 0, CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell);
+						PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190("", 0, CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell);
 
 						TourAktivieren_Weiter();
 					});
@@ -1942,7 +1941,7 @@ namespace BusinessLogik
 							return;
 						}
 						TourenUtils.SetKmManuell(kilometerBearb.dKmStandManuell);
-						CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190("", 0, CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell);
+						PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart190("", 0, CBcSetup.Instance.m_strTrailer, kilometerBearb.dKmStandManuell);
 
 						CheckAngemeldetAndFitForDuty_Weiter();
 					});
@@ -2058,7 +2057,7 @@ namespace BusinessLogik
 					iLastActivity							= ThreadData.Instance.m_nCurActivity;
 					ThreadData.Instance.m_nCurActivity		= p_rTestart;
 					WkSessionData.Instance.Set_VEHICLE_STATE(p_rTestart);
-					CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
+					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 					ThreadData.Instance.m_bActivityIsLocked	= true;
 					bFahrerlos								= false;
 				}
@@ -2069,7 +2068,7 @@ namespace BusinessLogik
 						ThreadData.Instance.m_bActivityIsLocked	= false;
 						ThreadData.Instance.m_nCurActivity		= iLastActivity;
 						WkSessionData.Instance.Set_VEHICLE_STATE(iLastActivity);
-						CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
+						PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 					}
 					if( r.Status == WkModalDlgResult.OK )
 					{
@@ -2271,7 +2270,7 @@ namespace BusinessLogik
 				nTempState									= TourStatus.eFORTFUEHREN;
 			TourenUtils.UpdateTourStat(nTempState, CBcSetup.Instance.m_strTourID);
 
-			CPrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, dKmStandManuell, 0, "", 0, 0);
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, lTankfuellstand, dKmStandManuell, 0, "", 0, 0);
 
 			if( bTourFortfuehren )
 				TourenUtils.UpdateTourStat(TourStatus.eBEGONNEN, CBcSetup.Instance.m_strTourID);

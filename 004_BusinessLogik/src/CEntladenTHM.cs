@@ -6,10 +6,8 @@ using System.Data;
 using JalreRio;
 using Interfaces;
 
-using PrabordNativeInterfaces;
 
 using BusinessLogik;
-using PrabordDB;
 
 
 namespace BusinessLogik

@@ -3,11 +3,9 @@ using System;
 using JalreRio;
 using Interfaces;
 
-using PrabordNativeInterfaces;
 
 using System.Data;
 
-using PrabordDB;
 using BusinessLogik;
 
 namespace BusinessLogik

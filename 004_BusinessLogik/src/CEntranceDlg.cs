@@ -1,10 +1,7 @@
 using System;
-using Android.OS;
-using Android.Runtime;
 using WkBase;
 using Valralix.RemotingAdapter;
 using Interfaces;
-using Java.Lang;
 
 namespace BusinessLogik
 {

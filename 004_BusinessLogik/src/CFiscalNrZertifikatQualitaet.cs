@@ -1,14 +1,9 @@
 using System;
 using System.Xml.Serialization;
-using Java.Lang;
-using Java.Interop;
-using Android.Content;
 
 using Interfaces;
 
 using WkBase;
-using BaseWinBL;
-using WkTime;
 using  JalreRio;
 
 namespace BusinessLogik

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Widget;
 using JalreRio;
 using Interfaces;
 
@@ -765,7 +764,7 @@ namespace BusinessLogik
                     strText += strTestZeit;
                     strText += CWKLNG.NOWKT("\r\n\r\n");
                     strText += GetStatistikText();
-                    ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strText);
+                    PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strText);
                 }
             }
             else
@@ -774,7 +773,7 @@ namespace BusinessLogik
                 strText += strNichtBestanden;
                 strText += CWKLNG.NOWKT("\r\n\r\n");
                 strText += GetStatistikText();
-                ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strText);
+                PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strText);
             }
         }
 
@@ -785,7 +784,7 @@ namespace BusinessLogik
             int iTestZeit = m_iTimeCounter / 10;
             int iTestOk = bTestOK ? 1 : 0;
             COleDateTime dt = COleDateTime.Current();
-            ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart105(m_strFahrerNr,
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart105(m_strFahrerNr,
                                                                          iTestZeit,
                                                                          m_iAnzahlVersuche,
                                                                          iTestOk,
@@ -815,13 +814,13 @@ namespace BusinessLogik
             }
 
             // Schleife freigeben (FitForDuty Passwort eingeben)
-            DB_Active.CBcSetup.Instance.WriteSetup(ObdemexDB.CWKLNG.NOWKT("SETUP_START_OPTION = 'FFD_PWD'"));
+            DB_Active.CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = 'FFD_PWD'"));
             CPasswortDlg.ShowDialog(m_GrafikAdapter, this, 3)
                     .DoModalNotBlocking(new IWkModalDlgEventHandler(delegate (IWkModalDlg s, WkModalDlgResult r)
                     {
                         if (r.Status == WkModalDlgResult.OK)
                         {
-                            DB_Active.CBcSetup.Instance.WriteSetup(ObdemexDB.CWKLNG.NOWKT("SETUP_START_OPTION = ''"));
+                            DB_Active.CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = ''"));
                             OnOk(this, EventArgs.Empty);
                             return;
                         }

@@ -1,5 +1,4 @@
 using System;
-using CrossPlatform;
 using JalreRio;
 using BusinessLogik;
 using WkBase;

@@ -2,8 +2,6 @@ using BusinessLogik;
 using System;
 using JalreRio;
 using Interfaces;
-using Android.Content;
-using Android.Graphics;
 using System.Net.Sockets;
 
 namespace BusinessLogik

@@ -2,13 +2,7 @@ using BusinessLogik;
 using System;
 using System.Collections.Generic;
 using JalreRio;
-using WkSqliteDB;
 using Interfaces;
-using Android.Content;
-using Android.Graphics;
-using Android.Views;
-using Android.Widget;
-using Android.Runtime;
 
 namespace BusinessLogik
 {
@@ -254,7 +248,7 @@ namespace BusinessLogik
 				{
 					do
 					{
-						if (dbCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("VE_INKASSO")) > 0)
+						if (dbCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("VE_INKASSO")) > 0)
 						{
 							dbCursor.Close();
 							return true;

@@ -1,9 +1,7 @@
-using PageBaseNp;
 using System;
 using Interfaces;
 using JalreRio;
-using static PrabordDB.CWKLNG;
-using PrabordDB;
+using static BusinessLogik.PrabordDB.CWKLNG;
 using static JalreRio.LNG;
 
 namespace BusinessLogik

@@ -2,11 +2,7 @@ using System;
 using System.Text;
 using Interfaces;
 using PageBase;
-using PrabordDB;
-using WkSatzVersorger;
-using WkStructs;
 using JalreRio;
-using Evnolia.Struct.PrabordSatzPaket;
 
 namespace BusinessLogik
 {

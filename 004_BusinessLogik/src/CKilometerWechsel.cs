@@ -1,8 +1,5 @@
 using System;
-using Evnolia.Struct.Codatabl;
-using Evnolia.Struct.PrabordSatzPaket;
 using PageBase;
-using PrabordDB;
 using JalreRio;
 using Interfaces;
 

@@ -1,10 +1,6 @@
 using System;
-using BusinessLogik.Business;
-using CWK_Grafik;
 using PageBase;
-using Component;
 using Interfaces;
-using CCL_JOB_LIB.Classes;
 using JalreRio;
 
 namespace BusinessLogik

@@ -1,11 +1,7 @@
 using System;
 using System.Text;
-using BusinessLogik.Business;
-using CWK_Grafik;
 using PageBase;
-using Component;
 using Interfaces;
-using CCL_JOB_LIB.Classes;
 using JalreRio;
 
 namespace BusinessLogik

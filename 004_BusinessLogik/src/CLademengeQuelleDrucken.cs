@@ -1,10 +1,6 @@
 using System;
 using System.Text;
-using CommonBase;
 using Interfaces;
-using WKDbBase;
-using WkBaseForms;
-using WKShared;
 using JalreRio;
 using PageBase;
 
@@ -83,7 +79,7 @@ namespace BusinessLogik
                 CBcSetup.Instance.m_strTourID,
                 CBcSetup.Instance.m_strTourPosID);
             string listingName= WkEnvironment.Instance.GetApplicationDir() + LNG.NOLNG("BillOfLoadingAusdruck.txt");
-            ObdemexPrinterHandler.PrintPage(this, name, sa, num,
+            PrabordPrinterHandler.PrintPage(this, name, sa, num,
                 listingName, null,
                 delegate(object s, System.EventArgs r)
                 {

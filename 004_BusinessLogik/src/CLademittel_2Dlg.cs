@@ -7,15 +7,11 @@ using System.Collections.Generic;
 
 
 using JalreRio;
-using JalreRio.UI.Event;
 
 using Interfaces;
 using PageBase;
-using ObdemexBasePage;
 
 
-using BusinessLogik.StaticFunctions;
-using AttachmentHelper;
 using System.Linq;
 
 namespace BusinessLogik
@@ -23,7 +19,7 @@ namespace BusinessLogik
     ///<summary>
     ///BC_POL Klasse: CLADEMITTEL 
     ///</summary>
-    public class CLademittel_2Dlg : ObdemexBasePage.ObdemexBasePage, IWkModalDlg
+    public class CLademittel_2Dlg : ObdemexBasePage, IWkModalDlg
     {
         protected IWkModalDlgEventHandler m_ModalEvent;
 
@@ -411,7 +407,7 @@ namespace BusinessLogik
                         // or an earlier carrier's file would be picked up.
                         attachments.Clear();
 
-                        ObdemexDB.Instance.m_Nachrichtenverarbeitung.GetStammAttachments(attachmentId, vdata.iLMID.ToString(), attachments);
+                        PrabordDB.Instance.m_Nachrichtenverarbeitung.GetStammAttachments(attachmentId, vdata.iLMID.ToString(), attachments);
 
                         if(attachments.Count == 0)
                         {

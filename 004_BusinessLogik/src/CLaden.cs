@@ -7,7 +7,6 @@ using Interfaces;
 using WkDbInterface;
 using JalreRio;
 
-using TOURVE_SCANBARCODE = PrabordBasePage.PrabordEnums.TOURVE_SCANBARCODE;
 
 namespace BusinessLogik
 {

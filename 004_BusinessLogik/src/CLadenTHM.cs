@@ -4,11 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Android.Content;
-using Android.Views;
-using Android.Widget;
-using BusinessLogik.Interfaces;
-using BusinessLogik.PageBase;
 using JalreRio;
 using static BusinessLogik.CLaden;
 
@@ -105,7 +100,7 @@ namespace BusinessLogik
 
 				// Reads the resource name shown in the carrier dialog for the picked unit; if the
 				// unit is not found it stays empty.
-				string strSql = string.Format(CWKLNG.NOWKT("SELECT VE_MW_HG, VE_WAREN_BEZEICHNUNG, VE_ID_TOURPOS_ENTLADEN FROM Versandeinheit WHERE VE_ID='{0}'"), ObdemexDB.SqlEscape(strVE_ID));
+				string strSql = string.Format(CWKLNG.NOWKT("SELECT VE_MW_HG, VE_WAREN_BEZEICHNUNG, VE_ID_TOURPOS_ENTLADEN FROM Versandeinheit WHERE VE_ID='{0}'"), PrabordDB.SqlEscape(strVE_ID));
 
 				using (CDbCursorSql csql = new CDbCursorSql())
 				{
@@ -118,7 +113,7 @@ namespace BusinessLogik
 					}
 				}
 
-				strSql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE VE_LADEN_STATUS != 0 AND VE_ID_TOURPOS_LADEN = '{0}'"), ObdemexDB.SqlEscape(CBcSetup.Instance.m_strTourPosID));
+				strSql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE VE_LADEN_STATUS != 0 AND VE_ID_TOURPOS_LADEN = '{0}'"), PrabordDB.SqlEscape(CBcSetup.Instance.m_strTourPosID));
 				using (CDbCursorSql csql = new CDbCursorSql())
 				{
 					csql.Open(strSql);
@@ -267,9 +262,9 @@ namespace BusinessLogik
 								"AND TOURPOS_ID != '{2}' " +
 								"AND (TOURPOS_STATUS = 0 OR TOURPOS_STATUS = 2 OR TOURPOS_STATUS = 6) " +
 								"ORDER BY TOURPOS_LFNR")),
-						ObdemexDB.SqlEscape(strKunde),
-						ObdemexDB.SqlEscape(CBcSetup.Instance.m_strTourID),
-						ObdemexDB.SqlEscape(strTourPosIDNeu));
+						PrabordDB.SqlEscape(strKunde),
+						PrabordDB.SqlEscape(CBcSetup.Instance.m_strTourID),
+						PrabordDB.SqlEscape(strTourPosIDNeu));
 					using (CDbCursorSql csql = new CDbCursorSql())
 					{
 						csql.Open(strsql);
@@ -353,7 +348,7 @@ namespace BusinessLogik
 			string strVE_ID = CWKLNG.NOWKT("A") + strZielTourPosID.Replace('/', '_').Replace('-', '_').Replace(CWKLNG.BL, "").Trim() + CWKLNG.NOWKT("_") + strAuSubId + CWKLNG.NOWKT("/0");
 			int vzSatznr = 0;
 			// The 135 message is written before the 30 message and before the unit row is updated.
-			ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart135(strKdNrNeu, strKdArtNeu, strVE_ID, strTourPosIDNeu, CBcSetup.Instance.m_strTourPosID, strZielTourPosID, vzSatznr);
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart135(strKdNrNeu, strKdArtNeu, strVE_ID, strTourPosIDNeu, CBcSetup.Instance.m_strTourPosID, strZielTourPosID, vzSatznr);
 
 			string DAT_MELDE_ABSENDER_ID = strVE_ID;
 			string SATZART = "";
@@ -430,14 +425,14 @@ namespace BusinessLogik
 
 
 			// Satzart 30
-			ObdemexDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, strBodyText, '\t');
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, strBodyText, '\t');
 
 			int iRessBarCode = TourRessourcenHandler.RessourcenKennzeichen(strRessource);
 			// Sets the load status default, the count in the carrier column picked by iLMID and
 			// the resource code on the unit whose ID was made above.
-			string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0}, VE_TM_{1}={2}, VE_MW_HG={3} "),
+			string sql = string.Format(PrabordDB.CWKLNG.NOWKT("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0}, VE_TM_{1}={2}, VE_MW_HG={3} "),
 						   CBcSetup.Instance.m_nVEStatLadenDefault, iLMID, iAnz, iRessBarCode);
-			sql += string.Format(ObdemexDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}'"), ObdemexDB.SqlEscape(strVE_ID));
+			sql += string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}'"), PrabordDB.SqlEscape(strVE_ID));
 
 			using (CDbCursorSql csql = new CDbCursorSql())
 			{
@@ -572,10 +567,10 @@ namespace BusinessLogik
 				CDbCursorSql csql = new CDbCursorSql();
 				// The language table text is used first; if it is missing the status name from the
 				// status table is used.
-				string sql = ObdemexDB.CWKLNG.NOWKT("SELECT COALESCE(") +
-					ObdemexDB.CWKLNG.NOWKT("(SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID=30 AND SPR_SPRACHE='") + ObdemexDB.SqlEscape(configuredLang) + ObdemexDB.CWKLNG.NOWKT("' AND SPR_NUMMER='") + VE_ENTLADEN_STATUS.ToString() + ObdemexDB.CWKLNG.NOWKT("'),") +
-					ObdemexDB.CWKLNG.NOWKT(" (SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID=") + VE_ENTLADEN_STATUS.ToString() + ObdemexDB.CWKLNG.NOWKT(") ") +
-					ObdemexDB.CWKLNG.NOWKT(" ) AS TEXT ");
+				string sql = PrabordDB.CWKLNG.NOWKT("SELECT COALESCE(") +
+					PrabordDB.CWKLNG.NOWKT("(SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID=30 AND SPR_SPRACHE='") + PrabordDB.SqlEscape(configuredLang) + PrabordDB.CWKLNG.NOWKT("' AND SPR_NUMMER='") + VE_ENTLADEN_STATUS.ToString() + PrabordDB.CWKLNG.NOWKT("'),") +
+					PrabordDB.CWKLNG.NOWKT(" (SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID=") + VE_ENTLADEN_STATUS.ToString() + PrabordDB.CWKLNG.NOWKT(") ") +
+					PrabordDB.CWKLNG.NOWKT(" ) AS TEXT ");
 				csql.Open(sql);
 
 				if (csql.MoveFirst())
@@ -687,8 +682,8 @@ namespace BusinessLogik
 			string strSelect = CWKLNG.NOWKT("SELECT VE_ID, VE_LADEN_STATUS, VE_WAREN_BEZEICHNUNG, VE_BARCODE, VE_ORGAUNR, VE_SORTIMENT_ID, TOURPOS_LFNR, TOURPOS_NAME1, TOURPOS_NAME2, ");
 			strSelect += CWKLNG.NOWKT(" TOURPOS_KDNR, VE_EMPFAENGER_NAME AS KUNDE, VE_EMPFAENGER_KDNR AS KDNR FROM Versandeinheit, Tourstation ");
 			strSelect += CWKLNG.NOWKT(" WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-			strSelect += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), ObdemexDB.SqlEscape(strTourposId));
-			strSelect += ObdemexDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 0 ");
+			strSelect += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), PrabordDB.SqlEscape(strTourposId));
+			strSelect += PrabordDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 0 ");
 
 			if (eAnzeigeModusListe == CLaden.AnzeigeModusListe.eKundenbezug)
 			{

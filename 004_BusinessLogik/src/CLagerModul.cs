@@ -1,14 +1,10 @@
 using Interfaces;
 using PageBase;
 using System;
-using CWAdapters;
 using Valralix.RemotingAdapter;
 using JalreRio;
-using static PrabordDB.CWKLNG;
 using static CWKLNG;
 using Valralix.RemotingUtils;
-using PrabordDB;
-using MobileAdapter;
 
 namespace BusinessLogik
 {

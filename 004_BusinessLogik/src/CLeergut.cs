@@ -5,7 +5,6 @@ using System.Text;
 using Microsoft.Win32;
 //
 using PageBase;
-using DbOps;
 using JalreRio;
 using Interfaces;
 using System.Data;

@@ -1,7 +1,6 @@
 using System;
 using JalreRio;
 using Interfaces;
-using CParmaClasses;
 using System.Data;
 using PageBase;
 

@@ -1,7 +1,6 @@
 using System;
 using Interfaces;
 using PageBase;
-using PrabordBase;
 using JalreRio;
 
 namespace BusinessLogik

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Android.Content.Res;
-using Android.Net;
-using Android.Runtime;
 using Interfaces;
 using CommonUtilities;
 using DialogUtilities;

@@ -4,8 +4,6 @@ namespace BusinessLogik
     using CommonUtilities;
     using Interfaces;
     using PageBase;
-    using PrabordDB;
-    using WkGrafik;
     using JalreRio;
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using JalreRio;
-using JalreRio.Utils;
 using Interfaces;
 using CommonUtilities;
 using PageBase;

@@ -3,9 +3,7 @@ namespace BusinessLogik
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using WkGrafik;
     using PageBase;
-    using PrabordDB;
     using JalreRio;
     using System.Linq;
     using Interfaces;

@@ -2,12 +2,9 @@ namespace BusinessLogik
 {
     using System;
     using System.Data;
-    using Basics;
     using CommonUtilities;
     using Interfaces;
     using PageBase;
-    using PrabordDB;
-    using WkGrafik;
     using JalreRio;
 
     /// <summary>

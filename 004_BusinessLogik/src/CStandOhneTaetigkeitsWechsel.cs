@@ -1,4 +1,3 @@
-using CWKLNGNSP;
 using System;
 using Interfaces;
 using PageBase;

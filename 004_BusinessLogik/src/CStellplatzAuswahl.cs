@@ -4,7 +4,6 @@ using System.Data;
 using System.Text;
 using JalreRio;
 using PageBase;
-using CWKLNGNSP;
 
 /**
   \ingroup BusinessLogik

@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
 using JalreRio;
-using ObdemexDB;
 
 
 namespace BusinessLogik
 {
-    using CWKLNG = ObdemexDB.CWKLNG;
+    using CWKLNG = PrabordDB.CWKLNG;
 
     /// <summary>
     /// Singleton access layer for the movement tables TourBewegungsDaten (one row per tour),

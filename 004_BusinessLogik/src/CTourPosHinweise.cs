@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ObdemexDB;
 using JalreRio;
 
 namespace BusinessLogik
@@ -84,7 +83,7 @@ namespace BusinessLogik
       }
 
       String strTourPOS = String.Empty;
-      String strSql = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_NAME1 FROM Tourstation WHERE TOURPOS_ID = '{0}'"), SqlEscape(strTouposID));
+      String strSql = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_NAME1 FROM Tourstation WHERE TOURPOS_ID = '{0}'"), SqlEscape(strTouposID));
       using (CDbCursorSql aTouposName = new CDbCursorSql())
       {
         aTouposName.Open(strSql);

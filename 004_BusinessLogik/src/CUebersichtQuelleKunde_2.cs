@@ -3,7 +3,6 @@ using System.Data;
 
 using Interfaces;
 using JalreRio;
-using Memdb;
 
 
 namespace BusinessLogik

@@ -6,12 +6,8 @@ using System.Text;
 
 using JalreRio;
 using WkBase;
-using WkBase.WeighingSlip;
 using Interfaces;
 using CommonUtilities;
-using CommonUtilities.Interfaces;
-using PrabordUtils;
-using DatabaseAPI;
 
 namespace BusinessLogik
 {

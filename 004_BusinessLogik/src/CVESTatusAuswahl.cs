@@ -2,14 +2,9 @@ using System;
 
 using WkBase;
 using Interfaces;
-using PrabordDB;
 using JalreRio;
 
-using UserInterface.PhoneGap;
 
-using static WkBase.PageBase;
-using static UserInterface.PhoneGap.PrabordBasePage;
-using CWKLayout.PhoneGap;
 
 namespace BusinessLogik {
     public class CVEStatusAuswahl : PrabordBasePage, IWkModalDlg {

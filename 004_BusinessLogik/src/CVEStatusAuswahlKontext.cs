@@ -1,7 +1,5 @@
 using System;
-using CWKLNG;
 using DialogUtilities;
-using PrabordDB;
 using JalreRio;
 using Interfaces;
 using PageBase;

@@ -1399,7 +1399,7 @@ namespace BusinessLogik
 
 			KUNDEN_DATEN kundenDaten = new KUNDEN_DATEN();
 
-			string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlLiteral(m_strTourPosId), SqlLiteral(m_strTourId));
+			string sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlLiteral(m_strTourPosId), SqlLiteral(m_strTourId));
 
 			CDbCursorSql cursor1 = new CDbCursorSql();
 
@@ -1425,20 +1425,20 @@ namespace BusinessLogik
 			// others by its unloading stop. Only the first row is used.
 			if (tourPosDaten.strKdArt == CWKLNG.NOWKT("Q"))
 			{
-				sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_TOR FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), SqlLiteral(m_strTourPosId));
+				sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_TOR FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), SqlLiteral(m_strTourPosId));
 			}
 			else
 			{
-				sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_TOR FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlLiteral(m_strTourPosId));
+				sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_TOR FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlLiteral(m_strTourPosId));
 			}
 
 			cursorVE.Open(sql);
 
 			if (cursorVE.MoveFirst())
 			{
-				VE_artNo = cursorVE.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ARTIKEL_NR"));
-				VE_artName = cursorVE.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_1"));
-				VE_door = cursorVE.GetString(ObdemexDB.CWKLNG.NOWKT("VE_TOR"));
+				VE_artNo = cursorVE.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NR"));
+				VE_artName = cursorVE.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_1"));
+				VE_door = cursorVE.GetString(PrabordDB.CWKLNG.NOWKT("VE_TOR"));
 			}
 
 			DB_TANK_DATEN tankdaten = DB_TANK_DATEN.GetTankDaten(TourenUtils.GetTourPosTankID(m_strTourPosId, m_strTourId), m_strTourPosId);

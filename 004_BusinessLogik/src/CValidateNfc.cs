@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using JalreRio;
 using Interfaces;
-using Dialoge;
 using CommonUtilities;
 
 namespace BusinessLogik {

@@ -1,12 +1,10 @@
 using WkBase;
 using System;
 using System.Data;
-using CWKLNG;
 using DialogUtilities;
 
 using Interfaces;
 using PageBase;
-using PrabordDB;
 using JalreRio;
 
 namespace BusinessLogik

@@ -5,11 +5,8 @@ using System.Linq;
 using System.Xml;
 using Interfaces;
 using PageBase;
-using WkBasePageControl;
 using JalreRio;
-using Valralix.Communication.WebService;
 using Valralix.RemotingUtils;
-using Valralix.Devices;
 using CommonUtilities;
 
 namespace BusinessLogik

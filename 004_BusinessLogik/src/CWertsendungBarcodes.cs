@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using JalreRio;
-using DBGlobals.TourPlus;
 
 namespace BusinessLogik
 {

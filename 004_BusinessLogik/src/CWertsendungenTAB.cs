@@ -283,7 +283,7 @@ namespace BusinessLogik
             strSQL += String.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), strTourposId?.Replace("'", "''"));
 
             //DRIVER LadeVersEinheiten()-> WHERE KENNZEICHEN3=1
-            strSQL += ObdemexDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 1 ");
+            strSQL += PrabordDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 1 ");
 
             string strVE_BarcodeGestell;
 
@@ -811,10 +811,10 @@ namespace BusinessLogik
                 // COALESCE prefers the language table entry and falls back to the status table
                 // name.
                 string strSQL = 
-                      ObdemexDB.CWKLNG.NOWKT("SELECT COALESCE(")
-                    + ObdemexDB.CWKLNG.NOWKT("(SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID=30 AND SPR_SPRACHE='") + configuredLang?.Replace("'", "''") + ObdemexDB.CWKLNG.NOWKT("' AND SPR_NUMMER='") + VE_ENTLADEN_STATUS.ToString() + ObdemexDB.CWKLNG.NOWKT("'),") 
-                    + ObdemexDB.CWKLNG.NOWKT(" (SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID=") + VE_ENTLADEN_STATUS.ToString() + ObdemexDB.CWKLNG.NOWKT(") ")
-                    + ObdemexDB.CWKLNG.NOWKT(" ) AS TEXT ");
+                      PrabordDB.CWKLNG.NOWKT("SELECT COALESCE(")
+                    + PrabordDB.CWKLNG.NOWKT("(SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID=30 AND SPR_SPRACHE='") + configuredLang?.Replace("'", "''") + PrabordDB.CWKLNG.NOWKT("' AND SPR_NUMMER='") + VE_ENTLADEN_STATUS.ToString() + PrabordDB.CWKLNG.NOWKT("'),") 
+                    + PrabordDB.CWKLNG.NOWKT(" (SELECT VESTAT_BEZEICHNUNG FROM VEStatus WHERE VESTAT_ID=") + VE_ENTLADEN_STATUS.ToString() + PrabordDB.CWKLNG.NOWKT(") ")
+                    + PrabordDB.CWKLNG.NOWKT(" ) AS TEXT ");
                 cursor.Open(strSQL);
                 if (cursor.MoveFirst())
                     strDefaultTxt = cursor.GetString(CWKLNG.NOWKT("TEXT"));
@@ -836,22 +836,22 @@ namespace BusinessLogik
         {
             List<DB_ENTLADEN_SORT_DATEN> result = new List<DB_ENTLADEN_SORT_DATEN>();
 
-            string strSQL = ObdemexDB.CWKLNG.NOWKT("SELECT VE_ORGAUNR, VE_BARCODE, VE_ID, VE_ENTLADEN_STATUS, VE_SORTIMENT_ID, VE_ORGAUNR, TOURPOS_LFNR, TOURPOS_NAME1, VE_BARCODE_GESTELL, VE_WAREN_BEZEICHNUNG FROM Versandeinheit, Tourstation ");
-            strSQL += ObdemexDB.CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-            strSQL += string.Format(ObdemexDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), strTourPosID?.Replace("'", "''"));
+            string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT VE_ORGAUNR, VE_BARCODE, VE_ID, VE_ENTLADEN_STATUS, VE_SORTIMENT_ID, VE_ORGAUNR, TOURPOS_LFNR, TOURPOS_NAME1, VE_BARCODE_GESTELL, VE_WAREN_BEZEICHNUNG FROM Versandeinheit, Tourstation ");
+            strSQL += PrabordDB.CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
+            strSQL += string.Format(PrabordDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), strTourPosID?.Replace("'", "''"));
 
             //DRIVER LadeVersEinheiten()-> WHERE KENNZEICHEN3=1
-            strSQL += ObdemexDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 1 ");
+            strSQL += PrabordDB.CWKLNG.NOWKT(" AND VE_KENNZEICHEN3 = 1 ");
 
             // Any mode other than order-based sorts by unload status ascending, so status 0 comes
             // first.
             if (eAnzeigeModusListe == CEntladen.AnzeigeModusListe.eAuftragsBezug)
             {
-                strSQL += ObdemexDB.CWKLNG.NOWKT(" ORDER BY Versandeinheit.VE_ORGAUNR DESC, VE_BARCODE_GESTELL,VE_BARCODE");
+                strSQL += PrabordDB.CWKLNG.NOWKT(" ORDER BY Versandeinheit.VE_ORGAUNR DESC, VE_BARCODE_GESTELL,VE_BARCODE");
             }
             else
             {
-                strSQL += ObdemexDB.CWKLNG.NOWKT(" ORDER BY Versandeinheit.VE_ENTLADEN_STATUS ASC, VE_BARCODE_GESTELL,VE_BARCODE");
+                strSQL += PrabordDB.CWKLNG.NOWKT(" ORDER BY Versandeinheit.VE_ENTLADEN_STATUS ASC, VE_BARCODE_GESTELL,VE_BARCODE");
             }
 
             using (CDbCursorSql Cursor = new CDbCursorSql())

@@ -1,5 +1,4 @@
 using System;
-using PrabordDB;
 using JalreRio;
 using Interfaces;
 using PageBase;

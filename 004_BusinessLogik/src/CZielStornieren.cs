@@ -1,6 +1,5 @@
 using System;
 using JalreRio;
-using UIControls;
 using Interfaces;
 
 namespace BusinessLogik

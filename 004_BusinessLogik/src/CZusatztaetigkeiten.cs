@@ -1,6 +1,5 @@
 using Interfaces;
 using PageBase;
-using PrabordDB;
 using System;
 using System.Text;
 using JalreRio;

@@ -1,5 +1,4 @@
 using System;
-using ObdemexDB;
 
 namespace BusinessLogik
 {
@@ -37,7 +36,7 @@ namespace BusinessLogik
         /// </summary>
         public static void DeleteBerechtigungenFahrer(string strFahrerID)
         {
-            string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("DELETE FROM Berechtigungen WHERE BES_FA_NR = '{0}'"), strFahrerID == null ? null : strFahrerID.Replace("'", "''"));
+            string sql = string.Format(PrabordDB.CWKLNG.NOWKT("DELETE FROM Berechtigungen WHERE BES_FA_NR = '{0}'"), strFahrerID == null ? null : strFahrerID.Replace("'", "''"));
             using (CDbCursorSql aCursor = new CDbCursorSql())
             {
                 TR.Begin();
@@ -69,7 +68,7 @@ namespace BusinessLogik
             {
                 return;
             }
-            string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT BES_ID, BES_STATUS FROM Berechtigungen WHERE BES_FA_NR = '{0}'"), strFahrerID.Replace("'", "''"));
+            string sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT BES_ID, BES_STATUS FROM Berechtigungen WHERE BES_FA_NR = '{0}'"), strFahrerID.Replace("'", "''"));
             using (CDbCursorSql aCursor = new CDbCursorSql())
             {
                 aCursor.Open(sql);
@@ -77,8 +76,8 @@ namespace BusinessLogik
                 {
                     do
                     {
-                        int iBesID = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("BES_ID"));
-                        int iBesGesetzt = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("BES_STATUS"));
+                        int iBesID = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("BES_ID"));
+                        int iBesGesetzt = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("BES_STATUS"));
                         Set(iBesID, iBesGesetzt);
                     }
                     while (aCursor.MoveNext());

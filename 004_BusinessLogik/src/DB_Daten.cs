@@ -46,9 +46,9 @@ namespace BusinessLogik
         {
             using (CDbCursorSql pCursor = new CDbCursorSql())
             {
-                string strSELECT = ObdemexDB.CWKLNG.NOWKT("SELECT RECEIVER_CUS_NR, CONSIGNOR_CUS_NAME, CONSIGNOR_CUS_NAME2, CONSIGNOR_CUS_STREET, CONSIGNOR_CUS_COUNTRY, CONSIGNOR_CUS_ZIP, CONSIGNOR_CUS_CITY, ");
-                strSELECT += ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_KDNR, VE_EMPFAENGER_NAME, VE_EMPFAENGER_NAME2, VE_EMPFAENGER_STRASSE, VE_EMPFAENGER_LAND, VE_EMPFAENGER_PLZ, VE_EMPFAENGER_ORT ");
-                string strFrom = String.Format(ObdemexDB.CWKLNG.NOWKT("FROM Versandeinheit WHERE VE_ID = '{0}'"), (strAuNr ?? "").Replace("'", "''"));
+                string strSELECT = PrabordDB.CWKLNG.NOWKT("SELECT RECEIVER_CUS_NR, CONSIGNOR_CUS_NAME, CONSIGNOR_CUS_NAME2, CONSIGNOR_CUS_STREET, CONSIGNOR_CUS_COUNTRY, CONSIGNOR_CUS_ZIP, CONSIGNOR_CUS_CITY, ");
+                strSELECT += PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_KDNR, VE_EMPFAENGER_NAME, VE_EMPFAENGER_NAME2, VE_EMPFAENGER_STRASSE, VE_EMPFAENGER_LAND, VE_EMPFAENGER_PLZ, VE_EMPFAENGER_ORT ");
+                string strFrom = String.Format(PrabordDB.CWKLNG.NOWKT("FROM Versandeinheit WHERE VE_ID = '{0}'"), (strAuNr ?? "").Replace("'", "''"));
                 strSELECT += strFrom;
                 pCursor.Open(strSELECT);
 
@@ -56,21 +56,21 @@ namespace BusinessLogik
                 // present.
                 if (pCursor.MoveFirst() == false) return;
 
-                strVersenderNummer = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RECEIVER_CUS_NR"));
-                strVersenderName = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_NAME"));
-                strVersenderName2 = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_NAME2"));
-                strVersenderStrasse = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_STREET"));
-                strVersenderLkd = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_COUNTRY"));
-                strVersenderPlz = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_ZIP"));
-                strVersenderOrt = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("CONSIGNOR_CUS_CITY"));
+                strVersenderNummer = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RECEIVER_CUS_NR"));
+                strVersenderName = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_NAME"));
+                strVersenderName2 = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_NAME2"));
+                strVersenderStrasse = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_STREET"));
+                strVersenderLkd = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_COUNTRY"));
+                strVersenderPlz = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_ZIP"));
+                strVersenderOrt = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("CONSIGNOR_CUS_CITY"));
 
-                strEmpfaengerNummer = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_KDNR"));
-                strEmpfaengerName = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_NAME"));
-                strEmpfaengerName2 = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_NAME2"));
-                strEmpfaengerStrasse = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_STRASSE"));
-                strEmpfaengerLkd = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_LAND"));
-                strEmpfaengerPlz = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_PLZ"));
-                strEmpfaengerOrt = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_EMPFAENGER_ORT"));
+                strEmpfaengerNummer = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_KDNR"));
+                strEmpfaengerName = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_NAME"));
+                strEmpfaengerName2 = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_NAME2"));
+                strEmpfaengerStrasse = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_STRASSE"));
+                strEmpfaengerLkd = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_LAND"));
+                strEmpfaengerPlz = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_PLZ"));
+                strEmpfaengerOrt = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_EMPFAENGER_ORT"));
             }
         }
     }
@@ -110,25 +110,25 @@ namespace BusinessLogik
         {
             using (CDbCursorSql pCursor = new CDbCursorSql())
             {
-                string strSELECT = ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_NAME1, TOUR_NAME2, TOUR_STRASSE, TOUR_LAND, TOUR_PLZ, TOUR_ORT, TOUR_TELEFON, TOUR_MOBILTELEFON, TOUR_SPEDITEUR_INFO, TOUR_SPEDITEUR_GEBIET, TOUR_SPEDITEUR_NAME ");
-                string strFrom = String.Format(ObdemexDB.CWKLNG.NOWKT("FROM Tourkopf WHERE TOUR_ID = '{0}'"), (strTourID ?? "").Replace("'", "''"));
+                string strSELECT = PrabordDB.CWKLNG.NOWKT("SELECT TOUR_NAME1, TOUR_NAME2, TOUR_STRASSE, TOUR_LAND, TOUR_PLZ, TOUR_ORT, TOUR_TELEFON, TOUR_MOBILTELEFON, TOUR_SPEDITEUR_INFO, TOUR_SPEDITEUR_GEBIET, TOUR_SPEDITEUR_NAME ");
+                string strFrom = String.Format(PrabordDB.CWKLNG.NOWKT("FROM Tourkopf WHERE TOUR_ID = '{0}'"), (strTourID ?? "").Replace("'", "''"));
                 strSELECT += strFrom;
                 pCursor.Open(strSELECT);
 
                 // All carrier fields stay null when the tour head is missing.
                 if (pCursor.MoveFirst() == false) return;
 
-                strName1 = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_NAME1"));
-                strName2 = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_NAME2"));
-                strStrasse = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_STRASSE"));
-                strLand = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_LAND"));
-                strPLZ = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_PLZ"));
-                strOrt = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_ORT"));
-                strTelefon = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_TELEFON"));
-                strMobilTelefon = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_MOBILTELEFON"));
-                strInfo = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_INFO"));
-                strGebiet = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_GEBIET"));
-                strSpediteurName = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_NAME"));
+                strName1 = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_NAME1"));
+                strName2 = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_NAME2"));
+                strStrasse = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_STRASSE"));
+                strLand = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_LAND"));
+                strPLZ = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_PLZ"));
+                strOrt = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_ORT"));
+                strTelefon = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_TELEFON"));
+                strMobilTelefon = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_MOBILTELEFON"));
+                strInfo = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_INFO"));
+                strGebiet = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_GEBIET"));
+                strSpediteurName = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_SPEDITEUR_NAME"));
             }
         }
     }
@@ -307,26 +307,26 @@ namespace BusinessLogik
                 return;
             using (CDbCursorSql pCursor = new CDbCursorSql())
             {
-                string strSELECT = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = '{0}'"), strTourPosID.Replace("'", "''"));
+                string strSELECT = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT * FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = '{0}'"), strTourPosID.Replace("'", "''"));
                 pCursor.Open(strSELECT);
                 if (pCursor.MoveFirst() == false)
                     return;
-                dTankDruckDavor = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_TANK_DRUCK_DAVOR"));
-                dTankFuellstandDavor = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_DAVOR"));
-                dLiefermenge = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE"));
-                strKennzHoliday = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_KENNZ_HOLIDAY"));
-                strKennzEmergancy = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_KENNZ_EMERGANCY"));
-                dTankDruckDanach = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_TANK_DRUCK_DANACH"));
-                dTankFuellstandDanach = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_DANACH"));
-                dTankFuellstandProzentDanach = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_PROZENT_DANACH"));
-                strFuellstandEinheit = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_EINHEIT_FUELLSTAND"));
-                strEinheit = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_EINHEIT_MENGE"));
-                strOrgAuNr = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_ORGAUNR"));
-                strLSNR = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_LSNR"));
-                dLiefermenge_KG = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_KG"));
-                dLiefermenge_CBM = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_CBM"));
-                dLiefermenge_LTR = pCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_LTR"));
-                strATNr = pCursor.GetString(ObdemexDB.CWKLNG.NOWKT("RUECK_ATNR"));
+                dTankDruckDavor = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_TANK_DRUCK_DAVOR"));
+                dTankFuellstandDavor = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_DAVOR"));
+                dLiefermenge = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE"));
+                strKennzHoliday = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_KENNZ_HOLIDAY"));
+                strKennzEmergancy = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_KENNZ_EMERGANCY"));
+                dTankDruckDanach = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_TANK_DRUCK_DANACH"));
+                dTankFuellstandDanach = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_DANACH"));
+                dTankFuellstandProzentDanach = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_TANK_FUELLSTAND_PROZENT_DANACH"));
+                strFuellstandEinheit = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_EINHEIT_FUELLSTAND"));
+                strEinheit = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_EINHEIT_MENGE"));
+                strOrgAuNr = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_ORGAUNR"));
+                strLSNR = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_LSNR"));
+                dLiefermenge_KG = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_KG"));
+                dLiefermenge_CBM = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_CBM"));
+                dLiefermenge_LTR = pCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("RUECK_LIEFERMENGE_LTR"));
+                strATNr = pCursor.GetString(PrabordDB.CWKLNG.NOWKT("RUECK_ATNR"));
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ObdemexDB;
 
 namespace BusinessLogik
 {
@@ -68,7 +67,7 @@ namespace BusinessLogik
             }
             using (CDbCursorSql aCursor = new CDbCursorSql())
             {
-                string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * FROM EinzelTank WHERE EZT_VEID = '{0}'"), strVEID.Replace("'", "''"));
+                string sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * FROM EinzelTank WHERE EZT_VEID = '{0}'"), strVEID.Replace("'", "''"));
                 aCursor.Open(sql);
                 if (aCursor.MoveFirst())
                 {
@@ -77,12 +76,12 @@ namespace BusinessLogik
                     {
                         aEinzelTankDaten = new DB_EINZEL_TANK_DATEN();
                         aEinzelTankDaten.strVEID = strVEID;
-                        aEinzelTankDaten.strTankNr = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("EZT_TANKNR"));
-                        aEinzelTankDaten.iKapazitaetInFuellstandMessungEinheit = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("EZT_KAPAZITAET_EINHEIT"));
-                        aEinzelTankDaten.strFuellstandMessungEinheit = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("EZT_FUELL_MESSUNG_EINHEIT"));
-                        aEinzelTankDaten.iKapazitaetInINCH = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("EZT_KAPAZITAET_INCH"));
-                        aEinzelTankDaten.dFktFuellstand2Inch = aCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("EZT_FKT_FUELLSTAND_2_INCH"));
-                        aEinzelTankDaten.strBehaelterTyp = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("EZT_BEHAELTER_TYP"));
+                        aEinzelTankDaten.strTankNr = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("EZT_TANKNR"));
+                        aEinzelTankDaten.iKapazitaetInFuellstandMessungEinheit = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("EZT_KAPAZITAET_EINHEIT"));
+                        aEinzelTankDaten.strFuellstandMessungEinheit = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("EZT_FUELL_MESSUNG_EINHEIT"));
+                        aEinzelTankDaten.iKapazitaetInINCH = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("EZT_KAPAZITAET_INCH"));
+                        aEinzelTankDaten.dFktFuellstand2Inch = aCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("EZT_FKT_FUELLSTAND_2_INCH"));
+                        aEinzelTankDaten.strBehaelterTyp = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("EZT_BEHAELTER_TYP"));
                         // Each tank's customer data is loaded without a tour position, so it is
                         // looked up by tank number alone and expired entries are not filled in.
                         aEinzelTankDaten.aTank = DB_TANK_DATEN.GetTankDaten(aEinzelTankDaten.strTankNr, "");

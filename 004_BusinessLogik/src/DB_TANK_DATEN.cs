@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using ObdemexDB;
 
 namespace BusinessLogik
 {
@@ -140,11 +139,11 @@ namespace BusinessLogik
                 {
                     // Single quotes are doubled because the value is placed straight into the SQL
                     // text.
-                    sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tank WHERE TK_TANKNR = '{0}' ORDER BY TK_GUELTIG_BIS DESC"), strTankNr.Replace("'", "''"));
+                    sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tank WHERE TK_TANKNR = '{0}' ORDER BY TK_GUELTIG_BIS DESC"), strTankNr.Replace("'", "''"));
                 }
                 else
                 {
-                    sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tank WHERE TK_ID = '{0}' ORDER BY TK_GUELTIG_BIS DESC"), orgKey.Replace("'", "''"));
+                    sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tank WHERE TK_ID = '{0}' ORDER BY TK_GUELTIG_BIS DESC"), orgKey.Replace("'", "''"));
                 }
             
                 aCursor.Open(sql);
@@ -156,50 +155,50 @@ namespace BusinessLogik
                     // Rows of customer type Q are accepted even when their validity date has
                     // passed; all other types are skipped once expired, leaving the fields at
                     // their defaults.
-                    if (!(aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_KDART")) == CWKLNG.NOWKT("Q")))
+                    if (!(aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_KDART")) == CWKLNG.NOWKT("Q")))
                     {
-                        if (aCursor.GetDateTime(ObdemexDB.CWKLNG.NOWKT("TK_GUELTIG_BIS")).GetDateTime()<JalreRio.COleDateTime.Current().GetDateTime())
+                        if (aCursor.GetDateTime(PrabordDB.CWKLNG.NOWKT("TK_GUELTIG_BIS")).GetDateTime()<JalreRio.COleDateTime.Current().GetDateTime())
                         {
                             result = 1;
                         }
                     }
                     if (result == 0)
                     {
-                        this.strTankNr = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_TANKNR"));
-                        this.strKdNr = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_KDNR"));
-                        this.strKdArt = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_KDART"));
-                        this.strName = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_NAME"));
-                        this.strStrasse = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_STRASSE"));
-                        this.strPLZ = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_ZIPCODE"));
-                        this.strOrt = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_ORT"));
-                        this.strRueckerfassungEinheit = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_RUECKERFASSUNG_EINHEIT"));
-                        this.strProdukt = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_PRODUKT"));
+                        this.strTankNr = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_TANKNR"));
+                        this.strKdNr = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_KDNR"));
+                        this.strKdArt = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_KDART"));
+                        this.strName = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_NAME"));
+                        this.strStrasse = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_STRASSE"));
+                        this.strPLZ = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_ZIPCODE"));
+                        this.strOrt = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_ORT"));
+                        this.strRueckerfassungEinheit = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_RUECKERFASSUNG_EINHEIT"));
+                        this.strProdukt = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_PRODUKT"));
 
-                        this.iKapazitaet = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("TK_KAPAZITAET"));
+                        this.iKapazitaet = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("TK_KAPAZITAET"));
 
-                        this.strFuellstandEinheit = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_FUELLSTAND_EINHEIT"));
-                        this.strLand = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_LAND"));
-                        this.strProduktNR = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_PRODUKT_NR"));
-                        this.strText1 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_TEXT1"));
-                        this.strText2 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_TEXT2"));
-                        this.strMedCode1 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_MED_CODE_1"));
-                        this.strMedCode2 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_MED_CODE_2"));
-                        this.strMedText1 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_MED_TEXT_1"));
-                        this.strMedText2 = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_MED_TEXT_2"));
-                        this.strNSIS = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_NSIS"));
+                        this.strFuellstandEinheit = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_FUELLSTAND_EINHEIT"));
+                        this.strLand = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_LAND"));
+                        this.strProduktNR = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_PRODUKT_NR"));
+                        this.strText1 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_TEXT1"));
+                        this.strText2 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_TEXT2"));
+                        this.strMedCode1 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_MED_CODE_1"));
+                        this.strMedCode2 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_MED_CODE_2"));
+                        this.strMedText1 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_MED_TEXT_1"));
+                        this.strMedText2 = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_MED_TEXT_2"));
+                        this.strNSIS = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_NSIS"));
 
-                        this.iOptimierungsGruppe = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("TK_OPTIMIERUNGS_GRUPPE"));
-                        this.odtGueltigBis = aCursor.GetDateTime(ObdemexDB.CWKLNG.NOWKT("TK_GUELTIG_BIS"));
+                        this.iOptimierungsGruppe = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("TK_OPTIMIERUNGS_GRUPPE"));
+                        this.odtGueltigBis = aCursor.GetDateTime(PrabordDB.CWKLNG.NOWKT("TK_GUELTIG_BIS"));
  
-                        this.dFktMessuhrFuellstand = aCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("TK_FKT_MESSUHR_FUELLSTAND"));
-                        this.dFktMengeFuellstand = aCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("TK_FKT_MENGE_FUELLSTAND"));
-                        this.dProzentUebertankung = aCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("TK_PROZENT_UEBERTANKUNG"));
+                        this.dFktMessuhrFuellstand = aCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("TK_FKT_MESSUHR_FUELLSTAND"));
+                        this.dFktMengeFuellstand = aCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("TK_FKT_MENGE_FUELLSTAND"));
+                        this.dProzentUebertankung = aCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("TK_PROZENT_UEBERTANKUNG"));
 
-                        this.strSender = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_SENDER"));
-                        this.strGebiet = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_GEBIET"));
-                        this.strKdRef = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TK_KDREF"));
-                        this.iKennzWasserstoff = aCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("TK_KZ_WASSERSTOFF"));
-                        this.dDruck = aCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("TK_DRUCK"));
+                        this.strSender = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_SENDER"));
+                        this.strGebiet = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_GEBIET"));
+                        this.strKdRef = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("TK_KDREF"));
+                        this.iKennzWasserstoff = aCursor.GetInt(PrabordDB.CWKLNG.NOWKT("TK_KZ_WASSERSTOFF"));
+                        this.dDruck = aCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("TK_DRUCK"));
                     }
                 }
             }
@@ -213,7 +212,7 @@ namespace BusinessLogik
                 {
                     using (CDbCursorSql aCursor = new CDbCursorSql())
                     {
-                        string sql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_PRODUKT, VE_WAREN_BEZEICHNUNG FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{1}'"), strTourPosID.Replace("'", "''"), strTourPosID.Replace("'", "''"));
+                        string sql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_PRODUKT, VE_WAREN_BEZEICHNUNG FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{1}'"), strTourPosID.Replace("'", "''"), strTourPosID.Replace("'", "''"));
                         aCursor.Open(sql);
                         // With no matching shipping unit the product values from the tank row stay
                         // unchanged.
@@ -221,8 +220,8 @@ namespace BusinessLogik
                         {
                             return;
                         }
-                        this.strProdukt = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_WAREN_BEZEICHNUNG"));
-                        this.strProduktNR = aCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_PRODUKT"));
+                        this.strProdukt = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_WAREN_BEZEICHNUNG"));
+                        this.strProduktNR = aCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_PRODUKT"));
                     }
                 }
             }

@@ -1,4 +1,3 @@
-using ObdemexDB;
 using JalreRio;
 
 namespace BusinessLogik

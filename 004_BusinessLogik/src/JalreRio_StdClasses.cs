@@ -1,4 +1,3 @@
-using Android.Graphics;
 using System;
 using System.IO;
 using System.Text;

@@ -1,8 +1,5 @@
-using ATDatabase;
 using Interfaces;
 using PageBase;
-using PrabordBase;
-using Prabord.Handler;
 using JalreRio;
 
 namespace BusinessLogik

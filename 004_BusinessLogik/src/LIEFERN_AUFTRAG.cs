@@ -1,5 +1,3 @@
-using Ladungsverwaltung;
-using Koerper;
 
 namespace BusinessLogik
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using System.Text;
-using CWKLNG;
 using DialogUtilities;
-using PrabordDB;
 using JalreRio;
 using PageBase;
 using Interfaces;

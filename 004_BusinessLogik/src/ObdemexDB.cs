@@ -3,7 +3,7 @@ using JalreRio;
 
 namespace BusinessLogik
 {
-    public partial class ObdemexDB
+    public partial class PrabordDB
     {
 
         public void ExportDB()

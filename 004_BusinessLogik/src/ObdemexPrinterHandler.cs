@@ -11,11 +11,10 @@ using Interfaces;
 using PageBase;
 using JalreRio;
 using static CommonUtilities.PrinterHandler;
-using static PageBase.WkScreenEntryFormExt;
 
 namespace BusinessLogik
 {
-	public abstract class ObdemexPrinterHandler : PrinterHandler
+	public abstract class PrabordPrinterHandler : PrinterHandler
 	{
 		public static bool m_ValToUpper;
 		private IWkGrafik m_GrafikAdapter;
@@ -29,7 +28,7 @@ namespace BusinessLogik
 		/// <summary>
 		/// Prints without callbacks, so the handler's default fail and success dialogs apply.
 		/// </summary>
-		public static void PrintPage(ObdemexBasePage page, string printer, System.Collections.ArrayList arZeilen, int len, string printFile)
+		public static void PrintPage(PrabordBasePage page, string printer, System.Collections.ArrayList arZeilen, int len, string printFile)
 		{
 			PrintPage(page, printer, arZeilen, len, printFile, null, null);
 		}
@@ -38,7 +37,7 @@ namespace BusinessLogik
 		/// An empty list is reported as information rather than as an error, and a null list is
 		/// reported as an error; neither case creates a driver or calls the callbacks.
 		/// </summary>
-		public static void PrintPage(ObdemexBasePage parentDlg, string printer, System.Collections.ArrayList arZeilen, int len, string printFile, System.EventHandler onFailCallback, System.EventHandler onSuccessCallback)
+		public static void PrintPage(PrabordBasePage parentDlg, string printer, System.Collections.ArrayList arZeilen, int len, string printFile, System.EventHandler onFailCallback, System.EventHandler onSuccessCallback)
 		{
 			if (arZeilen == null)
 			{
@@ -53,7 +52,7 @@ namespace BusinessLogik
 				parentDlg.m_GrafikAdapter.ShowInformation(LNG.DE("Keine mit gewünschten Einstellungen ausdruckbaren Daten vorhanden"));
 				return;
 			}
-			ObdemexPrinterHandler ph = Create(printer);
+			PrabordPrinterHandler ph = Create(printer);
 			if (ph == null)
 			{
                 if (printer == null)
@@ -206,7 +205,7 @@ namespace BusinessLogik
 				return;
 			}
 
-			ObdemexPrinterHandler ph = Create(printer);
+			PrabordPrinterHandler ph = Create(printer);
 			if (ph == null)
 			{
                 if (printer == null)
@@ -268,7 +267,7 @@ namespace BusinessLogik
 			return Type.GetType("BusinessLogik.CWkPrinterHandler_" + printerName) != null;
 		}
 
-		public static ObdemexPrinterHandler Create(string printerName)
+		public static PrabordPrinterHandler Create(string printerName)
 		{
 			if (!Exists(printerName))
 			{
@@ -287,9 +286,9 @@ namespace BusinessLogik
 
 			// The Timeout setting is applied to every created driver; a missing entry passes 0.
 			int timeout = WkSessionData.Instance.INI_System.GetInt("Drucken", "Timeout", 0);
-			((ObdemexPrinterHandler)instance).SetTimeout(timeout);
+			((PrabordPrinterHandler)instance).SetTimeout(timeout);
 
-			return (ObdemexPrinterHandler)instance;
+			return (PrabordPrinterHandler)instance;
 		}
 
 		public static String GetNewLine(String printerName)

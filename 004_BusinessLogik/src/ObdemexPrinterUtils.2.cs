@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using JalreRio;
-using ObdemexDB;
 using static CWKLNG;
 
 
@@ -150,28 +149,28 @@ namespace BusinessLogik
             // Only the first row is read. Further rows for the same stop are ignored.
             if (odbCursor.MoveFirst())
             {
-                strBestellNrZ = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_BESTELL_NR"));
-                iTankKapa = odbCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("VE_TANK_KAPAZITAET"));
-                strArtikelNrZ = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ARTIKEL_NR"));
-                strArtikelName1Z = ObdemexBasePage.StammdatenUebersetzung(100, strArtikelNrZ, odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("ARTIKEL_NAME_1")));
-                strArtikelName2Z = ObdemexBasePage.StammdatenUebersetzung(101, strArtikelNrZ, odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("ARTIKEL_NAME_2")));
-                strArtikelName3Z = ObdemexBasePage.StammdatenUebersetzung(102, strArtikelNrZ, odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("ARTIKEL_NAME_3")));
-                strArtikelName4Z = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_4"));
-                strArtikelName5Z = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_5"));
-                strGGVS_NrZ = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_GGVS_NR"));
+                strBestellNrZ = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_BESTELL_NR"));
+                iTankKapa = odbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_TANK_KAPAZITAET"));
+                strArtikelNrZ = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NR"));
+                strArtikelName1Z = ObdemexBasePage.StammdatenUebersetzung(100, strArtikelNrZ, odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("ARTIKEL_NAME_1")));
+                strArtikelName2Z = ObdemexBasePage.StammdatenUebersetzung(101, strArtikelNrZ, odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("ARTIKEL_NAME_2")));
+                strArtikelName3Z = ObdemexBasePage.StammdatenUebersetzung(102, strArtikelNrZ, odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("ARTIKEL_NAME_3")));
+                strArtikelName4Z = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_4"));
+                strArtikelName5Z = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_5"));
+                strGGVS_NrZ = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"));
                 // The translation key for the GGVS names is the column name itself, not the GGVS
                 // number read from the cursor.
-                strGGVS_Name1Z = ObdemexBasePage.StammdatenUebersetzung(103, ObdemexDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
-                strGGVS_Name2Z = ObdemexBasePage.StammdatenUebersetzung(104, ObdemexDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
-                iRestlaufzeit = odbCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("VE_RESTLAUFZEIT"));
-                sSenderName = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_NAME")); // Versand Name1 ist im Artikel gefllt
-                String sSenderName2 = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_NAME2"));
-                sSenderStrasse = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_STRASSE"));
-                String sSenderLand = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_LAND"));
-                sSenderPLZ = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_PLZ"));
-                sSenderOrt = odbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_RKD_ORT"));
-                fordDichte   = odbCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("VE_FKT_KG_2_CBM"));
-                fordDichteLtr = odbCursor.GetDouble(ObdemexDB.CWKLNG.NOWKT("VE_FKT_KG_2_LTR"));
+                strGGVS_Name1Z = ObdemexBasePage.StammdatenUebersetzung(103, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
+                strGGVS_Name2Z = ObdemexBasePage.StammdatenUebersetzung(104, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
+                iRestlaufzeit = odbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_RESTLAUFZEIT"));
+                sSenderName = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_NAME")); // Versand Name1 ist im Artikel gefllt
+                String sSenderName2 = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_NAME2"));
+                sSenderStrasse = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_STRASSE"));
+                String sSenderLand = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_LAND"));
+                sSenderPLZ = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_PLZ"));
+                sSenderOrt = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_ORT"));
+                fordDichte   = odbCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("VE_FKT_KG_2_CBM"));
+                fordDichteLtr = odbCursor.GetDouble(PrabordDB.CWKLNG.NOWKT("VE_FKT_KG_2_LTR"));
 
                 // The sender region is always empty, so #RECH_KD_GEBIET# is always replaced with
                 // an empty value.

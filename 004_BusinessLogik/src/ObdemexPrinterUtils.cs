@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 
 
-using Android.Content;
 
 using JalreRio;
 
@@ -45,8 +44,8 @@ namespace BusinessLogik
             TourenUtils.GetSenderAdresse(strTourId, strTourPosId, senderDB);
 
             COleDateTime odtNow = COleDateTime.Current();
-            string strDatum = odtNow.ToString(ObdemexDB.CWKLNG.NOWKT("dd.MM.yyyy"));
-            string strZeit = odtNow.ToString(ObdemexDB.CWKLNG.NOWKT("HH:mm"));
+            string strDatum = odtNow.ToString(PrabordDB.CWKLNG.NOWKT("dd.MM.yyyy"));
+            string strZeit = odtNow.ToString(PrabordDB.CWKLNG.NOWKT("HH:mm"));
 
             int iTankKapazitaet = 0;
             string strArtNr = "";

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ATDatabase;
 using Interfaces;
 using PageBase;
-using PrabordBase;
-using Prabord.Handler;
-using Prabord.Protocol;
 using JalreRio;
 
 namespace BusinessLogik

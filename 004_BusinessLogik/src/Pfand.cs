@@ -2,12 +2,7 @@ using CommonUtilities;
 using Interfaces;
 using JalreRio;
 using PageBase;
-using utils;
-using MobileMain;
-using BackupWrapper;
-using OrangeSqlitePCL;
 
-using PrabordDB;
 using WkBase;
 
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using WkBaseDB;
 using WkDbInterface;
 using JalreRio;
 

@@ -1,8 +1,6 @@
 using BusinessLogik;
 using Interfaces;
 using System;
-using Trms.Legacy;
-using WebPages;
 using JalreRio;
 
 using static BusinessLogik.PrabordBasePage;

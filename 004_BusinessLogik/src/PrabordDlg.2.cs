@@ -5,12 +5,8 @@ using System.Text;
 
 using JalreRio;
 using CommonUtilities;
-using WebServices;
 using Interfaces;
-using WkServices;
-using Prabord;
 
-using PrabordDB;
 
 using System.Xml.Serialization;
 

@@ -1,10 +1,8 @@
 using System;
 using WkBase;
 using JalreRio;
-using WkKlasses;
 using Interfaces;
 using CommonUtilities;
-using XchangeLib;
 
 
 namespace BusinessLogik

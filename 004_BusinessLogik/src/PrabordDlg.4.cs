@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using Interfaces;
 using JalreRio;
-using Wk.Catalon.Devices.Abstractions.Abstractions;
-using Wk.Catalon.Devices.Abstractions.Parameters;
 
 namespace BusinessLogik
 {

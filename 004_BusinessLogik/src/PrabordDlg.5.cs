@@ -1,11 +1,5 @@
-using Android.Content;
-using Android.Content.PM;
-using Android.Graphics;
-using Android.Net;
-using Android.OS;
 using System;
 using System.Threading;
-using Android.Content.Res;
 using Interfaces;
 using JalreRio;
 using static JalreRio.LNG;

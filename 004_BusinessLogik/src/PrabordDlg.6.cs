@@ -1,9 +1,6 @@
 using System;
 using System.Text;
 using Interfaces;
-using Interfaces.Geometrics;
-using PrabordDB;
-using WkNachrichten.Real;
 using JalreRio;
 using static CWKLNG;
 using static JalreRio.WkUtil;

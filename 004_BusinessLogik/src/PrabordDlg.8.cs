@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using JalreRio;
 using Interfaces;
-using Prabord;
-using WkPrabord;
 
 namespace BusinessLogik
 {

@@ -3,7 +3,6 @@ using System;
 using WkBase;
 using JalreRio;
 
-using ActivityController;
 using BusinessImpl.Dialoge;
 
 namespace BusinessLogik

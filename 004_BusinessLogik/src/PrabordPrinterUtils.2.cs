@@ -1,8 +1,6 @@
 using System;
 using WkBase;
 using JalreRio;
-using CWK;
-using PrabordDB;
 
 namespace BusinessLogik {
 	public partial class PrabordPrinterUtils {

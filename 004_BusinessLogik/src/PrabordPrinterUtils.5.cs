@@ -1,9 +1,7 @@
 using System;
 using System.Data;
 using JalreRio;
-using EssLog;
 using WkBase;
-using ESSLNG;
 
 namespace BusinessLogik
 {

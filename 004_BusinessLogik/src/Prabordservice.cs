@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Text;
 
-using CBcSetup = BusinessLogik.Settings.CBcSetup;
-using CDbCursorSql = BusinessLogik.Databases.CDbCursorSql;
-using CNetWorkLogger = BusinessLogik.Communications.CNetWorkLogger;
-using CFotoVerwaltung = BusinessLogik.Foto.CFotoVerwaltung;
+using CBcSetup = BusinessLogik.CBcSetup;
+using CDbCursorSql = BusinessLogik.CDbCursorSql;
+using CNetWorkLogger = BusinessLogik.CNetWorkLogger;
+using CFotoVerwaltung = BusinessLogik.CFotoVerwaltung;
 
 using CStringArray = JalreRio.CStringArray;
 using COleDateTime = JalreRio.COleDateTime;
@@ -18,11 +18,10 @@ using StringUtils = JalreRio.StringUtils;
 using WkLogger = JalreRio.WkLogger;
 using LNG = JalreRio.LNG;
 using SchedulerContainer = JalreRio.SchedulerContainer;
-using WkScheduler = JalreRio.WkScheduler<WkNachrichtenAusgang>;
-using WkSchedulerNachrichtenEingang = JalreRio.WkScheduler<WkNachrichtenEingang>;
-using WkSchedulerVerbindungsStatus = JalreRio.WkScheduler<WkVerbindungsStatus>;
+using WkScheduler = JalreRio.WkScheduler<BusinessLogik.WkNachrichtenAusgang>;
+using WkSchedulerNachrichtenEingang = JalreRio.WkScheduler<BusinessLogik.WkNachrichtenEingang>;
+using WkSchedulerVerbindungsStatus = JalreRio.WkScheduler<BusinessLogik.WkVerbindungsStatus>;
 using WkStoppable = JalreRio.IWkStoppable;
-using WkPausable = JalreRio.IWkPausable;
 using WkUtil = JalreRio.WkUtil;
 
 namespace BusinessLogik

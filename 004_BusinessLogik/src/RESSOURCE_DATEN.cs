@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using JalreRio;
-using ds = ObdemexDB;
+using ds = BusinessLogik.PrabordDB;
 
 namespace BusinessLogik
 {

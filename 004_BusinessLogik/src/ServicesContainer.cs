@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Valralix.Tools;
 using JalreRio;
-using ObdemexDB;
 
 namespace BusinessLogik
 {

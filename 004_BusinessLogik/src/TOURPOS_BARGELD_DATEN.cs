@@ -672,7 +672,7 @@ namespace BusinessLogik
             CStringArray aStrTourPosIDs = new CStringArray();
             // The stop IDs of the current tour are summed using the cash value stored for each
             // stop. Stops without stored data add nothing.
-            ObdemexDB.Instance.m_Nachrichtenverarbeitung.GetTourPosIDs(CBcSetup.Instance.m_strTourID, aStrTourPosIDs, true, true, true);
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.GetTourPosIDs(CBcSetup.Instance.m_strTourID, aStrTourPosIDs, true, true, true);
 
             string strTourPosID;
             TOURPOS_BEWEGUNGS_DATEN aTourPosDaten = null;

@@ -54,7 +54,7 @@ namespace BusinessLogik
             CDbCursorSql aOleDbSql = new CDbCursorSql();
             // Single quotes are doubled so an id containing a quote stays inside its SQL literal
             // instead of ending it.
-            string strSql = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT * from Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), strTourPosId.Replace("'", "''"), strTourId.Replace("'", "''"));
+            string strSql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * from Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), strTourPosId.Replace("'", "''"), strTourId.Replace("'", "''"));
             aOleDbSql.Open(strSql);
             // With several matching rows only the first one is loaded.
             if (!aOleDbSql.MoveFirst())

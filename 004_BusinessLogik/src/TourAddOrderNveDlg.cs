@@ -2,11 +2,9 @@ using System;
 using Interfaces;
 using CommonUtilities;
 using PageBase;
-using CWAdapters;
 using Valralix.RemotingUtils;
 using JalreRio;
 using static CWKLNG;
-using static PrabordDB.CWKLNG;
 using System.IO.Compression;
 
 namespace BusinessLogik

@@ -405,7 +405,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql pCruTrailer = new CDbCursorSql())
             {
-                String strSQL = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TRAILER_KENNZEICHEN FROM Trailer WHERE TRAILER_ID='{0}'"), strTrailer.Replace("'", "''"));
+                String strSQL = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT TRAILER_KENNZEICHEN FROM Trailer WHERE TRAILER_ID='{0}'"), strTrailer.Replace("'", "''"));
                 pCruTrailer.Open(strSQL);
                 if (pCruTrailer.MoveFirst() == false)
                     return def;
@@ -429,7 +429,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql pCruFahrzeug = new CDbCursorSql())
             {
-                String strSQL = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT FAHRZEUG_KENNZEICHEN FROM Fahrzeug WHERE FAHRZEUG_ID='{0}'"), strFahrzeug.Replace("'", "''"));
+                String strSQL = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT FAHRZEUG_KENNZEICHEN FROM Fahrzeug WHERE FAHRZEUG_ID='{0}'"), strFahrzeug.Replace("'", "''"));
                 pCruFahrzeug.Open(strSQL);
                 if (pCruFahrzeug.MoveFirst() == false)
                     return def;
@@ -452,7 +452,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql pCruFahrzeug = new CDbCursorSql())
             {
-                String strSQL = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), strWABFahrzeug.Replace("'", "''"));
+                String strSQL = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), strWABFahrzeug.Replace("'", "''"));
                 pCruFahrzeug.Open(strSQL);
                 if (pCruFahrzeug.MoveFirst() == false)
                     return def;
@@ -475,7 +475,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql pCruTrailer = new CDbCursorSql())
             {
-                String strSQL = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), strWABTrailer.Replace("'", "''"));
+                String strSQL = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), strWABTrailer.Replace("'", "''"));
                 pCruTrailer.Open(strSQL);
                 if (pCruTrailer.MoveFirst() == false)
                     return def;

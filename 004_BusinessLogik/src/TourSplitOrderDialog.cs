@@ -5,7 +5,6 @@ using CommonUtilities;
 using Interfaces;
 using JalreRio;
 using Valralix.RemotingUtils;
-using Valralix.Base;
 using PageBase;
 
 namespace BusinessLogik

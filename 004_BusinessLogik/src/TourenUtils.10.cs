@@ -1,5 +1,4 @@
 using System;
-using WkStd;
 using WkDbInterface;
 using JalreRio;
 

@@ -86,7 +86,7 @@ namespace BusinessLogik
                         // Die KartenID unterscheidet sich bei Fahrer '#1'! Bitte Stammdaten prüfen! ('#2', '#3')
                         arStrGemeldeteKartenIDs.Add(strPersIDIn);
                         string strWarnMsg = string.Format(LNG.DE(CWKLNG.WKT_(73436)), strPersNamePlusVorname, strPersIDIn, strKartenID);
-                        ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strWarnMsg);
+                        PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strWarnMsg);
                     }
                 }
             }
@@ -187,7 +187,7 @@ namespace BusinessLogik
                         // Die KartenID unterscheidet sich bei Fahrer '#1'! Bitte Stammdaten prüfen! ('#2', '#3')
                         arStrGemeldeteKartenIDs.Add(strPersIDIn);
                         string strWarnMsg = string.Format(LNG.DE(CWKLNG.NOWKT("Die KartenID unterscheidet sich bei Fahrer '{0}'! Bitte Stammdaten prüfen! ('{1}', '{2}')!")), strPersName, strPersIDIn, strKartenID);
-                        ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strWarnMsg);
+                        PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(strWarnMsg);
                     }
                 }
             }
@@ -374,7 +374,7 @@ namespace BusinessLogik
                 if (WkSessionData.Instance.INI_System.GetInt(CWKLNG.NOWKT("Navigation"), CWKLNG.NOWKT("Wegepunkte"), 0) == 1)
                 {
                     BereinigeWegepunkte(691200);
-                    ObdemexDB.Instance.m_Nachrichtenverarbeitung.ClearWegepunkte();
+                    PrabordDB.Instance.m_Nachrichtenverarbeitung.ClearWegepunkte();
                 }
             }
 
@@ -454,7 +454,7 @@ namespace BusinessLogik
             UpdateTourPosStat(iStatus);
 
             // War im Original einmal für ALT-PrabTOUR relevant, läuft neu im Remote-Prozess
-            ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, (int)CBcSetup.InstanzSender.eSender_Fahrer,
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, (int)CBcSetup.InstanzSender.eSender_Fahrer,
                                                                                        0f, -999, -999);
         }
 
@@ -750,7 +750,7 @@ namespace BusinessLogik
         {
             int iLMIndex;
 
-            string strSQLCmd = ObdemexDB.CWKLNG.NOWKT("SELECT DISTINCT LMB_LM_ID FROM Lademittelbewegungen");
+            string strSQLCmd = PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT LMB_LM_ID FROM Lademittelbewegungen");
 
             using (CDbCursorSql cdbc = new CDbCursorSql())
             {
@@ -760,9 +760,9 @@ namespace BusinessLogik
 
                 do
                 {
-                    iLMIndex = cdbc.GetInt(ObdemexDB.CWKLNG.NOWKT("LMB_LM_ID"));
+                    iLMIndex = cdbc.GetInt(PrabordDB.CWKLNG.NOWKT("LMB_LM_ID"));
 
-                    strSQLCmd = ObdemexDB.CWKLNG.NOWKT("SELECT SUM(LMB_ANZ_GELADEN) - SUM(LMB_ANZ_ENTLADEN) AS DIFFERENZ ");
+                    strSQLCmd = PrabordDB.CWKLNG.NOWKT("SELECT SUM(LMB_ANZ_GELADEN) - SUM(LMB_ANZ_ENTLADEN) AS DIFFERENZ ");
                     strSQLCmd += string.Format(CWKLNG.NOWKT(" FROM Lademittelbewegungen WHERE LMB_TOURPOS_ID LIKE '{0}%' AND LMB_LM_ID={1}"), SqlEscape(CBcSetup.Instance.m_strTourID), iLMIndex);
 
                     using (CDbCursorSql cdbc1 = new CDbCursorSql())
@@ -785,7 +785,7 @@ namespace BusinessLogik
             iGeladen = 0;
             iEntladen = 0;
 
-            string strSQLCmd = ObdemexDB.CWKLNG.NOWKT("SELECT SUM(LMB_ANZ_GELADEN) AS ANZ_GELADEN, SUM(LMB_ANZ_ENTLADEN) AS ANZ_ENTLADEN ");
+            string strSQLCmd = PrabordDB.CWKLNG.NOWKT("SELECT SUM(LMB_ANZ_GELADEN) AS ANZ_GELADEN, SUM(LMB_ANZ_ENTLADEN) AS ANZ_ENTLADEN ");
             strSQLCmd += string.Format(CWKLNG.NOWKT(" FROM Lademittelbewegungen WHERE LMB_TOURPOS_ID LIKE '{0}%' AND LMB_LM_ID={1}"), SqlEscape(CBcSetup.Instance.m_strTourID), iLMID);
 
             using (CDbCursorSql cdbc = new CDbCursorSql())

@@ -2,8 +2,7 @@ using System;
 using System.Linq;
 using JalreRio;
 using WkDbInterface;
-using ObdemexDB;
-using static ObdemexDB.CWKLNG;
+using static BusinessLogik.PrabordDB.CWKLNG;
 
 namespace BusinessLogik
 {
@@ -690,13 +689,5 @@ namespace BusinessLogik
             return iStatus;
         }
 
-        /// <summary>
-        /// Doubles single quotes so values can sit inside quoted SQL literals; null passes through
-        /// as null.
-        /// </summary>
-        private static string SqlText(string strValue)
-        {
-            return strValue == null ? null : strValue.Replace("'", "''");
-        }
      }
 }

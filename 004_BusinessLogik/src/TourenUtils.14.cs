@@ -1,9 +1,7 @@
 using System;
-using Android.OS;
 using JalreRio;
 using WkBase;
 
-using PrabordDB;
 
 namespace BusinessLogik
 {
@@ -788,12 +786,6 @@ namespace BusinessLogik
 			return iRes;
 		}
 
-		private static string SqlEscape(string strValue)
-		{
-			// Doubling single quotes keeps a value such as O'Neil inside the quoted SQL literal. A
-			// null input stays null.
-			return strValue?.Replace("'", "''");
-		}
 
 
 	}

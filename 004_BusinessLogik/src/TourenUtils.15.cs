@@ -11,17 +11,6 @@ namespace BusinessLogik
     /// </summary>
 	public partial class TourenUtils
 	{
-        /// <summary>
-        /// Text für die Verwendung in einem SQL-String-Literal aufbereiten
-        /// </summary>
-        /// <param name="strValue">Text</param>
-        /// <returns>Text mit verdoppelten Hochkommas</returns>
-        private static string EscapeSqlText(string strValue)
-        {
-            // Doubles single quotes so the value can be embedded in a quoted SQL literal: O'Neil
-            // becomes O''Neil. A null input is returned as null.
-            return strValue == null ? null : strValue.Replace("'", "''");
-        }
 
         /// <summary>
         /// löscht Dateien im PRaBorD data-Verzeichnis

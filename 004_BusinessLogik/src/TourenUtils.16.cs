@@ -956,11 +956,5 @@ namespace BusinessLogik
 
         }
 
-        private static string EscapeSqlText(string strValue)
-        {
-            // Doubles single quotes so a value stays inside its quoted SQL literal. Null is passed
-            // through and then formats as an empty string.
-            return strValue == null ? null : strValue.Replace("'", "''");
-        }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BusinessLogik.TourenXML;
-using BusinessLogik.TourenXML.Exceptions;
 
 using JalreRio;
 
@@ -111,14 +109,6 @@ namespace BusinessLogik
         private static CStringArray arStrGemeldeteKartenIDs = new CStringArray();
 
 
-        /// <summary>
-        /// Doubles single quotes so a value can sit inside a quoted SQL literal, e.g. ab'c becomes
-        /// ab''c. A null input is returned as null.
-        /// </summary>
-        private static string SqlEscape(string strValue)
-        {
-            return strValue == null ? null : strValue.Replace("'", "''");
-        }
 
 
         //

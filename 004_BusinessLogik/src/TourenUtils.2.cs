@@ -3,7 +3,6 @@ using System;
 using WkBase;
 using JalreRio;
 
-using ObdemexDB;
 
 namespace BusinessLogik
 {
@@ -31,17 +30,17 @@ namespace BusinessLogik
             // bLaden selects whether the stop is matched as the loading or the unloading position.
             // Without a matching row both flags stay 0.
             if (bLaden)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_KENNZ_BARCODE_AUFNAHME, VE_KENNZ_TRACKING FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), SqlText(strTourPosID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_KENNZ_BARCODE_AUFNAHME, VE_KENNZ_TRACKING FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), SqlText(strTourPosID));
             else
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_KENNZ_BARCODE_AUFNAHME, VE_KENNZ_TRACKING FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlText(strTourPosID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_KENNZ_BARCODE_AUFNAHME, VE_KENNZ_TRACKING FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlText(strTourPosID));
 
             dbCursor.Open(strSqlQuery);
             // Only the first matching shipment unit is read. If several units share the stop, the
             // rest are ignored and the order is whatever the database returns.
             if (dbCursor.MoveFirst())
             {
-                iKennzBarcodeAufnahme = dbCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("VE_KENNZ_BARCODE_AUFNAHME"));
-                iKennzTracking = dbCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("VE_KENNZ_TRACKING"));
+                iKennzBarcodeAufnahme = dbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_KENNZ_BARCODE_AUFNAHME"));
+                iKennzTracking = dbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_KENNZ_TRACKING"));
             }
         }//end-using
     }
@@ -52,12 +51,12 @@ namespace BusinessLogik
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
-            string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT VE_STATUS_VORGELADEN FROM Versandeinheit WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}' "), SqlText(strVEID), SqlText(strTourPosID));
+            string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_STATUS_VORGELADEN FROM Versandeinheit WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}' "), SqlText(strVEID), SqlText(strTourPosID));
             dbCursor.Open(strSqlQuery);
             // 0 is returned when the unit is not loaded at this stop or does not exist.
             if (dbCursor.MoveFirst())
             {
-                iStatus = dbCursor.GetInt(ObdemexDB.CWKLNG.NOWKT("VE_STATUS_VORGELADEN"));
+                iStatus = dbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_STATUS_VORGELADEN"));
             }
         }//end-using
         return iStatus;
@@ -69,12 +68,12 @@ namespace BusinessLogik
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
-            string strSqlQuery = ObdemexDB.CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE ");
+            string strSqlQuery = PrabordDB.CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE ");
             string strSqlQueryPos;
             if (bLaden)
-                strSqlQueryPos = string.Format(ObdemexDB.CWKLNG.NOWKT("VE_ID_TOURPOS_LADEN = '{0}' "), SqlText(strTourPosID));
+                strSqlQueryPos = string.Format(PrabordDB.CWKLNG.NOWKT("VE_ID_TOURPOS_LADEN = '{0}' "), SqlText(strTourPosID));
             else
-                strSqlQueryPos = string.Format(ObdemexDB.CWKLNG.NOWKT("VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlText(strTourPosID));
+                strSqlQueryPos = string.Format(PrabordDB.CWKLNG.NOWKT("VE_ID_TOURPOS_ENTLADEN = '{0}' "), SqlText(strTourPosID));
 
             strSqlQuery += strSqlQueryPos ;
 
@@ -82,14 +81,14 @@ namespace BusinessLogik
             // No ORDER BY is given, so "first" is whatever row the database returns first. An
             // empty string is returned when the stop has no unit.
             if (dbCursor.MoveFirst())
-                strVEID = dbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("VE_ID"));
+                strVEID = dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ID"));
         }//end-using
         return strVEID;
     }
     //----------------------------------------------------------------------------------------------
     public static string GetTourIDIntern(string strTourID)
     {
-        string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_ID_INTERN FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlText(strTourID));
+        string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOUR_ID_INTERN FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlText(strTourID));
 
         string strTourIDIntern = "";
         using (CDbCursorSql dbCursor = new CDbCursorSql())
@@ -97,7 +96,7 @@ namespace BusinessLogik
             dbCursor.Open(strSqlQuery);
             if (dbCursor.MoveFirst())
             {
-                strTourIDIntern = dbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_ID_INTERN"));
+                strTourIDIntern = dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_ID_INTERN"));
             }
         }
         return strTourIDIntern;
@@ -105,7 +104,7 @@ namespace BusinessLogik
     //----------------------------------------------------------------------------------------------
     public static string GetQuelleNrLetzteTour(string strTourID)
     {
-        string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_QUELLE_NR_LETZTE_TOUR FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlText(strTourID));
+        string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOUR_QUELLE_NR_LETZTE_TOUR FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlText(strTourID));
 
         string strTour = "";
         using (CDbCursorSql dbCursor = new CDbCursorSql())
@@ -113,7 +112,7 @@ namespace BusinessLogik
             dbCursor.Open(strSqlQuery);
             if (dbCursor.MoveFirst())
             {
-                strTour = dbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_QUELLE_NR_LETZTE_TOUR"));
+                strTour = dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_QUELLE_NR_LETZTE_TOUR"));
             }
         }
         return strTour;
@@ -124,11 +123,11 @@ namespace BusinessLogik
         string strSender = "";
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
-            string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_SENDER FROM Tourkopf WHERE TOUR_ID  = '{0}'"), SqlText(strTourID));
+            string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOUR_SENDER FROM Tourkopf WHERE TOUR_ID  = '{0}'"), SqlText(strTourID));
             dbCursor.Open(strSqlQuery);
             if (dbCursor.MoveFirst())
             {
-                strSender = dbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_SENDER"));
+                strSender = dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_SENDER"));
                 // Normalised so that the exact comparisons in GetSenderAdresse match regardless of
                 // trailing blanks or case.
                 strSender = strSender.TrimEnd().ToUpper();
@@ -222,10 +221,10 @@ namespace BusinessLogik
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
-            string strDefQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), SqlText(strTourID));
+            string strDefQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), SqlText(strTourID));
             // Only pick-up stops ('Q') with status 5 are candidates. If none match, or none have
             // movement data, the result is an empty string.
-            strDefQuery += ObdemexDB.CWKLNG.NOWKT(" AND TOURPOS_STATUS = 5 AND TOURPOS_KD_ART = 'Q' ORDER BY TOURPOS_LFNR DESC");
+            strDefQuery += PrabordDB.CWKLNG.NOWKT(" AND TOURPOS_STATUS = 5 AND TOURPOS_KD_ART = 'Q' ORDER BY TOURPOS_LFNR DESC");
             dbCursor.Open(strDefQuery);
 
             // Starts as an invalid date, which marks that no candidate has been picked yet. The
@@ -235,7 +234,7 @@ namespace BusinessLogik
             {
                 do
                 {
-                    var strQTourPosID = dbCursor.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_ID"));
+                    var strQTourPosID = dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_ID"));
 
                     var ptrBB = CTourBewegungsDaten.Instance.GET_TourPosDaten(strTourID, strQTourPosID);
                     if (ptrBB != null)
@@ -269,7 +268,7 @@ namespace BusinessLogik
         using (CDbCursorSql aCursor = new CDbCursorSql())
         {
             // Suche nach dem zugehoerigen Datensatz in der Stelplatzdatenbank
-            string sqlQuery = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT STP_STANDORT_BEZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}' AND STP_STANDORT_TYP='{1}'"), SqlText(standortNr), SqlText(standortTyp));
+            string sqlQuery = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT STP_STANDORT_BEZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}' AND STP_STANDORT_TYP='{1}'"), SqlText(standortNr), SqlText(standortTyp));
             aCursor.SQLQuery(sqlQuery);
             // Wert zurueckgeben
             if (aCursor.MoveFirst() == false) return null;
@@ -282,7 +281,7 @@ namespace BusinessLogik
         using (CDbCursorSql aCursor = new CDbCursorSql())
         {
             // Suche nach dem zugehoerigen Datensatz in der Stelplatzdatenbank
-            string sqlQuery = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT STP_STANDORT_BEZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}'"), SqlText(standortNr));
+            string sqlQuery = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT STP_STANDORT_BEZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}'"), SqlText(standortNr));
             aCursor.SQLQuery(sqlQuery);
             // Wert zurueckgeben
             if (aCursor.MoveFirst() == false) return null;
@@ -295,7 +294,7 @@ namespace BusinessLogik
         using (CDbCursorSql aCursor = new CDbCursorSql())
         {
             // Suche nach dem zugehoerigen Datensatz in der Artikeldatenbank
-            string sqlQuery = String.Format(ObdemexDB.CWKLNG.NOWKT("SELECT ARTIKEL_EINHEIT FROM Artikel WHERE ARTIKEL_ID = '{0}'"), SqlText(strArtikelNummer));
+            string sqlQuery = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT ARTIKEL_EINHEIT FROM Artikel WHERE ARTIKEL_ID = '{0}'"), SqlText(strArtikelNummer));
             aCursor.SQLQuery(sqlQuery);
 
             if (aCursor.MoveFirst() == false)
@@ -315,7 +314,7 @@ namespace BusinessLogik
     {
         using (CDbCursorSql curSql = new CDbCursorSql())
         {
-            string strSqlQuery = ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
+            string strSqlQuery = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
             curSql.Open(strSqlQuery);
 
             // The statement always returns one row. The check only protects against a failed
@@ -323,7 +322,7 @@ namespace BusinessLogik
             if (!curSql.MoveFirst())
                 return 0;
 
-            int iAnz = curSql.GetInt(ObdemexDB.CWKLNG.NOWKT("ANZ"));
+            int iAnz = curSql.GetInt(PrabordDB.CWKLNG.NOWKT("ANZ"));
             curSql.Close();
 
             return iAnz;
@@ -462,7 +461,7 @@ namespace BusinessLogik
         if (string.IsNullOrEmpty(strTourPosID))
             return false;
 
-        string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_KDNR,TOURPOS_KD_ART FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
+        string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_KDNR,TOURPOS_KD_ART FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
@@ -486,7 +485,7 @@ namespace BusinessLogik
         if (string.IsNullOrEmpty(strTourPosID))
             return false;
 
-        string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_BEMERKUNG1, TOURPOS_BEMERKUNG2 FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
+        string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_BEMERKUNG1, TOURPOS_BEMERKUNG2 FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
@@ -509,7 +508,7 @@ namespace BusinessLogik
             // for an empty ID or a missing row, the result is 0.
             if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 10)
             {
-                string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_POSITIONS_TYP FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
+                string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_POSITIONS_TYP FROM Tourstation WHERE TOURPOS_ID='{0}'"), SqlText(strTourPosID));
 
                 using (CDbCursorSql dbCursor = new CDbCursorSql())
                 {
@@ -558,7 +557,7 @@ namespace BusinessLogik
         if (!GetKundenNummerUndArt(strTourPosID, out strKdNr, out strKdArt))
             return 0;
 
-        string strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(STP_ID) AS ANZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}' AND STP_STANDORT_TYP='{1}'"), SqlText(strKdNr), SqlText(strKdArt));
+        string strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(STP_ID) AS ANZ FROM Stellplatz WHERE STP_STANDORT_NR='{0}' AND STP_STANDORT_TYP='{1}'"), SqlText(strKdNr), SqlText(strKdArt));
 
         using (CDbCursorSql dbCursor = new CDbCursorSql())
         {
@@ -626,13 +625,13 @@ namespace BusinessLogik
             // Types 5 and 2 both look in Wechselbruecke. Any type other than 5, 2 or 1 falls back
             // to the Fahrzeug table.
             if (m_FzTyp == 5)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), SqlText(fahrzeugID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), SqlText(fahrzeugID));
             else if (m_FzTyp == 2)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), SqlText(fahrzeugID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_BEZEICHNUNG FROM Wechselbruecke WHERE WAB_ID='{0}'"), SqlText(fahrzeugID));
             else if (m_FzTyp == 1)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TRAILER_KENNZEICHEN FROM Trailer WHERE TRAILER_ID='{0}'"), SqlText(fahrzeugID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TRAILER_KENNZEICHEN FROM Trailer WHERE TRAILER_ID='{0}'"), SqlText(fahrzeugID));
             else
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT FAHRZEUG_KENNZEICHEN FROM Fahrzeug WHERE FAHRZEUG_ID='{0}'"), SqlText(fahrzeugID));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT FAHRZEUG_KENNZEICHEN FROM Fahrzeug WHERE FAHRZEUG_ID='{0}'"), SqlText(fahrzeugID));
 
             dbCursor.Open(strSqlQuery);
             // A missing row gives an empty string, not null, so the caller in
@@ -658,13 +657,13 @@ namespace BusinessLogik
             string strSqlQuery;
 
             if (m_FzTyp == 5)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_ID FROM Wechselbruecke WHERE WAB_BEZEICHNUNG='{0}'"), SqlText(kennzeichen));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_ID FROM Wechselbruecke WHERE WAB_BEZEICHNUNG='{0}'"), SqlText(kennzeichen));
             else if (m_FzTyp == 2)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT WAB_ID FROM Wechselbruecke WHERE WAB_BEZEICHNUNG='{0}'"), SqlText(kennzeichen));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT WAB_ID FROM Wechselbruecke WHERE WAB_BEZEICHNUNG='{0}'"), SqlText(kennzeichen));
             else if (m_FzTyp == 1)
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT TRAILER_ID FROM Trailer WHERE TRAILER_KENNZEICHEN='{0}'"), SqlText(kennzeichen));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT TRAILER_ID FROM Trailer WHERE TRAILER_KENNZEICHEN='{0}'"), SqlText(kennzeichen));
             else
-                strSqlQuery = string.Format(ObdemexDB.CWKLNG.NOWKT("SELECT FAHRZEUG_ID FROM Fahrzeug WHERE FAHRZEUG_KENNZEICHEN='{0}'"), SqlText(kennzeichen));
+                strSqlQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT FAHRZEUG_ID FROM Fahrzeug WHERE FAHRZEUG_KENNZEICHEN='{0}'"), SqlText(kennzeichen));
 
             dbCursor.Open(strSqlQuery);
             // An unknown licence plate gives an empty string. If several rows match, only the

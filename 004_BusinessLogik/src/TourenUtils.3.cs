@@ -1,8 +1,5 @@
 using System;
 
-using Android.Content;
-using Android.Database.Sqlite;
-using Android.Database;
 
 using JalreRio;
 

@@ -11,7 +11,7 @@ namespace BusinessLogik
 
         private static bool GetVKSTInfo1(string strTourPosID, out string strVKSTInfo1, out string strVKSTInfo2)
         {
-            string strSQL           = ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_VKST_INFO1, TOURPOS_VKST_INFO2 FROM Tourstation WHERE TOURPOS_ID = '{0}'");
+            string strSQL           = PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_VKST_INFO1, TOURPOS_VKST_INFO2 FROM Tourstation WHERE TOURPOS_ID = '{0}'");
                    strSQL           = String.Format(strSQL, EscapeSqlWert(strTourPosID));
 
             using (CDbCursorSql crsTS = new CDbCursorSql())
@@ -27,8 +27,8 @@ namespace BusinessLogik
                     return false;
                 }
 
-                strVKSTInfo1 = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO1"));
-                strVKSTInfo2 = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO2"));
+                strVKSTInfo1 = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO1"));
+                strVKSTInfo2 = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO2"));
             }
 
             // True only when at least one of the two columns holds a value that
@@ -78,7 +78,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql crsVE = new CDbCursorSql())
             {   
-                string  strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT DISTINCT VE_ID_TOURPOS_ENTLADEN FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'");
+                string  strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_ID_TOURPOS_ENTLADEN FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'");
                         strSQL      = String.Format(strSQL, EscapeSqlWert(strTourPosID));
                
                 crsVE.Open(strSQL);
@@ -147,7 +147,7 @@ namespace BusinessLogik
 
             m_strVKSTInfo1          = aTourPositionen[0].ToText("Hinweise zur Tourposition: \r\n", null);
             HashSet<string>     aOrgaEnt1      = new HashSet<string>();
-            string              strSQL          = ObdemexDB.CWKLNG.NOWKT("SELECT DISTINCT VE_ORGAUNR FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN='{0}'");
+            string              strSQL          = PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_ORGAUNR FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN='{0}'");
                    strSQL          = String.Format(strSQL, EscapeSqlWert(tp_id));
             
             using(CDbCursorSql crsVE = new CDbCursorSql())
@@ -197,12 +197,12 @@ namespace BusinessLogik
             ThreadData.Instance.m_bFahrt                = false;
             ThreadData.Instance.m_bActivityIsLocked     = true;
 
-            string      strWhereSetup       = string.Format(ObdemexDB.CWKLNG.NOWKT("SETUP_AKTION = {0}"), iActivity);
+            string      strWhereSetup       = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_AKTION = {0}"), iActivity);
 
             CBcSetup.Instance.WriteSetup(strWhereSetup);
 
             //Aktion wurde geändert -> 120er schreiben
-            ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0d, -999, -999);
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0d, -999, -999);
 
             //Aktuelle Aktion setzen
             WkScheduler<IWkActivityChanged>.Instance.ScheduleData(null);
@@ -222,12 +222,12 @@ namespace BusinessLogik
 
             //new: last done position
             CBcSetup.Instance.m_strLastDoneTourPosID    = CBcSetup.Instance.m_strTourPosID;
-            string          strWhereSetup                 = string.Format(ObdemexDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID = '{0}'"), EscapeSqlWert(CBcSetup.Instance.m_strLastDoneTourPosID));
+            string          strWhereSetup                 = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID = '{0}'"), EscapeSqlWert(CBcSetup.Instance.m_strLastDoneTourPosID));
 
             CBcSetup.Instance.WriteSetup(strWhereSetup);
 
             //Aktion wurde geändert -> 120er schreiben
-            ObdemexDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0d, -999, -999);
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0d, -999, -999);
 
             // When every stop is done the tour ends and no next target is set. Otherwise the next
             // target is chosen, and in both cases the destination text is refreshed afterwards.
@@ -282,7 +282,7 @@ namespace BusinessLogik
                 return false;
 
             using (CDbCursorSql crsTS = new CDbCursorSql())
-            {   string  strSQL = ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_LATITUDE_SOLL,TOURPOS_LONGITUDE_SOLL,TOURPOS_GEOZONE FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
+            {   string  strSQL = PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_LATITUDE_SOLL,TOURPOS_LONGITUDE_SOLL,TOURPOS_GEOZONE FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
                         strSQL = String.Format(strSQL, EscapeSqlWert(CBcSetup.Instance.m_strTourPosID), EscapeSqlWert(CBcSetup.Instance.m_strTourID));
 
                         crsTS.Open(strSQL);
@@ -290,15 +290,14 @@ namespace BusinessLogik
                 if (!crsTS.MoveFirst())
                     return false;
 
-                dLatitude   = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
-                dLongitude  = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
-                dRadius     = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_GEOZONE"));
+                dLatitude   = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
+                dLongitude  = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
+                dRadius     = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_GEOZONE"));
             }
 
             return true;
         }
 
-        const double dDiv = 0.00001;
 
         public static void SetGeofencingFromTourPos()
         {   double  dLatitude;
@@ -334,7 +333,7 @@ namespace BusinessLogik
             iGeozone                = 0;
 
             using (CDbCursorSql crsTS = new CDbCursorSql())
-            {   string      strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
+            {   string      strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
                             strSQL      = String.Format(strSQL, EscapeSqlWert(strTourPosID), EscapeSqlWert(CBcSetup.Instance.m_strTourID));
 
                 crsTS.Open(strSQL);
@@ -342,13 +341,13 @@ namespace BusinessLogik
                 if (crsTS.MoveFirst() == false)
                     return false;
 
-                strStrasse                = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_STRASSE"));
+                strStrasse                = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_STRASSE"));
 
-                strLand                 = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LAND"));
-                strPLZ                  = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_PLZ"));
-                strOrt                  = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_ORT"));
+                strLand                 = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_LAND"));
+                strPLZ                  = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_PLZ"));
+                strOrt                  = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_ORT"));
 
-                iGeozone                    = crsTS.GetInt(ObdemexDB.CWKLNG.NOWKT("TOURPOS_GEOZONE"));
+                iGeozone                    = crsTS.GetInt(PrabordDB.CWKLNG.NOWKT("TOURPOS_GEOZONE"));
 
                 // The street is uppercased before the house number is split off, so strStrasse
                 // comes back uppercased. strHausNummer stays null when no digit is found.
@@ -361,10 +360,10 @@ namespace BusinessLogik
 
                 strStrasse              = strAdrStr;
               
-                dLatitude               = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
-                dLongitude              = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
+                dLatitude               = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
+                dLongitude              = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
 
-                strVerortQualitaet      = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_VERORT_QUALITAET"));
+                strVerortQualitaet      = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VERORT_QUALITAET"));
             }
 
             // Trim runs after the cursor is closed and needs a non-null country value. A null
@@ -383,7 +382,7 @@ namespace BusinessLogik
             dLatitude       = 0;
             dLongitude      = 0;
 
-            string      strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
+            string      strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'");
                         strSQL      = String.Format(strSQL, EscapeSqlWert(CBcSetup.Instance.m_strTourPosID), EscapeSqlWert(CBcSetup.Instance.m_strTourID));
  
             using (CDbCursorSql crsTS = new CDbCursorSql())
@@ -392,13 +391,13 @@ namespace BusinessLogik
                 if (crsTS.MoveFirst() == false)
                     return false;
 
-                strName1                = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_NAME1"));
-                strStrasse              = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_STRASSE"));
-                strLand                 = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LAND"));
-                strPLZ                  = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_PLZ"));
-                strOrt                  = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_ORT"));
-                dLatitude               = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
-                dLongitude              = crsTS.GetDouble(ObdemexDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
+                strName1                = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_NAME1"));
+                strStrasse              = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_STRASSE"));
+                strLand                 = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_LAND"));
+                strPLZ                  = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_PLZ"));
+                strOrt                  = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_ORT"));
+                dLatitude               = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LATITUDE_SOLL"));
+                dLongitude              = crsTS.GetDouble(PrabordDB.CWKLNG.NOWKT("TOURPOS_LONGITUDE_SOLL"));
             }
 
             return true;
@@ -477,7 +476,7 @@ namespace BusinessLogik
             bool bExist = false;
 
             CDbCursorSql    crsTS   = new CDbCursorSql();
-                string      strSQL  = ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_VKST_INFO1, TOURPOS_VKST_INFO2 FROM Tourstation WHERE TOURPOS_TOURID = '{0}'");
+                string      strSQL  = PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_VKST_INFO1, TOURPOS_VKST_INFO2 FROM Tourstation WHERE TOURPOS_TOURID = '{0}'");
                             strSQL  = string.Format(strSQL, EscapeSqlWert(strTourID));
 
             crsTS.Open(strSQL);
@@ -488,8 +487,8 @@ namespace BusinessLogik
                 return false;
             
             do
-            {   string  strVKSTInfo1    = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO1"));
-                string  strVKSTInfo2    = crsTS.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO2"));
+            {   string  strVKSTInfo1    = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO1"));
+                string  strVKSTInfo2    = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VKST_INFO2"));
 
                 if (VKSTInfoWertIsValid(strVKSTInfo1))
                 {   bExist = true;
@@ -566,7 +565,7 @@ namespace BusinessLogik
             if (TourPositionHatNurLaden(strTourPosID) == false)
                 return false;
 
-            string      strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'");
+            string      strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'");
                         strSQL      = String.Format(strSQL, EscapeSqlWert(strTourPosID));
 
             using (CDbCursorSql crsVE  = new CDbCursorSql())
@@ -583,7 +582,7 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(strTourPosID) == true)
                 return false;
 
-            string      strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}'");
+            string      strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}'");
                         strSQL      = String.Format(strSQL, EscapeSqlWert(strTourPosID));
 
             using (CDbCursorSql crsVE  = new CDbCursorSql())
@@ -602,7 +601,7 @@ namespace BusinessLogik
             
             // A stop counts as preloaded when none of its loading units has VE_LADEN_STATUS 0. A
             // stop with no loading units therefore also counts as preloaded.
-            string      strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' AND VE_LADEN_STATUS = 0");
+            string      strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' AND VE_LADEN_STATUS = 0");
                         strSQL      = String.Format(strSQL, EscapeSqlWert(strTourPosID));
 
             using (CDbCursorSql crsVE  = new CDbCursorSql())
@@ -653,19 +652,19 @@ namespace BusinessLogik
         public static int GetAnzTourQuellen(string strTourID, bool bNurErledigte)
         {
             int iAnzTourQuellen = 0;
-            string strSQL = ObdemexDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Tourstation WHERE TOURPOS_TOURID = '{0}' AND TOURPOS_KD_ART = 'Q'");
+            string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Tourstation WHERE TOURPOS_TOURID = '{0}' AND TOURPOS_KD_ART = 'Q'");
             strSQL = String.Format(strSQL, EscapeSqlWert(strTourID));
             // The extra filter is appended after formatting. It counts only source stops with
             // status 5.
             if (bNurErledigte)
-                strSQL += ObdemexDB.CWKLNG.NOWKT(" AND TOURPOS_STATUS = 5");
+                strSQL += PrabordDB.CWKLNG.NOWKT(" AND TOURPOS_STATUS = 5");
 
             using (CDbCursorSql crsTP = new CDbCursorSql())
             {
                 crsTP.Open(strSQL);
 
                 if (crsTP.MoveFirst())
-                    iAnzTourQuellen = crsTP.GetInt(ObdemexDB.CWKLNG.NOWKT("ANZ"));
+                    iAnzTourQuellen = crsTP.GetInt(PrabordDB.CWKLNG.NOWKT("ANZ"));
             }
 
             return iAnzTourQuellen;
@@ -674,7 +673,7 @@ namespace BusinessLogik
         public static string GetTourIdFromTourPosId(string strTourPosID)
         {
             string strTourID = "";
-            string strSQL = ObdemexDB.CWKLNG.NOWKT("SELECT TOURPOS_TOURID FROM Tourstation WHERE TOURPOS_ID = '{0}'");
+            string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_TOURID FROM Tourstation WHERE TOURPOS_ID = '{0}'");
                    strSQL = string.Format(strSQL, EscapeSqlWert(strTourPosID));
 
             using (CDbCursorSql crsTP = new CDbCursorSql())
@@ -682,7 +681,7 @@ namespace BusinessLogik
                 crsTP.Open(strSQL);
 
                 if (crsTP.MoveFirst())
-                    strTourID = crsTP.GetString(ObdemexDB.CWKLNG.NOWKT("TOURPOS_TOURID"));
+                    strTourID = crsTP.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_TOURID"));
             }
 
             return strTourID;
@@ -691,14 +690,14 @@ namespace BusinessLogik
         public static int GetTourTyp(string strTourID)
         {
             int     iTourTyp    = 0;
-            string  strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_TYP FROM Tourkopf WHERE TOUR_ID  = '{0}'");
+            string  strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT TOUR_TYP FROM Tourkopf WHERE TOUR_ID  = '{0}'");
                     strSQL      = string.Format(strSQL, EscapeSqlWert(strTourID));
 
             using (CDbCursorSql crsTK = new CDbCursorSql())
             {   crsTK.Open(strSQL);
 
                 if (crsTK.MoveFirst())
-                    iTourTyp = crsTK.GetInt(ObdemexDB.CWKLNG.NOWKT("TOUR_TYP"));
+                    iTourTyp = crsTK.GetInt(PrabordDB.CWKLNG.NOWKT("TOUR_TYP"));
             }
 
             return iTourTyp;
@@ -706,7 +705,7 @@ namespace BusinessLogik
 
         public static void SetTourTyp(string strTourID, int iTourTyp)
         {   using (CDbCursorSql crsTK = new CDbCursorSql())
-            {   string  strSQL      = ObdemexDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_TYP = {0} WHERE TOUR_ID = '{1}'");
+            {   string  strSQL      = PrabordDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_TYP = {0} WHERE TOUR_ID = '{1}'");
                         strSQL      = string.Format(strSQL, iTourTyp, EscapeSqlWert(strTourID));
                 crsTK.SQLExecute(strSQL);
             }
@@ -718,7 +717,7 @@ namespace BusinessLogik
 
             using (CDbCursorSql crsTK = new CDbCursorSql())
             {
-                string  strSQL      = ObdemexDB.CWKLNG.NOWKT("SELECT TOUR_FAHRER_NR, TOUR_BEIFAHRER_NR FROM Tourkopf WHERE TOUR_ID  = '{0}'");
+                string  strSQL      = PrabordDB.CWKLNG.NOWKT("SELECT TOUR_FAHRER_NR, TOUR_BEIFAHRER_NR FROM Tourkopf WHERE TOUR_ID  = '{0}'");
                         strSQL      = string.Format(strSQL, EscapeSqlWert(strTourID));
 
                 crsTK.Open(strSQL);
@@ -726,8 +725,8 @@ namespace BusinessLogik
                 if (!crsTK.MoveFirst())
                     return;
                 
-                strTourFahrer       = crsTK.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_FAHRER_NR"));
-                strTourBeifahrer    = crsTK.GetString(ObdemexDB.CWKLNG.NOWKT("TOUR_BEIFAHRER_NR"));
+                strTourFahrer       = crsTK.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_FAHRER_NR"));
+                strTourBeifahrer    = crsTK.GetString(PrabordDB.CWKLNG.NOWKT("TOUR_BEIFAHRER_NR"));
             }
         }
 
@@ -739,7 +738,7 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(strTourID) == true)
                 return;
 
-            string  strSQL      = ObdemexDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAHRER_NR = '{0}', TOUR_BEIFAHRER_NR = '{1}' WHERE TOUR_ID = '{2}'");
+            string  strSQL      = PrabordDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAHRER_NR = '{0}', TOUR_BEIFAHRER_NR = '{1}' WHERE TOUR_ID = '{2}'");
                     strSQL      = String.Format(strSQL, EscapeSqlWert(strTourFahrer), EscapeSqlWert(strTourBeifahrer), EscapeSqlWert(strTourID));
 
             using (CDbCursorSql crsTK = new CDbCursorSql())
@@ -755,7 +754,7 @@ namespace BusinessLogik
         {   
             using (CDbCursorSql crsTK = new CDbCursorSql())
             {
-                string  strSQL          = ObdemexDB.CWKLNG.NOWKT("SELECT * FROM Tourkopf WHERE TOUR_ID  = '{0}'");
+                string  strSQL          = PrabordDB.CWKLNG.NOWKT("SELECT * FROM Tourkopf WHERE TOUR_ID  = '{0}'");
                         strSQL          = String.Format(strSQL, EscapeSqlWert(strTourID));
 
                 crsTK.Open(strSQL);
@@ -766,20 +765,20 @@ namespace BusinessLogik
                     WkEnvironment.Instance.Logger.error(LNG.DE(CWKLNG.WKT_(73434)));
                 else
                 {
-                    aDBTourFazTrailerDaten.strFazNummer             = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_NUMMER"));
-                    aDBTourFazTrailerDaten.strFazKennzeichen        = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_KENNZEICHEN"));
-                    aDBTourFazTrailerDaten.iFazLadegewicht          = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_LADEGEWICHT"));
-                    aDBTourFazTrailerDaten.iFazLeergewicht          = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_LEERGEWICHT"));
-                    aDBTourFazTrailerDaten.iFazGesamtgewicht        = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_GESAMTGEWICHT"));
+                    aDBTourFazTrailerDaten.strFazNummer             = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_NUMMER"));
+                    aDBTourFazTrailerDaten.strFazKennzeichen        = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_KENNZEICHEN"));
+                    aDBTourFazTrailerDaten.iFazLadegewicht          = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_LADEGEWICHT"));
+                    aDBTourFazTrailerDaten.iFazLeergewicht          = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_LEERGEWICHT"));
+                    aDBTourFazTrailerDaten.iFazGesamtgewicht        = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_GESAMTGEWICHT"));
 
-                    aDBTourFazTrailerDaten.strTrailerNummer         = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_NUMMER"));
-                    aDBTourFazTrailerDaten.strTrailerKennzeichen    = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_KENNZEICHEN"));
-                    aDBTourFazTrailerDaten.iTrailerLadegewicht      = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_LADEGEWICHT"));
-                    aDBTourFazTrailerDaten.iTrailerLeergewicht      = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_LEERGEWICHT"));
-                    aDBTourFazTrailerDaten.iTrailerGesamtgewicht    = crsTK.GetInt(      ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_GESAMTGEWICHT"));
+                    aDBTourFazTrailerDaten.strTrailerNummer         = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_NUMMER"));
+                    aDBTourFazTrailerDaten.strTrailerKennzeichen    = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_KENNZEICHEN"));
+                    aDBTourFazTrailerDaten.iTrailerLadegewicht      = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_LADEGEWICHT"));
+                    aDBTourFazTrailerDaten.iTrailerLeergewicht      = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_LEERGEWICHT"));
+                    aDBTourFazTrailerDaten.iTrailerGesamtgewicht    = crsTK.GetInt(      PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_GESAMTGEWICHT"));
 
-                    aDBTourFazTrailerDaten.strFazNummerOrg          = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_FAZ_NUMMER_ORG"));
-                    aDBTourFazTrailerDaten.strTrailerNummerOrg      = crsTK.GetString(   ObdemexDB.CWKLNG.NOWKT("TOUR_TRAILER_NUMMER_ORG"));
+                    aDBTourFazTrailerDaten.strFazNummerOrg          = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_FAZ_NUMMER_ORG"));
+                    aDBTourFazTrailerDaten.strTrailerNummerOrg      = crsTK.GetString(   PrabordDB.CWKLNG.NOWKT("TOUR_TRAILER_NUMMER_ORG"));
                 }
             }
 
@@ -852,7 +851,7 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(strTourID) == true)
                 return;
 
-            string  strSQL      = ObdemexDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAZ_NUMMER = '{0}', TOUR_TRAILER_NUMMER = '{1}' WHERE TOUR_ID = '{2}'");
+            string  strSQL      = PrabordDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAZ_NUMMER = '{0}', TOUR_TRAILER_NUMMER = '{1}' WHERE TOUR_ID = '{2}'");
                     strSQL      = String.Format(strSQL, EscapeSqlWert(strTourFahrzeug), EscapeSqlWert(strTourTrailer), EscapeSqlWert(strTourID));
 
             using (CDbCursorSql crsTK = new CDbCursorSql())
@@ -891,7 +890,7 @@ namespace BusinessLogik
                 iFazGesamtgewicht       = aFazDaten.iGesamtgewicht;
             }
 
-            string  strSQL      = ObdemexDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAZ_KENNZEICHEN = '{0}', TOUR_FAZ_LADEGEWICHT = {1}, TOUR_FAZ_LEERGEWICHT = {2}, TOUR_FAZ_GESAMTGEWICHT = {3} WHERE TOUR_ID = '{4}'");
+            string  strSQL      = PrabordDB.CWKLNG.NOWKT("UPDATE Tourkopf SET TOUR_FAZ_KENNZEICHEN = '{0}', TOUR_FAZ_LADEGEWICHT = {1}, TOUR_FAZ_LEERGEWICHT = {2}, TOUR_FAZ_GESAMTGEWICHT = {3} WHERE TOUR_ID = '{4}'");
                     strSQL      = String.Format(strSQL, EscapeSqlWert(strFazKennzeichen), iFazLadegewicht, iFazLeergewicht, iFazGesamtgewicht, EscapeSqlWert(strTourID));
 
             using (CDbCursorSql crsTK = new CDbCursorSql())
@@ -901,13 +900,5 @@ namespace BusinessLogik
             }
         }
 
-        private static string EscapeSqlWert(string strWert)
-        {   if (strWert == null)
-                return null;
-
-            // Single quotes are doubled for use inside quoted SQL literals. Null passes through
-            // and is formatted as an empty string.
-            return strWert.Replace("'", "''");
-        }
     }
 }

@@ -6,7 +6,6 @@ using System.Text;
 #endif
 using WkBase;
 using JalreRio;
-using PrabordDB;
 
 namespace BusinessLogik
 {

@@ -3,7 +3,6 @@ using System.Text;
 
 using JalreRio;
 using WkBase;
-using PrabordDB;
 
 
 namespace BusinessLogik

@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using WkStructs;
-using PrabordDB;
 using WkBase;
 
 namespace BusinessLogik

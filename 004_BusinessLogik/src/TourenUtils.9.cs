@@ -1,4 +1,3 @@
-using PrabordDB;
 using System;
 using System.Linq;
 using System.Text;
@@ -914,17 +913,6 @@ namespace BusinessLogik
             return strXENr;
         }
 
-        /// <summary>
-        /// Hochkommas in Texten für SQL-Anweisungen verdoppeln
-        /// </summary>
-        /// <param name="str">Text</param>
-        /// <returns>Text ohne einfache Hochkommas</returns>
-        private static string EscapeSqlText(string str)
-        {
-            // Doubles single quotes so that values can be placed inside '...' SQL literals, for
-            // example O'Neil becomes O''Neil. Null stays null.
-            return str == null ? null : str.Replace("'", "''");
-        }
     }
 
    

@@ -1,4 +1,3 @@
-using ObdemexDB;
 
 namespace BusinessLogik
 {

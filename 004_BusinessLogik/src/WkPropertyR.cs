@@ -1,5 +1,4 @@
 using System;
-using PrabordDB.Entities;
 using Valralix.RemotingUtils;
 
 namespace BusinessLogik

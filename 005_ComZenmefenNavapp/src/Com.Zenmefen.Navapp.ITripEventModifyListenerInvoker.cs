@@ -1,5 +1,6 @@
 using System;
 using Android.Runtime;
+using Java.Interop;
 using Com.Zenmefen.Navapp.Internals;
 
 namespace Com.Zenmefen.Navapp {

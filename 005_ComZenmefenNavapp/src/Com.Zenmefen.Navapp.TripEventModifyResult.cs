@@ -1,5 +1,6 @@
 using System;
 using Android.Runtime;
+using Java.Interop;
 
 namespace Com.Zenmefen.Navapp {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.zenmefen.navapp']/class[@name='TripEvent.ModifyResult']"

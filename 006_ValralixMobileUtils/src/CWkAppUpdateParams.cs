@@ -12,8 +12,8 @@ namespace Valralix.Mobile.Utils
 		public CWkAppUpdateParams()
 		{
 			m_sVersion = "";
-			m_eUpdateMode = EUpdateMode.eUpdateViaServer;
-			m_eDetectChanges = EDetectChanges.eDetectProgramVersion;
+			m_eUpdateMode = EUpdateMode.eLagFunk;
+			m_eDetectChanges = EDetectChanges.eTimeStamp;
 			m_sFtpUrl = "";
 			m_sFtpUser = "";
 			m_sFtpPswd = "";
@@ -26,14 +26,14 @@ namespace Valralix.Mobile.Utils
 
 		public enum EUpdateMode
 		{
-			eUpdateViaFtp,
-			eUpdateViaServer
+			eAndroidFtp,
+			eLagFunk
 		}
 
 		public enum EDetectChanges
 		{
-			eDetectProgramVersion,
-			eDetectFileVersion
+			eTimeStamp,
+			eFilesInfo
 		}
 
 		// FTP

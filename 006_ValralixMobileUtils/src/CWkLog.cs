@@ -33,6 +33,7 @@ namespace Valralix.Mobile.Utils
         {
             None,
             Error,
+            Warning,
             Assert,
             Info,
             Trace

@@ -151,6 +151,9 @@ namespace Valralix.Mobile.Utils
 		/// <returns>Name des Nodes.</returns>
 		public string GetName() { return m_aNode.Name; }
 		//--------------------------------------------------------------------------	
+		/// <summary>Returns the inner text of the current node.</summary>
+		public string GetValueString() { return m_aNode.InnerText; }
+		//--------------------------------------------------------------------------
 		/// <summary>Die Funktion liefert den interen Text des aktuellen Node als eine 'int32' Variable zurück.</summary>
 		/// <returns>Der interne Text des aktuellen Note als eine INT32-Variable.</returns>
 		public int GetValueInt32()

@@ -1,6 +1,5 @@
 using System;
 
-using WkInterop;
 
 namespace JalreRio
 {

@@ -1,5 +1,4 @@
 using System;
-using WkInterop;
 
 namespace JalreRio {
 	/// <summary>

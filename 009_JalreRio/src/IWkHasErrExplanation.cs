@@ -1,7 +1,5 @@
 using System;
 
-using WkLog;
-using WkInterop;
 
 namespace JalreRio {
 

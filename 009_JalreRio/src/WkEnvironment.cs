@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 
-using WkLog;
-using WkInterop;
 
 namespace JalreRio {
 
@@ -270,7 +268,7 @@ namespace JalreRio {
 		{
 			if (Instance == null)
 			{
-				throw new WkException(LNG.DE(WkInterop.CWKLNG.WKT_(73467)));
+				throw new WkException(LNG.DE(CWKLNG.WKT_(73467)));
 			}
 			return Instance.GetEnvVar(varname);
 		}

@@ -482,7 +482,7 @@ public class WkHtmlTableGenerator : WkHtmlGenerator, IWkRequiresJavaScript
 
     public static string JavaScriptEventsXForm(string selectedColor, bool multiselect, bool selectAll)
     {
-        if(WkEnvironment.Instance.OS != WkOperatingSystem.Android) 
+        if(WkEnvironment.Instance.OS != WkEnvironment.OS_ANDROID) 
             return JavaScriptEventsXFormsIOS(selectedColor, multiselect, selectAll);
         return JavaScriptEventsXFormsAndroid(selectedColor, multiselect, selectAll);
     }

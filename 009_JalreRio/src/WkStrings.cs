@@ -148,8 +148,40 @@ namespace JalreRio
             m_OnTextChanged = null;
         }
     }
-    public class LNG
+    public class LNG : CWKLNG
     {
+        /// <summary>LNG.DE with the text of number id (CWKLNG.WKT_).</summary>
+        public static string DE(int id, params object[] args)
+        {
+            return DE(WKT_(id), args);
+        }
+        // literals that are not translated, like NOWKT
+        public static string NOTRANSLATE(string str) { return str; }
+        public static string NOLNG(string str) { return str; }
+        public static string SQL(string str) { return str; }
+        public static string _(string str) { return str; }
+
+        /// <summary>A text named by a constant, not by a number: WKT is the placeholder naming it.</summary>
+        public class NamedText
+        {
+            private readonly string m_Name;
+            public NamedText(string name) { m_Name = name; }
+            public string WKT { get { return SHARP + m_Name; } }
+        }
+        public static readonly NamedText TXT_MEHRERE_POS = new NamedText(nameof(TXT_MEHRERE_POS));
+        public static readonly NamedText TXT_MEHRERE_POS_INFO = new NamedText(nameof(TXT_MEHRERE_POS_INFO));
+        public static readonly NamedText TXT_KEINE_POS = new NamedText(nameof(TXT_KEINE_POS));
+        public static readonly NamedText TXT_NEBENSPESEN = new NamedText(nameof(TXT_NEBENSPESEN));
+        public static readonly NamedText TXT_AUSLAGEN = new NamedText(nameof(TXT_AUSLAGEN));
+        public static readonly NamedText TXT_TANKBELEG = new NamedText(nameof(TXT_TANKBELEG));
+        public static readonly NamedText TXT_FAEHRE = new NamedText(nameof(TXT_FAEHRE));
+        public static readonly NamedText TXT_HOTEL = new NamedText(nameof(TXT_HOTEL));
+        public static readonly NamedText TXT_BUSSKARTEN = new NamedText(nameof(TXT_BUSSKARTEN));
+        public static readonly NamedText TXT_REPARATURRECHNUNGEN = new NamedText(nameof(TXT_REPARATURRECHNUNGEN));
+        public static readonly NamedText TXT_BELEG_BEMERKUNGEN = new NamedText(nameof(TXT_BELEG_BEMERKUNGEN));
+        public static readonly NamedText MSG_INF_BEL_CAPTION = new NamedText(nameof(MSG_INF_BEL_CAPTION));
+        public static readonly NamedText zIGGBezahlung = new NamedText(nameof(zIGGBezahlung));
+
         /// <summary>
         /// Upper-cases only the first character, then formats with args; "abc {0}" with 5 gives
         /// "Abc 5". Null and empty strings are returned unchanged.
@@ -162,6 +194,17 @@ namespace JalreRio
                 return StringUtils.Format(str, args);
             return StringUtils.Format(str.Substring(0, 1).ToUpperInvariant() + str.Substring(1), args);
         }
+    }
+    /// <summary>The LNG and WkUtil helpers as extension methods on a text or value.</summary>
+    public static class WkStringExtensions
+    {
+        public static string NOWKT(this string str) { return str; }
+        public static string DE(this string str, params object[] args) { return LNG.DE(str, args); }
+        public static string LNGX(this string str, params object[] args) { return LNG.DE(str, args); }
+        public static int ToInt(this string str) { return WkUtil.ToInt(str); }
+        public static double ToDouble(this object value) { return WkUtil.ToDouble(value); }
+        public static string URLDecode(this string str) { return WkUtil.URLDecode(str); }
+        public static string ToStringHtmlEncode(this object value) { return WkUtil.ToStringHtmlEncode(value); }
     }
     /// <summary>
     /// Keeps a one-to-one mapping in two hashtables, one per direction. Both sides must stay in

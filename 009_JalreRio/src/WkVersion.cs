@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 
 
-using WkLog;
-using WkInterop;
 
 namespace JalreRio {
 	/// <summary>

@@ -1,4 +1,3 @@
-using WkInterop;
 
 namespace JalreRio {
     /// <summary>

@@ -28,7 +28,7 @@ namespace LORRIRIA
 		/// </summary>
 		public LORRIRIAApiListener()
 		{
-			NavigationStatus = JalreRio.eNavigationStatus.None;
+			NavigationStatus = JalreRio.eNavigationStatus.undefined;
 			m_InitOk = false;
 		}
 
@@ -244,7 +244,7 @@ namespace LORRIRIA
 		{
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.MaptripStarted)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_MapTrip_Started;
+				NavigationStatus = JalreRio.eNavigationStatus.NavappStarted;
 
 				// Status is Navi_MapTrip_Started only while listeners run, then falls back to
 				// None, so a later read of NavigationStatus never sees it. Subscribers have to
@@ -254,31 +254,31 @@ namespace LORRIRIA
 				// Only the started event is reset; minimized, restored, navigation started,
 				// reached destination, reached interstation and ready for input stay set until
 				// another Info arrives. Unknown Info values leave the status unchanged.
-				NavigationStatus = JalreRio.eNavigationStatus.None;
+				NavigationStatus = JalreRio.eNavigationStatus.undefined;
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.MaptripWasMinimized)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_MapTrip_WasMinimized;
+				NavigationStatus = JalreRio.eNavigationStatus.NavappWasMinimized;
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.MaptripWasRestored)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_MapTrip_WasRestored;
+				NavigationStatus = JalreRio.eNavigationStatus.NavappWasRestored;
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.NavigationStarted)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_Navigation_Started;
+				NavigationStatus = JalreRio.eNavigationStatus.NavigationStarted;
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.ReachedDestination)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_Guidance_ReachedDestination; 
+				NavigationStatus = JalreRio.eNavigationStatus.ReachedDestination; 
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.ReachedInterstation)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_Guidance_ReachedInterstation;
+				NavigationStatus = JalreRio.eNavigationStatus.ReachedInterstation;
 			}
 			if (p0 == DE.Velviren.Android.Lorriria.Enums.Info.ReadyForInput)
 			{
-				NavigationStatus = JalreRio.eNavigationStatus.Navi_MapTrip_ReadyForInput;
+				NavigationStatus = JalreRio.eNavigationStatus.ReadyForInput;
 			}
 		}
 

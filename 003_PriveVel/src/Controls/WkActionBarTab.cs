@@ -121,7 +121,7 @@ namespace PriveVel.Controls
                 _navPage.PropertyChanged += NavPage_PropertyChanged;
             }
 
-            if (WkEnvironment.Instance.OS == ScreenPlatformDevice.iOS)
+            if (WkEnvironment.Instance.OS == WkEnvironment.OS_IOS)
             {
                 centeredLayout.Margin = 0;
             }
@@ -225,14 +225,14 @@ namespace PriveVel.Controls
             }
 
             // Notebook-Handle
-            int pilMrg = WkEnvironment.Instance.OS == ScreenPlatformDevice.iOS
+            int pilMrg = WkEnvironment.Instance.OS == WkEnvironment.OS_IOS
                          && _tabs.Count > 2
                 ? -18
                 : -9;
 
             // iOS frames draw no border width for this purpose, so the badge padding correction
             // drops the one-unit border term there.
-            int borderW = WkEnvironment.Instance.OS == ScreenPlatformDevice.iOS ? 0 : 1;
+            int borderW = WkEnvironment.Instance.OS == WkEnvironment.OS_IOS ? 0 : 1;
 
             Frame dlgNumberFrame = new Frame
             {

@@ -14,6 +14,15 @@ namespace PriveVel.Controls
         global::Interfaces.IWkEventClick, global::Interfaces.IWkEventTextChanged, global::Interfaces.IWkCreatable
         where T : InputView, Interfaces.IEditText
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+                InvalidateLayout();
+            });
+        }
+
 
         private readonly global::Interfaces.LayoutRuleList _layoutRules;
         private readonly global::Interfaces.LayoutRuleList _layoutRulesLandscape;

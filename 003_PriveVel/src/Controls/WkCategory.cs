@@ -12,6 +12,15 @@ namespace PriveVel.Controls
     /// <inheritdoc cref="IWkCreatable" />
     public class WkCategory : PancakeView, IWkGrafikElement, IWkHasElementSize, IWkHasText, IWkHasBgColor, IWkCreatable
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+                InvalidateLayout();
+            });
+        }
+
         /// <summary>
         /// Shared handler used to look up the main layout when this heading is raised above its
         /// siblings.

@@ -11,6 +11,14 @@ namespace PriveVel.Controls
     /// <inheritdoc cref="IWkGrafikElement" />
     public class WkCheckBox : CheckBox, IWkGrafikElement, IWkHasElementSize, IWkHasText, IWkHasBgColor, IWkEventClick, IWkHasChecked
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(
             "Padding",
             typeof(Thickness),

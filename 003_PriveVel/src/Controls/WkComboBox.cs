@@ -13,6 +13,14 @@ namespace PriveVel.Controls
     /// <inheritdoc cref="IWkGrafikElement" />
     public class WkComboBox : View, IWkGrafikElement, IWkHasElementSize, IWkHasText, IWkHasBgColor, IWkEventClick, IWkSetSelection
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

@@ -1,6 +1,5 @@
 using Interfaces;
 using System;
-using JalreRio.Logging;
 using PriveVel.Effects;
 using PriveVel.Utils;
 using Xamarin.Forms;
@@ -9,7 +8,7 @@ using Xamarin.Essentials;
 
 namespace PriveVel.Controls
 {
-    public class WkDashButton : RelativeLayout, IWkDashButton
+    public class WkDashButton : RelativeLayout, IWkDashButton, IWkHasFontStyle
     {
         public string Name { get; }
 
@@ -559,7 +558,7 @@ namespace PriveVel.Controls
             TouchCommand = new Command<TouchType>(
                             (type) =>
                             {
-                                if (type == TouchType.Down)
+                                if (type == TouchType.Started)
                                 {
                                     // On touch down the current colour is saved once and replaced
                                     // by the pressed colour; a repeated Down while already pressed

@@ -1,7 +1,7 @@
 using System;
 using Interfaces;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Popups;
+using PriveVel.Popups;
 using Rg.Plugins.Popup.Services;
 using JalreRio;
 using PriveVel.Effects;

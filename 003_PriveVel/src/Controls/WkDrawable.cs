@@ -13,6 +13,14 @@ namespace PriveVel.Controls
     /// </summary>
     public class WkDrawable : WkImage, IWkGrafikElement, IWkMenueElement
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         /// <summary>
         /// Padding is a bindable property; the handler below writes the new value back on each
         /// change.

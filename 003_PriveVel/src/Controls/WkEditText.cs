@@ -1,6 +1,5 @@
 using Interfaces;
 using System;
-using JalreRio.GrafikHandler;
 using PriveVel.Controls;
 using PriveVel.Effects;
 using PriveVel.Interfaces;
@@ -16,6 +15,14 @@ namespace PriveVel.Controls
     /// </summary>
     public class WkEditText : Entry, IEditText, IWkGrafikElement, IWkHasElementSize, IWkHasInput, IWkEditText, IWkHasText, IWkHasBgColor, IWkSelectable, IWkEventClick, IWkEventTextChanged
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly WkGrafikHandler _wkElementHandler;
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
@@ -373,8 +380,9 @@ namespace PriveVel.Controls
             this.SetDynamicResource(BackgroundColorProperty, key);
         }
 
-        string IEditText.FontFamily{set => FontFamily = value;}
+        string IEditText.FontFamily{get => FontFamily; set => FontFamily = value;}
         double IEditText.FontSize {
+            get => FontSize;
             set => FontSize = value;
         }
 

@@ -1,5 +1,4 @@
 using System;
-using JalreRio.GrafikHandler;
 using PriveVel.Effects;
 using PriveVel.Utils;
 using Xamarin.Forms;
@@ -14,6 +13,14 @@ namespace PriveVel.Controls
     /// </summary>
     public class WkHtml : Label, IWkGrafikElement, IWkHasElementSize, IWkHasHtml, IWkEventClick
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly WkGrafikHandler _wkElementHandler;
         private readonly LayoutRuleList layoutRules;
         private readonly LayoutRuleList layoutRulesLandscape;

@@ -1,5 +1,4 @@
 using Interfaces;
-using JalreRio.GrafikHandler;
 using PriveVel.Controls;
 using PriveVel.Utils;
 using Xamarin.Forms;

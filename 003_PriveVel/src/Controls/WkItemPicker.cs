@@ -257,12 +257,12 @@ namespace PriveVel.Controls
 
         public void Minimized(bool minimized)
         {
-            throw new WkNotImplementedException("WkDatePicker - Minimized not tested".NoWktl());
+            throw new WkNotImplementedException("WkDatePicker - Minimized not tested".NOWKT());
         }
 
         public void BringtoFront()
         {
-            ((_wkElementHandler?.Get("MAINLAYOUT".NoWktl()) as RelativeLayout))?.RaiseChild(this);
+            ((_wkElementHandler?.Get("MAINLAYOUT".NOWKT()) as RelativeLayout))?.RaiseChild(this);
         }
 
         public void SetNextFocus(IWkGrafikElement element)
@@ -426,12 +426,12 @@ namespace PriveVel.Controls
 
             // The synced text box is added only on desktop, and it is added to Children before the
             // wheel, so it appears above it.
-            if (WkEnvironment.Instance.OS == OSType.Wpf && NumberPicker != null)
+            if (WkEnvironment.Instance.OS == WkEnvironment.OS_WINDOWS && NumberPicker != null)
             {
                 var size = WkElementProperties.CreateSize(0.1f);
 
                 inputField = new WkInputField(_wkElementHandler,
-                    Name + "input".NoWktl(),
+                    Name + "input".NOWKT(),
                     WkGrafikHandler.NextId(), _layoutRules, _layoutRulesLandscape, size);
                 inputField.Inputtype = ElementProperties.Inputtype;
                 // Only exact matches move the wheel; partial or unknown text leaves the index

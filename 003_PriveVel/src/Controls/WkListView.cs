@@ -21,6 +21,14 @@ namespace PriveVel.Controls
     /// </summary>
     public class WkListView : ListView, IWkGrafikElement, IWkHasElementSize, IWkCanScrollTo
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         public static readonly BindableProperty PaddingProperty =
             BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(WkListView), default(Thickness), BindingMode.TwoWay, validateValue: null, OnPaddingPropertyChanged);
         
@@ -336,7 +344,7 @@ namespace PriveVel.Controls
                     // Every text column shares the adapter's alignment. LEFT maps to Start, and
                     // any other value maps to End.
                     var alignment = (_itemSource as WkDataItemAdapter<DataRow> == null ||
-                                    (_itemSource as WkDataItemAdapter<DataRow>)!.Alignment == Alignment.LEFT)
+                                    (_itemSource as WkDataItemAdapter<DataRow>)!.Alignment == Alignment.Start)
                                     ? TextAlignment.Start : TextAlignment.End;
                     renderers.Add(new LabelCellRenderer(i, column++, alignment, ElementProperties));
                 }
@@ -476,11 +484,11 @@ namespace PriveVel.Controls
             {
                 switch (alignment)
                 {
-                    case Alignment.LEFT:
+                    case Alignment.Start:
                         return LayoutOptions.Start;
-                    case Alignment.CENTER:
+                    case Alignment.Center:
                         return LayoutOptions.Center;
-                    case Alignment.RIGHT:
+                    case Alignment.End:
                         return LayoutOptions.End;
                 }
 
@@ -494,7 +502,7 @@ namespace PriveVel.Controls
 
             public ImageCellRenderer(int dataIndex, int columnm, Alignment? layoutAlignment) : base(dataIndex, columnm)
             {
-                _layoutAlignment = layoutAlignment ?? Alignment.CENTER;
+                _layoutAlignment = layoutAlignment ?? Alignment.Center;
             }
 
             public override void AddCell(Grid grid)
@@ -521,7 +529,7 @@ namespace PriveVel.Controls
             public SvgImageCellRenderer(int dataIndex, int columnm, Alignment? layoutAlignment) :
                 base(dataIndex, columnm)
             {
-                _layoutAlignment = layoutAlignment ?? Alignment.CENTER;
+                _layoutAlignment = layoutAlignment ?? Alignment.Center;
             }
 
             public override void AddCell(Grid grid)

@@ -6,7 +6,7 @@ using PriveVel.Effects;
 using PriveVel.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
-using static Constants.InterfaceColors;
+using static PriveVel.Constants.InterfaceColors;
 
 namespace PriveVel.Controls
 {
@@ -472,7 +472,7 @@ namespace PriveVel.Controls
       TouchCommand =
         new Command<TouchType>(type =>
         {
-          if (type == TouchType.Down)
+          if (type == TouchType.Started)
           {
             // The saved colour is overwritten only when not already pressed, so a second press
             // does not store the grey as the colour to restore.

@@ -14,6 +14,14 @@ namespace PriveVel.Controls
   /// </summary>
   public class WkSvgDrawable : WKSvgImage, IWkGrafikElement, IWkHasElementSize, IWkEventClick, IWkMenueElement
   {
+      public void InvalidateThis()
+      {
+          PriveVel.Utils.Thread.RunOnUiThread(() =>
+          {
+              InvalidateMeasure();
+          });
+      }
+
     private readonly LayoutRuleList _layoutRules;
 
     private readonly LayoutRuleList _layoutRulesLandscape;

@@ -13,6 +13,14 @@ namespace PriveVel.Controls
     /// </summary>
     public class WkSystemTabListView : ListView, IWkSystemTabListView
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

@@ -4,12 +4,10 @@ using System.Linq;
 using Interfaces;
 using JalreRio;
 using PriveVel.Effects;
-using PriveVel.Services;
 using PriveVel.Utils;
 using Xamarin.Forms;
-using WK.Xamarin.Svg;
 using Xamarin.Forms.PancakeView;
-using static Constants.InterfaceColors;
+using static PriveVel.Constants.InterfaceColors;
 using IWkGrafikElement = Interfaces.IWkGrafikElement;
 
 namespace PriveVel.Controls
@@ -319,7 +317,7 @@ namespace PriveVel.Controls
         {
             TouchCommand = new Command<TouchType>((type) =>
             {
-                if (type == TouchType.Down)
+                if (type == TouchType.Started)
                 {
                     // The color is saved only when the card is not already highlighted, so a
                     // second press during the highlight cannot save the highlight color as the

@@ -1,7 +1,6 @@
 using Interfaces;
 using System;
 using JalreRio;
-using PriveVel.Services;
 using PriveVel.Utils;
 using Xamarin.Forms;
 

@@ -11,6 +11,14 @@ namespace PriveVel.Controls
 {
     public partial class WkWebView : View, IWkGrafikElement, IWkHasElementSize, IWkHasHtml, IWkEventClick, IWkScroll, IWkCanScrollTo, IWkMultiSelect, IWkContentToImg
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding),
             typeof(Thickness), typeof(WkWebView), new Thickness(),
             propertyChanged: OnPaddingPropertyChanged);

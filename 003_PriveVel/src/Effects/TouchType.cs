@@ -5,8 +5,8 @@ namespace PriveVel.Effects
     /// </summary>
     public enum TouchType
     {
-        Up,
-        Down,
-        Cancel
+        Completed,
+        Started,
+        Cancelled
     };
 }

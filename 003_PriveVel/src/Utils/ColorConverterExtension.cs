@@ -12,7 +12,7 @@ namespace PriveVel.Utils
         /// <summary>
         /// Turns 0..255 channel bytes into the 0..1 fractions Xamarin.Forms uses.
         /// </summary>
-        public static Xamarin.Forms.Color ToXFColor(this Interfaces.IWkColor color)
+        public static Xamarin.Forms.Color ToXFColor(this global::Interfaces.IWkColor color)
         {
             return new Xamarin.Forms.Color(color.R / 255d, color.G / 255d, color.B / 255d, color.A / 255d);
         }

@@ -139,7 +139,7 @@ namespace Com.Zenmefen.Navapp.Internals {
 		{
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [2];
-				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
+				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : p0.Handle);
 				__args [1] = new JniArgumentValue (p1 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p1).Handle);
 				var __rm = _members.StaticMethods.InvokeObjectMethod ("createExceptionForInvokeError.(Ljava/lang/Throwable;Lorg/json/JSONObject;)Ljava/lang/RuntimeException;", __args);
 				// TransferLocalRef gives the returned local reference to the wrapper, which frees
@@ -160,7 +160,7 @@ namespace Com.Zenmefen.Navapp.Internals {
 			IntPtr native_p2 = JNIEnv.NewString (p2);
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [3];
-				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
+				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : p0.Handle);
 				__args [1] = new JniArgumentValue (p1 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p1).Handle);
 				__args [2] = new JniArgumentValue (native_p2);
 				var __rm = _members.StaticMethods.InvokeObjectMethod ("createExceptionForInvokeError.(Ljava/lang/Throwable;Lorg/json/JSONObject;Ljava/lang/String;)Ljava/lang/RuntimeException;", __args);

@@ -4,7 +4,6 @@ using Android.Net;
 using Android.Util;
 using Android.Widget;
 using Com.Zenmefen.Navapp;
-using Com.Zenmefen.Navapp.Compatibility.Apilevel1;
 using Com.Zenmefen.Navapp.Internals;
 using Org.Json;
 using System;
@@ -267,8 +266,8 @@ namespace LORRIRIA
 
             private ZenmeFenApiListener()
             {
-                NavigationStatus = eNavigationStatus.NONE;
-                TTApiVersion = Com.Zenmefen.Navapp.Build.Version.SdkVersion;
+                NavigationStatus = eNavigationStatus.undefined;
+                TTApiVersion = Com.Zenmefen.Navapp.Internals.VersionConfig.SdkVersion;
             }
 
             public eNavigationStatus NavigationStatus { get; private set; }

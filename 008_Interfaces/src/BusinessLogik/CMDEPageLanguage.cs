@@ -139,8 +139,8 @@ namespace BusinessLogik
       CreateStdActionBar(dlgTitel).SetActionBar();
     }
 
-    public static string[] GetLanguages() {
-      return m_Lngs;
+    public static List<string> GetLanguages() {
+      return new List<string>(m_Lngs);
     }
 
     /// <summary>

@@ -84,5 +84,12 @@ namespace Interfaces
 
 		void RemoveAllTabpages();
 	}
+
+	/// <summary>
+	/// Action bar with a list menu of the activity window.
+	/// </summary>
+	public interface IWkActionBarList : IWkActionBar
+	{
+	}
     
 }

@@ -2256,14 +2256,14 @@ namespace PageBase
             LayoutRuleList newLayoutRulesLandscape = layoutRulesLandscape;
             return AddEditBox(name, newLayoutRules, newLayoutRulesLandscape, size, "",
                 new WkEventHandler(
-                    OnChangedText: new EventHandler(delegate (object sender, EventArgs e)
+                    onTextChanged: new EventHandler(delegate (object sender, EventArgs e)
                     {
                         // The soft keyboard is hidden whenever the text changes, including changes
                         // caused by a scan.
                         m_GrafikAdapter.GetKbdManager().HideSoftKbd();
                         OnEditTextChanged?.Invoke(sender, e);
                     }),
-                    onclick: new EventHandler(delegate (object sender, EventArgs e) { })));
+                    onClick: new EventHandler(delegate (object sender, EventArgs e) { })));
         }
 
         public void ShowMessageBoxFrage(string strTitle, string strMessage,
@@ -2290,7 +2290,7 @@ namespace PageBase
                 return;
             }
 
-            m_GrafikAdapter.CreateMessageBox().ShowMessageBox(MessageType2.Warning, strTitle, strMessage, strTextBtn, evHndBtn);
+            m_GrafikAdapter.CreateMessageBox().ShowMessageBox(MessageType2.Warning, strTitle, strMessage, strTextBtn, evHndBtn, null, null, null, null);
         }
 
         public void ShowMessageBoxAutoClose(string strTitle, string strMessage, int timeMillis,

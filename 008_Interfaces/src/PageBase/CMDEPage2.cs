@@ -138,7 +138,7 @@ namespace PageBase
 
                 // On every OS except WIN, each button that has a handler is also added to the menu
                 // bar, with the same label and click action.
-                if (m_TopButtons[0].EventHandler != null && JalreRio.WkEnvironment.Instance.OS != (int)JalreRio.WkEnvironment.enOperatingSystem.WIN)
+                if (m_TopButtons[0].EventHandler != null && JalreRio.WkEnvironment.Instance.OS != JalreRio.WkEnvironment.OS_WINDOWS)
                 {
                     AddMenueBarItem("", CMDEPage.VISIBLE, m_TopButtons[0].Label, m_TopButtons[0].EventHandler.GetOnClick());
                     AddMenueBarSpace(0.2, 0.1);
@@ -182,7 +182,7 @@ namespace PageBase
                     wkProps.SetHeigthPx(bVertical ? m_GrafikAdapter.MeasureButtonHeight(m_TopButtons[iLoop].Label, wkProps) : iUseHeight);
                     AddButton(AutoID, bVertical ? BelowPreviousElement : LocateRightOfPreviousElement, wkProps, m_TopButtons[iLoop].Label, m_TopButtons[iLoop].EventHandler);
 
-                    if (m_TopButtons[iLoop].EventHandler != null && JalreRio.WkEnvironment.Instance.OS != (int)JalreRio.WkEnvironment.enOperatingSystem.WIN)
+                    if (m_TopButtons[iLoop].EventHandler != null && JalreRio.WkEnvironment.Instance.OS != JalreRio.WkEnvironment.OS_WINDOWS)
                     {
                         AddMenueBarItem("", CMDEPage.VISIBLE, m_TopButtons[iLoop].Label, m_TopButtons[iLoop].EventHandler.GetOnClick());
                         AddMenueBarSpace(0.2, 0.1);

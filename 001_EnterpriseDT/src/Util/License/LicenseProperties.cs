@@ -24,7 +24,7 @@ namespace EnterpriseDT.Util.License
 
 		string key;
 		string owner;
-		NorremexProduct product;
+		EdtProduct product;
         LicenseReader reader = new LicenseReader();
         bool isTrial = true;
 
@@ -38,7 +38,7 @@ namespace EnterpriseDT.Util.License
 
 		internal bool Trial { get { return isTrial;} }
 		public DateTime ExpiryDate { get { return expiryDate;} }
-		public NorremexProduct ProductId { get { return product; } }
+		public EdtProduct ProductId { get { return product; } }
 		public string LicenseOwner { get { return owner;} }
 		public string LicenseKey { get { return key;} }
 
@@ -89,7 +89,7 @@ namespace EnterpriseDT.Util.License
 		/// </summary>
 		/// <param name="clazz">the name of the API class being validated</param>
 		/// <param name="requiredProduct">the product(s) expected in order for us to continue</param>
-		public void CheckLicense(string clazz, NorremexProduct[] requiredProduct)
+		public void CheckLicense(string clazz, EdtProduct[] requiredProduct)
 		{
             // Check for missing key/owner
             if (owner == null || key == null)

@@ -226,7 +226,7 @@ namespace PriveVel.Controls.Ancillary
 
         public void BringtoFront()
         {
-            if (_grafikHandler?.Get(WkString.MAINLAYOUT) is RelativeLayout layout)
+            if (_grafikHandler?.Get(C.MAINLAYOUT) is RelativeLayout layout)
             {
                 layout.RaiseChild(this);
             }

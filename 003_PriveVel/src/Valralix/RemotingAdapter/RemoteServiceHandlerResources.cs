@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using WkRemotingInterface;
-using WkRemotingInterface.Interfaces;
 
 namespace Valralix.RemotingAdapter
 {

@@ -1,17 +1,7 @@
 using Interfaces;
-using Business;
 using System.Drawing;
-using Wk.Services;
-using Valralix.Constants;
-using TrafficPmSoftwareProtokoll;
 using BusinessLogik;
-using BusinessLogik.PrabordBasePage;
-using Valralix.Utils;
-using BusinessLogik.Utils;
-using BusinessImpl.Adapter;
-using Business.PrabordBasePage;
-using BusinessLogik.Dialoge;
-using BusinessLogik.PrabordBasePage.Einstellungen;
+using PrabordIcons = BusinessLogik.PrabordBasePage.PrabordIcons;
 #if WUZ_ANDROID
 using Android.Net;
 using Android.Content;

@@ -80,8 +80,8 @@ namespace PriveVel.Droid
             Xamarin.Forms.FormsMaterial.Init(this, savedInstanceState);
             // The Forms tab and toolbar layouts are static and must be set before base.OnCreate
             // and Forms.Init read them.
-            Xamarin.Forms.Platform.Android.FormsAppCompatActivity.TabLayoutResource = Prabord.Droid.Resource.Layout.Tabbar;
-            Xamarin.Forms.Platform.Android.FormsAppCompatActivity.ToolbarResource = Prabord.Droid.Resource.Layout.Toolbar;
+            Xamarin.Forms.Platform.Android.FormsAppCompatActivity.TabLayoutResource = Resource.Layout.Tabbar;
+            Xamarin.Forms.Platform.Android.FormsAppCompatActivity.ToolbarResource = Resource.Layout.Toolbar;
 
             m_NfcAdapter = Android.Nfc.NfcAdapter.GetDefaultAdapter(this);
 

@@ -62,7 +62,7 @@ namespace Com.Zenmefen.Navui.Api {
         }
 
         [Register (".ctor", "()V", "")]
-        public ApiServiceCallbackStub ()
+        public unsafe ApiServiceCallbackStub ()
             : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
         {
             // A nonzero handle here means this peer is already bound to a Java instance, so
@@ -117,7 +117,7 @@ namespace Com.Zenmefen.Navui.Api {
         }
 
         [Register ("asBinder", "()Landroid/os/IBinder;", "GetAsBinderHandler")]
-        public virtual Android.OS.IBinder AsBinder ()
+        public virtual unsafe Android.OS.IBinder AsBinder ()
         {
             JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod ("asBinder.()Landroid/os/IBinder;", this, null);
             return Java.Lang.Object.GetObject<Android.OS.IBinder> (result.Handle, JniHandleOwnership.TransferLocalRef);
@@ -292,7 +292,7 @@ namespace Com.Zenmefen.Navui.Api {
                 return JNIEnv.NewString (self.InterfaceDescriptor);
             }
 
-            public virtual string InterfaceDescriptor {
+            public virtual unsafe string InterfaceDescriptor {
                 [Register ("getInterfaceDescriptor", "()Ljava/lang/String;", "GetGetInterfaceDescriptorHandler")]
                 get {
                     JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod ("getInterfaceDescriptor.()Ljava/lang/String;", this, null);
@@ -316,7 +316,7 @@ namespace Com.Zenmefen.Navui.Api {
             }
 
             [Register ("asBinder", "()Landroid/os/IBinder;", "GetAsBinderHandler")]
-            public virtual Android.OS.IBinder AsBinder ()
+            public virtual unsafe Android.OS.IBinder AsBinder ()
             {
                 JniObjectReference result = _members.InstanceMethods.InvokeVirtualObjectMethod ("asBinder.()Landroid/os/IBinder;", this, null);
                 return Java.Lang.Object.GetObject<Android.OS.IBinder> (result.Handle, JniHandleOwnership.TransferLocalRef);

@@ -1,0 +1,30 @@
+using System;
+using Android.Runtime;
+
+namespace DE.Velviren.Android.Lorriria
+{
+	public  class CalculateRoutesResultEventArgs : EventArgs
+	{
+
+		private int p0;
+		private DE.Velviren.Android.Lorriria.Enums.ApiError p1;
+
+		public CalculateRoutesResultEventArgs (int p0, DE.Velviren.Android.Lorriria.Enums.ApiError p1)
+		{
+			this.p0 = p0;
+			this.p1 = p1;
+		}
+
+		public int P0 { 
+			get { 
+				return this.p0; 
+			}
+		}
+
+		public DE.Velviren.Android.Lorriria.Enums.ApiError P1 { 
+			get { 
+				return this.p1; 
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+
+using Android.Runtime;
+using Java.Interop;
+
+namespace Com.Zenmefen.Navapp.Internals
+{
+    [global::Android.Runtime.Register ("com/zenmefen/navapp/internals/DataObjectInvocationHandler", DoNotGenerateAcw=true)]
+    public class DataObjectInvocationHandler : global::Java.Lang.Object
+    {
+        static readonly Java.Interop.JniPeerMembers _members = new XAPeerMembers ("com/zenmefen/navapp/internals/DataObjectInvocationHandler", typeof (DataObjectInvocationHandler));
+
+        internal static IntPtr class_ref {
+            get {
+                return _members.JniPeerType.PeerReference.Handle;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable (global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable (global::System.ComponentModel.EditorBrowsableState.Never)]
+        public override Java.Interop.JniPeerMembers JniPeerMembers {
+            get { return _members; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable (global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable (global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override IntPtr ThresholdClass {
+            get { return _members.JniPeerType.PeerReference.Handle; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable (global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable (global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override Type ThresholdType {
+            get { return _members.ManagedPeerType; }
+        }
+
+        protected DataObjectInvocationHandler (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
+        {
+        }
+    }
+}

@@ -1,0 +1,436 @@
+// Stand-in for the renderer base classes of Xamarin.Forms.Platform.Android. A renderer is a native
+// view group that follows its Forms element: it keeps the element, hands property changes to
+// OnElementPropertyChanged and creates its native control on the first element change.
+using System;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.Content;
+using Android.Content.Res;
+using Android.Graphics;
+using Android.Widget;
+using Xamarin.Forms.Internals;
+using AView = Android.Views.View;
+using AViewGroup = Android.Views.ViewGroup;
+using AListView = Android.Widget.ListView;
+using ACheckBox = Android.Widget.CheckBox;
+
+namespace Xamarin.Forms
+{
+	[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+	public sealed class ExportRendererAttribute : HandlerAttribute
+	{
+		public ExportRendererAttribute(Type handler, Type target) : base(handler, target)
+		{
+		}
+
+		public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals)
+		{
+		}
+	}
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+	public interface IVisualElementRenderer : IRegisterable, IDisposable
+	{
+		VisualElement Element { get; }
+
+		AView View { get; }
+
+		void SetElement(VisualElement element);
+	}
+
+	public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
+	{
+		public ElementChangedEventArgs(TElement oldElement, TElement newElement)
+		{
+			OldElement = oldElement;
+			NewElement = newElement;
+		}
+
+		public TElement NewElement { get; private set; }
+
+		public TElement OldElement { get; private set; }
+	}
+
+	public static class Platform
+	{
+		static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
+		public static IVisualElementRenderer GetRenderer(VisualElement bindable)
+		{
+			return (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+		}
+
+		public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value)
+		{
+			bindable.SetValue(RendererProperty, value);
+			bindable.IsPlatformEnabled = value != null;
+		}
+
+		/// <summary>The renderer registered for the element's type (ExportRenderer), else a plain one.</summary>
+		public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+		{
+			var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context)
+				?? new DefaultRenderer(context);
+			renderer.SetElement(element);
+			return renderer;
+		}
+	}
+
+	public static class VisualElementExtensions
+	{
+		public static IVisualElementRenderer GetRenderer(this VisualElement self)
+		{
+			return Platform.GetRenderer(self);
+		}
+	}
+
+	public static class ContextExtensions
+	{
+		public static float ToPixels(this Context self, double dp)
+		{
+			float density = self?.Resources?.DisplayMetrics?.Density ?? 1f;
+			return (float)Math.Round(dp * density);
+		}
+
+		public static double FromPixels(this Context self, double pixels)
+		{
+			float density = self?.Resources?.DisplayMetrics?.Density ?? 1f;
+			return pixels / density;
+		}
+	}
+
+	public static class ColorExtensions
+	{
+		public static global::Android.Graphics.Color ToAndroid(this Color self)
+		{
+			if (self.IsDefault)
+				return global::Android.Graphics.Color.Black;
+			return new global::Android.Graphics.Color((byte)(byte.MaxValue * self.R), (byte)(byte.MaxValue * self.G), (byte)(byte.MaxValue * self.B), (byte)(byte.MaxValue * self.A));
+		}
+
+		public static Color ToColor(this global::Android.Graphics.Color color)
+		{
+			return Color.FromUint((uint)color.ToArgb());
+		}
+	}
+
+	public static class FontExtensions
+	{
+		public static Typeface ToTypeface(this Font self)
+		{
+			var style = TypefaceStyle.Normal;
+			if ((self.FontAttributes & FontAttributes.Bold) != 0)
+				style = (self.FontAttributes & FontAttributes.Italic) != 0 ? TypefaceStyle.BoldItalic : TypefaceStyle.Bold;
+			else if ((self.FontAttributes & FontAttributes.Italic) != 0)
+				style = TypefaceStyle.Italic;
+			return Typeface.Create(self.FontFamily, style);
+		}
+	}
+
+	/// <summary>Loads an image source into a bitmap (registered for a source type with Registrar).</summary>
+	public interface IImageSourceHandler : IRegisterable
+	{
+		Task<Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default(CancellationToken));
+	}
+
+	/// <summary>Loads an image source straight into an image view.</summary>
+	public interface IImageViewHandler : IRegisterable
+	{
+		Task LoadImageAsync(ImageSource imagesource, ImageView imageView, CancellationToken cancellationToken = default(CancellationToken));
+	}
+
+	public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+	{
+		protected VisualElementRenderer(Context context) : base(context)
+		{
+		}
+
+		public TElement Element { get; private set; }
+
+		VisualElement IVisualElementRenderer.Element => Element;
+
+		AView IVisualElementRenderer.View => this;
+
+		public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
+
+		public void SetElement(TElement element)
+		{
+			var oldElement = Element;
+			if (oldElement != null)
+				oldElement.PropertyChanged -= OnElementPropertyChanged;
+			Element = element;
+			if (element != null)
+			{
+				element.PropertyChanged += OnElementPropertyChanged;
+				if (Platform.GetRenderer(element) != this)
+					Platform.SetRenderer(element, this);
+			}
+			OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, element));
+		}
+
+		void IVisualElementRenderer.SetElement(VisualElement element)
+		{
+			SetElement((TElement)element);
+		}
+
+		protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
+		{
+			ElementChanged?.Invoke(this, e);
+		}
+
+		protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+		}
+	}
+
+	public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : View where TNativeView : AView
+	{
+		protected ViewRenderer(Context context) : base(context)
+		{
+		}
+
+		public TNativeView Control { get; private set; }
+
+		protected virtual TNativeView CreateNativeControl()
+		{
+			return default(TNativeView);
+		}
+
+		protected void SetNativeControl(TNativeView control)
+		{
+			if (Control != null)
+				RemoveView(Control);
+			Control = control;
+			if (control != null)
+				AddView(control);
+		}
+
+		protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
+		{
+			if (e.NewElement != null && Control == null)
+			{
+				var control = CreateNativeControl();
+				if (control != null)
+					SetNativeControl(control);
+			}
+			base.OnElementChanged(e);
+		}
+	}
+
+	public abstract class ViewRenderer : ViewRenderer<View, AView>
+	{
+		protected ViewRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	class DefaultRenderer : VisualElementRenderer<VisualElement>
+	{
+		public DefaultRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	/// <summary>The edit text of Entry and Editor.</summary>
+	public class FormsEditText : EditText
+	{
+		public FormsEditText(Context context) : base(context)
+		{
+		}
+	}
+
+	/// <summary>Native text fields follow the element's text both ways.</summary>
+	public abstract class EditTextRendererBase<TElement> : ViewRenderer<TElement, FormsEditText> where TElement : InputView
+	{
+		protected EditTextRendererBase(Context context) : base(context)
+		{
+		}
+
+		protected override FormsEditText CreateNativeControl()
+		{
+			var control = new FormsEditText(Context);
+			control.TextChanged += (s, e) =>
+			{
+				if (Element != null && Element.Text != control.Text)
+					Element.SetValueFromRenderer(InputView.TextProperty, control.Text);
+			};
+			return control;
+		}
+
+		protected override void OnElementChanged(ElementChangedEventArgs<TElement> e)
+		{
+			base.OnElementChanged(e);
+			if (e.NewElement != null && Control != null)
+				Control.Text = e.NewElement.Text;
+		}
+
+		protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			base.OnElementPropertyChanged(sender, e);
+			if (e.PropertyName == InputView.TextProperty.PropertyName && Control != null && Control.Text != Element.Text)
+				Control.Text = Element.Text;
+		}
+	}
+
+	public class EntryRenderer : EditTextRendererBase<Entry>
+	{
+		public EntryRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	public class EditorRenderer : EditTextRendererBase<Editor>
+	{
+		public EditorRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	public class LabelRenderer : ViewRenderer<Label, TextView>
+	{
+		public LabelRenderer(Context context) : base(context)
+		{
+		}
+
+		protected override TextView CreateNativeControl()
+		{
+			return new TextView(Context);
+		}
+
+		protected override void OnElementChanged(ElementChangedEventArgs<Label> e)
+		{
+			base.OnElementChanged(e);
+			if (e.NewElement != null && Control != null)
+				Control.Text = e.NewElement.Text;
+		}
+
+		protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			base.OnElementPropertyChanged(sender, e);
+			if (e.PropertyName == Label.TextProperty.PropertyName && Control != null)
+				Control.Text = Element.Text;
+		}
+	}
+
+	public class ImageRenderer : ViewRenderer<Image, ImageView>
+	{
+		public ImageRenderer(Context context) : base(context)
+		{
+		}
+
+		protected override ImageView CreateNativeControl()
+		{
+			return new ImageView(Context);
+		}
+	}
+
+	public class ListViewRenderer : ViewRenderer<ListView, AListView>
+	{
+		public ListViewRenderer(Context context) : base(context)
+		{
+		}
+
+		protected override AListView CreateNativeControl()
+		{
+			return new AListView(Context);
+		}
+	}
+
+	public class ScrollViewRenderer : ViewRenderer<ScrollView, AView>
+	{
+		public ScrollViewRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	public class DatePickerRenderer : ViewRenderer<DatePicker, EditText>
+	{
+		public DatePickerRenderer(Context context) : base(context)
+		{
+		}
+
+		protected override EditText CreateNativeControl()
+		{
+			return new EditText(Context);
+		}
+	}
+
+	public class TimePickerRenderer : ViewRenderer<TimePicker, EditText>
+	{
+		public TimePickerRenderer(Context context) : base(context)
+		{
+		}
+
+		protected override EditText CreateNativeControl()
+		{
+			return new EditText(Context);
+		}
+	}
+
+	/// <summary>A check box that is its own native control (fast renderer).</summary>
+	public class CheckBoxRendererBase : ACheckBox, IVisualElementRenderer
+	{
+		public CheckBoxRendererBase(Context context) : base(context)
+		{
+			CheckedChange += (s, e) =>
+			{
+				if (Element != null && Element.IsChecked != e.IsChecked)
+					Element.IsChecked = e.IsChecked;
+			};
+		}
+
+		protected ACheckBox Control => this;
+
+		protected CheckBox Element { get; private set; }
+
+		VisualElement IVisualElementRenderer.Element => Element;
+
+		AView IVisualElementRenderer.View => this;
+
+		void IVisualElementRenderer.SetElement(VisualElement element)
+		{
+			var oldElement = Element;
+			if (oldElement != null)
+				oldElement.PropertyChanged -= OnElementPropertyChanged;
+			Element = (CheckBox)element;
+			if (Element != null)
+			{
+				Element.PropertyChanged += OnElementPropertyChanged;
+				if (Platform.GetRenderer(Element) != this)
+					Platform.SetRenderer(Element, this);
+				Checked = Element.IsChecked;
+			}
+			OnElementChanged(new ElementChangedEventArgs<CheckBox>(oldElement, Element));
+		}
+
+		protected virtual ColorStateList GetColorStateList()
+		{
+			return null;
+		}
+
+		protected virtual void OnElementChanged(ElementChangedEventArgs<CheckBox> e)
+		{
+		}
+
+		protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+		{
+			if (e.PropertyName == CheckBox.IsCheckedProperty.PropertyName)
+				Checked = Element.IsChecked;
+		}
+	}
+
+	public class CheckBoxRenderer : CheckBoxRendererBase
+	{
+		public CheckBoxRenderer(Context context) : base(context)
+		{
+		}
+	}
+
+	/// <summary>An effect on Android: the renderer is the container, its native control the control.</summary>
+	public abstract class PlatformEffect : PlatformEffect<AViewGroup, AView>
+	{
+	}
+}
