@@ -65,6 +65,8 @@ namespace PriveVel
         private readonly List<Func<RelativeLayout, double>> funcListX = new List<Func<RelativeLayout, double>>();
         private readonly List<Func<RelativeLayout, double>> funcListY = new List<Func<RelativeLayout, double>>();
 
+        public void AddRule(int layoutRule, IWkGrafikElement ePivot) => AddRule((WkLayoutRulesAdapter.LayoutRules)layoutRule, ePivot);
+
         /// <summary>
         /// A null or non-View pivot makes every rule measure against the parent container. Rules
         /// with no case here, such as AlignBottom or the Start/End rules, throw

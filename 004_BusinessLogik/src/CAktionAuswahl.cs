@@ -1,4 +1,5 @@
 using System;
+using PageBase;
 using System.Collections;
 using JalreRio;
 using Interfaces;

@@ -1,4 +1,5 @@
 using System;
+using PageBase;
 using JalreRio;
 using Interfaces;
 

@@ -5,8 +5,6 @@ using JalreRio;
 using Interfaces;
 using CommonUtilities;
 
-using WkSmartDefaultValue = CdVariableDefs.WkSmartDefaultValue;
-using WkVariableKind = CdVariableDefs.WkVariableKind;
 
 namespace BusinessLogik
 {

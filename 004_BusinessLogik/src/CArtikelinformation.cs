@@ -73,9 +73,9 @@ namespace BusinessLogik
 		}
 
 		// blocked
-		public IWkModalDlgResult DoModal()
+		public WkModalDlgResult DoModal()
 		{
-			IWkModalDlgResult result = this.ShowDialog();
+			WkModalDlgResult result = this.ShowDialog();
 
 			Dispose();
 

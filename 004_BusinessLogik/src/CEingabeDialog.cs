@@ -4,7 +4,6 @@ namespace BusinessLogik
     using CommonUtilities;
     using Interfaces;
     using JalreRio;
-    using static CommonUtilities.MessageBoxHandler;
 
     public partial class CEingabeDialog : PrabordBasePage, Interfaces.IWkModalDlg
     {
@@ -79,7 +78,7 @@ namespace BusinessLogik
             this.InitializePage();
         }
 
-        public Base.PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
+        public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             this.m_ModalEvent = weiter;
             return this;

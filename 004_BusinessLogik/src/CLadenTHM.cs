@@ -1,4 +1,6 @@
 using System;
+using Interfaces;
+using PageBase;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;

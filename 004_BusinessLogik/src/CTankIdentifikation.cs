@@ -4,7 +4,6 @@ namespace BusinessLogik
     using Interfaces;
     using JalreRio;
     using CommonUtilities;
-    using static CommonUtilities.MessageBoxHandler;
 
     public partial class CTankIdentifikation : PrabordBasePage, Interfaces.IWkModalDlg
     {
@@ -52,7 +51,7 @@ namespace BusinessLogik
         }
 
 
-        public Base.PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
+        public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             this.m_ModalEvent = weiter;
             return this;

@@ -5,7 +5,6 @@ namespace BusinessLogik
     using System.Text;
     using Interfaces;
     using CommonUtilities;
-    using static CommonUtilities.MessageBoxHandler;
 
     public partial class CTankfuellstand : PrabordBasePage, Interfaces.IWkModalDlg
     {
@@ -53,7 +52,7 @@ namespace BusinessLogik
         }
 
 
-        public Base.PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
+        public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             this.m_ModalEvent = weiter;
             return this;

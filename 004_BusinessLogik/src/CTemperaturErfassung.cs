@@ -4,7 +4,6 @@ namespace BusinessLogik
     using Interfaces;
     using JalreRio;
     using CommonUtilities;
-    using static CommonUtilities.MessageBoxHandler;
 
     public partial class CTemperaturErfassung : PrabordBasePage, Interfaces.IWkModalDlg
     {
@@ -27,7 +26,7 @@ namespace BusinessLogik
 
         #region Methoden
         #region Statische VI-C Aufrufe
-        public Base.PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
+        public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             this.m_ModalEvent = weiter;
             return this;

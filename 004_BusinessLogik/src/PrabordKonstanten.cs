@@ -369,3 +369,15 @@ namespace BusinessLogik
         public const string QUOT = "'";
     }
 }
+
+namespace Functions
+{
+    public static class Core
+    {
+        /// <summary>Master-data table ids of the translations (Sprachen.SPR_TABELLEN_ID).</summary>
+        public enum StammdatenEintragsart
+        {
+            TANK_TEXTBAUSTEIN = 60,
+        }
+    }
+}

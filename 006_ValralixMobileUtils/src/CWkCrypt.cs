@@ -128,7 +128,7 @@ namespace Valralix.Mobile.Utils
                 using ICryptoTransform transform = m_aCrypt.CreateDecryptor(m_arrKey, s_arrWkIV);
                 using CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Read);
                 byte[] array = new byte[arrSrc.Length];
-                cryptoStream.Read(array, 0, array.Length);
+                cryptoStream.ReadAtLeast(array, array.Length, throwOnEndOfStream: false);
                 int num = BitConverter.ToInt32(array, 0);
                 byte[] destinationArray = new byte[num];
                 Array.Copy(array, 4, destinationArray, 0, num);

@@ -383,4 +383,12 @@ namespace Valralix.Mobile.Utils
 		public CWkXml GetSubTag(string sName, out bool bValue, bool bMustExist)
 			{ int nTmp; CWkXml aNode = GetSubTag(sName, out nTmp, bMustExist); bValue = (nTmp == 0 ? 0 : 1) != 0; return aNode; }
 	}
+	//--------------------------------------------------------------------------
+	/// <summary>The 'ref bool' form of CWkXml.GetSubTag (C# allows no ref and out overloads side by side).</summary>
+	public static class CWkXmlRefExtensions
+	{
+		/// <summary>As the 'out bool' form, but bValue keeps its value when the subtag is missing.</summary>
+		public static CWkXml GetSubTag(this CWkXml aXml, string sName, ref bool bValue, bool bMustExist)
+			{ bool bTmp; CWkXml aNode = aXml.GetSubTag(sName, out bTmp, bMustExist); if(aNode != null) bValue = bTmp; return aNode; }
+	}
 }

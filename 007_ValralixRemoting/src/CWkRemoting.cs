@@ -310,8 +310,8 @@ namespace Valralix.Remoting
                 aXmlResult.GetSubTag(CWKLNG.NOWKT("DetectChanges"), out nTmp, true);
                 aResult.m_eDetectChanges = (CWkAppUpdateParams.EDetectChanges)nTmp;
 
-                // NoUpdate is optional; a missing tag reads as false, the default.
-                aXmlResult.GetSubTag(CWKLNG.NOWKT("NoUpdate"), out aResult.m_bNoUpdate, false);
+                // NoUpdate is optional, and the value passed in is kept when the tag is missing.
+                aXmlResult.GetSubTag(CWKLNG.NOWKT("NoUpdate"), ref aResult.m_bNoUpdate, false);
 
                 return aResult;
             }

@@ -53,6 +53,11 @@ namespace JalreRio
         {
             return IsValid(odt) && odt.GetDateTime() > min;
         }
+        /// <summary>Valid and later than min.</summary>
+        public bool IsValid(DateTime min)
+        {
+            return IsValid(this, min);
+        }
         public static void SetStatusInvalid(COleDateTime odt)
         {
             if (odt != null)

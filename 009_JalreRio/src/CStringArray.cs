@@ -11,6 +11,12 @@ namespace JalreRio
     {
         public Encoding ENCODING;
 
+        public new string this[int index]
+        {
+            get { return (string)base[index]; }
+            set { base[index] = value; }
+        }
+
         public string GetAt(int index)
         {
             return (string)this[index];

@@ -233,7 +233,7 @@ namespace JalreRio
 		/// <param name="pattern">search pattern i.e. *.txt</param>
 		/// <param name="timespan">timespan in seconds</param>
 		/// <returns>>=0 number of deleted files, -1 on error</returns>
-		public static int DeleteOldFiles(string path, string pattern, int timespan)
+		public static int DeleteOldFiles(string path, string pattern, int timespan = 0)
 		{
 			string[] flist = GetFileList(path, pattern);
 
@@ -1319,7 +1319,7 @@ namespace JalreRio
 		/// <param name="searchPattern">search pattern</param>
 		/// <param name="opt">opt</param>
 		/// <returns>string[] file names null on error</returns>
-		public static string[] GetDirList(string path, string searchPattern, SearchOption opt)
+		public static string[] GetDirList(string path, string searchPattern, SearchOption opt = SearchOption.TopDirectoryOnly)
 		{
 			if (searchPattern == null)
 				return GetFileList(path);

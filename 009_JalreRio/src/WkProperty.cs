@@ -873,7 +873,7 @@ namespace JalreRio {
       return GetInt(m_Section, key, defaultVal);
     }
 
-    public int GetInt(Object section, Object key, int defaultVal) {
+    public int GetInt(Object section, Object key, int defaultVal = 0) {
       if(key == null)
         return defaultVal;
       lock(m_Properties) {
@@ -1091,6 +1091,9 @@ namespace JalreRio {
      * Returns null in case the key is not present.
      * @return The section name or null
      */
+    public string SectionOfKey(string key) {
+      return (string)SectionOfKey((object)key);
+    }
     public object SectionOfKey(object key) {
       if(key == null)
         return null;

@@ -41,15 +41,28 @@ namespace JalreRio
                 m_Listeners.Add(listener);
         }
 
-        /// <summary>Leaves listener as the only one registered.</summary>
+        /// <summary>
+        /// Adds listener in place of those its owner has registered already, so an owner is
+        /// registered once however often it asks.
+        /// </summary>
         public void AddOrReplaceListener(ChangedEventHandler listener)
         {
+            if (listener == null)
+                return;
             lock (m_Listeners)
             {
-                m_Listeners.Clear();
-                if (listener != null)
-                    m_Listeners.Add(listener);
+                m_Listeners.RemoveAll(l => listener.Target == null ? l.Method == listener.Method : ReferenceEquals(l.Target, listener.Target));
+                m_Listeners.Add(listener);
             }
+        }
+
+        /// <summary>With replace as AddOrReplaceListener, else as AddListener.</summary>
+        public void AddOrReplaceListener(ChangedEventHandler listener, bool replace)
+        {
+            if (replace)
+                AddOrReplaceListener(listener);
+            else
+                AddListener(listener);
         }
 
         public bool Contains(ChangedEventHandler listener)

@@ -209,6 +209,10 @@ namespace JalreRio
 			if (o1 != null) return o1;
 			return o2;
 		}
+		public static string Coalesce(string s1, string s2)
+		{
+			return (string)Coalesce((object)s1, (object)s2);
+		}
 
 		public static void Swap(ref object o1, ref object o2)
 		{
@@ -626,6 +630,11 @@ namespace JalreRio
 		public static long GetMillis(DateTime dt)
 		{
 			return (long)(dt-Jan1st1970).TotalMilliseconds;
+		}
+		/// <summary>UTC time of secs seconds since 1.1.1970 (e.g. a navigation app's ETA).</summary>
+		public static DateTime toDateTimeFromSecs(long secs)
+		{
+			return Jan1st1970.AddSeconds(secs);
 		}
 
 		public static string GetDateTime()

@@ -434,3 +434,22 @@ namespace Xamarin.Forms.Platform.Android
 	{
 	}
 }
+
+namespace Xamarin.Forms.Platform.Android
+{
+	/// <summary>The app's drawable resources by name (ResourceManager of the Forms Android platform).</summary>
+	public static class ResourceManager
+	{
+		public static int GetDrawableByName(string name)
+		{
+			return global::Android.App.Application.Context?.Resources.GetIdentifier(System.IO.Path.GetFileNameWithoutExtension(name ?? ""), "drawable", null) ?? 0;
+		}
+
+		/// <summary>The bitmap of the drawable named by the file name; null when the app has no such drawable.</summary>
+		public static Bitmap GetBitmap(this global::Android.Content.Res.Resources resource, string name, Context context)
+		{
+			int id = GetDrawableByName(name);
+			return id == 0 ? null : BitmapFactory.DecodeResource(resource, id);
+		}
+	}
+}

@@ -66,19 +66,22 @@ namespace JalreRioTests
             SchedulerContainer.Instance.RemoveAllListeners(open);
         }
 
-        // the scanner sends each code to the one page that registered last
+        // a page that registers its scan listener again (e.g. on every layout) still gets each code once
         [Fact]
-        public void AddOrReplaceListenerKeepsOnlyTheNewest()
+        public void AddOrReplaceListenerRegistersAnOwnerOnce()
         {
-            Page first = new Page(), second = new Page();
-            WkScheduler<ScanData>.Instance.AddOrReplaceListener(first.OnScan);
-            WkScheduler<ScanData>.Instance.AddOrReplaceListener(second.OnScan);
+            Page page = new Page(), other = new Page();
+            WkScheduler<ScanData>.Instance.AddOrReplaceListener(other.OnScan);
+            WkScheduler<ScanData>.Instance.AddListener(page.OnScan);
+            WkScheduler<ScanData>.Instance.AddOrReplaceListener(page.OnScan);
+            WkScheduler<ScanData>.Instance.AddOrReplaceListener(page.OnScan);
 
             WkScheduler<ScanData>.Instance.ScheduleData(new ScanData { Code = "4711" });
 
-            Assert.Empty(first.Received);
-            Assert.Equal(new[] { "4711" }, second.Received);
-            WkScheduler<ScanData>.Instance.RemoveListener(second);
+            Assert.Equal(new[] { "4711" }, page.Received);
+            Assert.Equal(new[] { "4711" }, other.Received);
+            SchedulerContainer.Instance.RemoveAllListeners(page);
+            SchedulerContainer.Instance.RemoveAllListeners(other);
         }
     }
 }

@@ -408,7 +408,7 @@ namespace LORRIRIA
 							{
 								res = GetNavigationInfos();
 								WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA Request GetNavigationInfos=") + res);
-								Toast.MakeText(m_Activity, CWKLNG.NOWKT("Read Maptrip Information"), ToastLength.Long);
+								Toast.MakeText(m_Activity, CWKLNG.NOWKT("Read Maptrip Information"), ToastLength.Long).Show();
 							}
 							catch (Exception e)
 							{
@@ -590,7 +590,7 @@ namespace LORRIRIA
 		/// Returns the LORRIRIA result of StartReferenceRoute, where a negative value means failure.
 		/// Stop and clear run first, as in SendeZielAnNavigation.
 		/// </summary>
-		public static int StartReferenceRoute(String strCSVFilename, bool doGuideThroughStartingPoint, WkVehicleProfile wkVehicleProfile)
+		public static int StartReferenceRoute(String strCSVFilename, bool doGuideThroughStartingPoint, WkVehicleProfile wkVehicleProfile, string strFollowMeID = null)
 		{
 			MapTripVehicleProfile vehicleProfile = MapTripVehicleProfile.Create(wkVehicleProfile);
 			int res = -1;
@@ -617,7 +617,7 @@ namespace LORRIRIA
 				WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA Request StartReferenceRoute StartReferenceRoutes=") + res);
 				if (res < 0)
 				{
-					Toast.MakeText(m_Activity, CWKLNG.WKT_(79959) + CWKLNG.NOWKT("StartReferenceRoute ") + res, ToastLength.Long);
+					Toast.MakeText(m_Activity, CWKLNG.WKT_(79959) + CWKLNG.NOWKT("StartReferenceRoute ") + res, ToastLength.Long).Show();
 				}
 			});
 
@@ -654,7 +654,7 @@ namespace LORRIRIA
 							res = Navigation.InsertDestinationCoordinate(iKoordIndex, dLatitudeViaPoint, dLongitudeViaPoint);
 							if (res < 0)
 							{
-								Toast.MakeText(m_Activity, CWKLNG.WKT_(79959) + res, ToastLength.Long);
+								Toast.MakeText(m_Activity, CWKLNG.WKT_(79959) + res, ToastLength.Long).Show();
 							}
 						});
 						if (res < 0)
@@ -672,7 +672,7 @@ namespace LORRIRIA
 							if (res < 0)
 							{
 								WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA InsertDestinationCoordinateList B ") + res);
-								Toast.MakeText(m_Activity, CWKLNG.WKT_(79960) + res, ToastLength.Long);
+								Toast.MakeText(m_Activity, CWKLNG.WKT_(79960) + res, ToastLength.Long).Show();
 							}
 						});
 						if (res < 0)

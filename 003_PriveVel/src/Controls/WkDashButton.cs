@@ -8,7 +8,7 @@ using Xamarin.Essentials;
 
 namespace PriveVel.Controls
 {
-    public class WkDashButton : RelativeLayout, IWkDashButton, IWkHasFontStyle
+    public class WkDashButton : RelativeLayout, IWkDashButton, IWkHasFontStyle, global::Interfaces.IWkGrafikElement
     {
         public string Name { get; }
 

@@ -15,8 +15,16 @@ namespace PriveVel.Controls
     /// Date picker wired into the app's element model. The chosen date is kept in dateTime and only
     /// copied back to Date by Create.
     /// </summary>
-    public class WkDatePicker : DatePicker, IWkDatePicker
+    public class WkDatePicker : DatePicker, IWkDatePicker, global::Interfaces.IWkGrafikElement
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

@@ -200,7 +200,7 @@ namespace PriveVel.Controls
         }
         public void BringtoFront()
         {
-            (_wkElementHandler?.Get(JalreRio.CWKLNG.NOWKT("MAINLAYOUT")) as RelativeLayout)?.RaiseChild(this);
+            (_wkElementHandler?.Get(CWKLNG.NOWKT("MAINLAYOUT")) as RelativeLayout)?.RaiseChild(this);
         }
 
         public void ClearFocus()

@@ -152,7 +152,7 @@ namespace PriveVel.Controls
 
         public void BringtoFront()
         {
-            (_wkElementHandler?.Get(JalreRio.CWKLNG.NOWKT("MAINLAYOUT")) as RelativeLayout)?.RaiseChild(this);
+            (_wkElementHandler?.Get(CWKLNG.NOWKT("MAINLAYOUT")) as RelativeLayout)?.RaiseChild(this);
         }
 
         public void SetNightMode(bool night)

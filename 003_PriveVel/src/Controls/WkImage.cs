@@ -41,7 +41,7 @@ namespace PriveVel.Controls
         {
             if (string.IsNullOrEmpty(path)) return -1;
             var searchFor = path;
-            if (!string.IsNullOrEmpty(imgFileName)) searchFor += JalreRio.CWKLNG.NOWKT("§") + imgFileName;
+            if (!string.IsNullOrEmpty(imgFileName)) searchFor += CWKLNG.NOWKT("§") + imgFileName;
             var removeAbleKeys = new System.Collections.Generic.HashSet<string>();
             // Keys are gathered first because the Hashtable cannot be changed while its keys are
             // being enumerated.
@@ -60,8 +60,8 @@ namespace PriveVel.Controls
         {
             // Only a bare file name is accepted; the directory always comes from the drawable
             // folder.
-            if (imgFileName.Contains(JalreRio.CWKLNG.NOWKT("/")) || imgFileName.Contains(JalreRio.CWKLNG.NOWKT("\\")))
-                throw new JalreRio.WkException(JalreRio.CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
+            if (imgFileName.Contains(CWKLNG.NOWKT("/")) || imgFileName.Contains(CWKLNG.NOWKT("\\")))
+                throw new JalreRio.WkException(CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
             return LoadImageFromFile(WkEnvironment.Instance.GetDrawableDir(), imgFileName);
         }
         public bool LoadImageFromFile(string path, string imgFileName, bool doCache)
@@ -72,8 +72,8 @@ namespace PriveVel.Controls
 
         public bool LoadImageFromFile(string imgFileName, bool doCache)
         {
-            if (imgFileName.Contains(JalreRio.CWKLNG.NOWKT("/")) || imgFileName.Contains(JalreRio.CWKLNG.NOWKT("\\")))
-                throw new JalreRio.WkException(JalreRio.CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
+            if (imgFileName.Contains(CWKLNG.NOWKT("/")) || imgFileName.Contains(CWKLNG.NOWKT("\\")))
+                throw new JalreRio.WkException(CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
             return LoadImageFromFile(WkEnvironment.Instance.GetDrawableDir(), imgFileName, doCache);
         }
         public bool LoadImageFromFile(string path, string imgFileName)
@@ -104,11 +104,11 @@ namespace PriveVel.Controls
         {
             // A null or empty file name returns false without touching Source.
             if (string.IsNullOrEmpty(imgFileName)) return false;
-            if (imgFileName.Contains(JalreRio.CWKLNG.NOWKT("/")) || imgFileName.Contains(JalreRio.CWKLNG.NOWKT("\\"))) 
-                throw new JalreRio.WkException(JalreRio.CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
+            if (imgFileName.Contains(CWKLNG.NOWKT("/")) || imgFileName.Contains(CWKLNG.NOWKT("\\"))) 
+                throw new JalreRio.WkException(CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
             // Guarantees a trailing slash so path and file name join correctly, e.g. "img" +
             // "a.png" yields "img/a.png".
-            if (!path.EndsWith(JalreRio.CWKLNG.NOWKT("/"))) path += JalreRio.CWKLNG.NOWKT("/");
+            if (!path.EndsWith(CWKLNG.NOWKT("/"))) path += CWKLNG.NOWKT("/");
             this.Source = FileImageCustomSource.FromFile(path, imgFileName, maxImageSize, doCache);
             return true;
         }
@@ -119,11 +119,11 @@ namespace PriveVel.Controls
         public bool LoadImageFromFile(string path, string imgFileName, string suffix, double resizeFactor, bool doCache)
         {
             if (string.IsNullOrEmpty(imgFileName)) return false;
-            if (imgFileName.Contains(JalreRio.CWKLNG.NOWKT("/")) || imgFileName.Contains(JalreRio.CWKLNG.NOWKT("\\"))) 
-                throw new JalreRio.WkException(JalreRio.CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
+            if (imgFileName.Contains(CWKLNG.NOWKT("/")) || imgFileName.Contains(CWKLNG.NOWKT("\\"))) 
+                throw new JalreRio.WkException(CWKLNG.NOWKT("LoadImageFromFile: imgFileName darf nur einen Filenamen und keinen Pfad beinhalten"));
             // Same joining rule as the size-limited overload; the suffix is accepted but not used
             // by either.
-            if (!path.EndsWith(JalreRio.CWKLNG.NOWKT("/"))) path += JalreRio.CWKLNG.NOWKT("/");
+            if (!path.EndsWith(CWKLNG.NOWKT("/"))) path += CWKLNG.NOWKT("/");
             this.Source = FileImageCustomSource.FromFile(path, imgFileName, resizeFactor, doCache);
             return true;
         }

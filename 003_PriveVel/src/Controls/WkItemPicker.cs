@@ -10,8 +10,17 @@ using ValueChangedEventArgs = PriveVel.Utils.ValueChangedEventArgs;
 
 namespace PriveVel.Controls
 {
-    public class WkItemPicker : StackLayout, IWkItemPicker
+    public class WkItemPicker : StackLayout, IWkItemPicker, global::Interfaces.IWkGrafikElement
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+                InvalidateLayout();
+            });
+        }
+
         #region Member
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;

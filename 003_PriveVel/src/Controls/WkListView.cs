@@ -341,10 +341,10 @@ namespace PriveVel.Controls
                 }
                 else
                 {
-                    // Every text column shares the adapter's alignment. LEFT maps to Start, and
+                    // Every text column shares the adapter's alignment. Start maps to Start, and
                     // any other value maps to End.
                     var alignment = (_itemSource as WkDataItemAdapter<DataRow> == null ||
-                                    (_itemSource as WkDataItemAdapter<DataRow>)!.Alignment == Alignment.Start)
+                                    (_itemSource as WkDataItemAdapter<DataRow>)!.Alignment == (int)Alignment.Start)
                                     ? TextAlignment.Start : TextAlignment.End;
                     renderers.Add(new LabelCellRenderer(i, column++, alignment, ElementProperties));
                 }

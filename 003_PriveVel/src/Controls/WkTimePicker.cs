@@ -11,8 +11,16 @@ namespace PriveVel.Controls
     /// Time picker with optional focus, click and long-press callbacks; a colour key in the
     /// properties takes precedence over code-set background colours.
     /// </summary>
-    public class WkTimePicker : TimePicker, IWkTimePicker
+    public class WkTimePicker : TimePicker, IWkTimePicker, global::Interfaces.IWkGrafikElement
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
         private readonly LayoutRuleList _layoutRulesLandscape;
         private readonly WkGrafikHandler _wkElementHandler;

@@ -402,7 +402,7 @@ namespace LORRIRIA
                 // Parses the map info's string form by removing quotes and splitting on commas and
                 // braces; the Substring lengths match each prefix, for example "release_number:"
                 // is 15 characters. Fields that are absent stay null.
-                foreach (string c in mapInfo.ToString().Replace("\"", "").Split(new char[] { ',', '{' }))
+                foreach (string c in mapInfo.ToString().Replace("\"", "").Split(new char[] { ',', '{', '}' }))
                 {
                     if (c.StartsWith(CWKLNG.NOWKT("name:")))
                         mapi = c.Substring(5);

@@ -363,7 +363,7 @@ namespace Interfaces
         /// Height is set to -2. In landscape the width fraction is taken of HeightPixels, e.g. 0.5
         /// of 1080 gives 540.
         /// </summary>
-        public static WkElementProperties CreateSize(double wFracScreenWidthX)
+        public static WkElementProperties CreateSize(double wFracScreenWidthX = 1.0)
         {
             WkElementProperties res = new WkElementProperties();
             int w;
@@ -449,7 +449,7 @@ namespace Interfaces
             return new WkElementProperties { width = w, height = h, Color = Color, BgColor = BgColor };
         }
 
-        public static WkElementProperties Create(IWkColor Color, IWkColor BgColor)
+        public static WkElementProperties Create(IWkColor Color, IWkColor BgColor = null)
         {
             return new WkElementProperties { Color = Color, BgColor = BgColor };
         }

@@ -655,14 +655,14 @@ namespace Interfaces
 		/// </summary>
 		/// <param name="strMessage"></param>
 		/// <param name="bShort"></param>
-		void ShowToast(string strMessage, bool bShort);
+		void ShowToast(string strMessage, bool bShort = false);
 
 		/// <summary>
 		/// Erzeugt einen Error-Dialog mit OK-Button.
 		/// </summary>
 		/// <param name="message"></param>
 		/// <param name="evhOK"></param>
-		void ShowError(string message, EventHandler evhOK);
+		void ShowError(string message, EventHandler evhOK = null);
 
 		/// <summary>
 		/// Erzeugt einen Error-Dialog.
@@ -1037,7 +1037,7 @@ namespace Interfaces
 		/// Focus-Methode
 		/// </summary>
 		/// <returns></returns>
-		void DoFocus(int iInputMethod);
+		void DoFocus(int iInputMethod = 1);
 
 		/// <summary>
 		/// Focus-Methode

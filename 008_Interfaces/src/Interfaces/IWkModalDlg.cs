@@ -8,7 +8,7 @@ namespace Interfaces
         /// Shows the dialog and returns at once; the result arrives later through the handler.
         /// </summary>
         WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter);
-        bool ReturnToParent(bool refreshDialog); //if a page has a tabholder this function means that this tab closes and the tabholder becomes visible
+        bool ReturnToParent(bool refreshDialog = true); //if a page has a tabholder this function means that this tab closes and the tabholder becomes visible
     }
 
     /// <summary>

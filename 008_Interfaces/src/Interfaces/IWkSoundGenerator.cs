@@ -15,8 +15,8 @@ namespace Interfaces
         int SetSoundBuffer(double[] soundBuffer, double frequency);
         int NumSamples { get;  }
         bool SoundPlaying { get; }
-        void SoundFail(int volume);
-        void SoundOk(int volume);
+        void SoundFail(int volume = 100);
+        void SoundOk(int volume = 100);
         void SoundVar(int volume, int type);
     }
 }

@@ -11,7 +11,21 @@ namespace Interfaces
        Borderless,
        WithBorder,
        Vertical,
-       Tour
+       Tour,
+       Default,
+       Standard,
+       Red,
+       Small,
+       CheckStyle,
+       ASSISTED,
+       FIT_CONTENT_HEIGHT,
+       NoChooserImage,
+       Icons100,
+       ForcePopup,
+       FixedDialogAtForm_0x2,
+       WkChooserStyle_Simple,
+       WkChooserStyle_Grid,
+       WkChooserStyle_Grid_Square_Large
     }
 
     /// <summary>

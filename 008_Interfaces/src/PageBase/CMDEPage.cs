@@ -192,7 +192,7 @@ namespace PageBase
         /// Zu einem bestehenden Dialog zurückkehren.
         /// Dieser Dialog wird als letzter geladen (letzter Screen).
         /// </summary>
-        public bool ReturnToThisPage(IWkBasicDialog page, bool refreshDialog)
+        public bool ReturnToThisPage(IWkBasicDialog page, bool refreshDialog = true)
         {
             // A null or invalidated target returns false and changes nothing, so the caller stays
             // on the current page.
@@ -255,7 +255,7 @@ namespace PageBase
         /// <summary>
         /// Zum letzten Dialog zurückkehren (die Klasse wird ohne Nachfrage aufgelöst) und den Parent-Dialog neu anzeigen.
         /// </summary>
-        public bool ReturnToParent(bool refreshDialog)
+        public bool ReturnToParent(bool refreshDialog = true)
         {
             // Unlike the other return paths, a missing parent throws here instead of returning
             // false.
@@ -688,7 +688,7 @@ namespace PageBase
         /// <summary>
         /// Always returns null and adds nothing to the menu bar.
         /// </summary>
-        protected IWkMenueElement AddMenueBarSpace(double frac_w, double frac_h)
+        protected IWkMenueElement AddMenueBarSpace(double frac_w = 0, double frac_h = 0)
         {
             return null;
         }
@@ -821,7 +821,7 @@ namespace PageBase
             return m_GrafikAdapter.CreateDataRowAdapter(data, onclickItem, primaryKeyColumnName);
         }
 
-        public IWkListAdapter<DataRow> CreateDataRowList(WkDataTable dataTable, EventHandler onclickItem, string[] primaryKeyColumnName, int[] ColumnsWidth)
+        public IWkListAdapter<DataRow> CreateDataRowList(WkDataTable dataTable, EventHandler onclickItem, string[] primaryKeyColumnName, int[] ColumnsWidth = null)
         {
             WkArray<DataRow> data = new WkArray<DataRow>();
             // Only Rows[0] is passed to SetData. An empty table gives an empty array.
@@ -862,7 +862,7 @@ namespace PageBase
             }
             return WkElementProperties.CreateSizePx(w, m_GrafikAdapter.WrapContentHeigh);
         }
-        public WkElementProperties EditTextProps(double wFracScreenWidth)
+        public WkElementProperties EditTextProps(double wFracScreenWidth = 1.0)
         {
             int w;
             if (WkEnvironment.Instance.OrientationPortrait())
@@ -1150,7 +1150,7 @@ namespace PageBase
         }
 
         #region Filler
-        public IWkGrafikElement AddFiller(string name, LayoutRuleList layoutRules, int iLines)
+        public IWkGrafikElement AddFiller(string name, LayoutRuleList layoutRules, int iLines = 1)
         {
             string text = LNG.BL;
             // Produces one LNG.BL followed by iLines-1 LNG.CR. Example: 3 gives BL+CR+CR. Values
@@ -2269,7 +2269,7 @@ namespace PageBase
         public void ShowMessageBoxFrage(string strTitle, string strMessage,
             string strTextBtn1, EventHandler evHndBtn1,
             string strTextBtn2, EventHandler evHndBtn2,
-            string strTextBtn3, EventHandler evHndBtn3)
+            string strTextBtn3 = null, EventHandler evHndBtn3 = null)
         {
             if (m_GrafikAdapter == null)
             {
@@ -2280,7 +2280,7 @@ namespace PageBase
         }
 
         public void ShowMessageBoxHinweis(string strTitle, string strMessage,
-            string strTextBtn, EventHandler evHndBtn)
+            string strTextBtn, EventHandler evHndBtn = null)
         {
             if (m_GrafikAdapter == null)
             {
@@ -2310,9 +2310,9 @@ namespace PageBase
         }
 
         public void ShowMessageBoxFehler(string strTitle, string strMessage,
-            string strTextBtn1, EventHandler evHndBtn1,
-            string strTextBtn2, EventHandler evHndBtn2,
-            string strTextBtn3, EventHandler evHndBtn3)
+            string strTextBtn1, EventHandler evHndBtn1 = null,
+            string strTextBtn2 = null, EventHandler evHndBtn2 = null,
+            string strTextBtn3 = null, EventHandler evHndBtn3 = null)
         {
             if (m_GrafikAdapter == null)
             {

@@ -34,7 +34,7 @@ namespace PageBase
         /// An empty or null label is replaced, so later measuring and ToUpper never see null.
         /// Buttons keep the order in which they are added.
         /// </summary>
-        public void AddTopButton(string txt, JalreRio.WkEventHandler eventHandler, bool emphasize)
+        public void AddTopButton(string txt, JalreRio.WkEventHandler eventHandler, bool emphasize = false)
         {
             TopButton newTopButton = new TopButton();
             if (string.IsNullOrEmpty(txt))

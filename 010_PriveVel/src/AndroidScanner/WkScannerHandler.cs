@@ -3,7 +3,6 @@ using System;
 using Android.Widget;
 using WkAndroidComponents;
 using JalreRio;
-using CWKLNG;
 using Interfaces;
 using PriveVel.Droid;
 using CommonUtilities;
@@ -187,7 +186,7 @@ namespace AndroidScanner
                     }
 
                     txt = txt.Substring(2, posEnd-2).Trim();
-                    ((IWkScanResult)nfcData).SetResult(txt, txt);
+                    ((IWkScanResult)nfcData).SetResult(txt, txt, CWKLNG.NOWKT("NFC"));
 
                     // Scanner dazu bringen, den Code auszuwerten
                     WkScheduler<IWkScanResult>.Instance.ScheduleData((IWkScanResult)nfcData);

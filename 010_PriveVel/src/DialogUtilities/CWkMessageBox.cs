@@ -65,6 +65,16 @@ namespace DialogUtilities
 		{
 		}
 		//---------------------------------------------------------
+		public void ShowMessageBox(int iIcon, string strTitle, string strMessage, string strTextBtn1)
+		{
+			ShowMessageBox(iIcon, strTitle, strMessage, strTextBtn1, null, null, null, null, null);
+		}
+		//---------------------------------------------------------
+		public void ShowMessageBox(int iIcon, string strTitle, string strMessage, string strTextBtn1, EventHandler evHndBtn1)
+		{
+			ShowMessageBox(iIcon, strTitle, strMessage, strTextBtn1, evHndBtn1, null, null, null, null);
+		}
+		//---------------------------------------------------------
 		public void ShowMessageBox(int iIcon, string strTitle, string strMessage, string strTextBtn1, EventHandler evHndBtn1, string strTextBtn2, EventHandler evHndBtn2, string strTextBtn3, EventHandler evHndBtn3)
 		{
 			AlertDialog.Builder builder = new AlertDialog.Builder(PriveVel.Droid.WkActivity.Instance);

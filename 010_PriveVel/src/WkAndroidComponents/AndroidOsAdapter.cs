@@ -23,7 +23,6 @@ using Android.Nfc;
 using Android.OS;
 using Android.Provider;
 using Android.Telephony;
-using Android.Telephony.Cdma;
 using Android.Util;
 using ZXing.Mobile;
 using CommonUtilities;
@@ -35,7 +34,6 @@ using Java.Util.Zip;
 using AndroidX.Core.App;
 using Plugin.CurrentActivity;
 using Plugin.Media;
-using Prabord.Devices;
 using Rg.Plugins.Popup.Events;
 using Trace = System.Diagnostics.Trace;
 using WkBase;
@@ -235,6 +233,25 @@ namespace WkAndroidComponents
                 return CAndroidBT.GetOutputStream(dev);
             }
             throw new JalreRio.WkException(CWKLNG.NOWKT("AndroidOsAdapter: Can not get the outputstream of class {0}!") + dev.GetType().ToString());
+        }
+
+        /// <summary>
+        /// Like GetOutputStream(dev), but gives up when the stream is not open after timeoutSec.
+        /// </summary>
+        public Stream GetOutputStream(IWkExternalDevice dev, int timeoutSec)
+        {
+            var open = System.Threading.Tasks.Task.Run(() => GetOutputStream(dev));
+            if (!((IAsyncResult)open).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(timeoutSec)))
+                throw new JalreRio.WkException(CWKLNG.NOWKT("AndroidOsAdapter: Timeout opening the outputstream of ") + dev.Name);
+            return open.GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Text recognition needs an OCR engine on the device; there is none, so OnFail is called.
+        /// </summary>
+        public void StartOCR(string senderIDC, int category, EventHandler OnSuccess, EventHandler OnFail)
+        {
+            OnFail?.Invoke(this, EventArgs.Empty);
         }
 
         public Stream GetBtOutputStream(string name)
@@ -520,14 +537,14 @@ namespace WkAndroidComponents
             // other source gives Unknown.
             bool isCharging = status == BatteryStatus.Charging || status == BatteryStatus.Full;
             if (!isCharging)
-                return WkBatteryStatus.No;
+                return WkBatteryStatus.NOTCHARGING;
 
             BatteryPlugged chargePlug = (BatteryPlugged)batteryStatus.GetIntExtra("plugged", -1);
             bool usbCharge = chargePlug == BatteryPlugged.Usb;
             bool acCharge = chargePlug == BatteryPlugged.Ac;
-            if (acCharge) return WkBatteryStatus.Ac;
-            if (usbCharge) return WkBatteryStatus.Usb;
-            return WkBatteryStatus.Unknown;
+            if (acCharge) return WkBatteryStatus.CHARGING_PLUGGED_AC;
+            if (usbCharge) return WkBatteryStatus.CHARGING_PLUGGED_USB;
+            return WkBatteryStatus.CHARGING_UNKNOWN;
         }
 
         public IWkWaitCursor WaitCursor()

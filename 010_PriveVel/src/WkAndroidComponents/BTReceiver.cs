@@ -2,10 +2,8 @@ using System;
 using Android.Content;
 using Android.Bluetooth;
 using PriveVel.Droid;
-using Interfaces = JalreRio.Interfaces;
 
 using JalreRio;
-using CWKLNG = WkAndroidComponents.WkAndroidComponents_Translate;
 
 
 namespace WkAndroidComponents {

@@ -18,8 +18,6 @@ using Android.Widget;
 
 
 
-using CWKLNG = WkAndroidComponents.WkAndroidComponents_Translate;
-using Interfaces = JalreRio.Interfaces;
 
 using PriveVel.Droid;
 using JalreRio;

@@ -4,7 +4,6 @@ using Android.Util;
 using CommonUtilities;
 using Java.Interop;
 using JalreRio;
-using Wkx;
 
 
 namespace WkAndroidComponents

@@ -2,7 +2,7 @@ using Android.Content;
 using Android.OS;
 using System;
 using JalreRio;
-using static CommonUtilities.Interfaces;
+using Interfaces;
 
 namespace WkAndroidComponents
 {

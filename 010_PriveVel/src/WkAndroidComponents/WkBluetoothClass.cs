@@ -1,11 +1,9 @@
-using CWKLNG = WkAndroidComponents.WkAndroidComponents_Translate;
 using JalreRio;
 
 
 
 using Android.Bluetooth;
 
-using Interfaces = JalreRio.Interfaces;
 
 using PriveVel.Droid;
 

@@ -3,8 +3,6 @@ using System.IO;
 
 using Android.Bluetooth;
 
-using Interfaces = JalreRio.Interfaces;
-using CWKLNG = WkAndroidComponents.WkAndroidComponents_Translate;
 using JalreRio;
 
 using JUtil = Java.Util;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
+using Activity = Android.App.Activity;
 using System.Net.NetworkInformation;
 
 using Android.OS;
@@ -702,10 +703,10 @@ namespace WkAndroidComponents
         {
             get
             {
-                // The theme is read from preferences on first access and defaults to FollowSystem.
+                // The theme is read from preferences on first access and defaults to System (follow the system setting).
                 if ( _appTheme == null )
                 {
-                    _appTheme = (JalreRio.AppTheme)Xamarin.Essentials.Preferences.Get("AppThemeKey", (int)JalreRio.AppTheme.FollowSystem );
+                    _appTheme = (JalreRio.AppTheme)Xamarin.Essentials.Preferences.Get("AppThemeKey", (int)JalreRio.AppTheme.System );
                 }
                 return (JalreRio.AppTheme)_appTheme;
             }

@@ -6,8 +6,6 @@ using Android.Content;
 using Android.Hardware.Usb;
 
 using JalreRio;
-using CWKLNG = WkAndroidComponents.WkAndroidComponents_Translate;
-using Interfaces = JalreRio.Interfaces;
 using PriveVel.Droid;
 
 namespace WkAndroidComponents {

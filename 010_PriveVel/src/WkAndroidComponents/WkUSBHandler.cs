@@ -14,7 +14,7 @@ namespace WkAndroidComponents
     /// Single-instance USB access. The filter and enable flag are kept in USBAttached, so both
     /// classes share them.
     /// </summary>
-    public class WkUSBhandler : CommonUtilities.Interfaces.IWkUSBhandler
+    public class WkUSBhandler : Interfaces.IWkUSBhandler
     {
         private static readonly Lazy<WkUSBhandler> lazyInstance = new Lazy<WkUSBhandler>(() => new WkUSBhandler());
         public static WkUSBhandler Instance
@@ -59,7 +59,7 @@ namespace WkAndroidComponents
         /// module name. Returns null, after a toast, when no device matches or the module is
         /// unknown.
         /// </summary>
-        public CommonUtilities.Interfaces.IWkUSBDevice GetUsbDev(string modulName)
+        public Interfaces.IWkUSBDevice GetUsbDev(string modulName)
         {
             UsbDevice usbDevice = null;
             UsbManager manager = (UsbManager)WkActivity.Instance.GetSystemService(Context.UsbService);

@@ -12,7 +12,7 @@ namespace WkAndroidComponents
     /// USB printer that passes opening and writing on to a device-specific module through named
     /// functions.
     /// </summary>
-    public class WkUSBPrnDevice : CommonUtilities.Interfaces.IWkUSBDevice, JalreRio.IWkExternalDevice, IWkIsWritable
+    public class WkUSBPrnDevice : Interfaces.IWkUSBDevice, JalreRio.IWkExternalDevice, IWkIsWritable
     {
 
         private IWkModuleBase m_UsbPrnModule;
@@ -44,7 +44,7 @@ namespace WkAndroidComponents
         {
             if (m_UsbPrnModule == null) return LNG.DE(CWKLNG.WKT_(30017)) + CWKLNG.COLONBL + LNG.DE(CWKLNG.WKT_(79312));
 
-            object oRes = m_UsbPrnModule.InvokeFunction(CWKLNG.NOWKT("HasPermission"));
+            object oRes = m_UsbPrnModule.InvokeFunction(CWKLNG.NOWKT("HasPermission"), null);
 
             // The module reports success by returning its OK string; any other result, or a
             // non-string, means no permission.
@@ -69,7 +69,7 @@ namespace WkAndroidComponents
                 }
             }
 
-            oRes = m_UsbPrnModule.InvokeFunction("Init");
+            oRes = m_UsbPrnModule.InvokeFunction("Init", null);
 
             return (string)oRes;
 

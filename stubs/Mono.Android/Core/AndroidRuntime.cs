@@ -25,7 +25,6 @@ namespace Android.Runtime
 		public string Signature { get; set; }
 		public string Connector { get; set; }
 		public bool DoNotGenerateAcw { get; set; }
-		public int ApiSince { get; set; }
 	}
 
 	public enum JniHandleOwnership
@@ -45,10 +44,6 @@ namespace Android.Runtime
 		public XAPeerMembers (string jniPeerTypeName, Type managedPeerType) : base (jniPeerTypeName, managedPeerType)
 		{
 		}
-
-		public XAPeerMembers (string jniPeerTypeName, Type managedPeerType, bool isInterface) : base (jniPeerTypeName, managedPeerType)
-		{
-		}
 	}
 
 	/// <summary>One JNI argument slot (jvalue).</summary>
@@ -56,22 +51,14 @@ namespace Android.Runtime
 	public partial struct JValue
 	{
 		[FieldOffset (0)] bool z;
-		[FieldOffset (0)] sbyte b;
-		[FieldOffset (0)] char c;
-		[FieldOffset (0)] short s;
 		[FieldOffset (0)] int i;
 		[FieldOffset (0)] long j;
-		[FieldOffset (0)] float f;
 		[FieldOffset (0)] double d;
 		[FieldOffset (0)] IntPtr l;
 
 		public JValue (bool value) : this () { z = value; }
-		public JValue (sbyte value) : this () { b = value; }
-		public JValue (char value) : this () { c = value; }
-		public JValue (short value) : this () { s = value; }
 		public JValue (int value) : this () { i = value; }
 		public JValue (long value) : this () { j = value; }
-		public JValue (float value) : this () { f = value; }
 		public JValue (double value) : this () { d = value; }
 		public JValue (IntPtr value) : this () { l = value; }
 		public JValue (IJavaObject value) : this () { l = value == null ? IntPtr.Zero : value.Handle; }
@@ -105,7 +92,6 @@ namespace Android.Runtime
 			return JniDispatcher.ClassHandle (inst?.JavaClass ?? "java/lang/Object");
 		}
 
-		public static IntPtr FindClass (string classname) => JniDispatcher.ClassHandle (classname);
 
 		static string ClassName (IntPtr jclass) => JniDispatcher.InstanceOf (jclass)?.Name;
 
@@ -115,7 +101,7 @@ namespace Android.Runtime
 			string cls = ClassName (clazz);
 			if (inst == null || cls == null)
 				return false;
-			if (inst.IsInstanceOf (cls) || cls == "java/lang/Object")
+			if (inst.JavaClass == cls || cls == "java/lang/Object")
 				return true;
 			return inst.Peer != null && ImplementsJavaType (inst.Peer.GetType (), cls);
 		}
@@ -135,7 +121,6 @@ namespace Android.Runtime
 		public static string GetClassNameFromInstance (IntPtr jobject) => JniDispatcher.InstanceOf (jobject)?.JavaClass?.Replace ('/', '.');
 
 		public static IntPtr GetMethodID (IntPtr kls, string name, string signature) => JniDispatcher.MethodId (ClassName (kls), name, signature);
-		public static IntPtr GetStaticMethodID (IntPtr kls, string name, string signature) => JniDispatcher.MethodId (ClassName (kls), name, signature);
 
 		/// <summary>Makes the Java object of a managed implementor class.</summary>
 		public static IntPtr StartCreateInstance (string jniClassName, string signature, params JValue[] constructorParameters) => JniDispatcher.NewObject (jniClassName).Handle;

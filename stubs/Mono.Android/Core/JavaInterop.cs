@@ -19,7 +19,6 @@ namespace Java.Interop
 		}
 
 		public IntPtr Handle { get; }
-		public bool IsValid => Handle != IntPtr.Zero;
 	}
 
 	/// <summary>One JNI argument slot (jvalue).</summary>
@@ -27,37 +26,25 @@ namespace Java.Interop
 	public partial struct JniArgumentValue
 	{
 		[FieldOffset (0)] bool z;
-		[FieldOffset (0)] sbyte b;
-		[FieldOffset (0)] char c;
-		[FieldOffset (0)] short s;
 		[FieldOffset (0)] int i;
 		[FieldOffset (0)] long j;
-		[FieldOffset (0)] float f;
 		[FieldOffset (0)] double d;
 		[FieldOffset (0)] IntPtr l;
 
 		public JniArgumentValue (bool value) : this () { z = value; }
-		public JniArgumentValue (sbyte value) : this () { b = value; }
-		public JniArgumentValue (char value) : this () { c = value; }
-		public JniArgumentValue (short value) : this () { s = value; }
 		public JniArgumentValue (int value) : this () { i = value; }
 		public JniArgumentValue (long value) : this () { j = value; }
-		public JniArgumentValue (float value) : this () { f = value; }
 		public JniArgumentValue (double value) : this () { d = value; }
 		public JniArgumentValue (IntPtr value) : this () { l = value; }
-		public JniArgumentValue (JniObjectReference value) : this () { l = value.Handle; }
-		public JniArgumentValue (IJavaPeerable value) : this () { l = value == null ? IntPtr.Zero : value.PeerReference.Handle; }
 	}
 
 	public partial class JniType
 	{
 		internal JniType (string name)
 		{
-			Name = name;
 			PeerReference = new JniObjectReference (JniDispatcher.ClassHandle (name));
 		}
 
-		public string Name { get; }
 		public JniObjectReference PeerReference { get; }
 	}
 

@@ -86,10 +86,14 @@ namespace Java.Lang
 			return answer?.ToString () ?? inst.Name ?? inst.JavaClass.Replace ('/', '.') + "@" + handle.ToString ("x");
 		}
 
+		~Object ()
+		{
+			JniDispatcher.Release (handle);
+		}
+
 		public void Dispose ()
 		{
 			Dispose (true);
-			GC.SuppressFinalize (this);
 		}
 
 		protected virtual void Dispose (bool disposing)
@@ -126,25 +130,20 @@ namespace Java.Lang
 		internal Class (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
-
-		public string Name => JniDispatcher.InstanceOf (Handle)?.Name?.Replace ('/', '.');
 	}
 
 	[Register ("java/lang/Throwable", DoNotGenerateAcw = true)]
 	public partial class Throwable : System.Exception, IJavaObject, IJavaPeerable
 	{
 		static readonly JniPeerMembers _members = new XAPeerMembers ("java/lang/Throwable", typeof (Throwable));
-		readonly IntPtr handle;
+		IntPtr handle;
 
-		public Throwable () : this (null)
+		public Throwable ()
 		{
 		}
 
 		public Throwable (string message) : base (message)
 		{
-			var inst = JniDispatcher.NewObject (JniDispatcher.ClassOf (GetType ()));
-			inst.State = this;
-			handle = inst.Handle;
 		}
 
 		public Throwable (IntPtr javaReference, JniHandleOwnership transfer) : base (JniDispatcher.InstanceOf (javaReference)?.Name)
@@ -152,7 +151,17 @@ namespace Java.Lang
 			handle = javaReference;
 		}
 
-		public IntPtr Handle => handle;
+		/// <summary>The Java side of the exception, made when it is first handed to "Java".</summary>
+		public IntPtr Handle {
+			get {
+				if (handle == IntPtr.Zero) {
+					var inst = JniDispatcher.NewObject (JniDispatcher.ClassOf (GetType ()));
+					inst.State = this;
+					handle = inst.Handle;
+				}
+				return handle;
+			}
+		}
 		public JniObjectReference PeerReference => new JniObjectReference (handle);
 		public virtual JniPeerMembers JniPeerMembers => _members;
 
@@ -223,19 +232,9 @@ namespace Java.Util
 	[Register ("java/util/Date", DoNotGenerateAcw = true)]
 	public partial class Date : Java.Lang.Object
 	{
-		public Date (long milliseconds)
-		{
-			Time = milliseconds;
-		}
-
 		protected Date (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
-
-		/// <summary>Milliseconds since 1970-01-01 UTC.</summary>
-		public long Time { get; set; }
-
-		public override string ToString () => DateTimeOffset.FromUnixTimeMilliseconds (Time).UtcDateTime.ToString ("ddd MMM dd HH:mm:ss 'UTC' yyyy", System.Globalization.CultureInfo.InvariantCulture);
 	}
 }
 
@@ -244,19 +243,8 @@ namespace Java.Util.Concurrent.Atomic
 	[Register ("java/util/concurrent/atomic/AtomicBoolean", DoNotGenerateAcw = true)]
 	public partial class AtomicBoolean : Java.Lang.Object
 	{
-		int value;
-
-		public AtomicBoolean ()
+		protected AtomicBoolean (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
-
-		public AtomicBoolean (bool initialValue)
-		{
-			value = initialValue ? 1 : 0;
-		}
-
-		public bool Get () => System.Threading.Volatile.Read (ref value) != 0;
-		public void Set (bool newValue) => System.Threading.Volatile.Write (ref value, newValue ? 1 : 0);
-		public bool CompareAndSet (bool expect, bool update) => System.Threading.Interlocked.CompareExchange (ref value, update ? 1 : 0, expect ? 1 : 0) == (expect ? 1 : 0);
 	}
 }

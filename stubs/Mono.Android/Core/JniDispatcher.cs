@@ -31,16 +31,19 @@ namespace Java.Interop
 	{
 		public IntPtr Handle { get; internal set; }
 		public string JavaClass { get; internal set; }
-		/// <summary>Further Java classes/interfaces this object is an instance of.</summary>
-		public string[] Implements { get; internal set; } = Array.Empty<string> ();
 		/// <summary>Java toString() when no handler answers it (the constant's name for enum constants).</summary>
 		public string Name { get; set; }
 		/// <summary>Free for the stand-in that made the object.</summary>
 		public object State { get; set; }
-		public Java.Lang.Object Peer { get; internal set; }
+		/// <summary>The managed peer bound to this object; held weakly, so a peer nothing else holds can be collected.</summary>
+		public Java.Lang.Object Peer {
+			get => peer != null && peer.TryGetTarget (out var p) ? p : null;
+			internal set => peer = value == null ? null : new WeakReference<Java.Lang.Object> (value);
+		}
+		WeakReference<Java.Lang.Object> peer;
+		/// <summary>Made for a managed peer (not by a stand-in), so it goes when the peer goes.</summary>
+		internal bool OwnedByPeer;
 		internal readonly Dictionary<string, object> Fields = new Dictionary<string, object> ();
-
-		public bool IsInstanceOf (string javaClass) => JavaClass == javaClass || Array.IndexOf (Implements, javaClass) >= 0;
 	}
 
 	public static class JniDispatcher
@@ -76,9 +79,9 @@ namespace Java.Interop
 		}
 
 		/// <summary>Creates a Java-side object of javaClass (e.g. one a handler returns).</summary>
-		public static JniInstance NewObject (string javaClass, params string[] implements)
+		public static JniInstance NewObject (string javaClass)
 		{
-			var inst = new JniInstance { JavaClass = javaClass, Implements = implements ?? Array.Empty<string> () };
+			var inst = new JniInstance { JavaClass = javaClass };
 			inst.Handle = Add (inst);
 			return inst;
 		}
@@ -97,23 +100,16 @@ namespace Java.Interop
 			return Dispatch (inst?.JavaClass ?? ClassOf (self.GetType ()), member, inst, args);
 		}
 
-		public static object InvokeStatic (string javaClass, string member, params object[] args) => Dispatch (javaClass, member, null, args);
-
 		// ---- dispatch ----
 
+		/// <summary>Asks the handlers of javaClass, then those of the class that declares the member.</summary>
 		internal static object Dispatch (string javaClass, string member, JniInstance self, object[] args, string declaringClass = null)
 		{
 			var candidates = new List<JniHandler> ();
-			lock (gate) {
-				var classes = new List<string> { javaClass };
-				if (declaringClass != null)
-					classes.Add (declaringClass);
-				if (self != null)
-					classes.AddRange (self.Implements);
-				foreach (var c in classes)
-					if (handlers.TryGetValue (c + "#" + member, out var list))
+			lock (gate)
+				foreach (var c in new[] { javaClass, declaringClass })
+					if (c != null && handlers.TryGetValue (c + "#" + member, out var list))
 						candidates.AddRange (list);
-			}
 			var call = new JniCall { JavaClass = javaClass, Member = member, This = self, Args = args ?? Array.Empty<object> () };
 			foreach (var h in candidates) {
 				var answer = h (call);
@@ -123,10 +119,12 @@ namespace Java.Interop
 			return null;
 		}
 
-		internal static unsafe object Dispatch<TArg> (string javaClass, string member, IntPtr self, TArg* args, string declaringClass = null) where TArg : unmanaged
+		/// <summary>A call from the bindings: instance calls go by the instance's class, then by javaClass.</summary>
+		internal static unsafe object Dispatch<TArg> (string javaClass, string member, IntPtr self, TArg* args) where TArg : unmanaged
 		{
 			var inst = Lookup (self) as JniInstance;
-			return Dispatch (inst?.JavaClass ?? javaClass, member, inst, Decode (member, (byte*) args, sizeof (TArg)), inst != null && inst.JavaClass != javaClass ? javaClass : declaringClass);
+			var cls = inst?.JavaClass ?? javaClass;
+			return Dispatch (cls, member, inst, Decode (member, (byte*) args, sizeof (TArg)), cls != javaClass ? javaClass : null);
 		}
 
 		// ---- handle table ----
@@ -175,7 +173,17 @@ namespace Java.Interop
 
 		internal static JniInstance NewPeerInstance (string javaClass)
 		{
-			return NewObject (javaClass ?? "java/lang/Object");
+			var inst = NewObject (javaClass ?? "java/lang/Object");
+			inst.OwnedByPeer = true;
+			return inst;
+		}
+
+		/// <summary>Drops the object made for a managed peer once that peer is collected.</summary>
+		internal static void Release (IntPtr handle)
+		{
+			lock (gate)
+				if (handles.TryGetValue (handle, out var v) && v is JniInstance i && i.OwnedByPeer && i.Peer == null)
+					handles.Remove (handle);
 		}
 
 		internal static IntPtr ClassHandle (string javaClass)

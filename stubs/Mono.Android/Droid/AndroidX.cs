@@ -107,10 +107,10 @@ namespace AndroidX.Core.Content
 	{
 		internal static readonly HashSet<string> Granted = new HashSet<string>();
 
-		public static int CheckSelfPermission(Context context, string permission)
+		public static Permission CheckSelfPermission(Context context, string permission)
 		{
 			lock (Granted)
-				return Granted.Contains(permission) ? (int)Permission.Granted : (int)Permission.Denied;
+				return Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
 		}
 
 		/// <summary>The app's drawables have no files here: none is found.</summary>

@@ -458,6 +458,8 @@ namespace Android.App
 
 		public string Message { get; internal set; }
 
+		public void SetMessage(string message) => Message = message;
+
 		public View CustomTitle { get; internal set; }
 
 		public View View { get; internal set; }

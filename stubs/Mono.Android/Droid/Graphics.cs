@@ -336,8 +336,6 @@ namespace Android.Graphics
 
 		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Sk.DrawBitmap(bitmap.Sk, left, top, paint?.Sk);
 
-		public void DrawPath(Path path, Paint paint) => Sk.DrawPath(path.Sk, paint.Sk);
-
 		public void DrawRect(float left, float top, float right, float bottom, Paint paint) => Sk.DrawRect(SKRect.Create(left, top, right - left, bottom - top), paint.Sk);
 
 		public void DrawText(string text, float x, float y, Paint paint) => Sk.DrawText(text, x, y, paint.Sk);
@@ -417,15 +415,6 @@ namespace Android.Graphics
 	public enum PaintFlags
 	{
 		AntiAlias = 1,
-	}
-
-	public partial class Path : Java.Lang.Object
-	{
-		internal readonly SKPath Sk = new SKPath();
-
-		public void MoveTo(float x, float y) => Sk.MoveTo(x, y);
-		public void LineTo(float x, float y) => Sk.LineTo(x, y);
-		public void Reset() => Sk.Reset();
 	}
 
 	public partial class PorterDuff : Java.Lang.Object

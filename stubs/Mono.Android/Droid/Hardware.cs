@@ -398,6 +398,18 @@ namespace Android.Locations
 			Provider = provider;
 		}
 
+		public Location(Location l)
+		{
+			Provider = l.Provider;
+			Latitude = l.Latitude;
+			Longitude = l.Longitude;
+			Altitude = l.Altitude;
+			Accuracy = l.Accuracy;
+			Speed = l.Speed;
+			Bearing = l.Bearing;
+			Time = l.Time;
+		}
+
 		public string Provider { get; set; }
 		public double Latitude { get; set; }
 		public double Longitude { get; set; }

@@ -224,6 +224,11 @@ namespace Java.IO
 		}
 
 		public long Length() => System.IO.File.Exists(m_Path) ? new FileInfo(m_Path).Length : 0;
+
+		DriveInfo Drive => new DriveInfo(System.IO.Path.GetPathRoot(AbsolutePath) ?? "/");
+		public long TotalSpace => Exists() ? Drive.TotalSize : 0;
+		public long UsableSpace => Exists() ? Drive.AvailableFreeSpace : 0;
+		public long FreeSpace => Exists() ? Drive.TotalFreeSpace : 0;
 		public long LastModified() => Exists() ? new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(m_Path)).ToUnixTimeMilliseconds() : 0;
 
 		public bool Mkdirs()
@@ -552,5 +557,24 @@ namespace Java.Util.Zip
 	static class ZipFile2
 	{
 		public static ZipArchive Open(string path) => System.IO.Compression.ZipFile.OpenRead(path);
+	}
+}
+
+namespace Java.Interop
+{
+	/// <summary>Exports a method to Java under the given name (used with JavaScript interfaces).</summary>
+	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
+	public sealed partial class ExportAttribute : Attribute
+	{
+		public ExportAttribute()
+		{
+		}
+
+		public ExportAttribute(string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; set; }
 	}
 }

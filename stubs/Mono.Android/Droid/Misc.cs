@@ -159,16 +159,6 @@ namespace Android.Media
 		Normal = 2,
 	}
 
-	public enum Stream
-	{
-		VoiceCall = 0,
-		System = 1,
-		Ring = 2,
-		Music = 3,
-		Alarm = 4,
-		Notification = 5,
-	}
-
 	public partial class AudioManager : Java.Lang.Object
 	{
 		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
@@ -216,7 +206,7 @@ namespace Android.Media
 
 namespace Android.Net
 {
-	public partial class Uri
+	public partial class Uri : Android.OS.IParcelable
 	{
 		public static Uri FromFile(Java.IO.File file) => Parse("file://" + file.AbsolutePath);
 

@@ -325,15 +325,6 @@ namespace Android.OS
 		}
 	}
 
-	public enum ThreadPriority
-	{
-		Default = 0,
-		Background = 10,
-		Foreground = -2,
-		Display = -4,
-		UrgentDisplay = -8,
-	}
-
 	public static partial class StrictMode
 	{
 		public static void SetThreadPolicy(ThreadPolicy policy)

@@ -334,12 +334,12 @@ namespace Android.Views
 			public bool HasFocus { get; }
 		}
 
-		public void SetPadding(int left, int top, int right, int bottom)
+		public void SetPadding(int paddingLeft, int paddingTop, int paddingRight, int paddingBottom)
 		{
-			m_PaddingLeft = left;
-			m_PaddingTop = top;
-			m_PaddingRight = right;
-			m_PaddingBottom = bottom;
+			m_PaddingLeft = paddingLeft;
+			m_PaddingTop = paddingTop;
+			m_PaddingRight = paddingRight;
+			m_PaddingBottom = paddingBottom;
 		}
 
 		public void SetBackgroundColor(Color color)
@@ -502,6 +502,12 @@ namespace Android.Views
 		{
 			child.LayoutParameters = @params;
 			AddView(child);
+		}
+
+		public virtual void AddView(View child, int index, LayoutParams @params)
+		{
+			child.LayoutParameters = @params;
+			AddView(child, index);
 		}
 
 		public virtual void AddView(View child, int index)

@@ -94,7 +94,7 @@ namespace Android.Widget
 		public string Hint { get; set; }
 
 		/// <summary>The text size in pixels (as Android reports it).</summary>
-		public float TextSize { get; private set; } = 14 * DisplayMetrics.Default.ScaledDensity;
+		public float TextSize { get; set; } = 14 * DisplayMetrics.Default.ScaledDensity;
 
 		public Typeface Typeface { get; set; }
 
@@ -327,6 +327,18 @@ namespace Android.Widget
 		{
 		}
 
+		public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs)
+		{
+		}
+
+		public ImageView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs)
+		{
+		}
+
+		protected ImageView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
+
 		public enum ScaleType
 		{
 			Center,
@@ -441,8 +453,7 @@ namespace Android.Widget
 		public ArrayAdapter(Context context, int resource, int textViewResourceId, System.Collections.IList objects)
 		{
 			Context = context;
-			Resource = resource;
-			TextViewResourceId = textViewResourceId;
+			m_TextViewResourceId = textViewResourceId;
 			m_Items = new List<object>();
 			if (objects != null)
 				foreach (var o in objects)
@@ -451,9 +462,7 @@ namespace Android.Widget
 
 		public Context Context { get; }
 
-		protected int Resource { get; }
-
-		protected int TextViewResourceId { get; }
+		readonly int m_TextViewResourceId;
 
 		public override int Count => m_Items.Count;
 
@@ -467,7 +476,7 @@ namespace Android.Widget
 
 		public override View GetView(int position, View convertView, ViewGroup parent)
 		{
-			var tv = convertView as TextView ?? new TextView(Context) { Id = TextViewResourceId == 0 ? Android.Resource.Id.Text1 : TextViewResourceId };
+			var tv = convertView as TextView ?? new TextView(Context) { Id = m_TextViewResourceId == 0 ? Android.Resource.Id.Text1 : m_TextViewResourceId };
 			tv.Text = m_Items[position]?.ToString();
 			return tv;
 		}
@@ -569,7 +578,7 @@ namespace Android.Widget
 		{
 		}
 
-		public Drawable Selector { get; private set; }
+		public Drawable Selector { get; private set; } = new StateListDrawable();
 
 		public void SetSelector(Drawable sel) => Selector = sel;
 

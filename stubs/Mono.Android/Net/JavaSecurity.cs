@@ -47,16 +47,14 @@ namespace Java.Security
 
 		private readonly Dictionary<string, X509Certificate2> entries = new Dictionary<string, X509Certificate2>();
 
-		private KeyStore(string type)
+		private KeyStore()
 		{
-			Type = type;
 		}
 
-		public string Type { get; private set; }
-
+		/// <summary>Every type is kept the same way, in memory.</summary>
 		public static KeyStore GetInstance(string type)
 		{
-			return new KeyStore(type);
+			return new KeyStore();
 		}
 
 		/// <summary>Starts the store empty.</summary>
@@ -303,18 +301,17 @@ namespace Javax.Net.Ssl
 	/// <summary>The key and trust managers a TLS connection uses.</summary>
 	public partial class SSLContext : Java.Lang.Object
 	{
-		private SSLContext(string protocol)
+		private SSLContext()
 		{
-			Protocol = protocol;
 		}
 
-		public string Protocol { get; private set; }
 		internal IKeyManager[] KeyManagers { get; private set; }
 		internal ITrustManager[] TrustManagers { get; private set; }
 
+		/// <summary>The protocol versions are those System.Net.Security negotiates.</summary>
 		public static SSLContext GetInstance(string protocol)
 		{
-			return new SSLContext(protocol);
+			return new SSLContext();
 		}
 
 		public void Init(IKeyManager[] km, ITrustManager[] tm, SecureRandom random)
@@ -354,7 +351,7 @@ namespace Javax.Net.Ssl
 		{
 			SSLContext context = SSLSocketFactory != null ? SSLSocketFactory.Context : null;
 			ITrustManager[] trustManagers = context != null && context.TrustManagers != null
-				? context.TrustManagers : new TrustManagerFactoryDefault().Managers;
+				? context.TrustManagers : DefaultTrustManagers();
 			if (context != null)
 			{
 				Net509.X509CertificateCollection clientCertificates = new Net509.X509CertificateCollection();
@@ -394,17 +391,11 @@ namespace Javax.Net.Ssl
 			};
 		}
 
-		private class TrustManagerFactoryDefault
+		private static ITrustManager[] DefaultTrustManagers()
 		{
-			internal ITrustManager[] Managers
-			{
-				get
-				{
-					TrustManagerFactory factory = TrustManagerFactory.GetInstance(TrustManagerFactory.DefaultAlgorithm);
-					factory.Init(null);
-					return factory.GetTrustManagers();
-				}
-			}
+			TrustManagerFactory factory = TrustManagerFactory.GetInstance(TrustManagerFactory.DefaultAlgorithm);
+			factory.Init(null);
+			return factory.GetTrustManagers();
 		}
 	}
 }

@@ -515,11 +515,6 @@ namespace EnterpriseDT.Net.Ftp
 			resume = true;
 		}
 
-		public void CancelResume()
-		{
-			resume = false;
-		}
-
 		public void CancelTransfer()
 		{
 			cancelTransfer = true;

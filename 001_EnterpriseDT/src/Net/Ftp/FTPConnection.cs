@@ -288,11 +288,6 @@ namespace EnterpriseDT.Net.Ftp
 			}
 		}
 
-		public void Close()
-		{
-			Close(false);
-		}
-
 		/// <summary>Closes the connection; abruptly drops it without QUIT.</summary>
 		public void Close(bool abruptly)
 		{

@@ -109,11 +109,6 @@ namespace EnterpriseDT.Net.Ftp
 		public DateTime LastModified { get { return lastModified; } }
 		/// <summary>The entries of a directory when listed recursively.</summary>
 		public FTPFile[] Children { get { return children; } internal set { children = value ?? new FTPFile[0]; } }
-
-		public override string ToString()
-		{
-			return path;
-		}
 	}
 
 	/// <summary>A failed file transfer operation; ReplyCode is the server's code, or -1.</summary>

@@ -21,8 +21,6 @@ namespace EnterpriseDT.Net.Ftp
 		Encoding DataEncoding { get; set; }
 		bool IsConnected { get; }
 
-		event BytesTransferredHandler BytesTransferred;
-
 		void Connect();
 		void Quit();
 		void QuitImmediately();
@@ -45,7 +43,6 @@ namespace EnterpriseDT.Net.Ftp
 		DateTime ModTime(string remoteFile);
 		bool Exists(string remoteFile);
 		void Resume();
-		void CancelResume();
 		void CancelTransfer();
 	}
 

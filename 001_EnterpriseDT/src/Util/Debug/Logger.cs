@@ -21,8 +21,6 @@ namespace EnterpriseDT.Util.Debug
 	/// </summary>
 	public class Level
 	{
-		public static readonly Level OFF = new Level(LogLevel.Off);
-		public static readonly Level FATAL = new Level(LogLevel.Fatal);
 		public static readonly Level ERROR = new Level(LogLevel.Error);
 		public static readonly Level WARN = new Level(LogLevel.Warning);
 		public static readonly Level INFO = new Level(LogLevel.Information);
@@ -131,7 +129,6 @@ namespace EnterpriseDT.Util.Debug
 		}
 
 		public void Debug(string message, params object[] args) { Log(Level.DEBUG, message, null, args); }
-		public void Debug(string message, Exception t, params object[] args) { Log(Level.DEBUG, message, t, args); }
 		public void Info(string message, params object[] args) { Log(Level.INFO, message, null, args); }
 		public void Warn(string message, params object[] args) { Log(Level.WARN, message, null, args); }
 		public void Warn(string message, Exception t, params object[] args) { Log(Level.WARN, message, t, args); }

@@ -14,6 +14,14 @@ namespace PriveVel.Controls.Ancillary
     /// </summary>
     public class WkMultilineEditText : Editor, IEditText
     {
+        public void InvalidateThis()
+        {
+            PriveVel.Utils.Thread.RunOnUiThread(() =>
+            {
+                InvalidateMeasure();
+            });
+        }
+
         private readonly LayoutRuleList _layoutRules;
 
         private readonly LayoutRuleList _layoutRulesLandscape;

@@ -13,16 +13,10 @@ using System.Collections.Generic;
 using System.Collections;
 using PriveVel.Droid.DbConnection;
 using WkAndroidComponents;
-using WkAndroidComponents.M3;
-using MobileUtils;
 using Android.Provider;
 using JalreRio;
-using Android.App.Admin;
-using Android.Views.Animations;
 
 using Interfaces;
-using Controls;
-using Enum;
 
 namespace PriveVel.Droid
 {
@@ -861,7 +855,7 @@ namespace PriveVel.Droid
 
                 // The file access permission ends the loop with return whether granted or not, so
                 // any later permissions in the same result never reach their registered handlers.
-                if (permissions[i] == WkPermissionGroups.Representative(WkPermissionGroups.Wk_Gruppe.ePraBordFileAccess))
+                if (permissions[i] == WkPermissionGroups.Representative(WkPermissionGroups.STORAGE))
                 {
                     // A refusal shows a dialog whose only button finishes the activity, because
                     // the app cannot run without storage access.

@@ -1,5 +1,4 @@
 using Android.Database;
-using CWKLNG;
 using System;
 using WkDbInterface;
 using JalreRio;

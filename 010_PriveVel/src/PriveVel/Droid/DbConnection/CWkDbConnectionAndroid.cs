@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Database;
 using Android.Database.Sqlite;
-using CWKLNG;
 using Java.IO;
 using System;
 using System.IO;

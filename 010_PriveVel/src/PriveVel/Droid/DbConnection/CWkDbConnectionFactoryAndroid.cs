@@ -1,4 +1,3 @@
-using CWKLNG;
 using WkDbInterface;
 using JalreRio;
 

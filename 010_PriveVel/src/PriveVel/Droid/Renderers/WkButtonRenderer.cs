@@ -12,6 +12,8 @@ using Xamarin.Forms.Platform.Android;
 using static Android.Widget.ImageView;
 using KeyEvent = Android.Views.KeyEvent;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PriveVel.WkButton), typeof(PriveVel.Droid.Renderers.WkButtonRenderer))]
+
 namespace PriveVel.Droid.Renderers
 {
     public class WkButtonRenderer : MaterialButtonRenderer
@@ -42,12 +44,12 @@ namespace PriveVel.Droid.Renderers
 
             // Enter is consumed on key down only, so key up and every other key still reach the
             // base dispatcher.
-            if (e.Action == PriveVel.Down && e.KeyCode == Keycode.Enter)
+            if (e.Action == KeyEventActions.Down && e.KeyCode == Keycode.Enter)
             {
                 // Enter moves focus to the next element unless a click handler was added or no
                 // next element is set; in those cases it clicks the button.
                 if (element.NextFocusableElement != null && !element.OnClickAdded)
-                    element.NextFocusableElement.DoFocus(true);
+                    element.NextFocusableElement.DoFocus();
                 else
                     this.Control.PerformClick();
                 return true;

@@ -14,7 +14,6 @@ using PriveVel.Droid.Renderers;
 using PriveVel.Droid.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using EmergentDesign.Utilities;
 using LColor = Android.Graphics.Color;
 using View = Android.Views.View;
 

@@ -6,7 +6,6 @@ using Android.Graphics.Drawables;
 using Android.Widget;
 using WkAndroidComponents;
 using Java.IO;
-using Java.Util.Logging;
 using Interfaces;
 using JalreRio;
 using PriveVel.Controls;
@@ -20,6 +19,7 @@ using Size = System.Drawing.Size;
 using Xamarin.Essentials;
 using View = Android.Views.View;
 using Color = Android.Graphics.Color;
+using Xamarin.Forms.Platform.Android;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(WkDrawable), typeof(WkDrawableRenderer))]
 

@@ -9,7 +9,6 @@ using PriveVel.Droid.Renderers;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
-using Android.Text.Method;
 using Interfaces;
 using JalreRio;
 using System;
@@ -104,7 +103,7 @@ namespace PriveVel.Droid.Renderers
             if (wkEditText.Inputtype != null)
             {
                 Control.InputType = (InputTypes)((WkInputType)wkEditText.Inputtype).value;
-                if (wkEditText.Inputtype.ImeAction != WkImeAction.NotSetted)
+                if (wkEditText.Inputtype.ImeAction != WkImeAction.Unspecified)
                 {
                     Control.ImeOptions = wkEditText.Inputtype.ImeAction.GetValueFromDescription();
                 }
@@ -140,7 +139,7 @@ namespace PriveVel.Droid.Renderers
                     }
                     else if (wkEditText.NextFocusableElement != null)
                             {
-                                wkEditText.NextFocusableElement.DoFocus(delay: 1);
+                                wkEditText.NextFocusableElement.DoFocus(1);
                             }
                 }
             });
@@ -155,7 +154,7 @@ namespace PriveVel.Droid.Renderers
                 return;
             // With no explicit action set, the IME action is chosen on every draw by whether a
             // next field exists.
-            if ((control.Inputtype == null) ||  (control.Inputtype.ImeAction == WkImeAction.NotSetted))
+            if ((control.Inputtype == null) ||  (control.Inputtype.ImeAction == WkImeAction.Unspecified))
             {
                 if (control.NextFocusableElement != null)
                 {
@@ -176,11 +175,11 @@ namespace PriveVel.Droid.Renderers
                 return base.DispatchKeyEvent(e);
             // Enter on key-down is consumed: it moves focus to the next field or, without one,
             // clicks the control.
-            if (e.Action == PriveVel.Down && e.KeyCode == Keycode.Enter)
+            if (e.Action == KeyEventActions.Down && e.KeyCode == Keycode.Enter)
             {
                 if (wkEditText.NextFocusableElement != null)
                 {
-                    wkEditText.NextFocusableElement.DoFocus(delay: 1);
+                    wkEditText.NextFocusableElement.DoFocus(1);
                 }
                 else
                 {

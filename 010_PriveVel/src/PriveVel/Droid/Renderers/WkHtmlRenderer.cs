@@ -4,6 +4,8 @@ using PriveVel.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PriveVel.Controls.WkHtml), typeof(PriveVel.Droid.Renderers.WkHtmlRenderer))]
+
 
 
 namespace PriveVel.Droid.Renderers

@@ -6,6 +6,7 @@ using Android.Widget;
 using Interfaces;
 using PriveVel.Controls;
 using PriveVel.Droid.Renderers;
+using PriveVel.Droid.Utils;
 using Xamarin.Forms.Platform.Android;
 
 using ComboBox = PriveVel.Controls.WkItemPicker;

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using PriveVel.Droid.Renderers;
 using PriveVel.Utils;
 using PriveVel.Droid.Utils;
+using Xamarin.Forms.Platform.Android;
 
 [assembly: ExportRenderer(typeof(WkListView), typeof(WkListViewRenderer))]
 

@@ -17,6 +17,8 @@ using PriveVel.Controls.Ancillary;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PriveVel.Controls.Ancillary.WkMultilineEditText), typeof(PriveVel.Droid.Renderers.WkMultilineEditTextRenderer))]
+
 namespace PriveVel.Droid.Renderers
 {
 	class WkMultilineEditTextRenderer : EditorRenderer

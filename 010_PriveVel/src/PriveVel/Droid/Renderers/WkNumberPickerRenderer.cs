@@ -65,7 +65,7 @@ namespace PriveVel.Droid.Renderers
                     if (Element?.InputType != null)
                     {
                         editText.InputType = (InputTypes)((WkInputType)Element.InputType ).value;
-                        if (Element.InputType.ImeAction != WkImeAction.NotSetted)
+                        if (Element.InputType.ImeAction != WkImeAction.Unspecified)
                         {
                             editText.ImeOptions = Element.InputType.ImeAction.GetValueFromDescription();
                         }

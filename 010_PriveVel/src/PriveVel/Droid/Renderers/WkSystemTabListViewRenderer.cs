@@ -9,6 +9,8 @@ using PriveVel.Controls;
 using XF = Xamarin.Forms;
 using XFAndroid = Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PriveVel.Controls.WkSystemTabListView), typeof(PriveVel.Droid.Renderers.WkSystemTabListViewRenderer))]
+
 namespace PriveVel.Droid.Renderers
 {
 	class WkSystemTabListViewRenderer : XFAndroid.ListViewRenderer

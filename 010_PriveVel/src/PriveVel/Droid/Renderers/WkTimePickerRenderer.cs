@@ -6,6 +6,8 @@ using PriveVel.Controls;
 using XF = Xamarin.Forms;
 using XFAndroid = Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(PriveVel.Controls.WkTimePicker), typeof(PriveVel.Droid.Renderers.WkTimePickerRenderer))]
+
 namespace PriveVel.Droid.Renderers
 {
 	public class WkTimePickerRenderer : XFAndroid.TimePickerRenderer

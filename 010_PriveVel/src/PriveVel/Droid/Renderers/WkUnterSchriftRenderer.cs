@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Util;
 using Android.Views;
-using Conditions;
 using Interfaces;
 using WkAndroidComponents;
 using JalreRio;
@@ -84,7 +83,7 @@ namespace PriveVel.Droid.Renderers
             // It throws only when both sides are non-positive. If just one side is zero,
             // initialisation continues.
             if (wkUnterSchrift.width <= 0 && wkUnterSchrift.height <= 0) {
-                throw new WkException(DE(WKT_(72934), wkUnterSchrift.width, wkUnterSchrift.height));
+                throw new WkException(LNG.DE(WKT_(72934), wkUnterSchrift.width, wkUnterSchrift.height));
             }
 
             // The scale is the longer side divided by 254, e.g. 1016 x 400 gives 1016 / 254 = 4.0.

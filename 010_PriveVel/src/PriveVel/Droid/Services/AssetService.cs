@@ -7,6 +7,8 @@ using Xamarin.Essentials;
 using PriveVel.Droid.Utils;
 using PriveVel.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Services.AssetService))]
+
 namespace PriveVel.Droid.Services
 {
 	class AssetService : IAssetService

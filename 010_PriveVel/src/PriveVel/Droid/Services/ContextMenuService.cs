@@ -6,6 +6,8 @@ using Plugin.CurrentActivity;
 
 using PriveVel.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Services.ContextMenuService))]
+
 namespace PriveVel.Droid.Services
 {
 	public class ContextMenuService : IContextMenuService

@@ -9,7 +9,6 @@ using Android.Graphics.Drawables;
 using Android.Widget;
 using PriveVel.Droid.Utils;
 using PriveVel.Utils;
-using PriveVel.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;

@@ -4,7 +4,8 @@ using Android.Graphics;
 using Android.Widget;
 using PriveVel.Utils;
 using Xamarin.Forms;
-using static Java.Util.Jar.Attributes;
+
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Utils.ImageService))]
 
 namespace PriveVel.Droid.Utils
 {

@@ -27,7 +27,7 @@ namespace PriveVel.Droid.Utils
 	/// Static helpers for loading, scaling and saving images. They all rely on WkActivity.Instance
 	/// for Resources and Assets.
 	/// </summary>
-	public class ImageUtils
+	public static class ImageUtils
 	{
 		private static Drawable _drawableUnknown;
 
@@ -269,7 +269,7 @@ namespace PriveVel.Droid.Utils
 			return null;
 		}
 
-		public static bool SetBackgroundFromShape(object element, string shapeName, global::Interfaces.WkElementProperties props)
+		public static bool SetBackgroundFromShape(this object element, string shapeName, global::Interfaces.WkElementProperties props)
 		{
 			if (element == null || string.IsNullOrEmpty(shapeName))
 				return false;

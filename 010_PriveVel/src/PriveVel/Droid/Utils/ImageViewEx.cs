@@ -10,7 +10,6 @@ using Android.Widget;
 using FFImageLoading;
 
 using WkBase;
-using WkBase.Log;
 
 namespace PriveVel.Droid.Utils
 {

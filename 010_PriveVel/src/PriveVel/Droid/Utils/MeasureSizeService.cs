@@ -15,6 +15,8 @@ using WkBase;
 
 using PriveVel.Utils;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Utils.MeasureSizeService))]
+
 namespace PriveVel.Droid.Utils
 {
 	public class MeasureSizeService : IMeasureSizeService

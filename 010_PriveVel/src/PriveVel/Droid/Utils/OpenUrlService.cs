@@ -8,6 +8,8 @@ using Xamarin.Essentials;
 
 using PriveVel.Utils;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Utils.OpenUrlService))]
+
 namespace PriveVel.Droid.Utils
 {
 	public class OpenUrlService : IOpenUrlService

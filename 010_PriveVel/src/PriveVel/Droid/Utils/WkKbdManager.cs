@@ -4,6 +4,8 @@ using JalreRio;
 
 using Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriveVel.Droid.Utils.WkKbdManager))]
+
 namespace PriveVel.Droid.Utils
 {
 	public class WkKbdManager : IWkKbdManager

@@ -1,0 +1,436 @@
+// Stand-in for the phone that runs the app: it creates the activity marked
+// [Activity(MainLauncher = true)], drives its life cycle on the main (UI) thread, and is the
+// screen: the current Forms page (and any dialog over it) is shown as numbered text lines, and
+// commands act on those lines as a finger would.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Input;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Xamarin.Forms;
+
+namespace AndroidHost
+{
+	public sealed class Phone
+	{
+		/// <summary>The hardware scanner's broadcast (the M3 scanner protocol the app listens to).</summary>
+		const string ScannerAction = "com.android.server.scannerservice.broadcast";
+		const string ScannerExtraData = "m3scannerdata";
+		const string ScannerExtraCodeType = "m3scanner_code_type";
+
+		readonly Dictionary<int, object> m_Lines = new Dictionary<int, object>();
+
+		public Activity Activity { get; private set; }
+
+		/// <summary>The phone's storage folder.</summary>
+		public string DeviceRoot { get; }
+
+		public Phone(string deviceRoot = null)
+		{
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+			var root = deviceRoot ?? System.Environment.GetEnvironmentVariable("DEVICE_ROOT");
+			DeviceRoot = Path.GetFullPath(string.IsNullOrEmpty(root) ? "device" : root);
+			Directory.CreateDirectory(DeviceRoot);
+			// Every stand-in finds the phone's storage here.
+			System.Environment.SetEnvironmentVariable("DEVICE_ROOT", DeviceRoot);
+		}
+
+		/// <summary>The activity class marked as the app's main launcher.</summary>
+		public static Type FindLauncherActivity()
+		{
+			var assembly = Assembly.Load("PriveVel.Droid");
+			foreach (var type in assembly.GetTypes())
+			{
+				var attr = type.GetCustomAttribute<ActivityAttribute>();
+				if (attr != null && attr.MainLauncher && typeof(Activity).IsAssignableFrom(type))
+					return type;
+			}
+			return null;
+		}
+
+		/// <summary>Launches the app: creates its activity and calls OnCreate, OnStart and OnResume on the main thread.</summary>
+		public void Launch()
+		{
+			var type = FindLauncherActivity() ?? throw new InvalidOperationException("The app has no activity marked MainLauncher.");
+			RunOnMain(() =>
+			{
+				var activity = (Activity)Activator.CreateInstance(type);
+				Activity = activity;
+				activity.Intent = new Intent(Intent.ActionMain);
+				activity.PerformCreate(null);
+				activity.PerformStart();
+				activity.PerformResume();
+			});
+		}
+
+		/// <summary>Runs action on the main thread and waits for it; its exception is rethrown here.</summary>
+		public void RunOnMain(Action action)
+		{
+			Exception error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				new Handler(Looper.MainLooper).Post(() =>
+				{
+					try
+					{
+						action();
+					}
+					catch (Exception e)
+					{
+						error = e;
+					}
+					finally
+					{
+						done.Set();
+					}
+				});
+				done.Wait();
+			}
+			if (error != null)
+				throw new TargetInvocationException(error);
+		}
+
+		T OnMain<T>(Func<T> f)
+		{
+			T result = default(T);
+			RunOnMain(() => result = f());
+			return result;
+		}
+
+		/// <summary>Waits until the screen has not changed for half a second (at most maxSeconds).</summary>
+		public IList<string> Settle(double maxSeconds = 10)
+		{
+			var until = DateTime.UtcNow.AddSeconds(maxSeconds);
+			var last = Screen();
+			var stableSince = DateTime.UtcNow;
+			while (DateTime.UtcNow < until)
+			{
+				Thread.Sleep(100);
+				var now = Screen();
+				if (!now.SequenceEqual(last))
+				{
+					last = now;
+					stableSince = DateTime.UtcNow;
+				}
+				else if ((DateTime.UtcNow - stableSince).TotalMilliseconds >= 500)
+					break;
+			}
+			return last;
+		}
+
+		/// <summary>The screen as numbered lines: dialogs on top first, then the current page.</summary>
+		public IList<string> Screen()
+		{
+			return OnMain(() =>
+			{
+				m_Lines.Clear();
+				var lines = new List<string>();
+				lock (Dialog.Showing)
+				{
+					foreach (var dialog in Dialog.Showing.AsEnumerable().Reverse())
+						AddDialog(lines, dialog);
+				}
+				var page = CurrentPage();
+				if (page != null)
+					AddElement(lines, page, 0);
+				return (IList<string>)lines;
+			});
+		}
+
+		public Page CurrentPage()
+		{
+			var main = Xamarin.Forms.Application.Current?.MainPage;
+			if (main == null)
+				return null;
+			var modal = main.Navigation?.ModalStack?.LastOrDefault();
+			var page = modal ?? main;
+			while (true)
+			{
+				switch (page)
+				{
+					case NavigationPage nav when nav.CurrentPage != null:
+						page = nav.CurrentPage;
+						continue;
+					case TabbedPage tab when tab.CurrentPage != null:
+						page = tab.CurrentPage;
+						continue;
+					case FlyoutPage flyout when flyout.Detail != null:
+						page = flyout.Detail;
+						continue;
+				}
+				return page;
+			}
+		}
+
+		int Add(List<string> lines, int depth, string text, object target)
+		{
+			int n = lines.Count + 1;
+			lines.Add(n.ToString().PadLeft(3) + " " + new string(' ', depth * 2) + text);
+			m_Lines[n] = target;
+			return n;
+		}
+
+		void AddDialog(List<string> lines, Dialog dialog)
+		{
+			var alert = dialog as AlertDialog;
+			Add(lines, 0, "[dialog] " + (dialog.Title ?? ""), null);
+			if (alert?.Message != null)
+				Add(lines, 1, alert.Message, null);
+			if (alert != null)
+			{
+				var buttons = alert.ButtonTexts;
+				for (int i = 0; i < buttons.Count; i++)
+					Add(lines, 1, "[" + buttons[i] + "]", new DialogButton(alert, i));
+			}
+		}
+
+		sealed class DialogButton
+		{
+			public DialogButton(AlertDialog dialog, int index)
+			{
+				Dialog = dialog;
+				Index = index;
+			}
+
+			public AlertDialog Dialog { get; }
+			public int Index { get; }
+		}
+
+		sealed class ListRow
+		{
+			public ListRow(Xamarin.Forms.ListView list, int index)
+			{
+				List = list;
+				Index = index;
+			}
+
+			public Xamarin.Forms.ListView List { get; }
+			public int Index { get; }
+		}
+
+		static bool IsTappable(View view)
+		{
+			return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || EffectCommand(view, "ClickEffect") != null || EffectCommand(view, "TouchEffect") != null;
+		}
+
+		void AddElement(List<string> lines, Element element, int depth)
+		{
+			if (element is VisualElement ve && !ve.IsVisible)
+				return;
+			switch (element)
+			{
+				case Page page:
+					if (!string.IsNullOrEmpty(page.Title))
+						Add(lines, depth, "== " + page.Title + " ==", null);
+					break;
+				case Button button:
+					Add(lines, depth, "[" + button.Text + "]" + (button.IsEnabled ? "" : " (disabled)"), button);
+					return;
+				case Entry entry:
+					Add(lines, depth, "entry: " + (string.IsNullOrEmpty(entry.Text) ? "(" + entry.Placeholder + ")" : (entry.IsPassword ? new string('*', entry.Text.Length) : entry.Text)), entry);
+					return;
+				case Editor editor:
+					Add(lines, depth, "editor: " + (string.IsNullOrEmpty(editor.Text) ? "(" + editor.Placeholder + ")" : editor.Text), editor);
+					return;
+				case Xamarin.Forms.CheckBox check:
+					Add(lines, depth, (check.IsChecked ? "[x]" : "[ ]"), check);
+					return;
+				case Switch sw:
+					Add(lines, depth, (sw.IsToggled ? "(on)" : "(off)"), sw);
+					return;
+				case Picker picker:
+					Add(lines, depth, "picker: " + (picker.SelectedItem?.ToString() ?? "(" + picker.Title + ")"), picker);
+					return;
+				case DatePicker date:
+					Add(lines, depth, "date: " + date.Date.ToString(date.Format ?? "d"), date);
+					return;
+				case TimePicker time:
+					Add(lines, depth, "time: " + new DateTime(time.Time.Ticks).ToString(time.Format ?? "t"), time);
+					return;
+				case Label label:
+				{
+					var text = label.FormattedText?.ToString() ?? label.Text;
+					if (!string.IsNullOrEmpty(text) || IsTappable(label))
+						Add(lines, depth, text + (IsTappable(label) ? " (tap)" : ""), IsTappable(label) ? label : null);
+					return;
+				}
+				case Xamarin.Forms.ListView list:
+				{
+					Add(lines, depth, "list:", null);
+					int i = 0;
+					if (list.ItemsSource != null)
+						foreach (var item in list.ItemsSource)
+							Add(lines, depth + 1, "- " + item, new ListRow(list, i++));
+					return;
+				}
+				case View view when IsTappable(view):
+				{
+					var text = string.Join(" ", TextsOf(view));
+					Add(lines, depth, "(" + (text.Length > 0 ? text : view.GetType().Name) + ") (tap)", view);
+					return;
+				}
+			}
+			foreach (var child in ((IElementController)element).LogicalChildren)
+				AddElement(lines, child, depth + (element is Page ? 0 : 1));
+		}
+
+		static IEnumerable<string> TextsOf(Element element)
+		{
+			foreach (var child in ((IElementController)element).LogicalChildren)
+			{
+				if (child is VisualElement v && !v.IsVisible)
+					continue;
+				if (child is Label l && !string.IsNullOrEmpty(l.Text))
+					yield return l.Text;
+				else if (child is Button b && !string.IsNullOrEmpty(b.Text))
+					yield return b.Text;
+				else
+					foreach (var t in TextsOf(child))
+						yield return t;
+			}
+		}
+
+		/// <summary>The command a routing effect of the app ("PriveVel.&lt;name&gt;") holds for the element.</summary>
+		static ICommand EffectCommand(Element element, string effectName)
+		{
+			if (!element.Effects.Any(e => e.ResolveId == "PriveVel." + effectName))
+				return null;
+			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects." + effectName)).FirstOrDefault(t => t != null);
+			var get = type?.GetMethod("GetCommand", BindingFlags.Public | BindingFlags.Static);
+			return get?.Invoke(null, new object[] { element }) as ICommand;
+		}
+
+		static object EffectParameter(Element element, string effectName)
+		{
+			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects." + effectName)).FirstOrDefault(t => t != null);
+			var get = type?.GetMethod("GetCommandParameter", BindingFlags.Public | BindingFlags.Static);
+			return get?.Invoke(null, new object[] { element });
+		}
+
+		/// <summary>A finger on line n: press the button, tick the box, pick the row, or whatever the element's tap handler is.</summary>
+		public void Tap(int n)
+		{
+			RunOnMain(() =>
+			{
+				if (!m_Lines.TryGetValue(n, out var target) || target == null)
+					throw new ArgumentException("line " + n + " cannot be tapped");
+				switch (target)
+				{
+					case DialogButton db:
+						db.Dialog.Press(db.Index);
+						return;
+					case ListRow row:
+					{
+						var item = row.List.ItemsSource.Cast<object>().ElementAt(row.Index);
+						row.List.SelectedItem = item;
+						((IListViewController)row.List).NotifyRowTapped(row.Index, null);
+						return;
+					}
+					case Button button:
+						((IButtonController)button).SendClicked();
+						return;
+					case Xamarin.Forms.CheckBox check:
+						check.IsChecked = !check.IsChecked;
+						return;
+					case Switch sw:
+						sw.IsToggled = !sw.IsToggled;
+						return;
+					case Entry entry:
+						entry.Focus();
+						return;
+					case View view:
+						TapView(view);
+						return;
+				}
+			});
+		}
+
+		static void TapView(View view)
+		{
+			foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+				tap.SendTapped(view);
+			var click = EffectCommand(view, "ClickEffect");
+			if (click != null)
+			{
+				click.Execute(EffectParameter(view, "ClickEffect"));
+				return;
+			}
+			var touch = EffectCommand(view, "TouchEffect");
+			if (touch != null)
+			{
+				// A tap is a touch that starts and completes (the TouchEffect's Started/Completed).
+				var touchType = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects.TouchType")).FirstOrDefault(t => t != null);
+				if (touchType == null)
+					return;
+				foreach (var name in new[] { "Started", "Completed" })
+				{
+					if (System.Enum.IsDefined(touchType, name))
+						touch.Execute(System.Enum.Parse(touchType, name));
+				}
+			}
+		}
+
+		/// <summary>Types text into the entry, editor or picker on line n.</summary>
+		public void Type(int n, string text)
+		{
+			RunOnMain(() =>
+			{
+				if (!m_Lines.TryGetValue(n, out var target))
+					throw new ArgumentException("no line " + n);
+				switch (target)
+				{
+					case Entry entry:
+						entry.Text = text;
+						return;
+					case Editor editor:
+						editor.Text = text;
+						return;
+					case Picker picker:
+						picker.SelectedIndex = picker.Items.IndexOf(text);
+						return;
+					default:
+						throw new ArgumentException("line " + n + " takes no text");
+				}
+			});
+		}
+
+		/// <summary>The back key: closes the dialog on top, else goes to the activity.</summary>
+		public void Back()
+		{
+			RunOnMain(() =>
+			{
+				Dialog top;
+				lock (Dialog.Showing)
+					top = Dialog.Showing.LastOrDefault();
+				if (top != null)
+				{
+					if (top.Cancelable)
+						top.Cancel();
+					return;
+				}
+				Activity?.PerformBackPressed();
+			});
+		}
+
+		/// <summary>A barcode read by the hardware scanner.</summary>
+		public void Scan(string code)
+		{
+			var intent = new Intent(ScannerAction);
+			intent.PutExtra(ScannerExtraData, code);
+			intent.PutExtra(ScannerExtraCodeType, "");
+			Activity?.SendBroadcast(intent);
+		}
+
+		public void Gps(double latitude, double longitude)
+		{
+			Android.Locations.LocationManager.SetLocation(latitude, longitude);
+		}
+	}
+}

@@ -1,0 +1,83 @@
+// Stand-in for the phone (see Phone.cs): starts the app and reads the tester's fingers from
+// standard input, one command a line:
+//   tap N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit
+// After each step the screen is printed. The phone's storage is ./device or $DEVICE_ROOT.
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+
+namespace AndroidHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var phone = new Phone();
+			Console.WriteLine("device: " + phone.DeviceRoot);
+			try
+			{
+				phone.Launch();
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("the app did not start: " + (e is TargetInvocationException t ? t.InnerException : e));
+				return 1;
+			}
+			Print(phone.Settle(30));
+
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#"))
+					continue;
+				Console.WriteLine("> " + line);
+				var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+				try
+				{
+					switch (parts[0])
+					{
+						case "quit":
+							return 0;
+						case "tap":
+							phone.Tap(int.Parse(parts[1]));
+							break;
+						case "type":
+							phone.Type(int.Parse(parts[1]), parts.Length > 2 ? parts[2] : "");
+							break;
+						case "back":
+							phone.Back();
+							break;
+						case "scan":
+							phone.Scan(line.Substring(5).Trim());
+							break;
+						case "gps":
+							phone.Gps(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture));
+							break;
+						case "wait":
+							Thread.Sleep(TimeSpan.FromSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture)));
+							break;
+						default:
+							Console.WriteLine("commands: tap N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit");
+							continue;
+					}
+				}
+				catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is TargetInvocationException)
+				{
+					Console.WriteLine("! " + (e is TargetInvocationException t ? t.InnerException?.Message : e.Message));
+				}
+				Print(phone.Settle());
+			}
+			return 0;
+		}
+
+		static void Print(System.Collections.Generic.IList<string> screen)
+		{
+			Console.WriteLine("----------------------------------------");
+			foreach (var l in screen)
+				Console.WriteLine(l);
+			Console.WriteLine("----------------------------------------");
+		}
+	}
+}

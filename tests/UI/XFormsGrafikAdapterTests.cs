@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Interfaces;
+using JalreRio;
+using PageBase;
+using PriveVel;
+using PriveVel.Controls;
+using Xamarin.Forms;
+using Xunit;
+
+namespace UITests
+{
+	/// <summary>
+	/// The Forms UI layer as the business pages drive it: a page built through IWkGrafik shows its
+	/// elements, a tap reaches the page's handler, and the theme switch swaps the colours.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class XFormsGrafikAdapterTests
+	{
+		/// <summary>A page built the way the business pages build theirs (CMDEPage helpers).</summary>
+		class TourPage : CMDEPage
+		{
+			public int OkClicks;
+
+			public TourPage(IWkGrafik grafikAdapter) : base(grafikAdapter, 700, null, false)
+			{
+				InitializePage();
+			}
+
+			public override void InitializePage()
+			{
+				SetTitel("Tour 4711");
+				RootElement = AddEditBox("IDC_TOUR", PlaceNotSpecified, Size_WrapContent, "4711", NullWkEventHandler);
+				AddButton("IDC_OK", BelowPreviousElement, Size_WrapContent, "OK", new WkEventHandler((s, e) => OkClicks++));
+				var table = new System.Data.DataTable();
+				table.Columns.Add("ID");
+				table.Columns.Add("NAME");
+				table.Rows.Add("1", "Berlin");
+				table.Rows.Add("2", "Hamburg");
+				var rows = new WkArray<System.Data.DataRow>();
+				rows.SetData(table.Select());
+				AddListView("IDC_STOPS", BelowPreviousElement, Size_WrapContent, new WkElementContent("Stops"),
+					m_GrafikAdapter.CreateDataRowAdapter(rows, NullWkEventHandler, new[] { "ID" }));
+				ResumePageLayout(RootElement);
+			}
+
+			public override void SetActionBar(string dlgTitel)
+			{
+				IWkActionBarStandard ab = m_GrafikAdapter.CreateActionbarStandard(dlgTitel);
+				ab.SetTitle(DialogNummer, dlgTitel);
+				ab.SetActionBar();
+			}
+
+			public override void OnDestroy() { }
+
+			public override void OnCancel(object sender, EventArgs args) { }
+		}
+
+		static IEnumerable<Element> Tree(Element root)
+		{
+			yield return root;
+			foreach (var child in ((IElementController)root).LogicalChildren)
+				foreach (var e in Tree(child))
+					yield return e;
+		}
+
+		/// <summary>The one page on the main adapter (element names are unique per adapter).</summary>
+		static readonly Lazy<TourPage> s_TourPage = new Lazy<TourPage>(() => new TourPage(FormsTestPlatform.MainPage.GrafikAdapter));
+
+		static TourPage ShowTourPage() => s_TourPage.Value;
+
+		[Fact]
+		public void PageShowsTitleEntryButtonAndList()
+		{
+			ShowTourPage();
+			var page = FormsTestPlatform.MainPage;
+
+			var title = Tree(NavigationPage.GetTitleView(page)).OfType<Label>().Select(l => l.Text);
+			Assert.Contains(title, t => t != null && t.Contains("Tour 4711"));
+			var shown = Tree(page.Content).ToList();
+			Assert.Equal("4711", shown.OfType<WkEditText>().Single().Text);
+			Assert.Equal("OK", shown.OfType<WkButton>().Single().Text);
+			Assert.Equal(2, shown.OfType<WkListView>().Single().ItemsSource.Cast<object>().Count());
+		}
+
+		[Fact]
+		public void TapOnButtonReachesHandler()
+		{
+			var tourPage = ShowTourPage();
+			var button = Tree(FormsTestPlatform.MainPage.Content).OfType<WkButton>().Single();
+			int before = tourPage.OkClicks;
+
+			((IButtonController)button).SendClicked();
+
+			Assert.Equal(before + 1, tourPage.OkClicks);
+		}
+
+		[Fact]
+		public void ThemeSwitchLoadsOtherThemesColours()
+		{
+			var resources = FormsTestPlatform.App.Resources;
+			var light = (Color)resources["BgPrimaryColor"];
+
+			WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Dark);
+			var dark = (Color)resources["BgPrimaryColor"];
+			WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Light);
+
+			Assert.Equal(Color.FromHex("#121212"), dark);
+			Assert.Equal(Color.FromHex("#F2F2F2"), light);
+			Assert.Equal(light, (Color)resources["BgPrimaryColor"]);
+		}
+	}
+}
