@@ -84,6 +84,39 @@ namespace BusinessLogik
             return this;
         }
 
+        /// <summary>
+        /// One text field IDC_VALUE_0 below the prompt; OnOk reads it back. Without a back button
+        /// (device ID at start-up) the page also offers to reset the configuration.
+        /// </summary>
+        public override void InitializePage()
+        {
+            if (m_bEnableBackButton)
+                EnableBackButtonWithoutMessage();
+            else
+                DisableBackButton();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strTitel);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            if (!m_bEnableBackButton)
+            {
+                AddMenueBarItem(PrabordIcons.IDI_LEER, VISIBLE, LNG.DE(WkT_.KONFIGURATION_ZURUECKSETZEN), DeleteConfigFiles);
+            }
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strText, NullWkEventHandler);
+
+            WkElementProperties props = EditTextProps(1);
+            if (m_bIsNumeric)
+                props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(CWKLNG.NOWKT("IDC_VALUE_0"), BelowPreviousElement, props, string.Empty, new WkEventHandler(OnOk)).DoFocus();
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnCancel(Object sender, EventArgs args)
         {
             this.bOk = false;

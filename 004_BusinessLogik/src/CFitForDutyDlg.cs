@@ -61,22 +61,22 @@ namespace BusinessLogik
                 return false;
             }
 
-            if (string.IsNullOrEmpty(strTourID) && string.IsNullOrEmpty(DB_Active.CBcSetup.Instance.m_strTourID))
+            if (string.IsNullOrEmpty(strTourID) && string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID))
             {
                 return false;
             }
-            if (string.IsNullOrEmpty(strFahrerNr) && string.IsNullOrEmpty(DB_Active.CBcSetup.Instance.m_strFahrer))
+            if (string.IsNullOrEmpty(strFahrerNr) && string.IsNullOrEmpty(CBcSetup.Instance.m_strFahrer))
             {
                 return false;
             }
             if (string.IsNullOrEmpty(strFahrerNr))
             { 
-                strFahrerNr = DB_Active.CBcSetup.Instance.m_strFahrer;
+                strFahrerNr = CBcSetup.Instance.m_strFahrer;
             }
 
             // The driver number falls back to the setup value just as the constructor does, so
             // this check uses the same driver the dialog will test.
-            if (TourenUtils.IsTestAllowed(strFahrerNr, DB_Active.CBcSetup.Instance.m_strTourPosID, "1") == false)
+            if (TourenUtils.IsTestAllowed(strFahrerNr, CBcSetup.Instance.m_strTourPosID, "1") == false)
             {
                 return false;
             }
@@ -123,12 +123,12 @@ namespace BusinessLogik
             m_strTourID = strTourID;
             if (string.IsNullOrEmpty(m_strTourID))
             {
-                m_strTourID = DB_Active.CBcSetup.Instance.m_strTourID;
+                m_strTourID = CBcSetup.Instance.m_strTourID;
             }
             m_strFahrerNr = strFahrerNr;
             if (string.IsNullOrEmpty(m_strFahrerNr))
             {
-                m_strFahrerNr = DB_Active.CBcSetup.Instance.m_strFahrer;
+                m_strFahrerNr = CBcSetup.Instance.m_strFahrer;
             }
 
             // Hazardous-goods mode: 20 numbers, one attempt, and a fixed layout.
@@ -814,13 +814,13 @@ namespace BusinessLogik
             }
 
             // Schleife freigeben (FitForDuty Passwort eingeben)
-            DB_Active.CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = 'FFD_PWD'"));
+            CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = 'FFD_PWD'"));
             CPasswortDlg.ShowDialog(m_GrafikAdapter, this, 3)
                     .DoModalNotBlocking(new IWkModalDlgEventHandler(delegate (IWkModalDlg s, WkModalDlgResult r)
                     {
                         if (r.Status == WkModalDlgResult.OK)
                         {
-                            DB_Active.CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = ''"));
+                            CBcSetup.Instance.WriteSetup(PrabordDB.CWKLNG.NOWKT("SETUP_START_OPTION = ''"));
                             OnOk(this, EventArgs.Empty);
                             return;
                         }

@@ -25,7 +25,7 @@ namespace BusinessLogik
 			// Log
 			EventLog("ZielAdresse");
 			// With no tour accepted there is nothing to do for the destination button.
-			if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.Tourannahme)
+			if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.Tourannahme)
 				return;
 			if (ExistsElement("IDC_NEUE_TOUR_MELDEN"))
 			{
@@ -35,7 +35,7 @@ namespace BusinessLogik
 
 			// Each tour status has its own branch and each branch returns, so at most one dialog
 			// is opened per tap.
-			if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourOhneStop)
+			if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourOhneStop)
 			{
 				// ist mehr als eine Tour offen? --> dann Auswahldialog anbieten
 				if (TourenUtils.ExistTour() > 1)
@@ -69,12 +69,12 @@ namespace BusinessLogik
 																															});
 				return;
 			}
-			if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourMitStop)
+			if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourMitStop)
 			{
 				DoAktionenZiel(sender, args);
 				return;
 			}
-			if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourAbgeben)
+			if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourAbgeben)
 			{
 				// --> Ressourcenwechsel am Zieloert vorhanden? -> Dialog RessourcenAktion starten, um Container aufzunehmen oder abzugeben.
 				if(!TourenUtils.EsExistierenRessourcenwechselZurTour(CBcSetup.Instance.m_strTourID))
@@ -136,7 +136,7 @@ namespace BusinessLogik
 				// Status is set to TourAbgeben before the receipts step so the destination text
 				// and later steps treat the tour as being handed in.
 				m_bTourAbgeben = true;
-				CBcSetup.Instance.m_iTourStatus = (int) Prabord.TourenUtils.eTourStatus.TourAbgeben;
+				CBcSetup.Instance.m_iTourStatus = (int) TourenUtils.eTourStatus.TourAbgeben;
 				TourAbschliessenBelege();
 			}, delegate(object s2, EventArgs r2) 
 			{
@@ -469,18 +469,18 @@ namespace BusinessLogik
 
 			// An accepted-tour status is moved to TourOhneStop as soon as any tour exists, so the
 			// text below matches the tour list.
-			if (CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.Tourannahme && Prabord.TourenUtils.ExistTour() > 0)
-				CBcSetup.Instance.m_iTourStatus = (int) Prabord.TourenUtils.eTourStatus.TourOhneStop;
+			if (CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.Tourannahme && TourenUtils.ExistTour() > 0)
+				CBcSetup.Instance.m_iTourStatus = (int) TourenUtils.eTourStatus.TourOhneStop;
 			string strText;
 			//// Keine Tour offen
-			if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.Tourannahme)
+			if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.Tourannahme)
 			{
 				string strDefault;
 				// With the driver check on tour acceptance enabled, an extra hint is shown when
 				// open tours exist that may appear after the driver check.
 				if(WkSessionData.Instance.INI_Ablauf.GetInt("Fahreranmeldung", "FahrerPrüfungTourannahme", 0) == 1)
 				{
-					if(Prabord.TourenUtils.ExistOffeneTour() == 0)
+					if(TourenUtils.ExistOffeneTour() == 0)
 						strDefault = LNG.DE("Zur Zeit sind keine Touren vorhanden.");
 					else
 						strDefault = LNG.DE("Zur Zeit sind keine Touren vorhanden.")+
@@ -492,17 +492,17 @@ namespace BusinessLogik
 				m_GrafikAdapter.UpdateText(GetElement("IDC_ZIELADRESSE"), strDefault);
 				return;
 			}
-			else if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourOhneStop)
+			else if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourOhneStop)
 			{
 				m_GrafikAdapter.UpdateText(GetElement("IDC_ZIELADRESSE"), LNG.DE("Neue Tour starten or Auswählen"));
 				return;
 			}
-			else if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourMitStop)
+			else if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourMitStop)
 			{
 				string strText1;
 				if (CBcSetup.Instance.m_iTourPosUnterbrochen == -1)
 				{
-					strText1 = Prabord.TourenUtils.GetTargetAdress(CBcSetup.Instance.m_strTourPosID, false);
+					strText1 = TourenUtils.GetTargetAdress(CBcSetup.Instance.m_strTourPosID, false);
 				}
 				else
 				{
@@ -518,7 +518,7 @@ namespace BusinessLogik
 				m_GrafikAdapter.UpdateText(GetElement("IDC_ZIELADRESSE"), strText1);
 				return;
 			}
-			else if(CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourAbgeben)
+			else if(CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourAbgeben)
 			{
 				strText = string.Format(LNG.DE("Tour abgeben"), "\n   ", "\n         ", "\n           ");
 				m_GrafikAdapter.UpdateText(GetElement("IDC_ZIELADRESSE"), strText);
@@ -529,7 +529,7 @@ namespace BusinessLogik
 		private void PruefeKundenInfo()
 		{
 			int iTourStatus = CBcSetup.Instance.m_iTourStatus;
-			if(iTourStatus == (int) Prabord.TourenUtils.eTourStatus.Tourannahme)
+			if(iTourStatus == (int) TourenUtils.eTourStatus.Tourannahme)
 			{
 				return;
 			}
@@ -538,7 +538,7 @@ namespace BusinessLogik
 		private bool IstPlanAnkZeitUeberschritten()
 		{
 			bool blnIstUeberschritten = false;
-			if (CBcSetup.Instance.m_iTourStatus == (int) Prabord.TourenUtils.eTourStatus.TourMitStop &&
+			if (CBcSetup.Instance.m_iTourStatus == (int) TourenUtils.eTourStatus.TourMitStop &&
 				CBcSetup.Instance.m_strTourPosID != null && CBcSetup.Instance.m_strTourPosID != string.Empty &&
 				CBcSetup.Instance.m_strTourID != null && CBcSetup.Instance.m_strTourID != String.Empty)
 			{
@@ -574,10 +574,10 @@ namespace BusinessLogik
 			if (ExistsElement("IDC_FAHRER_DASH"))
 			{
 				IWkHasText txtElement = (IWkHasText)GetElement("IDC_FAHRER_DASH");
-				string strText = (Prabord.TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer,true));
+				string strText = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer,true));
 				if(String.IsNullOrEmpty(strText))
 					strText = "";
-				String strBf = (Prabord.TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strBeifahrer,true));
+				String strBf = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strBeifahrer,true));
 				if(String.IsNullOrEmpty(strBf))
 				{
 					m_GrafikAdapter.UpdateText(GetElement("IDC_FAHRER_DASH"), strText);
@@ -599,10 +599,10 @@ namespace BusinessLogik
 			else if (ExistsElement("IDC_FAHRER"))
 			{
 				IWkHasText txtElement = (IWkHasText)GetElement("IDC_FAHRER");
-				string strText = (Prabord.TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer,false));
+				string strText = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer,false));
 				if(String.IsNullOrEmpty(strText))
 					strText = PrabordDB.CWKLNG.WKT__("Nicht angemeldet");
-				String strBf = (Prabord.TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strBeifahrer,false));
+				String strBf = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strBeifahrer,false));
 				if(String.IsNullOrEmpty(strBf))
 				{
 					m_GrafikAdapter.UpdateText(GetElement("IDC_FAHRER"), strText);
@@ -613,7 +613,7 @@ namespace BusinessLogik
 					m_GrafikAdapter.UpdateText(GetElement("IDC_FAHRER"), strText + strNewline + strBf);
 				}
 				// A driver taken from telemetry is shown in dark green.
-				if(Prabord.TourenUtils.DatenAusTelemetrieVorhanden())
+				if(TourenUtils.DatenAusTelemetrieVorhanden())
 				{
 					txtElement.SetTextcolor(m_GrafikAdapter.GetColor(WkColor.DarkGreen));
 				}

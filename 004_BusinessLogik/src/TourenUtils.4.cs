@@ -185,7 +185,7 @@ namespace BusinessLogik
         {   //Tourposition: "in Bearbeitung"
             // The stop status is set before the arrival time and the setup are written. The 120
             // record then reports the state that was just stored.
-            UpdateTourPosStat(WkTourPosStatus.IN_BEARBEITUNG);
+            UpdateTourPosStat(TourposStatus.Begonnen);
 
             //Kundenankunft zeitlich erfassen
             JalreRio.COleDateTime    oleAnkunft = JalreRio.COleDateTime.Current();
@@ -214,7 +214,7 @@ namespace BusinessLogik
         /// </summary>
         public static void KundenAbfahrt_FI_F0_F1()
         {   
-            UpdateTourPosStat(WkTourPosStatus.ERLEDIGT);
+            UpdateTourPosStat(TourposStatus.Beendet);
 
             //Abfahrt erfassen
             JalreRio.COleDateTime    oleAbfahrt = JalreRio.COleDateTime.Current();
@@ -232,12 +232,12 @@ namespace BusinessLogik
             // When every stop is done the tour ends and no next target is set. Otherwise the next
             // target is chosen, and in both cases the destination text is refreshed afterwards.
             if (GetTourErledigt(CBcSetup.Instance.m_strTourID) == true)
-                CBcSetup.Instance.m_iTourStatus = WkTourStatus.BEENDET;
+                CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.TourAbgeben;
             else
                 SetNextTarget(true, true, null);
 
             //Next Navigation end, Update navigation destination
-            WkSessionData.Instance.m_ObdemexDlg.AktualisiereZielAdresseText();
+            WkSessionData.Instance.m_PrabordDlg.AktualisiereZielAdresseText();
         }
 
         /// <summary>
@@ -411,19 +411,19 @@ namespace BusinessLogik
             // Without a current tour, the status is START_TOUR only when an open tour exists,
             // otherwise KEINE_TOUR. With a tour it is ZIELFAHRT, unless every stop is done.
             if (String.IsNullOrEmpty(CBcSetup.Instance.m_strTourID))
-            {   CBcSetup.Instance.m_iTourStatus = WkTourStatus.KEINE_TOUR;
+            {   CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.Tourannahme;
 
                 if (ExistOffeneTour() > 0)
-                    CBcSetup.Instance.m_iTourStatus = WkTourStatus.START_TOUR;
+                    CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.TourOhneStop;
 
                 return ;
             }
 
-            CBcSetup.Instance.m_iTourStatus = WkTourStatus.ZIELFAHRT;
+            CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.TourMitStop;
 
 
             if (GetTourErledigt(CBcSetup.Instance.m_strTourID) == true)
-                CBcSetup.Instance.m_iTourStatus = WkTourStatus.BEENDET;
+                CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.TourAbgeben;
         }
 
         #endregion

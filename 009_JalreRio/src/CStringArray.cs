@@ -19,7 +19,7 @@ namespace JalreRio
 
         public string GetAt(int index)
         {
-            return (string)this[index];
+            return this[index];
         }
         public int GetSize()
         {

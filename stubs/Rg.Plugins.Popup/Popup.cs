@@ -117,3 +117,14 @@ namespace Rg.Plugins.Popup.Extensions
             PopupNavigation.Instance.PopAsync(animate);
     }
 }
+
+namespace Rg.Plugins.Popup
+{
+    /// <summary>The platform set-up call: popups are Forms pages here, so nothing is set up.</summary>
+    public static class Popup
+    {
+        public static void Init(Android.Content.Context context)
+        {
+        }
+    }
+}

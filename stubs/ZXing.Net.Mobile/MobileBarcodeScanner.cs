@@ -10,6 +10,11 @@ namespace ZXing.Mobile
 {
     public partial class MobileBarcodeScanner
     {
+        /// <summary>The platform set-up call: the stand-in camera needs none.</summary>
+        public static void Initialize(Android.App.Application app)
+        {
+        }
+
         static string CameraPicture => Path.Combine(
             Environment.GetEnvironmentVariable("DEVICE_ROOT") is string s && s.Length > 0 ? s : Path.GetFullPath("device"),
             "camera.png");
@@ -43,10 +48,21 @@ namespace ZXing.Mobile
 
 namespace ZXing.Net.Mobile.Forms.Android
 {
-    /// <summary>The platform set-up call: the stand-in camera needs none.</summary>
+    /// <summary>The Forms set-up call: the stand-in camera needs none.</summary>
     public static class Platform
     {
         public static void Init()
+        {
+        }
+    }
+}
+
+namespace ZXing.Net.Mobile.Android
+{
+    /// <summary>The camera permission of the stand-in phone is always granted, so no request waits for this result.</summary>
+    public static class PermissionsHandler
+    {
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, global::Android.Content.PM.Permission[] grantResults)
         {
         }
     }

@@ -110,5 +110,31 @@ namespace UITests
 			Assert.Equal(Color.FromHex("#F2F2F2"), light);
 			Assert.Equal(light, (Color)resources["BgPrimaryColor"]);
 		}
+
+		/// <summary>
+		/// A message box is a page with one button per given text; a tap closes it and runs the
+		/// handler of that button.
+		/// </summary>
+		[Theory]
+		[InlineData(1, 0)]
+		[InlineData(2, 1)]
+		[InlineData(3, 2)]
+		public void MessageBoxButtonRunsItsHandler(int buttons, int tapped)
+		{
+			var navigation = FormsTestPlatform.App.MainPage.Navigation;
+			var called = new List<int>();
+			string Text(int i) => i < buttons ? "B" + i : null;
+			EventHandler Handler(int i) => (s, e) => called.Add(i);
+
+			FormsTestPlatform.MainPage.GrafikAdapter.CreateMessageBox().ShowMessageBox(0, "Title", "Message",
+				Text(0), Handler(0), Text(1), Handler(1), Text(2), Handler(2));
+			var dialog = navigation.ModalStack.Last();
+			var shownButtons = Tree(dialog).OfType<Button>().ToList();
+			((IButtonController)shownButtons[tapped]).SendClicked();
+
+			Assert.Equal(buttons, shownButtons.Count);
+			Assert.Equal(new[] { tapped }, called);
+			Assert.DoesNotContain(dialog, navigation.ModalStack);
+		}
 	}
 }

@@ -102,13 +102,22 @@ namespace Java.Interop
 
 		// ---- dispatch ----
 
-		/// <summary>Asks the handlers of javaClass, then those of the class that declares the member.</summary>
+		/// <summary>
+		/// Asks the handlers of javaClass, then those of the class that declares the member, then those of
+		/// the Java classes the instance's managed peer derives from (as Java looks up a method in the superclasses).
+		/// </summary>
 		internal static object Dispatch (string javaClass, string member, JniInstance self, object[] args, string declaringClass = null)
 		{
+			var classes = new List<string> { javaClass, declaringClass };
+			var peer = self?.Peer;
+			for (var t = peer?.GetType (); t != null; t = t.BaseType)
+				foreach (Android.Runtime.RegisterAttribute a in t.GetCustomAttributes (typeof (Android.Runtime.RegisterAttribute), false))
+					classes.Add (a.Name);
 			var candidates = new List<JniHandler> ();
+			var asked = new HashSet<string> ();
 			lock (gate)
-				foreach (var c in new[] { javaClass, declaringClass })
-					if (c != null && handlers.TryGetValue (c + "#" + member, out var list))
+				foreach (var c in classes)
+					if (c != null && asked.Add (c) && handlers.TryGetValue (c + "#" + member, out var list))
 						candidates.AddRange (list);
 			var call = new JniCall { JavaClass = javaClass, Member = member, This = self, Args = args ?? Array.Empty<object> () };
 			foreach (var h in candidates) {

@@ -21,12 +21,6 @@ namespace Org.Json
 			return this;
 		}
 
-		public virtual JSONObject Put (string name, int value)
-		{
-			node [name] = value;
-			return this;
-		}
-
 		/// <summary>The int value of name; a missing or non-numeric value throws, as org.json does.</summary>
 		public virtual int GetInt (string name)
 		{
@@ -54,12 +48,6 @@ namespace Org.Json
 		}
 
 		public virtual JSONArray Put (int value)
-		{
-			node.Add (value);
-			return this;
-		}
-
-		public virtual JSONArray Put (long value)
 		{
 			node.Add (value);
 			return this;
