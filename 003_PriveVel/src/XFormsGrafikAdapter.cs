@@ -252,9 +252,25 @@ namespace PriveVel
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Like ExportImageIfNotExists, but the image ends up in the attachment directory, where
+        /// list rows point to it by file path.
+        /// </summary>
         public bool ExportImgAttachmentIfNotExists(string filename)
         {
-            return false;
+            string attachmentDir = WkEnvironment.Instance.GetAttachmentDir();
+            string target = Path.Combine(attachmentDir, filename);
+            if (File.Exists(target))
+            {
+                return true;
+            }
+            if (!ExportImageIfNotExists(filename))
+            {
+                return false;
+            }
+            Directory.CreateDirectory(attachmentDir);
+            File.Copy(Path.Combine(WkEnvironment.Instance.GetDrawableDir(), filename), target);
+            return true;
         }
 
         public IWkActionBarList CreateActionbarList(string text)

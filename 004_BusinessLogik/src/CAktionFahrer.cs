@@ -43,6 +43,29 @@ namespace BusinessLogik
             this.InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strHeadline);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+            AddMenueBarSpace(0.7, 0.2);
+
+            if (!string.IsNullOrEmpty(m_strHeadline))
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strHeadline, NullWkEventHandler);
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+
+            AddChooser(CWKLNG.NOWKT("IDC_FAHRER_ABMELDEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER_ABMELDEN),
+                LNG.DE(CWKLNG.WKT_(73130)), null, new WkEventHandler(OnFahrerAbmelden));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_FAHRER_WECHSEL"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER_WECHSEL),
+                TourenUtils.GetPersonNameVorname(ThreadData.Instance.m_strFahrer1ID, false) + CWKLNG.BL, LNG.DE(CWKLNG.WKT_(72992)), new WkEventHandler(OnFahrerWechsel));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnDestroy()
         {
             this.EventLog(LNG.DE(CWKLNG.WKT_(72971), this.GetType()));

@@ -1,4 +1,7 @@
 using System;
+using Interfaces;
+using PageBase;
+using static CWKLNG;
 using System.Text;
 
 using JalreRio;

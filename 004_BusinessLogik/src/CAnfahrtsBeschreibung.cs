@@ -27,6 +27,22 @@ namespace BusinessLogik
 		}
 
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_REFRESH, VISIBLE, string.Empty, OnAktualisieren);
+
+            if (InsertListAttachments() == 0)
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, JalreRio.LNG.DE(CWKLNG.WKT_(73028)), NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         //-------------------------------------------------------------------------------
         public void OnAktualisieren(System.Object sender, System.EventArgs args)
         {

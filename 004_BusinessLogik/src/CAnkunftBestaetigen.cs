@@ -41,6 +41,22 @@ namespace BusinessLogik
             new EventHandler(OnOk)).SetActionBar();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+
+            AddLabel(CWKLNG.NOWKT("IDC_ADRESSE"), PageBase.CMDEPage.PlaceNotSpecified, Size_WrapContent, m_strAdresse, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddLabel(CWKLNG.NOWKT("ANKUNFT_H_MIN"), BelowPreviousElement, Size_WrapContent, "", NullWkEventHandler);
+            AddButton(CWKLNG.NOWKT("IDC_MINUS"), BelowPreviousElement, SizeWidth(0.5), CWKLNG.NOWKT("-"), new WkEventHandler(OnClickMinus));
+            AddButton(CWKLNG.NOWKT("IDC_PLUS"), LocateRightOfPreviousElement, SizeWidth(0.5), CWKLNG.NOWKT("+"), new WkEventHandler(OnClickPlus));
+            AddLabel(CWKLNG.NOWKT("IDC_ANKUNFT_UHRZEIT"), BelowPreviousElement, Size_WrapContent, "", NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+            UpdateAnkunftsZeit();
+        }
+
         void UpdateAnkunftsZeit()
         {
             // Hours and minutes come from integer division, e.g. 95 gives 1 hour 35 minutes.

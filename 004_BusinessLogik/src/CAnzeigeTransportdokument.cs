@@ -41,6 +41,22 @@ namespace BusinessLogik
             return this;
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+            AddMenueBarSpace(0.7, 0.2);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            for (int i = 0; m_arZeilen != null && i < m_arZeilen.GetSize(); i++)
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_arZeilen.GetAt(i), NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         void OnOk(object sender, EventArgs args)
         {
             // If no handler is registered, an error is shown and control returns to the parent

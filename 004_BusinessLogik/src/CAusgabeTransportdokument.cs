@@ -158,6 +158,19 @@ namespace BusinessLogik
             return this;
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(WkT_.PRABORD_PRINTER)), OnAusgabeDrucker);
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_VIEW, CMDEPage.VISIBLE, CPrabordEnums.DocuMediumEnum.dmEnumScreen.ToString(), OnAusgabeBildschirm);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+            ResumePageLayout(RootElement);
+        }
+
         public void OnAusgabeDrucker(object sender, EventArgs args)
         {
             AusgabeTransportDokument(this.m_GrafikAdapter, this, (int)CPrabordEnums.DocuMediumEnum.dmEnumPrinter, m_strTourID);

@@ -57,6 +57,29 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            AddEditBox(CWKLNG.NOWKT("IDC_ARTIKEL_FILTER"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(m_NoOpEventHandler, OnSearchTextChanged));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_OriginalData = InsertList();
+            m_ActualData = new WkArray<DataRow>();
+            if (m_OriginalData.Rows.Count > 0)
+                m_ActualData.SetData(m_OriginalData.Rows[0]);
+            else
+                m_ActualData.SetData(new DataRow[0]);
+
+            m_ListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("ARTIKEL_ID") });
+            m_ListView = AddListView(CWKLNG.NOWKT("IDC_ARTIKEL_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")), m_ListAdapter);
+
+            ResumePageLayout(RootElement);
+        }
+
         /// <summary>
         /// A tap first resets the previous row to white, then selects the tapped row and confirms
         /// at once when it carries a tag; element 0 of the tag is the article id.

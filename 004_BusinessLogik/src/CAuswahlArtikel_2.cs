@@ -32,6 +32,22 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            InsertList();
+            WkArray<System.Data.DataRow> data = new WkArray<System.Data.DataRow>();
+            data.SetData(new System.Data.DataRow[0]);
+            AddListView(CWKLNG.NOWKT("IDC_ARTIKEL_LISTE"), PageBase.CMDEPage.PlaceNotSpecified, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")),
+                m_GrafikAdapter.CreateDataRowAdapter(data, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("ARTIKEL_ID") }));
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickTable(object sender, EventArgs args)
         {
             if (sender is IWkTableRowWrapper)

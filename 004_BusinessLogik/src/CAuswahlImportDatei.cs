@@ -90,6 +90,23 @@ namespace BusinessLogik {
 			}
 		}
 
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetTitel(m_strImportPfad);
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+
+			// Each button is named after its file, which OnClickChooser reads back.
+			for (int i = 0; i < m_arrAvailableImports.GetSize(); i++) {
+				AddButton(m_arrAvailableImports.GetAt(i), BelowPreviousElement, EditTextProps(1.0), m_arrAvailableImports.GetAt(i), new WkEventHandler(OnClickChooser));
+			}
+			if (m_arrAvailableImports.GetSize() == 0) {
+				AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(73028)), NullWkEventHandler);
+			}
+
+			ResumePageLayout(RootElement);
+		}
+
 		/// <summary>
 		/// Action to do when a chooser button has been clicked.
 		/// </summary>

@@ -48,6 +48,28 @@ namespace BusinessLogik
 			return this;
 		}
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			// Each step shows whether it is done; the texts are the ones OnOk reports for a missing step.
+			AddChooser(CWKLNG.NOWKT("IDC_CHECKLISTE"), BelowPreviousElement,
+				m_GrafikAdapter.GetImage(m_bCheckListeOK ? PrabordIcons.IDI_CHOOSER_SETTINGS_CHECKMARK : PrabordIcons.IDI_CHOOSER_SETTINGS_NOT_DONE),
+				LNG.DE(CWKLNG.WKT_(90562)), null, new WkEventHandler(OnChecklisteBearbeiten));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_GEWICHT_FAHRZEUG"), BelowPreviousElement,
+				m_GrafikAdapter.GetImage(m_bGewichtFahrzeugOK ? PrabordIcons.IDI_CHOOSER_SETTINGS_CHECKMARK : PrabordIcons.IDI_CHOOSER_SETTINGS_NOT_DONE),
+				LNG.DE(CWKLNG.WKT_(90563)), null, new WkEventHandler(OnEingabeGewichtFahrzeug));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void OnChecklisteBearbeiten(object sender, EventArgs args)
 		{
 			if (CCheckListe.ShowCheckListe(CCheckListe.CHECKLISTE_TOUR_ENDE))

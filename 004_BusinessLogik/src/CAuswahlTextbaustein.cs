@@ -43,6 +43,21 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+
+			if (InsertListTextbausteine() == 0)
+			{
+				AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(73028)), NullWkEventHandler);
+			}
+
+			ResumePageLayout(RootElement);
+		}
+
 		private void AddTextbausteinItem(TEXTBAUSTEIN_DATA pData)
 		{
 			// The chooser is named after the text's id and shows its translated wording. That

@@ -28,6 +28,22 @@ namespace BusinessLogik
 		{
 			InitializePage();
 		}
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.7, 0.2);
+
+			AddChooser(CWKLNG.NOWKT("IDC_DISPO_TOUR"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TOUR),
+				eTourTyp.eDispoTour.ToString(), null, new WkEventHandler(OnDispoTour));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_LEERE_TOUR"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_NEUE_TOUR),
+				eTourTyp.eLeereTour.ToString(), null, new WkEventHandler(OnLeereTour));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		/// <summary>
 		/// The numbers are fixed, since callers may store or compare them.
 		/// </summary>

@@ -49,6 +49,21 @@ namespace BusinessLogik
 		//##ModelId=46E7A26202A4
 		private static IWkTableRowWrapper m_CurrentRow = null;
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddListView(CWKLNG.NOWKT("IDC_TMPOOL_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")),
+				CreateDataRowList(InsertList(), new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("TMPOOL_NR") }));
+
+			ResumePageLayout(RootElement);
+		}
+
 		private WkDataTable InsertList()
 		{
 			CDbCursorSql cursor = new CDbCursorSql();

@@ -37,6 +37,22 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_Title);
+            if (m_MenueBarItems != null)
+            {
+                foreach (DialogUtilities.MenueBarItem item in m_MenueBarItems)
+                {
+                    AddMenueBarItem(PrabordIcons.IDI_LEER, CMDEPage.VISIBLE, item.Text, item.EvHndBtn);
+                    AddMenueBarSpace(0.7, 0.2);
+                }
+            }
+            FillListUsingHtmlTemplate(m_OnClickListItem);
+            ResumePageLayout(RootElement);
+        }
+
         #region Private Fields
 
         string m_Title;

@@ -81,6 +81,26 @@ public partial class CBrennTreibstoffeLadenZusammenfassung : PrabordBasePage, IW
 		m_eleTextBLUE.SetFontStyle( "Bold".NOWKT() );
 	}
 
+	//-------------------------------------------------------------------------------InitializePage
+	// OK on top, below it the articles with their deliveries
+	//-------------------------------------------------------------------------------
+	public override void InitializePage()
+	{
+		EnableBackButtonWithoutMessage();
+		SetDefaultOrientationMode();
+
+		SetTitel( string.Empty );
+
+		AddTopButton( LNG.DE( CWKLNG.WKT_( 282 ) ), new WkEventHandler( OnOk ), true ); // Ok
+		SetHeader();
+
+		// Empty label whose right edge is the quantity column that InitializePage_Absaugung
+		// aligns every row to.
+		AddLabel( "SPALTE2".NOWKT(), BelowPreviousElement, WkElementProperties.CreateSize( 0.6 ), "", NullWkEventHandler );
+
+		InitializePage_Absaugung();
+	}
+
 	//-------------------------------------------------------------------------------InitializePage_Absaugung
 	// Darstellung der Absaugungen
 	//-------------------------------------------------------------------------------
@@ -116,11 +136,11 @@ public partial class CBrennTreibstoffeLadenZusammenfassung : PrabordBasePage, IW
 					ele = m_eleTextBLUE;
 				}
 
-				// Warentyp
+				// order number of this delivery
 				AddLabel( AutoID,
 						  BelowPreviousElement,
 						  ele,
-						  M.m_strWare_Angenommen,
+						  lieferung.strAuftragNr,
 						  NullWkEventHandler );
 
 				// Soll-Menge aus der Planung einblenden

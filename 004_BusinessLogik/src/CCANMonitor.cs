@@ -32,6 +32,26 @@ namespace BusinessLogik
 		}
 
 		//---------------------------------------------------------------------------
+		// Two labels that the CAN and sensor listeners fill while the page is shown.
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(string.Empty);
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(CWKLNG.NOWKT("IDL_CAN_IGNITION"), BelowPreviousElement, Size_WrapContent, DeviceHardware.GetIgnitionState().ToString(), NullWkEventHandler);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddLabel(CWKLNG.NOWKT("IDL_CAN_ID"), BelowPreviousElement, Size_WrapContent, string.Empty, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+
+			WkScheduler<IWkCANData>.Instance.AddListener(CANListener);
+			WkScheduler<IWkAutomotiveGenSensorData>.Instance.AddListener(SensorListener);
+		}
+
+		//---------------------------------------------------------------------------
 		public override void OnCancel(Object sender, EventArgs args)
 		{
 			this.ReturnToParent(true);

@@ -765,6 +765,65 @@ namespace BusinessLogik
 
 			InitializePage();
 		}
+
+		/// <summary>
+		/// Styles for the Create* helpers, the buttons (OK alone, or the two task buttons inside a
+		/// tab holder) and the checks themselves, which InsertListChecks lays out.
+		/// </summary>
+		public override void InitializePage()
+		{
+			if (m_bEnableBackButton)
+			{
+				EnableBackButtonWithoutMessage();
+			}
+			else
+			{
+				DisableBackButton();
+			}
+			SetDefaultOrientationMode();
+
+			SetTitel(TabName);
+
+			m_propsAbschnitt = Interfaces.WkElementProperties.CreateSize(1);
+			m_propsAbschnitt.SetFontStyle(CWKLNG.NOWKT("Bold"));
+			m_propsAbschnitt.SetTextSize(JalreRio.WkEnvironment.Instance.PreferredTextSizeLarge);
+
+			m_propsKurzbezeichnung = Interfaces.WkElementProperties.CreateSize(0.6);
+			m_propsKurzbezeichnung.SetTextSize(JalreRio.WkEnvironment.Instance.PreferredTextSize);
+
+			m_propsKurzbezeichnungCtrl = Interfaces.WkElementProperties.CreateSize(0.2);
+			m_propsKurzbezeichnungCtrl.SetTextSize(JalreRio.WkEnvironment.Instance.PreferredTextSize);
+
+			m_propsBeschreibung = Interfaces.WkElementProperties.CreateSize(0.6);
+			m_propsBeschreibung.SetTextSize(JalreRio.WkEnvironment.Instance.PreferredTextSizeSmall);
+
+			m_propsEingabeBemerkung = EditTextProps(0.6);
+
+			if (!m_bShowOnly)
+			{
+				if (m_Parent is Interfaces.IWkIsTabHolderPage)
+				{
+					if (TabName == CWKLNG.WKT_(97272)) // tabPageBackend -> tabTitleMaengel
+					{
+						AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(146)), new JalreRio.WkEventHandler(DieseAufgabeNichtsZuTun_GeheZuNaechstenOffeneAufgabe));
+					}
+					AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(9766)), new JalreRio.WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+				}
+				else
+				{
+					AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(282)), new JalreRio.WkEventHandler(OnOk), true);
+				}
+				SetHeader();
+			}
+			else
+			{
+				AddFiller(AutoID, PlaceNotSpecified, 1);
+			}
+
+			InsertListChecks();
+
+			ResumePageLayout(RootElement);
+		}
 		
 		/// <summary>
 		/// Control names start with the check ID followed by '_'. A name without '_' makes IndexOf
@@ -1160,7 +1219,7 @@ namespace BusinessLogik
 				                 BelowPreviousElement,
 				                 m_propsKurzbezeichnung,
 				                 aCheckData.strCheckName, 
-				                 OnBemerkungenErfassen);
+				                 new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 			}
 			else // (aCheckData.iDatentyp == 2) // Ja-Nein-NichtErforderlich (ohne Bemerkungen)
 			{
@@ -1187,7 +1246,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);
+                                   new JalreRio.WkEventHandler(OnJa));
 
                     AddLabelOrDrawable(aCheckData.iCheckID + "_NEIN_" + iPos,
                                    BelowPreviousElement +
@@ -1195,14 +1254,14 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNein,
                                    strImageUnselectJa,
-                                   OnNein);
+                                   new JalreRio.WkEventHandler(OnNein));
 
                     anker = AddLabel(aCheckData.iCheckID + "_NICHT_ERFORDERLICH_" + iPos,
                                    BelowPreviousElement +
                                    Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")),
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNichtErforderlich,
-                                   OnNichtErforderlich);	                
+                                   new JalreRio.WkEventHandler(OnNichtErforderlich));	                
 				}
                 else if (JalreRio.WkEnvironment.Instance.IsXForm)
                 {
@@ -1213,7 +1272,7 @@ namespace BusinessLogik
 				                 Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")),
 				                 m_propsKurzbezeichnungCtrl,
 				                 strTextNichtErforderlich,
-				                 OnNichtErforderlich);
+				                 new JalreRio.WkEventHandler(OnNichtErforderlich));
                 	
                     AddLabelOrDrawable(aCheckData.iCheckID + "_NEIN_" + iPos,
 				                       layJaNein +
@@ -1221,7 +1280,7 @@ namespace BusinessLogik
 				                       m_propsKurzbezeichnungCtrl,
 				                       strTextNein,
 				                       strImageUnselectJa,
-				                       OnNein);
+				                       new JalreRio.WkEventHandler(OnNein));
 
                     AddLabelOrDrawable(aCheckData.iCheckID + "_JA_" + iPos,
                                    layJaNein +
@@ -1229,7 +1288,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);                	                
+                                   new JalreRio.WkEventHandler(OnJa));                	                
                 }
                 else
                 {           
@@ -1243,7 +1302,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);
+                                   new JalreRio.WkEventHandler(OnJa));
 
                     AddLabelOrDrawable(aCheckData.iCheckID + "_NEIN_" + iPos,
                                    LocateSameAsPreviousElement +
@@ -1251,14 +1310,14 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNein,
                                    strImageUnselectJa,
-                                   OnNein);
+                                   new JalreRio.WkEventHandler(OnNein));
 
                     AddLabel(aCheckData.iCheckID + "_NICHT_ERFORDERLICH_" + iPos,
                                    LocateSameAsPreviousElement +
                                    Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")),
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNichtErforderlich,
-                                   OnNichtErforderlich);	                
+                                   new JalreRio.WkEventHandler(OnNichtErforderlich));	                
                 }
             }            
             else
@@ -1271,7 +1330,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);
+                                   new JalreRio.WkEventHandler(OnJa));
 
                     anker = AddLabelOrDrawable(aCheckData.iCheckID + "_NEIN_" + iPos,
                                    BelowPreviousElement +
@@ -1279,7 +1338,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNein,
                                    strImageUnselectJa,
-                                   OnNein);                	
+                                   new JalreRio.WkEventHandler(OnNein));                	
                 }
                 else if (JalreRio.WkEnvironment.Instance.IsXForm)
                 {
@@ -1292,7 +1351,7 @@ namespace BusinessLogik
 				                       m_propsKurzbezeichnungCtrl,
 				                       strTextNein,
 				                       strImageUnselectJa,
-				                       OnNein);
+				                       new JalreRio.WkEventHandler(OnNein));
 
                     AddLabelOrDrawable(aCheckData.iCheckID + "_JA_" + iPos,
                                    layJaNein +
@@ -1300,7 +1359,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);
+                                   new JalreRio.WkEventHandler(OnJa));
                 }
                 else
                 {
@@ -1311,7 +1370,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextJa,
                                    strImageUnselectNochNichtJa,
-                                   OnJa);
+                                   new JalreRio.WkEventHandler(OnJa));
 
                     AddLabelOrDrawable(aCheckData.iCheckID + "_NEIN_" + iPos,
                                    LocateSameAsPreviousElement +
@@ -1319,7 +1378,7 @@ namespace BusinessLogik
                                    m_propsKurzbezeichnungCtrl,
                                    strTextNein,
                                    strImageUnselectJa,
-                                   OnNein);                	                
+                                   new JalreRio.WkEventHandler(OnNein));                	                
                 }
             }
 
@@ -1355,7 +1414,7 @@ namespace BusinessLogik
 						            BelowPreviousElement,
 						            size,
 						            PrabordIcons.IDI_COMMENT,
-						            OnBemerkungenErfassen);
+						            new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 						
 						strBemerkung = strBemerkung.Replace(KEINE_BEMERKUNG, string.Empty).Trim();
 					}
@@ -1364,7 +1423,7 @@ namespace BusinessLogik
 					         JalreRio.WkEnvironment.Instance.IsXForm ? LocateRightOfPreviousElement : BelowPreviousElement,
 					         m_propsEingabeBemerkung,
 					         strBemerkung,
-					         OnBemerkungenErfassen);
+					         new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 				}
 				else if (JalreRio.WkEnvironment.Instance.IsXForm)
 				{
@@ -1376,7 +1435,7 @@ namespace BusinessLogik
 						        Place_at(Locate.Below, anker) + BelowPreviousElement,
 						        size,
 						        PrabordIcons.IDI_COMMENT,
-						        OnBemerkungenErfassen);
+						        new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 				
 					AddLabel(aCheckData.iCheckID + "_BOOL_BEM_" + iPos,
 					         LocateRightOfPreviousElement,
@@ -1390,7 +1449,7 @@ namespace BusinessLogik
 					         Place_at(Locate.Below, anker),
 					         m_propsEingabeBemerkung,
 					         strBemerkung,
-					         OnBemerkungenErfassen);
+					         new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 				}
 				
 				AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
@@ -1689,7 +1748,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName, 
-				                  OnMengeErfassen);
+				                  new JalreRio.WkEventHandler(OnMengeErfassen));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{
@@ -1715,7 +1774,7 @@ namespace BusinessLogik
 	        	                   BelowPreviousElement,
 	        		               bs, 
 	        		               PrabordIcons.IDI_COMMENT, 
-	        		               OnMengeErfassen);
+	        		               new JalreRio.WkEventHandler(OnMengeErfassen));
 
 	        	
 	        	eingabe = eingabe.Replace(KEINE_BEMERKUNG, string.Empty).Trim();
@@ -1726,7 +1785,7 @@ namespace BusinessLogik
 					 layBelow,
 			         m_propsEingabeBemerkung,
 	                 eingabe,
-	                 OnMengeErfassen);
+	                 new JalreRio.WkEventHandler(OnMengeErfassen));
 	                 
 	        AddLine(AutoID, 
 	                JalreRio.WkEnvironment.Instance.IsXForm && string.IsNullOrEmpty(eingabe) ? 
@@ -1802,7 +1861,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName, 
-				                  OnBemerkungenErfassen);
+				                  new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{
@@ -1823,7 +1882,7 @@ namespace BusinessLogik
 	        	            BelowPreviousElement,
 	        		        DefaultIconSize, 
 	        		        PrabordIcons.IDI_COMMENT, 
-	        		        OnBemerkungenErfassen);
+	        		        new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 			   	
 				strBemerkung = strBemerkung.Replace(KEINE_BEMERKUNG, string.Empty).Trim();
 				layBelow = LocateRightOfPreviousElement;
@@ -1833,7 +1892,7 @@ namespace BusinessLogik
 				     layBelow,
 			         m_propsEingabeBemerkung,
 	                 strBemerkung,
-	                 OnBemerkungenErfassen);
+	                 new JalreRio.WkEventHandler(OnBemerkungenErfassen));
 	                 
 	       	AddLine(AutoID, 
 	                JalreRio.WkEnvironment.Instance.IsXForm && string.IsNullOrEmpty(strBemerkung) ? 
@@ -1908,7 +1967,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName + CWKLNG.BL2 + CWKLNG.NOWKT(">"), 
-				                  OnPDFINfo);
+				                  new JalreRio.WkEventHandler(OnPDFINfo));
 			
 			string strErledigt = "";
 			
@@ -1922,7 +1981,7 @@ namespace BusinessLogik
 			         Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")), 
 			         m_propsKurzbezeichnungCtrl,
 			         strErledigt,
-			         OnPDFINfo);
+			         new JalreRio.WkEventHandler(OnPDFINfo));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{
@@ -2007,7 +2066,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName + CWKLNG.BL2 + CWKLNG.NOWKT(">"), 
-				                  OnFotoverwaltung);
+				                  new JalreRio.WkEventHandler(OnFotoverwaltung));
 			
 			string strErledigt = "";
 			
@@ -2021,7 +2080,7 @@ namespace BusinessLogik
 			         Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")), 
 			         m_propsKurzbezeichnungCtrl,
 			         strErledigt,
-			         OnFotoverwaltung);
+			         new JalreRio.WkEventHandler(OnFotoverwaltung));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{	
@@ -2104,7 +2163,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName + CWKLNG.BL2 + CWKLNG.NOWKT(">"), 
-				                  OnUnterschrift);
+				                  new JalreRio.WkEventHandler(OnUnterschrift));
 			
 			string strErledigt = "";
 			if (aCheckData.bErledigt)
@@ -2117,7 +2176,7 @@ namespace BusinessLogik
 			         Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")), 
 			         m_propsKurzbezeichnungCtrl,
 			         strErledigt,
-			         OnUnterschrift);
+			         new JalreRio.WkEventHandler(OnUnterschrift));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{
@@ -2231,7 +2290,7 @@ namespace BusinessLogik
 				                  BelowPreviousElement,
 				                  m_propsKurzbezeichnung,
 				                  aCheckData.strCheckName, 
-				                  OnDatumUhrzeit);
+				                  new JalreRio.WkEventHandler(OnDatumUhrzeit));
 			
 			if (!string.IsNullOrEmpty(aCheckData.strCheckBeschreibung))
 			{
@@ -2252,7 +2311,7 @@ namespace BusinessLogik
 	        	            BelowPreviousElement,
 	        		        DefaultIconSize, 
 	        		        PrabordIcons.IDI_COMMENT, 
-	        		        OnDatumUhrzeit);
+	        		        new JalreRio.WkEventHandler(OnDatumUhrzeit));
 			   	
 				strBemerkung = strBemerkung.Replace(KEINE_BEMERKUNG, string.Empty).Trim();
 				layBelow = LocateRightOfPreviousElement;
@@ -2262,7 +2321,7 @@ namespace BusinessLogik
 				     layBelow,
 			         m_propsEingabeBemerkung,
 	                 strBemerkung,
-	                 OnDatumUhrzeit);
+	                 new JalreRio.WkEventHandler(OnDatumUhrzeit));
 	                 
 	       	AddLine(AutoID, 
 	                JalreRio.WkEnvironment.Instance.IsXForm && string.IsNullOrEmpty(strBemerkung) ? 
@@ -2352,7 +2411,7 @@ namespace BusinessLogik
 			         		Place_at(Locate.AlignParentRight, CWKLNG.NOWKT("MAINLAYOUT")),
 				            m_propsKurzbezeichnungCtrl,
 				            strSouce,
-				            OnCombobox);
+				            new JalreRio.WkEventHandler(OnCombobox));
 				
 				((Interfaces.IWkSetSelection)GetElement(aCheckData.iCheckID + "_COMBO_" + iPos)).SetSelection(aCheckData.iSelectedItemPosition);
 			}

@@ -46,6 +46,40 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The check's name and description, the done box CB_ERLEDIGT and the remark IDC_TEXT that
+        /// OnOk reads back; text snippets and photos from the bars.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strCheckName);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
+            if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Bilder"), CWKLNG.NOWKT("FotoFunktionen"), CWKLNG.NOWKT("0")) == CWKLNG.NOWKT("1"))
+            {
+                AddMenueBarItem(PrabordIcons.IDI_FOTO, VISIBLE, LNG.DE(CWKLNG.WKT_(73725)), new EventHandler(OnFotoverwaltung));
+            }
+
+            if (!string.IsNullOrEmpty(m_strCheckBeschreibung))
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strCheckBeschreibung, NullWkEventHandler);
+            }
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            AddCheckBox(CWKLNG.NOWKT("CB_ERLEDIGT"), BelowPreviousElement, Size_WrapContent, m_strCheckName, new WkEventHandler(OnClickCheckbox));
+            ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_ERLEDIGT"))).Checked = m_bErledigt;
+
+            AddEditBox(CWKLNG.NOWKT("IDC_TEXT"), BelowPreviousElement, EditTextProps(1), m_strBemerkung, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         //Checkbox geklickt
         void OnClickCheckbox(object sender, EventArgs args)
         {

@@ -54,6 +54,32 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// Date picker IDC_DATUM and, with time entry, time picker IDC_ZEIT, both starting at the
+        /// given date (now when it is not valid).
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strText);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            DateTime dtStart = JalreRio.COleDateTime.IsValid(m_odtDatum) ? m_odtDatum.GetDateTime() : DateTime.Now;
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddDatePicker(CWKLNG.NOWKT("IDC_DATUM"), BelowPreviousElement, BelowPreviousElement, dtStart, EditTextProps(1));
+            if (m_bMitZeit)
+            {
+                AddTimePicker(CWKLNG.NOWKT("IDC_ZEIT"), BelowPreviousElement, BelowPreviousElement, dtStart, EditTextProps(1));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnOk(object sender, EventArgs e)
         {
             // Only the date part of the picker is used. The time either comes from IDC_ZEIT or is

@@ -23,6 +23,25 @@ namespace BusinessLogik
 			InitializePage();
 		}
 		/// <summary>
+		/// One chooser per offered tour, named with its tour ID for OnTourAnfordern.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(JalreRio.LNG.DE(global::CWKLNG.WKT_(73095)));
+
+			for (int i = 0; i < m_strArrTouren.GetSize(); i++)
+			{
+				string strTourID = m_strArrTouren.GetAt(i);
+				AddChooser(strTourID, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_TOUREN_NEU), strTourID, null, new JalreRio.WkEventHandler(OnTourAnfordern));
+			}
+
+			ResumePageLayout(RootElement);
+		}
+
+		/// <summary>
 		/// The tapped element's Name is taken as the tour ID, so list entries must be named with
 		/// their tour IDs.
 		/// </summary>

@@ -94,6 +94,44 @@ namespace BusinessLogik
         }
 
         /// <summary>
+        /// The recorded services as an HTML list keyed by article id (OnClickListItemHTML), with
+        /// "new" and "done" unless the page only shows.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(ReturnToParentOnClick));
+            AddMenueBarSpace(0.2, 0.1);
+
+            if (!m_bShowOnly)
+            {
+                AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnNeu));
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+            }
+            else
+            {
+                AddFiller(AutoID, PlaceNotSpecified, 1);
+            }
+
+            WkHtmlTableGenerator generator = new WkHtmlTableGenerator(CWKLNG.NOWKT("width='100%' border='0' cellspacing='4'"));
+            WkHtmlElement body = new WkHtmlElement(string.Empty);
+            foreach (DataRow row in ((DataTable)InsertList()).Rows)
+            {
+                string strRow = CWKLNG.NOWKT("<td #INTERNALCLICK(TR)#>") + WkUtil.ToString(row[CWKLNG.NOWKT("ARTIKEL_NAME_1")]) + CWKLNG.NOWKT("</td>")
+                    + CWKLNG.NOWKT("<td #INTERNALCLICK(TR)#><div align='right'>") + WkUtil.ToString(row[CWKLNG.NOWKT("GELADEN")]) + CWKLNG.NOWKT("</div></td>");
+                strRow = strRow.Replace(generator.ClickHashTag, generator.InternalClickUrl);
+                strRow = strRow.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), row[CWKLNG.NOWKT("ARTIKEL_ID")].ToStringHtmlEncode());
+                body.Add(CWKLNG.NOWKT("<tr>") + strRow + CWKLNG.NOWKT("</tr>"));
+            }
+            AddWebView(CWKLNG.NOWKT("IDC_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(1), generator.Generate(body), new WkEventHandler(OnClickListItemHTML));
+
+            ResumePageLayout(RootElement);
+        }
+
+        /// <summary>
         /// Builds an id of the form "EID--" + five fields joined by "::", e.g.
         /// "EID--12::K::7::V::T1". Fields that contain "::" would make the parts ambiguous to
         /// split.

@@ -1,4 +1,5 @@
 using System;
+using static CWKLNG;
 using System.Collections.Generic;
 using Interfaces;
 using JalreRio;

@@ -559,6 +559,70 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The tours as an HTML list, one row per tour keyed by its TOUR_ID (see
+        /// OnClickListItemHTML); m_mapTourData holds each tour's values for the dialogs it opens.
+        /// Without forcing, only active tours are listed.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddToolBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, new EventHandler(OnClickHomeButton));
+            AddToolBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, new EventHandler(OnRefreshDialog));
+            AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnClickShowAllTours));
+            AddToolBarItem(PrabordIcons.IDI_TOUREN_NEU, VISIBLE, new EventHandler(OnClickTourGet));
+
+            m_mapTourData = new WkDataItemDictionary<WkDataItemDictionary<string>>();
+            using (CDbCursorSql dbCursor = new CDbCursorSql())
+            {
+                string strSql = CWKLNG.NOWKT("SELECT * FROM Tourkopf");
+                if (!m_bForceShowAllTours)
+                {
+                    strSql += CWKLNG.NOWKT(" WHERE TOUR_AKTIV = 1");
+                }
+                strSql += CWKLNG.NOWKT(" ORDER BY TOUR_TOURBEGIN_PLAN, TOUR_ID");
+                dbCursor.Open(strSql);
+                if (dbCursor.MoveFirst())
+                {
+                    do
+                    {
+                        WkDataItemDictionary<string> rowItem = SetRowDataTourkopf(dbCursor);
+                        m_mapTourData[rowItem[CWKLNG.NOWKT("TOUR_ID")]] = rowItem;
+                    }
+                    while (dbCursor.MoveNext());
+                }
+            }
+
+            WkHtmlTableGenerator generator = new WkHtmlTableGenerator(CWKLNG.NOWKT("<html><head><meta charset=\"utf-8\">\r\n"), CWKLNG.NOWKT("</body></html>"), CWKLNG.NOWKT("width='100%' border='0' cellspacing='4'"));
+            WkHtmlElement body = new WkHtmlElement(string.Empty);
+            List<string> arrZeile1 = new List<string>();
+            List<string> arrZeile2 = new List<string>();
+            foreach (string strTourID in m_mapTourData.Keys)
+            {
+                string strRow = CWKLNG.NOWKT("<td style='border-top:none;border-left:none;border-bottom:solid 1px;border-right:none;' #INTERNALCLICK(TR)#>")
+                    + GetFormattedString(strTourID, CWKLNG.NOWKT("#TourNr# #TourDatum# #TourBeginnPlanOnlyTime#"), arrZeile1) + CWKLNG.NOWKT("<br/>")
+                    + GetFormattedString(strTourID, CWKLNG.NOWKT("#TourBezeichnung#"), arrZeile2) + CWKLNG.NOWKT("</td>");
+                strRow = strRow.Replace(generator.ClickHashTag, generator.InternalClickUrl);
+                strRow = strRow.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), strTourID.ToStringHtmlEncode());
+                body.Add(CWKLNG.NOWKT("<tr>"));
+                body.Add(strRow);
+                body.Add(CWKLNG.NOWKT("</tr>"));
+            }
+            if (m_mapTourData.Count == 0)
+            {
+                body.Add(CWKLNG.NOWKT("<tr><td><center>") + LNG.DE(CWKLNG.WKT_(73106)) + CWKLNG.NOWKT("</center></td></tr>"));
+            }
+
+            AddWebView(CWKLNG.NOWKT("IDC_TOUREN"), BelowPreviousElement, WkElementProperties.CreateSize(1), generator.Generate(body),
+                new WkEventHandler(OnClickListItemHTML, null, OnLongClickListItemHTML));
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnLongClickListItemHTML(object sender, EventArgs args)
         {
             if (args is WkStringArrEventArgs)
@@ -762,6 +826,10 @@ namespace BusinessLogik
                         break;
                     case "TOUR_BEZEICHNUNG":
                         rowItem.Add(CWKLNG.NOWKT("TourBezeichnung"), value);
+                        break;
+                    case "TOUR_STATUS":
+                        rowItem.Add(CWKLNG.NOWKT("TOUR_STATUS"), value);
+                        rowItem.Add(CWKLNG.NOWKT("TourStatus"), value);
                         break;
                     case "TOUR_TOURBEGIN_PLAN":
                         rowItem.Add(CWKLNG.NOWKT("TourBeginnPlan"), WkUtil.toDateTimeNoTimeZone(value).ToString(CWKLNG.NOWKT("dd.MM.yy HH:mm")));

@@ -1,7 +1,7 @@
 using System;
 using Interfaces;
 using JalreRio;
-using static BusinessLogik.PrabordDB.CWKLNG;
+using static CWKLNG;
 using static JalreRio.LNG;
 
 namespace BusinessLogik
@@ -48,6 +48,54 @@ namespace BusinessLogik
         }
         #endregion public interface
 
+        #region layout
+        /// <summary>
+        /// Odometer entry: IDC_KILOMETER and, for a manual reading, the confirmation field
+        /// IDC_KILOMETER_BESTAETIGT that OnOk compares with it. With telemetry the truck chooser
+        /// asks the vehicle for its reading and a top button switches to manual entry.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(DE(WKT_(8559)));
+
+            if (m_bDatenAusTelemetrieVorhanden)
+            {
+                AddTopButton(DE(WKT_(16276)), new WkEventHandler(OnManuell));
+            }
+            AddTopButton(DE(WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            WkEventHandler onTruck = NullWkEventHandler;
+            if (m_bDatenAusTelemetrieVorhanden)
+            {
+                onTruck = new WkEventHandler((s, r) => OnRequestTelemetry(s, new WkStringArrEventArgs(m_aDBTourFazTrailerDaten.strFazKennzeichen)));
+            }
+            AddChooser(NOWKT("IDC_TRUCK"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), m_aDBTourFazTrailerDaten.strFazKennzeichen + BL, null, onTruck);
+            AddChooser(NOWKT("IDC_TRAILER"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_HAENGER), m_aDBTourFazTrailerDaten.strTrailerKennzeichen + BL, null, new WkEventHandler(OnAuswahlTrailer));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            WkElementProperties props = EditTextProps(0.5);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, DE(WKT_(8559)) + COLONBL, NullWkEventHandler);
+            AddEditBox(NOWKT("IDC_KILOMETER"), BelowPreviousElement, props, string.Empty, NullWkEventHandler).DoFocus();
+            AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, BL2 + NOWKT("km"), NullWkEventHandler);
+
+            if (!m_bDatenAusTelemetrieVorhanden)
+            {
+                AddEditBox(NOWKT("IDC_KILOMETER_BESTAETIGT"), Place_at(Locate.Below, NOWKT("IDC_KILOMETER")), props, string.Empty, new WkEventHandler(OnOk));
+                AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, BL2 + NOWKT("km"), NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+        #endregion layout
+
         #region internals
         void InitializeData()
         {
@@ -63,7 +111,7 @@ namespace BusinessLogik
             {
                 return;
             }
-            CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strTrailerNummer, m_aDBTourFazTrailerDaten.strTrailerNummer, 1, bFahrer:false)
+            CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strTrailerNummer, m_aDBTourFazTrailerDaten.strTrailerNummer, 1, false)
             .DoModalNotBlocking((dlg, res) => {
                 if (res.Status == WkModalDlgResult.OK)
                 {
@@ -74,7 +122,7 @@ namespace BusinessLogik
                     TourenUtils.SetTourFazTrailer(CBcSetup.Instance.m_strTourID, m_aDBTourFazTrailerDaten.strFazNummer, CBcSetup.Instance.m_strTrailer);
                     var strValues = string.Format(CWKLNG.NOWKT(@"SETUP_HAENGER = '{0}'"), CBcSetup.Instance.m_strTrailer);
                     CBcSetup.Instance.WriteSetup(strValues);
-                    PrabordDB.PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0L, 0);
+                    PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0L, 0);
                     RefreshDialog();
                 }
                 else
@@ -93,7 +141,7 @@ namespace BusinessLogik
         /// </summary>
         public override void RefreshDialog()
         {
-            var grAdapter = m_Parent == null ? MobileMain.GetGrafikAdapter() : (((CMDEPage)m_Parent).m_GrafikAdapter);
+            var grAdapter = m_Parent == null ? MobileMain.GetGrafikAdapter() : (((PageBase.CMDEPage)m_Parent).m_GrafikAdapter);
             var KilometerBearb = new CKilometerBearb(grAdapter, m_Parent, m_IstTourEnde, m_dKilometerLetzterWert);
             // Without copying the handler, the rebuilt page would hit the missing-handler error
             // path on OK or Cancel.

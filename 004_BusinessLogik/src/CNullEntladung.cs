@@ -59,6 +59,40 @@ namespace BusinessLogik
             return this;
         }
 
+        /// <summary>
+        /// The odometer field IDC_KILOMETER that CheckDaten reads; the menu offers the checklist of
+        /// the activity that closes a zero delivery.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(LNG.DE(CWKLNG.WKT_(11125)));
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            string strTaetigkeit = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Checklisten"), CWKLNG.NOWKT("Taetigkeit_5"), CWKLNG.NOWKT("0"));
+            int iTaetigkeit = WkUtil.ToInt(strTaetigkeit);
+            if (CCheckListe.ShowCheckListe(TourenUtils.GetAktionCheckListenID(iTaetigkeit)))
+            {
+                AddMenueBarItem(strTaetigkeit, VISIBLE, TourenUtils.GetAktionBez(iTaetigkeit), new EventHandler(OnChecklisteZurTaetigkeit));
+            }
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(77019)), NullWkEventHandler);
+
+            WkElementProperties props = EditTextProps(0.5);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(CWKLNG.NOWKT("IDC_KILOMETER"), BelowPreviousElement, props, string.Empty, new WkEventHandler(OnOk)).DoFocus();
+            AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + CWKLNG.NOWKT("km"), NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         private bool CheckDaten()
         {
             string sKilometer = ((IWkHasText)this.GetElement(CWKLNG.NOWKT("IDC_KILOMETER"))).Text;

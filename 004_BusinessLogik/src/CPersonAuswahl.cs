@@ -1,5 +1,6 @@
 using System;
 using JalreRio;
+using Interfaces;
 
 namespace BusinessLogik
 {
@@ -40,6 +41,41 @@ namespace BusinessLogik
             m_strAktuelleFaNr = aktuelleFaNr;
             m_iArbeitsGruppe = iArbeitsGruppe;
             InitializePage();
+        }
+
+        /// <summary>
+        /// The search field IDC_NAME (filters by name or takes a scanned card) above the list of
+        /// persons from Fahrer; a tapped row carries FA_NR as its tag.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(LNG.DE(CWKLNG.WKT_(53504)));
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddEditBox(CWKLNG.NOWKT("IDC_NAME"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(acq, OnSearchTextChanged));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            CDbCursorSql crs = new CDbCursorSql();
+            crs.SQLQuery(CWKLNG.NOWKT("SELECT FA_NR, FA_NAME || ' ' || FA_VORNAME AS NAME, '' AS BILD FROM Fahrer ORDER BY FA_NAME, FA_VORNAME"));
+            m_OriginalData = crs.ToDataTable(new PersonImageConverter(m_GrafikAdapter), typeof(string), typeof(string), typeof(Interfaces.IWkImage));
+            crs.Close();
+
+            m_ActualData = new JalreRio.WkArray<System.Data.DataRow>();
+            if (m_OriginalData.Rows.Count > 0)
+                m_ActualData.SetData(m_OriginalData.Rows[0]);
+            else
+                m_ActualData.SetData(new System.Data.DataRow[0]);
+
+            m_PersonListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickFahrerListItem), new string[] { CWKLNG.NOWKT("FA_NR") });
+            m_PersonListView = AddListView(CWKLNG.NOWKT("IDC_PERSONEN"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")), m_PersonListAdapter);
+
+            ResumePageLayout(RootElement);
         }
 
         public string fa_nr { get; private set; }

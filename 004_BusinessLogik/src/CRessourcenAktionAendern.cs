@@ -1,6 +1,7 @@
 namespace BusinessLogik
 {
     using System;
+    using static CWKLNG;
     using CommonUtilities;
     using Interfaces;
     using PageBase;

@@ -1,6 +1,7 @@
 namespace BusinessLogik
 {
     using System;
+    using static CWKLNG;
     using System.Collections.Generic;
     using System.Data;
     using PageBase;

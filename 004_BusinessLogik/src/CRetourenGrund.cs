@@ -1,6 +1,7 @@
 namespace BusinessLogik
 {
     using System;
+    using static CWKLNG;
     using System.Data;
     using CommonUtilities;
     using Interfaces;
@@ -68,6 +69,41 @@ namespace BusinessLogik
         /// <summary>
         /// Öffnet die Texteingabe für die Bemerkung der VE und speichert den eingegebenen Text.
         /// </summary>
+        /// <summary>
+        /// The unit line IDC_ITEM, a hint icon when the unit has a hint, and one chooser per
+        /// return reason (IDC_STATUS_ plus the status id, read back by GetStatus).
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(JalreRio.LNG.DE(WKT_(73228)));
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, JalreRio.LNG.DE(WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_LEER, CMDEPage.VISIBLE, JalreRio.LNG.DE(WKT_(73727)), new EventHandler(OnBemerkungenErfassen));
+            if (WkSessionData.Instance.INI_Ablauf.GetString(NOWKT("Bilder"), NOWKT("FotoFunktionen"), NOWKT("0")) == NOWKT("1"))
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_FOTO, CMDEPage.VISIBLE, JalreRio.LNG.DE(WKT_(73725)), new EventHandler(OnFotoverwaltung));
+            }
+
+            m_VEInfo = selected_VEID;
+            if (m_bLaden)
+                m_strHinweis = TourenUtils.GetHinweisLaden(selected_VEID);
+            else
+                m_strHinweis = TourenUtils.GetHinweisEntladen(selected_VEID);
+
+            RootElement = AddLabel(NOWKT("IDC_ITEM"), CMDEPage.PlaceNotSpecified, CMDEPage.Size_WrapContent, m_VEInfo, NullWkEventHandler);
+            if (!string.IsNullOrEmpty(m_strHinweis))
+            {
+                AddDrawable(NOWKT("IDC_HINWEISE"), Place_at(Locate.AlignParentRight, NOWKT("MAINLAYOUT")), DefaultIconCtrlSize,
+                    PrabordIcons.IDI_AU_WARNING, new WkEventHandler(OnHinweise));
+            }
+
+            AddLine(NOWKT("RULE1"), BelowPreviousElement, NullWkEventHandler);
+            InsertListStatusAuswahl();
+            this.ResumePageLayout(RootElement);
+        }
+
         public void OnBemerkungenErfassen(object sender, EventArgs args)
         {
             string str = WKT_(73727);
@@ -212,7 +248,7 @@ namespace BusinessLogik
             {
                 if (!bShowAuffuellen)
                 {
-                    AddLabel(NOWKT("IDC_MESSAGE"), BelowPreviousElement, CMDEPage.Size_WrapContent, JalreRio.LNG.DE(WKT_(73234)));
+                    AddLabel(NOWKT("IDC_MESSAGE"), BelowPreviousElement, CMDEPage.Size_WrapContent, JalreRio.LNG.DE(WKT_(73234)), NullWkEventHandler);
                 }
             }
             else

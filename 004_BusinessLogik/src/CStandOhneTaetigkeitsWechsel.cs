@@ -100,6 +100,40 @@ namespace BusinessLogik
         /// </summary>
         /// <param name="sender">unused</param>
         /// <param name="args">unused</param>
+        /// <summary>
+        /// Shows how long the vehicle has been standing and offers the two ways out: a new
+        /// activity or the arrival at the stop. A one-second timer sounds the signal and closes
+        /// the page once the vehicle drives again.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            string strAktionBez = ((string)WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "")).Trim();
+            SetTitel(strAktionBez);
+
+            AddTopButton(TourenUtils.GetAktionBez(CBcSetup.Instance.m_nAnkunftDefault), new WkEventHandler(OnAnkunftBestaetigen), true);
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            WkElementProperties props = WkElementProperties.CreateSizePx(0, 0);
+            props.SetTextSize(WkEnvironment.Instance.PreferredTextSizeHuge);
+            AddLabel(CWKLNG.NOWKT("IDC_STANDZEIT"), BelowPreviousElement + Place_at(Locate.CenterHorizontal, CWKLNG.NOWKT("MAINLAYOUT")), props,
+                string.Format(CWKLNG.NOWKT("{0}:{1:00}"), m_StandzeitInSek / 60, m_StandzeitInSek % 60), NullWkEventHandler);
+            AddFiller(AutoID, BelowPreviousElement, 1);
+
+            AddChooser(CWKLNG.NOWKT("IDC_AKTION"), BelowPreviousElement, EditTextProps(1),
+                m_GrafikAdapter.GetImage(PrabordIcons.IDI_PAUSE), strAktionBez, null, new WkEventHandler(OnTaetigkeitWechseln));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+
+            m_bSignal = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Optionen"), CWKLNG.NOWKT("Signalton"), 1) == 1;
+            m_Timer = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimer));
+            m_Timer.StartTimer();
+        }
+
         private void OnTimer(Object sender, EventArgs args)
         {
             if (m_Timer == null

@@ -49,6 +49,40 @@ namespace BusinessLogik
 		}
 
 		/** ************************************************* **/
+		/// <summary>
+		/// The info text above the text box IDC_TEXT (m_iEditTextLines lines) that OnOk reads
+		/// back; scanned barcodes are appended to it.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(m_strTitel);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			AddMenueBarItem(PrabordIcons.IDI_EXTRAS, VISIBLE, LNG.DE(CWKLNG.WKT_(22411)), new EventHandler(OnExtras));
+			AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strInfoText, NullWkEventHandler);
+
+			WkElementProperties props = EditTextProps(1);
+			props.SetLines(m_iEditTextLines);
+			AddEditBox(CWKLNG.NOWKT("IDC_TEXT"), BelowPreviousElement, props, m_strText, NullWkEventHandler).DoFocus();
+
+			AdditionalElements();
+
+			ResumePageLayout(RootElement);
+
+			AddScanListener(OnProcessScanning);
+		}
+
+		/** ************************************************* **/
 		protected virtual void AdditionalElements()
 		{
 		}

@@ -268,7 +268,7 @@ namespace BusinessLogik
 				{
 					strIcon = PrabordIcons.IDI_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.Fahrzeug;
-					strRessourceBezeichnung = TourRessourcenHandler.GetFahrzeugKennzeichen(strRessourceNr);
+					strRessourceBezeichnung = TourRessourcenHandler.GetFahrzeugKennzeichen(strRessourceNr, strRessourceNr);
 					iTyp = 0;
 				}
 
@@ -276,7 +276,7 @@ namespace BusinessLogik
 				{
 					strIcon = PrabordIcons.IDI_HAENGER;
 					strRessourceNr = CBcSetup.Instance.Trailer;
-					strRessourceBezeichnung = TourRessourcenHandler.GetTrailerKennzeichen(strRessourceNr);
+					strRessourceBezeichnung = TourRessourcenHandler.GetTrailerKennzeichen(strRessourceNr, strRessourceNr);
 					iTyp = 1;
 				}
 
@@ -284,7 +284,7 @@ namespace BusinessLogik
 				{
 					strIcon = PrabordIcons.IDI_WAB_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.m_strWABFahrzeug;
-					strRessourceBezeichnung = TourRessourcenHandler.GetWABFahrzeugBezeichnung(strRessourceNr);
+					strRessourceBezeichnung = TourRessourcenHandler.GetWABFahrzeugBezeichnung(strRessourceNr, strRessourceNr);
 					iTyp = 2;
 				}
 
@@ -292,7 +292,7 @@ namespace BusinessLogik
 				{
 					strIcon = PrabordIcons.IDI_WAB;
 					strRessourceNr = CBcSetup.Instance.m_strWABTrailer;
-					strRessourceBezeichnung = TourRessourcenHandler.GetWABTrailerBezeichnung(strRessourceNr);
+					strRessourceBezeichnung = TourRessourcenHandler.GetWABTrailerBezeichnung(strRessourceNr, strRessourceNr);
 					iTyp = 5;
 				}
 

@@ -1,4 +1,5 @@
 using System;
+using PageBase;
 
 using WkBase;
 using Interfaces;

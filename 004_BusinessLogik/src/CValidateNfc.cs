@@ -1,4 +1,5 @@
 using System;
+using static CWKLNG;
 using System.Text;
 using JalreRio;
 using Interfaces;

@@ -1,4 +1,6 @@
 using System;
+using Interfaces;
+using PageBase;
 using System.Data;
 using JalreRio;
 

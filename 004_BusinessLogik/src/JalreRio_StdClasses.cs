@@ -74,6 +74,28 @@ namespace BusinessLogik
         private static int status;
         private static string message;
 
+        /// <summary>
+        /// Connection states the service publishes; 1 is connected, 8 and above are errors (see
+        /// VerbindungErr and GetStatusText).
+        /// </summary>
+        public static class EInstanzState
+        {
+            public const int InitState = 0;
+            public const int Connected = 1;
+            public const int NetworkConnecting = 3;
+            public const int Uploading = 5;
+            public const int NetworkBusy = 7;
+            public const int Disconnect = 8;
+            public const int ResponseError = 9;
+            public const int ServerError = 10;
+        }
+
+        public enum StatusType
+        {
+            Unknown = 0,
+            DatenVorhandenKeineZentralverbindung = 8,
+        }
+
         public WkVerbindungsStatus(int s, String msg)
         {
             status = s;

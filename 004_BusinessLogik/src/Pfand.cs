@@ -409,6 +409,36 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// One chooser per received message (PEID_ plus its original id, read back by
+		/// OnClickChooser) or, for the sent view, per written message; the toolbar switches the
+		/// view and the top button writes a new message.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(73716)));
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(73716)), new WkEventHandler(OnNachrichtSchreiben), true);
+			SetHeader();
+
+			AddToolBarItem(PrabordIcons.IDI_MAIL_NEW, VISIBLE, new EventHandler(OnRefreshNew));
+			AddToolBarItem(PrabordIcons.IDI_MAIL, VISIBLE, new EventHandler(OnRefreshAll));
+			AddToolBarItem(PrabordIcons.IDI_MAIL_WRITE, VISIBLE, new EventHandler(OnRefreshGeschriebeneNachrichten));
+			AddToolBarItem(PrabordIcons.IDI_REFRESH, VISIBLE, new EventHandler(OnRefresh));
+
+			Converter = new PE_ToImageConverter(m_GrafikAdapter);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			if (m_bGesendeteNA)
+				InsertListGesendet();
+			else
+				InsertListEmpfangen(m_bAlle);
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void OnRefreshNew( Object sender, EventArgs args )
 		{
 			// m_bAlle true lists all incoming messages, false only unread ones, so the handler

@@ -1,4 +1,5 @@
 using System;
+using PageBase;
 using System.Linq;
 using System.Data;
 using System.Text;

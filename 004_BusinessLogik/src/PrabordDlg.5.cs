@@ -1,4 +1,5 @@
 using System;
+using PageBase;
 using System.Threading;
 using Interfaces;
 using JalreRio;

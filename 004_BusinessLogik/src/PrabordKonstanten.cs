@@ -263,13 +263,13 @@ namespace BusinessLogik
         RT_ENTLADER = 2,
     }
 
-    /// <summary>Kinds of tour resources (TOUR_RESSOURCE_TYP); both names are used.</summary>
+    /// <summary>Kinds of tour resources (TOUR_RESSOURCE_TYP), the values of RESSOURCE_DATEN.Ressource.</summary>
     public enum RessourceTyp
     {
-        Fahrzeug = 1,
-        Trailer = 2,
-        WABFzg = 3,
-        WABTrailer = 4,
+        Fahrzeug = RESSOURCE_DATEN.Ressource.Fahrzeug,
+        Trailer = RESSOURCE_DATEN.Ressource.Trailer,
+        WABFzg = RESSOURCE_DATEN.Ressource.WABFahrzeug,
+        WABTrailer = RESSOURCE_DATEN.Ressource.WABTrailer,
     }
 
     public enum RessourcenTyp

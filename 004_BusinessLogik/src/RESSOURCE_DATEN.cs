@@ -14,6 +14,28 @@ namespace BusinessLogik
     /// </summary>
     public class RESSOURCE_DATEN
     {
+        /// <summary>Kind of resource (iTyp), as SetRessourceAktion numbers them.</summary>
+        public enum Ressource
+        {
+            Fahrzeug = 0,
+            Trailer = 1,
+            WABFahrzeug = 2,
+            WABTrailer = 5,
+        }
+
+        /// <summary>What is done with the resource (iVorgabe): 0 free entry, 1 load up, 2 put down.</summary>
+        public enum Vorgabe
+        {
+            AUFLADEN = 1,
+            ABLADEN = 2,
+        }
+
+        public enum Kontext
+        {
+            KONTEXT_ABLAUF = 0,
+            KONTEXT_ZUFUHR = 1,
+        }
+
         public int id;
         public string strTourID;
         public string strTourPosID;

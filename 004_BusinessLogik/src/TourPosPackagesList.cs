@@ -14,7 +14,7 @@ namespace BusinessLogik
         /// <summary>
         /// Default thermo number "0".
         /// </summary>
-        public string thermoNo = PageBase.OPEN.NOWKT("0");
+        public string thermoNo = CWKLNG.NOWKT("0");
 
     }
 }

@@ -10,6 +10,15 @@ namespace BusinessLogik
     /// </summary>
     public class TourRessourcenHandler
     {
+        /// <summary>Resource types as RemoveRessource and SetRessource number them.</summary>
+        public enum enumRessourceType
+        {
+            RESSOURCE_KFZ = 0,
+            RESSOURCE_HAENGER = 1,
+            RESSOURCE_WAB_KFZ = 2,
+            RESSOURCE_WAB_HAENGER = 5,
+        }
+
         public string strFahrerID;
         public string strBeifahrerID;
         public string strFahrzeug;

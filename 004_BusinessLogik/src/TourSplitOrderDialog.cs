@@ -1,4 +1,5 @@
 using System;
+using static CWKLNG;
 using System.Data;
 using System.Linq;
 using CommonUtilities;

@@ -32,7 +32,7 @@ namespace BusinessLogik
         private KeyValueStringList resultList;
 
         public string ID => "VP";
-        public string Description { get => PageBase.OPEN.WKT_(22288); }
+        public string Description { get => CWKLNG.WKT_(22288); }
 
         /// <summary>
         /// Which checks run. Setting TourKey and TourPosition switches the tour and tour-position
@@ -246,31 +246,31 @@ namespace BusinessLogik
             if ((Error & Options.PREVALIDATION) == Options.PREVALIDATION)
             {
                 // invalid input
-                return string.Format(PageBase.OPEN.WKT_(79838), _UserInput);
+                return string.Format(CWKLNG.WKT_(79838), _UserInput);
             }
             else if ((Error & Options.CHECK_IF_EXISTS_IN_DB) == Options.CHECK_IF_EXISTS_IN_DB)
             {
-                return string.Format(PageBase.OPEN.WKT_(76993), _UserInput);
+                return string.Format(CWKLNG.WKT_(76993), _UserInput);
             }
             else if ((Error & Options.CHECK_IF_EXISTS_ON_TOUR) == Options.CHECK_IF_EXISTS_ON_TOUR)
             {
-                return string.Format(PageBase.OPEN.WKT_(79839), _UserInput, TourKey.Number, TourKey.Date);
+                return string.Format(CWKLNG.WKT_(79839), _UserInput, TourKey.Number, TourKey.Date);
             }
             else if ((Error & Options.CHECK_IF_EXISTS_ON_TOURPOS) == Options.CHECK_IF_EXISTS_ON_TOURPOS)
             {
-                return string.Format(PageBase.OPEN.WKT_(79840), _UserInput, TourPosition, TourKey.Number, TourKey.Date);
+                return string.Format(CWKLNG.WKT_(79840), _UserInput, TourPosition, TourKey.Number, TourKey.Date);
             }
             else if ((Error & Options.CHECK_IF_NOT_PACKAGED) == Options.CHECK_IF_NOT_PACKAGED)
             {
-                return string.Format(PageBase.OPEN.WKT_(79841), _UserInput);
+                return string.Format(CWKLNG.WKT_(79841), _UserInput);
             }
             else if ((Error & Options.CHECK_IF_STORED) == Options.CHECK_IF_STORED)
             {
-                return string.Format(PageBase.OPEN.WKT_(79842), _UserInput);
+                return string.Format(CWKLNG.WKT_(79842), _UserInput);
             }
             else if ((Error & Options.CHECK_IF_TRAEGER) == Options.CHECK_IF_TRAEGER)
             {
-                return string.Format(PageBase.OPEN.WKT_(79843), _UserInput);
+                return string.Format(CWKLNG.WKT_(79843), _UserInput);
             }
             // Empty when there is no error or only NOERROR.
             return "";
@@ -303,9 +303,9 @@ namespace BusinessLogik
         private void getSqlExistInDb(StringBuilder sqlQuery)
         {
             string sql =
-                PageBase.OPEN.NOWKT("SELECT 'VP_EXIST' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') ");
+                CWKLNG.NOWKT("SELECT 'VP_EXIST' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') ");
 
             sql = string.Format(sql, EscapeSql(_UserInput));
             sqlQuery.Append(sql);
@@ -314,11 +314,11 @@ namespace BusinessLogik
         private void getSqlExistInTour(StringBuilder sqlQuery)
         {
             string sql =
-                PageBase.OPEN.NOWKT("SELECT 'VP_EXISTSONTOUR' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp INNER JOIN ") +
-                PageBase.OPEN.NOWKT("plauvp ON plvp.apnr = plauvp.apnr AND plvp.lfnr = plauvp.lfnr INNER JOIN ") +
-                PageBase.OPEN.NOWKT("plau ON plauvp.au_nr = plau.au_nr AND plauvp.au_unter_nr = plau.au_unter_nr ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND (plau.tour_nr = '{1}') AND (plau.tour_datum = '{2}') ");
+                CWKLNG.NOWKT("SELECT 'VP_EXISTSONTOUR' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp INNER JOIN ") +
+                CWKLNG.NOWKT("plauvp ON plvp.apnr = plauvp.apnr AND plvp.lfnr = plauvp.lfnr INNER JOIN ") +
+                CWKLNG.NOWKT("plau ON plauvp.au_nr = plau.au_nr AND plauvp.au_unter_nr = plau.au_unter_nr ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND (plau.tour_nr = '{1}') AND (plau.tour_datum = '{2}') ");
 
             sql = string.Format(sql, EscapeSql(_UserInput), EscapeSql(TourKey.Number), EscapeSql(TourKey.Date));
             sqlQuery.Append(sql);
@@ -327,12 +327,12 @@ namespace BusinessLogik
         private void getSqlExistInTourAndPos(StringBuilder sqlQuery)
         {
             string sql =
-                PageBase.OPEN.NOWKT("SELECT 'VP_EXISTSONTOURPOS' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp INNER JOIN ") +
-                PageBase.OPEN.NOWKT("plauvp ON plvp.apnr = plauvp.apnr AND plvp.lfnr = plauvp.lfnr INNER JOIN ") +
-                PageBase.OPEN.NOWKT("plau ON plauvp.au_nr = plau.au_nr AND plauvp.au_unter_nr = plau.au_unter_nr INNER JOIN ") +
-                PageBase.OPEN.NOWKT("plto ON plau.tour_nr = plto.tonr AND plau.tour_datum = plto.todatum AND plau.richt_nr = plto.toposnr ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND (plto.tonr = '{1}') AND (plto.todatum = '{2}') AND (plto.toposnr = '{3}') ");
+                CWKLNG.NOWKT("SELECT 'VP_EXISTSONTOURPOS' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp INNER JOIN ") +
+                CWKLNG.NOWKT("plauvp ON plvp.apnr = plauvp.apnr AND plvp.lfnr = plauvp.lfnr INNER JOIN ") +
+                CWKLNG.NOWKT("plau ON plauvp.au_nr = plau.au_nr AND plauvp.au_unter_nr = plau.au_unter_nr INNER JOIN ") +
+                CWKLNG.NOWKT("plto ON plau.tour_nr = plto.tonr AND plau.tour_datum = plto.todatum AND plau.richt_nr = plto.toposnr ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND (plto.tonr = '{1}') AND (plto.todatum = '{2}') AND (plto.toposnr = '{3}') ");
 
             // Uses the padded position, not the trimmed getter, to match toposnr.
             sql = string.Format(sql, EscapeSql(_UserInput), EscapeSql(TourKey.Number), EscapeSql(TourKey.Date), EscapeSql(_TourPosition));
@@ -342,9 +342,9 @@ namespace BusinessLogik
         private void getSqlVpStatus(StringBuilder sqlQuery)
         {
             string sql =
-                PageBase.OPEN.NOWKT("SELECT 'VP_NOTPACKAGED' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp  ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND ((vp_parent_lfnr = '') OR (vp_parent_lfnr IS NULL)) ");
+                CWKLNG.NOWKT("SELECT 'VP_NOTPACKAGED' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp  ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' or vp_produktions_barcode = '{0}' or vp_lgt_nve = '{0}') AND ((vp_parent_lfnr = '') OR (vp_parent_lfnr IS NULL)) ");
 
             sql = string.Format(sql, EscapeSql(_UserInput));
             sqlQuery.Append(sql);
@@ -353,9 +353,9 @@ namespace BusinessLogik
         private void getSqlVpStored(StringBuilder sqlQuery)
         {
             string sql =
-                PageBase.OPEN.NOWKT("SELECT 'VP_STORED' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp  ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' OR vp_produktions_barcode = '{0}' OR vp_lgt_nve = '{0}') AND (vp_lagerplatz <> '') ");
+                CWKLNG.NOWKT("SELECT 'VP_STORED' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp  ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}' OR vp_produktions_barcode = '{0}' OR vp_lgt_nve = '{0}') AND (vp_lagerplatz <> '') ");
 
             sql = string.Format(sql, EscapeSql(_UserInput));
             sqlQuery.Append(sql);
@@ -367,17 +367,17 @@ namespace BusinessLogik
             bool bRowLimit = true;
 
             string sql =
-                PageBase.OPEN.NOWKT(bRowLimit ? "SELECT TOP 1 'VP_TRAEGER' id, '' result " : "SELECT 'VP_TRAEGER' id, '' result ") +
-                PageBase.OPEN.NOWKT("FROM plvp INNER JOIN ") +
-                PageBase.OPEN.NOWKT("(SELECT apnr, lfnr ") +
-                PageBase.OPEN.NOWKT("FROM plvp ") +
-                PageBase.OPEN.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}') OR (vp_produktions_barcode = '{0}') OR (vp_lgt_nve = '{0}')) traeger ") +
-                PageBase.OPEN.NOWKT("ON plvp.vp_parent_apnr = traeger.apnr AND plvp.vp_parent_lfnr = traeger.lfnr ");
+                CWKLNG.NOWKT(bRowLimit ? "SELECT TOP 1 'VP_TRAEGER' id, '' result " : "SELECT 'VP_TRAEGER' id, '' result ") +
+                CWKLNG.NOWKT("FROM plvp INNER JOIN ") +
+                CWKLNG.NOWKT("(SELECT apnr, lfnr ") +
+                CWKLNG.NOWKT("FROM plvp ") +
+                CWKLNG.NOWKT("WHERE (vp_lgt_externer_barcode = '{0}') OR (vp_produktions_barcode = '{0}') OR (vp_lgt_nve = '{0}')) traeger ") +
+                CWKLNG.NOWKT("ON plvp.vp_parent_apnr = traeger.apnr AND plvp.vp_parent_lfnr = traeger.lfnr ");
 
             sql = string.Format(sql, EscapeSql(_UserInput));
             if (!bRowLimit)
             {
-                sql = sql + PageBase.OPEN.NOWKT(" AND (ROWNUM < 2) ");
+                sql = sql + CWKLNG.NOWKT(" AND (ROWNUM < 2) ");
             }
             sqlQuery.Append(sql);
         }

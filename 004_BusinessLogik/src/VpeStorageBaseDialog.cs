@@ -65,16 +65,16 @@ namespace BusinessLogik {
             AddScanListener(new WkScheduler<IWkScanResult>.ChangedEventHandler(OnProcessScanning));
 
             AddFiller(AutoID, PageBase.CMDEPage.PlaceNotSpecified, 1);
-            AddLabel(AutoID, BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, PageBase.OPEN.WKT_(44548) + OPEN.NOWKT(": "), NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, CWKLNG.WKT_(44548) + CWKLNG.NOWKT(": "), NullWkEventHandler);
 
-                AddEditBox(OPEN.NOWKT("BD_BARCODE"), LocateRightOfPreviousElement, EditTextProps(1), "", 
+                AddEditBox(CWKLNG.NOWKT("BD_BARCODE"), LocateRightOfPreviousElement, EditTextProps(1), "", 
                                                 new WkEventHandler( new EventHandler(OnOk)));
             // The label text id depends on whether a unit number is set, and the number is
             // appended in both cases, so an empty number gives a label ending in ": ".
             if (String.IsNullOrEmpty(VpeNumber)) {
-                AddLabel(OPEN.NOWKT("BD_LBLVPENR"), BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, PageBase.OPEN.WKT_(76666) + OPEN.NOWKT(": ") + VpeNumber, NullWkEventHandler);
+                AddLabel(CWKLNG.NOWKT("BD_LBLVPENR"), BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, CWKLNG.WKT_(76666) + CWKLNG.NOWKT(": ") + VpeNumber, NullWkEventHandler);
             } else {
-                AddLabel(OPEN.NOWKT("BD_LBLVPENR"), BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, PageBase.OPEN.WKT_(76667) + OPEN.NOWKT(": ") + VpeNumber, NullWkEventHandler);
+                AddLabel(CWKLNG.NOWKT("BD_LBLVPENR"), BelowPreviousElement, PageBase.CMDEPage.Size_WrapContent, CWKLNG.WKT_(76667) + CWKLNG.NOWKT(": ") + VpeNumber, NullWkEventHandler);
             }
             ResumePageLayout();
         }
@@ -82,7 +82,7 @@ namespace BusinessLogik {
         private void OnProcessScanning(IWkScanResult scanResult) {
             // Scans that arrive while another page is in front are dropped.
             if (scanResult == null || !IamForeground()) return;
-            m_GrafikAdapter.UpdateText(GetElement(OPEN.NOWKT("BD_BARCODE")), scanResult.Barcode);
+            m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("BD_BARCODE")), scanResult.Barcode);
             // A scan fills the barcode field and then submits at once, the same as pressing Enter.
             OnOk(this, EventArgs.Empty);
         }
@@ -96,7 +96,7 @@ namespace BusinessLogik {
             string stStorageArea = "";
             try
             {
-                stStorageArea = ((IWkHasText)GetElement(OPEN.NOWKT("BD_BARCODE"))).Text;
+                stStorageArea = ((IWkHasText)GetElement(CWKLNG.NOWKT("BD_BARCODE"))).Text;
                 
                 //Den eingegeben Lagerplatz prüfen
                 if (_CallRemoteFunction)
@@ -126,14 +126,14 @@ namespace BusinessLogik {
                                 String msg = ((Valralix.RemotingUtils.CWkErr)((WkRemoteEventArgs)r2).Value.Data).Message;
                                 this.ShowError(msg);
                                 this._StorageArea = string.Empty;
-                                this.m_GrafikAdapter.UpdateText(this.GetElement(OPEN.NOWKT("BD_BARCODE")), string.Empty);
+                                this.m_GrafikAdapter.UpdateText(this.GetElement(CWKLNG.NOWKT("BD_BARCODE")), string.Empty);
                             }),
                             new EventHandler((s3, r3) =>
                             {
-                                String msg = PageBase.OPEN.NOWKT("Exception: ") + ((WkObjectEventArgs)r3).Value?.ToString();
+                                String msg = CWKLNG.NOWKT("Exception: ") + ((WkObjectEventArgs)r3).Value?.ToString();
                                 this.ShowError(msg);
                                 this._StorageArea = string.Empty;
-                                this.m_GrafikAdapter.UpdateText(this.GetElement(OPEN.NOWKT("BD_BARCODE")), string.Empty);
+                                this.m_GrafikAdapter.UpdateText(this.GetElement(CWKLNG.NOWKT("BD_BARCODE")), string.Empty);
                             }),
 
                             stStorageArea,
@@ -145,7 +145,7 @@ namespace BusinessLogik {
                     } else
                     {
                         //Eingegebener Lagerplatz nicht erlaubt
-                        ShowError(PageBase.OPEN.WKT_(76668));
+                        ShowError(CWKLNG.WKT_(76668));
                         // Rejected input gets the scan listener back so the worker can rescan.
                         AddScanListener(new WkScheduler<IWkScanResult>.ChangedEventHandler(OnProcessScanning));
                     }
@@ -177,7 +177,7 @@ namespace BusinessLogik {
                 }
                 else if (vpeLhmNumber.Length == 5)
                 {
-                    this.ShowQuestion(PageBase.OPEN.WKT_(76669),
+                    this.ShowQuestion(CWKLNG.WKT_(76669),
                         (sja, rja) =>
                         {
                             this.DialogAbbrechen();
@@ -191,7 +191,7 @@ namespace BusinessLogik {
                     // NbaCode 250 selects a different confirmation text.
                     if (NbaCode == 250)
                     {
-                        this.ShowQuestion(PageBase.OPEN.WKT_(76670),
+                        this.ShowQuestion(CWKLNG.WKT_(76670),
                             (sja, rja) =>
                             {
                                 this.DialogAbbrechen();
@@ -202,7 +202,7 @@ namespace BusinessLogik {
                     }
                     else
                     {
-                        this.ShowQuestion(PageBase.OPEN.WKT_(76671),
+                        this.ShowQuestion(CWKLNG.WKT_(76671),
                             (sja, rja) =>
                             {
                                 this.DialogAbbrechen();
@@ -228,7 +228,7 @@ namespace BusinessLogik {
         public void DialogAbbrechen()
         {
             if (m_ModalEvent == null) {
-                ShowError(LNG.DE(PageBase.OPEN.WKT_(72958)));
+                ShowError(LNG.DE(CWKLNG.WKT_(72958)));
                 ((IWkModalDlg)this).ReturnToParent(false);
                 return;
             }
@@ -238,7 +238,7 @@ namespace BusinessLogik {
         public void DialogBeenden()
         {
             if (m_ModalEvent == null) {
-                ShowError(LNG.DE(PageBase.OPEN.WKT_(72958)));
+                ShowError(LNG.DE(CWKLNG.WKT_(72958)));
                 ((IWkModalDlg)this).ReturnToParent(false);
                 return;
             }

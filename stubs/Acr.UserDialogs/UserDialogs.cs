@@ -26,16 +26,8 @@ namespace Acr.UserDialogs
         IDisposable Confirm(ConfirmConfig config);
         IDisposable ActionSheet(ActionSheetConfig config);
         IDisposable Toast(string title, TimeSpan? dismissTimer = null);
-        void ShowLoading(string title = null, MaskType? maskType = null);
+        void ShowLoading(string title = null);
         void HideLoading();
-    }
-
-    public enum MaskType
-    {
-        None,
-        Clear,
-        Black,
-        Gradient
     }
 
     public partial class AlertConfig
@@ -140,7 +132,7 @@ namespace Acr.UserDialogs.Infrastructure
             return shown;
         }
 
-        public virtual void ShowLoading(string title = null, MaskType? maskType = null)
+        public virtual void ShowLoading(string title = null)
         {
             if (loading != null)
                 return;

@@ -55,10 +55,10 @@ namespace AndroidHost
 			return null;
 		}
 
-		/// <summary>Launches the app: creates its activity and calls OnCreate, OnStart and OnResume on the main thread.</summary>
-		public void Launch()
+		/// <summary>Launches the app: creates its launcher activity (or the one given) and calls OnCreate, OnStart and OnResume on the main thread.</summary>
+		public void Launch(Type activityType = null)
 		{
-			var type = FindLauncherActivity() ?? throw new InvalidOperationException("The app has no activity marked MainLauncher.");
+			var type = activityType ?? FindLauncherActivity() ?? throw new InvalidOperationException("The app has no activity marked MainLauncher.");
 			RunOnMain(() =>
 			{
 				var activity = (Activity)Activator.CreateInstance(type);

@@ -68,11 +68,9 @@ namespace Xamarin.Essentials
     /// <summary>The app's UI thread is the one Forms dispatches to (Device.PlatformServices).</summary>
     public static partial class MainThread
     {
-        public static bool IsMainThread => !Xamarin.Forms.Device.IsInvokeRequired;
-
         public static void BeginInvokeOnMainThread(Action action)
         {
-            if (IsMainThread)
+            if (!Xamarin.Forms.Device.IsInvokeRequired)
                 action();
             else
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
@@ -106,33 +104,22 @@ namespace Xamarin.Essentials
         public static void ShowSettingsUI() => DeviceLog.Append("settings.txt", "app settings opened");
     }
 
-    public enum DisplayOrientation
-    {
-        Unknown,
-        Portrait,
-        Landscape
-    }
-
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation)
+        public DisplayInfo(double width, double density)
         {
             Width = width;
-            Height = height;
             Density = density;
-            Orientation = orientation;
         }
 
         public double Width { get; }
-        public double Height { get; }
         public double Density { get; }
-        public DisplayOrientation Orientation { get; }
     }
 
     public static partial class DeviceDisplay
     {
         /// <summary>The stand-in phone's screen: 1080 x 1920 pixels at density 2.625 (420 dpi).</summary>
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 1920, 2.625, DisplayOrientation.Portrait);
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo(1080, 2.625);
     }
 
     public enum BrowserLaunchMode
@@ -167,11 +154,8 @@ namespace Xamarin.Essentials
 
     public enum PermissionStatus
     {
-        Unknown,
         Denied,
-        Disabled,
-        Granted,
-        Restricted
+        Granted
     }
 
     /// <summary>The stand-in phone grants every permission.</summary>

@@ -66,7 +66,12 @@ namespace UITests
 		}
 
 		/// <summary>The one page on the main adapter (element names are unique per adapter).</summary>
-		static readonly Lazy<TourPage> s_TourPage = new Lazy<TourPage>(() => new TourPage(FormsTestPlatform.MainPage.GrafikAdapter));
+		static readonly Lazy<TourPage> s_TourPage = new Lazy<TourPage>(() =>
+		{
+			TourPage page = null;
+			FormsTestPlatform.OnUiThread(() => page = new TourPage(FormsTestPlatform.MainPage.GrafikAdapter));
+			return page;
+		});
 
 		static TourPage ShowTourPage() => s_TourPage.Value;
 
@@ -82,6 +87,7 @@ namespace UITests
 			Assert.Equal("4711", shown.OfType<WkEditText>().Single().Text);
 			Assert.Equal("OK", shown.OfType<WkButton>().Single().Text);
 			Assert.Equal(2, shown.OfType<WkListView>().Single().ItemsSource.Cast<object>().Count());
+			Assert.Equal("blank.svg", ((FileImageSource)shown.OfType<WKSvgImage>().First().Source).File);
 		}
 
 		[Fact]
@@ -91,7 +97,7 @@ namespace UITests
 			var button = Tree(FormsTestPlatform.MainPage.Content).OfType<WkButton>().Single();
 			int before = tourPage.OkClicks;
 
-			((IButtonController)button).SendClicked();
+			FormsTestPlatform.OnUiThread(() => ((IButtonController)button).SendClicked());
 
 			Assert.Equal(before + 1, tourPage.OkClicks);
 		}
@@ -102,9 +108,9 @@ namespace UITests
 			var resources = FormsTestPlatform.App.Resources;
 			var light = (Color)resources["BgPrimaryColor"];
 
-			WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Dark);
+			FormsTestPlatform.OnUiThread(() => WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Dark));
 			var dark = (Color)resources["BgPrimaryColor"];
-			WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Light);
+			FormsTestPlatform.OnUiThread(() => WkEnvironment.Instance.OnAppThemeChanged(AppTheme.Light));
 
 			Assert.Equal(Color.FromHex("#121212"), dark);
 			Assert.Equal(Color.FromHex("#F2F2F2"), light);
@@ -126,15 +132,32 @@ namespace UITests
 			string Text(int i) => i < buttons ? "B" + i : null;
 			EventHandler Handler(int i) => (s, e) => called.Add(i);
 
-			FormsTestPlatform.MainPage.GrafikAdapter.CreateMessageBox().ShowMessageBox(0, "Title", "Message",
-				Text(0), Handler(0), Text(1), Handler(1), Text(2), Handler(2));
+			FormsTestPlatform.OnUiThread(() => FormsTestPlatform.MainPage.GrafikAdapter.CreateMessageBox().ShowMessageBox(0, "Title", "Message",
+				Text(0), Handler(0), Text(1), Handler(1), Text(2), Handler(2)));
 			var dialog = navigation.ModalStack.Last();
 			var shownButtons = Tree(dialog).OfType<Button>().ToList();
-			((IButtonController)shownButtons[tapped]).SendClicked();
+			FormsTestPlatform.OnUiThread(() => ((IButtonController)shownButtons[tapped]).SendClicked());
 
 			Assert.Equal(buttons, shownButtons.Count);
 			Assert.Equal(new[] { tapped }, called);
 			Assert.DoesNotContain(dialog, navigation.ModalStack);
+		}
+
+		/// <summary>The radio-button choice (as the settings page offers the theme): another item hands it on and closes the popup.</summary>
+		[Fact]
+		public void RadioButtonChoiceHandsOnOtherItem()
+		{
+			var navigation = FormsTestPlatform.App.MainPage.Navigation;
+			var chosen = new List<string>();
+
+			FormsTestPlatform.OnUiThread(() => FormsTestPlatform.MainPage.GrafikAdapter.ShowRadioButtonsPopup(new[] { "System", "App" }, "System", chosen.Add));
+			var popup = navigation.ModalStack.Last();
+			var radios = Tree(popup).OfType<RadioButton>().ToList();
+			Assert.Equal(new[] { true, false }, radios.Select(r => r.IsChecked));
+			FormsTestPlatform.OnUiThread(() => radios[1].IsChecked = true);
+
+			Assert.Equal(new[] { "App" }, chosen);
+			Assert.DoesNotContain(popup, navigation.ModalStack);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // The resource ids of the files under Resources/ (what the Android build generates as
 // Resource.designer.cs), written out in plain C#: one constant per layout, menu, style and id.
+[assembly: global::Android.Runtime.ResourceDesignerAttribute("PriveVel.Droid.Resource", IsApplication = true)]
 
 namespace PriveVel.Droid
 {

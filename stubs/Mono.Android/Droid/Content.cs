@@ -33,6 +33,8 @@ namespace Android.Content
 
 		public virtual Res.Resources Resources => Res.Resources.System;
 
+		public virtual Res.AssetManager Assets => Resources.Assets;
+
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 
 		public virtual Java.IO.File FilesDir => new Java.IO.File(DroidStorage.FilesDir);
@@ -87,12 +89,37 @@ namespace Android.Content
 			}
 		}
 
+		static readonly Dictionary<string, Intent> s_Sticky = new Dictionary<string, Intent>
+		{
+			// The phone sits in the truck's cradle: charging from the truck's power.
+			[Intent.ActionBatteryChanged] = new Intent(Intent.ActionBatteryChanged)
+				.PutExtra(BatteryManager.ExtraStatus, (int)BatteryStatus.Charging)
+				.PutExtra(BatteryManager.ExtraPlugged, (int)BatteryPlugged.Ac)
+				.PutExtra(BatteryManager.ExtraLevel, 80)
+				.PutExtra(BatteryManager.ExtraScale, 100)
+				.PutExtra(BatteryManager.ExtraPresent, true)
+				.PutExtra(BatteryManager.ExtraHealth, (int)BatteryHealth.Good)
+				.PutExtra(BatteryManager.ExtraTemperature, 250)
+				.PutExtra(BatteryManager.ExtraVoltage, 4200)
+				.PutExtra(BatteryManager.ExtraTechnology, "Li-ion"),
+		};
+
+		/// <summary>Registers the receiver (if any); answers the last sticky broadcast the filter takes.</summary>
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
 		{
 			if (receiver != null)
 				lock (s_Receivers)
 					s_Receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
-			return null;
+			lock (s_Sticky)
+				return s_Sticky.Values.FirstOrDefault(i => filter != null && filter.Matches(i));
+		}
+
+		/// <summary>A broadcast that stays: later registrations get it as their answer.</summary>
+		public virtual void SendStickyBroadcast(Intent intent)
+		{
+			lock (s_Sticky)
+				s_Sticky[intent.Action] = intent;
+			SendBroadcast(intent);
 		}
 
 		public virtual void UnregisterReceiver(BroadcastReceiver receiver)
@@ -571,6 +598,19 @@ namespace Android.Content.Res
 		public Configuration Configuration { get; } = new Configuration();
 
 		public Android.Util.DisplayMetrics DisplayMetrics { get; } = Android.Util.DisplayMetrics.Default;
+
+		public partial class NotFoundException : Java.Lang.RuntimeException
+		{
+			public NotFoundException(string name) : base(name)
+			{
+			}
+		}
+
+		/// <summary>The app has no raw resource files here: every id is unknown.</summary>
+		public System.IO.Stream OpenRawResource(int id)
+		{
+			throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+		}
 
 		/// <summary>The id of a named resource of the app (its Resource class, found by ResourceDesignerAttribute); 0 when there is none.</summary>
 		public int GetIdentifier(string name, string defType, string defPackage)

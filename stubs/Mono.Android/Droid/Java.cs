@@ -578,3 +578,27 @@ namespace Java.Interop
 		public string Name { get; set; }
 	}
 }
+
+namespace Java.Net
+{
+	public partial class URLEncoder : Java.Lang.Object
+	{
+		/// <summary>application/x-www-form-urlencoded in the given charset (space as '+').</summary>
+		public static string Encode(string s, string enc)
+		{
+			var encoding = Encoding.GetEncoding(enc);
+			var sb = new StringBuilder();
+			foreach (byte b in encoding.GetBytes(s ?? ""))
+			{
+				char c = (char)b;
+				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '.' || c == '-' || c == '*' || c == '_')
+					sb.Append(c);
+				else if (c == ' ')
+					sb.Append('+');
+				else
+					sb.Append('%').Append(b.ToString("X2"));
+			}
+			return sb.ToString();
+		}
+	}
+}
