@@ -86,6 +86,41 @@ namespace BusinessLogik
             m_PropsCB = Interfaces.WkElementProperties.CreateSizePx((int)(WkEnvironment.Instance.PreferredIconSize * .85), (int)(WkEnvironment.Instance.PreferredIconSize * .85));
         }
 
+        /// <summary>
+        /// The ordered product and quantity, then per measurement its product, quantity and the two
+        /// check boxes IDC_CB_LM_/IDC_CB_SM_ + code|name|index that the click handlers read back.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddLabel(AutoID, BelowPreviousElement, m_eleText2, m_strBestellProdukt, NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, m_eleText2, m_strBestellMenge, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            for (int i = 0; m_aListAbtankDaten != null && i < m_aListAbtankDaten.Count; i++)
+            {
+                ABTANK_DATEN daten = m_aListAbtankDaten[i];
+                string strKey = daten.strProduktCode + "|" + daten.strProduktName + "|" + i.ToString();
+                AddLabel(AutoID, BelowPreviousElement, m_eleText1, daten.strLfNrMessung, NullWkEventHandler);
+                AddLabel(AutoID, BelowPreviousElement, m_eleText3, daten.strProduktCode + CWKLNG.BL + daten.strProduktName, NullWkEventHandler);
+                AddLabel(AutoID, BelowPreviousElement, m_eleText4, daten.dMenge.ToString() + CWKLNG.BL + daten.strEinheit, NullWkEventHandler);
+                AddCheckBox("IDC_CB_LM_" + strKey, BelowPreviousElement, m_PropsCB, string.Empty, new WkEventHandler(OnClickCB_LieferMenge));
+                ((IWkHasChecked)GetElement("IDC_CB_LM_" + strKey)).Checked = daten.bLieferMenge;
+                AddCheckBox("IDC_CB_SM_" + strKey, LocateRightOfPreviousElement, m_PropsCB, string.Empty, new WkEventHandler(OnClickCB_SpuelMenge));
+                ((IWkHasChecked)GetElement("IDC_CB_SM_" + strKey)).Checked = daten.bSpuelMenge;
+                GetElement("IDC_CB_SM_" + strKey).SetEnabled(m_bSpuelungMoeglich);
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickCB_LieferMenge(object sender, EventArgs args)
         {
             lock (this)
@@ -262,7 +297,7 @@ namespace BusinessLogik
             }
             else
             {
-                ShowError(WkT("Falscher Aufruf von BasicDialog '{0}'.", GetType().Name));
+                ShowError(LNG.DE("Falscher Aufruf von BasicDialog '{0}'.", GetType().Name));
                 ReturnToParent(false);
             }
 
@@ -286,7 +321,7 @@ namespace BusinessLogik
             }
             else
             {
-                ShowError(WkT("Falscher Aufruf von BasicDialog '{0}'.", GetType().Name));
+                ShowError(LNG.DE("Falscher Aufruf von BasicDialog '{0}'.", GetType().Name));
                 ReturnToParent(false);
             }
 

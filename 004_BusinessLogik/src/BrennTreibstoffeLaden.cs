@@ -159,6 +159,73 @@ namespace BusinessLogik
             GenerateListLaden();
         }
 
+        /// <summary>
+        /// One chooser per article (expand/collapse); an expanded article lists its orders with
+        /// quantity IDC_EDIT_MENGE_IST_, loading note IDC_EDIT_LADESCHEIN_ and delete icon
+        /// IDC_DEL_AUFTRAG_, and offers IDC_ADD_AUFTRAG_. When every order is a suction order the
+        /// suction layout is shown instead.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, PageBase.CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddMenueBarItem(PrabordIcons.IDI_NAVIGATE_DOWN, PageBase.CMDEPage.VISIBLE, string.Empty, new EventHandler(OnAlleArtikelErweitern));
+            AddMenueBarSpace(0.2, 0.1);
+            AddMenueBarItem(PrabordIcons.IDI_NAVIGATE_UP, PageBase.CMDEPage.VISIBLE, string.Empty, new EventHandler(OnAlleArtikelReduzieren));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            bool bAbsaugung = false;
+            bool bLadeschein = false;
+            foreach (LADEN_ARTIKEL artikel in m_aListLadenArtikel)
+            {
+                foreach (LADEN_AUFTRAG auftrag in artikel.aListLadenAuftraege)
+                {
+                    if (auftrag.iAbsaugAuftrag < 0)
+                        bLadeschein = true;
+                    else
+                        bAbsaugung = true;
+                }
+            }
+            if (bAbsaugung && !bLadeschein)
+            {
+                // The suction rows place their quantity right of this column anchor.
+                AddLabel("SPALTE2".NOWKT(), BelowPreviousElement, WkElementProperties.CreateSize(0.66), "", NullWkEventHandler);
+                InitializePage_Absaugung();
+                return;
+            }
+
+            foreach (LADEN_ARTIKEL artikel in m_aListLadenArtikel)
+            {
+                string strArtikelName = PrabordBasePage.StammdatenUebersetzung(100, artikel.strArtikelNr, artikel.strArtikelName);
+                AddChooser(artikel.strControlID, BelowPreviousElement, artikel.bDalrelio ? m_propsChooserGreen : m_propsChooserBlue,
+                           artikel.strArtikelNr + " | " + strArtikelName, null, new WkEventHandler(OnMinMax));
+                if (!artikel.bIsMaximized)
+                {
+                    continue;
+                }
+                foreach (LADEN_AUFTRAG auftrag in artikel.aListLadenAuftraege)
+                {
+                    AddLabel(auftrag.strControlID, BelowPreviousElement, m_eleText1, auftrag.strAbholNr, NullWkEventHandler);
+                    AddLabel(AutoID, LocateRightOfPreviousElement, m_eleText2, FormatiereWertRechtsbuendig(auftrag.dMengeSoll) + CWKLNG.BL + auftrag.strEinheit, NullWkEventHandler);
+                    AddEditBox(IDC_EDIT_MENGE_IST_ + auftrag.strAuftragNr, BelowPreviousElement, m_eleEditNum_25,
+                               auftrag.dMengeIst.ToString(), new WkEventHandler(OnEditFeldVerlassenMengeIst));
+                    GetElement(IDC_EDIT_MENGE_IST_ + auftrag.strAuftragNr).SetEnabled(!auftrag.bGeloescht);
+                    AddEditBox(IDC_EDIT_LADESCHEIN_ + auftrag.strAuftragNr, LocateRightOfPreviousElement, m_eleEditNum_15,
+                               auftrag.strLadescheinNr, new WkEventHandler(OnEditFeldVerlassenLadescheinNr));
+                    AddDrawable(IDC_DEL_AUFTRAG_ + auftrag.strAuftragNr, LocateRightOfPreviousElement, m_eleIcon,
+                                auftrag.bGeloescht ? PrabordIcons.IDI_UNDO : PrabordIcons.IDI_DELETE, new WkEventHandler(OnAuftragLoeschen));
+                }
+                AddDrawable(IDC_ADD_AUFTRAG_ + artikel.strControlID, BelowPreviousElement, m_eleIcon, PrabordIcons.IDI_ADD, new WkEventHandler(OnAuftragAnlegen));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public void InitializePage_Absaugung()
         {
             //Titel:

@@ -129,6 +129,33 @@ namespace BusinessLogik
 
 			InitializePage();
 		}
+		/// <summary>
+		/// Planned and actual standstill, the remaining break IDC_REST_PAUSE that OnOk sends, and one
+		/// chooser per recorded activity.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, PageBase.CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			AddMenueBarItem(PrabordIcons.IDI_ADD, PageBase.CMDEPage.VISIBLE, string.Empty, new EventHandler(OnZusatzTaetigkeitEinfuegen));
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_iStandzeitSoll.ToString() + CWKLNG.BL + CWKLNG.WKT_(17188), NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_iStandzeitIst.ToString() + CWKLNG.BL + CWKLNG.WKT_(17188), NullWkEventHandler);
+			AddLabel("IDC_REST_PAUSE", BelowPreviousElement, Size_WrapContent, "", NullWkEventHandler);
+			AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL + CWKLNG.WKT_(17188), NullWkEventHandler);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			InsertListZusatztaetigkeiten();
+			UpdateMinutenRestPause();
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void UpdateMinutenRestPause()
 		{	
 			// With m_bStandzeitKuerzer set, the remaining break is always 0.

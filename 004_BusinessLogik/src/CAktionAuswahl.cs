@@ -51,6 +51,20 @@ namespace BusinessLogik
             this.InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel("");
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            InsertListChooser();
+
+            ResumePageLayout(RootElement);
+        }
+
         #region IWkModalDlg Members
 
         /// <summary>

@@ -40,6 +40,43 @@ namespace BusinessLogik
             this.InitializePage();
         }
 
+        /// <summary>
+        /// One chooser per signing context; each opens the signature dialog for it.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddChooser(CWKLNG.NOWKT("IDC_LIEFERSCHEIN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eLieferschein.ToString(), null, new WkEventHandler(OnLieferschein));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_BARRECHNUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eBarRechnung.ToString(), null, new WkEventHandler(OnBarRechnung));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_SOFORTRECHNUNGMITZAHLUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eSofortRechnungMitZahlung.ToString(), null, new WkEventHandler(OnSofortrechnungMitZahlung));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_SOFORTRECHNUNGOHNEZAHLUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eSofortRechnungOhneZahlung.ToString(), null, new WkEventHandler(OnSofortrechnungOhneZahlung));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_ALTBATTERIEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eAltBatterien.ToString(), null, new WkEventHandler(OnAltBatterien));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_NURZAHLUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eNurZahlung.ToString(), null, new WkEventHandler(OnNurZahlung));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_WARENRUECKGABE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEARBEITEN),
+                CUnterschriftBerg.KontextBerg.eWarenRueckgabe.ToString(), null, new WkEventHandler(OnWarenRueckgabe));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnDestroy()
         {
             this.EventLog(LNG.DE(CWKLNG.WKT_(72971), this.GetType()));

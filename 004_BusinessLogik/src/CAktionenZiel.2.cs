@@ -606,7 +606,7 @@ namespace BusinessLogik
         private bool AktuelleTourposBereitsGeloescht()
         {
             bool result = false;
-            int iStatus = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+            int iStatus = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
             if (iStatus == -99)
             {
                 if (TourenUtils.GetTourErledigt(CBcSetup.Instance.m_strTourID))

@@ -465,7 +465,7 @@ namespace BusinessLogik
 				return;
 			}
 
-			int iTstat = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+			int iTstat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 			
 			if (WkSessionData.Instance.INI_Ablauf.GetInt("LademittelLeergut","Leergut",0) == 2)
 			{
@@ -727,7 +727,7 @@ namespace BusinessLogik
 
 			// A cancelled position must be reactivated to status 1 before arrival continues;
 			// refusing does nothing and leaves the position cancelled.
-			if (TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) ==
+			if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) ==
 				TourposStatus.Storniert)
 			{
 				string strKommentar = JalreRio.LNG.DE(CWKLNG.WKT_(72976))

@@ -43,7 +43,7 @@ namespace BusinessLogik
 				{
 					if (r.Status == WkModalDlgResult.CANCEL)
 					{
-						s.ReturnToParent(bOK: false);
+						s.ReturnToParent(false);
 					}
 					else
 					{
@@ -116,7 +116,7 @@ namespace BusinessLogik
 						{
 							// This cancel returns false, while the odometer dialogs in
 							// OnAnkunftBestaetigen3a return true on cancel.
-							s.ReturnToParent(bOK: false);
+							s.ReturnToParent(false);
 						}
 						else
 						{
@@ -138,12 +138,12 @@ namespace BusinessLogik
 			}
 			else if (AktuelleTourposBereitsGeloescht())
 			{
-				ReturnToParent(bOK: true);
+				ReturnToParent(true);
 				return;
 			}
 			else if (FahrenOhneFahrer())
 			{
-				ReturnToParent(bOK: true);
+				ReturnToParent(true);
 				return;
 			}
 			else if (m_iGasRueckerfassung == 8)
@@ -173,7 +173,7 @@ namespace BusinessLogik
 			// A stop that is already finished only shows an info text, and the callback does
 			// nothing further. The text depends on whether navigation is enabled; a missing key
 			// reads as 1, which counts as enabled.
-			if (TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == TourposStatus.Beendet)
+			if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == TourposStatus.Beendet)
 			{
 				string text = "";
 				text = ((WkSessionData.Instance.INI_System.GetInt(CWKLNG.NOWKT("Navigation"), CWKLNG.NOWKT("NavigationAktiviert"), 1) <= 0) ? JalreRio.LNG.DE(CWKLNG.WKT_(74822)) : JalreRio.LNG.DE(CWKLNG.WKT_(72975)));
@@ -198,7 +198,7 @@ namespace BusinessLogik
 			{
 				string text = JalreRio.LNG.DE(CWKLNG.WKT_(72979));
 				ShowError(text);
-				ReturnToParent(bOK: true);
+				ReturnToParent(true);
 				return;
 			}
 			if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("MESSER") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("TORTARA") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("VALBEMEX"))
@@ -339,7 +339,7 @@ namespace BusinessLogik
 								}
 								else
 								{
-									ReturnToParent(bOK: true);
+									ReturnToParent(true);
 								}
 							});
 							return;
@@ -354,7 +354,7 @@ namespace BusinessLogik
 		{
 			// The customer arrival in the movement data is set only at status 0, so a repeated
 			// confirmation keeps the first time.
-			int tourPosStat = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+			int tourPosStat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 			if (tourPosStat == 0)
 			{
 				COleDateTime oleTime = COleDateTime.Current();
@@ -419,7 +419,7 @@ namespace BusinessLogik
 					bool bOk = ((CKilometerBearb)s).bOk;
 					if (r.Status == WkModalDlgResult.CANCEL || !bOk)
 					{
-						s.ReturnToParent(bOK: true);
+						s.ReturnToParent(true);
 					}
 					else
 					{
@@ -450,7 +450,7 @@ namespace BusinessLogik
 					bool bOk = ((CKilometerBearb_2)s).bOk;
 					if (r.Status == WkModalDlgResult.CANCEL || !bOk)
 					{
-						s.ReturnToParent(bOK: true);
+						s.ReturnToParent(true);
 					}
 					else
 					{

@@ -12,7 +12,7 @@ namespace BusinessLogik
     {
         private void OnAnkunftBestaetigen2()
         {
-            int nStat = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+            int nStat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 
             if (nStat == 0 || nStat == 2 || nStat == 6)
             {
@@ -350,7 +350,7 @@ namespace BusinessLogik
 
         private void LadenLiefern_BrennTreibstoffe()
         {                
-            int nStat = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+            int nStat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
             // The stop may have been cancelled or finished while the checklist question was open,
             // so nothing is written again in that case.
             if (nStat == TourposStatus.Storniert || nStat == TourposStatus.Beendet)
@@ -445,7 +445,7 @@ namespace BusinessLogik
 
             // Status 3 marks a tour that was interrupted and resumed. The load carrier lists are
             // kept in that case so data captured before the interruption is not lost.
-            if (TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != 3) // bei Brechung der Tour mit Wiederaufnahme, ist der Status = 3
+            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != 3) // bei Brechung der Tour mit Wiederaufnahme, ist der Status = 3
             {
             CLademittel.Clear();
             CLademittel_2.Clear();
@@ -487,7 +487,7 @@ namespace BusinessLogik
         {
             // Mileage and arrival handling run only for a stop still at status 0. A stop that is
             // already started goes straight to the confirmation step.
-            if (TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == 0)
+            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == 0)
             {
                 // Kilometerstand-Änderung bei Ankunft möglich?
                 if (WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "MESSER" || WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "TORTARA" ||

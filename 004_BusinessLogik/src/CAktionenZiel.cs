@@ -34,7 +34,7 @@ namespace BusinessLogik
             }
             // Only a stop that is open or resumed may pop up the page; any other position status
             // means arrival was already handled.
-            int iPosStatus = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+            int iPosStatus = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
             if (iPosStatus != TourposStatus.Offen && iPosStatus != TourposStatus.WiederAufgenommen) {
                 return;
             }
@@ -119,6 +119,98 @@ namespace BusinessLogik
             }
 
             InitializePage();
+        }
+
+        /// <summary>
+        /// The stop with its customer (details), address (navigation), notes, attachments and phone
+        /// numbers, the arrival or next-target chooser for its status, and the stop actions in the
+        /// menu. Reads the stop data the handlers use later.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            string strBemerkung1, strBemerkung2;
+            TourenUtils.GetTourPosBemerkung(m_strTourPosId, out strBemerkung1, out strBemerkung2);
+            m_strTourPosBemerkung = string.IsNullOrEmpty(strBemerkung2) ? strBemerkung1 : strBemerkung1 + CWKLNG.CR + strBemerkung2;
+            TourenUtils.GetVKSTInfo(m_strTourPosId, out m_strVKSTInfo1, out m_strVKSTInfo2);
+            m_arTourPosAttachments.RemoveAll();
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.GetTourPosAttachments(m_strTourPosId, m_arTourPosAttachments);
+            DB_KUNDEN_DATEN kunde = new DB_KUNDEN_DATEN();
+            TourenUtils.GetKundenDaten(m_strTourId, m_strTourPosId, kunde);
+            m_TelefonKunde = kunde.strTelefon;
+            m_MobilKunde = kunde.strMobilTelefon;
+            m_Ansprechpartner = kunde.strAnsprech1;
+            m_KundenNr = kunde.strKdNr;
+
+            string strKundenName = TourenUtils.GetKundenName(m_strTourId, m_strTourPosId);
+            SetTitel(strKundenName);
+
+            // ------------------------
+            //          -SOFTKEYS
+            // ------------------------
+            AddMenueBarItem(PrabordIcons.IDI_ZURUK, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnClickHomeButton));
+            AddMenueBarSpace(0.7, 0.2);
+            if (CBcSetup.Instance.m_bTelefonFunktionen)
+            {
+                AddMenueBarItem(PrabordIcons.IDI_PHONE_CALL, VISIBLE, LNG.DE(CWKLNG.WKT_TELEFONSUPPORT_12184), new EventHandler(StartPhoneSupport));
+                AddMenueBarSpace(0.7, 0.2);
+            }
+            AddMenueBarItem(PrabordIcons.IDI_ZIEL_STORNO, VISIBLE, string.Empty, new EventHandler(OnZielStornieren));
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_TOURSTOP_ERFASSEN, VISIBLE, string.Empty, new EventHandler(OnTourstopErfassen));
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_DELETE, VISIBLE, string.Empty, new EventHandler(OnDeleteTourPos));
+            AddMenueBarSpace(0.7, 0.2);
+            AddMenueBarItem(PrabordIcons.IDI_ENTLADEN, VISIBLE, string.Empty, new EventHandler(OnNullEntladung));
+            if (m_bQuelle)
+            {
+                AddMenueBarSpace(0.7, 0.2);
+                AddMenueBarItem(PrabordIcons.IDI_GAS_QUELLE, VISIBLE, string.Empty, new EventHandler(OnQuelleAendern));
+            }
+
+            // ------------------------
+            //          ZIEL
+            // ------------------------
+            AddChooser(CWKLNG.NOWKT("IDC_KUNDE"), PlaceNotSpecified, m_GrafikAdapter.GetImage(PrabordIcons.IDI_KUNDE), strKundenName + CWKLNG.BL, null, new WkEventHandler(OnClickDetails));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_ADRESSE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_NAVIGATION), TourenUtils.GetTargetAdress(m_strTourPosId, true) + CWKLNG.BL, null, new WkEventHandler(StarteNavigationCheckData));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            if (!string.IsNullOrEmpty(m_strTourPosBemerkung))
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_HINWEISE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_AU_WARNING), m_strTourPosBemerkung, null, new WkEventHandler(ShowHinweisText));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            if (TourenUtils.VKSTInfoWertIsValid(m_strVKSTInfo1) || TourenUtils.VKSTInfoWertIsValid(m_strVKSTInfo2))
+            {
+                AddDrawable(CWKLNG.NOWKT("IDC_VKSTINFO"), BelowPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_INFO, new WkEventHandler(ShowVKSTInfo));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            if (m_arTourPosAttachments.GetCount() > 0)
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_ANFAHRTSBESCHREIBUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_PDF), m_arTourPosAttachments.GetAt(0), null, new WkEventHandler(Anfahrtsbeschreibung));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            if (!string.IsNullOrEmpty(m_TelefonKunde))
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_TELEFON"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_PHONE_CALL), m_TelefonKunde, m_Ansprechpartner, new WkEventHandler(StartPhone1));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            if (!string.IsNullOrEmpty(m_MobilKunde))
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_MOBIL"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_MOBILE_PHONE), m_MobilKunde, null, new WkEventHandler(StartPhone2));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+
+            // ------------------------
+            //   ANKUNFT / NEUES ZIEL
+            // ------------------------
+            GenerateChooser_ANKUNFT_BESTAETIGEN(TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId));
+
+            AddScanListener(new JalreRio.WkScheduler<CommonUtilities.IWkScanResult>.ChangedEventHandler(this.OnProcessScanning));
+            ResumePageLayout(RootElement);
         }
 
         /// <summary>

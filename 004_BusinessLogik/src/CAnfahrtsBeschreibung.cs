@@ -71,7 +71,7 @@ namespace BusinessLogik
             strFileName, 
             null,
             new JalreRio.WkEventHandler(OnClickChooser), 
-            Interfaces.WkChooserStyle.WkChooserStyleDefault);
+            Interfaces.WkChooserStyle.Default);
         }
 
         private int InsertListAttachments()

@@ -72,6 +72,58 @@ namespace BusinessLogik
             InitializePage();
 		}
 
+		/// <summary>
+		/// The search field (OnTextChanged) above the article list of the unit or rack as an HTML
+		/// list; the list and its click handler follow the company variant. Unless the page only
+		/// shows, the menu offers deleting the returns and cancelling the whole unit.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.IsNullOrEmpty(m_strGestell) ? m_strVEID : m_strGestell);
+
+			htmlGenerator = new WkHtmlTableGenerator(CWKLNG.NOWKT("width='100%' border='0' cellspacing='4'"));
+
+			string strFirma = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX"));
+			WkHtmlElement html;
+			EventHandler onClickListItem;
+			if (strFirma == CWKLNG.NOWKT("LANRIRIO") || strFirma == CWKLNG.NOWKT("DALMEDOR") || strFirma == CWKLNG.NOWKT("CALMEVIA"))
+			{
+				m_ArtInfoListe = InsertList();
+				html = GenerateHTML(m_ArtInfoListe.Select());
+				onClickListItem = OnClickListItemHTML;
+			}
+			else if (strFirma == CWKLNG.NOWKT("HB"))
+			{
+				m_ArtInfoListe = InsertList2();
+				html = GenerateHTML2(m_ArtInfoListe.Select());
+				onClickListItem = OnClickListItemHTML1;
+			}
+			else
+			{
+				m_ArtInfoListe = InsertList1();
+				html = GenerateHTML1(m_ArtInfoListe.Select());
+				onClickListItem = OnClickListItemHTML1;
+			}
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			if (!m_bShowOnly)
+			{
+				AddMenueBarItem(PrabordIcons.IDI_DELETE, CMDEPage.VISIBLE, string.Empty, new EventHandler(OnRetourenLoeschen));
+				AddMenueBarSpace(0.2, 0.1);
+				AddMenueBarItem(PrabordIcons.IDI_RETOURE, CMDEPage.VISIBLE, string.Empty, new EventHandler(OnGesamtstorno));
+				AddMenueBarSpace(0.2, 0.1);
+			}
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(m_ArtInfoListe.Rows.Count == 0 ? new EventHandler(OnOkEmptyList) : new EventHandler(OnOk)), true);
+			SetHeader();
+
+			AddEditBox(CWKLNG.NOWKT("IDC_ARTIKEL_FILTER"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(wt, OnTextChanged));
+			m_WebViewListe = (IWkHasHtml)AddWebView(CWKLNG.NOWKT("IDC_ARTIKEL_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(1), html, new WkEventHandler(onClickListItem));
+
+			ResumePageLayout(RootElement);
+		}
+
 		// blocked
 		public WkModalDlgResult DoModal()
 		{

@@ -103,6 +103,35 @@ namespace BusinessLogik
 		/// Barcode scans are ignored while this page is not in the foreground and when the code is
 		/// empty. Otherwise the code fills the field and submits at once.
 		/// </summary>
+		/// <summary>
+		/// The order number field IDC_EDIT_AUFTRAGS_NUMMER (typed or scanned); a record 50 from the
+		/// office that names an order also ends the dialog.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			AddMenueBarItem(PrabordIcons.IDI_EXTRAS, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_EXTRAS_22411), new EventHandler(OnExtras));
+			AddMenueBarSpace(0.2, 0.1);
+			AddMenueBarItem(PrabordIcons.IDI_INFO, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(72994)), new EventHandler(wv));
+			AddMenueBarSpace(0.2, 0.1);
+			AddMenueBarItem(PrabordIcons.IDI_DELETE, CMDEPage.VISIBLE, string.Empty, new EventHandler(ww));
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddEditBox(CWKLNG.NOWKT("IDC_EDIT_AUFTRAGS_NUMMER"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(OnOk, OnEditTextScanning)).DoFocus();
+
+			AddScanListener(OnProcessScanning);
+			WkScheduler<WkEingangSatzart50>.Instance.AddListener(new WkScheduler<WkEingangSatzart50>.ChangedEventHandler(EingangSatzart50));
+
+			ResumePageLayout(RootElement);
+		}
+
 		private void OnProcessScanning(IWkScanResult scanResult)
 		{
 			if (scanResult == null) return;

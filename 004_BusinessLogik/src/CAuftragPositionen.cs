@@ -62,6 +62,20 @@ namespace BusinessLogik
         /// Builds one chooser entry per item row and returns the number of rows added, 0 when the
         /// order has no items.
         /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strVEID);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, PageBase.CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            InsertList();
+
+            ResumePageLayout(RootElement);
+        }
+
         int InsertList()
         {
             int iZeile = 0;

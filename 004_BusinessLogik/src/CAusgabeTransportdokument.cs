@@ -163,9 +163,9 @@ namespace BusinessLogik
             EnableBackButtonWithoutMessage();
             AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
             AddMenueBarSpace(0.7, 0.2);
-            AddMenueBarItem(PrabordIcons.IDI_PRINTER, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(WkT_.PRABORD_PRINTER)), OnAusgabeDrucker);
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, CMDEPage.VISIBLE, string.Empty, OnAusgabeDrucker);
             AddMenueBarSpace(0.7, 0.2);
-            AddMenueBarItem(PrabordIcons.IDI_VIEW, CMDEPage.VISIBLE, CPrabordEnums.DocuMediumEnum.dmEnumScreen.ToString(), OnAusgabeBildschirm);
+            AddMenueBarItem(PrabordIcons.IDI_VIEW, CMDEPage.VISIBLE, string.Empty, OnAusgabeBildschirm);
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
             SetHeader();
             ResumePageLayout(RootElement);

@@ -60,6 +60,23 @@ namespace BusinessLogik
 		/// <summary>
 		/// Refresh Dialog Pattern, erzeugt neuen Dialog mit aktualisierten Daten
 		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+			m_SortMenueItem = AddMenueBarItem(PrabordIcons.IDI_SORT_AZ_DOWN, CMDEPage.VISIBLE, string.Empty, OnSort);
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddListView(CWKLNG.NOWKT("IDC_LADEMITTEL_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")),
+				CreateDataRowList(InsertList(), new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("LM_ID") }));
+
+			ResumePageLayout(RootElement);
+		}
+
 		public override void RefreshDialog()
 		{
 			IWkModalDlgEventHandler keepModalEvent = m_ModalEvent;

@@ -92,6 +92,74 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// For a new order the customer and assortment boxes, always the resource box CB_RESSOURCE
+        /// (item 0 is the empty choice OnOk refuses), then the load carriers as an icon list.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(string.IsNullOrEmpty(m_strVEID) ? string.Empty : m_strVEID);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, PageBase.CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bNeuerAuftrag)
+            {
+                AddMenueBarItem(PrabordIcons.IDI_ZIEL_STORNO, PageBase.CMDEPage.VISIBLE, string.Empty, new EventHandler(OnStorno));
+                AddMenueBarSpace(0.2, 0.1);
+            }
+
+            WkDataTable data;
+            if (m_bNeuerAuftrag)
+            {
+                // Customers are the stop names of the current tour.
+                string strKunden = string.Empty;
+                List<string> lstKunden = new List<string>();
+                using (CDbCursorSql cursor = new CDbCursorSql())
+                {
+                    cursor.Open(CWKLNG.NOWKT("SELECT TOURPOS_TOURID, TOURPOS_NAME1 FROM Tourstation ORDER BY TOURPOS_LFNR"));
+                    if (cursor.MoveFirst())
+                    {
+                        do
+                        {
+                            string strName = cursor.GetString(CWKLNG.NOWKT("TOURPOS_NAME1"));
+                            if (cursor.GetString(CWKLNG.NOWKT("TOURPOS_TOURID")) == CBcSetup.Instance.m_strTourID && !string.IsNullOrEmpty(strName) && !lstKunden.Contains(strName))
+                                lstKunden.Add(strName);
+                        } while (cursor.MoveNext());
+                    }
+                }
+                foreach (string strName in lstKunden)
+                    strKunden += CWKLNG.NOWKT(",") + strName;
+                AddComboBox(CWKLNG.NOWKT("CB_CUSTOMER"), BelowPreviousElement, EditTextProps(1.0), strKunden, NullWkEventHandler);
+                AddComboBox(CWKLNG.NOWKT("CB_SORTIMENT"), BelowPreviousElement, EditTextProps(1.0), CWKLNG.NOWKT(",???"), NullWkEventHandler);
+                data = InsertList();
+            }
+            else
+            {
+                string strTpEntladen, strSortiment;
+                data = InsertListTHM(m_strVEID, out strTpEntladen, out strSortiment);
+            }
+
+            AddComboBox(CWKLNG.NOWKT("CB_RESSOURCE"), BelowPreviousElement, EditTextProps(1.0),
+                CWKLNG.NOWKT(",") + TourRessourcenHandler.GetRessourcenBezeichung(1) + CWKLNG.NOWKT(",") + TourRessourcenHandler.GetRessourcenBezeichung(2), NullWkEventHandler);
+            ((IWkSetSelection)GetElement(CWKLNG.NOWKT("CB_RESSOURCE"))).SetSelection(TourRessourcenHandler.RessourcenKennzeichen(m_strRessource));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_OriginalData = data;
+            m_ActualData = new WkArray<DataRow>();
+            if (data.Rows.Count > 0)
+                m_ActualData.SetData(data.Rows[0]);
+            else
+                m_ActualData.SetData(new DataRow[0]);
+            m_LademittelListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("LM_ID") });
+            WkElementProperties size = WkElementProperties.CreateSizeKeepAspectRatio(1.0, 2.0);
+            size.Columns = 2;
+            m_LademittelListView = AddIconListView(CWKLNG.NOWKT("IDC_LADEMITTEL_LISTE"), BelowPreviousElement, size, new WkElementContent(CWKLNG.NOWKT("")),
+                m_LademittelListAdapter, new WkEventHandler(OnClickTable), CWKLNG.NOWKT("LM_ID"), CWKLNG.NOWKT("ICON"), CWKLNG.NOWKT("BEZEICHNUNG"));
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickTable(object sender, EventArgs args)
         {
             // Clicks arriving from a row wrapper are ignored; only the string-array event from the
@@ -322,7 +390,7 @@ namespace BusinessLogik
             {
                 if (ExistsElement(CWKLNG.NOWKT("CB_CUSTOMER")))
                 {
-                    Kunde = GetElement(CWKLNG.NOWKT("CB_CUSTOMER")).Text;
+                    Kunde = ((IWkHasText)GetElement(CWKLNG.NOWKT("CB_CUSTOMER"))).Text;
 
                     // Position 0 of the customer box counts as no choice; only boxes that support
                     // selection are checked this way.
@@ -337,7 +405,7 @@ namespace BusinessLogik
 
                 if (ExistsElement(CWKLNG.NOWKT("CB_SORTIMENT")))
                 {
-                    Sortiment = GetElement(CWKLNG.NOWKT("CB_SORTIMENT")).Text;
+                    Sortiment = ((IWkHasText)GetElement(CWKLNG.NOWKT("CB_SORTIMENT"))).Text;
                     // A box without selection support is treated as position 1, so its text is
                     // accepted as chosen.
                     SortimentItemPosition = GetElement(CWKLNG.NOWKT("CB_SORTIMENT")) is IWkSetSelection
@@ -359,7 +427,7 @@ namespace BusinessLogik
 
             // The resource box is read in both modes, so the page must always contain CB_RESSOURCE
             // or GetElement fails.
-            m_Ressource = GetElement(CWKLNG.NOWKT("CB_RESSOURCE")).Text;
+            m_Ressource = ((IWkHasText)GetElement(CWKLNG.NOWKT("CB_RESSOURCE"))).Text;
 
             if (GetElement(CWKLNG.NOWKT("CB_RESSOURCE")) is IWkSetSelection
                 && ((IWkSetSelection)GetElement(CWKLNG.NOWKT("CB_RESSOURCE"))).SelectedItemPosition <= 0)

@@ -87,6 +87,47 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The pool chooser (when pools exist), the search field IDC_LADEMITTEL_FILTER and the list
+		/// of load carriers not yet counted at this stop.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+
+			WkDataTable pools = CAuswahlTransportmittelPool.GetPools();
+			m_bPoolsExist = pools.Rows.Count > 0;
+			if (m_bPoolsExist)
+			{
+				string strPool = string.Empty;
+				foreach (System.Data.DataRow row in pools.Rows)
+				{
+					if (WkUtil.ToInt(WkUtil.ToString(row[CWKLNG.NOWKT("TMPOOL_NR")])) == m_iTmPoolNr)
+						strPool = WkUtil.ToString(row[CWKLNG.NOWKT("TMPOOL_BEZEICHNUNG")]);
+				}
+				AddChooser(CWKLNG.NOWKT("IDC_TMPOOL"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_POOL),
+					strPool + CWKLNG.BL, null, new WkEventHandler(OnSelectPool));
+				AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			}
+
+			AddEditBox(CWKLNG.NOWKT("IDC_LADEMITTEL_FILTER"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(m_NoOpEventHandler, OnSearchTextChanged));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			m_OriginalData = InsertList();
+			m_ActualData = new WkArray<System.Data.DataRow>();
+			if (m_OriginalData.Rows.Count > 0)
+				m_ActualData.SetData(m_OriginalData.Rows[0]);
+			else
+				m_ActualData.SetData(new System.Data.DataRow[0]);
+			m_LademittelListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("LM_ID") });
+			m_LademittelListView = AddListView(CWKLNG.NOWKT("IDC_LADEMITTEL_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")), m_LademittelListAdapter);
+
+			ResumePageLayout(RootElement);
+		}
+
 		private void OnSelectPool(object sender, EventArgs args)
 		{
 			CAuswahlTransportmittelPool.ShowDialog(m_GrafikAdapter, this, CBcSetup.Instance.m_strTourPosID)

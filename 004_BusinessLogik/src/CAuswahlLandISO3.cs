@@ -342,6 +342,28 @@ namespace BusinessLogik
         /// </summary>
         /// <param name="sender">The object which called the function</param>
         /// <param name="args">Mouseevent</param>
+        /// <summary>
+        /// One chooser per country that has a print template; its name carries the ISO3 code that
+        /// OnClickChooser reads back.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, PageBase.CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            for (int i = 0; i < m_LaenderCodesISO3.Length; i++)
+            {
+                if (m_AvailableLng == null || !m_AvailableLng.Contains(m_LaenderCodesISO3[i]))
+                    continue;
+                AddChooser(aktionPrefix + m_LaenderCodesISO3[i], BelowPreviousElement, m_GrafikAdapter.GetImage(m_LaenderIcons[i]),
+                    LNG.DE(m_LaenderNamen[i]), null, new WkEventHandler(OnClickChooser));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickChooser(object sender, EventArgs args)
         {
             IWkGrafikElement grafik = (IWkGrafikElement)sender;

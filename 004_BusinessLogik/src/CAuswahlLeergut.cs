@@ -85,6 +85,49 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The search field IDC_LEERGUT_FILTER above the article list: an icon grid, an HTML table
+		/// (webview setting) or a plain list; a tapped entry picks the article.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnFertig), true);
+			SetHeader();
+
+			AddEditBox("IDC_LEERGUT_FILTER", BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(m_NoOpEventHandler, OnSearchTextChanged));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			m_OriginalData = InsertList();
+			m_ActualData = new WkArray<DataRow>();
+			if (m_OriginalData.Rows.Count > 0)
+				m_ActualData.SetData(m_OriginalData.Rows[0]);
+			else
+				m_ActualData.SetData(new DataRow[0]);
+			m_LeergutListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { "ARTIKEL_ID" });
+
+			if (m_bDisplayLeergutIcons)
+			{
+				WkElementProperties size = WkElementProperties.CreateSizeKeepAspectRatio(1.0, 2.0);
+				size.Columns = 2;
+				m_LeergutListView = AddIconListView("IDC_LEERGUT_LISTE", BelowPreviousElement, size, new WkElementContent(""), m_LeergutListAdapter, new WkEventHandler(OnClickTable), "ARTIKEL_ID", "ICON", "ARTIKEL_BEZ");
+			}
+			else if (m_bWebView)
+			{
+				m_LeergutListView = AddWebView("IDC_LEERGUT_LISTE", BelowPreviousElement, WkElementProperties.CreateSize(1), GetTableListViewContent<DataRow>(), new WkEventHandler(OnClickTable));
+			}
+			else
+			{
+				m_LeergutListView = AddListView("IDC_LEERGUT_LISTE", BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(""), m_LeergutListAdapter);
+			}
+
+			ResumePageLayout(RootElement);
+		}
+
 		#region CALRILIA webview
 		private WkHtmlElement GetTableListViewContent<T>()
 		{
@@ -158,7 +201,7 @@ namespace BusinessLogik
 				// earlier instance of the dialog.
 				if (m_CurrentRow != null)
 				{
-					m_CurrentRow.SetBgColor(m_GrafikAdapter.GetColor(WkColor.White));
+					m_CurrentRow.SetBgColor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.White));
 				}
 				m_CurrentRow = (IWkTableRowWrapper)sender;
 

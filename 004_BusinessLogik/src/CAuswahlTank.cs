@@ -47,6 +47,32 @@ namespace BusinessLogik
         /// Static, so the last highlighted row outlives this instance and survives RefreshDialog,
         /// which builds a new dialog; it is only ever reset by the next click.
         /// </summary>
+        /// <summary>
+        /// The search field IDC_TANK_FILTER (filters or takes a scanned tank number) above the tank
+        /// list of the context; a tapped row picks the tank.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            AddEditBox(CWKLNG.NOWKT("IDC_TANK_FILTER"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(m_NoOpEventHandler, OnSearchTextChanged));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_OriginalData = InsertList();
+            m_ActualData = new JalreRio.WkArray<System.Data.DataRow>();
+            if (m_OriginalData.Rows.Count > 0)
+                m_ActualData.SetData(m_OriginalData.Rows[0]);
+            else
+                m_ActualData.SetData(new System.Data.DataRow[0]);
+            m_TankListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("TK_ID") });
+            m_TankListView = AddListView(CWKLNG.NOWKT("IDC_TANK_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")), m_TankListAdapter);
+
+            ResumePageLayout(RootElement);
+        }
+
         static IWkTableRowWrapper m_CurrentRow;
         private void OnClickTable(Object sender, EventArgs args)
         {

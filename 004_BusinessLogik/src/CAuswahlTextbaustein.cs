@@ -142,7 +142,7 @@ namespace BusinessLogik
 
 			ShowQuestion(
 				strMsg,
-				JaClick: (s1, r1) =>
+				(s1, r1) =>
 				{
 					m_ModalEvent.Invoke(this, WkModalDlgResult.Ok);
 
@@ -150,7 +150,7 @@ namespace BusinessLogik
 					// be picked.
 					Dispose();
 				},
-				NeinClick: (s2, r2) =>
+				(s2, r2) =>
 				{
 					// Kehrt anschließend automatisch zum Dialog Textbaustein zurück.
 					return;

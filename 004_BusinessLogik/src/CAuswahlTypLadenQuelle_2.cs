@@ -29,6 +29,23 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+
+			AddChooser(CWKLNG.NOWKT("IDC_LADEN_MIT_WAAGE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TANK_QUELLE),
+				nameof(OnLadenMitWaage), null, new WkEventHandler(OnLadenMitWaage));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_LADEN_OHNE_WAAGE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TANK_QUELLE),
+				nameof(OnLadenOhneWaage), null, new WkEventHandler(OnLadenOhneWaage));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		#region Buttons
 
 		public WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)

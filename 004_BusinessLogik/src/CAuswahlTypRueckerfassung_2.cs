@@ -37,6 +37,32 @@ namespace BusinessLogik
 			return this;
 		}
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel("");
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), OnCancel);
+			AddMenueBarSpace(0.2, 0.1);
+			// The menu item is keyed by the current activity, whose checklist OnChecklisteZurTaetigkeit opens.
+			int iTaetigkeit = ThreadData.Instance.m_nCurActivity;
+			if (CCheckListe.ShowCheckListe(TourenUtils.GetAktionCheckListenID(iTaetigkeit)))
+			{
+				AddMenueBarItem(iTaetigkeit.ToString(), CMDEPage.VISIBLE, TourenUtils.GetAktionBez(iTaetigkeit), new EventHandler(OnChecklisteZurTaetigkeit));
+			}
+
+			AddChooser(CWKLNG.NOWKT("IDC_ENTLADEN_WAAGE"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TANK_KUNDE),
+				nameof(OnEntladenWaage), null, new WkEventHandler(OnEntladenWaage));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_ENTLADEN_MANOMETER"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TANK_KUNDE),
+				nameof(OnEntladenManometer), null, new WkEventHandler(OnEntladenManometer));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_ENTLADEN_FLOWMETER"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_TANK_KUNDE),
+				nameof(OnEntladenFlowmeter), null, new WkEventHandler(OnEntladenFlowmeter));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void OnEntladenWaage(Object sender, EventArgs args)
 		{
 			CTankIdentifikation.ShowDialog(m_GrafikAdapter, this)

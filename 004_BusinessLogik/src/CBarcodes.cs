@@ -34,6 +34,31 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The barcode field IDC_BARCODE (confirm adds by hand, a scan adds through the scan
+        /// listener) above the list of the unit's barcodes; a tapped row offers deletion.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+
+            WkElementProperties propsBarcode = EditTextProps();
+            propsBarcode.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassText));
+            IWkGrafikElement eBarcode = AddEditBox(CWKLNG.NOWKT("IDC_BARCODE"), PlaceNotSpecified, propsBarcode, string.Empty, new WkEventHandler(OnProcessClick));
+            eBarcode.SetOnFocus(OnModeScanning, OnModeKeyboard);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_ListAdapter = CreateDataRowList(InsertTable(), OnClickListView, new string[] { CWKLNG.NOWKT("VEBEWEG_BARCODES_ID") });
+            m_ListView = AddListView(CWKLNG.NOWKT("listview1"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("")), m_ListAdapter);
+
+            AddScanListener(OnProcessScanning);
+            ResumePageLayout(RootElement);
+        }
+
         #region Interface-Methoden:
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace BusinessLogik {
   /// ReadSetup.
   /// </summary>
   public void ClearSetup() {
-   CWKLog Log;
+   WkLogger Log;
 
    Log = WkEnvironment.Instance.Logger;
    Log.log(CWKLNG.NOWKT("BcSetup: ClearSetup - Clear BCID"));

@@ -186,6 +186,53 @@ namespace BusinessLogik
             }
         }
 
+        /// <summary>
+        /// The fields OnOk reads back: date, amount, category, quantity, currency and remark.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(LNG.MSG_INF_BEL_CAPTION.WKT);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!string.IsNullOrEmpty(m_strBelegID))
+            {
+                AddMenueBarItem(PrabordIcons.IDI_DELETE, CMDEPage.VISIBLE, string.Empty, new EventHandler(OnLoeschen));
+                AddMenueBarSpace(0.2, 0.1);
+            }
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddChooser(LNG.NOWKT("IDC_LEISTUNGS_DATUM"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_DATUM_ZEIT),
+                m_odtLeistungsDatum.ToString(LNG.NOWKT("dd.MM.yyyy")), LNG.MSG_INF_BEL_CAPTION.WKT, new WkEventHandler(OnEingabeLeistungsDatum));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            WkElementProperties propsZahl = EditTextProps(0.5);
+            propsZahl.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(LNG.NOWKT("IDC_BETRAG"), BelowPreviousElement, propsZahl, m_dBetrag > 0 ? m_dBetrag.ToString() : string.Empty, NullWkEventHandler);
+            AddComboBox(LNG.NOWKT("IDC_COMBO_WAEHRUNG"), LocateRightOfPreviousElement, EditTextProps(0.5), m_strComboBoxWaehrung, NullWkEventHandler);
+            if (m_lstWaehrungen.IndexOf(m_strWaehrung) >= 0)
+                ((IWkSetSelection)GetElement(LNG.NOWKT("IDC_COMBO_WAEHRUNG"))).SetSelection(m_lstWaehrungen.IndexOf(m_strWaehrung));
+
+            AddComboBox(LNG.NOWKT("IDC_COMBO_KATEGORIE"), BelowPreviousElement, EditTextProps(1.0), m_strComboBoxKategorie, new WkEventHandler(OnAuswahlKategorie));
+            for (int i = 0; i < m_aBelegKategorien.Count; i++)
+            {
+                if (m_aBelegKategorien[i].strText == m_strKategorie)
+                    ((IWkSetSelection)GetElement(LNG.NOWKT("IDC_COMBO_KATEGORIE"))).SetSelection(i);
+            }
+
+            AddLabel(LNG.NOWKT("IDC_TXT_MENGE"), BelowPreviousElement, Size_WrapContent, string.Empty, NullWkEventHandler);
+            AddEditBox(LNG.NOWKT("IDC_MENGE"), LocateRightOfPreviousElement, propsZahl, m_dMenge > 0 ? m_dMenge.ToString() : string.Empty, NullWkEventHandler);
+            AddLabel(LNG.NOWKT("IDC_EINHEIT_MENGE"), LocateRightOfPreviousElement, Size_WrapContent, string.Empty, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            AddChooser(LNG.NOWKT("IDC_BEMERKUNG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEMERKUNG),
+                m_strBemerkung, LNG.TXT_BELEG_BEMERKUNGEN.WKT, new WkEventHandler(OnBemerkungenErfassen));
+
+            ResumePageLayout(RootElement);
+        }
+
         protected void OnAuswahlKategorie(Object sender, EventArgs args)
         {
             IWkGrafikElement kontrolle = (IWkGrafikElement)sender;

@@ -44,6 +44,37 @@ namespace BusinessLogik
 
         void InitializeData() { }
 
+        /// <summary>
+        /// The receipts of the tour as an HTML list keyed by receipt id (OnClickListItemHTML), with
+        /// "new" in the menu.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(LNG.MSG_INF_BEL_CAPTION.WKT);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddMenueBarItem(PrabordIcons.IDI_ADD, VISIBLE, string.Empty, new EventHandler(OnNeu));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            WkHtmlTableGenerator generator = new WkHtmlTableGenerator(LNG.NOWKT("width='100%' border='0' cellspacing='4'"));
+            WkHtmlElement body = new WkHtmlElement(string.Empty);
+            foreach (System.Data.DataRow row in ((System.Data.DataTable)InsertList()).Rows)
+            {
+                string strRow = LNG.NOWKT("<td #INTERNALCLICK(TR)#>") + WkUtil.ToString(row[LNG.NOWKT("BELEG_KATEGORIE")]) + LNG.NOWKT("</td>")
+                    + LNG.NOWKT("<td #INTERNALCLICK(TR)#><div align='right'>") + WkUtil.ToString(row[LNG.NOWKT("BELEG_BETRAG")]) + CWKLNG.BL + WkUtil.ToString(row[LNG.NOWKT("BELEG_WAEHRUNG")]) + LNG.NOWKT("</div></td>");
+                strRow = strRow.Replace(generator.ClickHashTag, generator.InternalClickUrl);
+                strRow = strRow.Replace(LNG.NOWKT("#INTERNALKEY#"), WkUtil.URLEncode(WkUtil.ToString(row[LNG.NOWKT("BELEG_ID")])));
+                body.Add(LNG.NOWKT("<tr>") + strRow + LNG.NOWKT("</tr>"));
+            }
+            AddWebView(LNG.NOWKT("IDC_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(1), generator.Generate(body), new WkEventHandler(OnClickListItemHTML));
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnClickListItemHTML(Object sender, EventArgs args)
         {
             if (args is WkStringArrEventArgs)

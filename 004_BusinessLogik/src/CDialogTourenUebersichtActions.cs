@@ -174,8 +174,8 @@ namespace BusinessLogik
 				if( m_iGasRueckerfassung == 10 )
 				{
 					bool bTrailerZiehen = false;
-					if( TourenUtils.GetAnzTourPositionenErledigt_PRACAR(m_SelectedTourID, true) > 0 ||
-						TourenUtils.GetAnzTourPositionenErledigt_PRACAR(m_SelectedTourID, false) > 0 )
+					if( TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(m_SelectedTourID, true) > 0 ||
+						TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(m_SelectedTourID, false) > 0 )
 					{
 						bTrailerZiehen = true;
 					}
@@ -1839,8 +1839,8 @@ namespace BusinessLogik
 			bool bTrailerZiehen								= false;
 			if( m_iGasRueckerfassung == 10 )
 			{
-				if( TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, true) > 0 ||
-					TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, false) > 0 )
+				if( TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, true) > 0 ||
+					TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, false) > 0 )
 				{
 					bTrailerZiehen							= true;
 				}
@@ -1917,8 +1917,8 @@ namespace BusinessLogik
 			bool bTrailerZiehenA								= false;
 			if( m_iGasRueckerfassung == 10 )
 			{
-				if( TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, true) > 0 ||
-					TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, false) > 0 )
+				if( TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, true) > 0 ||
+					TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, false) > 0 )
 				{
 					bTrailerZiehenA								= true;
 				}
@@ -2025,8 +2025,8 @@ namespace BusinessLogik
 			{
 				// je nachdem ob schon die zweite(!) Tour gestartet wird, muss ein anderer Test durchgeführt werden (3 bzw 8)
 				bool bTrailerZiehen					= false;
-				if( TourenUtils.GetAnzTourPositionenErledigt_PRACAR(m_SelectedTourID, true) > 0 ||
-					TourenUtils.GetAnzTourPositionenErledigt_PRACAR(m_SelectedTourID, false) > 0 )
+				if( TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(m_SelectedTourID, true) > 0 ||
+					TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(m_SelectedTourID, false) > 0 )
 				{
 					bTrailerZiehen					= true;
 				}

@@ -116,17 +116,9 @@ namespace BusinessLogik
                 AddFiller(AutoID, PlaceNotSpecified, 1);
             }
 
-            WkHtmlTableGenerator generator = new WkHtmlTableGenerator(CWKLNG.NOWKT("width='100%' border='0' cellspacing='4'"));
-            WkHtmlElement body = new WkHtmlElement(string.Empty);
-            foreach (DataRow row in ((DataTable)InsertList()).Rows)
-            {
-                string strRow = CWKLNG.NOWKT("<td #INTERNALCLICK(TR)#>") + WkUtil.ToString(row[CWKLNG.NOWKT("ARTIKEL_NAME_1")]) + CWKLNG.NOWKT("</td>")
-                    + CWKLNG.NOWKT("<td #INTERNALCLICK(TR)#><div align='right'>") + WkUtil.ToString(row[CWKLNG.NOWKT("GELADEN")]) + CWKLNG.NOWKT("</div></td>");
-                strRow = strRow.Replace(generator.ClickHashTag, generator.InternalClickUrl);
-                strRow = strRow.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), row[CWKLNG.NOWKT("ARTIKEL_ID")].ToStringHtmlEncode());
-                body.Add(CWKLNG.NOWKT("<tr>") + strRow + CWKLNG.NOWKT("</tr>"));
-            }
-            AddWebView(CWKLNG.NOWKT("IDC_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(1), generator.Generate(body), new WkEventHandler(OnClickListItemHTML));
+            AddWebView(CWKLNG.NOWKT("IDC_LISTE"), BelowPreviousElement, WkElementProperties.CreateSize(1),
+                CEntladen.HtmlListe(InsertList(), CWKLNG.NOWKT("ARTIKEL_ID"), CWKLNG.NOWKT("ARTIKEL_NAME_1"), CWKLNG.NOWKT("GELADEN")),
+                new WkEventHandler(OnClickListItemHTML));
 
             ResumePageLayout(RootElement);
         }

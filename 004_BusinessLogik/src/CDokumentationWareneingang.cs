@@ -52,6 +52,34 @@ namespace BusinessLogik
 
         }
 
+        /// <summary>
+        /// Temperature field with its labels and the "no measurement" box that CheckDaten and
+        /// DatenUebernahme read; yes and no as top buttons.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strVEID);
+
+            AddTopButton(LNG.DE(146), new WkEventHandler(OnKeineZustimmung));
+            AddTopButton(LNG.DE(145), new WkEventHandler(OnZustimmung), true);
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(CWKLNG.NOWKT("IDC_TXT_TEMPERATUR"), BelowPreviousElement, Size_WrapContent, LNG.DE(100335), NullWkEventHandler);
+
+            WkElementProperties props = EditTextProps(0.4);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber | m_GrafikAdapter.KbdInputType.NumberFlagDecimal | m_GrafikAdapter.KbdInputType.NumberFlagSigned));
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_TEMPERATUR"), BelowPreviousElement, props, string.Empty, NullWkEventHandler);
+            AddLabel(CWKLNG.NOWKT("IDC_TXT_TEMPERATUR_EINHEIT"), LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.NOWKT("°C"), NullWkEventHandler);
+
+            AddCheckBox(CWKLNG.NOWKT("CB_KEINE_MESSUNG"), BelowPreviousElement, Size_WrapContent, string.Empty, new WkEventHandler(OnClickCBKeineMessung));
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickCBKeineMessung(object sender, EventArgs args)
         {
             if (((IWkHasChecked)GetElement("CB_KEINE_MESSUNG")).Checked)

@@ -89,6 +89,33 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// One chooser per test print and per printer set-up (Bluetooth, USB); the page has no
+        /// text ids of its own, so the entries are numbered under the printer text.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            string strPrinter = JalreRio.LNG.DE(WkT_.PRABORD_PRINTER);
+            SetTitel(strPrinter);
+
+            AddMenueBarItem(PrabordIcons.IDI_BLUETOOTH, VISIBLE, strPrinter + CWKLNG.NOWKT(" BT"), new EventHandler(ConfigureBTprinter));
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, strPrinter + CWKLNG.NOWKT(" USB"), new EventHandler(ConfigureUsbprinter));
+
+            EventHandler[] handlers = new EventHandler[] {
+                DruckerTest, DruckerTestGrafik, DruckerInitPrn, OnSendPlainFile, OnSendTxtFile,
+                DruckerTestLieferschein, DruckerTestTourBericht, DruckerTestBillOfLoading, DruckerTestSummary, DruckerTestAbholschein };
+            for (int i = 0; i < handlers.Length; i++)
+            {
+                AddChooser(AutoID, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_PRINTER),
+                    strPrinter + CWKLNG.BL + (i + 1), null, new WkEventHandler(handlers[i]));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public void ConfigureUsbprinter(object sender, EventArgs args)
         {
             IWkUSBhandler handler = MobileMain.GetOsAdapter().GetUSBHandler();

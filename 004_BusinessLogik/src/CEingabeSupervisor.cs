@@ -36,6 +36,31 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// Name IDC_EDIT_NAME and comment IDC_EDIT_BEMERKUNG, both required by OnOk; text snippets
+        /// go into the comment.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(282), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
+            AddToolBarItem(PrabordIcons.IDI_FAHRER_AB, VISIBLE, new EventHandler(OnAbmelden));
+
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(46379), NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_NAME"), BelowPreviousElement, EditTextProps(1), string.Empty, NullWkEventHandler).DoFocus();
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(93843), NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_BEMERKUNG"), BelowPreviousElement, EditTextProps(1), string.Empty, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnTextbausteine(object sender, EventArgs args)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
@@ -63,8 +88,8 @@ namespace BusinessLogik
                             // the current text, so existing input is kept.
                             s.ReturnToParent(false);
                             string strText;
-                            strText = ((IWkHasText)GetElement("IDC_TEXT")).Text + strTextbaustein;
-                            m_GrafikAdapter.UpdateText(GetElement("IDC_TEXT"), strText);
+                            strText = ((IWkHasText)GetElement("IDC_EDIT_BEMERKUNG")).Text + strTextbaustein;
+                            m_GrafikAdapter.UpdateText(GetElement("IDC_EDIT_BEMERKUNG"), strText);
 
                         }
                     }

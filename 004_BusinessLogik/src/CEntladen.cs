@@ -345,6 +345,101 @@ namespace BusinessLogik
         }
 
         /// <summary>
+        /// The unloading list IDC_ENTLADEN: from the HTML template when one is given, else from
+        /// InsertList as a web view (rack rows) or a list, with the done/total counter above it.
+        /// The list actions sit in the tool bar.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(ReturnToParentOnClick));
+            AddMenueBarSpace(0.2, 0.1);
+
+            if (!m_bShowOnly)
+            {
+                AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnArtikellisteGesamt));
+                if (m_eAnzeigeModusListe == AnzeigeModusListe.eStandard)
+                    AddToolBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, new EventHandler(OnAnsichtAuftragsbezug));
+                else
+                    AddToolBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, new EventHandler(OnAnsichtStandard));
+                AddToolBarItem(PrabordIcons.IDI_OK, VISIBLE, new EventHandler(OnDefaultStatusSetzen));
+                AddToolBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, new EventHandler(OnStatusManuell));
+                AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnAuftragAnfordern));
+                AddToolBarItem(PrabordIcons.IDI_PAUSE, VISIBLE, new EventHandler(OnTaetigkeitWechseln));
+                if (CInkassoUebersicht.InkassoVorhanden())
+                    AddToolBarItem(PrabordIcons.IDI_EURO, VISIBLE, new EventHandler(OnInkasso));
+
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+            }
+            else
+            {
+                AddFiller(AutoID, PlaceNotSpecified, 1);
+            }
+
+            if (m_bUseHtmlTemplate)
+            {
+                FillListUsingHtmlTemplate(OnClickHtmlTable);
+            }
+            else
+            {
+                int indexDerLetztenOffenenVE;
+                WkDataTable dt;
+                InsertList(out indexDerLetztenOffenenVE, out dt);
+
+                AddLabel(CWKLNG.NOWKT("IDC_OFFEN"), BelowPreviousElement, Size_WrapContent, textOffenAnz(GetLabelAuftrPackst()), NullWkEventHandler);
+
+                if (bUseWebview)
+                {
+                    AddWebView(CWKLNG.NOWKT("IDC_ENTLADEN"), BelowPreviousElement, WkElementProperties.CreateSize(1), HtmlListe(dt, dt.Columns[0].ColumnName, CWKLNG.NOWKT("TEXT")),
+                        new WkEventHandler(OnClickTable, null, OnLongClickTable));
+                }
+                else
+                {
+                    m_Rows = CreateDataRowList(dt, new WkEventHandler(OnClickTable, null, OnLongClickTable), new string[] { CWKLNG.NOWKT("VE_ID") });
+                    m_Table = AddListView(CWKLNG.NOWKT("IDC_ENTLADEN"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(CWKLNG.NOWKT("Tabellenkopf")), m_Rows);
+                }
+
+                ResumePageLayout(RootElement);
+                ScrollToElement(indexDerLetztenOffenenVE);
+            }
+
+            if (m_bUseHtmlTemplate)
+            {
+                ResumePageLayout(RootElement);
+            }
+
+            if (!m_bShowOnly && !(m_Parent is IWkIsTabHolderPage))
+            {
+                AddScanListener(OnProcessScanning);
+            }
+        }
+
+        /// <summary>
+        /// One clickable HTML row per table row, keyed by the key column (a click hands the key
+        /// on as the first string of its WkStringArrEventArgs), one cell per text column.
+        /// </summary>
+        public static WkHtmlElement HtmlListe(DataTable dt, string strKeyColumn, params string[] textColumns)
+        {
+            WkHtmlTableGenerator generator = new WkHtmlTableGenerator(CWKLNG.NOWKT("width='100%' border='0' cellspacing='4'"));
+            WkHtmlElement body = new WkHtmlElement(string.Empty);
+            foreach (DataRow row in dt.Rows)
+            {
+                string strRow = string.Empty;
+                foreach (string strColumn in textColumns)
+                {
+                    strRow += CWKLNG.NOWKT("<td #INTERNALCLICK(TR)#>") + WkUtil.ToString(row[strColumn]) + CWKLNG.NOWKT("</td>");
+                }
+                strRow = strRow.Replace(generator.ClickHashTag, generator.InternalClickUrl);
+                strRow = strRow.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), row[strKeyColumn].ToStringHtmlEncode());
+                body.Add(CWKLNG.NOWKT("<tr>") + strRow + CWKLNG.NOWKT("</tr>"));
+            }
+            return generator.Generate(body);
+        }
+
+        /// <summary>
         /// Chooses one of several list builders by display mode, Firma setting, target-depot status
         /// and whether rack barcodes exist. It also sets offenCount, ItemCount and
         /// m_bLadenErledigt.
@@ -900,7 +995,7 @@ namespace BusinessLogik
             }
             else
             {
-                IWkBarcodeFilter filter = WkScannerMaskFactory.Create();
+                IWkScannerMask filter = WkScannerMaskFactory.Create();
                 string formatedBarcode;
                 // If the filter rejects the code, a fail sound plays and the message shows the
                 // filtered text when there is one.

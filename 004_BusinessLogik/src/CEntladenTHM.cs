@@ -251,6 +251,41 @@ namespace BusinessLogik
         {
         }
 
+        /// <summary>
+        /// The stop's units as an HTML list keyed by VE_ID (OnClickListItemHTML); the status for
+        /// all or the open units from the tool bar.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(ReturnToParentOnClick));
+            AddMenueBarSpace(0.2, 0.1);
+
+            if (!m_bShowOnly)
+            {
+                AddToolBarItem(PrabordIcons.IDI_OK, VISIBLE, new EventHandler(StatusFuerOffene));
+                AddToolBarItem(PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(StatusFuerAlle));
+                if (m_Parent is IWkIsTabHolderPage)
+                {
+                    AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+                }
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+            }
+            else
+            {
+                AddFiller(AutoID, PlaceNotSpecified, 1);
+            }
+
+            AddWebView(CWKLNG.NOWKT("IDC_ENTLADEN"), BelowPreviousElement, WkElementProperties.CreateSize(1),
+                CEntladen.HtmlListe(InsertList(out OffenCount), CWKLNG.NOWKT("INTERNALKEY"), CWKLNG.NOWKT("VE_ENTLADEN_STATUS"), CWKLNG.NOWKT("TEXT")),
+                new WkEventHandler(OnClickListItemHTML));
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnNeu(object sender, EventArgs args)
         {
         }

@@ -38,6 +38,23 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// Two choices for the stop: interrupt it or cancel it.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddChooser(CWKLNG.NOWKT("IDC_UNTERBRECHEN"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_TOURPOS_PAUSIERT), LNG.DE(CWKLNG.WKT_(73393)), null, new WkEventHandler(OnUnterbrechen));
+            AddChooser(CWKLNG.NOWKT("IDC_ABBRECHEN"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_TOURPOS_STORNIERT), LNG.DE(CWKLNG.WKT_(73395)), null, new WkEventHandler(OnAbbrechen));
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnDestroy()
         {
             EventLog(JalreRio.LNG.DE(CWKLNG.WKT_(72971), this.GetType().ToString()));

@@ -32,6 +32,25 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The customer id field IDC_CUSTOMER_ID that OnOk requires before loading the files.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddEditBox(CWKLNG.NOWKT("IDC_CUSTOMER_ID"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(OnOk)).DoFocus();
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnCancel(object sender, System.EventArgs args)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();

@@ -24,13 +24,34 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The extras list: InitXFormLayout on XForms, else InitLayout.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(LNG.DE(WkT_.EXTRAS));
+
+            if (WkEnvironment.Instance.IsXForm)
+            {
+                InitXFormLayout();
+                ResumePageLayout(RootElement);
+            }
+            else
+            {
+                InitLayout();
+            }
+        }
+
         private void InitXFormLayout()
         {
             WkElementProperties categoryProperties = WkElementProperties.CreateSize(1);
             categoryProperties.SetTextColorKey(m_GrafikAdapter.WkResources.TextLightColorKey);
             categoryProperties.SetBgColorKey(m_GrafikAdapter.WkResources.ActiveColorKey);
             categoryProperties.Margin = new Offset(16, 32, 16, 0);
-            categoryProperties.CornerRadius = 8f;
+            categoryProperties.CornerRadius = 8;
             categoryProperties.XFormsPadding = new Offset(12, 2);
             categoryProperties.SetTextSize(10);
 
@@ -44,7 +65,7 @@ namespace BusinessLogik
             {
                 ToggableChooserSetting = new WkToggableChooserSetting()
                 {
-                    IsToggled = WkEnvironment.Instance.AppTheme == AppTheme.PraBord,
+                    IsToggled = WkEnvironment.Instance.AppTheme == AppTheme.Dark,
                     IsEnabled = WkEnvironment.Instance.AppTheme != AppTheme.System,
                     OnToggleHandler = ToggleNightMode
                 },
@@ -63,7 +84,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_NACHTMODUS),
                 nightModeChooserTitle,
                 null,
-                WkEnvironment.Instance.IsXForm ? OnNightModeClicked : ToggleNightMode
+                new JalreRio.WkEventHandler(WkEnvironment.Instance.IsXForm ? (EventHandler)OnNightModeClicked : ToggleNightMode)
             );
 
             AddChooser(
@@ -73,7 +94,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_LANGUAGE),
                 LNG.DE(WkT_.LANGUAGE),
                 null,
-                OnSprache
+                new JalreRio.WkEventHandler(OnSprache)
             );
 
             // Sound-Auswahlchooser (PrabordSound)
@@ -87,7 +108,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_SOUND),
                     LNG.DE(WkT_.PRABORD_SOUND),
                     null,
-                    OnSound
+                    new JalreRio.WkEventHandler(OnSound)
                 );
             }
             
@@ -100,7 +121,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_EINSTELLUNGEN),
                 LNG.DE(WkT_.PRABORD_CONFIG),
                 null,
-                OnEinstellungen
+                new JalreRio.WkEventHandler(OnEinstellungen)
             );
 
             if (DeviceHardware.HasCAN())
@@ -112,7 +133,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG),
                     LNG.DE(WkT_.CAN_MONITOR),
                     null,
-                    OnCANMonitor
+                    new JalreRio.WkEventHandler(OnCANMonitor)
                 );
             }
 
@@ -123,7 +144,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_NEU),
                 LNG.DE(WkT_.PRABORDSTAMMDATENREQUEST),
                 null,
-                StammdatenAnfordern
+                new JalreRio.WkEventHandler(StammdatenAnfordern)
             );
 
             if (WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOTRANSLATE(INISECTION.RESSOURCENVERWALTUNG), LNG.NOTRANSLATE(INIITEM.RESSOURCENWECHSEL), 0) != 0)
@@ -135,7 +156,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_RECYCLE),
                     LNG.DE(WkT_.PRABORDRESSOURCE),
                     null,
-                    OnRessourcenwechsel
+                    new JalreRio.WkEventHandler(OnRessourcenwechsel)
                 );
             }
 
@@ -149,7 +170,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG2),
                     LNG.DE(WkT_.SETZESTELLPLATZUMBUCHEN),
                     null,
-                    OnStellplatz
+                    new JalreRio.WkEventHandler(OnStellplatz)
                 );
             }
 
@@ -165,7 +186,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_ROTES_KREUZ),
                     LNG.DE(WkT_.TOURABBRUCH),
                     null,
-                    OnTourAbbrechen
+                    new JalreRio.WkEventHandler(OnTourAbbrechen)
                 );
             }
 
@@ -182,7 +203,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_PRINTER),
                     LNG.DE(WkT_.PRABORD_PRINTER),
                     null,
-                    DruckerTest
+                    new JalreRio.WkEventHandler(DruckerTest)
                 );
             }
 
@@ -197,7 +218,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_ROTES_KREUZ),
                     LNG.DE(WkT_.KONFIGURATION_ZURUECKSETZEN),
                     null,
-                    DeleteConfigFiles
+                    new JalreRio.WkEventHandler(DeleteConfigFiles)
                 );
             }
 
@@ -208,9 +229,9 @@ namespace BusinessLogik
                 BelowPreviousElement,
                 nonToggableProperty,
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_BARCODE),
-                WkT_.VALIDATESCANNER,
+                LNG.DE(WkT_.VALIDATESCANNER),
                 null,
-                OnScannerValidation
+                new JalreRio.WkEventHandler(OnScannerValidation)
             );
 
             AddChooser(
@@ -220,7 +241,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_RECYCLE2),
                 LNG.DE(WkT_.PRABORD_MEMCLEANTITLE),
                 null,
-                OnCleanMemory
+                new JalreRio.WkEventHandler(OnCleanMemory)
             );
 
             // Check if device has NFC, if so offer NFC validation
@@ -231,9 +252,9 @@ namespace BusinessLogik
                     BelowPreviousElement,
                     nonToggableProperty,
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_RFID_DARK),
-                    WkT_.VALIDATENFC,
+                    LNG.DE(WkT_.VALIDATENFC),
                     null,
-                    OnNfcValidation
+                    new JalreRio.WkEventHandler(OnNfcValidation)
                 );
             }
         }
@@ -255,7 +276,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_SUSPEND),
                 LNG.DE(WkT_.PRABORDENDE),
                 null,
-                ExitOnClick,
+                new JalreRio.WkEventHandler(ExitOnClick),
                 WkChooserStyle.Red
             );
 
@@ -265,7 +286,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_NACHTMODUS),
                 WkEnvironment.Instance.NightMode ? LNG.DE(WkT_.DEAKTIVIERE) : LNG.DE(WkT_.AKTIVIERE),
                 null,
-                ToggleNightMode,
+                new JalreRio.WkEventHandler(ToggleNightMode),
                 WkChooserStyle.Red
             );
 
@@ -275,7 +296,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_LANGUAGE),
                 LNG.DE(WkT_.LANGUAGE),
                 null,
-                OnSprache,
+                new JalreRio.WkEventHandler(OnSprache),
                 WkChooserStyle.Red
             );
 
@@ -285,7 +306,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_EINSTELLUNGEN),
                 LNG.DE(WkT_.PRABORD_CONFIG),
                 null,
-                OnEinstellungen,
+                new JalreRio.WkEventHandler(OnEinstellungen),
                 WkChooserStyle.Red
             );
 
@@ -297,7 +318,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG),
                     LNG.DE(WkT_.CAN_MONITOR),
                     null,
-                    OnCANMonitor,
+                    new JalreRio.WkEventHandler(OnCANMonitor),
                     WkChooserStyle.Red
                 );
             }
@@ -308,7 +329,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_NEU),
                 LNG.DE(WkT_.PRABORDSTAMMDATENREQUEST),
                 null,
-                StammdatenAnfordern,
+                new JalreRio.WkEventHandler(StammdatenAnfordern),
                 WkChooserStyle.Red
                 );
 
@@ -322,7 +343,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_RECYCLE),
                     LNG.DE(WkT_.PRABORDRESSOURCE),
                     null,
-                    OnRessourcenwechsel,
+                    new JalreRio.WkEventHandler(OnRessourcenwechsel),
                     WkChooserStyle.Red
                 );
             }
@@ -336,7 +357,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG),
                     LNG.DE(WkT_.SETZESTELLPLATZUMBUCHEN),
                     null,
-                    OnStellplatz,
+                    new JalreRio.WkEventHandler(OnStellplatz),
                     WkChooserStyle.Red
                 );
             }
@@ -345,9 +366,9 @@ namespace BusinessLogik
                 LNG.NOTRANSLATE(IDC_.BTN_SCANNER_VALIDIEREN),
                 BelowPreviousElement,
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_BARCODE),
-                WkT_.VALIDATESCANNER,
+                LNG.DE(WkT_.VALIDATESCANNER),
                 null,
-                OnScannerValidation,
+                new JalreRio.WkEventHandler(OnScannerValidation),
                 WkChooserStyle.Red
             );
 
@@ -358,9 +379,9 @@ namespace BusinessLogik
                     LNG.NOTRANSLATE(IDC_.BTN_NFC_VALIDIEREN),
                     BelowPreviousElement,
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_RFID_DARK),
-                    WkT_.VALIDATENFC,
+                    LNG.DE(WkT_.VALIDATENFC),
                     null,
-                    OnNfcValidation,
+                    new JalreRio.WkEventHandler(OnNfcValidation),
                     WkChooserStyle.Red
                 );
             }
@@ -373,7 +394,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_ROTES_KREUZ),
                     LNG.DE(WkT_.TOURABBRUCH),
                     null,
-                    OnTourAbbrechen,
+                    new JalreRio.WkEventHandler(OnTourAbbrechen),
                     WkChooserStyle.Red
                 );
             }
@@ -388,7 +409,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_PRINTER),
                     LNG.DE(WkT_.PRABORD_PRINTER),
                     null,
-                    DruckerTest,
+                    new JalreRio.WkEventHandler(DruckerTest),
                     WkChooserStyle.Red
                 );
             }
@@ -399,7 +420,7 @@ namespace BusinessLogik
                 m_GrafikAdapter.GetImage(PrabordIcons.IDI_RECYCLE),
                 LNG.DE(WkT_.PRABORD_MEMCLEANTITLE),
                 null,
-                OnCleanMemory,
+                new JalreRio.WkEventHandler(OnCleanMemory),
                 WkChooserStyle.Red
             );
 
@@ -411,7 +432,7 @@ namespace BusinessLogik
                     m_GrafikAdapter.GetImage(PrabordIcons.IDI_ROTES_KREUZ),
                     LNG.DE(WkT_.KONFIGURATION_ZURUECKSETZEN),
                     null,
-                    DeleteConfigFiles,
+                    new JalreRio.WkEventHandler(DeleteConfigFiles),
                     WkChooserStyle.Red
                 );
             }
@@ -598,9 +619,9 @@ namespace BusinessLogik
             {
                 if (WkEnvironment.Instance.AppTheme != AppTheme.System)
                 {
-                    // Only flips between PraBord and Default; when the theme is System the switch
+                    // Only flips between Dark and Light; when the theme is System the switch
                     // is disabled in the XForms layout and this branch leaves the theme unchanged.
-                    WkEnvironment.Instance.AppTheme = WkEnvironment.Instance.AppTheme == AppTheme.PraBord ? AppTheme.Default : AppTheme.PraBord;
+                    WkEnvironment.Instance.AppTheme = WkEnvironment.Instance.AppTheme == AppTheme.Dark ? AppTheme.Light : AppTheme.Dark;
                 }
             }
             else
@@ -645,7 +666,7 @@ namespace BusinessLogik
                     // Choosing PraBord sets Default, not PraBord, and leaves the switch off but
                     // enabled, so the user still has to toggle it to turn night mode on; the
                     // displayed label stays "PraBord" either way.
-                    WkEnvironment.Instance.AppTheme = AppTheme.Default;
+                    WkEnvironment.Instance.AppTheme = AppTheme.Light;
                     nightModeChooser.SetSwitchEnabled(true);
                     nightModeChooser.SetSwitchToggled(false);
                     nightModeChooser.Text = "Nachtmodus: PraBord";

@@ -41,6 +41,24 @@ namespace BusinessLogik {
 			InitializePage ();
 		}
 
+		/// <summary>
+		/// Driver and co-driver of the tour, each with its icon; OK closes.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(m_TourID);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOK), true); // Ok
+			SetHeader();
+
+			AddChooser(CWKLNG.NOWKT("IDC_FAHRER"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER), TourenUtils.GetPersonNameVorname(strTourFahrer, false) + CWKLNG.BL, null, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_BEIFAHRER"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_BEIFAHRER), TourenUtils.GetPersonNameVorname(strTourBeifahrer, false) + CWKLNG.BL, null, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
  		public override void OnDestroy() {
 			// Logfile schreiben
 			base.EventLog(LNG.DE(CWKLNG.WKT_(72971), this.GetType().ToString()));

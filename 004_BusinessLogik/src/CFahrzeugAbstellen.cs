@@ -85,6 +85,35 @@ namespace BusinessLogik {
 			InitializePage();
 		}
 
+		/// <summary>
+		/// Choosers for vehicle IDC_FZ_ID, location IDC_STANDORT and parking space IDC_STELLPLATZ,
+		/// whose handlers write the picked values back into them.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(string.Empty);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			string strFahrzeug = string.Empty;
+			if (!String.IsNullOrEmpty(m_strFahrzeugNr)) {
+				strFahrzeug = TourenUtils.GetKennzeichen(m_strFahrzeugNr, 0) + CWKLNG.NOWKT(" (") + m_strFahrzeugNr + CWKLNG.BRE;
+			}
+			string strStandort = string.Empty;
+			if (!String.IsNullOrEmpty(m_strStandortNr)) {
+				strStandort = m_strStandortBez + CWKLNG.NOWKT(" (") + m_strStandortNr + CWKLNG.BRE;
+			}
+
+			AddChooser(CWKLNG.NOWKT("IDC_FZ_ID"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), strFahrzeug + CWKLNG.BL, null, new WkEventHandler(OnFahrzeug));
+			AddChooser(CWKLNG.NOWKT("IDC_STANDORT"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_STANDORT), strStandort + CWKLNG.BL, null, new WkEventHandler(OnStandort));
+			AddChooser(CWKLNG.NOWKT("IDC_STELLPLATZ"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_STELLPLATZ), m_StrStellpatz + CWKLNG.BL, null, new WkEventHandler(OnStellplatz));
+
+			ResumePageLayout(RootElement);
+		}
+
 		#region Action Handling.
 		public override void SetActionBar(string dlgtitel)
 		{

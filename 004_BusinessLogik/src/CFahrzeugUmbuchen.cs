@@ -58,6 +58,32 @@ namespace BusinessLogik {
 			InitializePage();
 		}
 
+		/// <summary>
+		/// Choosers for vehicle IDC_FZ_ID, trailer IDC_HG_ID, location IDC_STANDORT and parking
+		/// space IDC_STELLPLATZ; OnOk reads the last two back as text.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(string.Empty);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			string strStandort = string.Empty;
+			if (!String.IsNullOrEmpty(m_strStandortNr)) {
+				strStandort = m_strStandortBez + CWKLNG.NOWKT(" (") + m_strStandortNr + CWKLNG.BRE;
+			}
+
+			AddChooser(CWKLNG.NOWKT("IDC_FZ_ID"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), string.Empty, null, new WkEventHandler(OnFahrzeug));
+			AddChooser(CWKLNG.NOWKT("IDC_HG_ID"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_HAENGER), string.Empty, null, new WkEventHandler(OnTrailer));
+			AddChooser(CWKLNG.NOWKT("IDC_STANDORT"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_STANDORT), strStandort, null, new WkEventHandler(OnStandort));
+			AddChooser(CWKLNG.NOWKT("IDC_STELLPLATZ"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_STELLPLATZ), m_StrStellpatz ?? string.Empty, null, new WkEventHandler(OnStellplatz));
+
+			ResumePageLayout(RootElement);
+		}
+
 		public override void SetActionBar(string dlgtitel)
 		{
 		}

@@ -60,6 +60,34 @@ namespace BusinessLogik {
 			m_strTractorNr = m_aDBTourFazTrailerDaten.strTrailerNummer;
 		}
 		
+		/// <summary>
+		/// The tour's vehicle, the trailer chooser (OnAuswahlTractor) and, while allowed, the box
+		/// that sets a new odometer reading for the changed vehicle.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(string.Empty);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			AddChooser(CWKLNG.NOWKT("IDC_FAHRZEUG"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), m_aDBTourFazTrailerDaten.strFazKennzeichen + CWKLNG.BL, null, NullWkEventHandler);
+
+			string strTractor = m_strTractorNr;
+			if (!String.IsNullOrEmpty(m_strTractorNr)) {
+				strTractor = TourenUtils.GetKennzeichen(m_strTractorNr, 0) + CWKLNG.NOWKT(" (") + m_strTractorNr + CWKLNG.BRE;
+			}
+			AddChooser(CWKLNG.NOWKT("IDC_TRACTOR"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_HAENGER), strTractor + CWKLNG.BL, LNG.DE(CWKLNG.WKT_(3942)), new WkEventHandler(OnAuswahlTractor));
+
+			if (m_bKmStandNeuSetzenErlaubt) {
+				AddCheckBox(CWKLNG.NOWKT("IDC_KM_NEU"), BelowPreviousElement, Size_WrapContent, string.Empty, new WkEventHandler(OnKmStandNeuSetzen));
+			}
+
+			ResumePageLayout(RootElement);
+		}
+
 		#region EventHandling - Selection Dialog Field
 		public void OnAuswahlTractor(object sender, EventArgs e) {
 			// Setting 1 picks the trailer from a list, 2 lets it be typed in; any other value

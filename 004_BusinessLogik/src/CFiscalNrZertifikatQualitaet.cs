@@ -36,6 +36,42 @@ namespace BusinessLogik
         /// Clicking one checkbox always sets the other to the opposite state, so exactly one stays
         /// checked and m_bZertifikatZutreffend mirrors this box.
         /// </summary>
+        /// <summary>
+        /// Fiscal number IDC_FISKAL_NR (required), the two exclusive certificate boxes and the
+        /// remark IDC_BEMERKUNG; the current activity's checklist from the menu bar.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            int iTaetigkeit = ThreadData.Instance.m_nCurActivity;
+            if (CCheckListe.ShowCheckListe(TourenUtils.GetAktionCheckListenID(iTaetigkeit)))
+            {
+                AddMenueBarItem(iTaetigkeit.ToString(), VISIBLE, TourenUtils.GetAktionBez(iTaetigkeit), new EventHandler(OnChecklisteZurTaetigkeit));
+            }
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(77019)), NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_FISKAL_NR"), BelowPreviousElement, EditTextProps(1), m_strFiskalNummer, NullWkEventHandler).DoFocus();
+
+            AddCheckBox(CWKLNG.NOWKT("CB_ZERTIFIKAT_ZUTREFFEND"), BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(145)), new WkEventHandler(OnClickCB_Zertifikat_Zutreffend));
+            AddCheckBox(CWKLNG.NOWKT("CB_ZERTIFIKAT_NICHT_ZUTREFFEND"), LocateRightOfPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(146)), new WkEventHandler(OnClickCB_Zertifikat_Nicht_Zutreffend));
+            ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_ZERTIFIKAT_ZUTREFFEND"))).Checked = m_bZertifikatZutreffend;
+            ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_ZERTIFIKAT_NICHT_ZUTREFFEND"))).Checked = !m_bZertifikatZutreffend;
+
+            AddEditBox(CWKLNG.NOWKT("IDC_BEMERKUNG"), Place_at(Locate.Below, CWKLNG.NOWKT("CB_ZERTIFIKAT_ZUTREFFEND")), EditTextProps(1), m_strBemerkung, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickCB_Zertifikat_Zutreffend( object sender, EventArgs args)
         {
             if (((IWkHasChecked)( GetElement(CWKLNG.NOWKT("CB_ZERTIFIKAT_ZUTREFFEND")))).Checked)

@@ -22,6 +22,21 @@ namespace BusinessLogik {
 			return this;
 		}
 
+		/// <summary>
+		/// The photo at full width, loaded from its file.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+
+			SetTitel(System.IO.Path.GetFileName(m_strFileName));
+
+			AddChooser(CWKLNG.NOWKT("IDC_FOTO"), BelowPreviousElement, Interfaces.WkElementProperties.CreateSize(1),
+				m_GrafikAdapter.GetImage(System.IO.Path.GetDirectoryName(m_strFileName), System.IO.Path.GetFileName(m_strFileName), 1.0),
+				string.Empty, null, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		//overridden virtual functions
 		public override void OnCancel(Object sender, EventArgs args) {
 			ReturnToParent(false);

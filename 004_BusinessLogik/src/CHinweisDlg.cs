@@ -83,6 +83,39 @@ namespace BusinessLogik
         }
 
         /// <summary>
+        /// The info text and the tour status IDC_TXT_TOUR_STATUS. In modus 0 the page waits for
+        /// the office's answer (records 50/51, connection status, 180 s timeout); any other modus
+        /// requests the tour directly.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strInfoText, NullWkEventHandler);
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(CWKLNG.NOWKT("IDC_TXT_TOUR_STATUS"), BelowPreviousElement, Size_WrapContent, string.Empty, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+
+            if (m_iModus > 0)
+            {
+                TourAnforderungPraWeb(m_TourNr, m_iTourenAnfordernTyp);
+                return;
+            }
+
+            m_Time = WkUtil.CurrentTimeMillis();
+            WkScheduler<WkEingangSatzart50>.Instance.AddListener(EingangSatzart50);
+            WkScheduler<WkEingangSatzart51>.Instance.AddListener(EingangSatzart51);
+            WkScheduler<WkVerbindungsStatus>.Instance.AddListener(VerbindungsStatusListener);
+        }
+
+        /// <summary>
         /// RefreshDialog
         /// </summary>
         public override void RefreshDialog()

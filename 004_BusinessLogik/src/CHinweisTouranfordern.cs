@@ -39,6 +39,27 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The two info texts that OnTimer rewrites every 100 ms tick.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel( string.Empty );
+
+			AddMenueBarItem( PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel) );
+
+			AddLabel( CWKLNG.NOWKT("IDC_INFO_TEXT_OBEN"), BelowPreviousElement, Size_WrapContent, m_strTextOben, NullWkEventHandler );
+			AddLabel( CWKLNG.NOWKT("IDC_INFO_TEXT"), BelowPreviousElement, Size_WrapContent, m_strText, NullWkEventHandler );
+
+			ResumePageLayout( RootElement );
+
+			m_Timer = MobileMain.GetOsAdapter().CreateTimer( 100L, new EventHandler(OnTimer) );
+			m_Timer.StartTimer();
+		}
+
 		public override void OnDestroy()
 		{
 			EventLog( JalreRio.LNG.DE(CWKLNG.WKT_(72971), GetType().ToString()) );
@@ -244,7 +265,7 @@ namespace BusinessLogik
 
 			// The timer is cancelled and started again on every status tick, so it keeps running
 			// until OnCancel clears it.
-			ObdemexService.Instance.Resume();
+			PrabordService.Instance.Resume();
 			m_Timer.Cancel();
 			m_Timer.StartTimer();
 		}

@@ -43,6 +43,30 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The amount to collect and the field IDC_BETRAG_ERHALTEN for the amount received.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(19711)) + CWKLNG.BL + m_strVEID);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			string strCurrency = TourenUtils.GetCurrencySymbol(false);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(62707)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dInkassoBetrag.ToString("F2"), NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(32044)) + CWKLNG.COLONBL + strCurrency, NullWkEventHandler);
+
+			WkElementProperties props = EditTextProps(0.5);
+			props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber | m_GrafikAdapter.KbdInputType.NumberFlagDecimal));
+			AddEditBox(CWKLNG.NOWKT("IDC_BETRAG_ERHALTEN"), BelowPreviousElement, props, m_dBetragErhalten.ToString("F2"), new WkEventHandler(OnOk)).DoFocus();
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void OnOk(object sender, EventArgs e)
 		{
 			m_GrafikAdapter.GetKbdManager().HideSoftKbd();
@@ -156,6 +180,29 @@ namespace BusinessLogik
 		public override void SetActionBar(string dlgtitel)
 		{
 			CreateOkActionBar(dlgtitel, ObdemexIcons.IDI_OK, OnOk).SetActionBar();
+		}
+
+		/// <summary>
+		/// Amount to collect and received, the field IDC_INKASSO_BETRAG_ERHALTEN for the money
+		/// handed over and the change IDC_RUECKGELD_BETRAG that OnUpdateRueckgeld works out.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
+
+			string strCurrency = TourenUtils.GetCurrencySymbol(false);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(62707)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dInkassoBetragSoll.ToString("F2"), NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(32044)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dInkassoBetragIst.ToString("F2"), NullWkEventHandler);
+
+			WkElementProperties props = EditTextProps(0.5);
+			props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber | m_GrafikAdapter.KbdInputType.NumberFlagDecimal));
+			AddEditBox(CWKLNG.NOWKT("IDC_INKASSO_BETRAG_ERHALTEN"), BelowPreviousElement, props, m_dInkassoBetragIst.ToString("F2"), new WkEventHandler(OnUpdateRueckgeld)).DoFocus();
+			AddLabel(CWKLNG.NOWKT("IDC_RUECKGELD_BETRAG"), BelowPreviousElement, Size_WrapContent, 0.0.ToString("F2"), NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
 		}
 
 		public void OnUpdateRueckgeld(object sender, EventArgs e)
@@ -307,6 +354,25 @@ namespace BusinessLogik
 		public override void SetActionBar(string dlgtitel)
 		{
 			CreateOkActionBar(dlgtitel, ObdemexIcons.IDI_OK, OnOk).SetActionBar();
+		}
+
+		/// <summary>
+		/// One entry per shipment (InsertListInkasso / AddInkassoItem) and the two sums below.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
+
+			InsertListInkasso();
+
+			string strCurrency = TourenUtils.GetCurrencySymbol(false);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(62707)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dSumSoll.ToString("F2"), NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(32044)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dSumIst.ToString("F2"), NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
 		}
 
 		private void AddInkassoItem(INKASSO_DATA pData)

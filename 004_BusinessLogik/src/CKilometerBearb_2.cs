@@ -51,7 +51,7 @@ namespace BusinessLogik
                              double dGewichtFahrzeug, bool bFahrzeugLeer, bool bFahrzeugVoll,
                              double dKmStandManuell, string strZertifikat, bool bKeinZertifikat,
                              bool bEditModus)
-      : base(230, grafikAdapter, parent)
+      : base(230, grafikAdapter, parent, true)
     {
       m_iTourStatus = iTourStatus;
       m_dKilometerLetzterWert = dKilometerLetzterWert;
@@ -79,6 +79,70 @@ namespace BusinessLogik
     {
       m_ModalEvent = weiter;
       return this;
+    }
+
+    /// <summary>
+    /// Tractor and trailer choosers, then by tour status the weight (IDC_GEWICHT with the empty
+    /// and full boxes), the odometer IDC_KILOMETER, the certificate (IDC_ZERTIFIKAT with its box)
+    /// and the remark IDC_BEMERKUNG. Outside edit mode the inputs are shown disabled.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(LNG.DE(CWKLNG.WKT_(8559)));
+
+      AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+      SetHeader();
+
+      AddChooser(CWKLNG.NOWKT("IDC_TRUCK"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), m_aDBTourFazTrailerDaten.strFazKennzeichen + CWKLNG.BL, null, new WkEventHandler(OnAuswahlTruckTractor));
+      AddChooser(CWKLNG.NOWKT("IDC_TRAILER"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_HAENGER), m_aDBTourFazTrailerDaten.strTrailerKennzeichen + CWKLNG.BL, null, new WkEventHandler(OnAuswahlTrailer));
+      AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+      WkElementProperties propsZahl = EditTextProps(0.5);
+      propsZahl.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+
+      if (m_iTourStatus == 0 /*Tourstart*/ || m_iTourStatus == 2 /*Tourende*/)
+      {
+        AddCheckBox(CWKLNG.NOWKT("CB_FAHRZEUG_LEER"), BelowPreviousElement, Size_WrapContent, string.Empty, new WkEventHandler(OnClickFahrzeugLeer));
+        ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_FAHRZEUG_LEER"))).Checked = m_bFahrzeugLeer;
+        AddCheckBox(CWKLNG.NOWKT("CB_FAHRZEUG_VOLL"), LocateRightOfPreviousElement, Size_WrapContent, string.Empty, new WkEventHandler(OnClickFahrzeugVoll));
+        ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_FAHRZEUG_VOLL"))).Checked = m_bFahrzeugVoll;
+
+        string strGewicht = (m_dGewichtFahrzeug > 0 && !m_bFahrzeugLeer && !m_bFahrzeugVoll) ? ((int)m_dGewichtFahrzeug).ToString() : string.Empty;
+        AddEditBox(CWKLNG.NOWKT("IDC_GEWICHT"), Place_at(Locate.Below, CWKLNG.NOWKT("CB_FAHRZEUG_LEER")), propsZahl, strGewicht, NullWkEventHandler);
+        AddLabel(CWKLNG.NOWKT("IDC_GEWICHT_TEXT"), LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + CWKLNG.NOWKT("kg"), NullWkEventHandler);
+        bool bGewichtEnabled = m_bEditModus && !m_bFahrzeugLeer && !m_bFahrzeugVoll;
+        GetElement(CWKLNG.NOWKT("IDC_GEWICHT")).SetEnabled(bGewichtEnabled);
+        GetElement(CWKLNG.NOWKT("IDC_GEWICHT_TEXT")).SetEnabled(bGewichtEnabled);
+        AddLine(AutoID, Place_at(Locate.Below, CWKLNG.NOWKT("IDC_GEWICHT")), NullWkEventHandler);
+      }
+
+      if (m_iTourStatus == 0 /*Tourstart*/ || m_iTourStatus == 1)
+      {
+        string strKm = m_dKmStandManuell > 0 ? ((long)m_dKmStandManuell).ToString() : string.Empty;
+        AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(8559)) + CWKLNG.COLONBL, NullWkEventHandler);
+        AddEditBox(CWKLNG.NOWKT("IDC_KILOMETER"), BelowPreviousElement, propsZahl, strKm, NullWkEventHandler).SetEnabled(m_bEditModus);
+        AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + CWKLNG.NOWKT("km"), NullWkEventHandler);
+        AddLine(AutoID, Place_at(Locate.Below, CWKLNG.NOWKT("IDC_KILOMETER")), NullWkEventHandler);
+      }
+
+      if (m_iTourStatus == 0 /*Tourstart*/)
+      {
+        AddCheckBox(CWKLNG.NOWKT("CB_KEIN_ZERTIFIKAT"), BelowPreviousElement, Size_WrapContent, string.Empty, new WkEventHandler(OnClickCheckboxKeinZertifikat));
+        ((IWkHasChecked)GetElement(CWKLNG.NOWKT("CB_KEIN_ZERTIFIKAT"))).Checked = m_bKeinZertifikat;
+        AddLabel(CWKLNG.NOWKT("IDC_ZERTIFIKAT_TEXT"), LocateRightOfPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(81646)), NullWkEventHandler);
+        AddEditBox(CWKLNG.NOWKT("IDC_ZERTIFIKAT"), Place_at(Locate.Below, CWKLNG.NOWKT("CB_KEIN_ZERTIFIKAT")), EditTextProps(1), m_strZertifikat, NullWkEventHandler);
+        bool bZertifikatEnabled = m_bEditModus && !m_bKeinZertifikat;
+        GetElement(CWKLNG.NOWKT("IDC_ZERTIFIKAT")).SetEnabled(bZertifikatEnabled);
+        GetElement(CWKLNG.NOWKT("IDC_ZERTIFIKAT_TEXT")).SetEnabled(bZertifikatEnabled);
+        AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+      }
+
+      AddLabel(CWKLNG.NOWKT("IDC_BEMERKUNG"), BelowPreviousElement, EditTextProps(1), m_strBemerkung, new WkEventHandler(OnBemerkungenErfassen));
+
+      ResumePageLayout(RootElement);
     }
 
     /// <summary>
@@ -123,8 +187,8 @@ namespace BusinessLogik
             m_iTourStatus == 0 /*Tourstart*/)
         {
           // H_16699 - Foodtransporte im Fahrzeugeinsatz
-          if (TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, true) > 0 ||
-              TourenUtils.GetAnzTourPositionenErledigt_PRACAR(CBcSetup.Instance.m_strTourID, false) > 0)
+          if (TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, true) > 0 ||
+              TourenUtils.GetAnzTourPositionenErledigt_OBRIVEX(CBcSetup.Instance.m_strTourID, false) > 0)
           {
             // The tour counts as continued as soon as any position is done, in either of the two
             // count variants.
@@ -290,7 +354,7 @@ namespace BusinessLogik
       }
 
       int iAuswahlzustand = 1;
-      CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strTrailerNummer, m_aDBTourFazTrailerDaten.strTrailerNummer, iAuswahlzustand).DoModalNotBlocking((s, r) =>
+      CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strTrailerNummer, m_aDBTourFazTrailerDaten.strTrailerNummer, iAuswahlzustand, false).DoModalNotBlocking((s, r) =>
         {
           if (r.Status == WkModalDlgResult.OK)
           {
@@ -384,7 +448,7 @@ namespace BusinessLogik
       }
 
       int iAuswahlzustand = 0;
-      CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strFazNummer, m_aDBTourFazTrailerDaten.strFazNummer, iAuswahlzustand).DoModalNotBlocking((s, r) =>
+      CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_aDBTourFazTrailerDaten.strFazNummer, m_aDBTourFazTrailerDaten.strFazNummer, iAuswahlzustand, false).DoModalNotBlocking((s, r) =>
         {
           if (r.Status == WkModalDlgResult.OK)
           {

@@ -26,7 +26,7 @@ namespace BusinessLogik
 
     public CKilometerWechsel(IWkGrafik grafikAdapter, IWkBasicDialog parent,
       string strTractorAlt, string strTractorNeu)
-      : base(77, grafikAdapter, parent)
+      : base(77, grafikAdapter, parent, true)
     {
       m_strTractorAlt = strTractorAlt;
       m_strTractorNeu = strTractorNeu;
@@ -41,6 +41,34 @@ namespace BusinessLogik
     {
       m_ModalEvent = weiter;
       return this;
+    }
+
+    /// <summary>
+    /// The odometer of the old vehicle before the change and of the new one after it.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(LNG.DE(CWKLNG.WKT_(8559)));
+
+      AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+      SetHeader();
+
+      WkElementProperties props = EditTextProps(0.5);
+      props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+
+      AddChooser(AutoID, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), m_strTractorAlt + CWKLNG.BL, null, NullWkEventHandler);
+      AddEditBox(CWKLNG.NOWKT("IDC_EDIT_KILOMETER_VOR_WECHSEL"), BelowPreviousElement, props, m_dKilometerVorWechsel > 0 ? ((long)m_dKilometerVorWechsel).ToString() : string.Empty, NullWkEventHandler).DoFocus();
+      AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + CWKLNG.NOWKT("km"), NullWkEventHandler);
+      AddLine(AutoID, Place_at(Locate.Below, CWKLNG.NOWKT("IDC_EDIT_KILOMETER_VOR_WECHSEL")), NullWkEventHandler);
+
+      AddChooser(AutoID, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG), m_strTractorNeu + CWKLNG.BL, null, NullWkEventHandler);
+      AddEditBox(CWKLNG.NOWKT("IDC_EDIT_KILOMETER_NACH_WECHSEL"), BelowPreviousElement, props, string.Empty, new WkEventHandler(OnOk));
+      AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + CWKLNG.NOWKT("km"), NullWkEventHandler);
+
+      ResumePageLayout(RootElement);
     }
 
     void OnOk(Object sender, EventArgs args)

@@ -64,6 +64,39 @@ namespace BusinessLogik
 
       InitializePage();
     }
+    /// <summary>
+    /// The carrier's unloaded (IDC_EDIT_AB) and loaded (IDC_EDIT_ZU) counts at this stop, each
+    /// marked by its icon; the stored unloaded count is the lower bound OnOk checks.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(string.Empty);
+
+      AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+      SetHeader();
+
+      AddToolBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, new EventHandler(OnMengeBearbeiten));
+      AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnMengeHinzufuegen));
+
+      TourenUtils.GetLademittelBewegAbZu(m_strTourPosID, m_LM_ID, out m_iEditBoxABValue, out m_iEditBoxZUValue);
+
+      WkElementProperties props = EditTextProps(0.5);
+      props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+
+      if (!bIsCALRILIA)
+      {
+        AddDrawable(AutoID, BelowPreviousElement, DefaultIconSize, PrabordIcons.IDI_ENTLADEN, NullWkEventHandler);
+        AddEditBox(CWKLNG.NOWKT("IDC_EDIT_AB"), LocateRightOfPreviousElement, props, m_iEditBoxABValue.ToString(), new WkEventHandler(PruefeAbMenge)).DoFocus();
+      }
+      AddDrawable(AutoID, BelowPreviousElement, DefaultIconSize, PrabordIcons.IDI_LADEN, NullWkEventHandler);
+      AddEditBox(CWKLNG.NOWKT("IDC_EDIT_ZU"), LocateRightOfPreviousElement, props, m_iEditBoxZUValue.ToString(), NullWkEventHandler);
+
+      ResumePageLayout(RootElement);
+    }
+
     protected void OnMengeBearbeiten(Object sender, EventArgs args)
     {
       EingabeMenge(true);

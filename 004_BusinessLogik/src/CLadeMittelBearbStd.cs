@@ -56,6 +56,47 @@ namespace BusinessLogik
       InitializePage();
     }
 
+    /// <summary>
+    /// One quantity picker for unloaded (IDC_ITEM_PICKER_ENTLADEN, not at the start depot) and
+    /// one for loaded carriers (IDC_ITEM_PICKER_GELADEN, not at the target depot), preset to
+    /// the movement already booked at this stop.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(TourenUtils.GetLademittelBezeichnung(m_LM_ID));
+
+      AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+      SetHeader();
+
+      if (!String.IsNullOrEmpty(m_strTourPosID))
+      {
+        m_bIstStartLager = TourenUtils.IstStartLager(m_strTourPosID);
+        m_bIstZielLager = TourenUtils.IstZielLager(m_strTourPosID);
+        TourenUtils.GetLademittelBewegAbZu(m_strTourPosID, m_LM_ID, out m_iEditBoxABValue, out m_iEditBoxZUValue);
+      }
+      m_bShowLaufradEntladen = !m_bIstStartLager && !m_bLademittelVersandeinheit;
+      m_bShowLaufradLaden = !m_bIstZielLager;
+
+      AddFiller(AutoID, BelowPreviousElement, 1);
+      if (m_bShowLaufradEntladen)
+      {
+        AddDrawable(AutoID, BelowPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_ENTLADEN, NullWkEventHandler);
+        AddItemPicker("IDC_ITEM_PICKER_ENTLADEN", LocateRightOfPreviousElement, LocateRightOfPreviousElement, 0, Math.Max(999, m_iEditBoxABValue), null);
+        ((IWkStringItemContainer)GetElement("IDC_ITEM_PICKER_ENTLADEN")).CurrentItemIndex = m_iEditBoxABValue;
+      }
+      if (m_bShowLaufradLaden)
+      {
+        AddDrawable(AutoID, BelowPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_LADEN, NullWkEventHandler);
+        AddItemPicker("IDC_ITEM_PICKER_GELADEN", LocateRightOfPreviousElement, LocateRightOfPreviousElement, 0, Math.Max(999, m_iEditBoxZUValue), null);
+        ((IWkStringItemContainer)GetElement("IDC_ITEM_PICKER_GELADEN")).CurrentItemIndex = m_iEditBoxZUValue;
+      }
+
+      ResumePageLayout(RootElement);
+    }
+
     public override void OnCancel(Object sender, EventArgs args)
     {
       if (m_ModalEvent == null)

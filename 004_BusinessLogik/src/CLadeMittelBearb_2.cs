@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using PageBase;
 using Interfaces;
+using JalreRio;
 
 namespace BusinessLogik
 {
@@ -53,6 +54,37 @@ namespace BusinessLogik
 
       InitializePage();
     }
+    /// <summary>
+    /// The two quantity fields IDC_EDIT_AB (unloaded) and IDC_EDIT_ZU (loaded) that OnOk reads,
+    /// preset to the movement booked at this stop; the toolbar edits, adds to or clears them.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(TourenUtils.GetLademittelBezeichnung(m_LM_ID));
+
+      AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+      SetHeader();
+
+      AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnMengeBearbeiten));
+      AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnMengeHinzufuegen));
+      AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnLoeschen));
+
+      TourenUtils.GetLademittelBewegAbZu(m_strTourPosID, m_LM_ID, out m_iEditBoxABValue, out m_iEditBoxZUValue);
+
+      WkElementProperties props = EditTextProps(0.5);
+      props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+      AddFiller(AutoID, BelowPreviousElement, 1);
+      AddDrawable(AutoID, BelowPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_ENTLADEN, NullWkEventHandler);
+      AddEditBox("IDC_EDIT_AB", LocateRightOfPreviousElement, props, m_iEditBoxABValue.ToString(), NullWkEventHandler);
+      AddDrawable(AutoID, BelowPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_LADEN, NullWkEventHandler);
+      AddEditBox("IDC_EDIT_ZU", LocateRightOfPreviousElement, props, m_iEditBoxZUValue.ToString(), NullWkEventHandler);
+
+      ResumePageLayout(RootElement);
+    }
+
     protected void OnLoeschen(Object sender, EventArgs args)
     {
       // Only the wording depends on the company setting; both answers lead to the same clearing.

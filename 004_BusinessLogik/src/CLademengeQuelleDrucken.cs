@@ -60,6 +60,29 @@ namespace BusinessLogik
          /// <summary>
          /// Drucken gedrückt
          /// </summary>
+        /// <summary>
+        /// The article and quantity loaded at the source, with the print button for the bill of
+        /// loading and the OK button that asks to print when nothing was printed yet.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_aGasDaten.strArtikelName1);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, new System.EventHandler(OnDrucken));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_aGasDaten.strArtikelNr + CWKLNG.BL + m_aGasDaten.strArtikelName1, NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_aGasDaten.dMengeKG.ToString(CWKLNG.NOWKT("0.###")) + CWKLNG.BL + m_aGasDaten.strEinheit, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnDrucken(object sender, System.EventArgs args)
         {
             base.m_GrafikAdapter.GetKbdManager().HideSoftKbd();

@@ -113,6 +113,33 @@ namespace BusinessLogik
         /// Opens the XE/XF editor. On Ok both numbers are read back from the tour data and trimmed
         /// to five characters again, so the labels match what was stored.
         /// </summary>
+        /// <summary>
+        /// The source address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable through the
+        /// toolbar) and the products to load; OK takes the first product.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnEditXEXF));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAdresseQuelle, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddLabel("IDC_XE_NR", BelowPreviousElement, Size_WrapContent, m_strXENr, NullWkEventHandler);
+            AddLabel("IDC_XF_NR", BelowPreviousElement, Size_WrapContent, m_strXFNr, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strComboBoxProdukte.Replace(",", CWKLNG.CRLF), NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnEditXEXF(object sender, EventArgs args)
         {
             CXEXFBearb.ShowDialog(m_GrafikAdapter, this).DoModalNotBlocking((s, r) =>

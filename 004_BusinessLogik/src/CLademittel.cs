@@ -57,6 +57,29 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The list IDC_LADEMITTEL of load carriers with the quantities booked at this stop; a
+        /// tapped row carries LM_ID and opens the quantity edit. The done button closes the task.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+            }
+
+            IWkListAdapter<System.Data.DataRow> rows = CreateDataRowList(InsertList(), new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("LM_ID") });
+            m_Listview = AddListView(CWKLNG.NOWKT("IDC_LADEMITTEL"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(TabName), rows);
+
+            ResumePageLayout(RootElement);
+        }
+
         private static string SqlText(string value) => value?.Replace("'", "''");
 
         public bool Finished() => IsProcessed;

@@ -72,7 +72,7 @@ namespace BusinessLogik
                              String tabName,
                              bool showOnly,
                              String strTourPosID)
-            : base(411, grafikAdapter, parent)
+            : base(411, grafikAdapter, parent, false)
         {
             TabName = tabName;
 
@@ -88,6 +88,33 @@ namespace BusinessLogik
         public bool Finished()
         {
             return IsProcessed;
+        }
+
+        /// <summary>
+        /// The load carriers booked at this stop as a web view IDC_LADEMITTEL (a tap sends LM_ID
+        /// to OnClickListItemHTML), the done button and the toolbar entry for a new carrier.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(global::CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(global::CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+                AddToolBarItem(PrabordIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+            }
+
+            GeneriereVorschlag_LMBuchungen();
+            WkDataTable dt = InsertList();
+            Interfaces.IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { "LM_ID" });
+            AddIconListView("IDC_LADEMITTEL", BelowPreviousElement, Interfaces.WkElementProperties.CreateSize(), new Interfaces.WkElementContent(TabName), rows,
+                new WkEventHandler(OnClickListItemHTML), "LM_ID", dt.Columns[1].ColumnName, "LMB_ANZ_GELADEN");
+
+            ResumePageLayout(RootElement);
         }
 
         /// <summary>

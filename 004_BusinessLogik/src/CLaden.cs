@@ -394,6 +394,69 @@ namespace BusinessLogik
         }
 
 
+        /// <summary>
+        /// The loading list IDC_LADEN (a web view for the rack and quantity-change layouts, a
+        /// list of units otherwise, or the HTML template list), the loading-block line, the
+        /// views of the list in the toolbar and the done button; scans go to OnProcessScanning.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            m_hsSammelBarcodes = TourenUtils.GetSammelBarcodes(true, m_strTourPosID);
+            m_iLadesperre = TourenUtils.GetTourposSperrKenzeichen(CBcSetup.Instance.m_strTourID, m_strTourPosID);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(LNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(LNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+                AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnAuftragAnfordern));
+            }
+            AddToolBarItem(PrabordIcons.IDI_KUNDE, VISIBLE, new EventHandler(OnAnsichtKundenbezug));
+            if (ExistsSortimente())
+            {
+                AddToolBarItem(PrabordIcons.IDI_SORT_ASC, VISIBLE, new EventHandler(OnAnsichtSortimentsbezug));
+            }
+            AddToolBarItem(PrabordIcons.IDI_LADEN, VISIBLE, new EventHandler(OnAnsichtOhnesbezug));
+
+            SetLadesperreLabel();
+
+            if (m_bUseHtmlTemplate)
+            {
+                FillListUsingHtmlTemplate(OnClickHtmlTable);
+            }
+            else
+            {
+                WkDataTable dt = InsertList();
+                WkEventHandler evh = new WkEventHandler(OnClickTable, null, OnLongClickTable);
+                m_Rows = CreateDataRowList(dt, evh, new string[] { LNG.NOWKT("VE_ID") });
+                if (bUseWebview)
+                {
+                    m_Table = AddIconListView(LNG.NOWKT("IDC_LADEN"), BelowPreviousElement, WkElementProperties.CreateSize(),
+                        new WkElementContent(GetLabelAuftrPackst()), m_Rows, evh, LNG.NOWKT("VE_ID"), LNG.NOWKT("VE_LADEN_STATUS"), LNG.NOWKT("TEXT"));
+                }
+                else
+                {
+                    m_Table = AddListView(LNG.NOWKT("IDC_LADEN"), BelowPreviousElement, WkElementProperties.CreateSize(),
+                        new WkElementContent(GetLabelAuftrPackst()), m_Rows);
+                }
+            }
+
+            ResumePageLayout(RootElement);
+
+            if (!m_bUseHtmlTemplate)
+            {
+                ScrollToElement(indexDerLetztenOffenenVE);
+            }
+            if (!m_bShowOnly && !m_bVerladungGesperrt)
+            {
+                AddScanListener(OnProcessScanning);
+            }
+        }
+
         public void OnUnselectTabpage()
         {
             RemoveScanListener();

@@ -70,6 +70,35 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The load carrier list IDC_LADEN as a web view (a tap sends the unit id to
+		/// OnClickListItemHTML), the done button and the toolbar for a new order and for all tabs.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(TabName);
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.2, 0.1);
+			if (!m_bShowOnly)
+			{
+				AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+				SetHeader();
+				AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnNeuerAuftrag));
+			}
+			AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+
+			int iOffen;
+			WkDataTable dt = InsertList(out iOffen);
+			OffenCount = iOffen;
+			IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { CWKLNG.NOWKT("VE_ID") });
+			AddIconListView(CWKLNG.NOWKT("IDC_LADEN"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(TabName), rows,
+				new WkEventHandler(OnClickListItemHTML), CWKLNG.NOWKT("VE_ID"), CWKLNG.NOWKT("VE_LADEN_STATUS"), CWKLNG.NOWKT("TEXT"));
+
+			ResumePageLayout(RootElement);
+		}
+
 		public bool Finished()
 		{
 			// Done only when this stop was marked processed and the last list build found no open

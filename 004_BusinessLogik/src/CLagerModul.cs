@@ -62,6 +62,42 @@ namespace BusinessLogik
       return this;
     }
 
+    /// <summary>
+    /// The tour to load as a chooser that starts the warehouse loading, the status line
+    /// IDC_TXT_TOUR_STATUS that the timer and the incoming records update, and the toolbar to
+    /// finish the loading or to skip it. While waiting for the tour, a one-second timer runs.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetDefaultOrientationMode();
+
+      SetTitel(m_strTourBez);
+
+      AddToolBarItem(PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(OnVerladenBeendenFrage));
+      AddToolBarItem(PrabordIcons.IDI_NOTOK, VISIBLE, new EventHandler(OnKeineVerladung));
+
+      AddFiller(AutoID, BelowPreviousElement, 1);
+      AddChooser(NOWKT("IDC_VERLADEN"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_LADEN),
+        m_strTourId + BL + m_strKundenNr, null, new WkEventHandler(OnVerladen));
+      AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+      string strStatus = string.Empty;
+      if (m_bWaitForTour)
+        strStatus = WKT_(101912) + NOWKT(" ... ") + m_iTimerCounter_SEK.ToString();
+      else if (Error)
+        strStatus = WKT_(15902);
+      AddLabel(NOWKT("IDC_TXT_TOUR_STATUS"), BelowPreviousElement, Size_WrapContent, strStatus, NullWkEventHandler);
+
+      ResumePageLayout(RootElement);
+
+      if (m_bWaitForTour)
+      {
+        m_Timer_SEK = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimerSEK));
+        m_Timer_SEK.StartTimer();
+      }
+    }
+
     private void OnVerladenBeendenFrage(object sender, EventArgs args)
     {      
       // Without a pending confirmation, finishing needs no wait or question.

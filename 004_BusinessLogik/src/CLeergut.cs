@@ -115,6 +115,30 @@ namespace BusinessLogik
         {
         }
 
+        /// <summary>
+        /// The list IDC_LEERGUT of the empties booked at this stop, the done button and the
+        /// toolbar entry for booking new empties.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+                AddToolBarItem(PrabordIcons.IDI_LEERGUT, VISIBLE, new EventHandler(OnNeu));
+            }
+
+            IWkListAdapter<DataRow> rows = CreateDataRowList(InsertList(), new WkEventHandler(OnClickListItemHTML), new string[] { CWKLNG.NOWKT("ID") });
+            AddListView(CWKLNG.NOWKT("IDC_LEERGUT"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(TabName), rows);
+
+            ResumePageLayout(RootElement);
+        }
+
         //
         #region [ID-Operationen] - 11.09.2010
         private string MkEntladestelleId(string EntladestellenNummer, string EntladestellenArt, string VerwalterNr, string VerwalterArt, string TourposId)

@@ -33,6 +33,30 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The quantity picker IDC_ITEM_PICKER_GELADEN, preset to the current number of packs,
+		/// that OnOk reads; the toolbar clears the quantity.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(m_ARTID);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(72936)), new WkEventHandler(OnCancel));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(401)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnLoeschen));
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddItemPicker(CWKLNG.NOWKT("IDC_ITEM_PICKER_GELADEN"), BelowPreviousElement, BelowPreviousElement, 0, Math.Max(999, m_PackAnz), null);
+			((IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_ITEM_PICKER_GELADEN"))).CurrentItemIndex = m_PackAnz;
+
+			ResumePageLayout(RootElement);
+		}
+
 		protected void OnLoeschen(object sender, EventArgs args)
 		{
 			ShowQuestion(LNG.DE(CWKLNG.WKT_(82445)), // Menge löschen?

@@ -116,6 +116,33 @@ namespace BusinessLogik
 			}
 		}
 
+		/// <summary>
+		/// The customer number and address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable
+		/// through the toolbar) and the article to deliver.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(m_strKdNrLinkerTeil);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnEditXEXF));
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAdresseKunde, NullWkEventHandler);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddLabel(CWKLNG.NOWKT("IDC_XE_NR"), BelowPreviousElement, Size_WrapContent, m_strXENr, NullWkEventHandler);
+			AddLabel(CWKLNG.NOWKT("IDC_XF_NR"), BelowPreviousElement, Size_WrapContent, m_strXFNr, NullWkEventHandler);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_aGasDaten.strArtikelNr + CWKLNG.BL + m_aGasDaten.strArtikelName1, NullWkEventHandler);
+
+			ResumePageLayout(RootElement);
+		}
+
 		public void OnEditXEXF(object sender, EventArgs args)
 		{
 			CXEXFBearb.ShowDialog(m_GrafikAdapter,this).DoModalNotBlocking(

@@ -51,6 +51,33 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The delivery note number IDC_LSNR and its confirmation IDC_LSNR_BESTAETIGT that OnOk
+		/// compares; a scan fills both.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(10232)));
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(10232)), NullWkEventHandler);
+			AddEditBox(CWKLNG.NOWKT("IDC_LSNR"), BelowPreviousElement, EditTextProps(1), string.Empty, NullWkEventHandler).DoFocus();
+			if (m_bLSNRBestaetigung)
+			{
+				AddEditBox(CWKLNG.NOWKT("IDC_LSNR_BESTAETIGT"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(OnOk));
+			}
+
+			ResumePageLayout(RootElement);
+
+			AddScanListener(OnProcessScanning);
+		}
+
 		public override void SetActionBar(string dlgtitel)
 		{
 			base.CreateOkActionBar(dlgtitel, PrabordIcons.IDI_OK, new EventHandler(this.OnOk)).SetActionBar();

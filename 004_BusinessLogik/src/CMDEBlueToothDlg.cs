@@ -27,7 +27,7 @@ namespace BusinessLogik
         {
             IWkWaitCursor cur = m_OsAdapter.WaitCursor();
             // The wait cursor has a limit of 30, and the callback does the refresh work.
-            cur.Start(LNG.DE(PageBase.OPEN.WKT_(77925)) + PageBase.OPEN.NOWKT(" ..."), 30, new EventHandler((s, r) =>
+            cur.Start(LNG.DE(CWKLNG.WKT_(77925)) + CWKLNG.NOWKT(" ..."), 30, new EventHandler((s, r) =>
             {
                 foreach (DictionaryEntry dictionaryEntry in CBlueToothDlg.m_AvailableBTdev)
                     ((IWkIsPingable)dictionaryEntry.Value).Ping();

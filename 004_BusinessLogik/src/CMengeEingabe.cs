@@ -162,6 +162,89 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// The quantity IDC_MENGE that OnOk reads: a text field, or (without input field) a
+		/// picker in steps of m_iSchrittweite with a second picker IDC_MENGE2 when a second
+		/// quantity is given. With scanning on, a scan fills the quantity and the toolbar skips
+		/// the scan.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(m_strTitel);
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			if (m_bScanEnable)
+			{
+				AddToolBarItem(PrabordIcons.IDI_KEYBOARD, VISIBLE, new EventHandler(OnScanUeberspringen));
+			}
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strText, NullWkEventHandler);
+
+			if (!string.IsNullOrEmpty(m_editboxLabel))
+			{
+				AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_editboxLabel, NullWkEventHandler);
+			}
+
+			if (m_bInputField)
+			{
+				WkElementProperties props = EditTextProps(m_dBreiteEingabefeld);
+				if (!m_bAlphaNum)
+				{
+					props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+				}
+				AddEditBox(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, props, m_strMenge, new WkEventHandler(OnFertig, OnChangeMenge)).DoFocus();
+			}
+			else
+			{
+				if (m_iSchrittweite == Math.Floor(m_iSchrittweite))
+				{
+					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0, (int)m_iSchrittweite, 999, null, new WkElementContent(string.Empty));
+				}
+				else
+				{
+					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0.0, m_iSchrittweite, 999, null);
+				}
+				IWkStringItemContainer cbmengen = (IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_MENGE"));
+				int index = m_iCurrentItemIndex > 0 ? m_iCurrentItemIndex : Array.IndexOf(cbmengen.Items, m_strMenge);
+				if (index >= 0 && index < cbmengen.Items.Length)
+				{
+					cbmengen.CurrentItemIndex = index;
+				}
+			}
+			if (!string.IsNullOrEmpty(m_strMengenEinheit))
+			{
+				AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + m_strMengenEinheit, NullWkEventHandler);
+			}
+
+			if (!m_bInputField && m_strMenge2 != null)
+			{
+				AddItemPicker(CWKLNG.NOWKT("IDC_MENGE2"), BelowPreviousElement, BelowPreviousElement, 0, 999, null);
+				IWkStringItemContainer cbmengen2 = (IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_MENGE2"));
+				int index2 = Array.IndexOf(cbmengen2.Items, m_strMenge2);
+				if (index2 >= 0)
+				{
+					cbmengen2.CurrentItemIndex = index2;
+				}
+				if (!string.IsNullOrEmpty(m_strMengenEinheit2))
+				{
+					AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + m_strMengenEinheit2, NullWkEventHandler);
+				}
+			}
+
+			ResumePageLayout(RootElement);
+
+			if (m_bScanEnable)
+			{
+				AddScanListener(OnProcessScanning);
+			}
+		}
+
 		public void OnScanUeberspringen(object sender, EventArgs args)
 		{
 			CVKSTKommentar.ShowDialog(m_GrafikAdapter, this).DoModalNotBlocking(

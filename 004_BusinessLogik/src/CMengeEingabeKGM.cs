@@ -120,6 +120,42 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// The weight field IDC_MENGEA with a button that adds it to the list of part weights
+        /// (tap a row to remove it), and the running total IDI_GESAMT against the total weight.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strTitel);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strText + CWKLNG.BL + m_GesamtMenge, NullWkEventHandler);
+            AddLabel(CWKLNG.NOWKT("IDI_GESAMT"), BelowPreviousElement, Size_WrapContent,
+                string.Format(CWKLNG.NOWKT("{0:0.000} {1}"), 0.0, WkIsoMasseinheit.IsoToText(m_strMengenEinheit)), NullWkEventHandler);
+
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_editboxLabel, NullWkEventHandler);
+            WkElementProperties props = EditTextProps(m_dBreiteEingabefeld);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(CWKLNG.NOWKT("IDC_MENGEA"), LocateRightOfPreviousElement, props, string.Empty, new WkEventHandler(OnAddMenge)).DoFocus();
+            AddButton(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.NOWKT("+"), new WkEventHandler(OnAddMenge));
+
+            m_OriginalData = new WkDataTable();
+            m_OriginalData.Columns.Add(CWKLNG.NOWKT("NR"), typeof(string));
+            m_OriginalData.Columns.Add(CWKLNG.NOWKT("BL"), typeof(string));
+            m_OriginalData.Columns.Add(CWKLNG.NOWKT("VAL"), typeof(string));
+            m_ActualData.SetData(new DataRow[0]);
+            m_ListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTable), new string[] { CWKLNG.NOWKT("NR") });
+            m_ListView = AddListView(CWKLNG.NOWKT("IDC_MENGEN"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_ListAdapter);
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickTable(object sender, EventArgs args)
         {
             DataRow[] rows;

@@ -70,6 +70,30 @@ namespace BusinessLogik
             m_iLadegewichtGesamtMitUebertankung = (int)(m_iLadegewichtGesamt * m_dFktUebertankung);
         }
 
+        /// <summary>
+        /// The quantity field IDC_MENGE (preset to the quantity loaded) that OnOk checks against
+        /// the load weight; the toolbar fills in a full tank.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(LNG.DE(CWKLNG.WKT_(77019)));
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(OnVollfuellung));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            WkElementProperties props = EditTextProps(0.5);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, props, m_iMengeGeladen.ToString(), new WkEventHandler(OnFertig)).DoFocus();
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnFertig(object sender, EventArgs args)
         {
             OnOk(sender, args);

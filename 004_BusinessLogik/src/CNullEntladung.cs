@@ -160,7 +160,7 @@ namespace BusinessLogik
             CTourBewegungsDaten.Instance.SetKilomterstandBeiAnkunftKunde(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, m_dKmStandManuell);
 
             // Ankunftszeit in TOURPOS_MERKMALE falls noch nicht vorhanden (aus Navi-Bericht)
-            int iTourPosStatus = TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
+            int iTourPosStatus = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
             // Only planned, Nle or emptied positions change status here. A planned position also
             // gets an arrival time and becomes "arrived"; the others become "executed".
             if ((iTourPosStatus == (int)TOURPOSSTAT_IST.geplant) || (iTourPosStatus == (int)TOURPOSSTAT_IST.Nle) ||

@@ -104,6 +104,58 @@ namespace BusinessLogik
 		}
 
 		//--------------------------------------------------------------------------------------------------------------------------------------
+		/// <summary>
+		/// Choosers for the tank and product to move from and to, the measured quantity
+		/// IDC_EDIT_MENGE_A, the manual quantity IDC_EDIT_MENGE_M and the button IDC_BTN_MENGE_M
+		/// that switches the measuring on or off; while measuring, the timers poll the meter.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(CWKLNG.WKT_(21904));
+
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
+
+			Interfaces.IWkImage imgFahrzeug = m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG);
+			Interfaces.IWkImage imgProdukt = m_GrafikAdapter.GetImage(PrabordIcons.IDI_LADEN);
+			Interfaces.WkElementProperties props = EditTextProps(1);
+
+			AddChooser(CWKLNG.NOWKT("IDC_FAHRZEUG_VON"), BelowPreviousElement, props, imgFahrzeug,
+				m_aLKW_Lagertank_VON.strTankNr + CWKLNG.BL + m_aLKW_Lagertank_VON.strName, null, new WkEventHandler(OnAuswahlFahrzeug_VON));
+			AddChooser(CWKLNG.NOWKT("IDC_PRODUKT_VON"), BelowPreviousElement, props, imgProdukt,
+				m_aArtikel_VON.strArtikelNummer + CWKLNG.BL + m_aArtikel_VON.strArtikelName1, null, new WkEventHandler(OnAuswahlProdukt_VON));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddChooser(CWKLNG.NOWKT("IDC_FAHRZEUG_IN"), BelowPreviousElement, props, imgFahrzeug,
+				m_aLKW_Lagertank_IN.strTankNr + CWKLNG.BL + m_aLKW_Lagertank_IN.strName, null, new WkEventHandler(OnAuswahlFahrzeug_IN));
+			AddChooser(CWKLNG.NOWKT("IDC_PRODUKT_IN"), BelowPreviousElement, props, imgProdukt,
+				m_aArtikel_IN.strArtikelNummer + CWKLNG.BL + m_aArtikel_IN.strArtikelName1, null, new WkEventHandler(OnAuswahlProdukt_IN));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			Interfaces.WkElementProperties propsMenge = EditTextProps(0.5);
+			propsMenge.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+			propsMenge.SetEnabled(false);
+			AddEditBox(CWKLNG.NOWKT("IDC_EDIT_MENGE_A"), BelowPreviousElement, propsMenge, m_dMenge_A.ToString(CWKLNG.NOWKT("F0")), NullWkEventHandler);
+			propsMenge = propsMenge.Clone();
+			propsMenge.SetEnabled(true);
+			AddEditBox(CWKLNG.NOWKT("IDC_EDIT_MENGE_M"), BelowPreviousElement, propsMenge, m_dMenge_M.ToString(CWKLNG.NOWKT("F0")), NullWkEventHandler);
+			AddButton(CWKLNG.NOWKT("IDC_BTN_MENGE_M"), LocateRightOfPreviousElement, Size_WrapContent,
+				String.Format(CWKLNG.NOWKT("({0:D2}:{1:D2})"), m_iTimerCounter_SEK / 60, m_iTimerCounter_SEK % 60),
+				new WkEventHandler(OnIxsania));
+
+			ResumePageLayout(RootElement);
+
+			if (m_bIxsaniaDatenermittlungAktiv)
+			{
+				m_Timer_SEK = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimerSEK));
+				m_Timer_SEK.StartTimer();
+				m_Timer_IXSANIA = MobileMain.GetOsAdapter().CreateTimer(5000, new EventHandler(OnTimerIXSANIA));
+				m_Timer_IXSANIA.StartTimer();
+			}
+		}
+
 		private void OnTimerSEK(Object sender, EventArgs args)
 		{
 			// A timer that fires after the page is gone or rebuilt drops its reference and does

@@ -54,6 +54,46 @@ namespace BusinessLogik
         /// Asks for confirmation showing the old article and the tapped entry's text. The name of
         /// the tapped element is used as the new article number.
         /// </summary>
+        /// <summary>
+        /// The article to convert and one chooser per article of the same type, named by its
+        /// article number; choosing one asks OnUmwandeln to confirm the conversion.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(CWKLNG.WKT_(96465));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, CWKLNG.WKT_(320) + CWKLNG.COLONBL + m_strArtikelNr + " | " + m_strArtikelName, NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, CWKLNG.WKT_(96519) + CWKLNG.COLON, NullWkEventHandler);
+
+            WkDataTable artikel;
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(CWKLNG.NOWKT("SELECT ARTIKEL_ID, ARTIKEL_NAME_1, ARTIKEL_TYP FROM Artikel ORDER BY ARTIKEL_NAME_1"));
+                artikel = cursor.ToDataTable();
+            }
+            string strTyp = null;
+            foreach (System.Data.DataRow row in artikel.Rows)
+            {
+                if (row[CWKLNG.NOWKT("ARTIKEL_ID")].ToString() == m_strArtikelNr)
+                    strTyp = row[CWKLNG.NOWKT("ARTIKEL_TYP")].ToString();
+            }
+            foreach (System.Data.DataRow row in artikel.Rows)
+            {
+                string strArtikelNr = row[CWKLNG.NOWKT("ARTIKEL_ID")].ToString();
+                if (strArtikelNr == m_strArtikelNr || row[CWKLNG.NOWKT("ARTIKEL_TYP")].ToString() != strTyp)
+                    continue;
+                AddChooser(strArtikelNr, BelowPreviousElement, strArtikelNr + " | " + StammdatenUebersetzung(100, strArtikelNr, row[CWKLNG.NOWKT("ARTIKEL_NAME_1")].ToString()),
+                    null, new WkEventHandler(OnUmwandeln));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnUmwandeln(Object sender, EventArgs args)
         {
             string strID = ((IWkGrafikElement)sender).Name;

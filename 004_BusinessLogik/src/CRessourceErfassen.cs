@@ -98,6 +98,33 @@ namespace BusinessLogik
         /// Does not block; it only stores the handler that OK or Cancel invokes later, and returns
         /// this page.
         /// </summary>
+        /// <summary>
+        /// The resource with its icon and the action icon, and the number field
+        /// IDC_EDIT_RESSOURCE (preset to the known number) that OnOk reads.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strRessourceBezeichnung);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddDrawable(AutoID, BelowPreviousElement, DefaultIconCtrlSize, m_strRessourceICO, NullWkEventHandler);
+            if (!string.IsNullOrEmpty(m_strRessourceAktionICO))
+            {
+                AddDrawable(AutoID, LocateRightOfPreviousElement, DefaultIconCtrlSize, m_strRessourceAktionICO, NullWkEventHandler);
+            }
+            AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, m_strRessourceBezeichnung, NullWkEventHandler);
+
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_RESSOURCE"), BelowPreviousElement, EditTextProps(1), m_strInfo_RessourceNummer, new WkEventHandler(OnOk)).DoFocus();
+
+            ResumePageLayout(RootElement);
+        }
+
         public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             m_ModalEvent = weiter;

@@ -815,6 +815,85 @@ namespace BusinessLogik
 			}
 		}
 
+		/// <summary>
+		/// One row per resource shown (truck, trailer and the two swap bodies): the chooser with
+		/// the entered number (IDC_TRUCK ...), the icon of the planned action (..._AKTION_ICO),
+		/// the scan icon (..._SCAN_ICO) and the seal icon (..._PLOMBE_OFFEN_ICO); below them the
+		/// driver and co-driver with their logout icons. OK checks and books the actions.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+
+			if (!m_bShowOnly)
+			{
+				AddTopButton(LNG.DE(CWKLNG.WKT(CWKLNG.eWKT.GENERAL_OK)), new WkEventHandler(OnOk), !m_bDoneAll);
+				if (m_bDoneAll)
+				{
+					AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+				}
+				SetHeader();
+				AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnUngeplanteAktionen));
+				AddToolBarItem(PrabordIcons.IDI_RESCHANGE, VISIBLE, new EventHandler(OnStellplatz));
+			}
+			if (KontextAufgaben)
+			{
+				AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+			}
+			AddMenueBarItem(PrabordIcons.IDI_EXTRAS, VISIBLE, LNG.DE(CWKLNG.WKT_(22411)), new EventHandler(OnExtras));
+
+			WkElementProperties props = EditTextProps(0.55);
+			string strScanICO = m_bOCR_Available ? OCR : RFID;
+			void AddRessource(string strIDC, string strIcon, string strBezeichner, string strText, string strSoll, string strEingabe, string strPlombe, WkEventHandler onAuswahl)
+			{
+				AddChooser(strIDC, BelowPreviousElement, props, m_GrafikAdapter.GetImage(strIcon), strText + CWKLNG.BL, strBezeichner, onAuswahl);
+				AddDrawable(strIDC + "_AKTION_ICO".NOWKT(), LocateRightOfPreviousElement, DefaultIconCtrlSize,
+					GetRessourceAktionICO(strIDC + "_AKTION_ICO".NOWKT(), strSoll, strEingabe), new WkEventHandler(OnAuswahlRessourceAktion));
+				AddDrawable(strIDC + "_SCAN_ICO".NOWKT(), LocateRightOfPreviousElement, DefaultIconCtrlSize, strScanICO, new WkEventHandler(OnScan));
+				AddDrawable(strIDC + "_PLOMBE_OFFEN_ICO".NOWKT(), LocateRightOfPreviousElement, DefaultIconCtrlSize,
+					String.IsNullOrEmpty(strPlombe) ? PlombeOffen : PlombeGeschlossen, new WkEventHandler(OnAuswahlPlombe));
+				AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			}
+
+			if (m_bVisibleFahrzeug)
+			{
+				AddRessource("IDC_TRUCK".NOWKT(), PrabordIcons.IDI_FAHRZEUG, LNG.DE(CWKLNG.WKT(CWKLNG.eWKT.ANGABEN_FAHRZEUG_BEZEICHNER)),
+					m_RessourcenEingabe.GetFahrzeugKennzeichen(Empty), m_RessourcenSoll.strFahrzeug, m_RessourcenEingabe.strFahrzeug, m_strPlombeFahrzeug, new WkEventHandler(OnAuswahlFahrzeug));
+			}
+			if (m_bVisibleTrailer)
+			{
+				AddRessource("IDC_TRAILER".NOWKT(), PrabordIcons.IDI_HAENGER, LNG.DE(CWKLNG.WKT(CWKLNG.eWKT.ANGABEN_TRAILER_BEZEICHNER)),
+					m_RessourcenEingabe.GetTrailerKennzeichen(Empty), m_RessourcenSoll.strTrailer, m_RessourcenEingabe.strTrailer, m_strPlombeTrailer, new WkEventHandler(OnAuswahlTrailer));
+			}
+			if (m_bVisibleWAB1)
+			{
+				AddRessource("IDC_WABTRUCK".NOWKT(), PrabordIcons.IDI_WAB_FAHRZEUG, LNG.DE(CWKLNG.WKT(CWKLNG.eWKT.GENERAL_WAB_FAHRZEUG)),
+					m_RessourcenEingabe.GetWABFahrzeugBezeichnung(Empty), m_RessourcenSoll.strWABFahrzeug, m_RessourcenEingabe.strWABFahrzeug, m_strPlombeWABFahrzeug, new WkEventHandler(OnAuswahlWABFahrzeug));
+			}
+			if (m_bVisibleWAB2)
+			{
+				AddRessource("IDC_WABTRAILER".NOWKT(), PrabordIcons.IDI_WAB, LNG.DE(CWKLNG.WKT(CWKLNG.eWKT.GENERAL_WAB_TRAILER)),
+					m_RessourcenEingabe.GetWABTrailerBezeichnung(Empty), m_RessourcenSoll.strWABTrailer, m_RessourcenEingabe.strWABTrailer, m_strPlombeWABTrailer, new WkEventHandler(OnAuswahlWABTrailer));
+			}
+
+			AddChooser("IDC_FAHRER_NAME".NOWKT(), BelowPreviousElement, props, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER),
+				m_RessourcenEingabe.GetFahrerNameVorname("") + CWKLNG.BL, null, new WkEventHandler(OnAuswahlFahrer));
+			AddDrawable("IDC_FAHRER_ABMELDEN".NOWKT(), LocateRightOfPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_FAHRER_AB, new WkEventHandler(OnFahrerAbmelden))
+				.Visible(!String.IsNullOrEmpty(m_RessourcenEingabe.strFahrerID));
+			AddChooser("IDC_BEIFAHRER_NAME".NOWKT(), BelowPreviousElement, props, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER),
+				m_RessourcenEingabe.GetBeifahrerNameVorname("") + CWKLNG.BL, null, new WkEventHandler(OnAuswahlBeifahrer));
+			AddDrawable("IDC_BEIFAHRER_ABMELDEN".NOWKT(), LocateRightOfPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_FAHRER_AB, new WkEventHandler(OnBeifahrerAbmelden))
+				.Visible(!String.IsNullOrEmpty(m_RessourcenEingabe.strBeifahrerID));
+
+			ResumePageLayout(RootElement);
+
+			if (!m_bShowOnly)
+			{
+				AddScanListener(OnProcessScanning);
+			}
+		}
+
 		public override void OnReturnToMe( )
 		{
 			MobileMain.GetOsAdapter().GetSoundGenerator().StopSound();

@@ -60,6 +60,30 @@ namespace BusinessLogik
             return this;
         }
 
+        /// <summary>
+        /// The planned and the actual resource with their icons, each as a choice: park the
+        /// actual one (OnAbstellen) or keep the resource without a change (OnKeinRessourcenWechsel).
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strVorgabeSoll);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(WKT_(37769)), new EventHandler(OnCancel));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddChooser(NOWKT("IDC_ABSTELLEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_RESDOWN),
+                m_strVorgabeIst, null, new WkEventHandler(OnAbstellen));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(NOWKT("IDC_KEIN_WECHSEL"), BelowPreviousElement, m_GrafikAdapter.GetImage(m_strVorgabeRessourceAktionICO ?? m_strRessourceICO),
+                m_strVorgabeSoll, null, new WkEventHandler(OnKeinRessourcenWechsel));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnAbstellen(object sender, EventArgs e)
         {
             m_bAbgestellt = true;

@@ -71,6 +71,45 @@ namespace BusinessLogik
         }
         #endregion
 
+        /// <summary>
+        /// One chooser per resource kind shown (IDC_FAHRZEUG, IDC_TRAILER, IDC_WAB_FAHRZEUG,
+        /// IDC_WAB_TRAILER) with the current number; OnAuswahlRessource tells them apart by name.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            if (m_bVisibleFahrzeug)
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_FAHRZEUG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRZEUG),
+                    CBcSetup.Instance.m_strFahrzeug + CWKLNG.BL, null, new WkEventHandler(OnAuswahlRessource));
+            }
+            if (m_bVisibleTrailer)
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_TRAILER"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_HAENGER),
+                    CBcSetup.Instance.m_strTrailer + CWKLNG.BL, null, new WkEventHandler(OnAuswahlRessource));
+            }
+            if (m_bVisibleWAB1)
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_WAB_FAHRZEUG"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_WAB_FAHRZEUG),
+                    CBcSetup.Instance.m_strWABFahrzeug + CWKLNG.BL, null, new WkEventHandler(OnAuswahlRessource));
+            }
+            if (m_bVisibleWAB2)
+            {
+                AddChooser(CWKLNG.NOWKT("IDC_WAB_TRAILER"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_WAB),
+                    CBcSetup.Instance.m_strWABTrailer + CWKLNG.BL, null, new WkEventHandler(OnAuswahlRessource));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public PageBase.WkBasicDialog DoModalNotBlocking(Interfaces.IWkModalDlgEventHandler weiter)
         {
             m_ModalEvent = weiter;

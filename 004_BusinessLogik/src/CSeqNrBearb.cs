@@ -93,6 +93,45 @@ namespace BusinessLogik
         /// </summary>
         /// <param name="sender">unused</param>
         /// <param name="args">unused</param>
+        /// <summary>
+        /// The customer country and, for each of the two sequence numbers, the full number and
+        /// its running part (IDC_SEQ_NR_ESP, IDC_SEQ_NR_POR), read-only until its edit button
+        /// unlocks it; OnOk checks and stores the unlocked ones.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(m_strKdLand);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            WkElementProperties props = EditTextProps(m_bLayoutQuerformat ? 0.3 : 0.5);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAktuelleSeqNrESP, NullWkEventHandler);
+            props.SetEnabled(!m_bReadonlyESP);
+            AddEditBox("IDC_SEQ_NR_ESP", BelowPreviousElement, props, m_strAktuelleLfNrESP, NullWkEventHandler);
+            if (m_bReadonlyESP)
+            {
+                AddDrawable(AutoID, LocateRightOfPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_LOCK_CLOSED, new WkEventHandler(OnBearbeitenESP));
+            }
+
+            props = props.Clone();
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAktuelleSeqNrPOR, NullWkEventHandler);
+            props.SetEnabled(!m_bReadonlyPOR);
+            AddEditBox("IDC_SEQ_NR_POR", BelowPreviousElement, props, m_strAktuelleLfNrPOR, NullWkEventHandler);
+            if (m_bReadonlyPOR)
+            {
+                AddDrawable(AutoID, LocateRightOfPreviousElement, DefaultIconCtrlSize, PrabordIcons.IDI_LOCK_CLOSED, new WkEventHandler(OnBearbeitenPOR));
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnBearbeitenESP(Object sender, EventArgs args)
         {
             // Unlocks only the ESP field; the dialog is rebuilt so the layout reflects the new

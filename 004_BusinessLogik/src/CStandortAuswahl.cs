@@ -98,6 +98,37 @@ namespace BusinessLogik
         /// Aktionsleiste mit OK-Schaltfläche anlegen.
         /// </summary>
         /// <param name="dlgtitel">Titel des Dialogs</param>
+        /// <summary>
+        /// The search field IDC_SUCHE filtering the list of locations from Stellplatz; a row's
+        /// tag is its number and type separated by a tab, as OnClickListItem reads it.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddEditBox(CWKLNG.NOWKT("IDC_SUCHE"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(null, OnSearchTextChanged));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_DbSql = new CDbCursorSql();
+            m_DbSql.Open(CWKLNG.NOWKT("SELECT DISTINCT STP_STANDORT_NR ") + WkDbInterface.CWkDbConnection.CONCAT + CWKLNG.NOWKT(" char(9) ") + WkDbInterface.CWkDbConnection.CONCAT
+                + CWKLNG.NOWKT(" STP_STANDORT_TYP AS PKEY, STP_STANDORT_BEZ AS STANDORT FROM Stellplatz ORDER BY STP_STANDORT_BEZ"));
+            m_OriginalData = m_DbSql.ToDataTable();
+            m_ActualData = new WkArray<DataRow>();
+            if (m_OriginalData.Rows.Count > 0)
+                m_ActualData.SetData(m_OriginalData.Rows[0]);
+            else
+                m_ActualData.SetData(new DataRow[0]);
+
+            m_ListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickListItem), new string[] { CWKLNG.NOWKT("PKEY") });
+            m_ListView = AddListView(CWKLNG.NOWKT("IDC_STANDORTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_ListAdapter);
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void SetActionBar(string dlgtitel)
         {
             CreateOkActionBar(dlgtitel, ObdemexBasePage.ObdemexIcons.IDI_OK, this.OnOk).SetActionBar();

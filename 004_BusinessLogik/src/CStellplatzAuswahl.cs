@@ -94,6 +94,42 @@ namespace BusinessLogik
         /// Aktionsleiste mit OK-Schaltfläche anlegen.
         /// </summary>
         /// <param name="dlgtitel">Titel des Dialogs</param>
+        /// <summary>
+        /// The search field IDC_SUCHE filtering the list of parking places of the chosen
+        /// location; a row's tag is its STP_ID, as OnClickListItem reads it.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(TourenUtils.GetStandortBez(m_StandortNr));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddEditBox(CWKLNG.NOWKT("IDC_SUCHE"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(null, OnSearchTextChanged));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            m_DbSql = new CDbCursorSql();
+            m_DbSql.Open(CWKLNG.NOWKT("SELECT STP_ID, STP_ID AS STP_STELLPLATZ, STP_STANDORT_NR FROM Stellplatz ORDER BY STP_ID"));
+            WkDataTable alle = m_DbSql.ToDataTable();
+            m_OriginalData = (WkDataTable)alle.Clone();
+            foreach (DataRow row in alle.Rows)
+            {
+                if (row[CWKLNG.NOWKT("STP_STANDORT_NR")].ToString() == m_StandortNr)
+                    m_OriginalData.ImportRow(row);
+            }
+            m_ActualData = new WkArray<DataRow>();
+            if (m_OriginalData.Rows.Count > 0)
+                m_ActualData.SetData(m_OriginalData.Rows[0]);
+            else
+                m_ActualData.SetData(new DataRow[0]);
+
+            m_ListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickListItem), new string[] { CWKLNG.NOWKT("STP_ID") });
+            m_ListView = AddListView(CWKLNG.NOWKT("IDC_STELLPLAETZE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_ListAdapter);
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void SetActionBar(string dlgtitel)
         {
             CreateOkActionBar(dlgtitel, ObdemexBasePage.ObdemexIcons.IDI_OK, this.OnOk).SetActionBar();

@@ -86,6 +86,41 @@ namespace BusinessLogik
         }
 
 
+        /// <summary>
+        /// The tank number field IDC_EDIT_TANK_NR that CheckDaten compares with the tank of the
+        /// tour position; the menu offers the checklists of the configured activities.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            m_strTourPosTankID = TourenUtils.GetTourPosTankID(CBcSetup.Instance.m_strTourPosID, CBcSetup.Instance.m_strTourID);
+
+            SetTitel(LNG.DE(CWKLNG.WKT_(77866)));
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            string[] taetigkeiten = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Checklisten"), CWKLNG.NOWKT("MainMenue_Taetigkeiten"), "").Split(',');
+            foreach (string strTaetigkeit in taetigkeiten)
+            {
+                if (string.IsNullOrEmpty(strTaetigkeit))
+                    continue;
+                int iId = WkUtil.ToInt(strTaetigkeit);
+                if (CCheckListe.ShowCheckListe(TourenUtils.GetAktionCheckListenID(iId)))
+                    AddMenueBarItem(strTaetigkeit, VISIBLE, TourenUtils.GetAktionBez(iId), new EventHandler(OnChecklisteZurTaetigkeit));
+            }
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(77866)), NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_TANK_NR"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(OnOk)).DoFocus();
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnChecklisteZurTaetigkeit(Object sender, EventArgs args)
         {
             string strID = ((IWkGrafikElement)sender).Name;

@@ -257,6 +257,31 @@ namespace BusinessLogik
         /// Printing is only allowed for a plausible entry, so the report never shows a rejected
         /// value.
         /// </summary>
+        /// <summary>
+        /// The tank level field IDC_MENGE (preset to the last or computed level, in the tour's
+        /// unit) that CheckData and OnOk read; the toolbar prints the tour report.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddToolBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, new EventHandler(OnTourBerichtDrucken));
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            WkElementProperties props = EditTextProps(0.5);
+            props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber));
+            AddEditBox(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, props, m_iFazLetzterFuellstand.ToString(), new WkEventHandler(OnFertig)).DoFocus();
+            AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.BL2 + m_strEinheit, NullWkEventHandler);
+
+            ResumePageLayout(RootElement);
+        }
+
         public void OnTourBerichtDrucken(Object sender, EventArgs args)
         {
             if (!CheckData())

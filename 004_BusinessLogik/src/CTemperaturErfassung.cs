@@ -48,6 +48,36 @@ namespace BusinessLogik
             this.InitializePage();
         }
 
+        /// <summary>
+        /// One degree picker per temperature zone shown: IDC_ITEM_PICKER_FDGRAD for fresh goods
+        /// and IDC_ITEM_PICKER_TKGRAD (degrees below zero) for frozen goods, read by OnOk.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel(string.Empty);
+
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            if (m_bGHFD)
+            {
+                AddItemPicker(CWKLNG.NOWKT("IDC_ITEM_PICKER_FDGRAD"), BelowPreviousElement, BelowPreviousElement, 0, 30, null);
+                AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.NOWKT("°C"), NullWkEventHandler);
+            }
+            if (m_bTHM3)
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, CWKLNG.NOWKT("-"), NullWkEventHandler);
+                AddItemPicker(CWKLNG.NOWKT("IDC_ITEM_PICKER_TKGRAD"), LocateRightOfPreviousElement, LocateRightOfPreviousElement, 0, 40, null);
+                AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, CWKLNG.NOWKT("°C"), NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnCancel(Object sender, EventArgs args)
         {
             if (this.m_ModalEvent == null)

@@ -1376,7 +1376,7 @@ namespace BusinessLogik
 				}
 			}
 
-			int tpStat = TourenUtils.GetTourPosStat(m_strTourId, m_strTourPosId);
+			int tpStat = TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId);
 			TOURPOS_DATA tourPosDaten = TOURPOS_DATA.Create(m_strTourId, m_strTourPosId);
 			// This uses the tour from CBcSetup rather than m_strTourId. The two differ when the
 			// dialog was opened with an explicit tour id.
@@ -1496,12 +1496,12 @@ namespace BusinessLogik
 			AddLabel(CWKLNG.NOWKT("BLOCK2_SPALTE2"), LocateSameAsPreviousElement,
 					Interfaces.WkElementProperties.CreatePx((int)(JalreRio.WkEnvironment.Instance.HeightPixels * 0.85), 1), "", NullWkEventHandler);
 
-			IWkElementProperties cmdepTitle = EditTextProps(1.0);
+			WkElementProperties cmdepTitle = EditTextProps(1.0);
 			cmdepTitle.SetTextSize(22);
 			cmdepTitle.SetFontStyle(CWKLNG.NOWKT("Bold"));
-			cmdepTitle.SetTextColor(m_GrafikAdapter.GetColor(JalreRio.WkColor.DarkRed));
+			cmdepTitle.SetTextColor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.DarkRed));
 
-			IWkElementProperties cmdep = EditTextProps(0.48);
+			WkElementProperties cmdep = EditTextProps(0.48);
 
 			if (tpStat == TourposStatus.Beendet)
 			{
@@ -1766,7 +1766,7 @@ namespace BusinessLogik
 
 			if (einzelTankdaten != null)
 			{
-				IWkElementProperties cmdep10 = EditTextProps(0.45);
+				WkElementProperties cmdep10 = EditTextProps(0.45);
 
 				int iTankIndex = 0;
 

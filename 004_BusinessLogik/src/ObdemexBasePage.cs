@@ -195,6 +195,36 @@ namespace BusinessLogik
             // fields are required.
             TourenUtils.GetKundenNummerUndArt( CBcSetup.Instance.m_strTourPosID, out m_strKdNr, out strDummy );
         }
+        /// <summary>
+        /// Lot number IDC_EDIT_TDN and production date IDC_PROD_DATUM; for long customer numbers
+        /// also delivery note IDC_EDIT_LIEF_NR and loading date IDC_VELRADE_DATUM (see CheckDaten).
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+
+            SetTitel( string.Empty );
+
+            AddTopButton( LNG.DE( CWKLNG.WKT_(282) ), new WkEventHandler( OnOk ), true );
+            SetHeader();
+
+            AddFiller( AutoID, BelowPreviousElement, 1 );
+            AddEditBox( CWKLNG.NOWKT( "IDC_EDIT_TDN" ), BelowPreviousElement, EditTextProps( 1 ), m_strLotNr, NullWkEventHandler ).DoFocus();
+
+            AddLabel( AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE( CWKLNG.WKT_(83338) ) + CWKLNG.COLONBL, NullWkEventHandler );
+            AddLabel( CWKLNG.NOWKT( "IDC_PROD_DATUM" ), BelowPreviousElement, EditTextProps( 1 ), m_odtProdDatum.ToString( CWKLNG.NOWKT( "dd.MM.yyyy" ) ), new WkEventHandler( OnEingabeProdDatum ) );
+
+            if ( m_strKdNr.Length > MIN_LAENGE_KDNR )
+            {
+                AddLine( AutoID, BelowPreviousElement, NullWkEventHandler );
+                AddEditBox( CWKLNG.NOWKT( "IDC_EDIT_LIEF_NR" ), BelowPreviousElement, EditTextProps( 1 ), m_strLiefernNr, NullWkEventHandler );
+                AddLabel( AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE( CWKLNG.WKT_(83339) ) + CWKLNG.COLONBL, NullWkEventHandler );
+                AddLabel( CWKLNG.NOWKT( "IDC_VELRADE_DATUM" ), BelowPreviousElement, EditTextProps( 1 ), m_odtVerladeDatum.ToString( CWKLNG.NOWKT( "dd.MM.yyyy" ) ), new WkEventHandler( OnEingabeVerladeDatum ) );
+            }
+
+            ResumePageLayout( RootElement );
+        }
         /***************************************************************************
         // EingabeProdDatum()
         //

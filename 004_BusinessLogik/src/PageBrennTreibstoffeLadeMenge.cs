@@ -130,6 +130,39 @@ namespace BusinessLogik
             GenerateListLadeMengen();
         }
 
+        /// <summary>
+        /// One row per visible article: name IDC_TXT_ (conversion), quantity IDC_EDIT_, unit,
+        /// confirmation box IDC_CB_ and delete icon IDC_DEL_ARTIKEL_, each followed by the article
+        /// number that the handlers read back.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            AddMenueBarItem(PrabordIcons.IDI_ADD, VISIBLE, string.Empty, new EventHandler(OnArtikelAuswaehlen));
+            AddMenueBarSpace(0.2, 0.1);
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            foreach (LADE_MENGEN den in m_aListLadeMengen)
+            {
+                if (!den.bVisible)
+                    continue;
+                AddLabel(AutoID, BelowPreviousElement, m_eleText3, den.strArtikelNr, NullWkEventHandler);
+                AddLabel(CWKLNG.NOWKT("IDC_TXT_") + den.strArtikelNr, BelowPreviousElement, m_eleText, den.strArtikelName, new WkEventHandler(OnClickArtikelName));
+                AddEditBox(CWKLNG.NOWKT("IDC_EDIT_") + den.strArtikelNr, BelowPreviousElement, m_eleEditNum, den.dLadeMenge.ToString(CWKLNG.NOWKT("F0")), new WkEventHandler(OnEditFeldVerlassen));
+                AddLabel(AutoID, LocateRightOfPreviousElement, m_eleText2, den.strEinheit, NullWkEventHandler);
+                AddCheckBox(CWKLNG.NOWKT("IDC_CB_") + den.strArtikelNr, LocateRightOfPreviousElement, m_PropsCB, string.Empty, new WkEventHandler(OnClickCB));
+                ((IWkHasChecked)GetElement(CWKLNG.NOWKT("IDC_CB_") + den.strArtikelNr)).Checked = den.bBestaetigt;
+                AddDrawable(CWKLNG.NOWKT("IDC_DEL_ARTIKEL_") + den.strArtikelNr, LocateRightOfPreviousElement, m_eleIcon, PrabordIcons.IDI_DELETE, new WkEventHandler(OnArtikelLoeschen));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+
+            ResumePageLayout(RootElement);
+        }
+
         private void OnEditFeldVerlassen(Object sender, EventArgs args)
         {
             UebertrageEingabe();

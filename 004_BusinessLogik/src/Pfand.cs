@@ -184,7 +184,7 @@ namespace BusinessLogik
 			int iCounter = 0;
 			foreach (TOURVE_BEWEGUNGS_DATEN VEData in ary1) 
 			{
-				for (int i = 0; i < VEData.m_aTourVEBarcodes.Length; i++) {
+				for (int i = 0; i < VEData.m_aTourVEBarcodes.Count; i++) {
 					TOURVE_SCANBARCODE BarcodeScanned = VEData.m_aTourVEBarcodes[i];
 					table.Rows.Add (new object[] { iCounter, BarcodeScanned.strBarcode });
 					iCounter++;

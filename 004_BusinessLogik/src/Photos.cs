@@ -190,6 +190,27 @@ namespace BusinessLogik {
 		}
 
 
+		/// <summary>
+		/// One entry per photo in the camera directory (InsertListPictures / AddPhotoItem);
+		/// take or send, refresh and delete from the tool bar.
+		/// </summary>
+		public override void InitializePage() {
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+
+			SetTitel(LNG.DE(CWKLNG.WKT_(73725)));
+
+			m_ImgHandler = m_GrafikAdapter.GetImage(PrabordIcons.IDI_FOTO);
+
+			AddToolBarItem(PrabordIcons.IDI_FOTO, VISIBLE, new EventHandler(OnFotoErstellenOderSenden));
+			AddToolBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, new EventHandler(OnAktualisieren));
+			AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnFotoLoeschen));
+
+			m_iPictureCount = InsertListPictures();
+
+			ResumePageLayout(RootElement);
+		}
+
 		public static string GetFotoTempDir() {
 			return WkEnvironment.Instance.GetAppHomeFiles() + CWKLNG.NOWKT("Foto");
 		}

@@ -16,8 +16,8 @@ namespace BusinessLogik
 			TourenUtils.TruckTrailerEntfernen();
 			
 
-			WkEnvironment.Instance.Logger.log( LNG("PrabordMain: TourAbschliessenBeenden"));
-			if (WkSessionData.Instance.INI_Ablauf.GetInt(LNG("Optionen"), LNG("LoescheBewegungsdaten"), 0) == 1)
+			WkEnvironment.Instance.Logger.log( CWKLNG.NOWKT("PrabordMain: TourAbschliessenBeenden"));
+			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Optionen"), CWKLNG.NOWKT("LoescheBewegungsdaten"), 0) == 1)
 			{
 				// lösche Informationen aus INI Eintrag Values
 				TourenUtils.DeleteBewegungsDaten(CBcSetup.Instance.m_strTourID);
@@ -25,10 +25,10 @@ namespace BusinessLogik
 
 			// With role selection active, the closed tour is stored as the last done tour before
 			// it is deleted. Quotes are doubled to keep the SQL literal intact.
-			if (WkSessionData.Instance.INI_Ablauf.GetString(LNG("Fahreranmeldung"), LNG("Rollenauswahl"), LNG("0")) != LNG("0"))
+			if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Fahreranmeldung"), CWKLNG.NOWKT("Rollenauswahl"), CWKLNG.NOWKT("0")) != CWKLNG.NOWKT("0"))
 			{
 				CBcSetup.Instance.m_strLastDoneTourID = CBcSetup.Instance.m_strTourID;
-				CBcSetup.Instance.WriteSetup( string.Format(LNG("SETUP_LAST_DONE_TOUR_ID = '{0}', SETUP_LAST_DONE_ROLLE = '{1}'"), (CBcSetup.Instance.m_strLastDoneTourID ?? "").Replace("'", "''"), CBcSetup.Instance.m_iLastDoneRolle));
+				CBcSetup.Instance.WriteSetup( string.Format(CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_ID = '{0}', SETUP_LAST_DONE_ROLLE = '{1}'"), (CBcSetup.Instance.m_strLastDoneTourID ?? "").Replace("'", "''"), CBcSetup.Instance.m_iLastDoneRolle));
 				TourenUtils.DeleteTour(CBcSetup.Instance.m_strTourID);
 			}
 			
@@ -42,7 +42,7 @@ namespace BusinessLogik
 				ExitFremdTourabschluss();
 				return;
 			}
-			else if (WkSessionData.Instance.INI_Ablauf.GetString(LNG("Allgemein"), LNG("Firma"), LNG("VALRALIX")) != LNG("SOLVONOR"))
+			else if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) != CWKLNG.NOWKT("SOLVONOR"))
 			{
 				SetzeDefaultTaetigkeit();
 			}
@@ -60,13 +60,13 @@ namespace BusinessLogik
 			// follow.
 			try
 			{
-				IWkGrafikElement actElement = GetElement(LNG("IDC_AKTION"));
+				IWkGrafikElement actElement = GetElement(CWKLNG.NOWKT("IDC_AKTION"));
 				string actText = TourenUtils.GetAktionBez(CBcSetup.Instance.m_nStillDefault);
 				m_GrafikAdapter.UpdateText(actElement, actText);
 			}
 			catch {}
 
-			string strSQL = string.Format(PrabordDB.LNG("SETUP_AKTION = {0}"), CBcSetup.Instance.m_nStillDefault);
+			string strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_AKTION = {0}"), CBcSetup.Instance.m_nStillDefault);
 			CBcSetup.Instance.WriteSetup(strSQL);
 
 			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
@@ -92,7 +92,7 @@ namespace BusinessLogik
 			{
 				// Loading mode 3 at the start depot asks for departure confirmation instead of
 				// requesting a new tour.
-				if (WkSessionData.Instance.INI_Ablauf.GetString(LNG("Tour-/Tourpositionsmerkmale"), LNG("LadevorgangKurz"), LNG("0"), 0) == LNG("3")
+				if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), CWKLNG.NOWKT("0"), 0) == CWKLNG.NOWKT("3")
 					&& TourenUtils.IstStartLager(CBcSetup.Instance.m_strTourPosID))
 				{
 					CAbfahrtBestaetigen.ShowDialog(m_GrafikAdapter, this).
@@ -118,7 +118,7 @@ namespace BusinessLogik
 			String strAnfMeth = TourenUtils.GetIniValueTourenAnfordern();
 			// Only request methods 8, 6 and 2 open the request dialog. Any other value just
 			// returns.
-			if (strAnfMeth == LNG("8") || strAnfMeth == LNG("6") || strAnfMeth == LNG("2"))
+			if (strAnfMeth == CWKLNG.NOWKT("8") || strAnfMeth == CWKLNG.NOWKT("6") || strAnfMeth == CWKLNG.NOWKT("2"))
 			{
 				CTourUebernehmen.TourenAnfordern(m_GrafikAdapter, this, strAnfMeth);
 				return;
@@ -136,9 +136,9 @@ namespace BusinessLogik
 			// on to the exit. Messages sent while the dialog is open do not change it.
 			using (CDbCursorSql cursor = new CDbCursorSql())
 			{
-				string strSQL = PrabordDB.LNG("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
+				string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
 				cursor.Open(strSQL);
-				iAnz = cursor.GetInt(PrabordDB.LNG("ANZ"));
+				iAnz = cursor.GetInt(PrabordDB.CWKLNG.NOWKT("ANZ"));
 			}
 
 			ShowQuestion(txt, (a, b) => 
@@ -152,7 +152,7 @@ namespace BusinessLogik
 		void ExitApplication(int iAnz)
 		{
 			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(Nachrichtenverarbeitung.PRABORD_STATUS_PRABORD_AUS);
-			WkEnvironment.Instance.Logger.log(JalreRio.LNG.DE(LNG("SA 911 AUS geschrieben")));
+			WkEnvironment.Instance.Logger.log(JalreRio.LNG.DE(CWKLNG.NOWKT("SA 911 AUS geschrieben")));
 			
 			// Gives the status message written just above a second before deciding how to exit.
 			WkUtil.Sleep(1000);
@@ -176,7 +176,7 @@ namespace BusinessLogik
 		{
 			MobileMain.GetOsAdapter().GetSoundGenerator().StopSound();
 
-			string strAlert = JalreRio.LNG.DE(80073) + LNG("\r\n") + JalreRio.LNG.DE(73094) + LNG("\r\n");	// Programm wird beendet 
+			string strAlert = JalreRio.LNG.DE(80073) + CWKLNG.NOWKT("\r\n") + JalreRio.LNG.DE(73094) + CWKLNG.NOWKT("\r\n");	// Programm wird beendet 
 			bool bSendAllMsg = false;
 			JalreRio.IWkWaitCursor cur = MobileMain.GetOsAdapter().WaitCursor();
 			cur.Start(
@@ -187,7 +187,7 @@ namespace BusinessLogik
 				int anzAlt;
 				int anz = -1;
 
-				string strSQL = PrabordDB.LNG("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
+				string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
 
 				// Polls the outbox every 2 s for at most 90 rounds, about 180 s, unless progress
 				// resets the counter. It stops early once the outbox is empty or the terminal is
@@ -199,7 +199,7 @@ namespace BusinessLogik
 					using(CDbCursorSql cursor = new CDbCursorSql())
 					{
 						cursor.Open(strSQL);
-						anz = cursor.GetInt(PrabordDB.LNG("ANZ"));
+						anz = cursor.GetInt(PrabordDB.CWKLNG.NOWKT("ANZ"));
 					}
 
 					if (anz <= 0)
@@ -218,7 +218,7 @@ namespace BusinessLogik
 						}
 						else
 						{
-							WkEnvironment.Instance.Logger.warn(LNG("ExitFremdTourabschluss NA anz=" + anz));
+							WkEnvironment.Instance.Logger.warn(CWKLNG.NOWKT("ExitFremdTourabschluss NA anz=" + anz));
 							break;
 						}
 					}
@@ -228,13 +228,13 @@ namespace BusinessLogik
 					if (anzAlt > anz)
 					{
 						iZaehl = 0;
-						cur.SetText(strAlert + JalreRio.LNG.CRLF + LNG("93075") + JalreRio.LNG.COLONBL + anz);//Warte noch auf Nachrichten: xxx")	
+						cur.SetText(strAlert + JalreRio.LNG.CRLF + CWKLNG.NOWKT("93075") + JalreRio.LNG.COLONBL + anz);//Warte noch auf Nachrichten: xxx")	
 					}
 					else if (iZaehl > 3)
 					{
 						// Remaining time is (90 - iZaehl) * 2 seconds. For example, at iZaehl 10
 						// the text shows 160s.
-						cur.SetText(strAlert + JalreRio.LNG.CRLF + LNG("93075") + JalreRio.LNG.COLONBL + anz + JalreRio.LNG.CRLF + LNG("93076") + JalreRio.LNG.COLONBL + ((90 - iZaehl) * 2) + ("s"));	//Warte noch auf Nachrichten: xxx" warte noch" ss 
+						cur.SetText(strAlert + JalreRio.LNG.CRLF + CWKLNG.NOWKT("93075") + JalreRio.LNG.COLONBL + anz + JalreRio.LNG.CRLF + CWKLNG.NOWKT("93076") + JalreRio.LNG.COLONBL + ((90 - iZaehl) * 2) + ("s"));	//Warte noch auf Nachrichten: xxx" warte noch" ss 
 						// Every tenth round past the third (10, 20, ...) resumes the service, so
 						// stalled sending gets another push.
 						if (iZaehl % 10 == 0) PrabordService.Instance.Resume();
@@ -246,12 +246,12 @@ namespace BusinessLogik
 				// file deleted.
 				if (bSendAllMsg)
 				{
-					cur.SetText(JalreRio.LNG.DE("Bordcomputer-ID wird gelöscht") + LNG(" ..."));
-					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart101(LNG("L"), WkSessionData.Instance.INI_Kommunikation.GetString(LNG("Customer"), LNG("Matchcode"), LNG("")), 1);
+					cur.SetText(JalreRio.LNG.DE("Bordcomputer-ID wird gelöscht") + CWKLNG.NOWKT(" ..."));
+					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart101(CWKLNG.NOWKT("L"), WkSessionData.Instance.INI_Kommunikation.GetString(CWKLNG.NOWKT("Customer"), CWKLNG.NOWKT("Matchcode"), CWKLNG.NOWKT("")), 1);
 					WkUtil.Sleep(4000);
-					WkSessionData.Instance.INI_Prausr.Set(LNG("Allgemein"), LNG("BC_ID"), LNG("#AUTO-TIME#"));
+					WkSessionData.Instance.INI_Prausr.Set(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("BC_ID"), CWKLNG.NOWKT("#AUTO-TIME#"));
 					WkSessionData.Instance.INI_Prausr.SaveThis();
-					WkFileUtils.DeleteFile(WkEnvironment.Instance.GetApplicationDir() + LNG("INI_PraUsr.txt"));
+					WkFileUtils.DeleteFile(WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("INI_PraUsr.txt"));
 				}
 
 				cur.Cancel();
@@ -261,7 +261,7 @@ namespace BusinessLogik
 
 		void ExitUnsentMessages(int iAnz)
 		{
-			string strAlert = JalreRio.LNG.DE(80073) + LNG("\r\n") + JalreRio.LNG.DE(80074) + LNG("\r\n");	// Programm wird geschlossen
+			string strAlert = JalreRio.LNG.DE(80073) + CWKLNG.NOWKT("\r\n") + JalreRio.LNG.DE(80074) + CWKLNG.NOWKT("\r\n");	// Programm wird geschlossen
 			Interfaces.IWkGrafik gr = MobileMain.GetGrafikAdapter();
 			var msg = gr.CreateMessageBox();
 			msg.ShowMessageBox(2, JalreRio.LNG.DE(19711), strAlert, JalreRio.LNG.DE(401), 	// OK Beenden trotzdem
@@ -302,7 +302,7 @@ namespace BusinessLogik
 							WkSessionData.Instance.m_PrabordDlg.m_GrafikAdapter.CreateMessageBox().
 								ShowMessageBox(2,	// 2 = MB_YESNO. 
 								JalreRio.LNG.DE(6725),		// CAPTION_INFO    "Hinweis"
-								JalreRio.LNG.DE(83351) + LNG(" ..."),	// "Prüfe Verbindung zur Datenfunkzentrale"
+								JalreRio.LNG.DE(83351) + CWKLNG.NOWKT(" ..."),	// "Prüfe Verbindung zur Datenfunkzentrale"
 								JalreRio.LNG.DE(83352), 		// ok               "Abbruch"
 								(aa,bb) => 
 								{
@@ -330,7 +330,7 @@ namespace BusinessLogik
 
 				int iAnzAlt;
 				int anz = iAnz;
-				string strSQL = PrabordDB.LNG("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
+				string strSQL = PrabordDB.CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang");
 
 				// Waits up to 60 rounds of 2 s, about 120 s, and restarts the count whenever the
 				// outbox shrinks. Exit always follows, even if messages remain.
@@ -348,7 +348,7 @@ namespace BusinessLogik
 					using (CDbCursorSql cursor = new CDbCursorSql())
 					{
 						cursor.Open(strSQL);
-						anz = cursor.GetInt(PrabordDB.LNG("ANZ"));
+						anz = cursor.GetInt(PrabordDB.CWKLNG.NOWKT("ANZ"));
 						cursor.Close();
 					}
 
@@ -375,12 +375,12 @@ namespace BusinessLogik
 
 			// For this company setting, the driver is logged off only when one is set. Every other
 			// setting always runs the automatic logoff.
-			if (WkSessionData.Instance.INI_Ablauf.GetString(LNG("Allgemein"), LNG("Firma"), LNG("VALRALIX")) == LNG("SOLVONOR"))
+			if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR"))
 			{
 				if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strFahrer))
 				{
 					// Fahreranmelde-Status löschen
-					int iStatus = WkSessionData.Instance.INI_Ablauf.GetInt(LNG("Aktionen"), LNG("AKTION_FAHRER_ABMELDUNG"), 0);
+					int iStatus = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Aktionen"), CWKLNG.NOWKT("AKTION_FAHRER_ABMELDUNG"), 0);
 					WkSessionData.Instance.Set_VEHICLE_STATE(iStatus);
 					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 				
@@ -390,7 +390,7 @@ namespace BusinessLogik
 
 					ThreadData.Instance.m_nCurActivity = CBcSetup.Instance.m_nStillDefault;
 					WkSessionData.Instance.Set_VEHICLE_STATE(CBcSetup.Instance.m_nStillDefault);
-					string strSQL = string.Format(PrabordDB.LNG("SETUP_AKTION = {0}"), ThreadData.Instance.m_nCurActivity);
+					string strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_AKTION = {0}"), ThreadData.Instance.m_nCurActivity);
 					CBcSetup.Instance.WriteSetup(strSQL);
 
 
@@ -402,9 +402,9 @@ namespace BusinessLogik
 				TourenUtils.FahrerAbmeldenAutomatikExit(true);
 			}
 
-			if (WkSessionData.Instance.INI_Ablauf.GetInt(LNG("Services"), LNG("FahrerID"), 0) > 0)
+			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Services"), CWKLNG.NOWKT("FahrerID"), 0) > 0)
 			{
-				CBcSetup.Instance.WriteSetup( LNG("SETUP_FAHRZEUG = ''"));
+				CBcSetup.Instance.WriteSetup( CWKLNG.NOWKT("SETUP_FAHRZEUG = ''"));
 			}
 
 			TourenUtils.SetLaufendeKmIntoFlashStorage(ThreadData.Instance.m_dLaufendeKM);
@@ -416,7 +416,7 @@ namespace BusinessLogik
 			// same steps run on the UI thread after returning to the main page.
 			if (grafik == null)
 			{
-				WkEnvironment.Instance.Logger.error(LNG("ExitApplication: grafikAdapter==null"));
+				WkEnvironment.Instance.Logger.error(CWKLNG.NOWKT("ExitApplication: grafikAdapter==null"));
 				MobileMain.GetOsAdapter().GetPowerConnection().UnRegisterListener();
 				MobileMain.SaveStatus();
 				Dispose();
@@ -444,7 +444,7 @@ namespace BusinessLogik
 		public void StartExternApp(int id, object sender, EventArgs args)
 		{
 			bool bRetVal = false;
-			string strExternApp = WkSessionData.Instance.INI_System.GetString(LNG("AppExtern"), LNG("MainMenueContext_") + id, "");
+			string strExternApp = WkSessionData.Instance.INI_System.GetString(CWKLNG.NOWKT("AppExtern"), CWKLNG.NOWKT("MainMenueContext_") + id, "");
 			if (!string.IsNullOrEmpty(strExternApp))
 			{
 				// The entry is read as text before the first comma, then the app name. A comma at
@@ -475,7 +475,7 @@ namespace BusinessLogik
 				TourenUtils.SetLaufendeKmIntoFlashStorage(ThreadData.Instance.m_dLaufendeKM);
 
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(Nachrichtenverarbeitung.PRABORD_STATUS_PRABORD_AUS);
-				WkEnvironment.Instance.Logger.log(JalreRio.LNG.DE(LNG("SA 911 AUS geschrieben")));
+				WkEnvironment.Instance.Logger.log(JalreRio.LNG.DE(CWKLNG.NOWKT("SA 911 AUS geschrieben")));
 
 				// A negative result is shown as an error. The driver has already been logged off
 				// and the 911 status message written.
@@ -484,7 +484,7 @@ namespace BusinessLogik
 				if (ibBeenden < 0)
 				{
 					ShowError(
-						JalreRio.LNG.DE(76321, LNG("PowerDown")) 
+						JalreRio.LNG.DE(76321, CWKLNG.NOWKT("PowerDown")) 
 						+ JalreRio.LNG.CRLF
 						+ JalreRio.LNG.DE(76322, ibBeenden));
 				}
@@ -505,7 +505,7 @@ namespace BusinessLogik
 			{
 				using (CDbCursorSql cursor = new CDbCursorSql())
 				{
-					cursor.SQLQuery(LNG("SELECT TOUR_ID,TOUR_STATUS,TOUR_FAHRER_NR FROM Tourkopf WHERE TOUR_STATUS IN (6,8)"));
+					cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOUR_ID,TOUR_STATUS,TOUR_FAHRER_NR FROM Tourkopf WHERE TOUR_STATUS IN (6,8)"));
 					if (cursor.MoveFirst())
 					{
 						bTourAnzeigen = true;
@@ -590,7 +590,7 @@ namespace BusinessLogik
 						WkDataItemDictionary<WkDataItemDictionary<string>> mDaten = TourenUtils.GetTourDataItemDictionary();
 						if (mDaten.Count == 0)	
 						{
-							WkEnvironment.Instance.Logger.error(LNG("Tourkopfdaten zur Tour konnten nicht geladen werden: ") + strTourID);
+							WkEnvironment.Instance.Logger.error(CWKLNG.NOWKT("Tourkopfdaten zur Tour konnten nicht geladen werden: ") + strTourID);
 							ShowError(JalreRio.LNG.DE(19185), (s3, r3) => {RefreshDialog();});	// Keine Tourdaten vorhanden.
 							return;
 						}
@@ -614,7 +614,7 @@ namespace BusinessLogik
 
 		public void VorladerEntlader_CheckHinweise(IWkGrafik GrafikAdapter,  CMDEPage parent, String strTourID)
 		{
-			int iCheckHinweise = WkSessionData.Instance.INI_Ablauf.GetInt(LNG("Tour-/Tourpositionsmerkmale"), LNG("TourStartHinweisePruefen"), 0);
+			int iCheckHinweise = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("TourStartHinweisePruefen"), 0);
 
 			// Modes 1 and 2 show the safety notice, but only for tours that carry such
 			// information.
@@ -627,7 +627,7 @@ namespace BusinessLogik
 					if (m_iGasRueckerfassung != 10)
 					{
 						// muss bestätigt werden
-						txt += LNG("\n\n(") + JalreRio.LNG.DE(80558) + JalreRio.LNG.BRE;	//Wischen nach oben.)
+						txt += CWKLNG.NOWKT("\n\n(") + JalreRio.LNG.DE(80558) + JalreRio.LNG.BRE;	//Wischen nach oben.)
 					}
 
 					WkElementProperties	EPpText = WkElementProperties.CreateSize(1.0, 0.8);
@@ -678,14 +678,14 @@ namespace BusinessLogik
 			{
 				// Except in loading mode 4, the pre-loader starts at the first position and it
 				// must have shipping units to load.
-				if (WkSessionData.Instance.INI_Ablauf.GetInt(LNG("Tour-/Tourpositionsmerkmale"), LNG("LadevorgangKurz"), 0) != 4)
+				if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), 0) != 4)
 				{
 					CBcSetup.Instance.m_strTourPosID = tpos.GetAt(0);
 
 					/* check, ob touren-pos-id vorhanden ist */
 					using (CDbCursorSql cursor = new CDbCursorSql())
 					{
-						cursor.Open(string.Format(LNG("SELECT VE_ID FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), (CBcSetup.Instance.m_strTourPosID ?? "").Replace("'", "''")));
+						cursor.Open(string.Format(CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), (CBcSetup.Instance.m_strTourPosID ?? "").Replace("'", "''")));
 		                
 						if (!cursor.MoveFirst())
 						{
@@ -698,7 +698,7 @@ namespace BusinessLogik
 				}
 
 
-				string strSQL = string.Format(PrabordDB.LNG("SETUP_TOUR_ID = '{0}'"), (CBcSetup.Instance.m_strTourID ?? "").Replace("'", "''"));
+				string strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_TOUR_ID = '{0}'"), (CBcSetup.Instance.m_strTourID ?? "").Replace("'", "''"));
 				CBcSetup.Instance.WriteSetup(strSQL);
 				TourenUtils.UpdateTourStat(TourStatus.eVORLADER_START, CBcSetup.Instance.m_strTourID);
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, 0, 0.0, 0.0, "", 0, 0);

@@ -92,7 +92,7 @@ namespace BusinessLogik
             // The lock flag is captured before the selection dialog opens, and every exit path
             // below writes it back.
             bool bActivityIsLocked = ThreadData.Instance.m_bActivityIsLocked;
-            CAktionAuswahl dlg = CAktionAuswahl.ShowDialog(GrafikAdapter, this);
+            CAktionAuswahl dlg = CAktionAuswahl.ShowDialog(m_GrafikAdapter, this);
             dlg.DoModal(new IWkModalDlgEventHandler((s, r) =>
             {
                 CAktionAuswahl p = (CAktionAuswahl)s;
@@ -134,7 +134,7 @@ namespace BusinessLogik
                         {
                             // Failures while updating the activity label are swallowed, so the
                             // activity change goes ahead anyway.
-                            GrafikAdapter.UpdateText(GetElement("IDC_AKTION"), nActivityText);
+                            m_GrafikAdapter.UpdateText(GetElement("IDC_AKTION"), nActivityText);
                         }
                         catch { }
                         // kein fahrt state?
@@ -212,7 +212,7 @@ namespace BusinessLogik
                                         // This call does not block. Everything after confirmation
                                         // runs in the handler, and the code after it runs straight
                                         // away.
-                                        CWkMessageBox mb = CWkMessageBox.ShowDialog(GrafikAdapter, this, 0, "", strMessage, MessageBoxBtn.MB_OKCANCEL, LNG.DE(CWKLNG.WKT_(14980)), "");
+                                        CWkMessageBox mb = CWkMessageBox.ShowDialog(m_GrafikAdapter, this, 0, "", strMessage, MessageBoxBtn.MB_OKCANCEL, LNG.DE(CWKLNG.WKT_(14980)), "");
                                         mb.DoModalNotBlocking(new IWkModalDlgEventHandler((s1, r1) =>
                                         {
                                             // Cancelling, or having only load carriers and no
@@ -233,7 +233,7 @@ namespace BusinessLogik
                                             {
                                                 strHeader = CAufgaben.MkeUnterschriftText(CWKLNG.WKT_(73719));
                                             }
-                                            CUnterschrift cu = CUnterschrift.ShowDialog(GrafikAdapter, mb, strHeader);
+                                            CUnterschrift cu = CUnterschrift.ShowDialog(m_GrafikAdapter, mb, strHeader);
                                             cu.DoModalNotBlocking(new IWkModalDlgEventHandler((s2, r2) =>
                                             {
                                                 CUnterschrift u = (CUnterschrift)s2;

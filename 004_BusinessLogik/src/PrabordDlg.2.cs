@@ -161,10 +161,10 @@ namespace BusinessLogik
             // reanforderung wenn keine tour vorhanden und dann einschalten
             if (TourenUtils.ExistTour() == 0)
             {
-                string strTourenAnfordern = TourenUtils.GetIniValueTourenAnfordern();
-                if (strTourenAnfordern == CWKLNG.NOWKT("5") ||
+                string strTourenAnfordernMenue = TourenUtils.GetIniValueTourenAnfordern();
+                if (strTourenAnfordernMenue == CWKLNG.NOWKT("5") ||
                     // Bei Tourenanforderung langsam soll das Menüfeld nicht angezeigt werden, da sofern nur bei Ausloesung manuell eine Anforderung möglich ist
-                    strTourenAnfordern == CWKLNG.NOWKT("7"))
+                    strTourenAnfordernMenue == CWKLNG.NOWKT("7"))
                 {
                     AddMenueBarItem(PrabordIcons.IDI_TOUR, CMDEPage.VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(73095)), 
                         OnTourAnfordern);

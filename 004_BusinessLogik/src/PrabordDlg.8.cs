@@ -131,7 +131,7 @@ namespace BusinessLogik
 		// Tour abschließen, da sonst keine neue Tour erfasst werden kann
 		private void OnTourAbgeben(object sender, EventArgs e)
 		{
-			ShowQuestion(PrabordDB.CWKLNG.WKT__("Soll die Tour abgeschlossen werden?"), delegate(object s1, EventArgs r1) 
+			ShowQuestion(global::CWKLNG.WKT__("Soll die Tour abgeschlossen werden?"), delegate(object s1, EventArgs r1) 
 			{
 				// Status is set to TourAbgeben before the receipts step so the destination text
 				// and later steps treat the tour as being handed in.
@@ -317,7 +317,7 @@ namespace BusinessLogik
 				return;
 			}
 
-			strMessage = PrabordDB.CWKLNG.WKT__("Stammdaten importieren")+
+			strMessage = global::CWKLNG.WKT__("Stammdaten importieren")+
 						 PrabordDB.CWKLNG.NOWKT("?")+
 						 PrabordDB.CWKLNG.CRLF+
 						 PrabordDB.CWKLNG.BRB+
@@ -338,7 +338,7 @@ namespace BusinessLogik
 				int iCount		= 0;
 				char cDelim		= '\t';
 				IWkWaitCursor cur = MobileMain.GetOsAdapter().WaitCursor();
-				cur.Start(PrabordDB.CWKLNG.WKT__("Stammdaten importieren") + PrabordDB.CWKLNG.NOWKT(" ..."), 60, delegate(object s, EventArgs r)
+				cur.Start(global::CWKLNG.WKT__("Stammdaten importieren") + PrabordDB.CWKLNG.NOWKT(" ..."), 60, delegate(object s, EventArgs r)
                                                             {
                                                                 try
                                                                 {
@@ -384,9 +384,9 @@ namespace BusinessLogik
                                                                     () =>
                                                                     {
                                                                         if (iCount > 0)
-                                                                            ShowMessageBoxHinweis(LNG.DE("Meldung"), PrabordDB.CWKLNG.WKT__("Der Import der Stammdaten\nwurde erfolgreich durchgeführt."), LNG.DE("OK"));
+                                                                            ShowMessageBoxHinweis(LNG.DE("Meldung"), global::CWKLNG.WKT__("Der Import der Stammdaten\nwurde erfolgreich durchgeführt."), LNG.DE("OK"));
                                                                         else
-                                                                            ShowMessageBoxHinweis(LNG.DE("Meldung"), PrabordDB.CWKLNG.WKT__("Die Datei mit den Importdaten enhält keine\nStammdaten zur Übertragung"), LNG.DE("OK"));
+                                                                            ShowMessageBoxHinweis(LNG.DE("Meldung"), global::CWKLNG.WKT__("Die Datei mit den Importdaten enhält keine\nStammdaten zur Übertragung"), LNG.DE("OK"));
                                                                     });
                                                                     PrabordDB.LogDBStatistik("StammdatenImportieren-2");
                                                                 }
@@ -601,7 +601,7 @@ namespace BusinessLogik
 				IWkHasText txtElement = (IWkHasText)GetElement("IDC_FAHRER");
 				string strText = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer,false));
 				if(String.IsNullOrEmpty(strText))
-					strText = PrabordDB.CWKLNG.WKT__("Nicht angemeldet");
+					strText = global::CWKLNG.WKT__("Nicht angemeldet");
 				String strBf = (TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strBeifahrer,false));
 				if(String.IsNullOrEmpty(strBf))
 				{
@@ -692,7 +692,7 @@ namespace BusinessLogik
 					if (objTour != null)
 						iEndFuellstand = objTour.iTankFuellstandTourStart + iLadeFaseFremd - iEntladeFase;
 
-					string strTankstand = String.Format(PrabordDB.CWKLNG.WKT__("Tankstand am Tourende: {0} kg"), iEndFuellstand);
+					string strTankstand = String.Format(global::CWKLNG.WKT__("Tankstand am Tourende: {0} kg"), iEndFuellstand);
 					strMessage += PrabordDB.CWKLNG.CR + PrabordDB.CWKLNG.CR + strTankstand;
 				}
 

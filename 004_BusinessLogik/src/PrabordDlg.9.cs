@@ -77,7 +77,7 @@ namespace BusinessLogik
             // the 120 message is sent only once.
             if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), CWKLNG.NOWKT("0"), 0) == CWKLNG.NOWKT("3")
                 && TourenUtils.IstZielLager(CBcSetup.Instance.m_strTourPosID)
-                && TourenUtils.GetTourPosStat(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) < 5)
+                && TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) < 5)
             {
                 // status auf 'beendet'
                 TourenUtils.UpdateTourPosStat(5);

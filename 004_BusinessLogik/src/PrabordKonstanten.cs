@@ -266,10 +266,10 @@ namespace BusinessLogik
     /// <summary>Kinds of tour resources (TOUR_RESSOURCE_TYP), the values of RESSOURCE_DATEN.Ressource.</summary>
     public enum RessourceTyp
     {
-        Fahrzeug = RESSOURCE_DATEN.Ressource.Fahrzeug,
-        Trailer = RESSOURCE_DATEN.Ressource.Trailer,
-        WABFzg = RESSOURCE_DATEN.Ressource.WABFahrzeug,
-        WABTrailer = RESSOURCE_DATEN.Ressource.WABTrailer,
+        Fahrzeug = 0,
+        Trailer = 1,
+        WABFzg = 2,
+        WABTrailer = 5,
     }
 
     public enum RessourcenTyp
@@ -379,5 +379,14 @@ namespace Functions
         {
             TANK_TEXTBAUSTEIN = 60,
         }
+    }
+}
+
+namespace PageBase
+{
+    /// <summary>Dialog ids of the modal pages.</summary>
+    public static class WkDlgType
+    {
+        public const int Modal326 = 326;
     }
 }

@@ -1021,7 +1021,7 @@ namespace BusinessLogik
 												strTemp = arrayQuelleTourPos.GetAt (tpIndex);
 												DB_KUNDEN_DATEN kundenTourPos = DB_KUNDEN_DATEN.GetKundenDaten (strTourID, strTemp);
 												if (kundenTourPos != null) {
-													int iTourPosStatTemp = TourenUtils.GetTourPosStat (strTourID, strTemp);
+													int iTourPosStatTemp = TourenUtils.GetTourposStatus(strTourID, strTemp);
 													if (kundenTourPos.strKdArt == CWKLNG.NOWKT("Q") && iTourPosStatTemp == 5) {
 														lastQuelleTourPosID = strTemp;
 													}

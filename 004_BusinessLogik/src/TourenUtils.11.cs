@@ -350,7 +350,7 @@ namespace BusinessLogik
             // des Tour-Status von 5 (Fahrzeug abgestellt) auf 4 (Tour beendet) ... dies verursacht ohne diese Prüfung wiederum eine zweite Journaldatei
             // der "Obdemex3/Tourenabrechnung" (wegen Rückwerts-Lagerung des Satzsignal 300 innerhalb des Journals)
             int iTourStat = GetTourStat(strTourID);
-            if (iStatus == TourenUtils.TourStatus.eBEENDET && iTourStat == TourenUtils.TourStatus.eFAHRZEUG_ABGESTELLT)
+            if (iStatus == BusinessLogik.TourStatus.eBEENDET && iTourStat == BusinessLogik.TourStatus.eFAHRZEUG_ABGESTELLT)
                 return true;
 
             CDbCursorSql tourstatusCursor = new CDbCursorSql();

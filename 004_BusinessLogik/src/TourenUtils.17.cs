@@ -205,7 +205,7 @@ namespace BusinessLogik
             {
                 string strTourposID = sa.GetAt(i);
 
-                int iTourposstat = TourenUtils.GetTourPosStat(strTourID, strTourposID);
+                int iTourposstat = TourenUtils.GetTourposStatus(strTourID, strTourposID);
                 if (iTourposstat != TourposStatus.Storniert && iTourposstat != TourposStatus.Beendet)
                 {
                     return strTourposID;

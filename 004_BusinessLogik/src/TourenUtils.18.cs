@@ -1,3 +1,6 @@
+using System;
+using JalreRio;
+
 namespace BusinessLogik
 {
     public partial class TourenUtils
@@ -12,6 +15,190 @@ namespace BusinessLogik
             TourOhneStop = 1,
             TourMitStop = 2,
             TourAbgeben = 3,
+        }
+
+        /// <summary>Kinds of tour (Tourkopf.TOUR_TYP).</summary>
+        public static class TourType
+        {
+            public const int RENVIVO_Hauptlauf = 1;
+            public const int Fremdanlieferung = 2;
+        }
+
+        /// <summary>State of a stop (Tourstation.TOURPOS_STATUS, see TourposStatus); -1 if there is no such stop.</summary>
+        public static int GetTourposStatus(string strTourID, string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_STATUS")) : -1;
+            }
+        }
+
+        public static int GetTourposStatus(string strTourPosID)
+        {
+            return GetTourposStatus(GetTourIdFromTourPosId(strTourPosID), strTourPosID);
+        }
+
+        /// <summary>State of a tour (Tourkopf.TOUR_STATUS, see TourStatus); -1 if there is no such tour.</summary>
+        public static int GetTourStat(string strTourID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlEscape(strTourID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOUR_STATUS")) : -1;
+            }
+        }
+
+        /// <summary>A tour is done when it has stops and every stop is finished or cancelled (4 or 5).</summary>
+        public static bool GetTourErledigt(string strTourID)
+        {
+            if (string.IsNullOrEmpty(strTourID))
+                return false;
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), SqlEscape(strTourID)));
+                if (!cursor.MoveFirst() || cursor.GetInt(CWKLNG.NOWKT("ANZ")) == 0)
+                    return false;
+            }
+            return GetAnzTourPositionenNichtErledigt(strTourID) == 0;
+        }
+
+        public static int GetTourPosLfNr(string strTourID, string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_LFNR FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_LFNR")) : -1;
+            }
+        }
+
+        /// <summary>
+        /// Makes the next open stop the current target (after the current one when bForceNextLfNr,
+        /// else the first open one) and, with bTourStatusSetzen, sets the tour state from it.
+        /// False when no open stop is left.
+        /// </summary>
+        public static bool SetNextTarget(bool bForceNextLfNr = true, bool bTourStatusSetzen = true, Interfaces.IWkBasicDialog parent = null)
+        {
+            bool bOk = SetzeNaechsteFreieTourposition(bForceNextLfNr);
+            if (!bOk && bForceNextLfNr)
+                bOk = SetzeNaechsteFreieTourposition(false);
+            if (bTourStatusSetzen)
+                TourStatusSetzen();
+            return bOk;
+        }
+
+        /// <summary>Load remark of a stop; empty when there is none.</summary>
+        public static bool GetTourPosLadeBemerkung(string strTourPosID, string strTourID, out string strLadeBemerkung, bool bNurTour = false)
+        {
+            strLadeBemerkung = "";
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(TOURPOS_LADEBEMERKUNG, '') AS TOURPOS_LADEBEMERKUNG FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                if (!cursor.MoveFirst())
+                    return false;
+                strLadeBemerkung = cursor.GetString(CWKLNG.NOWKT("TOURPOS_LADEBEMERKUNG")) ?? "";
+            }
+            return strLadeBemerkung.Length > 0;
+        }
+
+        public static bool GetTourPosAnkunftPlan(string strTourPosID, string strTourID, ref COleDateTime odtAnkunftPlan)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ANKUNFT_PLAN FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                if (!cursor.MoveFirst())
+                    return false;
+                odtAnkunftPlan = cursor.GetDateTime(CWKLNG.NOWKT("TOURPOS_ANKUNFT_PLAN"));
+            }
+            return true;
+        }
+
+        /// <summary>Planned minutes from the last stop done to the next target (from the planned arrivals); 0 if unknown.</summary>
+        public static int GetMinutesToNextTarget(string strTourPosID, string strLastDoneTourPosID)
+        {
+            string strTourID = CBcSetup.Instance.m_strTourID;
+            COleDateTime odtZiel = new COleDateTime();
+            COleDateTime odtLetzte = new COleDateTime();
+            if (!GetTourPosAnkunftPlan(strTourPosID, strTourID, ref odtZiel) || !COleDateTime.IsValid(odtZiel, WkUtil.DATETIME_2002))
+                return 0;
+            if (string.IsNullOrEmpty(strLastDoneTourPosID) || !GetTourPosAnkunftPlan(strLastDoneTourPosID, strTourID, ref odtLetzte) || !COleDateTime.IsValid(odtLetzte, WkUtil.DATETIME_2002))
+                return 0;
+            return Math.Max(0, (int)(odtZiel.GetDateTime() - odtLetzte.GetDateTime()).TotalMinutes);
+        }
+
+        public static bool GetTourStartTourEnde(string strTourID, out COleDateTime odtTourStart, out COleDateTime odtTourEnde)
+        {
+            odtTourStart = new COleDateTime();
+            odtTourEnde = new COleDateTime();
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOUR_TOURBEGIN, TOUR_TOURENDE FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlEscape(strTourID)));
+                if (!cursor.MoveFirst())
+                    return false;
+                odtTourStart = cursor.GetDateTime(CWKLNG.NOWKT("TOUR_TOURBEGIN"));
+                odtTourEnde = cursor.GetDateTime(CWKLNG.NOWKT("TOUR_TOURENDE"));
+            }
+            return true;
+        }
+
+        /// <summary>Splits a tour id "number/date" into its parts, the date as sent (yyyyMMdd...).</summary>
+        public static void GetTourNrTourDatum(string strTourID, out string strTourNr, out string strTourDatum)
+        {
+            strTourNr = strTourID ?? "";
+            strTourDatum = "";
+            int iPos = strTourNr.IndexOf('/');
+            if (iPos < 0)
+                return;
+            strTourDatum = strTourNr.Substring(iPos + 1).Trim();
+            strTourNr = strTourNr.Substring(0, iPos).Trim();
+        }
+
+        /// <summary>Cash customer: a shipping unit of the stop is marked VE_BARZAHLER.</summary>
+        public static bool KundeIstBarzahler(string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourPosID)));
+                return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
+
+        public static bool BarzahlerIstAufTour(string strTourID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}') AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourID)));
+                return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
+
+        /// <summary>Trace of the cash-customer bookings, one time-stamped line each, in Barzahler.txt of the log folder.</summary>
+        public static void WriteBarzahlerLog(string strText)
+        {
+            lock (typeof(TourenUtils))
+            {
+                try
+                {
+                    if (m_BarzahlerLog == null)
+                        m_BarzahlerLog = new TextOutputStreamWriter(WkEnvironment.Instance.GetLogDir() + CWKLNG.NOWKT("Barzahler.txt"), true);
+                    m_BarzahlerLog.Write(DateTime.Now.ToString(CWKLNG.NOWKT("yyyy-MM-dd HH:mm:ss ")) + strText + CWKLNG.CRLF);
+                    m_BarzahlerLog.Flush();
+                }
+                catch (Exception e)
+                {
+                    WkEnvironment.Instance.Logger.error(e.ToString());
+                }
+            }
+        }
+
+        public static void CloseBarzahlerLog()
+        {
+            lock (typeof(TourenUtils))
+            {
+                if (m_BarzahlerLog != null)
+                    m_BarzahlerLog.Close();
+                m_BarzahlerLog = null;
+            }
         }
     }
 }

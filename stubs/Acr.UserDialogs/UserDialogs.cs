@@ -183,7 +183,10 @@ namespace Acr.UserDialogs.Infrastructure
             return this;
         }
 
-        /// <summary>Closes the page once, when it is the top modal page.</summary>
+        /// <summary>
+        /// Closes the page once. A dialog under another one (the loading page under a question)
+        /// leaves the screen when the dialogs above it have closed.
+        /// </summary>
         public void Dispose()
         {
             if (closed)
@@ -192,8 +195,14 @@ namespace Acr.UserDialogs.Infrastructure
             RunOnMainThread(() =>
             {
                 var navigation = Application.Current?.MainPage?.Navigation;
-                if (navigation != null && navigation.ModalStack.LastOrDefault() == this)
+                if (navigation == null)
+                    return;
+                foreach (var page in navigation.ModalStack.Reverse().ToList())
+                {
+                    if (!(page is DialogPage dialog) || !dialog.closed)
+                        break;
                     navigation.PopModalAsync(false);
+                }
             });
         }
 

@@ -74,7 +74,7 @@ namespace AndroidHost
 		public void RunOnMain(Action action)
 		{
 			Exception error = null;
-			using (var done = new ManualResetEventSlim())
+			var done = new ManualResetEventSlim();
 			{
 				new Handler(Looper.MainLooper).Post(() =>
 				{
@@ -91,7 +91,9 @@ namespace AndroidHost
 						done.Set();
 					}
 				});
-				done.Wait();
+				// A main thread that does not come back is reported rather than waited for.
+				if (!done.Wait(TimeSpan.FromSeconds(30)))
+					throw new TimeoutException("the main thread is busy");
 			}
 			if (error != null)
 				throw new TargetInvocationException(error);
@@ -108,12 +110,28 @@ namespace AndroidHost
 		public IList<string> Settle(double maxSeconds = 10)
 		{
 			var until = DateTime.UtcNow.AddSeconds(maxSeconds);
-			var last = Screen();
+			IList<string> last;
+			try
+			{
+				last = Screen();
+			}
+			catch (TimeoutException e)
+			{
+				return new[] { "(" + e.Message + ")" };
+			}
 			var stableSince = DateTime.UtcNow;
 			while (DateTime.UtcNow < until)
 			{
 				Thread.Sleep(100);
-				var now = Screen();
+				IList<string> now;
+				try
+				{
+					now = Screen();
+				}
+				catch (TimeoutException e)
+				{
+					return new[] { "(" + e.Message + ")" };
+				}
 				if (!now.SequenceEqual(last))
 				{
 					last = now;

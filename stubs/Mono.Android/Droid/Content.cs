@@ -107,11 +107,21 @@ namespace Android.Content
 		/// <summary>Registers the receiver (if any); answers the last sticky broadcast the filter takes.</summary>
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
 		{
+			Intent sticky;
+			lock (s_Sticky)
+				sticky = s_Sticky.Values.FirstOrDefault(i => filter != null && filter.Matches(i));
 			if (receiver != null)
+			{
 				lock (s_Receivers)
 					s_Receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
-			lock (s_Sticky)
-				return s_Sticky.Values.FirstOrDefault(i => filter != null && filter.Matches(i));
+				// A new receiver gets the sticky broadcast at once.
+				if (sticky != null)
+				{
+					var context = this;
+					new Handler(Looper.MainLooper).Post(() => receiver.OnReceive(context, sticky));
+				}
+			}
+			return sticky;
 		}
 
 		/// <summary>A broadcast that stays: later registrations get it as their answer.</summary>

@@ -232,8 +232,10 @@ namespace Android.Database.Sqlite
 		{
 			var cmd = m_Connection.CreateCommand();
 			cmd.CommandText = sql;
-			if (m_Transactions.Count > 0)
-				cmd.Transaction = m_Transactions.Peek();
+			// Nested transactions run inside the outermost one.
+			foreach (var tx in m_Transactions)
+				if (tx != null)
+					cmd.Transaction = tx;
 			if (args != null)
 				for (int i = 0; i < args.Length; i++)
 					cmd.Parameters.AddWithValue("@p" + (i + 1), args[i] ?? DBNull.Value);

@@ -130,6 +130,11 @@ namespace PriveVel.Droid
             wkenvironment = new WkAndroidComponents.WkEnvironmentAndroid("Prabord");
 
             OsAdapter = new AndroidOsAdapter();
+            // OnDestroy unregisters these two receivers: battery state for the dashboard, Bluetooth devices coming and going.
+            RegisterReceiver(PowerConnectionReceiver.Instance, new IntentFilter(Intent.ActionBatteryChanged));
+            var btFilter = new IntentFilter(Android.Bluetooth.BluetoothDevice.ActionAclConnected);
+            btFilter.AddAction(Android.Bluetooth.BluetoothDevice.ActionAclDisconnected);
+            RegisterReceiver(BTReceiver.Instance, btFilter);
             //##################
 
 
