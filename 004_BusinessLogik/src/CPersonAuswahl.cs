@@ -62,7 +62,8 @@ namespace BusinessLogik
             AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
 
             CDbCursorSql crs = new CDbCursorSql();
-            crs.SQLQuery(CWKLNG.NOWKT("SELECT FA_NR, FA_NAME || ' ' || FA_VORNAME AS NAME, '' AS BILD FROM Fahrer ORDER BY FA_NAME, FA_VORNAME"));
+            crs.SQLQuery(CWKLNG.NOWKT("SELECT FA_NR, FA_NAME ") + WkDbInterface.CWkDbConnection.CONCAT + CWKLNG.NOWKT(" ' ' ") + WkDbInterface.CWkDbConnection.CONCAT
+                + CWKLNG.NOWKT(" FA_VORNAME AS NAME, '' AS BILD FROM Fahrer ORDER BY FA_NAME, FA_VORNAME"));
             m_OriginalData = crs.ToDataTable(new PersonImageConverter(m_GrafikAdapter), typeof(string), typeof(string), typeof(Interfaces.IWkImage));
             crs.Close();
 

@@ -63,21 +63,8 @@ namespace Android.App
 		public string Theme { get; set; }
 		public bool MainLauncher { get; set; }
 		public string Icon { get; set; }
-		public bool NoHistory { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
-		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-		public LaunchMode LaunchMode { get; set; }
-		public string Name { get; set; }
-		public bool Exported { get; set; }
-	}
-
-	public enum LaunchMode
-	{
-		Multiple = 0,
-		SingleTop = 1,
-		SingleTask = 2,
-		SingleInstance = 3,
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -369,26 +356,9 @@ namespace Android.App
 
 		public Intent Intent { get; }
 
-		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent);
-
 		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, int flags) => new PendingIntent(context, intent);
 
-		public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent);
-
 		public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, int flags) => new PendingIntent(context, intent);
-
-		/// <summary>Sends the intent as its maker would have.</summary>
-		public void Send()
-		{
-			Context?.SendBroadcast(Intent);
-		}
-	}
-
-	[Flags]
-	public enum PendingIntentFlags
-	{
-		UpdateCurrent = 134217728,
-		Immutable = 67108864,
 	}
 
 	/// <summary>A dialog on the phone's screen: while shown it is in Showing, where the phone reads its texts and buttons.</summary>
@@ -410,15 +380,6 @@ namespace Android.App
 
 		public View ContentView { get; private set; }
 
-		public bool IsShowing
-		{
-			get
-			{
-				lock (Showing)
-					return Showing.Contains(this);
-			}
-		}
-
 		public void SetTitle(string title) => Title = title;
 
 		public void SetTitle(Java.Lang.ICharSequence title) => Title = title?.ToString();
@@ -438,12 +399,9 @@ namespace Android.App
 		{
 			lock (Showing)
 				Showing.Remove(this);
-			DismissEvent?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void Cancel() => Dismiss();
-
-		public event EventHandler DismissEvent;
 
 		public View FindViewById(int id) => ContentView?.FindViewById(id);
 

@@ -51,11 +51,6 @@ namespace Android.Content
 			return new[] { GetExternalFilesDir(type) };
 		}
 
-		public virtual Java.IO.File GetDatabasePath(string name)
-		{
-			return new Java.IO.File(Path.Combine(DroidStorage.DatabaseDir, name));
-		}
-
 		/// <summary>The phone's system services; one instance of each.</summary>
 		public virtual Java.Lang.Object GetSystemService(string name)
 		{
@@ -345,7 +340,6 @@ namespace Android.Content
 		public const string ActionPowerConnected = "android.intent.action.ACTION_POWER_CONNECTED";
 		public const string ActionPowerDisconnected = "android.intent.action.ACTION_POWER_DISCONNECTED";
 		public const string CategoryHome = "android.intent.category.HOME";
-		public const string CategoryDefault = "android.intent.category.DEFAULT";
 
 		readonly List<string> m_Categories = new List<string>();
 
@@ -417,12 +411,6 @@ namespace Android.Content
 			return this;
 		}
 
-		public Intent SetPackage(string packageName)
-		{
-			Package = packageName;
-			return this;
-		}
-
 		public Intent PutExtra(string name, string value) { EnsureExtras().Put(name, value); return this; }
 		public Intent PutExtra(string name, string[] value) { EnsureExtras().Put(name, value); return this; }
 		public Intent PutExtra(string name, int value) { EnsureExtras().Put(name, value); return this; }
@@ -472,13 +460,6 @@ namespace Android.Content.PM
 		Orientation = 128,
 		ScreenSize = 1024,
 		KeyboardHidden = 32,
-	}
-
-	public enum ScreenOrientation
-	{
-		Unspecified = -1,
-		Landscape = 0,
-		Portrait = 1,
 	}
 
 	public enum Permission

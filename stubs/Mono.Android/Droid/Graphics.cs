@@ -38,21 +38,10 @@ namespace Android.Graphics
 		public int ToArgb() => m_Argb;
 
 		public static Color Argb(int alpha, int red, int green, int blue) => new Color((byte)red, (byte)green, (byte)blue, (byte)alpha);
-		public static Color Rgb(int red, int green, int blue) => Argb(255, red, green, blue);
 
 		public static int GetRedComponent(int color) => (color >> 16) & 0xff;
 		public static int GetGreenComponent(int color) => (color >> 8) & 0xff;
 		public static int GetBlueComponent(int color) => color & 0xff;
-		public static int GetAlphaComponent(int color) => (color >> 24) & 0xff;
-
-		public static Color ParseColor(string colorString)
-		{
-			var s = colorString.TrimStart('#');
-			uint v = Convert.ToUInt32(s, 16);
-			if (s.Length == 6)
-				v |= 0xff000000;
-			return new Color(v);
-		}
 
 		public static implicit operator int(Color c) => c.m_Argb;
 
@@ -165,7 +154,6 @@ namespace Android.Graphics
 
 			public static CompressFormat Jpeg { get; } = new CompressFormat(SKEncodedImageFormat.Jpeg);
 			public static CompressFormat Png { get; } = new CompressFormat(SKEncodedImageFormat.Png);
-			public static CompressFormat Webp { get; } = new CompressFormat(SKEncodedImageFormat.Webp);
 		}
 
 		public sealed partial class Config : Java.Lang.Object
@@ -175,7 +163,6 @@ namespace Android.Graphics
 			}
 
 			public static Config Argb8888 { get; } = new Config();
-			public static Config Rgb565 { get; } = new Config();
 		}
 
 		public int Width => Sk.Width;
@@ -190,8 +177,6 @@ namespace Android.Graphics
 			return new Bitmap(sk);
 		}
 
-		public static Bitmap CreateBitmap(Bitmap source) => new Bitmap(source.Sk.Copy());
-
 		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
 		{
 			var info = new SKImageInfo(Math.Max(1, dstWidth), Math.Max(1, dstHeight), SKColorType.Rgba8888, SKAlphaType.Premul);
@@ -199,8 +184,6 @@ namespace Android.Graphics
 		}
 
 		public int GetPixel(int x, int y) => unchecked((int)(uint)Sk.GetPixel(x, y));
-
-		public void SetPixel(int x, int y, int color) => Sk.SetPixel(x, y, new SKColor(unchecked((uint)color)));
 
 		public bool Compress(CompressFormat format, int quality, Stream stream)
 		{
@@ -228,7 +211,6 @@ namespace Android.Graphics
 			public int InSampleSize { get; set; }
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }
-			public Bitmap.Config InPreferredConfig { get; set; }
 		}
 
 		static Bitmap Decode(SKCodec codec, Options opts)
@@ -334,20 +316,12 @@ namespace Android.Graphics
 
 		public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => Sk.DrawLine(startX, startY, stopX, stopY, paint.Sk);
 
-		public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Sk.DrawBitmap(bitmap.Sk, left, top, paint?.Sk);
-
-		public void DrawRect(float left, float top, float right, float bottom, Paint paint) => Sk.DrawRect(SKRect.Create(left, top, right - left, bottom - top), paint.Sk);
-
-		public void DrawText(string text, float x, float y, Paint paint) => Sk.DrawText(text, x, y, paint.Sk);
-
 		public int SaveLayerAlpha(float left, float top, float right, float bottom, int alpha, SaveFlags saveFlags)
 		{
 			return Sk.SaveLayer(SKRect.Create(left, top, right - left, bottom - top), new SKPaint { Color = new SKColor(0, 0, 0, (byte)alpha) });
 		}
 
 		public int SaveLayerAlpha(float left, float top, float right, float bottom, int alpha) => SaveLayerAlpha(left, top, right, bottom, alpha, SaveFlags.All);
-
-		public void Restore() => Sk.Restore();
 	}
 
 	public partial class Paint : Java.Lang.Object
@@ -365,14 +339,9 @@ namespace Android.Graphics
 
 			public static Style Fill { get; } = new Style(SKPaintStyle.Fill);
 			public static Style Stroke { get; } = new Style(SKPaintStyle.Stroke);
-			public static Style FillAndStroke { get; } = new Style(SKPaintStyle.StrokeAndFill);
 		}
 
 		public Paint()
-		{
-		}
-
-		public Paint(PaintFlags flags)
 		{
 		}
 
@@ -394,12 +363,6 @@ namespace Android.Graphics
 			set => Sk.TextSize = value;
 		}
 
-		public bool AntiAlias
-		{
-			get => Sk.IsAntialias;
-			set => Sk.IsAntialias = value;
-		}
-
 		Style m_Style = Style.Fill;
 
 		public void SetStyle(Style style)
@@ -409,12 +372,6 @@ namespace Android.Graphics
 		}
 
 		public Style GetStyle() => m_Style;
-	}
-
-	[Flags]
-	public enum PaintFlags
-	{
-		AntiAlias = 1,
 	}
 
 	public partial class PorterDuff : Java.Lang.Object
@@ -429,8 +386,6 @@ namespace Android.Graphics
 			internal SKBlendMode Sk { get; }
 
 			public static Mode Multiply { get; } = new Mode(SKBlendMode.Multiply);
-			public static Mode SrcIn { get; } = new Mode(SKBlendMode.SrcIn);
-			public static Mode SrcAtop { get; } = new Mode(SKBlendMode.SrcATop);
 		}
 	}
 }
@@ -536,29 +491,6 @@ namespace Android.Graphics.Drawables
 					s.Item2.Draw(canvas);
 					return;
 				}
-		}
-	}
-
-	public partial class GradientDrawable : Drawable
-	{
-		public Color Color { get; private set; }
-		public int StrokeWidth { get; private set; }
-		public Color StrokeColor { get; private set; }
-		public float CornerRadius { get; set; }
-
-		public void SetColor(int argb) => Color = new Color(argb);
-		public void SetStroke(int width, Color color)
-		{
-			StrokeWidth = width;
-			StrokeColor = color;
-		}
-
-		public void SetCornerRadius(float radius) => CornerRadius = radius;
-
-		public override void Draw(Canvas canvas)
-		{
-			using (var p = new SKPaint { Color = Color.ToSK() })
-				canvas.Sk.DrawRoundRect(SKRect.Create(Bounds.Left, Bounds.Top, Bounds.Width(), Bounds.Height()), CornerRadius, CornerRadius, p);
 		}
 	}
 }

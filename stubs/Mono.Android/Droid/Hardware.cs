@@ -43,7 +43,6 @@ namespace Android.Bluetooth
 	public sealed partial class BluetoothAdapter : Java.Lang.Object
 	{
 		public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
-		public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
 
 		static readonly BluetoothAdapter s_Default = new BluetoothAdapter();
 
@@ -82,7 +81,6 @@ namespace Android.Bluetooth
 	public sealed partial class BluetoothDevice : Java.Lang.Object
 	{
 		public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
-		public const string ActionFound = "android.bluetooth.device.action.FOUND";
 		public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
 		public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
 		public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
@@ -196,9 +194,6 @@ namespace Android.Hardware.Usb
 	public partial class UsbManager : Java.Lang.Object
 	{
 		public const string ActionUsbDeviceAttached = "android.hardware.usb.action.USB_DEVICE_ATTACHED";
-		public const string ActionUsbDeviceDetached = "android.hardware.usb.action.USB_DEVICE_DETACHED";
-		public const string ExtraDevice = "device";
-		public const string ExtraPermissionGranted = "permission";
 
 		public IDictionary<string, UsbDevice> DeviceList { get; } = new Dictionary<string, UsbDevice>();
 
@@ -218,7 +213,6 @@ namespace Android.Nfc
 	public sealed partial class NfcAdapter : Java.Lang.Object
 	{
 		public const string ExtraTag = "android.nfc.extra.TAG";
-		public const string ActionTagDiscovered = "android.nfc.action.TAG_DISCOVERED";
 
 		NfcAdapter()
 		{
@@ -229,10 +223,6 @@ namespace Android.Nfc
 		public bool IsEnabled => false;
 
 		public void EnableForegroundDispatch(Activity activity, PendingIntent intent, IntentFilter[] filters, string[][] techLists)
-		{
-		}
-
-		public void DisableForegroundDispatch(Activity activity)
 		{
 		}
 	}
@@ -438,13 +428,6 @@ namespace Android.Locations
 				System.Math.Cos(startLatitude * System.Math.PI / 180) * System.Math.Cos(endLatitude * System.Math.PI / 180) * System.Math.Sin(dLon / 2) * System.Math.Sin(dLon / 2);
 			results[0] = (float)(R * 2 * System.Math.Atan2(System.Math.Sqrt(a), System.Math.Sqrt(1 - a)));
 		}
-
-		public float DistanceTo(Location dest)
-		{
-			var r = new float[1];
-			DistanceBetween(Latitude, Longitude, dest.Latitude, dest.Longitude, r);
-			return r[0];
-		}
 	}
 
 	/// <summary>The phone's location: the "gps" provider reports what SetLocation gives it (the host's gps command).</summary>
@@ -470,12 +453,6 @@ namespace Android.Locations
 			lock (m_Listeners)
 				if (!m_Listeners.Contains(listener))
 					m_Listeners.Add(listener);
-		}
-
-		public void RemoveUpdates(ILocationListener listener)
-		{
-			lock (m_Listeners)
-				m_Listeners.Remove(listener);
 		}
 
 		/// <summary>The phone's GPS fix: kept as the last location and sent to the listeners on the main loop.</summary>
@@ -535,8 +512,6 @@ namespace Android.Locations
 		public Geocoder(Context context, Java.Util.Locale locale)
 		{
 		}
-
-		public static bool IsPresent => false;
 
 		public IList<Address> GetFromLocation(double latitude, double longitude, int maxResults) => new List<Address>();
 	}

@@ -214,7 +214,6 @@ namespace Java.IO
 
 		public bool Exists() => System.IO.File.Exists(m_Path) || Directory.Exists(m_Path);
 		public bool IsDirectory => Directory.Exists(m_Path);
-		public bool IsFile => System.IO.File.Exists(m_Path);
 		public virtual bool CanRead() => Exists();
 		public virtual bool CanWrite()
 		{
@@ -228,7 +227,7 @@ namespace Java.IO
 		DriveInfo Drive => new DriveInfo(System.IO.Path.GetPathRoot(AbsolutePath) ?? "/");
 		public long TotalSpace => Exists() ? Drive.TotalSize : 0;
 		public long UsableSpace => Exists() ? Drive.AvailableFreeSpace : 0;
-		public long FreeSpace => Exists() ? Drive.TotalFreeSpace : 0;
+
 		public long LastModified() => Exists() ? new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(m_Path)).ToUnixTimeMilliseconds() : 0;
 
 		public bool Mkdirs()
@@ -238,8 +237,6 @@ namespace Java.IO
 			Directory.CreateDirectory(m_Path);
 			return true;
 		}
-
-		public bool Mkdir() => Mkdirs();
 
 		public bool Delete()
 		{
@@ -297,8 +294,6 @@ namespace Java.IO
 				return null;
 			return Directory.EnumerateFileSystemEntries(m_Path).OrderBy(p => p, StringComparer.Ordinal).Select(p => new File(p)).ToArray();
 		}
-
-		public string[] List() => ListFiles()?.Select(f => f.Name).ToArray();
 
 		public override string ToString() => m_Path;
 	}
@@ -499,8 +494,6 @@ namespace Java.Util
 		}
 
 		public static UUID FromString(string name) => new UUID(Guid.Parse(name));
-
-		public static UUID RandomUUID() => new UUID(Guid.NewGuid());
 
 		public override string ToString() => m_Guid.ToString();
 

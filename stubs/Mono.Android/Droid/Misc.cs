@@ -109,13 +109,6 @@ namespace Android.Text
 	{
 	}
 
-	[Flags]
-	public enum FromHtmlOptions
-	{
-		ModeLegacy = 0,
-		ModeCompact = 63,
-	}
-
 	public static partial class Html
 	{
 		/// <summary>The text of an HTML fragment: tags dropped, line breaks kept, entities decoded.</summary>
@@ -126,7 +119,6 @@ namespace Android.Text
 			return new SpannedString(System.Net.WebUtility.HtmlDecode(s));
 		}
 
-		public static ISpanned FromHtml(string source, FromHtmlOptions flags) => FromHtml(source);
 
 		sealed class SpannedString : Java.Lang.Object, ISpanned
 		{
@@ -290,11 +282,6 @@ namespace Android.Provider
 		public const string ExtraOutput = "output";
 	}
 
-	public static partial class Settings
-	{
-		public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
-		public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-	}
 }
 
 namespace Android.Webkit
@@ -312,8 +299,6 @@ namespace Android.Webkit
 	/// <summary>A web view keeps what it was given to show; the phone does not render it.</summary>
 	public partial class WebView : ViewGroup
 	{
-		WebViewClient m_Client;
-
 		public WebView(Context context) : base(context)
 		{
 		}
@@ -334,25 +319,11 @@ namespace Android.Webkit
 			Data = data;
 		}
 
-		public void SetWebViewClient(WebViewClient client) => m_Client = client;
-
-		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName)
-		{
-		}
-
-		public void EvaluateJavascript(string script, Java.Lang.Object resultCallback)
-		{
-		}
 	}
 
 	public partial class WebViewClient : Java.Lang.Object
 	{
 		public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => false;
 
-		public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-
-		public virtual void OnPageFinished(WebView view, string url)
-		{
-		}
 	}
 }

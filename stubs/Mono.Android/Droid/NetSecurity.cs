@@ -107,8 +107,6 @@ namespace Java.Security.Cert
 
 		public Java.Security.IPrincipal IssuerDN => new Java.Security.DistinguishedName(Certificate.Issuer);
 
-		public Java.Security.IPrincipal SubjectDN => new Java.Security.DistinguishedName(Certificate.Subject);
-
 		/// <summary>The issuer's unique id bits; certificates of today carry none.</summary>
 		public bool[] GetIssuerUniqueID() => null;
 	}

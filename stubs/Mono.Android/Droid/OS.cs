@@ -22,9 +22,6 @@ namespace Android.OS
 	{
 		public static string Manufacturer => "Stand-in";
 		public static string Model => "AndroidHost";
-		public static string Brand => "Stand-in";
-		public static string Device => "host";
-		public static string Product => "host";
 		public static string Serial => "0000000000";
 
 		public static partial class VERSION
@@ -39,17 +36,12 @@ namespace Android.OS
 	/// <summary>The phone's storage folders, inside the stand-in phone's folder.</summary>
 	public static partial class Environment
 	{
-		public const string MediaMounted = "mounted";
-
 		public static string DirectoryDownloads => "Download";
 		public static string DirectoryPictures => "Pictures";
-		public static string DirectoryDcim => "DCIM";
-		public static string DirectoryDocuments => "Documents";
 
 		public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(DroidStorage.ExternalStorage);
 		public static Java.IO.File RootDirectory => new Java.IO.File(DroidStorage.SystemDir);
 		public static Java.IO.File DataDirectory => new Java.IO.File(DroidStorage.Data);
-		public static string ExternalStorageState => MediaMounted;
 
 		public static Java.IO.File GetExternalStoragePublicDirectory(string type)
 		{
@@ -89,7 +81,6 @@ namespace Android.OS
 		public bool ContainsKey(string key) => m_Values.ContainsKey(key);
 		public ICollection<string> KeySet() => m_Values.Keys.ToList();
 		public object Get(string key) => m_Values.TryGetValue(key, out var v) ? v : null;
-		public void Remove(string key) => m_Values.Remove(key);
 
 		public void Put(string key, object value) => m_Values[key] = value;
 		public void PutString(string key, string value) => m_Values[key] = value;
@@ -97,7 +88,6 @@ namespace Android.OS
 		public void PutLong(string key, long value) => m_Values[key] = value;
 		public void PutDouble(string key, double value) => m_Values[key] = value;
 		public void PutBoolean(string key, bool value) => m_Values[key] = value;
-		public void PutStringArray(string key, string[] value) => m_Values[key] = value;
 
 		public string GetString(string key) => Get(key) as string;
 		public string GetString(string key, string defaultValue) => Get(key) as string ?? defaultValue;
@@ -276,8 +266,6 @@ namespace Android.OS
 	{
 		public WakeLock NewWakeLock(WakeLockFlags levelAndFlags, string tag) => new WakeLock(tag);
 
-		public bool IsInteractive => true;
-
 		public partial class WakeLock : Java.Lang.Object
 		{
 			int m_Count;
@@ -304,8 +292,6 @@ namespace Android.OS
 
 	public partial class Vibrator : Java.Lang.Object
 	{
-		public bool HasVibrator => true;
-
 		public void Vibrate(long milliseconds)
 		{
 		}
@@ -314,8 +300,6 @@ namespace Android.OS
 	public static partial class Process
 	{
 		public static int MyPid() => System.Environment.ProcessId;
-
-		public static int MyUid() => 10000;
 
 		/// <summary>Killing the app's own process ends the program, as on the phone.</summary>
 		public static void KillProcess(int pid)

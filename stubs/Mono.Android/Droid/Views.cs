@@ -19,11 +19,7 @@ namespace Android.Views
 
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
 		AdjustResize = 16,
-		AdjustPan = 32,
-		StateHidden = 2,
-		StateAlwaysHidden = 3,
 	}
 
 	public enum SurfaceOrientation
@@ -37,10 +33,7 @@ namespace Android.Views
 	public enum Keycode
 	{
 		Unknown = 0,
-		Back = 4,
-		Tab = 61,
 		Enter = 66,
-		Del = 67,
 	}
 
 	public enum KeyEventActions
@@ -93,10 +86,6 @@ namespace Android.Views
 		public float GetX() => m_X;
 
 		public float GetY() => m_Y;
-
-		public float RawX => m_X;
-
-		public float RawY => m_Y;
 	}
 
 	public partial interface IViewParent
@@ -215,11 +204,6 @@ namespace Android.Views
 			bool OnKey(View v, Keycode keyCode, KeyEvent e);
 		}
 
-		public interface IOnClickListener
-		{
-			void OnClick(View v);
-		}
-
 		public class TouchEventArgs : EventArgs
 		{
 			public TouchEventArgs(bool handled, MotionEvent e)
@@ -243,22 +227,7 @@ namespace Android.Views
 			public bool Handled { get; set; }
 		}
 
-		public class KeyEventArgs : EventArgs
-		{
-			public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e)
-			{
-				Handled = handled;
-				KeyCode = keyCode;
-				Event = e;
-			}
-
-			public bool Handled { get; set; }
-			public Keycode KeyCode { get; }
-			public KeyEvent Event { get; }
-		}
-
 		int m_PaddingLeft, m_PaddingTop, m_PaddingRight, m_PaddingBottom;
-		IOnKeyListener m_KeyListener;
 
 		public View(Context context)
 		{
@@ -293,8 +262,6 @@ namespace Android.Views
 
 		public Drawable Background { get; set; }
 
-		public Java.Lang.Object Tag { get; set; }
-
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
 		public int Left { get; private set; }
@@ -321,18 +288,6 @@ namespace Android.Views
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
 		public event EventHandler<TouchEventArgs> Touch;
-		public event EventHandler<KeyEventArgs> KeyPress;
-		public event EventHandler<View.FocusChangeEventArgs> FocusChange;
-
-		public class FocusChangeEventArgs : EventArgs
-		{
-			public FocusChangeEventArgs(bool hasFocus)
-			{
-				HasFocus = hasFocus;
-			}
-
-			public bool HasFocus { get; }
-		}
 
 		public void SetPadding(int paddingLeft, int paddingTop, int paddingRight, int paddingBottom)
 		{
@@ -346,10 +301,6 @@ namespace Android.Views
 		{
 			Background = new ColorDrawable(color);
 		}
-
-		public void SetBackgroundDrawable(Drawable d) => Background = d;
-
-		public void SetOnKeyListener(IOnKeyListener l) => m_KeyListener = l;
 
 		public void SetWillNotDraw(bool willNotDraw)
 		{
@@ -367,19 +318,9 @@ namespace Android.Views
 		{
 		}
 
-		public bool RequestFocus()
-		{
-			HasFocus = true;
-			FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
-			return true;
-		}
-
 		public void ClearFocus()
 		{
-			if (!HasFocus)
-				return;
 			HasFocus = false;
-			FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
 		}
 
 		/// <summary>What the view wants: its padding plus its content (MeasureContent).</summary>
@@ -414,35 +355,8 @@ namespace Android.Views
 			return false;
 		}
 
-		/// <summary>Touch: the Touch handlers see it first, then OnTouchEvent; a finished tap clicks.</summary>
-		public virtual bool DispatchTouchEvent(MotionEvent e)
-		{
-			var handler = Touch;
-			if (handler != null)
-			{
-				var args = new TouchEventArgs(true, e);
-				handler(this, args);
-				if (args.Handled)
-					return true;
-			}
-			if (OnTouchEvent(e))
-				return true;
-			if (e.ActionMasked == MotionEventActions.Up && (Clickable || Click != null))
-				return PerformClick();
-			return false;
-		}
-
 		public virtual bool DispatchKeyEvent(KeyEvent e)
 		{
-			if (m_KeyListener != null && m_KeyListener.OnKey(this, e.KeyCode, e))
-				return true;
-			var handler = KeyPress;
-			if (handler != null)
-			{
-				var args = new KeyEventArgs(true, e.KeyCode, e);
-				handler(this, args);
-				return args.Handled;
-			}
 			return false;
 		}
 
@@ -455,21 +369,9 @@ namespace Android.Views
 			return true;
 		}
 
-		public virtual bool PerformLongClick()
-		{
-			var handler = LongClick;
-			if (handler == null || !Enabled)
-				return false;
-			var args = new LongClickEventArgs(true);
-			handler(this, args);
-			return args.Handled;
-		}
-
 		public virtual View FindViewById(int id) => id == Id ? this : null;
 
 		public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
-
-		public bool Post(Action action) => new Handler(Looper.MainLooper).Post(action);
 	}
 
 	public partial class ViewGroup : View, IViewParent
@@ -522,13 +424,6 @@ namespace Android.Views
 		{
 			if (m_Children.Remove(child))
 				child.Parent = null;
-		}
-
-		public virtual void RemoveAllViews()
-		{
-			foreach (var c in m_Children)
-				c.Parent = null;
-			m_Children.Clear();
 		}
 
 		public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)
@@ -639,9 +534,5 @@ namespace Android.Views.InputMethods
 
 		public bool HideSoftInputFromWindow(IBinder windowToken, int flags) => HideSoftInputFromWindow(windowToken, (HideSoftInputFlags)flags);
 
-		public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
-		{
-			IsShowing = !IsShowing;
-		}
 	}
 }

@@ -20,24 +20,18 @@ namespace Android
 		public sealed partial class Id
 		{
 			public const int Text1 = 16908308;
-			public const int Text2 = 16908309;
-			public const int List = 16908298;
 		}
 
 		public sealed partial class Layout
 		{
 			public const int SelectDialogItem = 17367057;
 			public const int SimpleListItem1 = 17367043;
-			public const int SimpleSpinnerItem = 17367048;
-			public const int SimpleSpinnerDropDownItem = 17367049;
 		}
 
 		public sealed partial class Attribute
 		{
 			public const int StateChecked = 16842912;
 			public const int StatePressed = 16842919;
-			public const int StateEnabled = 16842910;
-			public const int StateFocused = 16842908;
 		}
 	}
 }
@@ -91,8 +85,6 @@ namespace Android.Widget
 			}
 		}
 
-		public string Hint { get; set; }
-
 		/// <summary>The text size in pixels (as Android reports it).</summary>
 		public float TextSize { get; set; } = 14 * DisplayMetrics.Default.ScaledDensity;
 
@@ -109,8 +101,6 @@ namespace Android.Widget
 		public int SelectionStart { get; protected set; }
 
 		public int SelectionEnd { get; protected set; }
-
-		public GravityFlags Gravity { get; set; }
 
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 
@@ -149,8 +139,6 @@ namespace Android.Widget
 
 		public void SetMaxLines(int maxLines) => m_Lines = maxLines;
 
-		public void SetSingleLine(bool singleLine) => m_Lines = singleLine ? 1 : -1;
-
 		public void SetImeActionLabel(string label, ImeAction actionId)
 		{
 			ImeActionLabel = label;
@@ -160,17 +148,6 @@ namespace Android.Widget
 
 		public void SetSelectAllOnFocus(bool selectAllOnFocus)
 		{
-		}
-
-		/// <summary>The phone's editor action (Enter on the soft keyboard).</summary>
-		public bool OnEditorAction(ImeAction actionCode)
-		{
-			var handler = EditorAction;
-			if (handler == null)
-				return false;
-			var args = new EditorActionEventArgs(true, actionCode, null);
-			handler(this, args);
-			return args.Handled;
 		}
 
 		internal override Point MeasureContent()
@@ -183,19 +160,6 @@ namespace Android.Widget
 			int lineCount = m_Lines > 0 ? Math.Min(m_Lines, lines.Length) : lines.Length;
 			return new Point((int)Math.Ceiling(longest * TextSize * 0.55), (int)Math.Ceiling(lineCount * TextSize * 1.2));
 		}
-	}
-
-	[Flags]
-	public enum GravityFlags
-	{
-		NoGravity = 0,
-		Center = 17,
-		Left = 3,
-		Right = 5,
-		Top = 48,
-		Bottom = 80,
-		CenterVertical = 16,
-		CenterHorizontal = 1,
 	}
 
 	public class TextChangedEventArgs : EventArgs
@@ -339,16 +303,6 @@ namespace Android.Widget
 		{
 		}
 
-		public enum ScaleType
-		{
-			Center,
-			CenterCrop,
-			CenterInside,
-			FitCenter,
-			FitXy,
-			Matrix,
-		}
-
 		public Drawable Drawable { get; private set; }
 
 		public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
@@ -364,14 +318,6 @@ namespace Android.Widget
 			SetImageBitmap(bm);
 		}
 
-		public void SetImageResource(int resId)
-		{
-		}
-
-		public void SetScaleType(ScaleType scaleType)
-		{
-		}
-
 		internal override Point MeasureContent() => new Point(Drawable?.IntrinsicWidth ?? 0, Drawable?.IntrinsicHeight ?? 0);
 	}
 
@@ -380,8 +326,6 @@ namespace Android.Widget
 		public LinearLayout(Context context) : base(context)
 		{
 		}
-
-		public Orientation Orientation { get; set; }
 
 		public new partial class LayoutParams : ViewGroup.MarginLayoutParams
 		{
@@ -396,12 +340,6 @@ namespace Android.Widget
 
 			public float Weight { get; set; }
 		}
-	}
-
-	public enum Orientation
-	{
-		Horizontal = 0,
-		Vertical = 1,
 	}
 
 	public partial interface IAdapter
@@ -435,10 +373,6 @@ namespace Android.Widget
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
 
 		public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
-
-		public void NotifyDataSetChanged()
-		{
-		}
 	}
 
 	public partial class ArrayAdapter : BaseAdapter
@@ -538,22 +472,10 @@ namespace Android.Widget
 			}
 		}
 
-		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
-		public IAdapter RawAdapter { get; protected set; }
-
 		public int SelectedItemPosition { get; private set; } = -1;
-
-		public bool PerformItemClick(View view, int position, long id)
-		{
-			var h = ItemClick;
-			if (h == null)
-				return false;
-			h(this, new ItemClickEventArgs(this, view, position, id));
-			return true;
-		}
 
 		public bool PerformItemLongClick(int position)
 		{
@@ -606,24 +528,12 @@ namespace Android.Widget
 		public ListView(Context context) : base(context)
 		{
 		}
-
-		public IListAdapter Adapter
-		{
-			get => RawAdapter as IListAdapter;
-			set => RawAdapter = value;
-		}
 	}
 
 	public partial class Spinner : AdapterView
 	{
 		public Spinner(Context context) : base(context)
 		{
-		}
-
-		public ISpinnerAdapter Adapter
-		{
-			get => RawAdapter as ISpinnerAdapter;
-			set => RawAdapter = value;
 		}
 	}
 
@@ -658,8 +568,6 @@ namespace Android.Widget
 		public int MinValue { get; set; }
 
 		public int MaxValue { get; set; }
-
-		public bool WrapSelectorWheel { get; set; }
 
 		public string[] DisplayedValues { get; private set; }
 
