@@ -238,7 +238,7 @@ namespace BusinessLogik
 
             if (bSTART_PHONE_TRICK)
             {
-                CMobileOSAdapter adapter = MobileMain.GetOsAdapter();         // muss awlty angelegt sein        
+                IWkOs adapter = MobileMain.GetOsAdapter();         // muss awlty angelegt sein        
                 adapter.StartPhone(strSupport.Trim());
                 return;
             }
@@ -247,7 +247,7 @@ namespace BusinessLogik
                 base.ShowInformation(LNG.DE(CWKLNG.WKT_TELEFON_NICHT_MOEGLICH_72972));
                 return;
             }
-            CMobileOSAdapter adapter2 = MobileMain.GetOsAdapter();          // muss awlty angelegt sein                        
+            IWkOs adapter2 = MobileMain.GetOsAdapter();          // muss awlty angelegt sein                        
             adapter2.StartPhone(strSupport.Trim());
         }//StartPhoneSupport
          // mail.

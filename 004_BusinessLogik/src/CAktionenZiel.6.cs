@@ -226,7 +226,7 @@ namespace BusinessLogik
           }
           else if (r.Status == WkModalDlgResult.OK)
           {
-            TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             Abfahrt_VonKunde();
           }
@@ -351,7 +351,7 @@ namespace BusinessLogik
                 // above.
                 TourenUtils.UpdateVEStatus(strVE, CBcSetup.Instance.m_nVEStatLadenDefault, true, TOURVE_SCANBARCODE.ZUORD_AUTO, "", false);
 
-                TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 
                 // Satzart 120 carries the signer's name and signature, which is unlike the other
                 // completion paths that send empty strings.
@@ -377,7 +377,7 @@ namespace BusinessLogik
           {
             // The position status is set to done before Satzart 120 is written and before
             // departure, the same order used by every completing path in this file.
-            TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             Abfahrt_VonKunde();
           }
@@ -565,7 +565,7 @@ namespace BusinessLogik
                     }
 
                     // gleich Vorschlag und weiter
-                    TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+                    TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
                     Abfahrt_VonKunde();
                   }
@@ -644,7 +644,7 @@ namespace BusinessLogik
           }
           else if (r.Status == WkModalDlgResult.OK)
           {
-            TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             Abfahrt_VonKunde();
           }
@@ -663,7 +663,7 @@ namespace BusinessLogik
           }
           else if (r.Status == WkModalDlgResult.OK)
           {
-            TourenUtils.UpdateTourPosStat((int)CAktion.DURCHGEFUEHRT);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             Abfahrt_VonKunde();
           }

@@ -1285,7 +1285,7 @@ namespace BusinessLogik {
                     TourenUtils.SendeAlleLadestati_Entladen(CEntladen.GetRetouren());
                     // The access-card ID is sent once and then cleared so that it is not attached
                     // to the next stop.
-                    TourenUtils.SendeTourVEDaten_SA134(CWertsendungBarcodes.RENVIVO_WERTSENDUNG, CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID);
+                    TourenUtils.SendeTourVEDaten_SA134(CWertsendungBarcodes.OEPAG_WERTSENDUNG, CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID);
                     CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID = null;
                     {
                         var olRessourceAktion = CRessourcenAktion.GetRessourceAktionenTourPos(m_strTourPosID, 1);
@@ -1484,7 +1484,7 @@ namespace BusinessLogik {
             {
                 TourenUtils.SendeAlleLadestati_Laden(m_bDummyAuftragUngeplanteAbholung, CLaden.GetGeplRetoureVorhWare());
                 TourenUtils.SendeAlleLadestati_Entladen(CEntladen.GetRetouren());
-                TourenUtils.SendeTourVEDaten_SA134(CWertsendungBarcodes.RENVIVO_WERTSENDUNG, CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID);
+                TourenUtils.SendeTourVEDaten_SA134(CWertsendungBarcodes.OEPAG_WERTSENDUNG, CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID);
                 CWertsendungenTAB.m_strZutrittskarteMitarbeiterRFID = null;
 
                 {

@@ -8,6 +8,11 @@ namespace BusinessLogik {
  /// 
  /// </summary>
  public class CBcSetup {
+  /// <summary>Who reports a stop state in record 120: the driver on the device.</summary>
+  public enum InstanzSender {
+   eSender_Fahrer = 0,
+  }
+
   //================================================================
   // Die gespeicherten Setup-Daten
   //================================================================

@@ -754,13 +754,13 @@ namespace BusinessLogik
                     }
                     else if (r.Status == (int)WkModalDlgResult.OK)
                     {
-                        CEinstellungen.ShowDialog(m_GrafikAdapter, this);
+                        CSystemKonfig.ShowDialog(m_GrafikAdapter, this);
                     }
                 });
             }
             else
             {
-                CEinstellungen.ShowDialog(m_GrafikAdapter, this);
+                CSystemKonfig.ShowDialog(m_GrafikAdapter, this);
             }
         }
 

@@ -98,7 +98,7 @@ namespace BusinessLogik
             CStringArray sa= new CStringArray();
             // Builds the bill of loading for the tour and tour stop currently selected in
             // CBcSetup. The returned count is passed on to PrintPage together with the lines.
-            int num= ObdemexPrinterUtils.CAuswahlNeuesZiel_PrintBillOfLoading(sa, buf,
+            int num= PrabordPrinterUtils.CAuswahlNeuesZiel_PrintBillOfLoading(sa, buf,
                 CBcSetup.Instance.m_strTourID,
                 CBcSetup.Instance.m_strTourPosID);
             string listingName= WkEnvironment.Instance.GetApplicationDir() + LNG.NOLNG("BillOfLoadingAusdruck.txt");

@@ -127,7 +127,7 @@ namespace BusinessLogik
                                                                      // later click before confirmation changes which
                                                                      // barcode is deleted.
                                                                      string strVE_ID = selected_VE_ID;
-                                                                     CTourBewegungsDaten.Instance.DeleteBarcode(CBcSetup.Instance.m_strTourID, m_strTourPosID, CWertsendungBarcodes.RENVIVO_WERTSENDUNG, strVE_ID);
+                                                                     CTourBewegungsDaten.Instance.DeleteBarcode(CBcSetup.Instance.m_strTourID, m_strTourPosID, CWertsendungBarcodes.OEPAG_WERTSENDUNG, strVE_ID);
                                                                      RefreshDialog();
                                                                  }
                                                                  , (s, r) => {
@@ -589,7 +589,7 @@ namespace BusinessLogik
             string imgLgeld = CBcSetup.Instance.m_nVEStatLadenDefault.ToString();
 
             // Wertsendung
-            TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID, CWertsendungBarcodes.RENVIVO_WERTSENDUNG);
+            TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID, CWertsendungBarcodes.OEPAG_WERTSENDUNG);
             // One customer data object is reused for all barcodes and refilled on each call.
             DB_KUNDEN_DATEN kundenDaten = new DB_KUNDEN_DATEN();
             foreach (TOURVE_BEWEGUNGS_DATEN tourVEDatenItem in tourVEDaten)

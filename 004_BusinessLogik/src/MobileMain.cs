@@ -1125,7 +1125,7 @@ namespace BusinessLogik
                                 string strSQL;
                                 strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(m_PrabordVersion));
                                 CBcSetup.Instance.WriteSetup(strSQL);
-                                CBcSetup.Instance.m_PrabordVersion = m_PrabordVersion;
+                                CBcSetup.Instance.m_ObdemexVersion = m_PrabordVersion;
                             }
                             string ac = WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("MATCHCODE.ini");
                             if (WkFileUtils.Exists(ac))
@@ -1185,7 +1185,7 @@ namespace BusinessLogik
                 String m_PrabordVersion = m_OsAdapter.GetVersionName();
                 strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(m_PrabordVersion));
                 CBcSetup.Instance.WriteSetup(strSQL);
-                CBcSetup.Instance.m_PrabordVersion = m_PrabordVersion;
+                CBcSetup.Instance.m_ObdemexVersion = m_PrabordVersion;
             }
             String settingAblauf = INI_Ablauf.GetIniValueFromPos(CWKLNG.NOWKT("Fahreranmeldung"), CWKLNG.NOWKT("TourenAnfordern"), 2, 0, CWKLNG.NOWKT("1"));
             strBC_ID = INI_prausr.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("BC_ID"), "");

@@ -7,7 +7,7 @@ using static CWKLNG;
 
 namespace BusinessLogik
 {
-    public partial class ObdemexPrinterUtils
+    public partial class PrabordPrinterUtils
     {
         #region CAuswahlNeuesZiel_PrintDeliveryNote
         /// <summary>

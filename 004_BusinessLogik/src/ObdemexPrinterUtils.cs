@@ -8,7 +8,7 @@ using JalreRio;
 
 namespace BusinessLogik
 {
-    public partial class ObdemexPrinterUtils
+    public partial class PrabordPrinterUtils
     {
         //---------------------------------------------------------------------------
         #region Lieferschein
@@ -22,7 +22,7 @@ namespace BusinessLogik
             int iRet;
 
             //--------------------------------------
-            iRet = ObdemexPrinterUtils.ErmittleDateiZeilen(templateFile, arZeilen);
+            iRet = PrabordPrinterUtils.ErmittleDateiZeilen(templateFile, arZeilen);
             // A zero or negative line count from reading the template is returned unchanged and
             // nothing is printed.
             if (iRet <= 0)
@@ -1040,11 +1040,11 @@ namespace BusinessLogik
             {
                 string strZeile = arZeilen.GetAt(iZeile);
 
-                int iZeileLength = ObdemexPrinterUtils.GeneriereDruckerZeile(strZeile, arBuffer, arZeilen.ENCODING);
-                iRet = ObdemexPrinterUtils.ArrayCopy(buffer, arBuffer, iZeileLength, iRet);
+                int iZeileLength = PrabordPrinterUtils.GeneriereDruckerZeile(strZeile, arBuffer, arZeilen.ENCODING);
+                iRet = PrabordPrinterUtils.ArrayCopy(buffer, arBuffer, iZeileLength, iRet);
                 // After the bytes are written, the stored line is replaced by its printer form, so
                 // the caller's array holds the final lines.
-                arZeilen[iZeile] = ObdemexPrinterUtils.GeneriereDruckerZeile(strZeile);
+                arZeilen[iZeile] = PrabordPrinterUtils.GeneriereDruckerZeile(strZeile);
             }
             //----------------------
             return iRet;

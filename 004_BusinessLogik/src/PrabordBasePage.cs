@@ -668,6 +668,11 @@ namespace BusinessLogik
     /// </summary>
     protected static void StopSignalton() { if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Optionen"), CWKLNG.NOWKT("Signalton"), 1) == 2) { MobileMain.GetOsAdapter().GetSoundGenerator().StopSound(); } }
 
+    protected static void GetSoundGenerator_SoundFail()
+    {
+      GetSoundGenerator_SoundFail(100);
+    }
+
     protected static void GetSoundGenerator_SoundFail(int volume)
     {
       // When "Firma" equals the one value compared here, sound variant 57 is played instead of the

@@ -462,9 +462,9 @@ namespace BusinessLogik
 			// question below runs either way.
 			if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID))
 			{
-				if (CBcSetup.Instance.m_iRolle == (int)CBcSetup.MD_ROLLE.VORLADER)
+				if (CBcSetup.Instance.m_iRolle == (int)RollenTyp.RT_VORLADER)
 					TourenUtils.UpdateTourStat(TourStatus.eVORLADER_ENDE, CBcSetup.Instance.m_strTourID);
-				else if (CBcSetup.Instance.m_iRolle == (int)CBcSetup.MD_ROLLE.ENTLADER)
+				else if (CBcSetup.Instance.m_iRolle == (int)RollenTyp.RT_ENTLADER)
 					TourenUtils.UpdateTourStat(TourStatus.eENTLADER_ENDE, CBcSetup.Instance.m_strTourID);
 
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart110(CBcSetup.Instance.m_strTourID, 0, 0, 0, "", 0, 0);

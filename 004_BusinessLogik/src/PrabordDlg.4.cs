@@ -145,7 +145,7 @@ namespace BusinessLogik
 				var labelProps = WkElementProperties.Create() ;
 				// The provider name turns red while roaming.
 				if ( MobileMain.GetOsAdapter().GetTelephony().IsNetworkRoaming )
-					labelProps.SetTextColor ( m_GrafikAdapter.GetColor(GrafikAdapter.WkColor.Red) ) ;
+					labelProps.SetTextColor ( m_GrafikAdapter.GetColor( m_GrafikAdapter.WkColor.Red) ) ;
 				// The provider label sits left of and below the received count.
 				AddLabel ( "IDC_PROVIDER",
 						   Place_at ( Locate.LeftOf, "IDC_ANZ_NA_VERARB",
@@ -165,7 +165,7 @@ namespace BusinessLogik
             // This border setting applies to the action line only. The mail line sets its own
             // border.
             itemLayout.Border = 2;
-            itemLayout.BorderColor = m_GrafikAdapter.GetColor ( GrafikAdapter.WkColor.LightGray ) ;
+            itemLayout.BorderColor = m_GrafikAdapter.GetColor ( m_GrafikAdapter.WkColor.LightGray ) ;
             
             // A null action name becomes "" before Trim, so Trim never sees null.
             string aktionsname = ((string) (WkUtil.Coalesce ( TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "" ))).Trim();
@@ -211,7 +211,7 @@ namespace BusinessLogik
                 // action line.
                 itemLayout = EditTextProps(1);
                 itemLayout.Border = 2;
-                itemLayout.BorderColor = m_GrafikAdapter.GetColor(GrafikAdapter.WkColor.LightGray);
+                itemLayout.BorderColor = m_GrafikAdapter.GetColor( m_GrafikAdapter.WkColor.LightGray);
 
                 AddChooser("IDC_MAIL", Place_at(Locate.Below, "IDC_AKTION"), itemLayout, m_GrafikAdapter.GetImage(PrabordIcons.IDI_MAIL_NEW),
                                                         LNG.DE("WKT_New_Main_Lbl_Mail"), null, new WkEventHandler(OnNewMail));

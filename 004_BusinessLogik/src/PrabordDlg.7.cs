@@ -51,25 +51,25 @@ namespace BusinessLogik
 			{
 				if (MobileMain.GetOsAdapter().GetTelephony().IsNetworkRoaming)
 				{
-					hasText.SetTextcolor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.Yellow));
+					hasText.SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.Yellow));
 				}
 				else
 				{
-					hasText.SetTextcolor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.White));
+					hasText.SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.White));
 				}
-				hasText.SetBgColor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.Black));
+				hasText.SetBgColor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.Black));
 			}
 			else
 			{
 				if ( MobileMain.GetOsAdapter().GetTelephony().IsNetworkRoaming)
 				{
-					hasText.SetTextcolor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.Red));
+					hasText.SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.Red));
 				}
 				else
 				{
-					hasText.SetTextcolor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.Black));
+					hasText.SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.Black));
 				}
-				hasText.SetBgColor(m_GrafikAdapter.GetColor(Interfaces.IWkGrafikAdapter.WkColor.White));
+				hasText.SetBgColor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.White));
 			}
 		}
 

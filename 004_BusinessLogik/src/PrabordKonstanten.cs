@@ -390,3 +390,22 @@ namespace PageBase
         public const int Modal326 = 326;
     }
 }
+
+namespace BusinessLogik
+{
+    /// <summary>Kinds of approach points (Tourstation position type) of the gas delivery (mode 10).</summary>
+    public enum PositionsTyp
+    {
+        ANF_GASTANK = 6,
+        ANF_GASFLASCHE = 7,
+        ANF_MULTITANK = 8,
+    }
+
+    /// <summary>Position types of the label approach points.</summary>
+    public enum BasePartCodes
+    {
+        TEILCODE_KUNDENETIKETT_ANF = 20,
+        TEILCODE_LIEFERNETIKETT_ANF = 21,
+        TEILCODE_ABHOLNETIKETT_ANF = 22,
+    }
+}

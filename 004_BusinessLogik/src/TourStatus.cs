@@ -114,6 +114,8 @@ namespace BusinessLogik
         public static readonly int Storniert = 4;
         public static readonly int Beendet = 5;
         public static readonly int Unterbrochen = 6;
+        public static readonly int KUNDE_CHECKIN = 8;
+        public static readonly int KUNDE_NICHT_IN_REICHWEITE = 9;
 
         public static readonly int BegonnenLager = -999;
         public static readonly int BeendetLager = -998;

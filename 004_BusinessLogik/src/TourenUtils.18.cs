@@ -200,5 +200,113 @@ namespace BusinessLogik
                 m_BarzahlerLog = null;
             }
         }
+
+        public static int GetAnzFahrer()
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Fahrer"));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("ANZ")) : 0;
+            }
+        }
+
+        public static string GetLademittelBezeichnung(int iLMID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT LM_BEZEICHNUNG FROM Lademittel WHERE LM_ID = {0}"), iLMID));
+                return cursor.MoveFirst() ? cursor.GetString(CWKLNG.NOWKT("LM_BEZEICHNUNG")) : iLMID.ToString();
+            }
+        }
+
+        /// <summary>1 while the stop waits for an update from the office (TOURPOS_UPDATE_ERWARTET), else 0.</summary>
+        public static int GetTourPosUpdateErwartet(string strTourID, string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_UPDATE_ERWARTET FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_UPDATE_ERWARTET")) : 0;
+            }
+        }
+
+        /// <summary>Planned standing time (minutes) of the current stop.</summary>
+        public static int GetSollStandzeit()
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_SOLL_STANDZEIT FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(CBcSetup.Instance.m_strTourPosID), SqlEscape(CBcSetup.Instance.m_strTourID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_SOLL_STANDZEIT")) : 0;
+            }
+        }
+
+        /// <summary>Loading block of the stop: the highest block mark of its shipping units (VE_SPERRKZ), 0 if none.</summary>
+        public static int GetTourposSperrKenzeichen(string strTourID, string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(MAX(VE_SPERRKZ), 0) AS SPERRKZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'"), SqlEscape(strTourPosID)));
+                return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("SPERRKZ")) : 0;
+            }
+        }
+
+        public static double GetToPosAbgetankteMenge(string strTourID, string strTourPosID)
+        {
+            return GetSumAbgetankteMenge(strTourID, strTourPosID);
+        }
+
+        /// <summary>All open orders of the current stop get the given load and unload state.</summary>
+        public static void OffeneAuftraegeAutoErledigen(int iStatusLaden, int iStatusEntladen)
+        {
+            StatusSetzenAlleOffenen_Laden(iStatusLaden, "");
+            StatusSetzenAlleOffenen_Entladen(iStatusEntladen, "");
+        }
+
+        /// <summary>
+        /// Fit-for-duty test data of a person: with a stop, the test counts as done now for the
+        /// stop's tour; without one the record is cleared, so the next login tests again. An empty
+        /// person clears it for everyone.
+        /// </summary>
+        public static void UpdateTestdaten(string strPersNr, string strTourPosID)
+        {
+            string strSet;
+            if (string.IsNullOrEmpty(strTourPosID))
+                strSet = CWKLNG.NOWKT("FA_LETZTER_FIT_FOR_DUTY_TEST = NULL, FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = ''");
+            else
+                strSet = string.Format(CWKLNG.NOWKT("FA_LETZTER_FIT_FOR_DUTY_TEST = '{0}', FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = '{1}'"), COleDateTime.Current().ToSqlDateTime(), SqlEscape(GetTourIdFromTourPosId(strTourPosID)));
+            string strWhere = string.IsNullOrEmpty(strPersNr) ? "" : string.Format(CWKLNG.NOWKT(" WHERE FA_NR = '{0}'"), SqlEscape(strPersNr));
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Fahrer SET ") + strSet + strWhere);
+            }
+        }
+
+        /// <summary>A fit-for-duty test is due for the person unless it already passed one for the stop's tour.</summary>
+        public static bool IsTestAllowed(string strPersNr, string strTourPosID, string strStufe)
+        {
+            if (string.IsNullOrEmpty(strPersNr))
+                return false;
+            string strTourID = string.IsNullOrEmpty(strTourPosID) ? CBcSetup.Instance.m_strTourID : GetTourIdFromTourPosId(strTourPosID);
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST, '') AS TOUR FROM Fahrer WHERE FA_NR = '{0}'"), SqlEscape(strPersNr)));
+                if (!cursor.MoveFirst())
+                    return true;
+                string strLetzteTour = cursor.GetString(CWKLNG.NOWKT("TOUR"));
+                return string.IsNullOrEmpty(strLetzteTour) || strLetzteTour != (strTourID ?? "");
+            }
+        }
+
+        /// <summary>Removes old tours and, when the current tour went with them, clears it in the setup.</summary>
+        public static void DeleteAlteTourenUndSchreibeSetup()
+        {
+            DeleteAlteTouren(false);
+            if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID) && ExistTour(CBcSetup.Instance.m_strTourID) == 0)
+            {
+                CBcSetup.Instance.m_strTourID = "";
+                CBcSetup.Instance.m_strTourPosID = "";
+                CBcSetup.Instance.WriteSetup(CWKLNG.NOWKT("SETUP_TOUR_ID = '', SETUP_TOUR_POS_ID = ''"));
+            }
+            TourStatusSetzen();
+        }
     }
 }

@@ -376,9 +376,9 @@ namespace BusinessLogik
             strAbout += CWKLNG.CR + LNG.DE("Matchcode" + ":  " + strMatchcode);
 
         // The fleet-server version appears only once the service reports a version greater than 0.
-        if (ObdemexService.Instance.ServerVersion > 0)
+        if (PrabordService.Instance.ServerVersion > 0)
         {
-            strAbout += CWKLNG.CR + LNG.DE("Fleetserver Version") + ": " + ObdemexService.Instance.ServerVersion.ToString();
+            strAbout += CWKLNG.CR + LNG.DE("Fleetserver Version") + ": " + PrabordService.Instance.ServerVersion.ToString();
         }
 
         int ignition = DeviceHardware.GetIgnitionState();

@@ -464,7 +464,7 @@ namespace BusinessLogik
 
 			// The lookup's bool result is not checked; when the resource is missing, the fields
 			// come from the freshly created data object.
-			if	   ( pRessourceDaten.iTyp == (int)CBcSetup.Ressourcentypen.Ressource_Fahrzeug	)
+			if	   ( pRessourceDaten.iTyp == (int)RESSOURCE_DATEN.Ressource.Fahrzeug	)
 			{
 				FAHRZEUG_DATEN rFahrzeugDaten = new FAHRZEUG_DATEN();
 				GetFahrzeugDaten( strRessourceNr, rFahrzeugDaten );
@@ -472,7 +472,7 @@ namespace BusinessLogik
 				pRessourceDaten.iEigenFremd = rFahrzeugDaten.iEigenFremd; 
 				pRessourceDaten.strGestellFahrzeug = rFahrzeugDaten.strGestellFahrzeug;
 			}
-			else if( pRessourceDaten.iTyp == (int)CBcSetup.Ressourcentypen.Ressource_HAENGER	)
+			else if( pRessourceDaten.iTyp == (int)RESSOURCE_DATEN.Ressource.Trailer	)
 			{
 				TRAILER_DATEN rTrailerDaten = new TRAILER_DATEN();
 				GetTrailerDaten( strRessourceNr, rTrailerDaten );
@@ -480,8 +480,8 @@ namespace BusinessLogik
 				pRessourceDaten.iEigenFremd = rTrailerDaten.iEigenFremd; 
 				pRessourceDaten.strGestellFahrzeug = rTrailerDaten.strGestellFahrzeug;
 			}
-			else if( pRessourceDaten.iTyp == (int)CBcSetup.Ressourcentypen.Ressource_WECHSELBRUECKE	||
-				     pRessourceDaten.iTyp == (int)CBcSetup.Ressourcentypen.Ressource_WECHSELBRUECKE_LEER					)
+			else if( pRessourceDaten.iTyp == (int)RESSOURCE_DATEN.Ressource.WABFahrzeug	||
+				     pRessourceDaten.iTyp == (int)RESSOURCE_DATEN.Ressource.WABTrailer					)
 			{
 				WAB_DATEN rWABDaten = new WAB_DATEN();
 				GetWechselbrueckeDaten( strRessourceNr, rWABDaten );

@@ -40,14 +40,10 @@ namespace Xamarin.Forms.Material.Android
 		void IVisualElementRenderer.SetElement(VisualElement element)
 		{
 			var oldElement = Element;
-			if (oldElement != null)
-				oldElement.PropertyChanged -= OnElementPropertyChanged;
 			Element = (Button)element;
+			Xamarin.Forms.Platform.Android.Platform.Follow(this, oldElement, Element, OnElementPropertyChanged);
 			if (Element != null)
 			{
-				Element.PropertyChanged += OnElementPropertyChanged;
-				if (Xamarin.Forms.Platform.Android.Platform.GetRenderer(Element) != this)
-					Xamarin.Forms.Platform.Android.Platform.SetRenderer(Element, this);
 				Text = Element.Text;
 				Enabled = Element.IsEnabled;
 			}

@@ -15,6 +15,8 @@ using AViewGroup = Android.Views.ViewGroup;
 using AListView = Android.Widget.ListView;
 using ACheckBox = Android.Widget.CheckBox;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Xamarin.Forms.Material")]
+
 namespace Xamarin.Forms
 {
 	[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
@@ -67,6 +69,18 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			bindable.SetValue(RendererProperty, value);
 			bindable.IsPlatformEnabled = value != null;
+		}
+
+		/// <summary>Moves a renderer from its old element to the new one: property changes and the element's renderer link.</summary>
+		internal static void Follow(IVisualElementRenderer renderer, VisualElement oldElement, VisualElement newElement, PropertyChangedEventHandler onPropertyChanged)
+		{
+			if (oldElement != null)
+				oldElement.PropertyChanged -= onPropertyChanged;
+			if (newElement == null)
+				return;
+			newElement.PropertyChanged += onPropertyChanged;
+			if (GetRenderer(newElement) != renderer)
+				SetRenderer(newElement, renderer);
 		}
 
 		/// <summary>The renderer registered for the element's type (ExportRenderer), else a plain one.</summary>
@@ -159,15 +173,8 @@ namespace Xamarin.Forms.Platform.Android
 		public void SetElement(TElement element)
 		{
 			var oldElement = Element;
-			if (oldElement != null)
-				oldElement.PropertyChanged -= OnElementPropertyChanged;
 			Element = element;
-			if (element != null)
-			{
-				element.PropertyChanged += OnElementPropertyChanged;
-				if (Platform.GetRenderer(element) != this)
-					Platform.SetRenderer(element, this);
-			}
+			Platform.Follow(this, oldElement, element, OnElementPropertyChanged);
 			OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, element));
 		}
 
@@ -393,16 +400,10 @@ namespace Xamarin.Forms.Platform.Android
 		void IVisualElementRenderer.SetElement(VisualElement element)
 		{
 			var oldElement = Element;
-			if (oldElement != null)
-				oldElement.PropertyChanged -= OnElementPropertyChanged;
 			Element = (CheckBox)element;
+			Platform.Follow(this, oldElement, Element, OnElementPropertyChanged);
 			if (Element != null)
-			{
-				Element.PropertyChanged += OnElementPropertyChanged;
-				if (Platform.GetRenderer(Element) != this)
-					Platform.SetRenderer(Element, this);
 				Checked = Element.IsChecked;
-			}
 			OnElementChanged(new ElementChangedEventArgs<CheckBox>(oldElement, Element));
 		}
 

@@ -3,6 +3,7 @@ using Android.Content;
 using CommonUtilities;
 using JalreRio;
 using NavigationTests;
+using PriveVel.Utils;
 using WkAndroidComponents;
 using Xunit;
 

@@ -144,7 +144,7 @@ namespace WkAndroidComponents
                     }
                     // The same text serves as source and as data; WkScanResult splits off any AIM
                     // prefix.
-                    CommonUtilities.IWkScanResult result = new WkScanResult(
+                    CommonUtilities.IWkScanResult result = new PriveVel.Utils.WkScanResult(
                     strDecoded,
                     strDecoded,
                     strSymblology);

@@ -216,6 +216,8 @@ namespace Valralix.RemotingUtils
         FR_LGT_UMSCHLUESSELN = 246,
         RF_TRACKER_ENTKOPPELN = 248,
         RF_LADELISTE = 249,
+        RF_PUTVPETOTOUR = 250,
+        RF_RELEASEVPELHM = 251,
 
 
         /// <summary>
