@@ -18,6 +18,15 @@ namespace BusinessLogik
     }
 
     /// <summary>
+    /// Status of the sources a choice lists; open sources for installation are listed like
+    /// sources (by customer).
+    /// </summary>
+    public enum QuelleMobGetStatus
+    {
+        Gl_QUELLEN_OFFEN_MONTAGE = EAuswahlQuelleKunde.Quelle,
+    }
+
+    /// <summary>
     /// Choice of a source or customer tank for the current tour (an empty tour being filled, or a
     /// stop added on the dashboard): the tanks of the master data are listed, and the chosen one is
     /// appended to the tour as a stop (CTourstopErfassen.TourPosAnfuegen) before OK goes back.
@@ -89,14 +98,7 @@ namespace BusinessLogik
 
             TankUebernehmen(DB_TANK_DATEN.GetTankDaten(m_aTankIDs[iIndex], ""));
 
-            if (m_ModalEvent == null)
-            {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
-                ReturnToParent(false);
-            }
-            else
-                m_ModalEvent(this, WkModalDlgResult.Ok);
-            Dispose();
+            Beenden(WkModalDlgResult.Ok);
         }
 
         /// <summary>
@@ -109,13 +111,18 @@ namespace BusinessLogik
 
         public override void OnCancel(object sender, EventArgs args)
         {
+            Beenden(WkModalDlgResult.Cancel);
+        }
+
+        void Beenden(WkModalDlgResult result)
+        {
             if (m_ModalEvent == null)
             {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
+                ShowError(LNG.DE(74182, GetType().Name));
                 ReturnToParent(false);
             }
             else
-                m_ModalEvent(this, WkModalDlgResult.Cancel);
+                m_ModalEvent(this, result);
             Dispose();
         }
     }

@@ -9,6 +9,13 @@ namespace BusinessLogik
 	/// </summary>
 	public class CDbCursorSql : CWkDbCursor, JalreRio.IWkEnumerator, IDisposable
 	{
+		/// <summary>Results of AddColIfNotExists: the column was there already, or it was added.</summary>
+		public static class AddColEnum
+		{
+			public const int OK_COLEXISTS = 1;
+			public const int OK_COLINSERTED = 2;
+		}
+
 		public CDbCursorSql()
 		{
 		}

@@ -68,14 +68,7 @@ namespace BusinessLogik
                 return;
             }
 
-            if (m_ModalEvent == null)
-            {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
-                ReturnToParent(false);
-            }
-            else
-                m_ModalEvent(this, WkModalDlgResult.Ok);
-            Dispose();
+            Beenden(WkModalDlgResult.Ok);
         }
 
         public override void OnCancel(object sender, EventArgs args)
@@ -86,13 +79,18 @@ namespace BusinessLogik
             if (m_iKontext != 0)
                 return;
 
+            Beenden(WkModalDlgResult.Cancel);
+        }
+
+        void Beenden(WkModalDlgResult result)
+        {
             if (m_ModalEvent == null)
             {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
+                ShowError(LNG.DE(74182, GetType().Name));
                 ReturnToParent(false);
             }
             else
-                m_ModalEvent(this, WkModalDlgResult.Cancel);
+                m_ModalEvent(this, result);
             Dispose();
         }
     }

@@ -56,7 +56,7 @@ namespace BusinessLogik
             TabName = JalreRio.LNG.DE(WKT_(35362));
             SetTitel(TabName);
 
-            this.AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, JalreRio.LNG.DE(this.WKT_(37769)), new EventHandler(this.ReturnToParentOnClick));
+            this.AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(this.ReturnToParentOnClick));
             this.AddMenueBarSpace(0.2, 0.1);
 
             if (!m_bShowOnly)

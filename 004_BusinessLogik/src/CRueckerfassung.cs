@@ -15,7 +15,7 @@ namespace BusinessLogik
     /// </summary>
     public class CRueckerfassung : PrabordBasePage, IWkModalDlg
     {
-        public enum Messart { eStandard, eManometer, eWaage, eFlowmeter, eFuellstand, eMenge }
+        public enum Messart { eStandard, eManometer, eWaage, eFlowmeter, eFuellstand, eMenge, eLademenge, eLademengeWaage }
 
         protected string m_strTourID;
         protected string m_strTourPosID;
@@ -39,7 +39,7 @@ namespace BusinessLogik
         }
 
         public CRueckerfassung(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTourID, string strTourPosID, DTO_GAS aGasDaten, bool bStopBeenden, Messart eMessart)
-            : base(611, grafikAdapter, parent, true)
+            : base(612, grafikAdapter, parent, true)
         {
             m_strTourID = strTourID;
             m_strTourPosID = strTourPosID;
@@ -51,7 +51,7 @@ namespace BusinessLogik
             DB_TANK_DATEN tank = DB_TANK_DATEN.GetTankDaten(TourenUtils.GetTourPosTankID(strTourPosID, strTourID), strTourPosID);
             m_strEinheit = string.IsNullOrEmpty(tank.strRueckerfassungEinheit) ? CWKLNG.NOWKT("KG") : tank.strRueckerfassungEinheit;
             m_strFuellstandEinheit = string.IsNullOrEmpty(tank.strFuellstandEinheit) ? m_strEinheit : tank.strFuellstandEinheit;
-            if (eMessart == Messart.eWaage)
+            if (eMessart == Messart.eWaage || eMessart == Messart.eLademengeWaage)
                 m_strEinheit = CWKLNG.NOWKT("KG");
             else if (eMessart == Messart.eFlowmeter)
                 m_strEinheit = CWKLNG.NOWKT("LTR");
@@ -68,7 +68,9 @@ namespace BusinessLogik
             switch (m_eMessart)
             {
                 case Messart.eFuellstand: return strID == CWKLNG.NOWKT("IDC_FUELLSTAND_DAVOR");
-                case Messart.eMenge: return strID == CWKLNG.NOWKT("IDC_MENGE");
+                case Messart.eMenge:
+                case Messart.eLademenge:
+                case Messart.eLademengeWaage: return strID == CWKLNG.NOWKT("IDC_MENGE");
                 case Messart.eManometer: return true;
                 default: return strID != CWKLNG.NOWKT("IDC_DRUCK_DAVOR") && strID != CWKLNG.NOWKT("IDC_DRUCK_DANACH");
             }
@@ -112,7 +114,7 @@ namespace BusinessLogik
             AddWert(CWKLNG.NOWKT("IDC_DRUCK_DAVOR"), "", CWKLNG.NOWKT("bar"));
             AddWert(CWKLNG.NOWKT("IDC_FUELLSTAND_DAVOR"), strDavorVorschlag, m_strFuellstandEinheit);
             if (Zeigt(CWKLNG.NOWKT("IDC_MENGE")))
-                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(79321)), NullWkEventHandler); // Liefermenge
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(m_eMessart == Messart.eLademenge || m_eMessart == Messart.eLademengeWaage ? 79320 : 79321)), NullWkEventHandler);
             AddWert(CWKLNG.NOWKT("IDC_MENGE"), strMengeVorschlag, m_strEinheit);
             AddWert(CWKLNG.NOWKT("IDC_DRUCK_DANACH"), "", CWKLNG.NOWKT("bar"));
             AddWert(CWKLNG.NOWKT("IDC_FUELLSTAND_DANACH"), strDanachVorschlag, m_strFuellstandEinheit);
@@ -129,7 +131,7 @@ namespace BusinessLogik
         }
 
         /// <summary>
-        /// Value of a field the page shows, else 0.
+        /// Value of a field the page shows (-1 when it holds no number); 0 for a field it does not show.
         /// </summary>
         protected double Wert(string strID)
         {
@@ -140,7 +142,7 @@ namespace BusinessLogik
             return double.TryParse(strText, NumberStyles.Float, CultureInfo.InvariantCulture, out dWert) ? dWert : -1;
         }
 
-        public void OnOk(object sender, EventArgs e)
+        public virtual void OnOk(object sender, EventArgs e)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
 
@@ -153,20 +155,26 @@ namespace BusinessLogik
             if (daten.dTankDruckDavor < 0 || daten.dTankFuellstandDavor < 0 || daten.dLiefermenge < 0 || daten.dTankDruckDanach < 0 || daten.dTankFuellstandDanach < 0
                 || (Zeigt(CWKLNG.NOWKT("IDC_MENGE")) && daten.dLiefermenge == 0))
             {
-                ShowError(LNG.DE(CWKLNG.WKT_(77019))); // Bitte eine Menge angeben.
+                ShowError(LNG.DE(CWKLNG.WKT_(77019)));
                 return;
             }
             daten.strEinheit = m_strEinheit;
             daten.strFuellstandEinheit = m_strFuellstandEinheit;
             Speichern(m_strTourID, m_strTourPosID, daten);
 
-            if (m_bStopBeenden)
-            {
-                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
-                PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(m_strTourID, m_strTourPosID, "", "", true, 0, 0.0, -999, -999);
-            }
-
+            StopBeenden(true);
             Beenden(WkModalDlgResult.Ok);
+        }
+
+        /// <summary>
+        /// Completes the stop (status done, Satzart 120) when this dialog is the last step of it.
+        /// </summary>
+        protected void StopBeenden(bool bRueckerfassung)
+        {
+            if (!m_bStopBeenden)
+                return;
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(m_strTourID, m_strTourPosID, "", "", bRueckerfassung, 0, 0.0, -999, -999);
         }
 
         public override void OnCancel(object sender, EventArgs args)
@@ -179,7 +187,7 @@ namespace BusinessLogik
         {
             if (m_ModalEvent == null)
             {
-                ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
+                ShowError(LNG.DE(CWKLNG.WKT_(74182), GetType().Name));
                 ReturnToParent(false);
             }
             else

@@ -17,7 +17,7 @@ namespace BusinessLogik
         }
 
         public CSoundDlg(IWkGrafik grafikAdapter, IWkBasicDialog parent)
-            : base(WkT_.PRABORD_SOUND, grafikAdapter, parent, true)
+            : base(613, grafikAdapter, parent, true)
         {
             InitializePage();
         }
@@ -31,7 +31,7 @@ namespace BusinessLogik
             SetHeader();
 
             AddButton(CWKLNG.NOWKT("IDC_SOUND_OK"), BelowPreviousElement, EditTextProps(1), LNG.DE(282), new WkEventHandler(OnSoundOk)); // Ok
-            AddButton(CWKLNG.NOWKT("IDC_SOUND_FAIL"), BelowPreviousElement, EditTextProps(1), LNG.DE(21904), new WkEventHandler(OnSoundFail)); // Fehler
+            AddButton(CWKLNG.NOWKT("IDC_SOUND_FAIL"), BelowPreviousElement, EditTextProps(1), LNG.DE(21904), new WkEventHandler(OnSoundFail));
 
             ResumePageLayout(RootElement);
         }

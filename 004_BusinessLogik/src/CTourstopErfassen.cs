@@ -72,7 +72,7 @@ namespace BusinessLogik
             string strName1 = Text("IDC_NAME1");
             if (string.IsNullOrEmpty(strKdNr) || string.IsNullOrEmpty(strName1))
             {
-                ShowError(LNG.DE(46379)); // Namen eingeben
+                ShowError(LNG.DE(46379));
                 return;
             }
 

@@ -68,34 +68,32 @@ namespace BusinessLogik
                 if (string.IsNullOrEmpty(strTankNr) || string.IsNullOrEmpty(tank.strKdNr))
                 {
                     GetSoundGenerator_SoundFail();
-                    ShowError(LNG.DE(73040)); // Barcode nicht gefunden
+                    ShowError(LNG.DE(73040));
                     return;
                 }
 
                 CTourstopErfassen.TourPosAnfuegen(m_strTourID, tank.strKdNr, tank.strKdArt, tank.strName, tank.strStrasse, tank.strPLZ, tank.strOrt, tank.strTankNr, 0);
             }
 
-            if (m_ModalEvent == null)
-            {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
-                ReturnToParent(false);
-            }
-            else
-                m_ModalEvent(this, WkModalDlgResult.Ok);
-            Dispose();
+            Beenden(WkModalDlgResult.Ok);
         }
 
         public override void OnCancel(object sender, EventArgs args)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
 
+            Beenden(WkModalDlgResult.Cancel);
+        }
+
+        void Beenden(WkModalDlgResult result)
+        {
             if (m_ModalEvent == null)
             {
-                ShowError(LNG.DE(74182, GetType().Name)); //74182=Fehler in {0}. Der Dialog wird verlassen.
+                ShowError(LNG.DE(74182, GetType().Name));
                 ReturnToParent(false);
             }
             else
-                m_ModalEvent(this, WkModalDlgResult.Cancel);
+                m_ModalEvent(this, result);
             Dispose();
         }
     }

@@ -39,9 +39,26 @@ namespace BusinessLogik
             return new CUnterschriftBerg(grafikAdapter, parent);
         }
 
+        IWkModalDlgEventHandler m_ModalEventBerg;
+
         public CUnterschriftBerg(IWkGrafik grafikAdapter, IWkBasicDialog parent)
             : base(grafikAdapter, parent, m_eKontext.ToString(), null, null, "", false, false, false)
         {
+        }
+
+        public new PageBase.WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
+        {
+            m_ModalEventBerg = weiter;
+            return base.DoModalNotBlocking(weiter);
+        }
+
+        /// <summary>
+        /// Rebuilds this page (not the CUnterschrift page of the base) and hands the result handler on.
+        /// </summary>
+        public override void RefreshDialog()
+        {
+            new CUnterschriftBerg(m_Parent.m_GrafikAdapter, m_Parent).DoModalNotBlocking(m_ModalEventBerg);
+            Dispose();
         }
 
         /// <summary>
@@ -71,7 +88,7 @@ namespace BusinessLogik
             string strName = ((IWkHasText)GetElement(NOWKT("IDC_KUNDE_NAME"))).Text;
             if (string.IsNullOrEmpty(strName))
             {
-                ShowError(LNG.DE(46379/*Namen eingeben*/));
+                ShowError(LNG.DE(46379));
                 return;
             }
 

@@ -202,7 +202,7 @@ namespace BusinessLogik
             ThreadData.Instance.G_strMapVersion = dev.MapVersion;
             ThreadData.Instance.G_strMaptripAPIVersion = dev.ApiVersion;
             ThreadData.Instance.G_strMaptripDeviceID = dev.DeviceID;
-            int NavigationStatus = dev.NavigationStatus;
+            int NavigationStatus = (int)dev.NavigationStatus;
 
             WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("NaviInfoListener: SA911 ") + dev.MapVersion + " " + dev.NaviVersion + " " + dev.ApiVersion);
 
@@ -974,7 +974,7 @@ namespace BusinessLogik
             WkProperty INI_prausr = WkProperty.MakeInstance(CWKLNG.NOWKT("INI_PraUsr.txt"));
 
             WkEnvironment.Instance.Logger.log(LNG.DE(CWKLNG.NOWKT("Read Prabord-Version")));
-            String iniVersion = CBcSetup.ReadPrabordVersion();
+            String iniVersion = CBcSetup.ReadObdemexVersion();
 
             WkEnvironment.Instance.Logger.log(LNG.DE(CWKLNG.NOWKT("Prabord-Version ") + iniVersion + CWKLNG.NOWKT(" -- ") + m_OsAdapter.GetVersionName()));
             // A new version means the stored version differs from the app's version name. It

@@ -153,10 +153,16 @@ namespace BusinessLogik
             Write(216, iAktionID, iMinuten);
         }
 
-        /// <summary>Temperature of the vehicle: registration, region, time, temperature.</summary>
-        public void WriteSatzart231(string strKennzeichen, string strRegion, COleDateTime odtZeit, double dTemperatur)
+        /// <summary>Temperatures of the vehicle from telemetry: registration, region, time, up to four sensors.</summary>
+        public void WriteSatzart231(string strKennzeichen, string strRegion, DateTime dtZeit, double[] adTemperatur)
         {
-            Write(231, strKennzeichen, strRegion, odtZeit, dTemperatur);
+            object[] aFelder = new object[3 + adTemperatur.Length];
+            aFelder[0] = strKennzeichen;
+            aFelder[1] = strRegion;
+            aFelder[2] = new COleDateTime(dtZeit);
+            for (int i = 0; i < adTemperatur.Length; i++)
+                aFelder[3 + i] = adTemperatur[i];
+            Write(231, aFelder);
         }
 
         public void WriteSatzart232(string strTourPosID, string strVEID, string strTemperatur, string strBemerkung)
@@ -240,7 +246,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// Processes one incoming record of class iSatzart whose fields are separated by cDelim.
-        /// Record 30 brings a shipping unit (unit id, loading and unloading stop, packs, article);
+        /// Record 30 brings a shipping unit (unit id, loading and unloading stop, packs);
         /// text messages (300) go to the inbox. Others are logged.
         /// </summary>
         public void NachrichtVerarbeiten(int iSatzart, string strDaten, char cDelim)
@@ -262,15 +268,16 @@ namespace BusinessLogik
             }
         }
 
-        // Fields as WriteSA30 builds them: 0 BCID, 1 unit id, 2 loading stop, 3 unloading stop,
-        // 5 packs, 6 pack kind, 8 article number.
-        private void VersandeinheitAnlegen(string[] f)
+        // Fields as WriteSA30 and TOURVE_SCANBARCODE build them: 0 BCID, 1 unit id, 2 loading
+        // stop, 3 unloading stop, 5 packs, 6 pack kind.
+        private int VersandeinheitAnlegen(string[] f)
         {
-            if (f.Length < 9 || string.IsNullOrEmpty(f[1]))
-                return;
-            string strSql = string.Format(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_ARTIKEL_NR, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES ('{0}', '{1}', '{2}', {3}, '{4}', '{5}', 0, 0, 0)"),
-                PrabordDB.SqlEscape(f[1]), PrabordDB.SqlEscape(f[2]), PrabordDB.SqlEscape(f[3]), WkUtil.ToInt(f[5]), PrabordDB.SqlEscape(f[6]), PrabordDB.SqlEscape(f[8]));
+            if (f.Length < 7 || string.IsNullOrEmpty(f[1]))
+                return 0;
+            string strSql = string.Format(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES ('{0}', '{1}', '{2}', {3}, '{4}', 0, 0, 0)"),
+                PrabordDB.SqlEscape(f[1]), PrabordDB.SqlEscape(f[2]), PrabordDB.SqlEscape(f[3]), WkUtil.ToInt(f[5]), PrabordDB.SqlEscape(f[6]));
             Execute(strSql);
+            return 1;
         }
 
         #endregion

@@ -17,6 +17,10 @@ namespace BusinessLogik {
 		/// texts are aliased to ARTIKEL_NAME_n and GGVS_BEZEICHNUNG_n in both variants, so readers
 		/// can use one column name either way.
 		/// </summary>
+		static string CreateSQLArtikelTranslated(string templateLng, string strTourPosId) {
+			return CreateSQLArtikelTranslated(templateLng, strTourPosId, strTourPosId);
+		}
+
 		static string CreateSQLArtikelTranslated(string templateLng, string strTourPosIdLaden, string strTourPosIdEntladen) {
 			string strSQLTranslate;
 			bool bTranslate = true;

@@ -22,6 +22,11 @@ namespace BusinessLogik
     /// Returns null when the request fails or the reply is empty, so callers must check for null
     /// before reading fields.
     /// </summary>
+    public static VehicleContainer RequestServiceTelemetry(string strFzId, string customer)
+    {
+      return RequestServiceTelemetry(strFzId, customer, null, null);
+    }
+
     public static VehicleContainer RequestServiceTelemetry(string strFzId, string customer, Action OnSuccess, Action OnFail)
     {
       StringBuilder res = new StringBuilder();

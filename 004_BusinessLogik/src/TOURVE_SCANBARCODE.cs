@@ -66,9 +66,8 @@ namespace BusinessLogik
       // fields may not be inserted or removed.
       string str = string.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}\t{12}\t{13}\t{14}\t{15}\t{16}\t{17}\t{18}\t{19}\t{20}\t{21}\t{22}\t{23}\t{24}\t{25}\t{26}\t{27}\t{28}\t{29}\t{30}\t{31}\t{32}\t{33}\t{34}\t{35}\t{36}\t{37}", (object) CBcSetup.Instance.m_strBCID, (object) strDummyAuNr, (object) strPosIDLaden, (object) strPosIDEntladen, (object) "", (object) iPackAnz, (object) "", (object) strArtikelName, (object) strTDN, (object) 0.0, (object) "0", (object) "0", (object) empty, (object) strOrgAuNr, (object) empty, (object) empty, (object) "0", (object) empty, (object) empty, (object) empty, (object) empty, (object) empty, (object) 200, (object) empty, (object) empty, (object) 0, (object) "0", (object) "0", (object) "0", (object) "0", (object) "0", (object) 0, (object) empty, (object) empty, (object) empty, (object) empty, (object) strArtikelNummer, (object) strArtikelName);
       PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, str, '\t');
-      int num;
       using (CDbCursorSql cdbCursorSql = new CDbCursorSql())
-        num = cdbCursorSql.SQLExecute(string.Format("UPDATE Versandeinheit SET VE_KENNZ_INTERN = 1 WHERE VE_ID ='{0}' AND (VE_ID_TOURPOS_ENTLADEN LIKE '{1}%' OR VE_ID_TOURPOS_LADEN LIKE '{1}%')", (object) TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr), (object) TOURVE_SCANBARCODE.SqlQuote(CBcSetup.Instance.m_strTourID)));
+        cdbCursorSql.SQLExecute(string.Format("UPDATE Versandeinheit SET VE_KENNZ_INTERN = 1 WHERE VE_ID ='{0}' AND (VE_ID_TOURPOS_ENTLADEN LIKE '{1}%' OR VE_ID_TOURPOS_LADEN LIKE '{1}%')", (object) TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr), (object) TOURVE_SCANBARCODE.SqlQuote(CBcSetup.Instance.m_strTourID)));
     }
     /// <summary>
     /// Doubles single quotes so values can sit inside SQL string literals.

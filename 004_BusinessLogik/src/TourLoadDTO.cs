@@ -21,7 +21,7 @@ namespace BusinessLogik
 
         public bool ShowDepotList { get; set; } = false;
 
-        public TourHeader TourHeadData { get; set; } = null;
+        public TourHeader TourHeadData { get; set; }
         public List<TourDataRec> TourPosDataList { get; set; }
         public List<string> SwapTrailerList { get; set; }
 

@@ -308,5 +308,62 @@ namespace BusinessLogik
             }
             TourStatusSetzen();
         }
+
+        /// <summary>Hydrogen transport flow: INI [Gas-/Gefahr- u. Kühltransport] Wasserstoff = 1.</summary>
+        public static bool WASSERSTOFF_Ablauf()
+        {
+            return WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("Wasserstoff"), 0) == 1;
+        }
+
+        /// <summary>Hydrogen transport of a tour: its first stop is the starting point, its last stop the end point.</summary>
+        public static GAS_WASSERSTOFF_DATEN GetWasserstoffDaten(string strTourID)
+        {
+            GAS_WASSERSTOFF_DATEN daten = new GAS_WASSERSTOFF_DATEN();
+            daten.iTourTyp = GetTourTyp(strTourID);
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ID, TOURPOS_KD_ART FROM Tourstation WHERE TOURPOS_TOURID = '{0}' ORDER BY TOURPOS_LFNR"), SqlEscape(strTourID)));
+                for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
+                {
+                    if (string.IsNullOrEmpty(daten.strStartingPointTourPosID))
+                    {
+                        daten.strStartingPointTourPosID = cursor.GetString(CWKLNG.NOWKT("TOURPOS_ID"));
+                        daten.strStartingPointType = cursor.GetString(CWKLNG.NOWKT("TOURPOS_KD_ART"));
+                    }
+                    daten.strEndPointTourPosID = cursor.GetString(CWKLNG.NOWKT("TOURPOS_ID"));
+                    daten.strEndPointType = cursor.GetString(CWKLNG.NOWKT("TOURPOS_KD_ART"));
+                }
+            }
+            return daten;
+        }
+
+        /// <summary>Load carriers are booked at a stop of the tour.</summary>
+        public static bool ExistLademittelTP(string strTourID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Lademittelbewegungen WHERE COALESCE(LMB_KZ_GELOESCHT, 0) = 0 AND LMB_TOURPOS_ID IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}')"), SqlEscape(strTourID)));
+                return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
+
+        /// <summary>Stores the current odometer reading as the start or end reading of the current tour.</summary>
+        public static void AktualisiereKmStand(bool bStart)
+        {
+            double dKm = GetKmManuell();
+            if (dKm <= 0)
+                dKm = GetLaufendeKm();
+            UpdateTourKm((int)dKm, bStart);
+        }
+
+        /// <summary>A shipping unit unloaded at the stop needs a batch number (VE_KZ_CHARGENPFLICHT).</summary>
+        public static bool GetChargenPflicht(string strTourPosID)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' AND COALESCE(VE_KZ_CHARGENPFLICHT, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourPosID)));
+                return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
     }
 }

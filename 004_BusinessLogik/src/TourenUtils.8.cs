@@ -16,6 +16,11 @@ namespace BusinessLogik
 		/// line from the "Kundenschaltflaeche" section of the layout INI. If no row matches the ID,
 		/// the text from line 21 is returned unchanged.
 		/// </summary>
+		public static string GetTargetAdress(string strTourPosID)
+		{
+			return GetTargetAdress(strTourPosID, false);
+		}
+
 		public static string GetTargetAdress(string strTourPosID, bool nurAdresse)
 		{
 

@@ -138,7 +138,7 @@ namespace PriveVel.Droid.Renderers
             , int width) {
             // SvgDataResolver with height 0 renders at the given width. The height is then
             // presumably derived from the aspect ratio.
-            var drawable = await ImageService.Instance.LoadCompiledResource(resource)
+            var drawable = await FFImageLoading.ImageService.Instance.LoadCompiledResource(resource)
                 .WithCustomDataResolver(new SvgDataResolver(width, 0))
                 .AsBitmapDrawableAsync();
             return drawable;
