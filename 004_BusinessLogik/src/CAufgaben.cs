@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using WkBase;
 
 namespace BusinessLogik {
-    public class CAufgaben : WkBasicDialog, IWkIsTabHolderPage {
+    public class CAufgaben : WkBasicDialog, IWkIsTabHolderPage, IWkModalDlg {
         public System.EventHandler ClickEventHander { get; set; }
 
         public MDETabholder Tabholder { get; private set; }

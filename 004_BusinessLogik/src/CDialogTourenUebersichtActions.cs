@@ -1505,7 +1505,7 @@ namespace BusinessLogik
 				bool	bQueryFD				= true;
 				if( WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", cwkl.NOWKT("VALRALIX")) == cwkl.NOWKT("VELRONIX") )
 				{	// lese INI-Ablauf, ob TK oder VT gefragt
-					TourenUtils.TemperaturEingabe_FD_TK( out bQueryKT, out bQueryFD);
+					TourenUtils.TemperaturEingabe_FD_TK( out bQueryFD, out bQueryKT);
 				}
 
 				// wenn keine Temperatur TK und VT gefragt wird -> keine Eingabe

@@ -48,6 +48,17 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strTourId + CWKLNG.NOWKT(" - ") + m_strTourBez);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(73203), m_strTourId, m_strTourBez), new WkEventHandler(OnTourReaktivieren), true);
+            SetHeader();
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            ResumePageLayout(RootElement);
+        }
+
         public override void OnDestroy()
         {
             base.EventLog(LNG.DE(CWKLNG.WKT_(72971 /*{0} wird zerstoert*/), GetType().ToString()));
@@ -234,6 +245,18 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        public override void InitializePage()
+        {
+            DisableBackButton();
+            SetTitel(LNG.DE(CWKLNG.WKT_(73158)));
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, LNG.DE(CWKLNG.WKT_(73158)), NullWkEventHandler);
+            ResumePageLayout(RootElement);
+        }
+
         public WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
         {
             m_ModalEvent = weiter;
@@ -321,6 +344,23 @@ namespace BusinessLogik
         {
             InitializeData();
             InitializePage();
+        }
+
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(LNG.DE(CWKLNG.WKT_(77638)));
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(77638)), new EventHandler(OnTourBerichtDrucken));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, m_iTankFuellstandTourStart.ToString(), NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, m_iSumMengeGetanktGesamt.ToString(), NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, m_iSumMengeAbgetanktGesamt.ToString(), NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, m_iTankfuellstandFaz.ToString(), NullWkEventHandler);
+            ResumePageLayout(RootElement);
         }
 
         private void InitializeData()

@@ -42,6 +42,42 @@ namespace BusinessLogik
             // run the tour queries.
             InitializePage();
         }
+
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strTourID);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(282)), new JalreRio.WkEventHandler(OnOk), true);
+            SetHeader();
+
+            // Tour header: one line per column of the tour row.
+            JalreRio.WkDataTable tour = GetTourDaten();
+            if (tour != null && tour.Rows.Count > 0)
+            {
+                foreach (System.Data.DataColumn col in tour.Columns)
+                {
+                    AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, Convert.ToString(tour.Rows[0][col]), NullWkEventHandler);
+                }
+            }
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            // Stops: address, then units, weight, load metres and load carriers loaded/unloaded.
+            JalreRio.WkDataTable tourPos = GetTourPosDaten();
+            foreach (System.Data.DataRow row in tourPos.Rows)
+            {
+                string strTourPosID = Convert.ToString(row[CWKLNG.NOWKT("TOURPOS_ID")]);
+                int iAnzGeladen;
+                int iAnzEntladen;
+                GetAnzLademittel(strTourPosID, out iAnzGeladen, out iAnzEntladen);
+                string strPos = string.Format(CWKLNG.NOWKT("{0} {1}\n{2}\n{3} {4}\n{5} / {6} / {7} / {8}-{9}"),
+                    row[CWKLNG.NOWKT("TOURPOS_KDNR")], row[CWKLNG.NOWKT("TOURPOS_NAME1")], row[CWKLNG.NOWKT("TOURPOS_STRASSE")], row[CWKLNG.NOWKT("TOURPOS_PLZ")], row[CWKLNG.NOWKT("TOURPOS_ORT")],
+                    GetAnzVersandeinheiten(strTourPosID), GetGewichtVersandeinheiten(strTourPosID), GetLademeterVersandeinheiten(strTourPosID), iAnzGeladen, iAnzEntladen);
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, strPos, NullWkEventHandler);
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            ResumePageLayout(RootElement);
+        }
         
         private void OnOk(object sender, EventArgs args)
         {

@@ -47,6 +47,23 @@ namespace BusinessLogik
             m_iTourposUpdateErwartet = JalreRio.WkUtil.ToInt(WkSessionData.Instance.INI_Ablauf
                 .GetIniValueFromPos(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("TourPosEinfuegen"), 3, 1, CWKLNG.NOWKT("0")));
         }
+        public override void InitializePage()
+        {
+            DisableBackButton();
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(77505)), new JalreRio.WkEventHandler(OnAnkunftManuellBestaetigen), true);
+            SetHeader();
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            Interfaces.WkElementProperties props = Interfaces.WkElementProperties.CreateSizePx(0, 0);
+            props.SetTextSize(48);
+            AddLabel(CWKLNG.NOWKT("IDC_START_ZEIT"), BelowPreviousElement + Place_at(Locate.CenterHorizontal, CWKLNG.NOWKT("MAINLAYOUT")), props,
+                string.Format(CWKLNG.NOWKT("{0:D2}:{1:D2}"), (m_iTimerCounter_SEK / 60), (m_iTimerCounter_SEK % 60)), NullWkEventHandler);
+            ResumePageLayout(RootElement);
+
+            m_Timer_SEK = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimerSEK));
+            m_Timer_SEK.StartTimer();
+        }
+
         #region Timer für Aktualisierung prüfen
 
         /// <summary>

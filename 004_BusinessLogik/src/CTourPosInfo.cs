@@ -416,6 +416,50 @@ namespace BusinessLogik
 			private set;
 		}
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(TourenUtils.GetKundenDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID)?.strName1);
+
+			WkHtmlElement htmlElement = new WkHtmlElement("");
+			double dBetrag = 0.0;
+			if (TourenUtils.IstZielLager(m_strTourPosID))
+			{
+				Get_ZiellagerEntlader(htmlElement);
+				Get_EntladenZiellager(htmlElement);
+				Get_PfandZiellager(htmlElement);
+				Get_LademittelZiellager(htmlElement);
+			}
+			else if (TourenUtils.IstStartLager(m_strTourPosID))
+			{
+				Get_Geladen_Startlager(htmlElement);
+				Get_Lademittel(htmlElement);
+			}
+			else
+			{
+				Get_Entladen(htmlElement);
+				Get_GeladenGeplRetoure(htmlElement);
+				Get_Pfand(htmlElement);
+				Get_LeergutAusBewegungsdaten(htmlElement);
+				Get_DienstleistungAusBewegungsdaten(htmlElement);
+				Get_Wertsendungen(htmlElement);
+				Get_Lademittel(htmlElement);
+				Get_Rechnung(htmlElement, htmlElement, out dBetrag);
+			}
+			Get_Ressourcen(htmlElement);
+			Betrag = dBetrag;
+
+			HtmlView = AddWebView(CWKLNG.NOWKT("IDC_HTML"), PlaceNotSpecified, WkElementProperties.CreateSize(1.0),
+				GenerateButton(htmlElement, TourenUtils.KundeIstBarzahler(m_strTourPosID), dBetrag, false), new WkEventHandler(HtmlEventHandler));
+			ResumePageLayout(HtmlView);
+
+			// Closes the page when the truck leaves the stop's area (see GeofencingAbfahrtListener).
+			if (GeofencingAbfahrt(m_strTourPosID))
+			{
+				WkScheduler<IWkLocation>.Instance.AddListener(GeofencingAbfahrtListener);
+			}
+		}
+
 		private void InitializeData()
 		{
 

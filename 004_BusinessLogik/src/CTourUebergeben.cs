@@ -41,6 +41,26 @@ namespace BusinessLogik
             return this;
         }
 
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddEditBox(CWKLNG.NOWKT("IDC_TOUR"), BelowPreviousElement, EditTextProps(), "", NullWkEventHandler).DoFocus();
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_TOUR_DATUM"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_DATUM_ZEIT),
+                m_odtTourDatum.ToString("dd.MM.yyyy"), CWKLNG.WKT_(47448), new WkEventHandler(OnEingabeTourDatum));
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddChooser(CWKLNG.NOWKT("IDC_FAHRER_NAME"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER),
+                m_strFahrerName, null, new WkEventHandler(OnAuswahlFahrer));
+            AddLabel(CWKLNG.NOWKT("IDC_FAHRER"), BelowPreviousElement, Size_WrapContent, m_strFahrerNr, NullWkEventHandler);
+            ResumePageLayout(RootElement);
+        }
+
         private void InitializeData()
         {
             // Driver fields stay null when no default driver is configured.

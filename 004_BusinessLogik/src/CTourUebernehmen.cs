@@ -484,7 +484,7 @@ namespace BusinessLogik {
                                 CAuswahlTourenAnfordernTyp_6 dlgAuswahl = (CAuswahlTourenAnfordernTyp_6)s2;
                                 if (r2.Status == WkModalDlgResult.OK)
                                 {
-                                    if (dlgAuswahl.m_eTourTyp == CAuswahlTourenAnfordernTyp_6.eTourTyp.eTour)
+                                    if (dlgAuswahl.m_eTourTyp == CAuswahlTourenAnfordernTyp_6.eTourTyp.eDispoTour)
                                     {
                                         // bestehende oder vorgeplante Tour
                                         PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart100(6, CBcSetup.Instance.m_strBCID, 0);
@@ -691,6 +691,38 @@ namespace BusinessLogik {
         {
             m_strInfoText = strInfoText;
             InitializePage();
+        }
+
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strInfoText);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_EXTRAS, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_EXTRAS_22411), new EventHandler(OnExtras));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_INFO, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_INFO_72990), new EventHandler(btnMenhrMessageTest));
+            if (TourenUtils.GetIniValueTourenAnfordern() == "8")
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_FAHRER, CMDEPage.VISIBLE, "", new EventHandler(btnCancel));
+            }
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strInfoText, NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_WERT_ANFORDERN"), BelowPreviousElement, EditTextProps(0.8), "",
+                new WkEventHandler(new EventHandler(m_NoOpEventHandler), new EventHandler(OnEditTextScanning))).DoFocus();
+            AddDrawable(AutoID, LocateRightOfPreviousElement, IconSizeMedium, PrabordIcons.IDI_DELETE, new WkEventHandler(btnInputClear));
+            if (WkSessionData.Instance.INI_Ablauf.GetInt("Fahreranmeldung", "TourAnfordernMitPruefziffer", 0) == 1)
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_TOUR_TVC"), BelowPreviousElement, EditTextProps(0.8), "", NullWkEventHandler);
+                AddDrawable(AutoID, LocateRightOfPreviousElement, IconSizeMedium, PrabordIcons.IDI_DELETE, new WkEventHandler(btnTVCClear));
+            }
+            ResumePageLayout(RootElement);
+
+            AddScanListener(OnProcessScanning);
+            WkScheduler<WkEingangSatzart50>.Instance.AddListener(EingangSatzart50);
         }
 
         #region Scanning

@@ -71,6 +71,35 @@ namespace BusinessLogik
 			}
 			InitializePage();
 		}
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+			SetTitel(string.Empty);
+			m_iGasRueckerfassung = WkSessionData.Instance.INI_Ablauf.GetInt(global::CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), global::CWKLNG.NOWKT("GasRueckerfassen"), 0);
+
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(global::CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordIcons.IDI_KEYBOARD, VISIBLE, "", new EventHandler(OnHideKeyboard));
+			AddMenueBarSpace(0.7, 0.5);
+			m_Abstellen = AddMenueBarItem(PrabordIcons.IDI_FAHRER_AB, m_bAbstellen, m_AktuellesFZ, new EventHandler(OnAbstellen));
+			AddTopButton(JalreRio.LNG.DE(global::CWKLNG.WKT_(282)), new JalreRio.WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddEditBox(global::CWKLNG.NOWKT("IDC_KENNZEICHEN"), BelowPreviousElement, EditTextProps(1), m_AktuellesFZ, new JalreRio.WkEventHandler(null, OnSearchTextChanged));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			m_OriginalData = InsertList();
+			m_ActualData = new JalreRio.WkArray<DataRow>();
+			if (m_OriginalData.Rows.Count > 0)
+				m_ActualData.SetData(m_OriginalData.Rows[0]);
+			else
+				m_ActualData.SetData(new DataRow[0]);
+			// The first column is the key that OnClickTable reads back from the row tag.
+			m_FazListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new JalreRio.WkEventHandler(OnClickTable), new string[] { m_OriginalData.Columns[0].ColumnName });
+			m_FazListView = AddListView(global::CWKLNG.NOWKT("IDC_FAHRZEUGE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_FazListAdapter);
+			ResumePageLayout(RootElement);
+		}
 		/// <summary>
 		/// Tapping a row greys it and whites the previous one; m_CurrentRow is static, so the
 		/// highlight is tracked across dialog instances.

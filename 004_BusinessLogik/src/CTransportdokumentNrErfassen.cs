@@ -117,6 +117,43 @@ namespace BusinessLogik
         }
         //---------------------------------------------------------------------------
 
+        /// <summary>
+        /// TDN in every context; its confirmation field except for RIV2; delivery number and the
+        /// two dates for RIV2; authorisation number and its confirmation for SYLATRO.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel(string.Empty);
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddEditBox(CWKLNG.NOWKT("IDC_EDIT_TDN"), BelowPreviousElement, EditTextProps(1), m_strTDN, NullWkEventHandler).DoFocus();
+            if (m_iKontext != 1)
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_EDIT_TDN_BESTAETIGT"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler);
+            }
+            if (m_iKontext == 1)        // RIV2
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_EDIT_LIEF_NR"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler);
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+                AddChooser(CWKLNG.NOWKT("IDC_PROD_DATUM"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_DATUM_ZEIT),
+                    m_odtProdDatum.GetDateTime().ToShortDateString(), LNG.DE(CWKLNG.WKT_(10575)), new WkEventHandler(OnEingabeProdDatum));
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+                AddChooser(CWKLNG.NOWKT("IDC_VERLADE_DATUM"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_DATUM_ZEIT),
+                    m_odtVerladeDatum.GetDateTime().ToShortDateString(), LNG.DE(CWKLNG.WKT_(296)), new WkEventHandler(OnEingabeVerladeDatum));
+            }
+            if (m_iKontext == 2)        // SYLATRO
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_EDIT_AT_NR"), BelowPreviousElement, EditTextProps(1), m_strATNr, NullWkEventHandler);
+                AddEditBox(CWKLNG.NOWKT("IDC_EDIT_AT_NR_BESTAETIGT"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler);
+            }
+            ResumePageLayout(RootElement);
+        }
+        //---------------------------------------------------------------------------
+
         protected void OnEingabeProdDatum(Object sender, EventArgs args)
         {
             string strTitel = CWKLNG.WKT_(83338);                                   // Datum Packdatum festlegen

@@ -204,6 +204,57 @@ namespace BusinessLogik
         }
         //---------------------------------------------------------------------------
 
+        /// <summary>
+        /// The quantity and the vehicle and customer tank values before/after; a source asks for
+        /// the fiscal number IDC_FISKAL_NR and a remark IDC_BEMERKUNG, a customer for the three
+        /// restriction check boxes. The menu offers the checklist of activity 5 (source) or 6
+        /// (customer).
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel(string.Empty);
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.7, 0.5);
+            int iTaetigkeit = WkUtil.ToInt(WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Checklisten"),
+                m_bQuelle ? CWKLNG.NOWKT("Taetigkeit_5") : CWKLNG.NOWKT("Taetigkeit_6"), CWKLNG.NOWKT("0")));
+            if (CCheckListe.ShowCheckListe(TourenUtils.GetAktionCheckListenID(iTaetigkeit)))
+            {
+                AddMenueBarItem(iTaetigkeit.ToString(), VISIBLE, TourenUtils.GetAktionBez(iTaetigkeit), new EventHandler(OnChecklisteZurTaetigkeit));
+            }
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0:0} KG / {1:0.000} {2}"), m_dMengeKG, m_dMengeCBM, m_strRueckerfassungEinheit), NullWkEventHandler);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0} -> {1} KG"), m_iFazGewichtDavorKG, m_iFazGewichtDanachKG), NullWkEventHandler);
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0} -> {1} KG / {2} -> {3} CBM"), m_iFazFuellstandDavorKG, m_iFazFuellstandDanachKG, m_iFazFuellstandDavorCBM, m_iFazFuellstandDanachCBM), NullWkEventHandler);
+            if (!m_bQuelle)
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0} -> {1}"), m_dKundenTankDruckDavor, m_dKundenTankDruckDanach), NullWkEventHandler);
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0} -> {1}"), m_dKundenTankFuellstandDavor, m_dKundenTankFuellstandDanach), NullWkEventHandler);
+                if (m_dCoolingDown_ProzentWert > 0)
+                {
+                    AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, string.Format(CWKLNG.NOWKT("{0:0.0} %"), m_dCoolingDown_ProzentWert), NullWkEventHandler);
+                }
+            }
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+            if (m_bQuelle)
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_FISKAL_NR"), BelowPreviousElement, EditTextProps(1), m_strFiskalNummer, NullWkEventHandler).DoFocus();
+                AddEditBox(CWKLNG.NOWKT("IDC_BEMERKUNG"), BelowPreviousElement, EditTextProps(1), m_strBemerkung, NullWkEventHandler);
+            }
+            else
+            {
+                AddCheckBox(CWKLNG.NOWKT("CB_LIEFERPLAN_EINSCHRAENKUNG"), BelowPreviousElement, Size_WrapContent, NullWkEventHandler);
+                AddCheckBox(CWKLNG.NOWKT("CB_FAHRZEUG_RUECKHALTUNG"), BelowPreviousElement, Size_WrapContent, NullWkEventHandler);
+                AddCheckBox(CWKLNG.NOWKT("CB_EINSCHRAENKUNG_VOLUMEN"), BelowPreviousElement, Size_WrapContent, NullWkEventHandler);
+            }
+            ResumePageLayout(RootElement);
+        }
+
         public void OnChecklisteZurTaetigkeit(Object sender, EventArgs args)
         {
             // Element names carry the activity ID after a "menue_" prefix.

@@ -147,6 +147,67 @@ namespace BusinessLogik
             return this;
         }
 
+        /// <summary>
+        /// The name IDC_KUNDE_NAME (typed, or a scanned staff card), the two option check boxes,
+        /// the info icon and the signature field UNTERSCHRIFT that OnOk reads.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel(m_textAufUnterschriftDialog);
+
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(37769), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, LNG.DE(22799/*Löschen*/), new EventHandler(OnClear));
+            AddMenueBarSpace(0.7, 0.5);
+            AddMenueBarItem(PrabordIcons.IDI_KO, VISIBLE, LNG.DE(97919), new EventHandler(OnUnterschriftVerweigert));
+            if (m_bRFID)
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_FAHRER, VISIBLE, "", new EventHandler(OnBestOhneKunde));
+            }
+            if (WkSessionData.Instance.INI_Ablauf.GetString(NOWKT("Bilder"), NOWKT("FotoFunktionen"), NOWKT("0")) == NOWKT("1"))
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_FOTO, VISIBLE, LNG.DE(77786), new EventHandler(OnFotoverwaltung));
+            }
+            if (WkSessionData.Instance.INI_Ablauf.GetInt(NOWKT("Gas-/Gefahr- u. K\u00fchltransport"), NOWKT("BrennTreibstoffe"), 0) != 0)
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, "", new EventHandler(OnOnLieferdetails));
+            }
+            AddTopButton(LNG.DE(282), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+
+            int iUnterschriftMitName = WkSessionData.Instance.INI_Ablauf.GetInt(NOWKT("Tour-/Tourpositionsmerkmale"), NOWKT("UnterschriftMitName"), 0);
+            if (iUnterschriftMitName != 0 || m_bRFID)
+            {
+                // An empty name shows the prompt, which OnOk does not accept as a name.
+                m_strMitarbeiterNameDummy = WKT_(99242) + COLON;
+                string strName = string.IsNullOrEmpty(m_MitarbeiterName) ? m_strMitarbeiterNameDummy : m_MitarbeiterName;
+                AddChooser(NOWKT("IDC_KUNDE_NAME"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordIcons.IDI_FAHRER), strName, null, new WkEventHandler(OnEingabeKundenName));
+                if (m_bRFID)
+                {
+                    AddScanListener(OnProcessScanning);
+                }
+            }
+            if (m_bShowImAuftragGeliefert)
+            {
+                ((IWkHasChecked)AddCheckBox(NOWKT("CB_IM_AUFTRAG_GELIEFERT"), BelowPreviousElement, Size_WrapContent, new WkEventHandler(OnClickCB_ImAuftragGeliefert))).Checked = m_bImAuftragGeliefert;
+            }
+            if (m_iGasRueckerfassung != 0)
+            {
+                ((IWkHasChecked)AddCheckBox(NOWKT("CB_ZERTIFIKAT_ABGELEHNT"), BelowPreviousElement, Size_WrapContent, new WkEventHandler(OnClickCB_ZertifikatAbgelehnt))).Checked = m_bZertifikatAbgelehnt;
+            }
+            AddIcon();
+            if (iUnterschriftMitName != 3)
+            {
+                AddUnterschrift(NOWKT("UNTERSCHRIFT"), BelowPreviousElement, WkElementProperties.CreateSize(1), null, NullWkEventHandler);
+            }
+            ResumePageLayout(RootElement);
+        }
+
         private int AddIcon()
         {
             // When the info icon is not needed, it is still added but only 1 px wide. The layout

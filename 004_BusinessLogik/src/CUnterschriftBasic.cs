@@ -42,6 +42,20 @@ namespace BusinessLogik
 		}
 
 		/** ************************************************* **/
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_LOESCHEN, VISIBLE, LNG.DE(CWKLNG.WKT_(22799)), new EventHandler(OnClear));
+			AddLabel(AutoID, PlaceNotSpecified, Size_WrapContent, m_strHinweis, NullWkEventHandler);
+			AddUnterschrift(CWKLNG.NOWKT("UNTERSCHRIFT"), BelowPreviousElement, WkElementProperties.CreateSize(1), null, NullWkEventHandler);
+			ResumePageLayout(RootElement);
+		}
+
+		/** ************************************************* **/
 		public override void SetActionBar(string dlgtitel)
 		{
 			CreateOkActionBar(dlgtitel, PrabordBasePage.PrabordIcons.IDI_OK, OnOk).SetActionBar();

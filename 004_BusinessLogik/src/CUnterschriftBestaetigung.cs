@@ -60,6 +60,28 @@ namespace BusinessLogik
 		}
 
 		/** ************************************************* **/
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetDefaultOrientationMode();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_LOESCHEN, VISIBLE, LNG.DE(CWKLNG.WKT_(22799)), new EventHandler(OnClear));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			if (!string.IsNullOrEmpty(m_strTextOben))
+			{
+				AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strTextOben, NullWkEventHandler);
+			}
+			AddChooser(CWKLNG.NOWKT("IDC_MITARB_NAME"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_FAHRER), MitarbeiterName, m_strButtonLabel, new WkEventHandler(OnEingabeName));
+			AddUnterschrift(CWKLNG.NOWKT("UNTERSCHRIFT"), BelowPreviousElement, WkElementProperties.CreateSize(1.0, 0.5), null, NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strTextUnten, NullWkEventHandler);
+			ResumePageLayout(RootElement);
+		}
+
+		/** ************************************************* **/
 		public override void OnDestroy()
 		{
 			EventLog(LNG.DE(CWKLNG.WKT_(72971), this.GetType().ToString()));

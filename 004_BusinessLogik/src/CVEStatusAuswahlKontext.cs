@@ -57,6 +57,16 @@ namespace BusinessLogik
         }
 //END_KONTEXT
 
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(LNG.DE(CWKLNG.WKT_(73228)));
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddFiller(AutoID, CMDEPage.PlaceNotSpecified, 1);
+			InsertListStatusAuswahl();
+			ResumePageLayout(RootElement);
+		}
+
 		public override void OnDestroy()
 		{
 			EventLog(LNG.DE(CWKLNG.WKT_(72971), this.GetType().ToString()));

@@ -2007,6 +2007,31 @@ namespace BusinessLogik
 			return (true);
 		}
 
+		/// <summary>
+		/// The delivery sheet for GasRueckerfassen 10, else the web view with the server's files,
+		/// else the plain text; cancel and OK both end in OnOk.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+
+			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 10)
+			{
+				AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+				SetHeader();
+				Layout_Gas10();
+			}
+			else if (!HtmlLayout())
+			{
+				AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+				SetHeader();
+				StdLayout();
+			}
+			ResumePageLayout(RootElement);
+		}
+
 		private void StdLayout()
 		{
 			if (!string.IsNullOrEmpty(m_strTitelzeile))

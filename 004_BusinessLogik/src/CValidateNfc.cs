@@ -129,6 +129,23 @@ namespace BusinessLogik {
       InitializeData();
       InitializePage();
     }
+    public override void InitializePage() {
+      EnableBackButtonWithoutMessage();
+      SetTitel(string.Empty);
+      AddMenueBarItem(PrabordIcons.IDI_CANCEL,VISIBLE,LNG.DE(WKT_(37769)),new EventHandler(OnCancel));
+      AddMenueBarSpace(0.7,0.5);
+      AddMenueBarItem(PrabordIcons.IDI_LOESCHEN,VISIBLE,LNG.DE(WKT_(22799)),new EventHandler(OnClear));
+      AddMenueBarSpace(0.7,0.5);
+      AddMenueBarItem(PrabordIcons.IDI_RFID,VISIBLE,"",new EventHandler(OnTest));
+      AddLabel(AutoID,PlaceNotSpecified,Size_WrapContent,NOWKT("NFC: ")+bNfcAvailable+BL+bNfcEnabled,NullWkEventHandler);
+      AddLine(AutoID,BelowPreviousElement,NullWkEventHandler);
+      AddLabel(NOWKT("IDC_BARCODE"),BelowPreviousElement,Size_WrapContent,"",NullWkEventHandler);
+      AddLabel(NOWKT("IDC_TECHNOLOGIE"),BelowPreviousElement,Size_WrapContent,"",NullWkEventHandler);
+      AddLabel(NOWKT("IDC_NFCID"),BelowPreviousElement,Size_WrapContent,"",NullWkEventHandler);
+      AddLabel(NOWKT("IDC_RAWDATA"),BelowPreviousElement,Size_WrapContent,"",NullWkEventHandler);
+      ResumePageLayout(RootElement);
+      OnClear(null,EventArgs.Empty);
+    }
     public override void SetActionBar(string dlgtitel) {
       CreateStdActionBar(dlgtitel).SetActionBar();
     }

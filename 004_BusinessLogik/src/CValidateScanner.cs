@@ -33,6 +33,17 @@ namespace BusinessLogik
 		}
 
 		/** ************************************************* **/
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddLabel(AutoID, PlaceNotSpecified, Size_WrapContent, CWKLNG.WKT_(83155) + CWKLNG.COLON, NullWkEventHandler);
+			AddEditBox(CWKLNG.NOWKT("IDC_SCANBOX_SCANTEST"), BelowPreviousElement, EditTextProps(1), "", new WkEventHandler(null, OnScanTextChanged)).DoFocus();
+			ResumePageLayout(RootElement);
+		}
+
+		/** ************************************************* **/
 		public override void SetActionBar(string dlgtitel)
 		{
 			CreateStdActionBar(dlgtitel).SetActionBar();

@@ -40,6 +40,34 @@ namespace BusinessLogik
 			InitializePage();
 		}
 
+		/// <summary>
+		/// Search field and the list of managers; each row's key is "number::kind", which
+		/// OnClickListItem splits again.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+
+			AddEditBox(CWKLNG.NOWKT("IDC_SUCHE"), CMDEPage.PlaceNotSpecified, EditTextProps(1), string.Empty, new WkEventHandler(null, OnSearchTextChanged));
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+			m_DbSql = new CDbCursorSql();
+			m_DbSql.Open(CWKLNG.NOWKT("SELECT VW_KD_NR ") + WkDbInterface.CWkDbConnection.CONCAT + CWKLNG.NOWKT(" '::' ") + WkDbInterface.CWkDbConnection.CONCAT
+				+ CWKLNG.NOWKT(" VW_KD_ART AS ID, VW_KD_NAME AS NAME FROM Verwalter ORDER BY VW_KD_NAME"));
+			m_OriginalData = m_DbSql.ToDataTable();
+			m_ActualData = new WkArray<DataRow>();
+			if (m_OriginalData.Rows.Count > 0)
+				m_ActualData.SetData(m_OriginalData.Rows[0]);
+			else
+				m_ActualData.SetData(new DataRow[0]);
+
+			m_ListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickListItem), new string[] { CWKLNG.NOWKT("ID") });
+			m_ListView = AddListView(CWKLNG.NOWKT("IDC_VERWALTER"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_ListAdapter);
+			ResumePageLayout(RootElement);
+		}
+
 		public override void OnDestroy()
 		{
 			if(m_DbSql != null)

@@ -41,6 +41,28 @@ namespace BusinessLogik
 		/// A non-empty tour ID ends the wait. All three listeners are removed first, so no later
 		/// record reaches a page that is being closed.
 		/// </summary>
+		/// <summary>
+		/// The info text and the status line IDC_TXT_TOUR_STATUS that the record 50/51 listeners
+		/// write into while the page waits for the server's answer.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(AutoID, BelowPreviousElement, CMDEPage.Size_WrapContent, m_strInfoText, NullWkEventHandler);
+			AddFiller(AutoID, BelowPreviousElement, 1);
+			AddLabel(CWKLNG.NOWKT("IDC_TXT_TOUR_STATUS"), BelowPreviousElement, CMDEPage.Size_WrapContent, string.Empty, NullWkEventHandler);
+			ResumePageLayout(RootElement);
+
+			m_Time = WkUtil.CurrentTimeMillis();
+			WkScheduler<WkEingangSatzart50>.Instance.AddListener(EingangSatzart50);
+			WkScheduler<WkEingangSatzart51>.Instance.AddListener(EingangSatzart51);
+			WkScheduler<WkVerbindungsStatus>.Instance.AddListener(VerbindungsStatusListener);
+		}
+
 		private void EingangSatzart50(WkEingangSatzart50 InhaltSA50)
 		{
 			var strResult = InhaltSA50.GetTourID();

@@ -46,6 +46,32 @@ namespace BusinessLogik
             InitializePage();
         }
 
+        /// <summary>
+        /// A PDF goes to the phone's viewer; HTML is shown as it is, an image in an img tag and any
+        /// other file as plain text.
+        /// </summary>
+        public override void InitializePage()
+        {
+            if (m_strFileExt == CWKLNG.NOWKT("PDF"))
+            {
+                m_GrafikAdapter.OpenURLWithType(CWKLNG.NOWKT("file://") + m_strFullFileName, CWKLNG.NOWKT("application/pdf"));
+                return;
+            }
+            EnableBackButtonWithoutMessage();
+            SetTitel(m_strFileName);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+
+            string strHtml;
+            if (m_strFileExt == CWKLNG.NOWKT("HTM") || m_strFileExt == CWKLNG.NOWKT("HTML"))
+                strHtml = System.IO.File.ReadAllText(m_strFullFileName);
+            else if (m_strFileExt == CWKLNG.NOWKT("JPG") || m_strFileExt == CWKLNG.NOWKT("JPEG") || m_strFileExt == CWKLNG.NOWKT("PNG") || m_strFileExt == CWKLNG.NOWKT("BMP") || m_strFileExt == CWKLNG.NOWKT("GIF"))
+                strHtml = CWKLNG.NOWKT("<img src='file://") + m_strFullFileName + CWKLNG.NOWKT("' width='100%'/>");
+            else
+                strHtml = CWKLNG.NOWKT("<pre>") + System.Net.WebUtility.HtmlEncode(System.IO.File.ReadAllText(m_strFullFileName)) + CWKLNG.NOWKT("</pre>");
+            AddWebView(CWKLNG.NOWKT("IDC_WEBVIEW"), PlaceNotSpecified, Interfaces.WkElementProperties.CreateSize(1), new JalreRio.WkHtmlElement(strHtml), NullWkEventHandler);
+            ResumePageLayout(RootElement);
+        }
+
         //--------------------------------------------------------
         public override void OnCancel(System.Object sender, System.EventArgs args)
         {

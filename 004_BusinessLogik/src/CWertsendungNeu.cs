@@ -27,6 +27,39 @@ namespace BusinessLogik
             InitializePage();
 		}
 
+        /// <summary>
+        /// The stops of the current tour; a tap on one asks for the valuables of that stop.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(string.Empty);
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(JalreRio.LNG.DE(CWKLNG.WKT_(282)), new JalreRio.WkEventHandler(OnOk), true);
+            SetHeader();
+
+            JalreRio.WkDataTable dt = new JalreRio.WkDataTable();
+            dt.Columns.Add(CWKLNG.NOWKT("TOURPOS_ID"), typeof(string));
+            dt.Columns.Add(CWKLNG.NOWKT("NAME"), typeof(string));
+            dt.Columns.Add(CWKLNG.NOWKT("ORT"), typeof(string));
+            JalreRio.CStringArray strarrTourPos = new JalreRio.CStringArray();
+            TourenUtils.GetTourPositionenZurTour(CBcSetup.Instance.m_strTourID, strarrTourPos);
+            for (int ii = 0; ii < strarrTourPos.GetCount(); ii++)
+            {
+                string strTourPosID = strarrTourPos.GetAt(ii);
+                var data = TourenUtils.GetKundenDaten(CBcSetup.Instance.m_strTourID, strTourPosID);
+                dt.Rows.Add(strTourPosID, data.strName1, data.strPLZ + CWKLNG.BL + data.strOrt);
+            }
+            JalreRio.WkArray<System.Data.DataRow> rows = new JalreRio.WkArray<System.Data.DataRow>();
+            if (dt.Rows.Count > 0)
+                rows.SetData(dt.Rows[0]);
+            else
+                rows.SetData(new System.Data.DataRow[0]);
+            var listAdapter = m_GrafikAdapter.CreateDataRowAdapter(rows, new JalreRio.WkEventHandler(OnClickItem), new string[] { CWKLNG.NOWKT("TOURPOS_ID") });
+            AddListView(CWKLNG.NOWKT("IDC_TOURPOS"), BelowPreviousElement, Interfaces.WkElementProperties.CreateSize(), new Interfaces.WkElementContent(string.Empty), listAdapter);
+            ResumePageLayout(RootElement);
+        }
+
         private void OnClickItem(System.Object sender, System.EventArgs args)
         {
             // Only list items carrying a tag can be chosen; anything else is ignored.

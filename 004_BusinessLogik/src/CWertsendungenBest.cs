@@ -45,6 +45,30 @@ namespace BusinessLogik
 		/// Test hook that feeds a fixed card number through the scan path, so it gets the scanner's
 		/// error texts rather than the manual ones.
 		/// </summary>
+		/// <summary>
+		/// The counts loaded and unloaded, and the staff member IDC_NAME whose card is scanned or
+		/// typed in to confirm them.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, JalreRio.LNG.DE(global::CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_KEYBOARD, VISIBLE, global::CWKLNG.WKT_(96449), new EventHandler(OnManuelleEingabe));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_BARCODE, VISIBLE, "", new EventHandler(OnProcessScanningTest));
+			AddTopButton(JalreRio.LNG.DE(global::CWKLNG.WKT_(282)), new JalreRio.WkEventHandler(OnOk), true);
+			SetHeader();
+
+			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_iAnzGeladen + global::CWKLNG.NOWKT(" / ") + m_iAnzEntladen, NullWkEventHandler);
+			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+			AddLabel(global::CWKLNG.NOWKT("IDC_NAME"), BelowPreviousElement, Size_WrapContent, MitarbeiterName ?? string.Empty, NullWkEventHandler);
+			ResumePageLayout(RootElement);
+
+			AddScanListener(OnProcessScanning);
+		}
+
 		private void OnProcessScanningTest(System.Object sender, System.EventArgs args)
 		{
 			KartennummerVerarbeiten("?", false);

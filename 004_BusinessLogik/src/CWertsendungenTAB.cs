@@ -48,6 +48,44 @@ namespace BusinessLogik
             m_ModalEvent = weiter;
             return this;
         }
+
+        /// <summary>
+        /// The units to unload and to load at this stop in one icon list (a tap sends the row's
+        /// key to OnClickListItemHTML), the done button and the toolbar for a new entry and for
+        /// all tabs.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(TabName);
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
+                SetHeader();
+                AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnNeu));
+            }
+            AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+
+            WkDataTable dtEntladen = InsertListEntladen(out OffenEntladen, out ZuEntladenGesamt);
+            WkDataTable dtLaden = InsertListLaden(out OffenLaden, out ZuLadenGesamt);
+            WkDataTable dt = new WkDataTable();
+            dt.Columns.Add(CWKLNG.NOWKT("INTERNALKEY"), typeof(string));
+            dt.Columns.Add(CWKLNG.NOWKT("STATUS"), typeof(string));
+            dt.Columns.Add(CWKLNG.NOWKT("TEXT"), typeof(string));
+            foreach (DataRow row in dtEntladen.Rows)
+                dt.Rows.Add(row[CWKLNG.NOWKT("INTERNALKEY")], row[CWKLNG.NOWKT("VE_ENTLADEN_STATUS")], row[CWKLNG.NOWKT("TEXT")]);
+            foreach (DataRow row in dtLaden.Rows)
+                dt.Rows.Add(row[CWKLNG.NOWKT("INTERNALKEY")], row[CWKLNG.NOWKT("VE_LADEN_STATUS")], row[CWKLNG.NOWKT("TEXT")]);
+
+            Interfaces.IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { CWKLNG.NOWKT("INTERNALKEY") });
+            AddIconListView(CWKLNG.NOWKT("IDC_WERTSENDUNGEN"), BelowPreviousElement, Interfaces.WkElementProperties.CreateSize(), new Interfaces.WkElementContent(TabName), rows,
+                new WkEventHandler(OnClickListItemHTML), CWKLNG.NOWKT("INTERNALKEY"), CWKLNG.NOWKT("STATUS"), CWKLNG.NOWKT("TEXT"));
+            ResumePageLayout(RootElement);
+
+            AddScanListener(OnProcessScanning);
+        }
         bool Interfaces.IWkModalDlg.ReturnToParent(bool refreshDialog)
         {
             return base.ReturnToParent(refreshDialog);

@@ -152,6 +152,43 @@ namespace BusinessLogik
 			return this;
 		}
 
+		/// <summary>
+		/// OK, cancel and the extra button as the type asks, the two texts, the confirmation check
+		/// box CB_STATUS_MANUELL that OnOk reads, and the auto-close timer.
+		/// </summary>
+		public override void InitializePage()
+		{
+			DisableBackButton();
+			SetTitel(string.Empty);
+			if (m_uType != MessageBoxBtn.MB_CANCEL)
+			{
+				AddTopButton(string.IsNullOrEmpty(m_strOkButtonLabel) ? JalreRio.LNG.DE(CWKLNG.WKT_(282)) : m_strOkButtonLabel, new JalreRio.WkEventHandler(OnOk), true);
+			}
+			if (m_uType != MessageBoxBtn.MB_OK)
+			{
+				AddTopButton(string.IsNullOrEmpty(m_strCancelButtonLabel) ? JalreRio.LNG.DE(CWKLNG.WKT_(37769)) : m_strCancelButtonLabel, new JalreRio.WkEventHandler(OnCancel));
+			}
+			if (!string.IsNullOrEmpty(m_strExtraButton))
+			{
+				AddTopButton(m_strExtraButton, new JalreRio.WkEventHandler(OnExtraButton));
+			}
+			SetHeader();
+
+			AddLabel(AutoID, BelowPreviousElement, m_aPropsTextOben, m_strTextOben, NullWkEventHandler);
+			AddLabel(AutoID, BelowPreviousElement, m_aPropsTextUnten, m_strText, NullWkEventHandler);
+			if (m_bCheckbox)
+			{
+				AddCheckBox(CWKLNG.NOWKT("CB_STATUS_MANUELL"), BelowPreviousElement, Size_WrapContent, m_strCheckboxText, NullWkEventHandler);
+			}
+			ResumePageLayout(RootElement);
+
+			if (m_iAutoCloseInSec > 0)
+			{
+				m_Timer = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimer));
+				m_Timer.StartTimer();
+			}
+		}
+
 		private void OnExtraButton(System.Object sender, System.EventArgs args)
 		{
 			// The extra button closes like OK; the caller tells it apart by ExtrabuttonClicked.

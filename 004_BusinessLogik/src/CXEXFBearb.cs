@@ -91,6 +91,38 @@ namespace BusinessLogik
                     m_strStartNr.Length);
         }
 
+        /// <summary>
+        /// The sequence numbers: XE (not for hydrogen) in IDC_XE_NR and XF in IDC_XF_NR, the
+        /// right-hand running part editable once OnBearbeiten has rebuilt the page writable. XF
+        /// shows the next number, which OnOk counts back by one.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(string.Empty);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            if (m_bReadonly)
+            {
+                AddMenueBarSpace(0.7, 0.5);
+                AddMenueBarItem(PrabordIcons.IDI_BEARBEITEN, CMDEPage.VISIBLE, "", new EventHandler(OnBearbeiten));
+            }
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
+
+            WkElementProperties props = EditTextProps(0.5);
+            props.SetEnabled(!m_bReadonly);
+            if (!TourenUtils.WASSERSTOFF_Ablauf())
+            {
+                AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAktuelleXENrGesamt, NullWkEventHandler);
+                AddEditBox(CWKLNG.NOWKT("IDC_XE_NR"), BelowPreviousElement, props, m_strAktuelleXENrRechts, NullWkEventHandler);
+                AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            }
+            string strXFNaechste = string.IsNullOrEmpty(m_strAktuelleXFNrRechts) ? "" : (WkUtil.ToInt(m_strAktuelleXFNrRechts) + 1).ToString().PadLeft(m_strStartNr.Length, '0');
+            AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAktuelleXFNrGesamt, NullWkEventHandler);
+            AddEditBox(CWKLNG.NOWKT("IDC_XF_NR"), BelowPreviousElement, props, strXFNaechste, NullWkEventHandler);
+            ResumePageLayout(RootElement);
+        }
+
         public void OnBearbeiten(object sender, EventArgs args)
         {
             RefreshDialog();

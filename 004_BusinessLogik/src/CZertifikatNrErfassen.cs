@@ -44,6 +44,22 @@ namespace BusinessLogik
             m_ModalEvent = weiter;
             return this;
         }
+        /// <summary>
+        /// The certificate number IDC_ZERTIFIKAT, asked for when ZertifikatEingabe is "1"; OK sits
+        /// in the action bar.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel(string.Empty);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            if (WkSessionData.Instance.INI_Ablauf.GetString("Gas-/Gefahr- u. Kühltransport", "ZertifikatEingabe", "1") == "1")
+            {
+                AddEditBox(CWKLNG.NOWKT("IDC_ZERTIFIKAT"), CMDEPage.PlaceNotSpecified, EditTextProps(1), m_strZertifikatID, NullWkEventHandler).DoFocus();
+            }
+            ResumePageLayout(RootElement);
+        }
+
         public override void SetActionBar(string dlgtitel)
         {
             CreateOkActionBar(dlgtitel, PrabordIcons.IDI_OK, new System.EventHandler(this.OnOk)).SetActionBar();

@@ -48,6 +48,26 @@ namespace BusinessLogik
             InitializePage(); // Berechtigungen für DLG erteilen (erfolgt nur einmalig!)
 		}
 
+		/// <summary>
+		/// The stop's address and the button that starts the cancellation (OnOK).
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(73263)), new WkEventHandler(OnOK), true);
+			SetHeader();
+
+			DB_KUNDEN_DATEN psKunde = TourenUtils.GetKundenDaten(m_strTourID, m_strTourPosID);
+			if (psKunde != null)
+			{
+				string strKunde = string.Format(CWKLNG.NOWKT("{0}\n{1}\n{2}\n{3}-{4}  {5}"), psKunde.strName1, psKunde.strName2, psKunde.strStrasse, psKunde.strLand, psKunde.strPLZ, psKunde.strOrt);
+				AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, strKunde, NullWkEventHandler);
+			}
+			ResumePageLayout(RootElement);
+		}
+
 		public override void OnDestroy()
 		{
 			base.EventLog(LNG.DE(CWKLNG.NOWKT("Verlasse Dialog {0}"), GetType().ToString()));

@@ -67,6 +67,41 @@ namespace BusinessLogik
       this.InitializePage();
     }
 
+    /// <summary>
+    /// The minutes picker IDC_MENGE (1 up to the rest of the break); a new entry (ID -1) picks
+    /// its activity from the list, an existing one is taken over or deleted.
+    /// </summary>
+    public override void InitializePage()
+    {
+      EnableBackButtonWithoutMessage();
+      SetTitel(m_strAKTION_BEZEICHNUNG);
+      AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(WKT_(37769)), new EventHandler(OnCancel));
+      if (m_iAKTION_ID != -1)
+      {
+        AddMenueBarSpace(0.7, 0.5);
+        AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, LNG.DE(WKT_(22799)), new EventHandler(OnLoeschen));
+        AddTopButton(LNG.DE(WKT_(282)), new WkEventHandler(OnUebernehmen), true);
+        SetHeader();
+      }
+
+      int iMax = Math.Max(1, Math.Max(m_iMinutenRestPause, m_iMinuten));
+      IWkGrafikElement kombo = AddItemPicker(NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 1, iMax, EditTextProps(0.5));
+      AddLabel(AutoID, LocateRightOfPreviousElement, Size_WrapContent, BL + WKT_(17188), NullWkEventHandler);
+      if (m_iMinuten > 0)
+      {
+        ((IWkStringItemContainer)kombo).CurrentItemIndex = m_iMinuten - 1;
+      }
+
+      if (m_iAKTION_ID == -1)
+      {
+        AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+        WkDataTable dt = InsertList();
+        IWkListAdapter<System.Data.DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickTable), new string[] { NOWKT("AKTION_ID") });
+        AddListView(NOWKT("IDC_AKTIONEN"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), rows);
+      }
+      ResumePageLayout(RootElement);
+    }
+
     private void OnClickTable(object sender, EventArgs args)
     {
       if (sender is IWkTableRowWrapper)

@@ -30,6 +30,11 @@ namespace BusinessLogik
 			return new LeergutAbladeStellen(grafikAdapter, parent, VerwalterNummer, VerwalterArt, strExcludedTp);
 		}
 
+		public static LeergutAbladeStellen ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string VerwalterNummer, string VerwalterArt)
+		{
+			return ShowDialog(grafikAdapter, parent, VerwalterNummer, VerwalterArt, null);
+		}
+
         public WkBasicDialog DoModalNotBlocking(IWkModalDlgEventHandler weiter)
         {
             m_ModalEvent = weiter;
@@ -42,6 +47,34 @@ namespace BusinessLogik
 			m_strVerwalterArt = VerwalterArt;
 			m_strExcludedTp = strExcludedTp;
 			InitializePage();
+		}
+
+		/// <summary>
+		/// The open stops of this tour that take the manager's empties, as an HTML list; a tap
+		/// sends "number::kind::stop" to OnClickListItemHTML.
+		/// </summary>
+		public override void InitializePage()
+		{
+			EnableBackButtonWithoutMessage();
+			SetTitel(string.Empty);
+			AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+			AddMenueBarSpace(0.7, 0.5);
+			AddMenueBarItem(PrabordIcons.IDI_PHONE_CALL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_TELEFONSUPPORT_12184), new EventHandler(OnDispoAnrufen));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
+
+			int textsize = WkEnvironment.Instance.PreferredTextSizeWebView;
+			WkHtmlTableGenerator htmlGenerator = new WkHtmlTableGenerator(CWKLNG.NOWKT("<html><head><meta charset=\"utf-8\">\r\n"), CWKLNG.NOWKT("</body></html>"), CWKLNG.NOWKT("width='100%' border='0' cellpadding='1' cellspacing='0'"));
+			WkHtmlElement mlist = new WkHtmlElement(string.Empty);
+			foreach (DataRow row in InsertList().Rows)
+			{
+				string itemKey = row[CWKLNG.NOWKT("KD_NR")] + DelimNrArt + row[CWKLNG.NOWKT("KD_ART")] + DelimNrArt + row[CWKLNG.NOWKT("TOURPOS_ID")];
+				mlist.Add(MakeItem(textsize, htmlGenerator, itemKey,
+					row[CWKLNG.NOWKT("KD_NR")] + CWKLNG.BL + row[CWKLNG.NOWKT("KD_NAME")],
+					row[CWKLNG.NOWKT("KD_PLZ")] + CWKLNG.BL + row[CWKLNG.NOWKT("KD_ORT")]));
+			}
+			AddWebView(CWKLNG.NOWKT("IDC_LEERGUTABLADESTELLEN"), BelowPreviousElement, WkElementProperties.CreateSize(), htmlGenerator.Generate(mlist), new WkEventHandler(OnClickListItemHTML));
+			ResumePageLayout(RootElement);
 		}
 
 		static string SqlText(string value)

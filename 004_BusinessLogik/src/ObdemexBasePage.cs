@@ -41,6 +41,22 @@ namespace BusinessLogik
             m_ModalEvent = weiter;
             return this;
         }
+
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetTitel("");
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddFiller(AutoID, PlaceNotSpecified, 1);
+            WkElementProperties props = WkElementProperties.CreateSize(1.0, 0.12);
+            AddButton(AutoID, BelowPreviousElement, props, LNG.DE(CWKLNG.WKT_(86928)), new WkEventHandler(OnBarcodeNichtVorhanden));
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddButton(AutoID, BelowPreviousElement, props, LNG.DE(CWKLNG.WKT_(86929)), new WkEventHandler(OnBarcodeNichtLesbar));
+            AddFiller(AutoID, BelowPreviousElement, 1);
+            AddButton(AutoID, BelowPreviousElement, props, LNG.DE(CWKLNG.WKT_(77505)), new WkEventHandler(OnAndererGrund));
+            ResumePageLayout(RootElement);
+        }
+
         /***************************************************************************
 		// OnBarcodeNichtVorhanden()
 		//

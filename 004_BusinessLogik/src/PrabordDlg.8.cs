@@ -615,7 +615,7 @@ namespace BusinessLogik
 				// A driver taken from telemetry is shown in dark green.
 				if(TourenUtils.DatenAusTelemetrieVorhanden())
 				{
-					txtElement.SetTextcolor(m_GrafikAdapter.GetColor(WkColor.DarkGreen));
+					txtElement.SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.DarkGreen));
 				}
 			}
 		}

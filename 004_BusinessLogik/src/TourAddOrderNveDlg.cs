@@ -47,6 +47,25 @@ namespace BusinessLogik
             return this;
         }
 
+        /// <summary>
+        /// Order number LOAD_TOUR_ORDER and package barcode LOAD_TOUR_NVE, read by OnOk; the first
+        /// scan fills the order, the second the package and confirms.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel(m_strTourNummer + BL + m_strTourDatum);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+            AddScanListener(new WkScheduler<IWkScanResult>.ChangedEventHandler(OnProcessScanning));
+
+            AddEditBox(NOWKT("LOAD_TOUR_ORDER"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler).DoFocus(0);
+            AddEditBox(NOWKT("LOAD_TOUR_NVE"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler);
+            ResumePageLayout(RootElement);
+        }
+
         private void OnProcessScanning(IWkScanResult scanResult)
         {
             // Scans are ignored while another dialog is in front.

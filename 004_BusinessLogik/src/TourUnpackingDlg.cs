@@ -57,6 +57,32 @@ namespace BusinessLogik
         /// Scans are ignored while the page is not in the foreground. A non-empty scan fills the
         /// target field and confirms straight away, so no separate tap on Ok is needed.
         /// </summary>
+        /// <summary>
+        /// The source package, its contents and the target package field LT_TBTARGETVP that OnOk
+        /// reads; a scan fills it and confirms.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+            SetDefaultOrientationMode();
+            SetTitel(m_SourceVpe);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+            SetHeader();
+            AddScanListener(new WkScheduler<IWkScanResult>.ChangedEventHandler(OnProcessScanning));
+
+            AddEditBox(CWKLNG.NOWKT("LT_TBTARGETVP"), BelowPreviousElement, EditTextProps(1), "", NullWkEventHandler).DoFocus(0);
+            AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+            if (m_packageTable != null && m_packageTable.Rows.Count > 0)
+            {
+                WkArray<DataRow> rows = new WkArray<DataRow>();
+                rows.SetData(m_packageTable.Rows[0]);
+                IWkListAdapter<DataRow> adapter = CreateDataRowList(rows, NullWkEventHandler, new string[] { m_packageTable.Columns[0].ColumnName });
+                AddListView(CWKLNG.NOWKT("LT_PACKAGES"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), adapter);
+            }
+            ResumePageLayout(RootElement);
+        }
+
         private void OnProcessScanning(IWkScanResult scanResult)
         {
             if (scanResult == null || !IamForeground()) return;

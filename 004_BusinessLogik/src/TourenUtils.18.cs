@@ -365,5 +365,37 @@ namespace BusinessLogik
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
             }
         }
+
+        /// <summary>
+        /// Which temperatures the current vehicle takes: a vehicle whose internal type names FD
+        /// (fresh) or TK (frozen) takes only that one, any other vehicle both.
+        /// </summary>
+        public static void TemperaturEingabe_FD_TK(out bool bFD, out bool bTK)
+        {
+            string strTyp = "";
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(FAHRZEUG_TYP_INTERN, '') AS TYP FROM Fahrzeug WHERE FAHRZEUG_ID = '{0}'"), SqlEscape(CBcSetup.Instance.m_strFahrzeug)));
+                if (cursor.MoveFirst())
+                    strTyp = (cursor.GetString(CWKLNG.NOWKT("TYP")) ?? "").ToUpperInvariant();
+            }
+            bFD = strTyp.Contains(CWKLNG.NOWKT("FD"));
+            bTK = strTyp.Contains(CWKLNG.NOWKT("TK"));
+            if (!bFD && !bTK)
+                bFD = bTK = true;
+        }
+
+        /// <summary>The driver holds the permission (Berechtigungen, BES_STATUS 1) whose id is the product number of the tour; a tour without product needs none.</summary>
+        public static bool PruefeBerechtigungFahrerProdukt(string strTourID, string strFahrerNr)
+        {
+            string strProduktName, strProduktNr;
+            if (!GetProduktFromTour(strTourID, out strProduktName, out strProduktNr) || WkUtil.ToInt(strProduktNr) == 0)
+                return true;
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Berechtigungen WHERE BES_FA_NR = '{0}' AND BES_ID = {1} AND BES_STATUS = 1"), SqlEscape(strFahrerNr), WkUtil.ToInt(strProduktNr)));
+                return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
     }
 }
