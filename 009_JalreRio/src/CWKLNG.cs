@@ -76,6 +76,17 @@ public class CWKLNG
         return str;
     }
 
+    /// <summary>A text given as is, not by number (CValidateNfc, PrabordDlg): shown as NOWKT shows it.</summary>
+    public static string WKT_(string str)
+    {
+        return NOWKT(str);
+    }
+
+    public static string WKT__(string str)
+    {
+        return NOWKT(str);
+    }
+
     public static string WKT_(int id)
     {
         lock (m_Lock)
@@ -219,4 +230,51 @@ public class CWKLNG
     public static string WKT_DATENBANK_ANLEGEN { get { return SHARP + nameof(WKT_DATENBANK_ANLEGEN); } }
     public static string WKT_Ressourcen { get { return SHARP + nameof(WKT_Ressourcen); } }
     public static string WKT_TABELLE_ANGELEGT { get { return SHARP + nameof(WKT_TABELLE_ANGELEGT); } }
+    public static string WKT_Abbrechen { get { return SHARP + nameof(WKT_Abbrechen); } }
+    public static string WKT_Anmelden { get { return SHARP + nameof(WKT_Anmelden); } }
+    public static string WKT_BRENNTREIBSTOFFE_NICHT_KOMPLETT_GELADEN { get { return SHARP + nameof(WKT_BRENNTREIBSTOFFE_NICHT_KOMPLETT_GELADEN); } }
+    public static string WKT_Beginnend____________________________ { get { return SHARP + nameof(WKT_Beginnend____________________________); } }
+    public static string WKT_Bitte_VOR_der_TOURFAHRT_die_HINWEISE_pruefen_ { get { return SHARP + nameof(WKT_Bitte_VOR_der_TOURFAHRT_die_HINWEISE_pruefen_); } }
+    public static string WKT_Bitte_anmelden { get { return SHARP + nameof(WKT_Bitte_anmelden); } }
+    public static string WKT_Die_Tour_kann_nicht_verwendet_werden_ { get { return SHARP + nameof(WKT_Die_Tour_kann_nicht_verwendet_werden_); } }
+    public static string WKT_Die_Tournummer_0__wurde_in_die_Datenbank_nicht_gefunden { get { return SHARP + nameof(WKT_Die_Tournummer_0__wurde_in_die_Datenbank_nicht_gefunden); } }
+    public static string WKT_Diese_Tour_kann_erst_am__0__gestartet_werden { get { return SHARP + nameof(WKT_Diese_Tour_kann_erst_am__0__gestartet_werden); } }
+    public static string WKT_Eine_SW_Aktualisierung_ist_notwendig_Weiter__Zur_Aenderung_des_Setups__w_hlen_ { get { return SHARP + nameof(WKT_Eine_SW_Aktualisierung_ist_notwendig_Weiter__Zur_Aenderung_des_Setups__w_hlen_); } }
+    public static string WKT_Es_ist_keine_Tourposition_vorhanden_ { get { return SHARP + nameof(WKT_Es_ist_keine_Tourposition_vorhanden_); } }
+    public static string WKT_Es_muss_ein_gestelltes_Fahrzeug_verwendet_werden { get { return SHARP + nameof(WKT_Es_muss_ein_gestelltes_Fahrzeug_verwendet_werden); } }
+    public static string WKT_Extras { get { return SHARP + nameof(WKT_Extras); } }
+    public static string WKT_Fahrer_fuer_Produkt_nicht_berechtigt { get { return SHARP + nameof(WKT_Fahrer_fuer_Produkt_nicht_berechtigt); } }
+    public static string WKT_Fahrzeug_wechseln { get { return SHARP + nameof(WKT_Fahrzeug_wechseln); } }
+    public static string WKT_Fotos { get { return SHARP + nameof(WKT_Fotos); } }
+    public static string WKT_Fotoverwaltung { get { return SHARP + nameof(WKT_Fotoverwaltung); } }
+    public static string WKT_HINWEIS { get { return SHARP + nameof(WKT_HINWEIS); } }
+    public static string WKT_Hinweis { get { return SHARP + nameof(WKT_Hinweis); } }
+    public static string WKT_Hm___Tour { get { return SHARP + nameof(WKT_Hm___Tour); } }
+    public static string WKT_Lieferschein_wird_erneut_gedruckt { get { return SHARP + nameof(WKT_Lieferschein_wird_erneut_gedruckt); } }
+    public static string WKT_OK { get { return SHARP + nameof(WKT_OK); } }
+    public static string WKT_OnDestroy__0_ { get { return SHARP + nameof(WKT_OnDestroy__0_); } }
+    public static string WKT_Ressource_UEBERSCHRIFT { get { return SHARP + nameof(WKT_Ressource_UEBERSCHRIFT); } }
+    public static string WKT_Schenken_Sie_dieser_Meldung_keine_Beachtung { get { return SHARP + nameof(WKT_Schenken_Sie_dieser_Meldung_keine_Beachtung); } }
+    public static string WKT_Soll_der_Beladeschein_ausgedruckt_werden_ { get { return SHARP + nameof(WKT_Soll_der_Beladeschein_ausgedruckt_werden_); } }
+    public static string WKT_Soll_der_Lieferschein_ausgedruckt_werden_ { get { return SHARP + nameof(WKT_Soll_der_Lieferschein_ausgedruckt_werden_); } }
+    public static string WKT_Soll_der_Lieferschein_erneut_gedruckt_werden_ { get { return SHARP + nameof(WKT_Soll_der_Lieferschein_erneut_gedruckt_werden_); } }
+    public static string WKT_Soll_die_ausgewaehlte_Tour_endgueltig_abgebrochen_werden_ { get { return SHARP + nameof(WKT_Soll_die_ausgewaehlte_Tour_endgueltig_abgebrochen_werden_); } }
+    public static string WKT_Soll_diese_Tour__0__endgueltig_abgebrochen_werden_ { get { return SHARP + nameof(WKT_Soll_diese_Tour__0__endgueltig_abgebrochen_werden_); } }
+    public static string WKT_Tankauftrag { get { return SHARP + nameof(WKT_Tankauftrag); } }
+    public static string WKT_Tour_abbrechen { get { return SHARP + nameof(WKT_Tour_abbrechen); } }
+    public static string WKT_Tour_aktivieren { get { return SHARP + nameof(WKT_Tour_aktivieren); } }
+    public static string WKT_Tour_akzeptieren { get { return SHARP + nameof(WKT_Tour_akzeptieren); } }
+    public static string WKT_Tour_nicht_gefunden { get { return SHARP + nameof(WKT_Tour_nicht_gefunden); } }
+    public static string WKT_Tour_verwerfen { get { return SHARP + nameof(WKT_Tour_verwerfen); } }
+    public static string WKT_Tourabschlussbericht { get { return SHARP + nameof(WKT_Tourabschlussbericht); } }
+    public static string WKT_Touraufruf_nicht_moeglich { get { return SHARP + nameof(WKT_Touraufruf_nicht_moeglich); } }
+    public static string WKT_Tourfehler { get { return SHARP + nameof(WKT_Tourfehler); } }
+    public static string WKT_Trailer_Einstellung_an_einem_Fahrzeug_nicht_erlaubt { get { return SHARP + nameof(WKT_Trailer_Einstellung_an_einem_Fahrzeug_nicht_erlaubt); } }
+    public static string WKT_Trailer_auswaehlen { get { return SHARP + nameof(WKT_Trailer_auswaehlen); } }
+    public static string WKT_Uhrzeit { get { return SHARP + nameof(WKT_Uhrzeit); } }
+    public static string WKT_Unbehandelter_Fall_im_OnCancel__0_ { get { return SHARP + nameof(WKT_Unbehandelter_Fall_im_OnCancel__0_); } }
+    public static string WKT_Verstanden { get { return SHARP + nameof(WKT_Verstanden); } }
+    public static string WKT_Vorsicht_Temperaturabhaengiger_Schaltfl_chenfarbwechsel_ { get { return SHARP + nameof(WKT_Vorsicht_Temperaturabhaengiger_Schaltfl_chenfarbwechsel_); } }
+    public static string WKT_Zugmaschine_auswaehlen { get { return SHARP + nameof(WKT_Zugmaschine_auswaehlen); } }
+    public static string WKT_w_hlen_Sie__OK__um_die_Aenderung_zu_starten { get { return SHARP + nameof(WKT_w_hlen_Sie__OK__um_die_Aenderung_zu_starten); } }
 }
