@@ -39,7 +39,7 @@ namespace BusinessLogik
         }
 
         public BrennTreibstoffeArtikelauswahlIxsania(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, string strBestellProdukt, string strBestellMenge, List<ABTANK_DATEN> aListAbtankDaten, CMapStringToString aMapArtikelMIXSANIA, bool bSpuelungMoeglich)
-            : base(BillingApp.Droid.Resource.Layout.BrennstoffeArtikelauswahlIxsania, grafikAdapter, parent, true)
+            : base(Resource.Layout.BrennstoffeArtikelauswahlIxsania, grafikAdapter, parent, true)
         {
 			m_strBestellProdukt    = strBestellProdukt;
 			m_strBestellMenge      = strBestellMenge;

@@ -29,7 +29,7 @@ namespace BusinessLogik
 						if (r.Status == WkModalDlgResult.CANCEL) {
 							// Refresh alle Tabholder
 							var aufgaben = (CAufgaben)parent;
-							aufgaben.RefreshTabhholder();
+							aufgaben.RefreshTabhholder(s);
 							return;
 						}
 
@@ -69,7 +69,7 @@ namespace BusinessLogik
 									PrabordService.Instance.SetNewPingTime(iPingtime);
 
 									var dlgAufgaben = (CAufgaben)parent;
-									dlgAufgaben.RefreshTabhholder();
+									dlgAufgaben.RefreshTabhholder(s1);
 								});
 						}
 					});

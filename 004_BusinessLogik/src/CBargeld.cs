@@ -10,6 +10,13 @@ namespace BusinessLogik
     /// </summary>
     public class CBargeld : PrabordBasePage, IWkModalDlg
     {
+        /// <summary>Values of iKontext: count the cash on hand, or take it as the start of the turnover.</summary>
+        public enum Kontextmodus
+        {
+            eZaehlen = 0,
+            eUmsatz = 1,
+        }
+
         /// <summary>
         /// Zeigt diesen Dialog mit unterschiedlichen Titeln an, abhängig von iKontext.
         /// </summary>

@@ -15,6 +15,24 @@ namespace BusinessLogik
     public class MobileMain : IStartableModule, IWkStoppable
     {
         static MobileMain m_MobileMain;
+
+        /// <summary>The app was sent to the background and has not been resumed since.</summary>
+        public static bool IsAppInBackground
+        {
+            get { return ActivityState.Instance.m_IsAppInBackground; }
+        }
+
+        public static MobileMain GetInstance()
+        {
+            return m_MobileMain;
+        }
+
+        /// <summary>The app is in front again after a wait for it: the current page is drawn anew.</summary>
+        public void AppInBackgroundHasCought()
+        {
+            WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("MobileMain: app in front again"));
+            Redraw();
+        }
         static System.Threading.Timer m_AttachmentTimer = null;
         static bool m_DoStop = false;
         static bool m_StopDone = false;
@@ -154,6 +172,7 @@ namespace BusinessLogik
         //****************************************************************************
         public void OnResume()
         {
+            ActivityState.Instance.m_IsAppInBackground = false;
             if (m_OsAdapter == null)
                 return;
 
@@ -389,6 +408,7 @@ namespace BusinessLogik
                 if (MobileMain.GetOsAdapter().IsPackageAvailable(WkExtAppUri.ZenmeFen))
                 {
                     MobileMain.GetOsAdapter().MoveTaskToBack(true);
+                    ActivityState.Instance.m_IsAppInBackground = true;
                     return false;
                 }
 

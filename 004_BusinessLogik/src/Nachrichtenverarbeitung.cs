@@ -92,9 +92,11 @@ namespace BusinessLogik
             Write(125, strTourPosID, iLMID, iLaden, iEntladen, iTmPoolNr);
         }
 
+        /// <summary>Resource change at a stop: tour, stop, resource, kind, plate, place, load up/put down, own/other, value, seal, rack vehicle, entry kind, parking place, km.</summary>
         public void WriteSatzart129(RESSOURCE_DATEN rd)
         {
-            Write(129, rd.ToString());
+            Write(129, rd.strTourID, rd.strTourPosID, rd.strRessourceNr, rd.iTyp, rd.strKennzeichen, rd.strOrt, rd.iVorgabe, rd.iEigenFremd,
+                rd.strErfassterWert, rd.strPlombennummer, rd.strGestellFahrzeug, rd.iEingabeTyp, rd.strStellplatz, rd.dKmStandManuell);
         }
 
         /// <summary>Shipping unit state: unit, load/unload state, remarks, times, amounts, quantities, article ...</summary>

@@ -409,3 +409,18 @@ namespace BusinessLogik
         TEILCODE_ABHOLNETIKETT_ANF = 22,
     }
 }
+
+namespace BusinessLogik
+{
+    /// <summary>Contexts of the tank level page (CTankfuellstand): 1 at tour start.</summary>
+    public static class E_TANKFUELLSTAND
+    {
+        public const int FACTORY_INIT = 1;
+    }
+
+    /// <summary>Contexts of the fuel quantity page (BrennTreibstoffeLademenge): 0 start quantity.</summary>
+    public static class E_BREENNSTOFFMENGE
+    {
+        public const int ANFANGSMENGE = 0;
+    }
+}
