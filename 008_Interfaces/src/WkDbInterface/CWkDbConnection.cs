@@ -223,18 +223,18 @@ namespace WkDbInterface
         /// Closes the given cursor first, so a cursor must not be reused while results from it are
         /// still needed.
         /// </summary>
-        public void SQLExecute(string sql, CWkDbCursor wkDbCursor)
+        public void SQLExecute(string sql, CWkDbCursor wkDbCursor, params object[] args)
         {
             CheckValid();
             wkDbCursor.Close();
-            m_iwkDbConnection.SQLExecute(sql);
+            m_iwkDbConnection.SQLExecute(sql, args);
         }
 
-        public void SQLQuery(string sql, CWkDbCursor wkDbCursor)
+        public void SQLQuery(string sql, CWkDbCursor wkDbCursor, params object[] args)
         {
             CheckValid();
             wkDbCursor.Close();
-            wkDbCursor.iCursorInterInterface = m_iwkDbConnection.SQLQuery(sql);
+            wkDbCursor.iCursorInterInterface = m_iwkDbConnection.SQLQuery(sql, args);
         }
 
         /// <summary>

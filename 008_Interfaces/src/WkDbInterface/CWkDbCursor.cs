@@ -78,10 +78,11 @@ namespace WkDbInterface
             return m_wkDbConnection.GetCountStart();
         }
 
-        public void SQLExecute(string sql)
+        /// <summary>Each ? of sql outside a literal takes the next of args as a bound value.</summary>
+        public void SQLExecute(string sql, params object[] args)
         {
             this.CheckValid();
-            m_wkDbConnection.SQLExecute(sql, this);
+            m_wkDbConnection.SQLExecute(sql, this, args);
         }
 
         public bool ExistsTable(string tableName)
@@ -100,12 +101,12 @@ namespace WkDbInterface
             return (iN > 0);
         }
 
-        public void SQLQuery(string sql)
+        public void SQLQuery(string sql, params object[] args)
         {
             this.CheckValid();
             // The connection fills this cursor through the adapter setter, which is why the map
             // below is rebuilt only after the call returns.
-            m_wkDbConnection.SQLQuery(sql, this);
+            m_wkDbConnection.SQLQuery(sql, this, args);
             // Positioning is skipped for an empty result, so the cursor then sits on no row and
             // field reads depend on the adapter.
             if (this.Count()>0)

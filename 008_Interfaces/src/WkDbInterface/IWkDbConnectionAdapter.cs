@@ -12,8 +12,9 @@ namespace WkDbInterface
         void BeginnTransaction();
         void Commit();
         void Rollback();
-        IWkDbCursorAdapter SQLQuery(string sql);
-        void SQLExecute(string sql);
+        /// <summary>args (may be null or empty) are bound to the ? placeholders of sql in order.</summary>
+        IWkDbCursorAdapter SQLQuery(string sql, params object[] args);
+        void SQLExecute(string sql, params object[] args);
         /// <summary>
         /// Adds the column only when missing, so calling it again is harmless.
         /// </summary>

@@ -152,9 +152,9 @@ namespace PriveVel.Droid.DbConnection
             m_db.EndTransaction();
         }
 
-        public IWkDbCursorAdapter SQLQuery(string sql)
+        public IWkDbCursorAdapter SQLQuery(string sql, params object[] args)
         {
-            String[] selectionArgs = null;
+            String[] selectionArgs = args == null || args.Length == 0 ? null : Array.ConvertAll(args, a => a == null ? null : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture));
 
             AndroidWkDbCursor q;
 
@@ -175,7 +175,7 @@ namespace PriveVel.Droid.DbConnection
             return q;
         }
 
-        public void SQLExecute(string sql)
+        public void SQLExecute(string sql, params object[] args)
         {
             CheckValid();
 
@@ -183,7 +183,10 @@ namespace PriveVel.Droid.DbConnection
             {
                 try
                 {
-                    m_db.ExecSQL(sql);
+                    if (args == null || args.Length == 0)
+                        m_db.ExecSQL(sql);
+                    else
+                        m_db.ExecSQL(sql, Array.ConvertAll(args, a => a == null ? null : (Java.Lang.Object)Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)));
                 }
                 catch (Exception ex)
                 {
