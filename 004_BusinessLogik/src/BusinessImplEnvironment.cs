@@ -42,7 +42,7 @@ namespace BusinessLogik
             if (!string.IsNullOrEmpty(this.AttachmentDir))
                 return this.AttachmentDir;
             string strAttachDir;
-            if (WkEnvironment.Instance.OS == WkEnvironment.OperatingSystems.GRAFIKPC)
+            if (WkEnvironment.Instance.OS == WkEnvironment.OS_WINDOWS)
                 strAttachDir = Path.Combine(GetDrawableDir(), CWKLNG.NOWKT("Attachments"));
             else
                 strAttachDir = Path.Combine(GetResidentWritableAppHome(), CWKLNG.NOWKT("Attachments"));
@@ -53,7 +53,7 @@ namespace BusinessLogik
 
         public override string GetAttachmentUrlWebView()
         {
-            if (WkEnvironment.Instance.OS == WkEnvironment.OperatingSystems.GRAFIKPC)
+            if (WkEnvironment.Instance.OS == WkEnvironment.OS_WINDOWS)
                 return CWKLNG.NOWKT("Attachments") + CWKLNG.NOWKT("/");
             else
                 return CWKLNG.NOWKT("file://") + GetAttachmentDir();

@@ -320,7 +320,7 @@ namespace BusinessLogik
         {
             // On every OS except Win32 the phone is started right away, even with an empty number;
             // the "not possible" message is only reached on Win32.
-            bool bSTART_PHONE_TRICK = (JalreRio.WkEnvironment.Instance.OS != JalreRio.DataTypesOS.Win32);
+            bool bSTART_PHONE_TRICK = (JalreRio.WkEnvironment.Instance.OS != JalreRio.WkEnvironment.OS_WINDOWS);
             string strSupport = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Telefon"), CWKLNG.NOWKT("TelefonSupport"), "", 0);
 
             if (bSTART_PHONE_TRICK)

@@ -200,7 +200,7 @@ namespace BusinessLogik
 							strArtKunde);
 					}
 
-					TourenUtils.UpdateVEStatus(ve_entladeDaten.strVEID, TourStatus.eWAREGELADEN_FAHRZEUG_ABGESTELLT, false, iZuordnungsArt);
+					TourenUtils.UpdateVEStatus(ve_entladeDaten.strVEID, TourStatus.eWAREGELADEN_FAHRZEUG_ABGESTELLT, false, iZuordnungsArt, "", false);
 				} 
 				while (ve_entladeDaten.Next());
 			}

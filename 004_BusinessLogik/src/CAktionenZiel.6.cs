@@ -701,7 +701,7 @@ namespace BusinessLogik
       string helpText = CR + WKT_(99517); //"Liegt der eingegebene Lieferschein SAP-seitig vor?\r\n\r\n Erneuter \r\nScan-Vorgang der Flasche nötig!!";
 
       CWkMessageBox.ShowDialog(m_GrafikAdapter, this, 0, iconText, helpText, "",
-                    JalreRio.WkMessageBox.MessageBoxBtn.MB_OKCANCEL,
+                    MessageBoxBtn.MB_OKCANCEL,
                     LNG.DE(WKT_(37551)),      // OK
                     "",
                     null, elementProps).

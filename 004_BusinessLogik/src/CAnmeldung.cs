@@ -329,7 +329,7 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
                 RefreshDialog();
             }));
 
-        AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), bDefaultAcceptButton: true);
+        AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), emphasize: true);
 
         SetHeader();
 
@@ -2081,7 +2081,7 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
         AddMenueBarItem(PrabordIcons.IDI_LEER, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(73074)), ExitOnClick);
 
         AddTopButton(LNG.DE(CWKLNG.WKT_(16276)), new WkEventHandler(OnManuell));
-        AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnAnmeldung), bDefaultAcceptButton: true);
+        AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnAnmeldung), emphasize: true);
 
         SetHeader();
 
@@ -2385,6 +2385,38 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
             }
         }
     } // OnClickTableDlg52
+
+    // --------------------------------------------------------------------------
+    /// <summary>
+    /// Vehicle list (dialog 52): a search field (OnSearchTextChanged filters VEHICLE_ID) over the
+    /// vehicles of table Fahrzeug; a row's tag is its external number (ID), which
+    /// OnClickTableDlg52 takes over. The top button switches to the manual entry.
+    /// </summary>
+    public void InitializePage_ServiceFahrzeugListe() {
+        m_DialogNummer = 52;
+        SetTitel(LNG.DE(CWKLNG.WKT_(62143)));
+
+        AddTopButton(LNG.DE(CWKLNG.WKT_(16276)), new WkEventHandler(OnManuell));
+        SetHeader();
+
+        AddEditBox(CWKLNG.NOWKT("IDC_SUCHE"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(null, OnSearchTextChanged));
+        AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
+
+        using (CDbCursorSql dbCursor = new CDbCursorSql()) {
+            dbCursor.Open(CWKLNG.NOWKT("SELECT FAHRZEUG_EXT_NUM AS ID, FAHRZEUG_KENNZEICHEN AS VEHICLE_ID FROM Fahrzeug ORDER BY FAHRZEUG_KENNZEICHEN"));
+            m_OriginalData = dbCursor.ToDataTable();
+        }
+        m_ActualData = new WkArray<System.Data.DataRow>();
+        if (m_OriginalData.Rows.Count > 0)
+            m_ActualData.SetData(m_OriginalData.Rows[0]);
+        else
+            m_ActualData.SetData(new System.Data.DataRow[0]);
+
+        m_FazListAdapter = m_GrafikAdapter.CreateDataRowAdapter(m_ActualData, new WkEventHandler(OnClickTableDlg52), new string[] { CWKLNG.NOWKT("ID") });
+        m_FazListView = AddListView(CWKLNG.NOWKT("IDC_FAHRZEUGLISTE"), BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(string.Empty), m_FazListAdapter);
+
+        ResumePageLayout(RootElement);
+    } // InitializePage_ServiceFahrzeugListe
 
     // --------------------------------------------------------------------------
     public void InitializePage_Rollenauswahl() {

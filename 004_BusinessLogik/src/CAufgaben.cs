@@ -908,18 +908,18 @@ namespace BusinessLogik {
             }
             if (m_Parent.ThisIsAPortraitDialog) {
                 if (m_Parent.ThisDialogDisplayReverse) {
-                    m_GrafikAdapter.SetOrientation(IWkGrafik.eOrientation.DIALOG_PORTRAIT_REVERSE);
+                    m_GrafikAdapter.SetOrientation(PageBase.ScreenOrientation.REVERSEPORTRAIT);
                 }
                 else {
-                    m_GrafikAdapter.SetOrientation(IWkGrafik.eOrientation.DIALOG_PORTRAIT);
+                    m_GrafikAdapter.SetOrientation(PageBase.ScreenOrientation.PORTRAIT);
                 }
             }
             else if (m_Parent.ThisIsALandscapeDialog) {
                 if (m_Parent.ThisDialogDisplayReverse) {
-                    m_GrafikAdapter.SetOrientation(IWkGrafik.eOrientation.DIALOG_LANDSCAPE_REVERSE);
+                    m_GrafikAdapter.SetOrientation(PageBase.ScreenOrientation.REVERSELANDSCAPE);
                 }
                 else {
-                    m_GrafikAdapter.SetOrientation(IWkGrafik.eOrientation.DIALOG_LANDSCAPE);
+                    m_GrafikAdapter.SetOrientation(PageBase.ScreenOrientation.LANDSCAPE);
                 }
             }
 

@@ -93,8 +93,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT * FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' AND (VE_KZ_GELOESCHT IS NULL OR VE_KZ_GELOESCHT = 0) ORDER BY VE_ARTIKEL_NR, VE_ID"),
-                    (strTourPosID ?? "").Replace("'", "''")));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT * FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = ? AND (VE_KZ_GELOESCHT IS NULL OR VE_KZ_GELOESCHT = 0) ORDER BY VE_ARTIKEL_NR, VE_ID"), strTourPosID);
                 if (!cursor.MoveFirst())
                     return;
                 do

@@ -400,7 +400,7 @@ namespace BusinessLogik
             }
             else
             {
-                rc = PrabordPrinterUtils.DRUCK_TourBericht(arrDrucken, BereitsGedruckt, CBcSetup.Instance.m_strTourID);
+                rc = PrabordPrinterUtils.DRUCK_TourBericht(arrDrucken, BereitsGedruckt, CBcSetup.Instance.m_strTourID, "", true);
                 strDateiName = WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("TourBerichtAusdruck.txt");
             }
 

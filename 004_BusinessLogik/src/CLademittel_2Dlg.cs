@@ -65,6 +65,37 @@ namespace BusinessLogik
         }
 
         /// <summary>
+        /// The load carriers of the shipping unit as an icon list (a tap edits a count in
+        /// OnClickListItemHTML); unless show-only, OK (OnOk) and a tool bar button for another
+        /// carrier (OnNeu). The customer is the one of the unloading stop of the unit.
+        /// </summary>
+        public override void InitializePage()
+        {
+            EnableBackButtonWithoutMessage();
+
+            string strTpEntladen;
+            JalreRio.WkDataTable dt = InsertList(m_strVEID, out strTpEntladen, out m_strSortiment);
+            string strKdArt;
+            TourenUtils.GetKundenNummerUndArt(strTpEntladen, out m_strKunde, out strKdArt);
+
+            SetTitel(m_strSortiment);
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
+            AddMenueBarSpace(0.2, 0.1);
+            if (!m_bShowOnly)
+            {
+                AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(OnOk), true);
+                SetHeader();
+                AddToolBarItem(ObdemexIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+            }
+
+            IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { "LM_ID" });
+            AddIconListView("IDC_LADEMITTEL", BelowPreviousElement, WkElementProperties.CreateSize(), new WkElementContent(m_strSortiment), rows,
+                new WkEventHandler(OnClickListItemHTML), "LM_ID", "ICON", "ANZAHL");
+
+            ResumePageLayout(RootElement);
+        }
+
+        /// <summary>
         /// This never returns null. A missing resource comes back as an empty string.
         /// </summary>
         public string Ressource
@@ -171,7 +202,7 @@ namespace BusinessLogik
                 // the picker.
                 if (iLMID == 0)
                 {
-                    ShowQuestion(97189 /* Ladungsträger geladen? */, 146 /* Antworten Sie mit Ja, löschen Sie alle Ladungsträger zu dieser Versandeinheit */, 145 /* Antworten Sie mit Nein, sind aber Ladungsträger angekommen sind diese als Ladedifferenzen nachzuerfassen */, delegate (object sja, EventArgs rja)
+                    ShowQuestion(LNG.DE(CWKLNG.WKT_(97189)) + CWKLNG.CR + LNG.DE(CWKLNG.WKT_(146)) + CWKLNG.CR + LNG.DE(CWKLNG.WKT_(145)), delegate (object sja, EventArgs rja)
                     {
                         string strSQL = string.Format("UPDATE Versandeinheit SET VE_MW_HG = {0}, VE_TOUR_RESSOURCE_TYP = {1}, VE_TOUR_RESSOURCE_NR = '{2}'",
                             iResKennzeichen, ressourcenTyp, SqlQuote(ressourcenNr));

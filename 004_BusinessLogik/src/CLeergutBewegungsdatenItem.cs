@@ -97,13 +97,13 @@ namespace BusinessLogik
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
                 if (bErster)
-                    cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM {0} WHERE {1}_TOURPOS_ID = '{2}'"), Tabelle, Spalte, PrabordDB.SqlEscape(strTourPosID)));
+                    cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM {0} WHERE {1}_TOURPOS_ID = ?"), Tabelle, Spalte), strTourPosID);
                 string strDummyAuNr = strPrefix + strTourPosID + CWKLNG.NOWKT("|") + iSatzNr;
-                cursor.SQLExecute(string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                    CWKLNG.NOWKT("INSERT INTO {0} ({1}_ARTIKEL_NR, {1}_ARTIKEL_NAME, {1}_DUMMY_AUNR, {1}_ORG_AUNR, {1}_TOURPOS_LADEN, {1}_TOURPOS_ENTLADEN, {1}_PREIS, {1}_UST, {1}_PACK_ANZ, {1}_BELADEST_NR, {1}_BELADEST_ART, {1}_ENTLADEST_NR, {1}_ENTLADEST_ART, {1}_TOURPOS_ID, {1}_EINHEITEN) VALUES ('{2}', '{3}', '{4}', '{5}', '{6}', '{7}', {8}, {9}, {10}, '{11}', '{12}', '{13}', '{14}', '{15}', {16})"),
-                    Tabelle, Spalte, PrabordDB.SqlEscape(strArtikelNummer), PrabordDB.SqlEscape(strArtikelName), PrabordDB.SqlEscape(strDummyAuNr), PrabordDB.SqlEscape(strAuKopfNr),
-                    PrabordDB.SqlEscape(strPosIDLaden), PrabordDB.SqlEscape(strPosIDEntladen), dPreis, dUSt, iPackAnz, PrabordDB.SqlEscape(BeladestelleNummer), PrabordDB.SqlEscape(BeladstelleArt),
-                    PrabordDB.SqlEscape(EntladestellenNummer), PrabordDB.SqlEscape(EntladestellenArt), PrabordDB.SqlEscape(strTourPosID), dEinheiten));
+                cursor.SQLExecute(string.Format(
+                    CWKLNG.NOWKT("INSERT INTO {0} ({1}_ARTIKEL_NR, {1}_ARTIKEL_NAME, {1}_DUMMY_AUNR, {1}_ORG_AUNR, {1}_TOURPOS_LADEN, {1}_TOURPOS_ENTLADEN, {1}_PREIS, {1}_UST, {1}_PACK_ANZ, {1}_BELADEST_NR, {1}_BELADEST_ART, {1}_ENTLADEST_NR, {1}_ENTLADEST_ART, {1}_TOURPOS_ID, {1}_EINHEITEN) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)"), Tabelle, Spalte),
+                    strArtikelNummer, strArtikelName, strDummyAuNr, strAuKopfNr,
+                    strPosIDLaden, strPosIDEntladen, dPreis, dUSt, iPackAnz, BeladestelleNummer, BeladstelleArt,
+                    EntladestellenNummer, EntladestellenArt, strTourPosID, dEinheiten);
             }
         }
 
@@ -121,7 +121,7 @@ namespace BusinessLogik
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
                 string strFeld = bAlsEntladestelle ? spalte + CWKLNG.NOWKT("_TOURPOS_ENTLADEN") : spalte + CWKLNG.NOWKT("_TOURPOS_ID");
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT * FROM {0} WHERE {1} = '{2}' ORDER BY {3}_ID"), tabelle, strFeld, PrabordDB.SqlEscape(tourPosID), spalte));
+                cursor.SQLQuery(string.Format(CWKLNG.NOWKT("SELECT * FROM {0} WHERE {1} = ? ORDER BY {2}_ID"), tabelle, strFeld, spalte), tourPosID);
                 for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
                 {
                     T item = create(cursor);

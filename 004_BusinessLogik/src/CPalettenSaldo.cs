@@ -38,10 +38,9 @@ namespace BusinessLogik
         public static WkDataTable GetPalettensaldoTable()
         {
             CDbCursorSql cursor = new CDbCursorSql();
-            string strQuery = string.Format(CWKLNG.NOWKT("SELECT LMB_LM_ID, LM_BEZEICHNUNG, LMB_KONTO_AKTUELL FROM Lademittelbewegungen, Lademittel "
-                + "WHERE LM_ID = LMB_LM_ID AND LMB_TOURPOS_ID = '{0}' AND LMB_KONTO_AKTUELL <> 0 ORDER BY LM_BEZEICHNUNG"),
-                (CBcSetup.Instance.m_strTourPosID ?? "").Replace("'", "''"));
-            cursor.Open(strQuery);
+            cursor.SQLQuery(CWKLNG.NOWKT("SELECT LMB_LM_ID, LM_BEZEICHNUNG, LMB_KONTO_AKTUELL FROM Lademittelbewegungen, Lademittel "
+                + "WHERE LM_ID = LMB_LM_ID AND LMB_TOURPOS_ID = ? AND LMB_KONTO_AKTUELL <> 0 ORDER BY LM_BEZEICHNUNG"),
+                CBcSetup.Instance.m_strTourPosID ?? "");
             return cursor.ToDataTable();
         }
 

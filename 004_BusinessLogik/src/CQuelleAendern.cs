@@ -28,8 +28,8 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("UPDATE Tourstation SET TOURPOS_KDNR = '{0}', TOURPOS_KD_ART = '{1}', TOURPOS_NAME1 = '{2}', TOURPOS_STRASSE = '{3}', TOURPOS_PLZ = '{4}', TOURPOS_ORT = '{5}', TOURPOS_TANK_ID = '{6}' WHERE TOURPOS_ID = '{7}' AND TOURPOS_TOURID = '{8}'"),
-                    CTourstopErfassen.Sql(tank.strKdNr), CTourstopErfassen.Sql(tank.strKdArt), CTourstopErfassen.Sql(tank.strName), CTourstopErfassen.Sql(tank.strStrasse), CTourstopErfassen.Sql(tank.strPLZ), CTourstopErfassen.Sql(tank.strOrt), CTourstopErfassen.Sql(tank.strTankNr), CTourstopErfassen.Sql(m_strTourPosID), CTourstopErfassen.Sql(m_strTourID)));
+                cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Tourstation SET TOURPOS_KDNR = ?, TOURPOS_KD_ART = ?, TOURPOS_NAME1 = ?, TOURPOS_STRASSE = ?, TOURPOS_PLZ = ?, TOURPOS_ORT = ?, TOURPOS_TANK_ID = ? WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"),
+                    tank.strKdNr, tank.strKdArt, tank.strName, tank.strStrasse, tank.strPLZ, tank.strOrt, tank.strTankNr, m_strTourPosID, m_strTourID);
             }
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart102(tank.strKdNr, tank.strKdArt, tank.strName, "", tank.strStrasse, tank.strOrt, tank.strPLZ, "", "", "", "");
         }

@@ -201,11 +201,11 @@ namespace BusinessLogik
         /// </summary>
         public static void Speichern(string strTourID, string strTourPosID, DB_RUECKERFASSUNG_DATEN daten)
         {
-            string strPos = CTourstopErfassen.Sql(strTourPosID);
+            string strPos = strTourPosID;
             double dFktKG2CBM = 1, dFktKG2LTR = 1;
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT VE_FKT_KG_2_CBM, VE_FKT_KG_2_LTR FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' OR VE_ID_TOURPOS_LADEN = '{0}'"), strPos));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT VE_FKT_KG_2_CBM, VE_FKT_KG_2_LTR FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = ? OR VE_ID_TOURPOS_LADEN = ?"), strPos, strPos);
                 if (cursor.MoveFirst())
                 {
                     dFktKG2CBM = cursor.GetDouble(CWKLNG.NOWKT("VE_FKT_KG_2_CBM"));
@@ -220,13 +220,13 @@ namespace BusinessLogik
                 daten.dLiefermenge_CBM = strEinheit == CWKLNG.NOWKT("CBM") ? daten.dLiefermenge : dKG * dFktKG2CBM;
                 daten.dLiefermenge_LTR = strEinheit == CWKLNG.NOWKT("LTR") ? daten.dLiefermenge : dKG * dFktKG2LTR;
 
-                cursor.SQLExecute(string.Format(CultureInfo.InvariantCulture,
+                cursor.SQLExecute(
                     CWKLNG.NOWKT("INSERT OR REPLACE INTO Rueckerfassung (RUECK_TOURPOS_ID, RUECK_TOURID, RUECK_TANK_DRUCK_DAVOR, RUECK_TANK_FUELLSTAND_DAVOR, RUECK_LIEFERMENGE, RUECK_KENNZ_HOLIDAY, RUECK_KENNZ_EMERGANCY, RUECK_TANK_DRUCK_DANACH, RUECK_TANK_FUELLSTAND_DANACH, RUECK_TANK_FUELLSTAND_PROZENT_DANACH, RUECK_EINHEIT_FUELLSTAND, RUECK_EINHEIT_MENGE, RUECK_ORGAUNR, RUECK_LSNR, RUECK_TOURPOS_LFNR, RUECK_LIEFERMENGE_KG, RUECK_LIEFERMENGE_CBM, RUECK_LIEFERMENGE_LTR, RUECK_ATNR) "
-                    + "VALUES ('{0}', '{1}', {2}, {3}, {4}, '{5}', '{6}', {7}, {8}, {9}, '{10}', '{11}', '{12}', '{13}', {14}, {15}, {16}, {17}, '{18}')"),
-                    strPos, CTourstopErfassen.Sql(strTourID), daten.dTankDruckDavor, daten.dTankFuellstandDavor, daten.dLiefermenge,
-                    CTourstopErfassen.Sql(daten.strKennzHoliday), CTourstopErfassen.Sql(daten.strKennzEmergancy), daten.dTankDruckDanach, daten.dTankFuellstandDanach, daten.dTankFuellstandProzentDanach,
-                    CTourstopErfassen.Sql(daten.strFuellstandEinheit), CTourstopErfassen.Sql(daten.strEinheit), CTourstopErfassen.Sql(daten.strOrgAuNr), CTourstopErfassen.Sql(daten.strLSNR),
-                    TourenUtils.GetTourPosLfNr(strTourID, strTourPosID), daten.dLiefermenge_KG, daten.dLiefermenge_CBM, daten.dLiefermenge_LTR, CTourstopErfassen.Sql(daten.strATNr)));
+                    + "VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)"),
+                    strPos, strTourID, daten.dTankDruckDavor, daten.dTankFuellstandDavor, daten.dLiefermenge,
+                    daten.strKennzHoliday, daten.strKennzEmergancy, daten.dTankDruckDanach, daten.dTankFuellstandDanach, daten.dTankFuellstandProzentDanach,
+                    daten.strFuellstandEinheit, daten.strEinheit, daten.strOrgAuNr, daten.strLSNR,
+                    TourenUtils.GetTourPosLfNr(strTourID, strTourPosID), daten.dLiefermenge_KG, daten.dLiefermenge_CBM, daten.dLiefermenge_LTR, daten.strATNr);
             }
         }
 

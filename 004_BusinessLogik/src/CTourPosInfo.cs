@@ -219,8 +219,7 @@ namespace BusinessLogik
 								}
 
 				CRessourcenAuswahl atainer = (CRessourcenAuswahl)s;
-				// The int casts let two different RessourceArt enum types be compared by value.
-				if ((int)atainer.m_eRessourceArt == (int)CRessourcenAuswahl.RessourceArt.eNeuePlomben)
+				if (atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.ePlombe)
 				{
 					string strSQL;
 					foreach (RESSOURCE_DATEN ressource in aRessourcePlombe)

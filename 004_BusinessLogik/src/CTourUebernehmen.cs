@@ -461,7 +461,7 @@ namespace BusinessLogik {
                     if (G_bWriteSA911_Keine_BCID)
                     {
                         G_bWriteSA911_Keine_BCID = false;
-                        PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911("AN_TourAnfordernTrailer");
+                        PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(CWKLNG.NOWKT("AN_TourAnfordernTrailer"));
                         WkEnvironment.Instance.Logger.log(LNG.DE("SA 911 'AN_TourAnfordernTrailer' geschrieben"));
                     }
 

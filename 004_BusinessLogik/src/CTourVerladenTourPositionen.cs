@@ -213,8 +213,8 @@ namespace BusinessLogik
 		{
 			EnableBackButtonWithoutMessage();
 			SetTitel(LNG.DE(CWKLNG.WKT_(10399)));
-			AddTopButton(LNG.DE(CWKLNG.WKT_(101899)), OnSplit, false);
-			AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), OnOk, true);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(101899)), new WkEventHandler(OnSplit), false);
+			AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(OnOk), true);
 
 			SetHeader();
 
@@ -312,7 +312,7 @@ namespace BusinessLogik
 
 			WkHtmlElement html = htmlGen.Generate(htmlAllRaws);
 			WkElementProperties prop = WkElementProperties.CreateSize(1);
-			AddWebView(AutoID, BelowPreviousElement, prop, html, OnClickListItemHTML);
+			AddWebView(AutoID, BelowPreviousElement, prop, html, new WkEventHandler(OnClickListItemHTML));
 
 			ResumePageLayout(RootElement);
 		}

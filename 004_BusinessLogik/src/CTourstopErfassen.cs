@@ -90,13 +90,12 @@ namespace BusinessLogik
             int iLfNr = 1;
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT MAX(TOURPOS_LFNR) AS LFNR FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), Sql(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT MAX(TOURPOS_LFNR) AS LFNR FROM Tourstation WHERE TOURPOS_TOURID = ?"), strTourID);
                 if (cursor.MoveFirst())
                     iLfNr = cursor.GetInt(CWKLNG.NOWKT("LFNR")) + 1;
 
                 string strTourPosID = strTourID + CWKLNG.NOWKT("/") + iLfNr.ToString();
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_PLZ, TOURPOS_ORT, TOURPOS_TANK_ID, TOURPOS_STATUS, TOURPOS_KZ_GELOESCHT, TOURPOS_POSITIONS_TYP) VALUES ('{0}', '{1}', {2}, '{3}', '{4}', '{5}', '{6}', '{7}', '{8}', '{9}', 0, 0, {10})"),
-                    Sql(strTourPosID), Sql(strTourID), iLfNr, Sql(strKdNr), Sql(strKdArt), Sql(strName1), Sql(strStrasse), Sql(strPLZ), Sql(strOrt), Sql(strTankID), iPositionsTyp));
+                cursor.SQLExecute(CWKLNG.NOWKT("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_PLZ, TOURPOS_ORT, TOURPOS_TANK_ID, TOURPOS_STATUS, TOURPOS_KZ_GELOESCHT, TOURPOS_POSITIONS_TYP) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, 0, 0, ?)"), strTourPosID, strTourID, iLfNr, strKdNr, strKdArt, strName1, strStrasse, strPLZ, strOrt, strTankID, iPositionsTyp);
                 return strTourPosID;
             }
         }
@@ -116,14 +115,14 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(strTourPosID))
                 return;
 
-            string strPos = Sql(strTourPosID);
+            string strPos = strTourPosID;
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{0}'"), strPos));
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM Auftragsposition WHERE AUPOS_ID_TOURPOS_LADEN = '{0}' OR AUPOS_ID_TOURPOS_ENTLADEN = '{0}'"), strPos));
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM Lademittelbewegungen WHERE LMB_TOURPOS_ID = '{0}'"), strPos));
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = '{0}'"), strPos));
-                cursor.SQLExecute(string.Format(CWKLNG.NOWKT("DELETE FROM Tourstation WHERE TOURPOS_ID = '{0}'"), strPos));
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? OR VE_ID_TOURPOS_ENTLADEN = ?"), strPos, strPos);
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Auftragsposition WHERE AUPOS_ID_TOURPOS_LADEN = ? OR AUPOS_ID_TOURPOS_ENTLADEN = ?"), strPos, strPos);
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Lademittelbewegungen WHERE LMB_TOURPOS_ID = ?"), strPos);
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = ?"), strPos);
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Tourstation WHERE TOURPOS_ID = ?"), strPos);
             }
             CTourBewegungsDaten.Instance.DELETE_TourPosDaten(strTourID, strTourPosID);
         }

@@ -243,7 +243,7 @@ namespace BusinessLogik {
                 else {
                     MobileMain.GetOsAdapter().WaitCursor().Start(LNG.DE(CWKLNG.WKT_(77786) /*Geräte-Kamera wird geladen*/) + CWKLNG.NOWKT(" ..."), 60, (s, r) =>
                     {
-                        CFotoVerwaltung.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID);
+                        CFotoVerwaltung.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID, null);
                     });
                 }
             }
@@ -512,7 +512,7 @@ namespace BusinessLogik {
                         WkSessionData.Instance.Set_VEHICLE_STATE(iTaetigkeitID);
                         PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
 
-                        CCheckListe.ShowDialog(m_GrafikAdapter, this, aktionChecklisteID, strTaetigkeitID).DoModalNotBlocking((s, r) =>
+                        CCheckListe.ShowDialog(m_GrafikAdapter, this, aktionChecklisteID, strTaetigkeitID, true).DoModalNotBlocking((s, r) =>
                         {
                             ThreadData.Instance.m_nCurActivity = iLastActivity;
                             WkSessionData.Instance.Set_VEHICLE_STATE(iLastActivity);
@@ -574,7 +574,7 @@ namespace BusinessLogik {
                         {
                             string dlgBody = LNG.DE(CWKLNG.WKT_(77806) /*Es benötigt%1 Fotos*/, fotoCount);
                             this.m_GrafikAdapter.ShowInformation(LNG.DE(CWKLNG.WKT_(30017)/*Hinweis*/) + CWKLNG.COLONBL + dlgBody, (ss, ee) => {
-                                var dialog = CFotoVerwaltungModal.ShowDialog(this.m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID, fotoCount);
+                                var dialog = CFotoVerwaltungModal.ShowDialog(this.m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID, fotoCount, false);
                                 dialog.DoModalNotBlocking((s1, r1) =>
                                 {
                                     if (r1.Status == WkModalDlgResult.CANCEL)
@@ -674,7 +674,7 @@ namespace BusinessLogik {
             // whatever its result.
             if (TourenUtils.FotoZuAuftragNotwendig(selected_VEID, m_bLaden)) {
                 MobileMain.GetOsAdapter().WaitCursor().Start(CWKLNG.WKT_(77786) /*Geräte-Kamera wird geladen*/ + CWKLNG.NOWKT(" ..."), 60, (s, r) => {
-                    CFotoVerwaltungModal.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID).DoModalNotBlocking((s1, r1) => {
+                    CFotoVerwaltungModal.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID, 0, false).DoModalNotBlocking((s1, r1) => {
                     TourenUtils.UpdateVEStatus(selected_VEID, m_iStatusID, m_bLaden, iZuordnungArt, strStatusKommentar, m_bIsSammelbarcode, iSperrKz);
                     OnOk(this, EventArgs.Empty);
                 });
@@ -756,8 +756,8 @@ namespace BusinessLogik {
                             statId = Cursor.GetString(CWKLNG.NOWKT("VESTAT_ID"));
                             // iIdx keeps counting across both queries, so the image index
                             // continues after the first item.
-                            AddChooser(status_tag + statId, BelowPreviousElement, iwkconv.Convert(iIdx++, typeof(IWkImage), statId), StammdatenUebersetzung(StammdatenItems.VEStatusNamen, statId,
-                                Cursor.GetString(CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"))), null, new WkEventHandler(OnClickListItem), WkChooserStyle.DEFAULT);
+                            AddChooser(status_tag + statId, BelowPreviousElement, (IWkImage)iwkconv.Convert(iIdx++, typeof(IWkImage), statId), StammdatenUebersetzung(StammdatenItems.VEStatusNamen, statId,
+                                Cursor.GetString(CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"))), null, new WkEventHandler(OnClickListItem), WkChooserStyle.Default);
                         }
                     }
                 }
@@ -784,8 +784,8 @@ namespace BusinessLogik {
 
                 do {
                     statId = Cursor.GetString(CWKLNG.NOWKT("VESTAT_ID"));
-                    AddChooser(status_tag + statId, BelowPreviousElement, iwkconv.Convert(iIdx++, typeof(IWkImage), statId), StammdatenUebersetzung(StammdatenItems.VEStatusNamen, statId,
-                              Cursor.GetString(CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"))), null, new WkEventHandler(OnClickListItem), WkChooserStyle.DEFAULT);
+                    AddChooser(status_tag + statId, BelowPreviousElement, (IWkImage)iwkconv.Convert(iIdx++, typeof(IWkImage), statId), StammdatenUebersetzung(StammdatenItems.VEStatusNamen, statId,
+                              Cursor.GetString(CWKLNG.NOWKT("VESTAT_BEZEICHNUNG"))), null, new WkEventHandler(OnClickListItem), WkChooserStyle.Default);
                 } while(Cursor.MoveNext());
             }
         }

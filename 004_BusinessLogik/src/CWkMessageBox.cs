@@ -96,6 +96,17 @@ namespace BusinessLogik
 									 bCheckbox, strCheckboxText, string.Empty);
 		}
 
+		public static CWkMessageBox ShowDialog(Interfaces.IWkGrafik grafikAdapter,
+											   Interfaces.IWkBasicDialog parent,
+											   int iAutoCloseInSec,
+											   string strTextOben,
+											   string strText,
+											   MessageBoxBtn uType,
+											   string okButtonLabel, string cancelButtonLabel)
+		{
+			return ShowDialog(grafikAdapter, parent, iAutoCloseInSec, strTextOben, strText, uType, okButtonLabel, cancelButtonLabel, null, null);
+		}
+
 		public CWkMessageBox(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent,
 							int iAutoCloseInSec, string strTextOben, string strText, MessageBoxBtn uType,
 							string okButtonLabel, string cancelButtonLabel,

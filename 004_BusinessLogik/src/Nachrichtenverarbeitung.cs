@@ -59,9 +59,9 @@ namespace BusinessLogik
         }
 
         /// <summary>Loading quantity of an article (begin/end stock, time stamps, context, tanks).</summary>
-        public void WriteSatzart112(params object[] aMengenDaten)
+        public int WriteSatzart112(params object[] aMengenDaten)
         {
-            Write(112, aMengenDaten);
+            return Write(112, aMengenDaten);
         }
 
         /// <summary>Stop state: tour, stop, name and signature of the recipient, km, temperatures, amount.</summary>
@@ -219,6 +219,12 @@ namespace BusinessLogik
             Write(911, iStatus);
         }
 
+        /// <summary>Status record with a named event instead of a status number.</summary>
+        public void WriteSatzart911(string strStatus)
+        {
+            Write(911, strStatus);
+        }
+
         /// <summary>Record whose fields the caller has built (strFix from the fix data, strLfd starting with a tab).</summary>
         public void WriteSatzartIntern(int iSatzart, string strFix, string strLfd)
         {
@@ -232,14 +238,14 @@ namespace BusinessLogik
         public void InsertPostausgang(string strText)
         {
             COleDateTime odtNow = COleDateTime.Current();
-            Execute(string.Format(CWKLNG.NOWKT("INSERT INTO Postausgang (PA_ERSTELLZEIT, PA_KZ_GESENDET, PA_TEXT) VALUES ('{0}', 0, '{1}')"), odtNow.ToSqlDateTime(), PrabordDB.SqlEscape(strText)));
+            Execute(CWKLNG.NOWKT("INSERT INTO Postausgang (PA_ERSTELLZEIT, PA_KZ_GESENDET, PA_TEXT) VALUES (?, 0, ?)"), odtNow.ToSqlDateTime(), strText);
         }
 
         /// <summary>Text for the driver, put into the inbox as a locally created message.</summary>
         public void TextnachrichtAnFahrer(string strText)
         {
             COleDateTime odtNow = COleDateTime.Current();
-            Execute(string.Format(CWKLNG.NOWKT("INSERT INTO Posteingang (PE_EMPFANGSZEIT, PE_KZ_GELESEN, PE_TEXT, PE_ORGID) VALUES ('{0}', 0, '{1}', -1)"), odtNow.ToSqlDateTime(), PrabordDB.SqlEscape(strText)));
+            Execute(CWKLNG.NOWKT("INSERT INTO Posteingang (PE_EMPFANGSZEIT, PE_KZ_GELESEN, PE_TEXT, PE_ORGID) VALUES (?, 0, ?, -1)"), odtNow.ToSqlDateTime(), strText);
         }
 
         #endregion
@@ -276,9 +282,8 @@ namespace BusinessLogik
         {
             if (f.Length < 7 || string.IsNullOrEmpty(f[1]))
                 return 0;
-            string strSql = string.Format(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES ('{0}', '{1}', '{2}', {3}, '{4}', 0, 0, 0)"),
-                PrabordDB.SqlEscape(f[1]), PrabordDB.SqlEscape(f[2]), PrabordDB.SqlEscape(f[3]), WkUtil.ToInt(f[5]), PrabordDB.SqlEscape(f[6]));
-            Execute(strSql);
+            Execute(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, ?, ?, ?, ?, 0, 0, 0)"),
+                f[1], f[2], f[3], WkUtil.ToInt(f[5]), f[6]);
             return 1;
         }
 
@@ -291,7 +296,7 @@ namespace BusinessLogik
             arTourPosIDs.RemoveAll();
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}' ORDER BY TOURPOS_LFNR"), PrabordDB.SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = ? ORDER BY TOURPOS_LFNR"), strTourID);
                 for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
                     arTourPosIDs.Add(cursor.GetString(CWKLNG.NOWKT("TOURPOS_ID")));
             }
@@ -301,7 +306,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOUR_BEZEICHNUNG FROM Tourkopf WHERE TOUR_ID = '{0}'"), PrabordDB.SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOUR_BEZEICHNUNG FROM Tourkopf WHERE TOUR_ID = ?"), strTourID);
                 return cursor.MoveFirst() ? cursor.GetString(CWKLNG.NOWKT("TOUR_BEZEICHNUNG")) : "";
             }
         }
@@ -311,7 +316,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID = {0} AND SPR_SPRACHE = '{1}' AND SPR_NUMMER = '{2}'"), iTabellenID, PrabordDB.SqlEscape(strSprache), PrabordDB.SqlEscape(strNummer)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT SPR_TEXT FROM Sprachen WHERE SPR_TABELLEN_ID = ? AND SPR_SPRACHE = ? AND SPR_NUMMER = ?"), iTabellenID, strSprache, strNummer);
                 return cursor.MoveFirst() ? cursor.GetString(CWKLNG.NOWKT("SPR_TEXT")) : "";
             }
         }
@@ -336,7 +341,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ANHANG_DATEINAME FROM TourPositionAnhang WHERE TOURPOS_ANHANG_TOURPOS_ID = '{0}' ORDER BY TOURPOS_ANHANG_ID"), PrabordDB.SqlEscape(strTourPosID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_ANHANG_DATEINAME FROM TourPositionAnhang WHERE TOURPOS_ANHANG_TOURPOS_ID = ? ORDER BY TOURPOS_ANHANG_ID"), strTourPosID);
                 for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
                     arAttachments.Add(cursor.GetString(CWKLNG.NOWKT("TOURPOS_ANHANG_DATEINAME")));
             }
@@ -346,7 +351,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT STD_DATEI_NAME FROM Stdattachments WHERE STD_TABELLEN_ID = {0} AND STD_NUMMER = '{1}' ORDER BY STD_ID"), iTabellenID, PrabordDB.SqlEscape(strNummer)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT STD_DATEI_NAME FROM Stdattachments WHERE STD_TABELLEN_ID = ? AND STD_NUMMER = ? ORDER BY STD_ID"), iTabellenID, strNummer);
                 for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
                     arAttachments.Add(cursor.GetString(CWKLNG.NOWKT("STD_DATEI_NAME")));
             }
@@ -357,30 +362,30 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ANHANG_DATEI_STATUS FROM TourPositionAnhangDatei WHERE TOURPOS_ANHANG_DATEI_NAME = '{0}'"), PrabordDB.SqlEscape(strDateiName)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_ANHANG_DATEI_STATUS FROM TourPositionAnhangDatei WHERE TOURPOS_ANHANG_DATEI_NAME = ?"), strDateiName);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_ANHANG_DATEI_STATUS")) : -1;
             }
         }
 
         public void SetAttachmentStatus(CDbCursorSql aOleDbSql, string strDateiName, int iStatus)
         {
-            Execute(string.Format(CWKLNG.NOWKT("UPDATE TourPositionAnhangDatei SET TOURPOS_ANHANG_DATEI_STATUS = {0} WHERE TOURPOS_ANHANG_DATEI_NAME = '{1}'"), iStatus, PrabordDB.SqlEscape(strDateiName)));
+            Execute(CWKLNG.NOWKT("UPDATE TourPositionAnhangDatei SET TOURPOS_ANHANG_DATEI_STATUS = ? WHERE TOURPOS_ANHANG_DATEI_NAME = ?"), iStatus, strDateiName);
         }
 
         public void SetStammAttachmentStatus(CDbCursorSql aOleDbSql, string strDateiName, int iStatus)
         {
-            Execute(string.Format(CWKLNG.NOWKT("UPDATE Stdattachments SET STD_DATEI_STATUS = {0} WHERE STD_DATEI_NAME = '{1}'"), iStatus, PrabordDB.SqlEscape(strDateiName)));
+            Execute(CWKLNG.NOWKT("UPDATE Stdattachments SET STD_DATEI_STATUS = ? WHERE STD_DATEI_NAME = ?"), iStatus, strDateiName);
         }
 
         /// <summary>Sets the state of every attachment of the stops of a tour (e.g. 1 = load again).</summary>
         public void SetTourAttachmentStatus(string strTourID, int iStatus)
         {
-            Execute(string.Format(CWKLNG.NOWKT("UPDATE TourPositionAnhangDatei SET TOURPOS_ANHANG_DATEI_STATUS = {0} WHERE TOURPOS_ANHANG_DATEI_NAME IN (SELECT TOURPOS_ANHANG_DATEINAME FROM TourPositionAnhang WHERE TOURPOS_ANHANG_TOURPOS_ID IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{1}'))"), iStatus, PrabordDB.SqlEscape(strTourID)));
+            Execute(CWKLNG.NOWKT("UPDATE TourPositionAnhangDatei SET TOURPOS_ANHANG_DATEI_STATUS = ? WHERE TOURPOS_ANHANG_DATEI_NAME IN (SELECT TOURPOS_ANHANG_DATEINAME FROM TourPositionAnhang WHERE TOURPOS_ANHANG_TOURPOS_ID IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = ?))"), iStatus, strTourID);
         }
 
         public void DeleteAttachment(string strDateiName)
         {
-            Execute(string.Format(CWKLNG.NOWKT("DELETE FROM TourPositionAnhangDatei WHERE TOURPOS_ANHANG_DATEI_NAME = '{0}'"), PrabordDB.SqlEscape(strDateiName)));
+            Execute(CWKLNG.NOWKT("DELETE FROM TourPositionAnhangDatei WHERE TOURPOS_ANHANG_DATEI_NAME = ?"), strDateiName);
         }
 
         /// <summary>Master-data attachments whose file is missing are set to be loaded again.</summary>
@@ -406,7 +411,8 @@ namespace BusinessLogik
 
         #region Ausgang
 
-        private void Write(int iSatzart, params object[] aFelder)
+        /// <summary>Queues the record and returns its running number (header field 10).</summary>
+        private int Write(int iSatzart, params object[] aFelder)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(iSatzart);
@@ -414,11 +420,13 @@ namespace BusinessLogik
             object[] aKopf = {
                 COleDateTime.Current(), setup.m_strFahrer, setup.m_strFahrzeug, setup.m_strFahrzeugNrFremd, setup.m_strTrailer,
                 setup.m_strTourID, setup.m_strTourPosID, ThreadData.Instance.m_nCurActivity, setup.m_iRolle, ++m_iLfdNr };
+            int iLfdNr = m_iLfdNr;
             foreach (object o in aKopf)
                 sb.Append(TAB).Append(Feld(o));
             foreach (object o in aFelder)
                 sb.Append(TAB).Append(Feld(o));
             Queue(iSatzart, sb.ToString());
+            return iLfdNr;
         }
 
         private static string Feld(object o)
@@ -454,11 +462,11 @@ namespace BusinessLogik
             {
                 using (CDbCursorSql cursor = new CDbCursorSql())
                 {
-                    cursor.Open(string.Format(CWKLNG.NOWKT("SELECT NS_SCORE FROM Nachrichtenscore WHERE NS_SATZART = {0} ORDER BY NS_OPERATORID"), iSatzart));
+                    cursor.SQLQuery(CWKLNG.NOWKT("SELECT NS_SCORE FROM Nachrichtenscore WHERE NS_SATZART = ? ORDER BY NS_OPERATORID"), iSatzart);
                     if (cursor.MoveFirst())
                         iScore = cursor.GetInt(CWKLNG.NOWKT("NS_SCORE"));
-                    cursor.SQLExecute(string.Format(CWKLNG.NOWKT("INSERT INTO Nachrichtenausgang (NA_KZ_GESENDET, NA_SCORE, NA_DATEN, NA_DATEN2, NA_DATEN3, NA_DATEN4) VALUES (0, {0}, '{1}', '{2}', '{3}', '{4}')"),
-                        iScore, PrabordDB.SqlEscape(aTeil[0]), PrabordDB.SqlEscape(aTeil[1]), PrabordDB.SqlEscape(aTeil[2]), PrabordDB.SqlEscape(aTeil[3])));
+                    cursor.SQLExecute(CWKLNG.NOWKT("INSERT INTO Nachrichtenausgang (NA_KZ_GESENDET, NA_SCORE, NA_DATEN, NA_DATEN2, NA_DATEN3, NA_DATEN4) VALUES (0, ?, ?, ?, ?, ?)"),
+                        iScore, aTeil[0], aTeil[1], aTeil[2], aTeil[3]);
                     cursor.Open(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang"));
                     iAnzahl = cursor.GetInt(CWKLNG.NOWKT("ANZ"));
                 }
@@ -466,11 +474,11 @@ namespace BusinessLogik
             WkScheduler<WkNachrichtenAusgang>.Instance.ScheduleData(new WkNachrichtenAusgang(iAnzahl));
         }
 
-        private static void Execute(string strSql)
+        private static void Execute(string strSql, params object[] args)
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.SQLExecute(strSql);
+                cursor.SQLExecute(strSql, args);
             }
         }
 

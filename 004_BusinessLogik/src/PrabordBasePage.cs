@@ -515,7 +515,7 @@ namespace BusinessLogik
       IWkActionBarStandard actionbar = CreateBasicActionBar(txt);
 
       // Wenn auf der Dlg auf Back gedrückt wird, soll nachgefragt werden
-      if ((QuestionTextIfBackpressed != null) && (WkEnvironment.Instance.OS == JalreRio.WkEnvironment.OperatingSystem.ANDROID))
+      if ((QuestionTextIfBackpressed != null) && (WkEnvironment.Instance.OS == JalreRio.WkEnvironment.OS_ANDROID))
       {
         // Both the system up action and the arrow go through OnCancel, so the back-press question
         // is asked on either path.
@@ -633,8 +633,8 @@ namespace BusinessLogik
 
     public override void OnDestroy()
     {
-      // Only logs, and only when the debug level is INFENG or higher.
-      if (WkEnvironment.Instance.Logger.DebugLevel >= JalreRio.WkLogLevel.INFENG)
+      // Only logs, and only when the debug level is VERBOSE or higher.
+      if (WkEnvironment.Instance.Logger.DebugLevel >= JalreRio.WkLogger.VERBOSE)
       {
         EventLog(LNG.DE(CWKLNG.WKT_(73281)));
       }
@@ -776,6 +776,21 @@ namespace BusinessLogik
       v |= WkScannerTypes.FOTO;
       if (NfcRequested()) { v |= WkScannerTypes.NFC; }
       return new WkScannerTypes(v);
+    }
+
+    /// <summary>
+    /// Blocking form of a modal dialog (its DoModal): waits until the dialog hands its result to
+    /// the handler given to DoModalNotBlocking. Not to be called on the UI thread.
+    /// </summary>
+    public WkModalDlgResult ShowDialog()
+    {
+      WkModalDlgResult result = null;
+      using (System.Threading.ManualResetEventSlim done = new System.Threading.ManualResetEventSlim(false))
+      {
+        ((IWkModalDlg)this).DoModalNotBlocking((s, r) => { result = r; done.Set(); });
+        done.Wait();
+      }
+      return result;
     }
 
     public IWkListAdapter<DataRow> CreateDataRowListPadding(WkArray<DataRow> data,

@@ -14,9 +14,9 @@ namespace BusinessLogik
         {
             // Shows a wait cursor, then polls the outgoing message queue off the UI thread before
             // deciding whether the dialog can be refreshed.
-            var cursor = ShowWaitCursor(CWKLNG.WKT_(100487), CWKLNG.WKT_(100486));
+            JalreRio.IWkWaitCursor cursor = MobileMain.GetOsAdapter().WaitCursor();
 
-            cursor.GrafikAdapter.m_OsAdapter.StartTask(cursor, (s, r) =>
+            cursor.Start(CWKLNG.WKT_(100487) + CWKLNG.CR + CWKLNG.WKT_(100486), 30, (s, r) =>
             {
                 // Waits at most 20 seconds (20 polls, one second apart) and stops early as soon as
                 // the outgoing queue is empty; after the limit it carries on even if messages are
@@ -66,7 +66,7 @@ namespace BusinessLogik
                 {
                     // This lambda runs on the background task, so RefreshDialog has to be handed
                     // back to the UI thread.
-                    GrafikAdapter.RunOnUiThread(() =>
+                    m_GrafikAdapter.RunOnUiThread(() =>
                     {
                         RefreshDialog();
                     });
@@ -92,8 +92,8 @@ namespace BusinessLogik
             // The lock flag is captured before the selection dialog opens, and every exit path
             // below writes it back.
             bool bActivityIsLocked = ThreadData.Instance.m_bActivityIsLocked;
-            CAktionAuswahl dlg = CAktionAuswahl.ShowDialog(m_GrafikAdapter, this);
-            dlg.DoModal(new IWkModalDlgEventHandler((s, r) =>
+            CAktionAuswahl dlg = CAktionAuswahl.ShowDialog(m_GrafikAdapter, this, false);
+            dlg.DoModalNotBlocking(new IWkModalDlgEventHandler((s, r) =>
             {
                 CAktionAuswahl p = (CAktionAuswahl)s;
                 if (r.Status == WkModalDlgResult.OK)

@@ -524,9 +524,9 @@ namespace BusinessLogik
                             {
                                 // The offset shifts the scroll target so the current stop lines up
                                 // under the header. It is 4 pixels by default and becomes -4 below
-                                // when the OS reports the WebView type.
+                                // on Windows.
                                 int xFormITMOffsetY = 4;    // magic offset - found by testing on XForm 3.2
-                                if (WkEnvironment.Instance.OS == (uint)WkEnvironmentStatus.OsType.WebView)
+                                if (WkEnvironment.Instance.OS == WkEnvironment.OS_WINDOWS)
                                 {
                                     xFormITMOffsetY = -4;
                                 }
@@ -1091,6 +1091,7 @@ namespace BusinessLogik
                 }
                 else
                 {
+                    m_strHtmlCode = strMessageHtml;
                     new WkRetardEventHandler(500, (Object objSender, EventArgs oArgs) =>
                     {
                         LoadLNGandRefreshPage();

@@ -203,12 +203,12 @@ namespace BusinessLogik
                                 Thread.Sleep(500);
                             }
                             Thread.Sleep(1000);
-                            WkEnvironment.Instance.Logger.LogTrace(nameof(MobileMain.IsAppInBackground) + "(27) State=" + ActivityState.Instance.m_IsAppInBackground);
+                            WkEnvironment.Instance.Logger.debug(nameof(MobileMain.IsAppInBackground) + "(27) State=" + ActivityState.Instance.m_IsAppInBackground);
                             if(ActivityState.Instance.m_IsAppInBackground && !ActivityState.Instance.m_CancelUpdateMessage)
                             {
                                 Thread.Sleep(1000);
                                 ActivityState.Instance.m_CancelUpdateMessage = true;
-                                WkEnvironment.Instance.Logger.LogTrace(nameof(MobileMain.IsAppInBackground) + "(28) State=" + ActivityState.Instance.m_IsAppInBackground);
+                                WkEnvironment.Instance.Logger.debug(nameof(MobileMain.IsAppInBackground) + "(28) State=" + ActivityState.Instance.m_IsAppInBackground);
                                 ShowInformation(DE("Es ist eine neue Version gefunden worden.") + CWKLNG.CR + DE("Version") + CWKLNG.COLONBL + updateVersion1 + CWKLNG.CR + 
                                 DE("Bitte starten Sie nach Prabo nach die Daten (manueller Datenabgleich)."),
                                                 (s1, e1) => { });
@@ -221,7 +221,7 @@ namespace BusinessLogik
                         }
                         catch(Exception ex)
                         {
-                            WkEnvironment.Instance.Logger.LogException(ex, true);
+                            WkEnvironment.Instance.Logger.error(ex.ToString());
                             ActivityState.Instance.m_CancelUpdateMessage = true;
                         }
                     });
@@ -236,10 +236,9 @@ namespace BusinessLogik
                             #endif
                             TourenUtils.ClearAnmeldungDatenNachrichtenausgang();
                             WkEnvironment.Instance.Logger.Flush();
-                            MobileMain.GetOsAdapter().Exit();
-                            Process.KillProcess(Process.MyPid()); // 20200307 - NEU
+                            MobileMain.GetOsAdapter().FinishApp(0, 0); // 20200307 - NEU
                             #if DEBUG
-                                WkEnvironment.Instance.Logger.LogTrace("**sw 1 = " + sw.ElapsedMilliseconds);
+                                WkEnvironment.Instance.Logger.debug("**sw 1 = " + sw.ElapsedMilliseconds);
                             #endif
                         });
                     return;
@@ -270,10 +269,9 @@ namespace BusinessLogik
                             #endif
                             TourenUtils.ClearAnmeldungDatenNachrichtenausgang();
                             WkEnvironment.Instance.Logger.Flush();
-                            MobileMain.GetOsAdapter().Exit();
-                            Process.KillProcess(Process.MyPid()); // 20200307 - NEU
+                            MobileMain.GetOsAdapter().FinishApp(0, 0); // 20200307 - NEU
                             #if DEBUG
-                                WkEnvironment.Instance.Logger.LogTrace("**sw 1 = " + sw.ElapsedMilliseconds);
+                                WkEnvironment.Instance.Logger.debug("**sw 1 = " + sw.ElapsedMilliseconds);
                             #endif
                         });
                         return;
@@ -289,10 +287,9 @@ namespace BusinessLogik
                             #endif
                         TourenUtils.ClearAnmeldungDatenNachrichtenausgang();
                         WkEnvironment.Instance.Logger.Flush();
-                        MobileMain.GetOsAdapter().Exit();
-                        Process.KillProcess(Process.MyPid()); // 20200307 - NEU
+                        MobileMain.GetOsAdapter().FinishApp(0, 0); // 20200307 - NEU
                         #if DEBUG
-                            WkEnvironment.Instance.Logger.LogTrace("**sw 3 = " + sw.ElapsedMilliseconds);
+                            WkEnvironment.Instance.Logger.debug("**sw 3 = " + sw.ElapsedMilliseconds);
                         #endif
                     });
                     return ;
@@ -326,21 +323,19 @@ namespace BusinessLogik
                 }
                 new WkRetardEventHandler(retardTime, (s, e) => {
 
-                    ThreadData.Instance.m_refreshTimer.Enabled = true;
-                    ThreadData.Instance.m_refreshTimer.StartTimer();
-                    m_GrafikAdapter.UpdateWebViewHTML(m_WebView, htmlCode); 
-                    ThreadData.Instance.m_refreshTimer.Enabled = false;
+                    ChangeWebViewHtmlCode(htmlCode);
 
                     // 20230708 #128
                     foreach(CONDITIONS condition in m_conditions) {
                         condition.enabled = false;
                     }
 
-                    if(!CConnektionCheckerAdapter.SelfStateIsOk()) {
+                    if(WkVerbindungsStatus.GetCurrentStatus() >= WkVerbindungsStatus.EInstanzState.Disconnect) {
                         m_NO_CONN = true;
                     }
 
-                    UpdateStatusBar();
+                    AktualisiereFahrename();
+                    UpdateMailDashButton();
                     SetGSMStatus();
 
                     WkEnvironment.Instance.Logger.Flush();
@@ -375,16 +370,11 @@ namespace BusinessLogik
                 var cur = MobileMain.GetOsAdapter().WaitCursor();
                 cur.Start(DE("Sprache wird auf {0} geändert ...", configuredLang) + " ...", 120, 
                     (s1, e) => {
-                        ThreadData.Instance.m_StarterCache.Add(MobileMain.GetOsAdapter().GetPackagename(), new StarterData());
-                        ThreadData.Instance.m_StarterCache[MobileMain.GetOsAdapter().GetPackagename()].InitFromIni();
-                        // aus Simulator wird es geschrieben -> muss im Regelbetrieb wieder auf true gesetzt werden!
-                        ThreadData.Instance.m_StarterCache[MobileMain.GetOsAdapter().GetPackagename()].StartProzessDaten();
+                        CWKLNG.RequestLanguage(configuredLang);
 
-                        cur.Stop();
+                        cur.Cancel();
                         string htmlCode = HtmlCodeVorschreiben();
                         if(string.IsNullOrEmpty(htmlCode)) {
-                            // beim Load der Pb-Seite wird im Startprozess mit 2. Parameter "1" generiert
-                            var res = ThreadData.Instance.m_StarterCache[MobileMain.GetOsAdapter().GetPackagename()].StarterStart(1);
                             new WkRetardEventHandler(5000, (s2, e1) => {
                                 ShowInformation(DE("Die Sprache wurde geändert!") + CWKLNG.CR + DE("Bitte Prabo-Seite neu laden!"), (s, r) => {});
                                 return;
@@ -402,7 +392,7 @@ namespace BusinessLogik
                             }
                            }
                            catch(Exception e1) {
-                                WkEnvironment.Instance.Logger.LogException(e1, true);
+                                WkEnvironment.Instance.Logger.error(e1.ToString());
                            }
                             ChangeWebViewHtmlCode(htmlCode);
                         }
@@ -495,6 +485,33 @@ namespace BusinessLogik
             }
             
             return string.Format(text, strName1, dauerUnterbrochen);
+        }
+
+        /// <summary>A part of the page text that is shown only while its condition holds (#128).</summary>
+        private class CONDITIONS
+        {
+            public bool enabled;
+            public string act = "";
+            public string actEx = "";
+            public string other = "";
+            public string otherEx = "";
+        }
+        private System.Collections.Generic.List<CONDITIONS> m_conditions = new System.Collections.Generic.List<CONDITIONS>();
+
+        /// <summary>Page text last generated by RefreshDialog, kept for LoadLNGandRefreshPage.</summary>
+        private string m_strHtmlCode = "";
+
+        private string HtmlCodeVorschreiben()
+        {
+            return m_strHtmlCode;
+        }
+
+        private void ChangeWebViewHtmlCode(string htmlCode)
+        {
+            if (m_WebView is IWkHasHtml webView)
+            {
+                m_GrafikAdapter.RunOnUiThread(new Action(() => webView.SetHtml(htmlCode)));
+            }
         }
     }
 }

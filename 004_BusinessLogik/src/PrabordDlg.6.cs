@@ -288,7 +288,7 @@ namespace BusinessLogik
       //Activity is locked during the dialog is open and reset to curvalue when dialog is closed.
       ThreadData.Instance.m_bActivityIsLocked = true;
 
-      CAktionAuswahl.ShowDialog(this.m_GrafikAdapter, this).DoModalNotBlocking(delegate (IWkModalDlg s, WkModalDlgResult r)
+      CAktionAuswahl.ShowDialog(this.m_GrafikAdapter, this, false).DoModalNotBlocking(delegate (IWkModalDlg s, WkModalDlgResult r)
       {
         ThreadData.Instance.m_bActivityIsLocked = bActivityIsLocked;
       });
@@ -531,7 +531,7 @@ namespace BusinessLogik
 
     public void OnStellplatz(object sender, EventArgs e)
     {
-      CFahrzeugUmbuchen.ShowDialog(m_GrafikAdapter, this);
+      CFahrzeugUmbuchen.ShowDialog(m_GrafikAdapter, this, "", "");
     }
 
     public void OnMail(object sender, EventArgs e)
@@ -606,12 +606,12 @@ namespace BusinessLogik
       if (toLandscape)
       {
         //Portrait
-        SetOrientation(ThisDialogDisplayReverse ? (int)ScreenOrientation.ReversePortrait : (int)ScreenOrientation.Portrait);
+        SetOrientation(ThisDialogDisplayReverse ? PageBase.ScreenOrientation.REVERSEPORTRAIT : PageBase.ScreenOrientation.PORTRAIT);
       }
       else
       {
         //Landscape
-        SetOrientation(ThisDialogDisplayReverse ? (int)ScreenOrientation.ReverseLandscape : (int)ScreenOrientation.Landscape);
+        SetOrientation(ThisDialogDisplayReverse ? PageBase.ScreenOrientation.REVERSELANDSCAPE : PageBase.ScreenOrientation.LANDSCAPE);
       }
     }
 

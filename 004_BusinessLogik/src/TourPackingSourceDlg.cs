@@ -90,8 +90,7 @@ namespace BusinessLogik
         /// </summary>
         protected virtual bool IstVerpackt(string strBarcode)
         {
-            var ans = LagfunkHandler.BaseInstance.GetSQLAsDataTable(string.Format(CWKLNG.NOWKT("SELECT vp_parent_apnr FROM plvp WHERE vp_lgt_nve = '{0}'"),
-                strBarcode.Replace("'", "''")), new string[0]);
+            var ans = LagfunkHandler.BaseInstance.GetSQLAsDataTable(CWKLNG.NOWKT("SELECT vp_parent_apnr FROM plvp WHERE vp_lgt_nve = '{0}'"), strBarcode);
             return ans != null && ans.Rows.Count > 0 && !string.IsNullOrEmpty(WkUtil.ToString(ans.Rows[0][0]).Trim());
         }
 

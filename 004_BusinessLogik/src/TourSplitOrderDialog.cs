@@ -208,7 +208,7 @@ namespace BusinessLogik
             EnableBackButtonWithoutMessage();
             SetTitel(LNG.DE(TITEL_AK_25));
 
-            AddTopButton(LNG.DE(TXT8510), OnOk);
+            AddTopButton(LNG.DE(TXT8510), new WkEventHandler(OnOk));
 
             SetHeader();
 
@@ -349,7 +349,7 @@ namespace BusinessLogik
             WkHtmlElement element = html.Generate(body);
             WkElementProperties prop = WkElementProperties.CreateSize(1);
 
-            AddWebView(AutoID, BelowPreviousElement, prop, element, OnClickListItemHTML);
+            AddWebView(AutoID, BelowPreviousElement, prop, element, new WkEventHandler(OnClickListItemHTML));
 
             // After the loop idx equals Rows.Count, so both numbers shown are the row count.
             this.m_GrafikAdapter.UpdateText(GetElement("IDC_TXT_INFO"), "Split. " + idx + " von " + openOrders.Rows.Count);

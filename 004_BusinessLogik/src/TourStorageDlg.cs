@@ -14,7 +14,7 @@ namespace BusinessLogik
         public TourStorageDlg(IWkGrafik grafikAdapter, IWkBasicDialog parent, String strVpeLhm)
             : base(4450, grafikAdapter, parent)
         {
-            SetTitel(TXT100D);
+            SetTitel(CWKLNG.TXT100D);
             // The storage page starts with an actual quantity of 0 for the packaging unit given.
             NlsgIst = 0;
 

@@ -579,7 +579,7 @@ namespace BusinessLogik
 				return true;
 			}
 
-			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 10 && GetTourposPositionType(CBcSetup.Instance.m_strTourPosID) == CWKTourposPositionType.LAGER)
+			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 10 && IstLager(CBcSetup.Instance.m_strTourPosID))
 			{
 				int iAktionNachfahren = WkUtil.ToInt(WkSessionData.Instance.INI_Ablauf.GetIniValueFromPos(CWKLNG.NOWKT("Aktionen"), CWKLNG.NOWKT("AKTION_POSITIONS_TYP_6"), 2, 0, CWKLNG.NOWKT("1")));
 

@@ -224,9 +224,9 @@ namespace BusinessLogik
         {
             switch (WkEnvironment.Instance.OS)
             {
-                case WkEnvironment.OsType.Android:
+                case WkEnvironment.OS_ANDROID:
                     return "Android.Database.Sqlite";
-                case WkEnvironment.OsType.Windows:
+                case WkEnvironment.OS_WINDOWS:
                     return "Mono.Data.Sqlite";
                 default:
                     return string.Empty;

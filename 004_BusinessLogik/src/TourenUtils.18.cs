@@ -29,7 +29,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), strTourPosID, strTourID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_STATUS")) : -1;
             }
         }
@@ -44,7 +44,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = ?"), strTourID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOUR_STATUS")) : -1;
             }
         }
@@ -56,7 +56,7 @@ namespace BusinessLogik
                 return false;
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Tourstation WHERE TOURPOS_TOURID = ?"), strTourID);
                 if (!cursor.MoveFirst() || cursor.GetInt(CWKLNG.NOWKT("ANZ")) == 0)
                     return false;
             }
@@ -67,7 +67,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_LFNR FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_LFNR FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), strTourPosID, strTourID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_LFNR")) : -1;
             }
         }
@@ -93,7 +93,7 @@ namespace BusinessLogik
             strLadeBemerkung = "";
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(TOURPOS_LADEBEMERKUNG, '') AS TOURPOS_LADEBEMERKUNG FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COALESCE(TOURPOS_LADEBEMERKUNG, '') AS TOURPOS_LADEBEMERKUNG FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), strTourPosID, strTourID);
                 if (!cursor.MoveFirst())
                     return false;
                 strLadeBemerkung = cursor.GetString(CWKLNG.NOWKT("TOURPOS_LADEBEMERKUNG")) ?? "";
@@ -105,7 +105,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ANKUNFT_PLAN FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_ANKUNFT_PLAN FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), strTourPosID, strTourID);
                 if (!cursor.MoveFirst())
                     return false;
                 odtAnkunftPlan = cursor.GetDateTime(CWKLNG.NOWKT("TOURPOS_ANKUNFT_PLAN"));
@@ -132,7 +132,7 @@ namespace BusinessLogik
             odtTourEnde = new COleDateTime();
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOUR_TOURBEGIN, TOUR_TOURENDE FROM Tourkopf WHERE TOUR_ID = '{0}'"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOUR_TOURBEGIN, TOUR_TOURENDE FROM Tourkopf WHERE TOUR_ID = ?"), strTourID);
                 if (!cursor.MoveFirst())
                     return false;
                 odtTourStart = cursor.GetDateTime(CWKLNG.NOWKT("TOUR_TOURBEGIN"));
@@ -158,7 +158,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourPosID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = ? AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), strTourPosID);
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
             }
         }
@@ -167,7 +167,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}') AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = ?) AND COALESCE(VE_BARZAHLER, '') NOT IN ('', '0', 'N')"), strTourID);
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
             }
         }
@@ -214,7 +214,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT LM_BEZEICHNUNG FROM Lademittel WHERE LM_ID = {0}"), iLMID));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT LM_BEZEICHNUNG FROM Lademittel WHERE LM_ID = ?"), iLMID);
                 return cursor.MoveFirst() ? cursor.GetString(CWKLNG.NOWKT("LM_BEZEICHNUNG")) : iLMID.ToString();
             }
         }
@@ -224,7 +224,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_UPDATE_ERWARTET FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(strTourPosID), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_UPDATE_ERWARTET FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), strTourPosID, strTourID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_UPDATE_ERWARTET")) : 0;
             }
         }
@@ -234,7 +234,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_SOLL_STANDZEIT FROM Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), SqlEscape(CBcSetup.Instance.m_strTourPosID), SqlEscape(CBcSetup.Instance.m_strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_SOLL_STANDZEIT FROM Tourstation WHERE TOURPOS_ID = ? AND TOURPOS_TOURID = ?"), CBcSetup.Instance.m_strTourPosID, CBcSetup.Instance.m_strTourID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("TOURPOS_SOLL_STANDZEIT")) : 0;
             }
         }
@@ -244,7 +244,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(MAX(VE_SPERRKZ), 0) AS SPERRKZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'"), SqlEscape(strTourPosID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COALESCE(MAX(VE_SPERRKZ), 0) AS SPERRKZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ?"), strTourPosID);
                 return cursor.MoveFirst() ? cursor.GetInt(CWKLNG.NOWKT("SPERRKZ")) : 0;
             }
         }
@@ -268,15 +268,19 @@ namespace BusinessLogik
         /// </summary>
         public static void UpdateTestdaten(string strPersNr, string strTourPosID)
         {
-            string strSet;
-            if (string.IsNullOrEmpty(strTourPosID))
-                strSet = CWKLNG.NOWKT("FA_LETZTER_FIT_FOR_DUTY_TEST = NULL, FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = ''");
-            else
-                strSet = string.Format(CWKLNG.NOWKT("FA_LETZTER_FIT_FOR_DUTY_TEST = '{0}', FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = '{1}'"), COleDateTime.Current().ToSqlDateTime(), SqlEscape(GetTourIdFromTourPosId(strTourPosID)));
-            string strWhere = string.IsNullOrEmpty(strPersNr) ? "" : string.Format(CWKLNG.NOWKT(" WHERE FA_NR = '{0}'"), SqlEscape(strPersNr));
+            object oZeit = null;
+            string strTour = "";
+            if (!string.IsNullOrEmpty(strTourPosID))
+            {
+                oZeit = COleDateTime.Current().ToSqlDateTime();
+                strTour = GetTourIdFromTourPosId(strTourPosID);
+            }
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Fahrer SET ") + strSet + strWhere);
+                if (string.IsNullOrEmpty(strPersNr))
+                    cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Fahrer SET FA_LETZTER_FIT_FOR_DUTY_TEST = ?, FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = ?"), oZeit, strTour);
+                else
+                    cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Fahrer SET FA_LETZTER_FIT_FOR_DUTY_TEST = ?, FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST = ? WHERE FA_NR = ?"), oZeit, strTour, strPersNr);
             }
         }
 
@@ -288,7 +292,7 @@ namespace BusinessLogik
             string strTourID = string.IsNullOrEmpty(strTourPosID) ? CBcSetup.Instance.m_strTourID : GetTourIdFromTourPosId(strTourPosID);
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST, '') AS TOUR FROM Fahrer WHERE FA_NR = '{0}'"), SqlEscape(strPersNr)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COALESCE(FA_LETZTE_TOUR_FIT_FOR_DUTY_TEST, '') AS TOUR FROM Fahrer WHERE FA_NR = ?"), strPersNr);
                 if (!cursor.MoveFirst())
                     return true;
                 string strLetzteTour = cursor.GetString(CWKLNG.NOWKT("TOUR"));
@@ -322,7 +326,7 @@ namespace BusinessLogik
             daten.iTourTyp = GetTourTyp(strTourID);
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT TOURPOS_ID, TOURPOS_KD_ART FROM Tourstation WHERE TOURPOS_TOURID = '{0}' ORDER BY TOURPOS_LFNR"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOURPOS_ID, TOURPOS_KD_ART FROM Tourstation WHERE TOURPOS_TOURID = ? ORDER BY TOURPOS_LFNR"), strTourID);
                 for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
                 {
                     if (string.IsNullOrEmpty(daten.strStartingPointTourPosID))
@@ -342,7 +346,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Lademittelbewegungen WHERE COALESCE(LMB_KZ_GELOESCHT, 0) = 0 AND LMB_TOURPOS_ID IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = '{0}')"), SqlEscape(strTourID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Lademittelbewegungen WHERE COALESCE(LMB_KZ_GELOESCHT, 0) = 0 AND LMB_TOURPOS_ID IN (SELECT TOURPOS_ID FROM Tourstation WHERE TOURPOS_TOURID = ?)"), strTourID);
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
             }
         }
@@ -361,7 +365,7 @@ namespace BusinessLogik
         {
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' AND COALESCE(VE_KZ_CHARGENPFLICHT, '') NOT IN ('', '0', 'N')"), SqlEscape(strTourPosID)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = ? AND COALESCE(VE_KZ_CHARGENPFLICHT, '') NOT IN ('', '0', 'N')"), strTourPosID);
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
             }
         }
@@ -375,7 +379,7 @@ namespace BusinessLogik
             string strTyp = "";
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COALESCE(FAHRZEUG_TYP_INTERN, '') AS TYP FROM Fahrzeug WHERE FAHRZEUG_ID = '{0}'"), SqlEscape(CBcSetup.Instance.m_strFahrzeug)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COALESCE(FAHRZEUG_TYP_INTERN, '') AS TYP FROM Fahrzeug WHERE FAHRZEUG_ID = ?"), CBcSetup.Instance.m_strFahrzeug);
                 if (cursor.MoveFirst())
                     strTyp = (cursor.GetString(CWKLNG.NOWKT("TYP")) ?? "").ToUpperInvariant();
             }
@@ -393,8 +397,116 @@ namespace BusinessLogik
                 return true;
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
-                cursor.Open(string.Format(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Berechtigungen WHERE BES_FA_NR = '{0}' AND BES_ID = {1} AND BES_STATUS = 1"), SqlEscape(strFahrerNr), WkUtil.ToInt(strProduktNr)));
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT COUNT(*) AS ANZ FROM Berechtigungen WHERE BES_FA_NR = ? AND BES_ID = ? AND BES_STATUS = 1"), strFahrerNr, WkUtil.ToInt(strProduktNr));
                 return cursor.MoveFirst() && cursor.GetInt(CWKLNG.NOWKT("ANZ")) > 0;
+            }
+        }
+
+        /// <summary>
+        /// Sends one record 130 for every unit loaded at the current stop with a loading status
+        /// (the loading side of SendeAlleLadestati_Entladen). With bDummyAuftrag (the stop's order
+        /// is a dummy for an unplanned pickup) units without a loading status are sent too. A unit
+        /// with an entry in retouren for this stop is sent with the quantity of its entries.
+        /// </summary>
+        public static void SendeAlleLadestati_Laden(bool bDummyAuftrag, AUFTRAG_MENGEN_AENDERUNG retouren)
+        {
+            string strTourPosID = CBcSetup.Instance.m_strTourPosID;
+            string sKundenNummer;
+            string sKdnummerArt;
+            GetKundenNummerUndArt(strTourPosID, out sKundenNummer, out sKdnummerArt);
+
+            COleDateTime odatProd = new COleDateTime();
+            COleDateTime odatVE = new COleDateTime();
+            TOUR_BEWEGUNGS_DATEN oTour = CTourBewegungsDaten.Instance.GET_TourDaten(CBcSetup.Instance.m_strTourID);
+            if (oTour != null)
+            {
+                odatProd = oTour.odtProduktionsDatum;
+                odatVE = oTour.odtVerladeDatum;
+            }
+
+            VE_LADEN_DATA oVE = VE_LADEN_DATA.Create(strTourPosID);
+            if (oVE == null)
+                return;
+            using (oVE)
+            {
+                do
+                {
+                    if (oVE.iStatusLaden == 0 && !bDummyAuftrag)
+                        continue;
+                    if (oVE.iZuordnungArt == TOURVE_SCANBARCODE.ZUORD_UNDEF)
+                        oVE.iZuordnungArt = TOURVE_SCANBARCODE.ZUORD_GESCANNT;
+                    double dMenge = oVE.dLiefermenge;
+                    if (retouren != null && retouren.TourPosID == strTourPosID && retouren.Exists(oVE.strVEID))
+                        dMenge = retouren.Amount(oVE.strVEID);
+
+                    PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(oVE.strVEID, oVE.iStatusLaden, JalreRio.WkUtil.DecodeString(oVE.strLadenBem), oVE.odtZeitLaden,
+                        oVE.iStatusEntladen, oVE.strEntladenBem, oVE.odtZeitEntl, 0d, oVE.iTankfuellstandProzent, dMenge, oVE.strLSNr, oVE.strBarcode,
+                        oVE.iDruckVorBetankung, oVE.iDruckNachBetankung, oVE.dFuellstandProzentVorBetankung, oVE.iFeiertagBelieferung, oVE.iNotbelieferung,
+                        oVE.iZuordnungArt, oVE.strArtikelNummer, oVE.strOrgAuNr, "", odatProd, odatVE, oVE.dLiefermengeKG, oVE.dLiefermengeCBM, oVE.dLiefermengeLTR,
+                        oVE.GetStrTHM(CWKLNG.NOWKT(";")), oVE.iRessourceTyp, oVE.strRessourceNr, oVE.strStatusKommentar, "", "", 0, oVE.strEinheit,
+                        sKundenNummer, sKdnummerArt, 0, 0, 0, "");
+                }
+                while (oVE.Next());
+            }
+        }
+
+        /// <summary>
+        /// Tour number of a tour request: an optional "T", the tour number, an optional "/" and the
+        /// date yyyyMMdd at the end, e.g. 20130402, 144278/20170914, T14427820170914. With
+        /// bVorlaufziffern20 the date must begin with 20.
+        /// </summary>
+        public static bool TourAnfordern_TourNrValid(string strTourNr, bool bVorlaufziffern20)
+        {
+            if (string.IsNullOrEmpty(strTourNr))
+                return false;
+            string s = strTourNr.StartsWith(CWKLNG.NOWKT("T")) ? strTourNr.Substring(1) : strTourNr;
+            int iSlash = s.IndexOf('/');
+            if (iSlash >= 0)
+            {
+                s = s.Remove(iSlash, 1);
+                if (iSlash == 0 || s.Length - iSlash != 8)
+                    return false;
+            }
+            if (s.Length < 8)
+                return false;
+            foreach (char c in s)
+            {
+                if (!char.IsDigit(c))
+                    return false;
+            }
+            string strDatum = s.Substring(s.Length - 8);
+            if (bVorlaufziffern20 && !strDatum.StartsWith(CWKLNG.NOWKT("20")))
+                return false;
+            DateTime dt;
+            return DateTime.TryParseExact(strDatum, CWKLNG.NOWKT("yyyyMMdd"), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt);
+        }
+
+        /// <summary>
+        /// Resources of the current tour (TourRessourcen) that have no parking place, one per
+        /// line; empty when each has one.
+        /// </summary>
+        public static string PruefeStellplaetze()
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLQuery(CWKLNG.NOWKT("SELECT TOUR_RESSOURCE_NR FROM TourRessourcen WHERE TOUR_RESSOURCE_TOUR_ID = ? AND (TOUR_RESSOURCE_STELLPLATZ IS NULL OR TOUR_RESSOURCE_STELLPLATZ = '') ORDER BY TOUR_RESSOURCE_ID"), CBcSetup.Instance.m_strTourID);
+                for (bool b = cursor.MoveFirst(); b; b = cursor.MoveNext())
+                    sb.Append(cursor.GetString(CWKLNG.NOWKT("TOUR_RESSOURCE_NR"))).Append(CWKLNG.CRLF);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Before the app ends after the login page, the vehicle state records (211) that the login
+        /// queued and that are not sent yet are removed from Nachrichtenausgang: the login after
+        /// the restart writes them again.
+        /// </summary>
+        public static void ClearAnmeldungDatenNachrichtenausgang()
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?"), CWKLNG.NOWKT("211\t%"));
             }
         }
     }

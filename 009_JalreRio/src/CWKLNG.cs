@@ -226,6 +226,13 @@ public class CWKLNG
     public static string WKT_____ERROR_____STACK_74182 { get { return WKT_(74182); } }
     public static string WKT_________HINWEIS_anfahren_zusatzort_93947 { get { return WKT_(93947); } }
     // texts without a number: the placeholder names the constant
+    public static string TITEL_AK_25 { get { return SHARP + nameof(TITEL_AK_25); } }
+    public static string TXT100 { get { return SHARP + nameof(TXT100); } }
+    public static string TXT100D { get { return SHARP + nameof(TXT100D); } }
+    public static string TXT6038 { get { return SHARP + nameof(TXT6038); } }
+    public static string TXT8510 { get { return SHARP + nameof(TXT8510); } }
+    public static string TXT10FD4 { get { return SHARP + nameof(TXT10FD4); } }
+    public static string IDC_STAT_32 { get { return SHARP + nameof(IDC_STAT_32); } }
     public static string WKT_ClassWithNo_Hanler_call_________1_ { get { return SHARP + nameof(WKT_ClassWithNo_Hanler_call_________1_); } }
     public static string WKT_DATENBANK_ANLEGEN { get { return SHARP + nameof(WKT_DATENBANK_ANLEGEN); } }
     public static string WKT_Ressourcen { get { return SHARP + nameof(WKT_Ressourcen); } }

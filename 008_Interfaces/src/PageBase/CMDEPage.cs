@@ -2323,6 +2323,21 @@ namespace PageBase
         }
 
 
+        /// <summary>Button with an image (and an optional text), as the status bar shows driver, mail and connection.</summary>
+        public IWkGrafikElement AddDashButton(string name, LayoutRuleList layoutRules, WkElementProperties size, IWkImage image, string text, WkEventHandler onclick)
+        {
+            WkElementContent content = new WkElementContent(text);
+            content.SetImage(image);
+            PreviousElement = m_GrafikAdapter.AddDashButton(name, content, CatchInvalidInstance(onclick), layoutRules, layoutRules, size);
+            PreviousLayoutRulesPortrait = layoutRules;
+            PreviousLayoutRulesLandscape = layoutRules;
+            if (RootElement == null)
+            {
+                RootElement = PreviousElement;
+            }
+            return PreviousElement;
+        }
+
         public IWkGrafikElement AddButton(string name, LayoutRuleList layoutRules, WkElementProperties size, string text, WkEventHandler onclick)
         {
             PreviousElement = m_GrafikAdapter.AddButton(name, new WkElementContent(text), CatchInvalidInstance(onclick), layoutRules, layoutRules, size);
