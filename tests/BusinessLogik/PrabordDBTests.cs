@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using BusinessLogik;
+using JalreRio;
+using Xunit;
+
+namespace Tests.BusinessLogik
+{
+    /// <summary>The app's database: PrabordDB builds it on the device's SQLite through a minimal adapter over the SQLite stand-in (010's factory is not in the build yet).</summary>
+    public class PrabordDBFixture
+    {
+        public PrabordDBFixture()
+        {
+            NavigationTests.NavTestEnvironment.Ensure();
+            PrabordDB.CreateDB(new TestSqliteConnectionFactory());
+        }
+    }
+
+    public class PrabordDBTests : IClassFixture<PrabordDBFixture>
+    {
+        static void Execute(string sql, params object[] args)
+        {
+            using (CDbCursorSql cursor = new CDbCursorSql())
+                cursor.SQLExecute(sql, args);
+        }
+
+        [Fact]
+        public void SchemaIsCreatedOnAnEmptyFile()
+        {
+            Assert.True(File.Exists(Path.Combine(WkEnvironment.Instance.GetDatabaseDirectory(), "prabord.db3")));
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                foreach (string table in new[] { "Tourkopf", "Tourstation", "Versandeinheit", "Nachrichtenausgang", "Posteingang" })
+                    Assert.True(cursor.ExistsTable(table), table);
+            }
+        }
+
+        // PrabordService.LoadDataFromDB sends NA_DATEN + NA_DATEN2 + NA_DATEN3 + NA_DATEN4 of each row.
+        [Fact]
+        public void RecordGoesOutThroughNachrichtenausgangAsTheServiceSendsIt()
+        {
+            Execute("DELETE FROM Nachrichtenausgang");
+            string text = new string('x', 1500) + "\t" + "A8";
+            PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart300(text);
+
+            string sent;
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLQuery("SELECT NA_KZ_GESENDET, NA_DATEN, NA_DATEN2, NA_DATEN3, NA_DATEN4 FROM Nachrichtenausgang ORDER BY NA_ID");
+                Assert.Equal(1, cursor.Count());
+                Assert.Equal(0, cursor.GetInt("NA_KZ_GESENDET"));
+                sent = cursor.GetString("NA_DATEN") + cursor.GetString("NA_DATEN2") + cursor.GetString("NA_DATEN3") + cursor.GetString("NA_DATEN4");
+            }
+            string[] fields = sent.Split('\t');
+            Assert.Equal("300", fields[0]);
+            Assert.Equal(12, fields.Length);                       // kind, 10 header fields, the text
+            Assert.Equal(text.Replace('\t', ' '), fields[11]);    // a tab in a value would split the record
+        }
+
+        // A tour is done when it has stops and each is done (4) or cancelled (5).
+        [Theory]
+        [InlineData("4,5", true)]
+        [InlineData("4,0", false)]
+        [InlineData("", false)]
+        public void TourIsDoneWhenEveryStopIsDoneOrCancelled(string stopStates, bool done)
+        {
+            string tour = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int lfnr = 0;
+            foreach (string state in stopStates.Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                lfnr++;
+                Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS) VALUES (?, ?, ?, ?)", tour + "-" + lfnr, tour, lfnr, int.Parse(state));
+            }
+
+            Assert.Equal(done, TourenUtils.GetTourErledigt(tour));
+        }
+    }
+}
