@@ -253,9 +253,13 @@ namespace BusinessLogik
         #region Eingang
 
         /// <summary>
-        /// Processes one incoming record of class iSatzart whose fields are separated by cDelim.
-        /// Record 30 brings a shipping unit (unit id, loading and unloading stop, packs);
-        /// text messages (300) go to the inbox. Others are logged.
+        /// Processes one incoming record of class iSatzart whose fields are separated by cDelim;
+        /// field 0 is the device (BCID). Tours come as record 10 (tour head, table Tourkopf) and
+        /// record 20 (stop, table Tourstation), their fields in the columns' order as record 30
+        /// brings a shipping unit (unit id, loading and unloading stop, packs). Record 50 reports
+        /// a tour that has arrived, record 51 the tours on offer (count, tours separated by ';',
+        /// error text) to the dialogs waiting for them. Text messages (300) go to the inbox.
+        /// Others are logged.
         /// </summary>
         public void NachrichtVerarbeiten(int iSatzart, string strDaten, char cDelim)
         {
@@ -264,8 +268,21 @@ namespace BusinessLogik
             string[] aFelder = strDaten.Split(cDelim);
             switch (iSatzart)
             {
+                case 10:
+                    SatzInTabelle(CWKLNG.NOWKT("Tourkopf"), aFelder);
+                    break;
+                case 20:
+                    SatzInTabelle(CWKLNG.NOWKT("Tourstation"), aFelder);
+                    break;
                 case 30:
                     VersandeinheitAnlegen(aFelder);
+                    break;
+                case 50:
+                    WkScheduler<WkEingangSatzart50>.Instance.ScheduleData(new WkEingangSatzart50(aFelder.Length > 1 ? aFelder[1] : ""));
+                    break;
+                case 51:
+                    WkScheduler<WkEingangSatzart51>.Instance.ScheduleData(new WkEingangSatzart51(aFelder.Length > 1 ? WkUtil.ToInt(aFelder[1]) : 0,
+                        aFelder.Length > 2 ? aFelder[2] : "", aFelder.Length > 3 ? aFelder[3] : ""));
                     break;
                 case 300:
                     TextnachrichtAnFahrer(aFelder[aFelder.Length - 1]);
@@ -284,6 +301,44 @@ namespace BusinessLogik
                 return 0;
             Execute(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, ?, ?, ?, ?, 0, 0, 0)"),
                 f[1], f[2], f[3], WkUtil.ToInt(f[5]), f[6]);
+            return 1;
+        }
+
+        /// <summary>
+        /// Writes fields 1.. of a record into the columns of the table in their order (a row with
+        /// the same key is replaced). Dates come as yyyyMMdd[HHmmss]; empty values of columns
+        /// that are no text stay NULL.
+        /// </summary>
+        private static int SatzInTabelle(string strTabelle, string[] f)
+        {
+            if (f.Length < 2 || string.IsNullOrEmpty(f[1]))
+                return 0;
+            System.Collections.Generic.List<string> aSpalten = new System.Collections.Generic.List<string>();
+            System.Collections.Generic.List<object> aWerte = new System.Collections.Generic.List<object>();
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLQuery(CWKLNG.NOWKT("PRAGMA table_info(") + strTabelle + CWKLNG.NOWKT(")"));
+                for (bool b = cursor.MoveFirst(); b && aSpalten.Count < f.Length - 1; b = cursor.MoveNext())
+                {
+                    string strTyp = cursor.GetString(CWKLNG.NOWKT("TYPE")).ToUpperInvariant();
+                    string strWert = f[aSpalten.Count + 1];
+                    aSpalten.Add(cursor.GetString(CWKLNG.NOWKT("NAME")));
+                    if (strTyp.StartsWith(CWKLNG.NOWKT("VARCHAR")))
+                        aWerte.Add(strWert);
+                    else if (string.IsNullOrEmpty(strWert))
+                        aWerte.Add(null);
+                    else if (strTyp == CWKLNG.NOWKT("DATETIME"))
+                    {
+                        COleDateTime odt = PrabordDB.DatumVonZentraleAufbereiten(strWert);
+                        aWerte.Add(COleDateTime.IsValid(odt) ? odt.ToSqlDateTime() : null);
+                    }
+                    else
+                        aWerte.Add(strWert.Replace(',', '.'));
+                }
+            }
+            string strSql = CWKLNG.NOWKT("INSERT OR REPLACE INTO ") + strTabelle + CWKLNG.NOWKT(" (") + string.Join(CWKLNG.NOWKT(", "), aSpalten)
+                + CWKLNG.NOWKT(") VALUES (") + string.Join(CWKLNG.NOWKT(", "), aSpalten.ConvertAll(c => CWKLNG.NOWKT("?"))) + CWKLNG.NOWKT(")");
+            Execute(strSql, aWerte.ToArray());
             return 1;
         }
 

@@ -57,6 +57,29 @@ namespace Tests.BusinessLogik
             Assert.Equal(text.Replace('\t', ' '), fields[11]);    // a tab in a value would split the record
         }
 
+        // The office server sends a tour as record 10 (head) and records 20 (stops): after the
+        // device id, the fields in the order of the table's columns, dates as yyyyMMddHHmmss.
+        [Fact]
+        public void TourFromTheOfficeLandsInTheTourTables()
+        {
+            Nachrichtenverarbeitung nv = PrabordDB.Instance.m_Nachrichtenverarbeitung;
+            nv.NachrichtVerarbeiten(10, "BC1\tT900\tNord\t\t1\t0\t\t\t20240305070000", '\t');
+            nv.NachrichtVerarbeiten(20, "BC1\tT900-2\tT900\t2\tK2", '\t');
+            nv.NachrichtVerarbeiten(20, "BC1\tT900-1\tT900\t1\tK1", '\t');
+
+            Assert.Equal("Nord", nv.GetTourBez("T900"));
+            CStringArray stops = new CStringArray();
+            nv.GetTourPosIDs("T900", stops, false, false, true);
+            Assert.Equal(new[] { "T900-1", "T900-2" }, new[] { stops.GetAt(0), stops.GetAt(1) });
+            Assert.Equal(2, stops.GetSize());
+            using (CDbCursorSql cursor = new CDbCursorSql())
+            {
+                cursor.SQLQuery("SELECT TOUR_TOURBEGIN_PLAN, TOUR_KM_STAND_START FROM Tourkopf WHERE TOUR_ID = ?", "T900");
+                Assert.Equal(new COleDateTime(2024, 3, 5, 7, 0, 0).ToSqlDateTime(), cursor.GetString("TOUR_TOURBEGIN_PLAN"));
+                Assert.True(cursor.IsNull(1));
+            }
+        }
+
         // A tour is done when it has stops and each is done (4) or cancelled (5).
         [Theory]
         [InlineData("4,5", true)]
