@@ -843,7 +843,7 @@ namespace BusinessLogik
             WkDataItemDictionary<string> rowItem = new WkDataItemDictionary<string>();
             foreach (string column in dbCursor.GetColumnNames())
             {
-                string value = dbCursor.GetValue(column).ToString();
+                string value = dbCursor.GetValue(column) ?? string.Empty;
 
                 switch (column)
                 {
@@ -880,7 +880,7 @@ namespace BusinessLogik
                         rowItem.Add(CWKLNG.NOWKT("TourEndePlanOnlyTime"), WkUtil.toDateTimeNoTimeZone(value).ToString(CWKLNG.NOWKT("HH:mm")));
                         break;
                     default:
-                        rowItem.Add(column, dbCursor.GetValue(column).ToString());
+                        rowItem.Add(column, value);
                         break;
                 }
             }

@@ -306,8 +306,8 @@ namespace BusinessLogik
 
         /// <summary>
         /// Writes fields 1.. of a record into the columns of the table in their order (a row with
-        /// the same key is replaced). Dates come as yyyyMMdd[HHmmss]; empty values of columns
-        /// that are no text stay NULL.
+        /// the same key is replaced). Dates come as yyyyMMdd[HHmmss]; columns that are no text
+        /// and get an empty value keep their default.
         /// </summary>
         private static int SatzInTabelle(string strTabelle, string[] f)
         {
@@ -318,22 +318,23 @@ namespace BusinessLogik
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
                 cursor.SQLQuery(CWKLNG.NOWKT("PRAGMA table_info(") + strTabelle + CWKLNG.NOWKT(")"));
-                for (bool b = cursor.MoveFirst(); b && aSpalten.Count < f.Length - 1; b = cursor.MoveNext())
+                int iFeld = 1;
+                for (bool b = cursor.MoveFirst(); b && iFeld < f.Length; b = cursor.MoveNext())
                 {
                     string strTyp = cursor.GetString(CWKLNG.NOWKT("TYPE")).ToUpperInvariant();
-                    string strWert = f[aSpalten.Count + 1];
-                    aSpalten.Add(cursor.GetString(CWKLNG.NOWKT("NAME")));
-                    if (strTyp.StartsWith(CWKLNG.NOWKT("VARCHAR")))
-                        aWerte.Add(strWert);
-                    else if (string.IsNullOrEmpty(strWert))
-                        aWerte.Add(null);
-                    else if (strTyp == CWKLNG.NOWKT("DATETIME"))
+                    string strWert = f[iFeld++];
+                    object oWert = strWert;
+                    if (strTyp == CWKLNG.NOWKT("DATETIME"))
                     {
                         COleDateTime odt = PrabordDB.DatumVonZentraleAufbereiten(strWert);
-                        aWerte.Add(COleDateTime.IsValid(odt) ? odt.ToSqlDateTime() : null);
+                        oWert = COleDateTime.IsValid(odt) ? odt.ToSqlDateTime() : null;
                     }
-                    else
-                        aWerte.Add(strWert.Replace(',', '.'));
+                    else if (!strTyp.StartsWith(CWKLNG.NOWKT("VARCHAR")))
+                        oWert = string.IsNullOrEmpty(strWert) ? null : strWert.Replace(',', '.');
+                    if (oWert == null)
+                        continue;
+                    aSpalten.Add(cursor.GetString(CWKLNG.NOWKT("NAME")));
+                    aWerte.Add(oWert);
                 }
             }
             string strSql = CWKLNG.NOWKT("INSERT OR REPLACE INTO ") + strTabelle + CWKLNG.NOWKT(" (") + string.Join(CWKLNG.NOWKT(", "), aSpalten)

@@ -304,7 +304,7 @@ namespace BusinessLogik
 			{
 				StringBuilder strDatenBlock = new StringBuilder(chars.Length);
 
-				for (i = 22; i < chars2; i++)
+				for (i = 22; 2 * i + 1 < chars2; i++)
 				{
 					byte low = chars[2 * i];
 					int hi = 0;

@@ -63,7 +63,7 @@ namespace Tests.BusinessLogik
         public void TourFromTheOfficeLandsInTheTourTables()
         {
             Nachrichtenverarbeitung nv = PrabordDB.Instance.m_Nachrichtenverarbeitung;
-            nv.NachrichtVerarbeiten(10, "BC1\tT900\tNord\t\t1\t0\t\t\t20240305070000", '\t');
+            nv.NachrichtVerarbeiten(10, "BC1\tT900\tNord\t\t1\t0\t\t\t20240305070000\t\t\t0", '\t');
             nv.NachrichtVerarbeiten(20, "BC1\tT900-2\tT900\t2\tK2", '\t');
             nv.NachrichtVerarbeiten(20, "BC1\tT900-1\tT900\t1\tK1", '\t');
 

@@ -5,7 +5,7 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Widget;
-using BusinessLogik.PrabordBasePage;
+using static BusinessLogik.PrabordBasePage;
 using FFImageLoading;
 using FFImageLoading.Svg.Platform;
 using WkAndroidComponents;

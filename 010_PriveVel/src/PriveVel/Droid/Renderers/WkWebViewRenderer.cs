@@ -5,7 +5,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Webkit;
-using BusinessLogik.PrabordBasePage;
+using static BusinessLogik.PrabordBasePage;
 using Interfaces;
 using Java.Interop;
 using WkAndroidComponents;

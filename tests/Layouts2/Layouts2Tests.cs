@@ -1,0 +1,143 @@
+using System;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+
+namespace Layouts2Tests
+{
+	/// <summary>
+	/// Screens of the layouts part 2 as their jobs use them: the page is built by its own
+	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class Layouts2Tests : IClassFixture<PrabordDBFixture>
+	{
+		/// <summary>The app's INI settings, as the start-up hands them to the session, in a folder of their own.</summary>
+		static IWkGrafik Session()
+		{
+			var adapter = FormsTestPlatform.MainPage.GrafikAdapter;
+			// 010's measuring service is not in the build yet; the top buttons need one.
+			var measure = typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			if (measure.GetValue(adapter) == null)
+				measure.SetValue(adapter, new TextLengthMeasure());
+			if (WkSessionData.Instance.INI_System == null)
+			{
+				string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "layouts2-ini") + System.IO.Path.DirectorySeparatorChar;
+				System.IO.Directory.CreateDirectory(dir);
+				// The INI files as the start-up hands them to the session. SetConfig itself asks the
+				// OS adapter for the device model, and 010's adapter is not in the build yet.
+				foreach (string name in new[] { "Prausr", "Kommunikation", "Ablauf", "Layout", "System", "Protokoll" })
+					typeof(WkSessionData).GetProperty("INI_" + name).SetValue(WkSessionData.Instance, WkProperty.MakeInstance(dir, name.ToLower() + ".ini", true));
+			}
+			return adapter;
+		}
+
+		/// <summary>Measures a text as ten pixels per character and one line high.</summary>
+		class TextLengthMeasure : PriveVel.Utils.IMeasureSizeService
+		{
+			public int MeasureHeight(string text, WkElementProperties props) => 20;
+			public int MeasureWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
+			public int MeasureButtonWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
+			public int MeasureButtonHeight(string text, WkElementProperties props) => 40;
+		}
+
+		/// <summary>The page's OK, as its top button calls it (where the button lands depends on the screen size).</summary>
+		static void PressOk(object page) =>
+			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod("OnOk", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(page, new object[] { null, EventArgs.Empty }));
+
+		static void Type(PageBase.CMDEPage page, string name, string text) =>
+			FormsTestPlatform.OnUiThread(() => ((IWkHasText)page.GetElement(name)).Text = text);
+
+		static void Execute(string sql, params object[] args)
+		{
+			using (CDbCursorSql cursor = new CDbCursorSql())
+				cursor.SQLExecute(sql, args);
+		}
+
+		/// <summary>
+		/// Jobs 1 and 14, the odometer: a manual reading entered twice is taken only when it lies
+		/// above the last one.
+		/// </summary>
+		[Theory]
+		[InlineData("1200", true)]
+		[InlineData("900", false)]
+		public void OdometerIsTakenOnlyAboveTheLastReading(string km, bool taken)
+		{
+			var adapter = Session();
+			CKilometerBearb page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CKilometerBearb)CKilometerBearb.ShowPage(adapter, null, false, 1000).DoModalNotBlocking((s, r) => result = r));
+
+			Type(page, "IDC_KILOMETER", km);
+			Type(page, "IDC_KILOMETER_BESTAETIGT", km);
+			PressOk(page);
+			if (!taken)
+				FormsTestPlatform.OnUiThread(() => page.OnCancel(null, EventArgs.Empty));
+
+			Assert.Equal(taken, page.bOk);
+			if (taken)
+			{
+				Assert.Equal(WkModalDlgResult.OK, result.Status);
+				Assert.Equal(1200, page.dKmStandManuell);
+			}
+			else
+				Assert.Equal(WkModalDlgResult.CANCEL, result.Status);
+		}
+
+		/// <summary>
+		/// Job 7, the tour list: an active tour is listed with its values, and a driver in the
+		/// loader role picks it with a tap on its row.
+		/// </summary>
+		[Fact]
+		public void ActiveTourIsListedAndPicked()
+		{
+			var adapter = Session();
+			string tour = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			int rolle = CBcSetup.Instance.m_iRolle;
+			CBcSetup.Instance.m_iRolle = 1;
+			try
+			{
+				CDialogTourenUebersicht page = null;
+				WkModalDlgResult result = null;
+				FormsTestPlatform.OnUiThread(() =>
+					page = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => result = r));
+
+				Assert.Equal("Nord", page.m_mapTourData[tour]["TourBezeichnung"]);
+				Assert.Equal("0", page.m_mapTourData[tour]["TourStatus"]);
+
+				FormsTestPlatform.OnUiThread(() => page.OnClickListItemHTML(page.GetElement("IDC_TOUREN"), new WkStringArrEventArgs(tour)));
+
+				Assert.Equal(WkModalDlgResult.OK, result.Status);
+				Assert.Equal(tour, page.m_SelectedTourID);
+				FormsTestPlatform.OnUiThread(() => page.Dispose());
+			}
+			finally
+			{
+				CBcSetup.Instance.m_iRolle = rolle;
+			}
+		}
+
+		/// <summary>Job 11, cash: the amount typed in is what the page hands back.</summary>
+		[Fact]
+		public void CollectedAmountIsHandedBack()
+		{
+			var adapter = Session();
+			CInkasso page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CInkasso)CInkasso.ShowDialog(adapter, null, "VE1", 42.5, 0).DoModalNotBlocking((s, r) => result = r));
+
+			Type(page, "IDC_BETRAG_ERHALTEN", "42.5");
+			PressOk(page);
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			Assert.Equal(42.5, page.m_dBetragErhalten);
+		}
+	}
+}
