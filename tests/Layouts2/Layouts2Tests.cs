@@ -123,6 +123,34 @@ namespace Layouts2Tests
 			}
 		}
 
+		/// <summary>
+		/// Job 5, checklists: the answer to each check of the list goes to the office (record 401)
+		/// when the list is confirmed.
+		/// </summary>
+		[Fact]
+		public void ConfirmedChecklistIsReportedToTheOffice()
+		{
+			var adapter = Session();
+			int id = 900000 + Environment.TickCount % 99999;
+			Execute("INSERT INTO Checks (CHECK_ID, CHECK_NAME, CHECK_BESCHREIBUNG, CHECK_TYP, CHECK_DATEN_TYP, CHECK_DATEN_LAENGE, CHECK_GRUPPEN_NAME, CHECK_REIHENFOLGE, CHECK_DEPENDENCY_ID, CHECK_DEPENDENCY_VALUE, CHECK_NAME_CHECKLISTE, CHECK_KENNZ_MUSSFELD, CHECK_VORBELEGUNG_WERT)"
+				+ " VALUES (?, 'Reifen', '', 77, 1, 0, '', 1, 0, '', 'Abfahrt', 1, '')", id);
+			CCheckListe page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CCheckListe)CCheckListe.ShowDialog(adapter, null, 77, "", true).DoModalNotBlocking((s, r) => result = r));
+
+			FormsTestPlatform.OnUiThread(() => typeof(CCheckListe).GetMethod("OnJa", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(page, new object[] { page.GetElement(id + "_JA_0"), EventArgs.Empty }));
+			PressOk(page);
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", "401\t%\t" + id + "\t1\t%");
+				Assert.Equal(1, cursor.GetInt("ANZ"));
+			}
+		}
+
 		/// <summary>Job 11, cash: the amount typed in is what the page hands back.</summary>
 		[Fact]
 		public void CollectedAmountIsHandedBack()
