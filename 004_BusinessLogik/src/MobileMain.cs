@@ -1114,6 +1114,8 @@ namespace BusinessLogik
             WkPropertyR ResidentParameters)
         {
             WkEnvironment.Instance.Logger.log("PruefeBCId");
+            // The pages shown below (device-id input) read the display settings before SetConfig runs.
+            WkSessionData.Instance.INI_System = INI_System;
             WkSessionData session;
 
             // Devices with an automatic BC-ID get a consent question. Yes builds the session on a

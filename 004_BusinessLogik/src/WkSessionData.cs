@@ -122,7 +122,7 @@ namespace BusinessLogik
         public WkProperty INI_Prausr { get; private set; }
         public WkProperty INI_Ablauf { get; private set; }
         public WkProperty INI_Layout { get; private set; }
-        public WkProperty INI_System { get; private set; }
+        public WkProperty INI_System { get; internal set; }
         public WkProperty INI_Protokoll { get; private set; }
         public WkProperty INI_Kommunikation { get; private set; }
 

@@ -6,14 +6,17 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
+using System.Linq;
 
 namespace AndroidHost
 {
 	public static class Program
 	{
+		static Phone s_phone;
 		public static int Main(string[] args)
 		{
-			var phone = new Phone();
+			if (System.Environment.GetEnvironmentVariable("HOST_TRACE") != null) AppDomain.CurrentDomain.FirstChanceException += (o, e) => Console.Error.WriteLine("FCE: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace?.Split('\n')[0]);
+			var phone = new Phone(); s_phone = phone;
 			Console.WriteLine("device: " + phone.DeviceRoot);
 			try
 			{
@@ -75,6 +78,7 @@ namespace AndroidHost
 		static void Print(System.Collections.Generic.IList<string> screen)
 		{
 			Console.WriteLine("----------------------------------------");
+			if (System.Environment.GetEnvironmentVariable("HOST_TRACE") != null) try { Console.WriteLine("PAGE " + s_phone.CurrentPage()?.GetType() + " modal=" + string.Join(",", Xamarin.Forms.Application.Current?.MainPage?.Navigation?.ModalStack?.Select(p => p.GetType().Name) ?? new string[0]) + " main=" + Xamarin.Forms.Application.Current?.MainPage?.GetType()); } catch {}
 			foreach (var l in screen)
 				Console.WriteLine(l);
 			Console.WriteLine("----------------------------------------");

@@ -15,15 +15,50 @@ namespace Layouts34Tests
 	/// The session, OK and typing helpers are Layouts2's.
 	/// </summary>
 	[Collection("Forms UI")]
-	public class Layouts34Tests : IClassFixture<PrabordDBFixture>
+	public class Layouts34Tests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
 		static object Call(string name, params object[] args) =>
 			typeof(Layouts2Tests.Layouts2Tests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
 
-		static IWkGrafik Session() => (IWkGrafik)Call("Session");
+		/// <summary>
+		/// Layouts2's session. Its text measurer serves the main adapter and the adapters that child
+		/// pages create (010's measurer, when the scan of assemblies finds it, needs a real screen).
+		/// </summary>
+		static IWkGrafik Session()
+		{
+			var adapter = (IWkGrafik)Call("Session");
+			var measure = (PriveVel.Utils.IMeasureSizeService)Activator.CreateInstance(typeof(Layouts2Tests.Layouts2Tests).GetNestedType("TextLengthMeasure", BindingFlags.NonPublic), true);
+			typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(adapter, measure);
+			Xamarin.Forms.DependencyService.RegisterSingleton(measure);
+			Xamarin.Forms.DependencyService.Register<IWkKbdManager, NoSoftKeyboard>();
+			// 010's focus service, found by the assembly scan only when 010 was loaded before it ran.
+			Xamarin.Forms.DependencyService.Register<PriveVel.Utils.ICurrentFocusService, PriveVel.Droid.Services.CurrentFocusService>();
+			var focus = typeof(PriveVel.XFormsGrafikAdapter).GetField("_currentFocusService", BindingFlags.NonPublic | BindingFlags.Instance);
+			if (focus.GetValue(adapter) == null)
+				focus.SetValue(adapter, new PriveVel.Droid.Services.CurrentFocusService());
+			return adapter;
+		}
+
+		/// <summary>The test host has no soft keyboard, and no activity that 010's keyboard manager needs.</summary>
+		class NoSoftKeyboard : IWkKbdManager
+		{
+			public void HideSoftKbd() { }
+			public void ShowSoftKbd() { }
+		}
 		static void PressOk(object page) => Call("PressOk", page);
 		static void Type(PageBase.CMDEPage page, string name, string text) => Call("Type", page, name, text);
 		static void Execute(string sql, params object[] args) => Call("Execute", sql, args);
+
+		PageBase.CMDEPage m_Host;
+
+		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public void Dispose()
+		{
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+		}
 
 		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
@@ -43,6 +78,199 @@ namespace Layouts34Tests
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
 			Assert.Equal(new[] { "Muster Max", nr }, (string[])result.Value);
+		}
+	
+
+		/// <summary>Job 9, returns: a tap on a reason of the unloading set hands its status back.</summary>
+		[Fact]
+		public void TappedReturnReasonIsHandedBack()
+		{
+			var adapter = Session();
+			Execute("INSERT OR REPLACE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KENNZ_KOMMENTAR, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN, VESTAT_SORT_REIHENFOLGE) VALUES (777, 'Bruch', 0, 0, 1, 9)");
+			CRetourenGrund page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CRetourenGrund)CRetourenGrund.ShowDialog(adapter, null, NewId("VE"), false).DoModalNotBlocking((s, r) => result = r));
+
+			var chooser = (PriveVel.WkChooser)page.GetElement("IDC_STATUS_777");
+			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			Assert.Equal(777, page.StatusID);
+		}
+	
+
+		/// <summary>
+		/// Job 10, empties: a tap on an article opens the pack count; the count confirmed there is
+		/// booked for this stop towards the depot.
+		/// </summary>
+		[Fact]
+		public void EmptiesCountedForAnArticleAreBooked()
+		{
+			var adapter = Session();
+			string stop = NewId("T") + "-1";
+			string art = NewId("A");
+			CLeergut page = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CLeergut)CLeergut.ShowDialog(adapter, null, "Leergut", false, stop).DoModalNotBlocking((s, r) => { }));
+
+			FormsTestPlatform.OnUiThread(() => page.OnClickListItemHTML(page.GetElement("IDC_LEERGUT"), new WkStringArrEventArgs(art)));
+			var count = (CLeergutBearb)PageBase.WkBasicDialog.CurrentPage;
+			FormsTestPlatform.OnUiThread(() => ((IWkStringItemContainer)count.GetElement("IDC_ITEM_PICKER_GELADEN")).CurrentItemIndex = 3);
+			PressOk(count);
+
+			var booked = System.Linq.Enumerable.Single(CLeergut.GetLeergutBewegungsdaten(), i => i.strArtikelNummer == art);
+			Assert.Equal(3, booked.iPackAnz);
+			Assert.Equal(stop, booked.strPosIDLaden);
+		}
+	
+
+		static int Records(string pattern)
+		{
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", pattern);
+				return cursor.GetInt("ANZ");
+			}
+		}
+
+		/// <summary>
+		/// Job 6, request tours (handed-over tour): a tour number not on the device is requested
+		/// from the office as the first six characters with the tour date (record 100, mode 4).
+		/// </summary>
+		[Fact]
+		public void HandedOverTourIsRequestedFromTheOffice()
+		{
+			var adapter = Session();
+			string tour = NewId("U");
+			FormsTestPlatform.OnUiThread(() => CTourUebernehmen.TourenAnfordernTyp_3(adapter, Host(adapter)));
+			var page = (CTourUebergeben)PageBase.WkBasicDialog.CurrentPage;
+
+			Type(page, "IDC_TOUR", tour);
+			PressOk(page);
+
+			Assert.Equal(1, Records("100\t%\t4\t" + tour.Substring(0, 6) + "/" + COleDateTime.Current().ToString("yyyyMMdd") + "\t0"));
+		}
+	
+
+		/// <summary>The texts of the elements a page placed under automatic ids.</summary>
+		static System.Collections.Generic.List<string> Texts(PageBase.CMDEPage page)
+		{
+			string prefix = page.AutoID.TrimEnd("0123456789".ToCharArray());
+			var texts = new System.Collections.Generic.List<string>();
+			for (int n = 100; n < 300; n++)
+				if (page.ExistsElement(prefix + n) && page.GetElement(prefix + n) is IWkHasText text)
+					texts.Add(text.Text);
+			return texts;
+		}
+
+		/// <summary>Job 7, tour info: the tour's head and each stop with its customer are shown, OK closes.</summary>
+		[Fact]
+		public void TourInfoShowsTheTourAndItsStops()
+		{
+			var adapter = Session();
+			string tour = NewId("T");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Sued', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, 'K7', 'Meier', 'Weg 1', '12345', 'Ort')", tour + "-1", tour);
+			CTourInfo page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CTourInfo)CTourInfo.ShowDialog(adapter, null, tour).DoModalNotBlocking((s, r) => result = r));
+
+			var texts = Texts(page);
+			Assert.Contains("Sued", texts);
+			Assert.Contains(texts, t => t.StartsWith("K7 Meier\nWeg 1\n12345 Ort\n0 / "));
+			PressOk(page);
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+		}
+	
+
+		/// <summary>Presses a button of the question shown last (0 is yes/OK).</summary>
+		static void Answer(int button) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var dialog = (Xamarin.Forms.ContentPage)System.Linq.Enumerable.Last(Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack, p => p.GetType().Name == "DialogPage");
+				System.Linq.Enumerable.ElementAt(System.Linq.Enumerable.OfType<Xamarin.Forms.Button>(((Xamarin.Forms.StackLayout)dialog.Content).Children), button).SendClicked();
+			});
+
+		/// <summary>
+		/// Job 8, cancel stop: once the question is confirmed, the stop is closed as done and the
+		/// cancellation goes to the office (record 120).
+		/// </summary>
+		[Fact]
+		public void CancelledStopIsClosedAndReported()
+		{
+			var adapter = Session();
+			string tour = NewId("T"), stop = tour + "-1";
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS) VALUES (?, ?, 1, 0)", stop, tour);
+			CZielStornieren page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CZielStornieren)CZielStornieren.ShowDialog(adapter, Host(adapter), tour, stop).DoModalNotBlocking((s, r) => result = r));
+
+			FormsTestPlatform.OnUiThread(() => page.OnOK(null, EventArgs.Empty));
+			Answer(0);
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+				Assert.Equal(4, cursor.GetInt("TOURPOS_STATUS"));
+			}
+			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
+		}
+	
+
+		/// <summary>
+		/// Job 11, signature: a stroke drawn on the pad is handed back as its coordinates, two hex
+		/// digits each, ended by X.
+		/// </summary>
+		[Fact]
+		public void DrawnSignatureIsHandedBackAsCoordinates()
+		{
+			var adapter = Session();
+			CUnterschrift page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CUnterschrift)CUnterschrift.ShowDialog(adapter, null, "").DoModalNotBlocking((s, r) => result = r));
+
+			// A stroke of 41 points, as the pad's touch handling caches them.
+			var pad = (PriveVel.Controls.WkUnterSchrift)page.GetElement("UNTERSCHRIFT");
+			pad.scale = 1;
+			pad.LineCashe = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 41), n => new IntPointXY(n, 2 * n)));
+			pad.lineIdx = 41;
+			PressOk(page);
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			Assert.StartsWith("000001020204", page.Unterschrift);
+			Assert.EndsWith("274EX", page.Unterschrift);
+			Assert.Equal(40 * 4 + 1, page.Unterschrift.Length);
+		}
+	
+
+		/// <summary>
+		/// Job 12, messages: a message written from the mailbox is kept as sent mail and goes to
+		/// the office (record 300).
+		/// </summary>
+		[Fact]
+		public void WrittenMessageGoesToTheOffice()
+		{
+			var adapter = Session();
+			string text = NewId("Nachricht");
+			CPostEingang page = null;
+			FormsTestPlatform.OnUiThread(() => page = CPostEingang.ShowDialog(adapter, Host(adapter), false, false));
+
+			FormsTestPlatform.OnUiThread(() => page.OnNachrichtSchreiben(null, EventArgs.Empty));
+			var input = (CTextEingabe)PageBase.WkBasicDialog.CurrentPage;
+			Type(input, "IDC_TEXT", text);
+			PressOk(input);
+
+			Assert.Equal(1, Records("300\t%\t" + text));
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT PA_TEXT FROM Postausgang ORDER BY PA_ID DESC");
+				Assert.Equal(text, WkUtil.DecodeString(cursor.GetString("PA_TEXT")));
+			}
 		}
 	}
 }

@@ -3,9 +3,9 @@ using System.Collections;
 
 namespace Interfaces
 {
-    public enum WkCallState { Idle, Ringing, Offhook }
+    public enum WkCallState { Idle, Ringing, Offhook, Undefined = -1 }
     public enum WkDataActivity { None, In, Out, Inout, Dormant }
-    public enum WkDataState { Disconnected, Connecting, Connected, Suspended }
+    public enum WkDataState { Disconnected, Connecting, Connected, Suspended, Unknown = -1 }
     /// <summary>
     /// Mobile network generations as reported by GetNetworkType.
     /// </summary>

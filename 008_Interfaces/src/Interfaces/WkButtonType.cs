@@ -6,6 +6,7 @@ namespace Interfaces
 	public enum WkButtonType
 	{
 		Undefined,
-		Home //e.g. simulates 'HOME-button' to unlock with pin-code (not usefull in Android 4+ ?!?)
+		Home, //e.g. simulates 'HOME-button' to unlock with pin-code (not usefull in Android 4+ ?!?)
+		Back
 	};
 }

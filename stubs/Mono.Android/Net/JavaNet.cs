@@ -34,8 +34,11 @@ namespace Java.Net
 	public enum HttpStatus
 	{
 		Ok = 200,
+		Accepted = 202,
+		NotAuthoritative = 203,
 		BadRequest = 400,
 		NotFound = 404,
+		NotAcceptable = 406,
 		InternalError = 500
 	}
 

@@ -337,6 +337,7 @@ namespace Javax.Net.Ssl
 		internal HttpsURLConnection(Uri uri) : base(uri)
 		{
 			HostnameVerifier = defaultHostnameVerifier;
+			SSLSocketFactory = DefaultSSLSocketFactory;
 		}
 
 		public static IHostnameVerifier DefaultHostnameVerifier

@@ -1,0 +1,183 @@
+using System;
+using System.Reflection;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+
+namespace FlowsTests
+{
+	/// <summary>
+	/// The flows served by the dialogs written from their callers: each test starts on the
+	/// caller's screen, goes through the dialog on the stand-in Forms platform, and checks the
+	/// result. The session, OK and typing helpers are those of Layouts2 and Layouts34.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class FlowsTests : IClassFixture<PrabordDBFixture>, IDisposable
+	{
+		static object Call(Type test, string name, params object[] args) =>
+			test.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+
+		/// <summary>Layouts34's session, with 010's OS adapter as the start-up hands it to MobileMain.</summary>
+		static IWkGrafik Session()
+		{
+			var os = typeof(MobileMain).GetField("m_OsAdapter", BindingFlags.NonPublic | BindingFlags.Static);
+			if (os.GetValue(null) == null)
+			{
+				// The adapter runs its work on the activity, created as Android creates it (OnCreate starts the app and is not called here).
+				if (PriveVel.Droid.WkActivity.Instance == null)
+					typeof(PriveVel.Droid.WkActivity).GetProperty("Instance").SetValue(null, new PriveVel.Droid.WkActivity());
+				os.SetValue(null, new WkAndroidComponents.AndroidOsAdapter());
+			}
+			return (IWkGrafik)Call(typeof(Layouts34Tests.Layouts34Tests), "Session");
+		}
+		static void PressOk(object page) => Call(typeof(Layouts2Tests.Layouts2Tests), "PressOk", page);
+		static void Type(PageBase.CMDEPage page, string name, string text) => Call(typeof(Layouts2Tests.Layouts2Tests), "Type", page, name, text);
+		static void Execute(string sql, params object[] args) => Call(typeof(Layouts2Tests.Layouts2Tests), "Execute", sql, args);
+		static int Records(string pattern) => (int)Call(typeof(Layouts34Tests.Layouts34Tests), "Records", pattern);
+		PageBase.CMDEPage m_Host;
+
+		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public void Dispose()
+		{
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+		}
+		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
+		static void Press(object page, string handler) =>
+			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(page, new object[] { null, EventArgs.Empty }));
+
+		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		/// <summary>A stop of a new tour, open.</summary>
+		static string NewStop(out string tour)
+		{
+			tour = NewId("T");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1) VALUES (?, ?, 1, 0, 'K1', 'Meier')", tour + "-1", tour);
+			return tour + "-1";
+		}
+
+		CAktionenZiel OpenStop(IWkGrafik adapter, string tour, string stop)
+		{
+			CAktionenZiel page = null;
+			FormsTestPlatform.OnUiThread(() => page = CAktionenZiel.ShowDialog(adapter, Host(adapter), tour, stop, false, 0));
+			return page;
+		}
+
+		/// <summary>
+		/// Tour-stop entry: from the stop's menu, a customer entered on the new page is appended to
+		/// the tour as its next stop and reported to the office (record 102).
+		/// </summary>
+		[Fact]
+		public void EnteredStopIsAppendedToTheTour()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour);
+			var ziel = OpenStop(adapter, tour, stop);
+
+			Press(ziel, "OnTourstopErfassen");
+			var page = (CTourstopErfassen)Current;
+			string kd = NewId("K");
+			Type(page, "IDC_KDNR", kd);
+			Type(page, "IDC_NAME1", "Schulz");
+			Type(page, "IDC_ORT", "Ort");
+			PressOk(page);
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", tour + "/2");
+				Assert.Equal(kd, cursor.GetString("TOURPOS_KDNR"));
+				Assert.Equal("Schulz", cursor.GetString("TOURPOS_NAME1"));
+				Assert.Equal(0, cursor.GetInt("TOURPOS_STATUS"));
+			}
+			Assert.Equal(1, Records("102\t%\t" + kd + "\t%"));
+			Assert.IsType<CAktionenZiel>(Current);
+		}
+	
+		/// <summary>
+		/// Source change: on a source stop (customer kind Q, gas return capture mode 8), the tank
+		/// chosen on the new page becomes the stop's customer and tank and goes to the office
+		/// (record 102).
+		/// </summary>
+		[Fact]
+		public void ChosenTankBecomesTheStopsSource()
+		{
+			var adapter = Session();
+			const string section = "Gas-/Gefahr- u. Kühltransport";
+			WkSessionData.Instance.INI_Ablauf.Set(section, "GasRueckerfassen", "8,0");
+			try
+			{
+				string stop = NewStop(out string tour);
+				Execute("UPDATE Tourstation SET TOURPOS_KD_ART = 'Q' WHERE TOURPOS_ID = ?", stop);
+				string kd = NewId("Q");
+				Execute("INSERT INTO Tank (TK_ID, TK_TANKNR, TK_KDNR, TK_KDART, TK_NAME, TK_ORT) VALUES (?, '7', ?, 'Q', 'Werk', 'Ort')", kd + "/Q#7", kd);
+				var ziel = OpenStop(adapter, tour, stop);
+
+				Press(ziel, "OnQuelleAendern");
+				var page = (CQuelleAendern)Current;
+				int n = ((System.Collections.Generic.List<string>)typeof(CAuswahlQuelleKunde).GetField("m_aTankIDs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)).IndexOf(kd + "/Q#7");
+				FormsTestPlatform.OnUiThread(() => page.OnAuswahl(page.GetElement("IDC_TANK_" + n), EventArgs.Empty));
+
+				using (CDbCursorSql cursor = new CDbCursorSql())
+				{
+					cursor.SQLQuery("SELECT TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_TANK_ID FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+					Assert.Equal(kd, cursor.GetString("TOURPOS_KDNR"));
+					Assert.Equal("Werk", cursor.GetString("TOURPOS_NAME1"));
+					Assert.Equal("7", cursor.GetString("TOURPOS_TANK_ID"));
+				}
+				Assert.Equal(1, Records("102\t%\t" + kd + "\tQ\tWerk\t%"));
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Ablauf.Set(section, "GasRueckerfassen", "0");
+			}
+		}
+	
+		/// <summary>
+		/// Pallet balance: at the arrival, a stop whose pallet account is not balanced shows the
+		/// account first; OK there goes on with the arrival.
+		/// </summary>
+		[Fact]
+		public void OpenPalletAccountIsShownBeforeTheArrival()
+		{
+			var adapter = Session();
+			WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "1");
+			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
+			try
+			{
+				string stop = NewStop(out string tour);
+				CBcSetup.Instance.m_strTourID = tour;
+				CBcSetup.Instance.m_strTourPosID = stop;
+				Execute("INSERT INTO Lademittelbewegungen (LMB_LM_ID, LMB_TOURPOS_ID, LMB_KONTO_AKTUELL) VALUES (4, ?, 5)", stop);
+				var ziel = OpenStop(adapter, tour, stop);
+
+				// The arrival's step after the device checks (its start asks the activity for the app version).
+				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnAnkunftBestaetigen4", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
+				var page = Assert.IsType<CPalettenSaldo>(Current);
+				Assert.Equal(5, CPalettenSaldo.GetPalettensaldoTable().Rows[0]["LMB_KONTO_AKTUELL"]);
+				PressOk(page);
+
+				using (CDbCursorSql cursor = new CDbCursorSql())
+				{
+					cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+					Assert.Equal(99, cursor.GetInt("TOURPOS_STATUS"));
+				}
+				Assert.Equal(99, Records("%" + stop + "%"));
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "0");
+				CBcSetup.Instance.m_strTourID = tourVorher;
+				CBcSetup.Instance.m_strTourPosID = stopVorher;
+			}
+		}
+}
+}
