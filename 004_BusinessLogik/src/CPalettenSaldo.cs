@@ -26,7 +26,7 @@ namespace BusinessLogik
         }
 
         public CPalettenSaldo(IWkGrafik grafikAdapter, IWkBasicDialog parent)
-            : base(610, grafikAdapter, parent, true)
+            : base(610, grafikAdapter, parent, false)
         {
             InitializePage();
         }

@@ -40,6 +40,8 @@ namespace AndroidHost
 			Directory.CreateDirectory(DeviceRoot);
 			// Every stand-in finds the phone's storage here.
 			System.Environment.SetEnvironmentVariable("DEVICE_ROOT", DeviceRoot);
+			// The navigation apps the app hands destinations to are installed on this phone.
+			NavigationApps.Device.Install(DeviceRoot);
 		}
 
 		/// <summary>The activity class marked as the app's main launcher.</summary>
@@ -132,7 +134,8 @@ namespace AndroidHost
 				{
 					return new[] { "(" + e.Message + ")" };
 				}
-				if (!now.SequenceEqual(last))
+				// An empty screen is the app still starting (splash), not a settled one.
+				if (!now.SequenceEqual(last) || now.Count == 0)
 				{
 					last = now;
 					stableSince = DateTime.UtcNow;
@@ -318,7 +321,8 @@ namespace AndroidHost
 		/// <summary>The command a routing effect of the app ("PriveVel.&lt;name&gt;") holds for the element.</summary>
 		static ICommand EffectCommand(Element element, string effectName)
 		{
-			if (!element.Effects.Any(e => e.ResolveId == "PriveVel." + effectName))
+			// A RoutingEffect keeps no ResolveId of its own: its type names it.
+			if (!element.Effects.Any(e => e.ResolveId == "PriveVel." + effectName || e.GetType().FullName == "PriveVel.Effects." + effectName))
 				return null;
 			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects." + effectName)).FirstOrDefault(t => t != null);
 			var get = type?.GetMethod("GetCommand", BindingFlags.Public | BindingFlags.Static);

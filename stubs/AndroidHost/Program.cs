@@ -6,17 +6,24 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using System.Threading;
-using System.Linq;
 
 namespace AndroidHost
 {
 	public static class Program
 	{
-		static Phone s_phone;
 		public static int Main(string[] args)
 		{
-			if (System.Environment.GetEnvironmentVariable("HOST_TRACE") != null) AppDomain.CurrentDomain.FirstChanceException += (o, e) => Console.Error.WriteLine("FCE: " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + e.Exception.StackTrace?.Split('\n')[0]);
-			var phone = new Phone(); s_phone = phone;
+			// The app's own threads (service loop, GPS) run on; leaving the phone ends them as
+			// Android ends the process.
+			int rc = Run();
+			Console.Out.Flush();
+			System.Environment.Exit(rc);
+			return rc;
+		}
+
+		static int Run()
+		{
+			var phone = new Phone();
 			Console.WriteLine("device: " + phone.DeviceRoot);
 			try
 			{
@@ -78,7 +85,6 @@ namespace AndroidHost
 		static void Print(System.Collections.Generic.IList<string> screen)
 		{
 			Console.WriteLine("----------------------------------------");
-			if (System.Environment.GetEnvironmentVariable("HOST_TRACE") != null) try { Console.WriteLine("PAGE " + s_phone.CurrentPage()?.GetType() + " modal=" + string.Join(",", Xamarin.Forms.Application.Current?.MainPage?.Navigation?.ModalStack?.Select(p => p.GetType().Name) ?? new string[0]) + " main=" + Xamarin.Forms.Application.Current?.MainPage?.GetType()); } catch {}
 			foreach (var l in screen)
 				Console.WriteLine(l);
 			Console.WriteLine("----------------------------------------");

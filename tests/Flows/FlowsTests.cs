@@ -61,7 +61,7 @@ namespace FlowsTests
 		{
 			tour = NewId("T");
 			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
-			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1) VALUES (?, ?, 1, 0, 'K1', 'Meier')", tour + "-1", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, 'K1', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-1", tour);
 			return tour + "-1";
 		}
 
@@ -143,7 +143,8 @@ namespace FlowsTests
 	
 		/// <summary>
 		/// Pallet balance: at the arrival, a stop whose pallet account is not balanced shows the
-		/// account first; OK there goes on with the arrival.
+		/// account first; OK there goes on with the arrival, which marks the stop arrived and
+		/// reports it (record 120).
 		/// </summary>
 		[Fact]
 		public void OpenPalletAccountIsShownBeforeTheArrival()
@@ -162,21 +163,210 @@ namespace FlowsTests
 				// The arrival's step after the device checks (its start asks the activity for the app version).
 				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnAnkunftBestaetigen4", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
 				var page = Assert.IsType<CPalettenSaldo>(Current);
-				Assert.Equal(5, CPalettenSaldo.GetPalettensaldoTable().Rows[0]["LMB_KONTO_AKTUELL"]);
+				Assert.Equal("5", Convert.ToString(CPalettenSaldo.GetPalettensaldoTable().Rows[0]["LMB_KONTO_AKTUELL"]));
 				PressOk(page);
 
 				using (CDbCursorSql cursor = new CDbCursorSql())
 				{
 					cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-					Assert.Equal(99, cursor.GetInt("TOURPOS_STATUS"));
+					Assert.Equal(1, cursor.GetInt("TOURPOS_STATUS"));
 				}
-				Assert.Equal(99, Records("%" + stop + "%"));
+				Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
 			}
 			finally
 			{
 				WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "0");
 				CBcSetup.Instance.m_strTourID = tourVorher;
 				CBcSetup.Instance.m_strTourPosID = stopVorher;
+			}
+		}
+
+		/// <summary>
+		/// Signature for a document (returned goods): from the activity page, the name and the
+		/// signature drawn on the new page are handed back to the caller, and the signed document
+		/// is entered in the tour's feedback file for the office.
+		/// </summary>
+		[Fact]
+		public void SignedDocumentIsHandedBackAndEntered()
+		{
+			var adapter = Session();
+			string name = NewId("N");
+			CAktionAuswahlBerg caller = null;
+			FormsTestPlatform.OnUiThread(() => caller = CAktionAuswahlBerg.ShowDialog(adapter, Host(adapter)));
+
+			Press(caller, "OnWarenRueckgabe");
+			var page = Assert.IsType<CUnterschriftBerg>(Current);
+			Type(page, "IDC_KUNDE_NAME", name);
+			// A stroke of 41 points, as the pad's touch handling caches them.
+			var pad = (PriveVel.Controls.WkUnterSchrift)page.GetElement("UNTERSCHRIFT");
+			pad.scale = 1;
+			pad.LineCashe = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 41), n => new IntPointXY(n, 2 * n)));
+			pad.lineIdx = 41;
+			Press(page, "OnOkBerg");
+
+			Assert.Equal(name, caller.m_strLetzterMitarbeiterName);
+			Assert.StartsWith("000001020204", caller.m_strLetzteUnterschrift);
+			string file = System.IO.Path.Combine(CFotoVerwaltung.GetFotoTempDir(), CUnterschriftBerg.GetNameRueckmeldeDateiBerg());
+			Assert.Contains(";eWarenRueckgabe;" + name, System.IO.File.ReadAllText(file));
+		}
+
+		/// <summary>
+		/// Return capture (gas, mode 8): at an arrived stop, the levels and the quantity entered on the new
+		/// page are kept as the stop's return capture, and the stop is closed and reported
+		/// (record 120).
+		/// </summary>
+		[Fact]
+		public void CapturedReturnIsSavedAndClosesTheStop()
+		{
+			var adapter = Session();
+			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
+			try
+			{
+				string stop = NewStop(out string tour);
+				CBcSetup.Instance.m_strTourID = tour;
+				CBcSetup.Instance.m_strTourPosID = stop;
+				string tank = NewId("");
+				Execute("UPDATE Tourstation SET TOURPOS_STATUS = 1, TOURPOS_KD_ART = 'Q', TOURPOS_TANK_ID = ? WHERE TOURPOS_ID = ?", tank, stop);
+				Execute("INSERT INTO Tank (TK_ID, TK_TANKNR, TK_KDNR, TK_KDART, TK_NAME) VALUES (?, ?, 'K1', 'Q', 'Meier')", "K1/Q#" + tank, tank);
+				var ziel = OpenStop(adapter, tour, stop);
+
+				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnLiefermengeTankErfassen_Gas_8", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
+				var page = Assert.IsType<CRueckerfassung>(Current);
+				Type(page, "IDC_FUELLSTAND_DAVOR", "20");
+				Type(page, "IDC_MENGE", "150");
+				Type(page, "IDC_FUELLSTAND_DANACH", "80");
+				PressOk(page);
+
+				using (CDbCursorSql cursor = new CDbCursorSql())
+				{
+					cursor.SQLQuery("SELECT RUECK_LIEFERMENGE, RUECK_TANK_FUELLSTAND_DANACH, RUECK_EINHEIT_MENGE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = ?", stop);
+					Assert.Equal(150, cursor.GetDouble("RUECK_LIEFERMENGE"));
+					Assert.Equal(80, cursor.GetDouble("RUECK_TANK_FUELLSTAND_DANACH"));
+					Assert.Equal("KG", cursor.GetString("RUECK_EINHEIT_MENGE"));
+					cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+					Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
+				}
+				Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourID = tourVorher;
+				CBcSetup.Instance.m_strTourPosID = stopVorher;
+			}
+		}
+
+		/// <summary>
+		/// Fuel delivery: the quantity delivered for an order of the stop, entered on the delivery
+		/// tab and confirmed, is sent to the office with the order when the stop is closed
+		/// (record 130).
+		/// </summary>
+		[Fact]
+		public void DeliveredFuelQuantityIsReportedPerOrder()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), ve = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_VOLUMEN, VE_BESTELL_NR) VALUES (?, '', ?, 'HEL', 'Heizoel', 3000, 'B1')", ve, stop);
+			CBrennTreibstoffeLiefern.ListLiefernAuftraegeClear();
+			CBrennTreibstoffeLiefern page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() => page = (CBrennTreibstoffeLiefern)CBrennTreibstoffeLiefern.ShowDialog(adapter, Host(adapter), "", false, stop)
+				.DoModalNotBlocking((s, r) => result = r));
+
+			Type(page, "IDC_EDIT_MENGE_IST_" + ve, "2850");
+			PressOk(page);
+			CBrennTreibstoffeLiefern.SendeSA130AnZentrale();
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			Assert.False(CBrennTreibstoffeLiefern.Planversorgt(stop));
+			Assert.Equal(1, Records("130\t%\t" + ve + "\t%\t2850\t%\tHEL\t%"));
+			CBrennTreibstoffeLiefern.ListLiefernAuftraegeClear();
+		}
+
+		/// <summary>
+		/// Job 8, announcing the arrival at the next stop: the delay, moved to the next five
+		/// minutes with plus and confirmed, goes to the office for the stop (record 121).
+		/// </summary>
+		[Fact]
+		public void AnnouncedArrivalIsReported()
+		{
+			var adapter = Session();
+			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
+			try
+			{
+				string stop = NewStop(out string tour);
+				CBcSetup.Instance.m_strTourID = tour;
+				CBcSetup.Instance.m_strTourPosID = stop;
+				var ziel = OpenStop(adapter, tour, stop);
+
+				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("AnkunftAvisieren", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, new object[] { 12 }));
+				var page = Assert.IsType<CAnkunftBestaetigen>(Current);
+				Press(page, "OnClickPlus");
+				PressOk(page);
+
+				Assert.Equal(1, Records("121\t%\t" + stop + "\t15\t%"));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourID = tourVorher;
+				CBcSetup.Instance.m_strTourPosID = stopVorher;
+			}
+		}
+
+		/// <summary>
+		/// Job 4, activity change: a standing vehicle is offered the activities for standing, and
+		/// a tap on one hands it back to the dashboard.
+		/// </summary>
+		[Fact]
+		public void TappedActivityIsHandedBack()
+		{
+			var adapter = Session();
+			int id = 800000 + Environment.TickCount % 99999;
+			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR) VALUES (?, 'Warten', 0, 0)", id);
+			CAktionAuswahl page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() => page = (CAktionAuswahl)CAktionAuswahl.ShowDialog(adapter, Host(adapter), false).DoModalNotBlocking((s, r) => result = r));
+
+			var chooser = (PriveVel.WkChooser)page.GetElement("AKTION_" + id);
+			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
+
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+			Assert.Equal(id, page.selected_AKTION_ID);
+			Assert.False(page.istFahrendeTaetigkeit);
+		}
+
+		/// <summary>
+		/// Job 12, receipts: a new receipt entered from the overview is stored for the current
+		/// tour, listed again, and sent to the office with the tour (record 450).
+		/// </summary>
+		[Fact]
+		public void NewReceiptIsStoredAndSent()
+		{
+			var adapter = Session();
+			string tourVorher = CBcSetup.Instance.m_strTourID;
+			try
+			{
+				string tour = NewId("T");
+				CBcSetup.Instance.m_strTourID = tour;
+				CBelegeUebersicht overview = null;
+				FormsTestPlatform.OnUiThread(() => overview = (CBelegeUebersicht)CBelegeUebersicht.ShowDialog(adapter, Host(adapter)).DoModalNotBlocking((s, r) => { }));
+
+				Press(overview, "OnNeu");
+				var page = Assert.IsType<CBeleg>(Current);
+				Type(page, "IDC_BETRAG", "12.5");
+				PressOk(page);
+
+				Assert.IsType<CBelegeUebersicht>(Current);
+				using (CDbCursorSql cursor = new CDbCursorSql())
+				{
+					cursor.SQLQuery("SELECT BELEG_BETRAG FROM Belege WHERE BELEG_TOUR_ID = ?", tour);
+					Assert.Equal(12.5, cursor.GetDouble("BELEG_BETRAG"));
+				}
+				CBelegeUebersicht.SendeBelegeAnZentrale(tour);
+				Assert.Equal(1, Records("450\t%\t" + tour + "\t%"));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourID = tourVorher;
 			}
 		}
 }

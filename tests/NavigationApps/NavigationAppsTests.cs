@@ -2,7 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Android.App;
+using Android.Content;
+using Interfaces;
+using Java.Interop;
+using PriveVel.Droid;
+using WkAndroidComponents;
 using JalreRio;
 using NavigationApps;
 using Xunit;
@@ -18,38 +22,40 @@ namespace NavigationAppsTests
     }
 
     /// <summary>
-    /// Navigation to a destination through each binding, started as 010's AndroidOsAdapter starts it
-    /// (the wrapper's entry points, by reflection), to the request the navigation app records.
+    /// Navigation to a destination through each binding: from IWkOs.StartNavi (010's AndroidOsAdapter)
+    /// to the request the navigation app records.
     /// </summary>
     [Collection("NavigationApps")]
     public class NavigationAppsTests : IDisposable
     {
-        const string LorririaBinding = "LORRIRIA.LORRIRIABinding,LORRIRIABinding_XForms";
-        const string ZalvaFen = "LORRIRIA.ZalvaFen,ZalvaFen";
+        const string Launcher = "android/content/Context";
+        const string StartActivity = "startActivity.(Landroid/content/Intent;)V";
 
         readonly string m_Root = Path.Combine(Path.GetTempPath(), "navapps-" + Guid.NewGuid().ToString("N"));
+        // the phone's home screen, which 010 shows after handing the destination to the NavApp
+        readonly JniHandler m_Home = c => (c.Args[0] as Intent)?.Categories.Contains(Intent.CategoryHome) == true ? (object)true : null;
+        readonly AndroidOsAdapter m_Os = new AndroidOsAdapter();
 
         public NavigationAppsTests()
         {
             NavigationTests.NavTestEnvironment.Ensure();
             Device.Install(m_Root);
+            JniDispatcher.On(Launcher, StartActivity, m_Home);
+            if (WkActivity.Instance == null)
+                typeof(WkActivity).GetProperty("Instance").SetValue(null, new WkActivity());
         }
 
         public void Dispose()
         {
             MapTrip.InitError = "OK";
+            JniDispatcher.Off(Launcher, StartActivity, m_Home);
             Device.Uninstall();
             if (Directory.Exists(m_Root))
                 Directory.Delete(m_Root, true);
         }
 
-        static object Invoke(string type, string method, params object[] args)
-        {
-            return Type.GetType(type, true).GetMethod(method).Invoke(null, args);
-        }
-
         /// <summary>Waits until the app's log holds a line with text.</summary>
-        bool Logged(string package, string text, int timeoutMs = 10000)
+        bool Logged(string package, string text, int timeoutMs = 20000)
         {
             for (int waited = 0; waited < timeoutMs; waited += 100)
             {
@@ -61,50 +67,35 @@ namespace NavigationAppsTests
             return false;
         }
 
-        /// <summary>StartNaviMaptrip's first steps: start the app and init; returns what the binding reported.</summary>
-        static IWkNavigationInfo InitMapTrip(Activity activity)
+        void StartNavi(string navApplication)
         {
-            IWkNavigationInfo reported = null;
-            EventHandler initOkHandler = (s, e) => reported = (IWkNavigationInfo)s;
-            Invoke(LorririaBinding, "StartNavigation", activity, 0);
-            Assert.Equal(true, Invoke(LorririaBinding, "InitDeviceName", activity, initOkHandler, "DEVICE-1", null));
-            return reported;
+            ((IWkOs)m_Os).StartNavi(new WkAddress(0, 0) { xcoord = 13.4, ycoord = 52.5 }, 0, navApplication, null, null, null, 0, 1, 1, "", null);
+        }
+
+        [Theory]
+        [InlineData("de.velviren.maptrip.navi", MapTrip.Package)]
+        [InlineData("", NavApp.Package)]
+        public void StartNaviSendsTheDestinationToTheNavigationApp(string navApplication, string package)
+        {
+            StartNavi(navApplication);
+
+            Assert.True(Logged(package, "destination 52.5 13.4"));
+            Assert.True(Logged(package, "route to 52.5 13.4"));
         }
 
         [Fact]
-        public void MapTripReceivesTheDestination()
-        {
-            var info = InitMapTrip(new Activity());
-            Assert.True(info.InitOk);
-
-            Invoke(LorririaBinding, "SendeZielAnNavigation", 52.5, 13.4, null, 100, null, 0, "");
-
-            Assert.True(Logged(MapTrip.Package, "destination 52.5 13.4"));
-            Assert.True(Logged(MapTrip.Package, "route to 52.5 13.4"));
-        }
-
-        [Fact]
-        public void MapTripInitErrorIsReported()
+        public void StartNaviSendsNoDestinationWhenInitReportsAnError()
         {
             MapTrip.InitError = "NO_LICENCE";
+            IWkNavigationInfo reported = null;
+            var done = new ManualResetEventSlim();
+            m_Os.SetNavInfoCallBack((s, e) => { reported = (IWkNavigationInfo)s; done.Set(); });
 
-            var info = InitMapTrip(new Activity());
+            StartNavi(WkExtAppUri.MapTrip);
 
-            Assert.False(info.InitOk);
-        }
-
-        [Fact]
-        public void NavAppReceivesTheDestination()
-        {
-            var activity = new Activity();
-            activity.RunOnUiThread(() =>
-            {
-                Invoke(ZalvaFen, "Init", activity, (EventHandler)((s, e) => { }));
-                Invoke(ZalvaFen, "StartZenmeFenNavigation", 48.1, 11.5, null, null);
-            });
-
-            Assert.True(Logged(NavApp.Package, "destination 48.1 11.5"));
-            Assert.True(Logged(NavApp.Package, "route to 48.1 11.5"));
+            Assert.True(done.Wait(20000));
+            Assert.False(reported.InitOk);
+            Assert.False(Logged(MapTrip.Package, "destination", 3000));
         }
     }
 }

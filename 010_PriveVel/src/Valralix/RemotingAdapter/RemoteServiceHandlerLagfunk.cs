@@ -18,6 +18,12 @@ namespace Valralix.RemotingAdapter
 			return lazyInstance.Value;
 		}
 
+		/// <summary>The single instance, as WkEnvironment.GetRemotingHandler asks for it.</summary>
+		public static RemoteServiceHandlerLagfunk Create()
+		{
+			return Instance();
+		}
+
 		public object GetBase()
 		{
 			return CRemoteFunctions.GetInstance();
