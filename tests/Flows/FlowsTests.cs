@@ -33,11 +33,14 @@ namespace FlowsTests
 			}
 			return (IWkGrafik)Call(typeof(Layouts34Tests.Layouts34Tests), "Session");
 		}
+
 		static void PressOk(object page) => Call(typeof(Layouts2Tests.Layouts2Tests), "PressOk", page);
 		static void Type(PageBase.CMDEPage page, string name, string text) => Call(typeof(Layouts2Tests.Layouts2Tests), "Type", page, name, text);
 		static void Execute(string sql, params object[] args) => Call(typeof(Layouts2Tests.Layouts2Tests), "Execute", sql, args);
 		static int Records(string pattern) => (int)Call(typeof(Layouts34Tests.Layouts34Tests), "Records", pattern);
+
 		PageBase.CMDEPage m_Host;
+		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
 
 		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
 		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
@@ -46,7 +49,10 @@ namespace FlowsTests
 		{
 			if (m_Host != null)
 				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CBcSetup.Instance.m_strTourID = m_strTourVorher;
+			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
 		}
+
 		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
 		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
@@ -64,6 +70,19 @@ namespace FlowsTests
 			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, 'K1', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-1", tour);
 			return tour + "-1";
 		}
+
+		/// <summary>A new stop, made the driver's current tour and stop.</summary>
+		static string NewCurrentStop(out string tour)
+		{
+			string stop = NewStop(out tour);
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			return stop;
+		}
+
+		/// <summary>Runs a step of the stop page's flow.</summary>
+		static void Step(CAktionenZiel ziel, string name, params object[] args) =>
+			FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, args));
 
 		CAktionenZiel OpenStop(IWkGrafik adapter, string tour, string stop)
 		{
@@ -101,7 +120,7 @@ namespace FlowsTests
 			Assert.Equal(1, Records("102\t%\t" + kd + "\t%"));
 			Assert.IsType<CAktionenZiel>(Current);
 		}
-	
+
 		/// <summary>
 		/// Source change: on a source stop (customer kind Q, gas return capture mode 8), the tank
 		/// chosen on the new page becomes the stop's customer and tank and goes to the office
@@ -140,7 +159,7 @@ namespace FlowsTests
 				WkSessionData.Instance.INI_Ablauf.Set(section, "GasRueckerfassen", "0");
 			}
 		}
-	
+
 		/// <summary>
 		/// Pallet balance: at the arrival, a stop whose pallet account is not balanced shows the
 		/// account first; OK there goes on with the arrival, which marks the stop arrived and
@@ -151,17 +170,14 @@ namespace FlowsTests
 		{
 			var adapter = Session();
 			WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "1");
-			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
 			try
 			{
-				string stop = NewStop(out string tour);
-				CBcSetup.Instance.m_strTourID = tour;
-				CBcSetup.Instance.m_strTourPosID = stop;
+				string stop = NewCurrentStop(out string tour);
 				Execute("INSERT INTO Lademittelbewegungen (LMB_LM_ID, LMB_TOURPOS_ID, LMB_KONTO_AKTUELL) VALUES (4, ?, 5)", stop);
 				var ziel = OpenStop(adapter, tour, stop);
 
 				// The arrival's step after the device checks (its start asks the activity for the app version).
-				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnAnkunftBestaetigen4", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
+				Step(ziel, "OnAnkunftBestaetigen4");
 				var page = Assert.IsType<CPalettenSaldo>(Current);
 				Assert.Equal("5", Convert.ToString(CPalettenSaldo.GetPalettensaldoTable().Rows[0]["LMB_KONTO_AKTUELL"]));
 				PressOk(page);
@@ -176,8 +192,6 @@ namespace FlowsTests
 			finally
 			{
 				WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "0");
-				CBcSetup.Instance.m_strTourID = tourVorher;
-				CBcSetup.Instance.m_strTourPosID = stopVorher;
 			}
 		}
 
@@ -219,40 +233,29 @@ namespace FlowsTests
 		public void CapturedReturnIsSavedAndClosesTheStop()
 		{
 			var adapter = Session();
-			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
-			try
-			{
-				string stop = NewStop(out string tour);
-				CBcSetup.Instance.m_strTourID = tour;
-				CBcSetup.Instance.m_strTourPosID = stop;
-				string tank = NewId("");
-				Execute("UPDATE Tourstation SET TOURPOS_STATUS = 1, TOURPOS_KD_ART = 'Q', TOURPOS_TANK_ID = ? WHERE TOURPOS_ID = ?", tank, stop);
-				Execute("INSERT INTO Tank (TK_ID, TK_TANKNR, TK_KDNR, TK_KDART, TK_NAME) VALUES (?, ?, 'K1', 'Q', 'Meier')", "K1/Q#" + tank, tank);
-				var ziel = OpenStop(adapter, tour, stop);
+			string stop = NewCurrentStop(out string tour);
+			string tank = NewId("");
+			Execute("UPDATE Tourstation SET TOURPOS_STATUS = 1, TOURPOS_KD_ART = 'Q', TOURPOS_TANK_ID = ? WHERE TOURPOS_ID = ?", tank, stop);
+			Execute("INSERT INTO Tank (TK_ID, TK_TANKNR, TK_KDNR, TK_KDART, TK_NAME) VALUES (?, ?, 'K1', 'Q', 'Meier')", "K1/Q#" + tank, tank);
+			var ziel = OpenStop(adapter, tour, stop);
 
-				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnLiefermengeTankErfassen_Gas_8", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
-				var page = Assert.IsType<CRueckerfassung>(Current);
-				Type(page, "IDC_FUELLSTAND_DAVOR", "20");
-				Type(page, "IDC_MENGE", "150");
-				Type(page, "IDC_FUELLSTAND_DANACH", "80");
-				PressOk(page);
+			Step(ziel, "OnLiefermengeTankErfassen_Gas_8");
+			var page = Assert.IsType<CRueckerfassung>(Current);
+			Type(page, "IDC_FUELLSTAND_DAVOR", "20");
+			Type(page, "IDC_MENGE", "150");
+			Type(page, "IDC_FUELLSTAND_DANACH", "80");
+			PressOk(page);
 
-				using (CDbCursorSql cursor = new CDbCursorSql())
-				{
-					cursor.SQLQuery("SELECT RUECK_LIEFERMENGE, RUECK_TANK_FUELLSTAND_DANACH, RUECK_EINHEIT_MENGE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = ?", stop);
-					Assert.Equal(150, cursor.GetDouble("RUECK_LIEFERMENGE"));
-					Assert.Equal(80, cursor.GetDouble("RUECK_TANK_FUELLSTAND_DANACH"));
-					Assert.Equal("KG", cursor.GetString("RUECK_EINHEIT_MENGE"));
-					cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-					Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
-				}
-				Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
-			}
-			finally
+			using (CDbCursorSql cursor = new CDbCursorSql())
 			{
-				CBcSetup.Instance.m_strTourID = tourVorher;
-				CBcSetup.Instance.m_strTourPosID = stopVorher;
+				cursor.SQLQuery("SELECT RUECK_LIEFERMENGE, RUECK_TANK_FUELLSTAND_DANACH, RUECK_EINHEIT_MENGE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = ?", stop);
+				Assert.Equal(150, cursor.GetDouble("RUECK_LIEFERMENGE"));
+				Assert.Equal(80, cursor.GetDouble("RUECK_TANK_FUELLSTAND_DANACH"));
+				Assert.Equal("KG", cursor.GetString("RUECK_EINHEIT_MENGE"));
+				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+				Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
 			}
+			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
 		}
 
 		/// <summary>
@@ -290,26 +293,15 @@ namespace FlowsTests
 		public void AnnouncedArrivalIsReported()
 		{
 			var adapter = Session();
-			string tourVorher = CBcSetup.Instance.m_strTourID, stopVorher = CBcSetup.Instance.m_strTourPosID;
-			try
-			{
-				string stop = NewStop(out string tour);
-				CBcSetup.Instance.m_strTourID = tour;
-				CBcSetup.Instance.m_strTourPosID = stop;
-				var ziel = OpenStop(adapter, tour, stop);
+			string stop = NewCurrentStop(out string tour);
+			var ziel = OpenStop(adapter, tour, stop);
 
-				FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("AnkunftAvisieren", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, new object[] { 12 }));
-				var page = Assert.IsType<CAnkunftBestaetigen>(Current);
-				Press(page, "OnClickPlus");
-				PressOk(page);
+			Step(ziel, "AnkunftAvisieren", 12);
+			var page = Assert.IsType<CAnkunftBestaetigen>(Current);
+			Press(page, "OnClickPlus");
+			PressOk(page);
 
-				Assert.Equal(1, Records("121\t%\t" + stop + "\t15\t%"));
-			}
-			finally
-			{
-				CBcSetup.Instance.m_strTourID = tourVorher;
-				CBcSetup.Instance.m_strTourPosID = stopVorher;
-			}
+			Assert.Equal(1, Records("121\t%\t" + stop + "\t15\t%"));
 		}
 
 		/// <summary>
@@ -342,32 +334,24 @@ namespace FlowsTests
 		public void NewReceiptIsStoredAndSent()
 		{
 			var adapter = Session();
-			string tourVorher = CBcSetup.Instance.m_strTourID;
-			try
-			{
-				string tour = NewId("T");
-				CBcSetup.Instance.m_strTourID = tour;
-				CBelegeUebersicht overview = null;
-				FormsTestPlatform.OnUiThread(() => overview = (CBelegeUebersicht)CBelegeUebersicht.ShowDialog(adapter, Host(adapter)).DoModalNotBlocking((s, r) => { }));
+			string tour = NewId("T");
+			CBcSetup.Instance.m_strTourID = tour;
+			CBelegeUebersicht overview = null;
+			FormsTestPlatform.OnUiThread(() => overview = (CBelegeUebersicht)CBelegeUebersicht.ShowDialog(adapter, Host(adapter)).DoModalNotBlocking((s, r) => { }));
 
-				Press(overview, "OnNeu");
-				var page = Assert.IsType<CBeleg>(Current);
-				Type(page, "IDC_BETRAG", "12.5");
-				PressOk(page);
+			Press(overview, "OnNeu");
+			var page = Assert.IsType<CBeleg>(Current);
+			Type(page, "IDC_BETRAG", "12.5");
+			PressOk(page);
 
-				Assert.IsType<CBelegeUebersicht>(Current);
-				using (CDbCursorSql cursor = new CDbCursorSql())
-				{
-					cursor.SQLQuery("SELECT BELEG_BETRAG FROM Belege WHERE BELEG_TOUR_ID = ?", tour);
-					Assert.Equal(12.5, cursor.GetDouble("BELEG_BETRAG"));
-				}
-				CBelegeUebersicht.SendeBelegeAnZentrale(tour);
-				Assert.Equal(1, Records("450\t%\t" + tour + "\t%"));
-			}
-			finally
+			Assert.IsType<CBelegeUebersicht>(Current);
+			using (CDbCursorSql cursor = new CDbCursorSql())
 			{
-				CBcSetup.Instance.m_strTourID = tourVorher;
+				cursor.SQLQuery("SELECT BELEG_BETRAG FROM Belege WHERE BELEG_TOUR_ID = ?", tour);
+				Assert.Equal(12.5, cursor.GetDouble("BELEG_BETRAG"));
 			}
+			CBelegeUebersicht.SendeBelegeAnZentrale(tour);
+			Assert.Equal(1, Records("450\t%\t" + tour + "\t%"));
 		}
-}
+	}
 }
