@@ -13,6 +13,10 @@ namespace Valralix.RemotingUtils
         /// Codes are not contiguous and not always declared in ascending order; for example 220 is
         /// listed before 218 and 231 before 229. Check for a free number before adding one.
         /// </summary>
+        /// <summary>
+        /// A proctor call, whose input goes out encrypted (CLagFunkSession); no screen sends one.
+        /// </summary>
+        srvPROCTOR = -3,
         RF_SERVER_PING = -2,
         RF_SERVER_SHUTDOWN = -1,
         RF_LOGIN = 0,

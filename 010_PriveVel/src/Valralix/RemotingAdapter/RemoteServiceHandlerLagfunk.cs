@@ -188,7 +188,7 @@ namespace Valralix.RemotingAdapter
 			{
 				CWkErr err = new CWkErr();
 				var generator = SoapEnvelopGenerator.getInstance();
-			CRemoteFunctionsBase.xmlOutput = CLagFunkSession.CallLagFunkFunction(RemFunc.SFUnregister, generator.XmlInput);
+			CRemoteFunctionsBase.xmlOutput = CLagFunkSession.CallLagFunkFunction(RemFunc.RF_LOGOUT, generator.XmlInput);
 				CLagFunkSession.ResetRemote();
 				readServerStatus(err);
 
@@ -198,7 +198,7 @@ namespace Valralix.RemotingAdapter
 			} // Logout()
 
 			/// <summary>
-			/// CallLagFunkFunction SFLogin
+			/// CallLagFunkFunction RF_LOGIN
 			/// </summary>
 			/// <param name="loginPrefix">login Prefix</param>
 			/// <param name="strUser">user</param>
@@ -217,7 +217,7 @@ namespace Valralix.RemotingAdapter
 				generator.AddItem(SoapEnvelopGenerator.NIEDERLASSUNG_ID, nlsg);
 
 				string smsg = generator.XmlInput;
-				CRemoteFunctionsBase.xmlOutput = CLagFunkSession.CallLagFunkFunction(RemFunc.SFLogin, smsg);
+				CRemoteFunctionsBase.xmlOutput = CLagFunkSession.CallLagFunkFunction(RemFunc.RF_LOGIN, smsg);
 
 				// An empty response is treated as a lost connection to the server.
 				if (!String.IsNullOrEmpty(CRemoteFunctionsBase.xmlOutput))
