@@ -42,6 +42,20 @@ namespace AndroidHost
 			System.Environment.SetEnvironmentVariable("DEVICE_ROOT", DeviceRoot);
 			// The navigation apps the app hands destinations to are installed on this phone.
 			NavigationApps.Device.Install(DeviceRoot);
+			// The home screen answers the HOME intent: it comes to the front and the app goes to the background.
+			Java.Interop.JniDispatcher.On("android/content/Context", "startActivity.(Landroid/content/Intent;)V", c =>
+			{
+				var intent = c.Args[0] as Intent;
+				if (intent == null || intent.Action != Intent.ActionMain || !intent.Categories.Contains(Intent.CategoryHome))
+					return null;
+				new Handler(Looper.MainLooper).Post(() =>
+				{
+					Activity?.PerformPause();
+					Activity?.PerformStop();
+					Console.WriteLine("(home screen: the app is in the background)");
+				});
+				return true;
+			});
 		}
 
 		/// <summary>The activity class marked as the app's main launcher.</summary>

@@ -3,45 +3,101 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using BusinessLogik;
+using JalreRio;
+using PriveVel.Droid.HttpUtils;
+using Tests.BusinessLogik;
 using Xunit;
 
 namespace Tests.OfficeServer
 {
-    /// <summary>The office server stand-in, reached with a record block as PrabordService builds it.</summary>
-    public class RecordExchangeTests
+    /// <summary>The office server stand-in, started on a free loopback port, reached by the app's own writers and readers.</summary>
+    public class RecordExchangeTests : IClassFixture<PrabordDBFixture>, IDisposable
     {
+        readonly int m_Port;
+        readonly string m_Dir = Path.Combine(Path.GetTempPath(), "officeserver-" + Guid.NewGuid().ToString("N"));
+        readonly global::OfficeServer.Server m_Server;
+        readonly string m_OldBcid = CBcSetup.Instance.m_strBCID;
+
+        public RecordExchangeTests()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            m_Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            CBcSetup.Instance.m_strBCID = "DEV1";
+            m_Server = new global::OfficeServer.Server(m_Port, m_Dir);
+            m_Server.Start();
+        }
+
+        public void Dispose()
+        {
+            m_Server.Dispose();
+            CBcSetup.Instance.m_strBCID = m_OldBcid;
+        }
+
+        string Url(string path) => "http://127.0.0.1:" + m_Port + path + "?dummy=" + Environment.TickCount;
+
         [Fact]
         public void RecordFromTheAppIsLoggedAndAccepted()
         {
-            NavigationTests.NavTestEnvironment.Ensure();
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            string dir = Path.Combine(Path.GetTempPath(), "officeserver-" + Guid.NewGuid().ToString("N"));
-            string oldBcid = CBcSetup.Instance.m_strBCID;
-            CBcSetup.Instance.m_strBCID = "DEV1";
-            try
+            using (HttpClient http = new HttpClient())
             {
-                using (global::OfficeServer.Server server = new global::OfficeServer.Server(port, dir))
-                using (HttpClient http = new HttpClient())
-                {
-                    server.Start();
-                    byte[] block = PrabordService.BuildDataRecordToSend(new StringBuilder("300\tA8"), 7);
-                    byte[] answer = http.PostAsync("http://127.0.0.1:" + port + "/webconn/PrabordConnect.aspx?dummy=1",
-                        new ByteArrayContent(block)).Result.Content.ReadAsByteArrayAsync().Result;
+                byte[] block = PrabordService.BuildDataRecordToSend(new StringBuilder("300\tA8"), 7);
+                byte[] answer = http.PostAsync(Url("/webconn/PrabordConnect.aspx"), new ByteArrayContent(block))
+                    .Result.Content.ReadAsByteArrayAsync().Result;
 
-                    // status 'V' (accepted, server version 'A'), the block's id echoed, then 0: nothing to receive
-                    Assert.Equal("\x02VA7\0", Encoding.Latin1.GetString(answer));
-                    Assert.EndsWith("\tDEV1\t300\tA8\n", File.ReadAllText(Path.Combine(dir, "records.log")));
-                }
+                // status 'V' (accepted, server version 'A'), the block's id echoed, then 0: nothing to receive
+                Assert.Equal("\x02VA7\0", Encoding.Latin1.GetString(answer));
+                Assert.EndsWith("\tDEV1\t300\tA8\n", File.ReadAllText(Path.Combine(m_Dir, "records.log")));
             }
-            finally
-            {
-                CBcSetup.Instance.m_strBCID = oldBcid;
-            }
+        }
+
+        // A ping (no records) fetches the outbox; PrabordService reads the answer after the
+        // block id and its 0, as its ServiceWorker does, and stores the tour.
+        [Fact]
+        public void TourPutInTheOutboxIsStoredInTheDatabase()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "outbox", "tour.txt"),
+                "10\tDEV1\tT910\tSued\t\t1\t0\t\t\t20240305070000\t\t\t0\r\n20\tDEV1\tT910-1\tT910\t1\tK1\r\n");
+            StringBuilder download = new StringBuilder();
+            new WkAndroidWebClient().SendGetHttp(Url("/webconn/PrabordConnect.aspx"),
+                PrabordService.BuildDataRecordToSend(new StringBuilder(), 0), download);
+
+            int offset = download.ToString().IndexOf('\0', download.ToString().IndexOf('\0') + 1) + 1;
+            MethodInfo read = typeof(PrabordService).GetMethod("NachrichtVerarbeiten",
+                BindingFlags.NonPublic | BindingFlags.Instance, new[] { typeof(StringBuilder), typeof(int) });
+            Assert.Equal(0, read.Invoke(PrabordService.Instance, new object[] { download, offset }));
+
+            Nachrichtenverarbeitung nv = PrabordDB.Instance.m_Nachrichtenverarbeitung;
+            Assert.Equal("Sued", nv.GetTourBez("T910"));
+            CStringArray stops = new CStringArray();
+            nv.GetTourPosIDs("T910", stops, false, false, true);
+            Assert.Equal(1, stops.GetSize());
+            Assert.Equal("T910-1", stops.GetAt(0));
+        }
+
+        // PrabordService names a signature <device id>__<file>; the app's web client posts it as one multipart part.
+        [Fact]
+        public void SignatureUploadLandsInTheUploadsFolder()
+        {
+            byte[] signature = { 0x89, (byte)'P', (byte)'N', (byte)'G', 0, 13, 10, 255 };
+            int rc = new WkAndroidWebClient().UploadFileHttp(Url("/webconn/FileUpload.aspx"), "DEV1__sig1.png", signature, new StringBuilder(), "");
+
+            Assert.Equal(signature.Length, rc);
+            Assert.Equal(signature, File.ReadAllBytes(Path.Combine(m_Dir, "uploads", "DEV1__sig1.png")));
+        }
+
+        // An error status makes the upload report a failure above -100, on which PrabordService keeps the file and retries.
+        [Fact]
+        public void UploadAnsweredWithAnErrorStatusFails()
+        {
+            int rc = new WkAndroidWebClient().UploadFileHttp(Url("/webconn/Missing.aspx"), "DEV1__sig2.png", new byte[] { 1, 2 }, new StringBuilder(), "");
+
+            Assert.InRange(rc, -99, -1);
+            Assert.False(File.Exists(Path.Combine(m_Dir, "uploads", "DEV1__sig2.png")));
         }
     }
 }
