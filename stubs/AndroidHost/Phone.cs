@@ -173,8 +173,19 @@ namespace AndroidHost
 						AddDialog(lines, dialog);
 				}
 				var page = CurrentPage();
+				int before = lines.Count;
 				if (page != null)
 					AddElement(lines, page, 0);
+				// The navigation bar's title view (the app's action bar with its menu button), listed
+				// after the page's lines and only once the page shows something (not while it starts).
+				var titleView = page == null ? null : NavigationPage.GetTitleView(page);
+				if (titleView != null && lines.Count > before)
+				{
+					// The phone draws the bar: it gets a native view (renderer) as the page's content has.
+					if (Xamarin.Forms.Platform.Android.Platform.GetRenderer(titleView) == null)
+						Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(titleView, Activity);
+					AddElement(lines, titleView, 0);
+				}
 				return (IList<string>)lines;
 			});
 		}
