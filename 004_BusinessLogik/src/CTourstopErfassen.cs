@@ -59,11 +59,6 @@ namespace BusinessLogik
             return ((IWkHasText)GetElement(CWKLNG.NOWKT(strID))).Text.Trim();
         }
 
-        internal static string Sql(string strWert)
-        {
-            return (strWert ?? "").Replace("'", "''");
-        }
-
         public void OnOk(object sender, EventArgs e)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();

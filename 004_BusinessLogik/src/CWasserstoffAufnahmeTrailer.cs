@@ -40,7 +40,8 @@ namespace BusinessLogik
                 return;
 
             CBcSetup.Instance.m_strFahrzeug = strTrailer;
-            CBcSetup.Instance.WriteSetup(string.Format(CWKLNG.NOWKT("SETUP_FAHRZEUG = '{0}'"), CTourstopErfassen.Sql(strTrailer)));
+            using (CDbCursorSql cursor = new CDbCursorSql())
+                cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Setup SET SETUP_FAHRZEUG = ?"), strTrailer);
             m_bTrailerGeaendert = true;
         }
     }

@@ -6,39 +6,18 @@ using JalreRio;
 using Tests.BusinessLogik;
 using UITests;
 using Xunit;
+using static UITests.Screens;
 
 namespace FlowsTests
 {
 	/// <summary>
 	/// The flows served by the dialogs written from their callers: each test starts on the
 	/// caller's screen, goes through the dialog on the stand-in Forms platform, and checks the
-	/// result. The session, OK and typing helpers are those of Layouts2 and Layouts34.
+	/// result.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class FlowsTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		static object Call(Type test, string name, params object[] args) =>
-			test.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-
-		/// <summary>Layouts34's session, with 010's OS adapter as the start-up hands it to MobileMain.</summary>
-		static IWkGrafik Session()
-		{
-			var os = typeof(MobileMain).GetField("m_OsAdapter", BindingFlags.NonPublic | BindingFlags.Static);
-			if (os.GetValue(null) == null)
-			{
-				// The adapter runs its work on the activity, created as Android creates it (OnCreate starts the app and is not called here).
-				if (PriveVel.Droid.WkActivity.Instance == null)
-					typeof(PriveVel.Droid.WkActivity).GetProperty("Instance").SetValue(null, new PriveVel.Droid.WkActivity());
-				os.SetValue(null, new WkAndroidComponents.AndroidOsAdapter());
-			}
-			return (IWkGrafik)Call(typeof(Layouts34Tests.Layouts34Tests), "Session");
-		}
-
-		static void PressOk(object page) => Call(typeof(Layouts2Tests.Layouts2Tests), "PressOk", page);
-		static void Type(PageBase.CMDEPage page, string name, string text) => Call(typeof(Layouts2Tests.Layouts2Tests), "Type", page, name, text);
-		static void Execute(string sql, params object[] args) => Call(typeof(Layouts2Tests.Layouts2Tests), "Execute", sql, args);
-		static int Records(string pattern) => (int)Call(typeof(Layouts34Tests.Layouts34Tests), "Records", pattern);
-
 		PageBase.CMDEPage m_Host;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
 
@@ -52,13 +31,6 @@ namespace FlowsTests
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
 		}
-
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
-		static void Press(object page, string handler) =>
-			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(page, new object[] { null, EventArgs.Empty }));
 
 		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
 

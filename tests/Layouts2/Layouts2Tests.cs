@@ -5,6 +5,7 @@ using JalreRio;
 using Tests.BusinessLogik;
 using UITests;
 using Xunit;
+using static UITests.Screens;
 
 namespace Layouts2Tests
 {
@@ -15,49 +16,6 @@ namespace Layouts2Tests
 	[Collection("Forms UI")]
 	public class Layouts2Tests : IClassFixture<PrabordDBFixture>
 	{
-		/// <summary>The app's INI settings, as the start-up hands them to the session, in a folder of their own.</summary>
-		static IWkGrafik Session()
-		{
-			var adapter = FormsTestPlatform.MainPage.GrafikAdapter;
-			// 010's measuring service is not in the build yet; the top buttons need one.
-			var measure = typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			if (measure.GetValue(adapter) == null)
-				measure.SetValue(adapter, new TextLengthMeasure());
-			if (WkSessionData.Instance.INI_System == null)
-			{
-				string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "layouts2-ini") + System.IO.Path.DirectorySeparatorChar;
-				System.IO.Directory.CreateDirectory(dir);
-				// The INI files as the start-up hands them to the session. SetConfig itself asks the
-				// OS adapter for the device model, and 010's adapter is not in the build yet.
-				foreach (string name in new[] { "Prausr", "Kommunikation", "Ablauf", "Layout", "System", "Protokoll" })
-					typeof(WkSessionData).GetProperty("INI_" + name).SetValue(WkSessionData.Instance, WkProperty.MakeInstance(dir, name.ToLower() + ".ini", true));
-			}
-			return adapter;
-		}
-
-		/// <summary>Measures a text as ten pixels per character and one line high.</summary>
-		class TextLengthMeasure : PriveVel.Utils.IMeasureSizeService
-		{
-			public int MeasureHeight(string text, WkElementProperties props) => 20;
-			public int MeasureWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
-			public int MeasureButtonWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
-			public int MeasureButtonHeight(string text, WkElementProperties props) => 40;
-		}
-
-		/// <summary>The page's OK, as its top button calls it (where the button lands depends on the screen size).</summary>
-		static void PressOk(object page) =>
-			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod("OnOk", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.Invoke(page, new object[] { null, EventArgs.Empty }));
-
-		static void Type(PageBase.CMDEPage page, string name, string text) =>
-			FormsTestPlatform.OnUiThread(() => ((IWkHasText)page.GetElement(name)).Text = text);
-
-		static void Execute(string sql, params object[] args)
-		{
-			using (CDbCursorSql cursor = new CDbCursorSql())
-				cursor.SQLExecute(sql, args);
-		}
-
 		/// <summary>
 		/// Jobs 1 and 14, the odometer: a manual reading entered twice is taken only when it lies
 		/// above the last one.

@@ -6,49 +6,17 @@ using JalreRio;
 using Tests.BusinessLogik;
 using UITests;
 using Xunit;
+using static UITests.Screens;
 
 namespace Layouts34Tests
 {
 	/// <summary>
 	/// Screens of the layouts parts 3 and 4 as their jobs use them: the page is built by its own
 	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
-	/// The session, OK and typing helpers are Layouts2's.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class Layouts34Tests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		static object Call(string name, params object[] args) =>
-			typeof(Layouts2Tests.Layouts2Tests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-
-		/// <summary>
-		/// Layouts2's session. Its text measurer serves the main adapter and the adapters that child
-		/// pages create (010's measurer, when the scan of assemblies finds it, needs a real screen).
-		/// </summary>
-		static IWkGrafik Session()
-		{
-			var adapter = (IWkGrafik)Call("Session");
-			var measure = (PriveVel.Utils.IMeasureSizeService)Activator.CreateInstance(typeof(Layouts2Tests.Layouts2Tests).GetNestedType("TextLengthMeasure", BindingFlags.NonPublic), true);
-			typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(adapter, measure);
-			Xamarin.Forms.DependencyService.RegisterSingleton(measure);
-			Xamarin.Forms.DependencyService.Register<IWkKbdManager, NoSoftKeyboard>();
-			// 010's focus service, found by the assembly scan only when 010 was loaded before it ran.
-			Xamarin.Forms.DependencyService.Register<PriveVel.Utils.ICurrentFocusService, PriveVel.Droid.Services.CurrentFocusService>();
-			var focus = typeof(PriveVel.XFormsGrafikAdapter).GetField("_currentFocusService", BindingFlags.NonPublic | BindingFlags.Instance);
-			if (focus.GetValue(adapter) == null)
-				focus.SetValue(adapter, new PriveVel.Droid.Services.CurrentFocusService());
-			return adapter;
-		}
-
-		/// <summary>The test host has no soft keyboard, and no activity that 010's keyboard manager needs.</summary>
-		class NoSoftKeyboard : IWkKbdManager
-		{
-			public void HideSoftKbd() { }
-			public void ShowSoftKbd() { }
-		}
-		static void PressOk(object page) => Call("PressOk", page);
-		static void Type(PageBase.CMDEPage page, string name, string text) => Call("Type", page, name, text);
-		static void Execute(string sql, params object[] args) => Call("Execute", sql, args);
-
 		PageBase.CMDEPage m_Host;
 
 		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
@@ -59,8 +27,6 @@ namespace Layouts34Tests
 			if (m_Host != null)
 				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
 		}
-
-		static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
 		/// <summary>Job 2, login: a driver's card scanned into the search field returns that driver.</summary>
 		[Fact]
@@ -125,15 +91,6 @@ namespace Layouts34Tests
 		}
 	
 
-		static int Records(string pattern)
-		{
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", pattern);
-				return cursor.GetInt("ANZ");
-			}
-		}
-
 		/// <summary>
 		/// Job 6, request tours (handed-over tour): a tour number not on the device is requested
 		/// from the office as the first six characters with the tour date (record 100, mode 4).
@@ -152,17 +109,6 @@ namespace Layouts34Tests
 			Assert.Equal(1, Records("100\t%\t4\t" + tour.Substring(0, 6) + "/" + COleDateTime.Current().ToString("yyyyMMdd") + "\t0"));
 		}
 	
-
-		/// <summary>The texts of the elements a page placed under automatic ids.</summary>
-		static System.Collections.Generic.List<string> Texts(PageBase.CMDEPage page)
-		{
-			string prefix = page.AutoID.TrimEnd("0123456789".ToCharArray());
-			var texts = new System.Collections.Generic.List<string>();
-			for (int n = 100; n < 300; n++)
-				if (page.ExistsElement(prefix + n) && page.GetElement(prefix + n) is IWkHasText text)
-					texts.Add(text.Text);
-			return texts;
-		}
 
 		/// <summary>Job 7, tour info: the tour's head and each stop with its customer are shown, OK closes.</summary>
 		[Fact]
@@ -184,14 +130,6 @@ namespace Layouts34Tests
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
 		}
 	
-
-		/// <summary>Presses a button of the question shown last (0 is yes/OK).</summary>
-		static void Answer(int button) =>
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var dialog = (Xamarin.Forms.ContentPage)System.Linq.Enumerable.Last(Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack, p => p.GetType().Name == "DialogPage");
-				System.Linq.Enumerable.ElementAt(System.Linq.Enumerable.OfType<Xamarin.Forms.Button>(((Xamarin.Forms.StackLayout)dialog.Content).Children), button).SendClicked();
-			});
 
 		/// <summary>
 		/// Job 8, cancel stop: once the question is confirmed, the stop is closed as done and the

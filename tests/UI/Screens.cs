@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+
+namespace UITests
+{
+	/// <summary>
+	/// The app's screens as the tests drive them: the session that the start-up builds, the
+	/// page's OK and buttons, typing, the device database and the records out to the office.
+	/// </summary>
+	static class Screens
+	{
+		/// <summary>
+		/// The main grafik adapter with the app's INI settings, as the start-up hands them to the
+		/// session (in a folder of their own), and 010's OS adapter as MobileMain holds it.
+		/// </summary>
+		public static IWkGrafik Session()
+		{
+			var adapter = FormsTestPlatform.MainPage.GrafikAdapter;
+			var measure = new TextLengthMeasure();
+			typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(adapter, measure);
+			Xamarin.Forms.DependencyService.RegisterSingleton<PriveVel.Utils.IMeasureSizeService>(measure);
+			Xamarin.Forms.DependencyService.Register<IWkKbdManager, NoSoftKeyboard>();
+			// 010's focus service, found by the assembly scan only when 010 was loaded before it ran.
+			Xamarin.Forms.DependencyService.Register<PriveVel.Utils.ICurrentFocusService, PriveVel.Droid.Services.CurrentFocusService>();
+			var focus = typeof(PriveVel.XFormsGrafikAdapter).GetField("_currentFocusService", BindingFlags.NonPublic | BindingFlags.Instance);
+			if (focus.GetValue(adapter) == null)
+				focus.SetValue(adapter, new PriveVel.Droid.Services.CurrentFocusService());
+			if (WkSessionData.Instance.INI_System == null)
+			{
+				string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "layouts2-ini") + System.IO.Path.DirectorySeparatorChar;
+				System.IO.Directory.CreateDirectory(dir);
+				foreach (string name in new[] { "Prausr", "Kommunikation", "Ablauf", "Layout", "System", "Protokoll" })
+					typeof(WkSessionData).GetProperty("INI_" + name).SetValue(WkSessionData.Instance, WkProperty.MakeInstance(dir, name.ToLower() + ".ini", true));
+			}
+			var os = typeof(MobileMain).GetField("m_OsAdapter", BindingFlags.NonPublic | BindingFlags.Static);
+			if (os.GetValue(null) == null)
+			{
+				// The adapter runs its work on the activity, created as Android creates it (OnCreate starts the app and is not called here).
+				if (PriveVel.Droid.WkActivity.Instance == null)
+					typeof(PriveVel.Droid.WkActivity).GetProperty("Instance").SetValue(null, new PriveVel.Droid.WkActivity());
+				os.SetValue(null, new WkAndroidComponents.AndroidOsAdapter());
+			}
+			return adapter;
+		}
+
+		/// <summary>Measures a text as ten pixels per character and one line high (the test host has no screen).</summary>
+		class TextLengthMeasure : PriveVel.Utils.IMeasureSizeService
+		{
+			public int MeasureHeight(string text, WkElementProperties props) => 20;
+			public int MeasureWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
+			public int MeasureButtonWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
+			public int MeasureButtonHeight(string text, WkElementProperties props) => 40;
+		}
+
+		/// <summary>The test host has no soft keyboard, and no activity that 010's keyboard manager needs.</summary>
+		class NoSoftKeyboard : IWkKbdManager
+		{
+			public void HideSoftKbd() { }
+			public void ShowSoftKbd() { }
+		}
+
+		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
+		public static void Press(object page, string handler) =>
+			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(page, new object[] { null, EventArgs.Empty }));
+
+		/// <summary>The page's OK, as its top button calls it (where the button lands depends on the screen size).</summary>
+		public static void PressOk(object page) => Press(page, "OnOk");
+
+		/// <summary>Presses a button of the question shown last (0 is yes/OK).</summary>
+		public static void Answer(int button) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var dialog = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last(p => p.GetType().Name == "DialogPage");
+				((Xamarin.Forms.StackLayout)dialog.Content).Children.OfType<Xamarin.Forms.Button>().ElementAt(button).SendClicked();
+			});
+
+		public static void Type(PageBase.CMDEPage page, string name, string text) =>
+			FormsTestPlatform.OnUiThread(() => ((IWkHasText)page.GetElement(name)).Text = text);
+
+		/// <summary>The texts of the elements a page placed under automatic ids.</summary>
+		public static List<string> Texts(PageBase.CMDEPage page)
+		{
+			string prefix = page.AutoID.TrimEnd("0123456789".ToCharArray());
+			var texts = new List<string>();
+			for (int n = 100; n < 300; n++)
+				if (page.ExistsElement(prefix + n) && page.GetElement(prefix + n) is IWkHasText text)
+					texts.Add(text.Text);
+			return texts;
+		}
+
+		public static void Execute(string sql, params object[] args)
+		{
+			using (CDbCursorSql cursor = new CDbCursorSql())
+				cursor.SQLExecute(sql, args);
+		}
+
+		/// <summary>The records waiting for the office whose data match the LIKE pattern.</summary>
+		public static int Records(string pattern)
+		{
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", pattern);
+				return cursor.GetInt("ANZ");
+			}
+		}
+
+		public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+	}
+}
