@@ -21,7 +21,7 @@ namespace PriveVel
 	///
 	/// Chooser with an optional icon and a text label
 	/// </summary>
-	public class WkVerticalChooser : PancakeView.PancakeView, IWkChooser, global::Interfaces.IWkGrafikElement
+	public class WkVerticalChooser : PancakeView.PancakeView, IWkChooser, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
 	{
         private const int HorizontalPadding = 20;
         private const int VerticalPadding = 10;

@@ -548,6 +548,7 @@ namespace BusinessLogik
 
             DB_KUNDEN_DATEN aDB_Kunden_Daten = TourenUtils.GetKundenDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID);
             m_aKundenDaten.strKdNr = aDB_Kunden_Daten.strKdNr;
+            m_aKundenDaten.strKdArt = aDB_Kunden_Daten.strKdArt;
             m_aKundenDaten.strName1 = aDB_Kunden_Daten.strName1;
             m_aKundenDaten.strName2 = aDB_Kunden_Daten.strName2;
             m_aKundenDaten.strStrasse = aDB_Kunden_Daten.strStrasse;

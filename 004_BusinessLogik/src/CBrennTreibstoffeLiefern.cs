@@ -326,6 +326,10 @@ namespace BusinessLogik
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
             MengenUebernehmen();
+            // The confirmed orders are unloaded here, so the stop's check for open units lets it close.
+            if (!m_bShowOnly)
+                foreach (LIEFERN_AUFTRAG auftrag in m_aListLiefernAuftraege)
+                    TourenUtils.UpdateVEStatus(auftrag.strAuftragNr, auftrag.iVEStatusID, false, TOURVE_SCANBARCODE.ZUORD_AUTO, "", false);
             IsProcessed = true;
             Beenden(WkModalDlgResult.Ok);
         }

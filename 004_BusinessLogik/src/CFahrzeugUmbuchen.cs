@@ -107,7 +107,7 @@ namespace BusinessLogik {
 
 		public void OnTrailer(object sender, EventArgs args) {
 			// Type 1 lists trailers; type 0 in OnFahrzeug lists tractors.
-			CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_strFahrzeugNr, m_IstFZID, 1, false).DoModalNotBlocking(
+			CTrailerAuswahl.ShowDialog(m_GrafikAdapter, this, m_StrTrailerNr, m_IstFZID, 1, false).DoModalNotBlocking(
 			    delegate (IWkModalDlg s, WkModalDlgResult r)
 		     	{
 				if (r.Status == WkModalDlgResult.OK) {

@@ -2745,29 +2745,42 @@ namespace BusinessLogik
 					// involved a foreign resource.
 					if (!m_RessourcenEingabe.Equals(m_RessourcenIst))
 					{
-						KmStandManuell();
+						KmStandManuell(Abschliessen);
 					}
 					else
 					{
 						if (m_bTauschFahrzeug && (!String.IsNullOrEmpty(m_RessourcenIst.strFahrzeug)) && CBcSetup.Instance.m_bDoneAktionFahrzeugGetauscht && m_bFahrzeugFremd)
 						{
-							KmStandManuell();
+							KmStandManuell(Abschliessen);
 						}
 						else if (m_bTauschTrailer && (!String.IsNullOrEmpty(m_RessourcenIst.strTrailer)) && CBcSetup.Instance.m_bDoneAktionTrailerGetauscht && m_bTrailerFremd)
 						{
-							KmStandManuell();
+							KmStandManuell(Abschliessen);
 						}
 						else if (m_bTauschWABFahrzeug && (!String.IsNullOrEmpty(m_RessourcenIst.strWABFahrzeug)) && CBcSetup.Instance.m_bDoneAktionWABFahrzeugGetauscht && m_bWAB1Fremd)
 						{
-							KmStandManuell();
+							KmStandManuell(Abschliessen);
 						}
 						else if (m_bTauschWABTrailer && (!String.IsNullOrEmpty(m_RessourcenIst.strWABTrailer)) && CBcSetup.Instance.m_bDoneAktionWABTrailerGetauscht && m_bWAB2Fremd)
 						{
-							KmStandManuell();
+							KmStandManuell(Abschliessen);
+						}
+						else
+						{
+							Abschliessen();
 						}
 					}
 				}
+				else
+				{
+					Abschliessen();
+				}
+			}
 
+			// The records go out and the page closes once the resources are booked; where the
+			// odometer is asked for, that waits for the odometer page.
+			void Abschliessen()
+			{
 				foreach (RESSOURCE_DATEN rd in GetRessourceAktionenTourPos(m_strTourPosID, (int)RESSOURCE_DATEN.Kontext.KONTEXT_ABLAUF))
 				{
 					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart129(rd);
@@ -2795,7 +2808,7 @@ namespace BusinessLogik
 			}
 		}
 
-		private void KmStandManuell()
+		private void KmStandManuell(Action weiter)
 		{
 			double dKmStandManuell = -1.0;
 			// Mileage is asked only when enabled in the configuration and a vehicle or swap body
@@ -2824,6 +2837,7 @@ namespace BusinessLogik
 							TourenUtils.SetKmManuell(dKmStandManuell);
 
 							VerarbeiteRessourcen(dKmStandManuell);
+							weiter();
 						}
 					}));
 					return;
@@ -2837,6 +2851,7 @@ namespace BusinessLogik
 			{
 				VerarbeiteRessourcen(dKmStandManuell);
 			}
+			weiter();
 		}
 
 		private void VerarbeiteRessourcen(double dKmStandManuell)

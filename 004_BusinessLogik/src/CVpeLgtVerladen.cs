@@ -115,7 +115,7 @@ namespace BusinessLogik
 					(s, r) => ReturnToParent(false));
 			},
 			(s3, r3) => {
-				String que = CWKLNG.NOWKT("Exception: ") + ((WkRemoteEventArgs)r3).Value.Data?.ToString();
+				String que = CWKLNG.NOWKT("Exception: ") + ((WkObjectEventArgs)r3).Value?.ToString();
 				ShowError(CWKLNG.NOWKT("VpeLgt: ") + que,
 					(s, r) => ReturnToParent(false));
 			},

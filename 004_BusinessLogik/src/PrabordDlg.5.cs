@@ -508,7 +508,8 @@ namespace BusinessLogik
 
         private void ChangeWebViewHtmlCode(string htmlCode)
         {
-            if (m_WebView is IWkHasHtml webView)
+            // The delayed update may come after the page was closed, when it has no adapter any more.
+            if (m_WebView is IWkHasHtml webView && m_GrafikAdapter != null)
             {
                 m_GrafikAdapter.RunOnUiThread(new Action(() => webView.SetHtml(htmlCode)));
             }

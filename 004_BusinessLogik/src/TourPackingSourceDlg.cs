@@ -105,9 +105,19 @@ namespace BusinessLogik
                 return;
             }
             Barcode = strBarcode;
-            IsPacked = IstVerpackt(strBarcode);
-
-            Beenden(WkModalDlgResult.Ok);
+            // The warehouse is asked off the UI thread (Android refuses network calls there).
+            MobileMain.GetOsAdapter().WaitCursor().Start(CWKLNG.WKT_(44548) + CWKLNG.NOWKT(" .."), 20000, (c, r) =>
+            {
+                try
+                {
+                    IsPacked = IstVerpackt(strBarcode);
+                    m_GrafikAdapter.RunOnUiThread(() => Beenden(WkModalDlgResult.Ok));
+                }
+                catch (Exception ex)
+                {
+                    ShowError(ex.ToString());
+                }
+            });
         }
 
         public override void OnCancel(object sender, EventArgs args)

@@ -181,7 +181,7 @@ namespace BusinessLogik
                                                     },
                             (s3, r3) => //EventHandler OnException
                                                     {
-                                                        string strFail = "Exception: " + ((WkRemoteEventArgs)r3).Value.Data?.ToString();
+                                                        string strFail = "Exception: " + ((WkObjectEventArgs)r3).Value?.ToString();
                                                         ShowError("VpeLgt: " + strFail);
                                                     },
                     m_sessionDataStandortNr, m_sessionDataStandortArt, m_PliniKeyVersandartenAbhängig__Shuttleauftrag);

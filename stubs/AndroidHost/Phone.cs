@@ -261,6 +261,40 @@ namespace AndroidHost
 			public int Index { get; }
 		}
 
+		sealed class WebRow
+		{
+			public WebRow(Android.Webkit.WebView web, int index)
+			{
+				Web = web;
+				Index = index;
+			}
+
+			public Android.Webkit.WebView Web { get; }
+			public int Index { get; }
+		}
+
+		/// <summary>The native web view that draws the element: the phone draws it when the element's renderer is a web view's.</summary>
+		Android.Webkit.WebView WebViewOf(View view)
+		{
+			var renderer = Xamarin.Forms.Platform.Android.Platform.GetRenderer(view);
+			if (renderer == null)
+			{
+				var type = Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(view.GetType());
+				for (var t = type; t != null && renderer == null; t = t.BaseType)
+				{
+					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Xamarin.Forms.Platform.Android.ViewRenderer<,>) && typeof(Android.Webkit.WebView).IsAssignableFrom(t.GetGenericArguments()[1]))
+						renderer = Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(view, Activity);
+				}
+			}
+			var group = renderer?.View as Android.Views.ViewGroup;
+			for (int i = 0; group != null && i < group.ChildCount; i++)
+			{
+				if (group.GetChildAt(i) is Android.Webkit.WebView web)
+					return web;
+			}
+			return null;
+		}
+
 		static bool IsTappable(View view)
 		{
 			return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || EffectCommand(view, "ClickEffect") != null || EffectCommand(view, "TouchEffect") != null;
@@ -313,7 +347,16 @@ namespace AndroidHost
 					int i = 0;
 					if (list.ItemsSource != null)
 						foreach (var item in list.ItemsSource)
-							Add(lines, depth + 1, "- " + item, new ListRow(list, i++));
+							Add(lines, depth + 1, "- " + RowText(list, item), new ListRow(list, i++));
+					return;
+				}
+				case View view when WebViewOf(view) is Android.Webkit.WebView web:
+				{
+					// The page's rows that answer a touch; a page without any shows its text.
+					var rows = web.TouchableTexts();
+					Add(lines, depth, "web:" + (rows.Count > 0 ? "" : " " + System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(web.Data ?? "", "<script.*?</script>|<style.*?</style>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline)), @"\s+", " ").Trim()), null);
+					for (int i = 0; i < rows.Count; i++)
+						Add(lines, depth + 1, "- " + rows[i] + " (tap)", new WebRow(web, i));
 					return;
 				}
 				case View view when IsTappable(view):
@@ -325,6 +368,23 @@ namespace AndroidHost
 			}
 			foreach (var child in ((IElementController)element).LogicalChildren)
 				AddElement(lines, child, depth + (element is Page ? 0 : 1));
+		}
+
+		/// <summary>A list row as the phone draws it: the list's row template bound to the item.</summary>
+		static string RowText(Xamarin.Forms.ListView list, object item)
+		{
+			var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+			switch (template?.CreateContent())
+			{
+				case TextCell text:
+					text.BindingContext = item;
+					return string.Join(" ", new[] { text.Text, text.Detail }.Where(t => !string.IsNullOrEmpty(t)));
+				case ViewCell cell when cell.View != null:
+					cell.BindingContext = item;
+					return cell.View is Label label ? label.Text : string.Join(" ", TextsOf(cell.View));
+				default:
+					return item?.ToString();
+			}
 		}
 
 		static IEnumerable<string> TextsOf(Element element)
@@ -380,6 +440,9 @@ namespace AndroidHost
 						((IListViewController)row.List).NotifyRowTapped(row.Index, null);
 						return;
 					}
+					case WebRow row:
+						row.Web.Touch(row.Index);
+						return;
 					case Button button:
 						((IButtonController)button).SendClicked();
 						return;

@@ -3,8 +3,9 @@
 // RegisterClient (answered with the registration data, so the app keeps its own client id),
 // Create (a logon or the return to a session; answered with a new session id), Delete, and
 // CallFunctionWithStringInOut (nFuncId = the RemFunc number, sParam = the input XML), answered
-// with lagfunk/<nFuncId>.xml of the data folder, or, where that file is missing, with the error
-// reply the app builds itself for a failed call (MDE_Output, Status 0, ERROR/Text).
+// with lagfunk/<nFuncId>.xml of the data folder (sent as the SOAP fault where the file holds an
+// <s:Fault> element), or, where that file is missing, with the error reply the app builds itself
+// for a failed call (MDE_Output, Status 0, ERROR/Text).
 using System.IO;
 using System.Security;
 using System.Text;
@@ -19,7 +20,7 @@ namespace OfficeServer
         private byte[] Soap(byte[] body, out int status)
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(Encoding.UTF8.GetString(body));
+            doc.Load(new MemoryStream(body)); // the app writes a byte order mark first
             XmlElement call = null;
             foreach (XmlNode node in doc.DocumentElement["Body", "http://schemas.xmlsoap.org/soap/envelope/"].ChildNodes)
             {
@@ -48,6 +49,11 @@ namespace OfficeServer
                     string file = Path.Combine(DataDir, "lagfunk", funcId + ".xml");
                     result = File.Exists(file) ? File.ReadAllText(file)
                         : "<MDE_Output><Status>0</Status><ERROR><Text>OfficeServer: no lagfunk/" + funcId + ".xml</Text></ERROR></MDE_Output>";
+                    if (result.StartsWith("<s:Fault>"))
+                    {
+                        status = 500;
+                        return Envelope(result);
+                    }
                     break;
                 default:
                     status = 500;

@@ -8,7 +8,7 @@
 //   uploads/     uploaded signature and photo files; INI and log files under uploads/<device id>/
 //   xchg/        served as /xchg/...: Attachments/<name>; an update is a folder of plain files,
 //                <relurl>/<version>/ (e.g. pup/<version>/ for the relurl /xchg/pup of a 700 record)
-//   lagfunk/     answers of the warehouse service, <function number>.xml
+//   lagfunk/     answers of the warehouse service, <function number>.xml (an <s:Fault> element: a SOAP fault)
 using System;
 using System.IO;
 using System.Net;

@@ -8,7 +8,7 @@ using Xamarin.Essentials;
 
 namespace PriveVel.Controls
 {
-    public class WkDashButton : RelativeLayout, IWkDashButton, IWkHasFontStyle, global::Interfaces.IWkGrafikElement
+    public class WkDashButton : RelativeLayout, IWkDashButton, IWkHasFontStyle, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
     {
         public string Name { get; }
 

@@ -15,7 +15,7 @@ namespace PriveVel.Controls
     /// Date picker wired into the app's element model. The chosen date is kept in dateTime and only
     /// copied back to Date by Create.
     /// </summary>
-    public class WkDatePicker : DatePicker, IWkDatePicker, global::Interfaces.IWkGrafikElement
+    public class WkDatePicker : DatePicker, IWkDatePicker, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
     {
         public void InvalidateThis()
         {

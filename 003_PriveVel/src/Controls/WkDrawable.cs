@@ -11,7 +11,7 @@ namespace PriveVel.Controls
     /// Image element whose size, export and minimise behaviour come from delegates set by platform
     /// code.
     /// </summary>
-    public class WkDrawable : WkImage, IWkGrafikElement, IWkMenueElement
+    public class WkDrawable : WkImage, IWkGrafikElement, IWkMenueElement, global::Interfaces.IWkEventClick
     {
         public void InvalidateThis()
         {

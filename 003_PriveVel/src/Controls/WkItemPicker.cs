@@ -10,7 +10,7 @@ using ValueChangedEventArgs = PriveVel.Utils.ValueChangedEventArgs;
 
 namespace PriveVel.Controls
 {
-    public class WkItemPicker : StackLayout, IWkItemPicker, global::Interfaces.IWkGrafikElement
+    public class WkItemPicker : StackLayout, IWkItemPicker, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
     {
         public void InvalidateThis()
         {

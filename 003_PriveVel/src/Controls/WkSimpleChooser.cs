@@ -14,7 +14,7 @@ namespace PriveVel.Controls
   /// List entry with an icon column, a caption column and an optional switch column; the visual
   /// parts are built only when Create runs, so properties set before that decide what appears.
   /// </summary>
-  public class WkSimpleChooser : PancakeView, IWkToggableChooser, global::Interfaces.IWkGrafikElement
+  public class WkSimpleChooser : PancakeView, IWkToggableChooser, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
   {
     private readonly WkGrafikHandler _grafikHandler;
     private readonly WkElementProperties _elementProperties;

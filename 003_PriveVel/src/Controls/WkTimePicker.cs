@@ -11,7 +11,7 @@ namespace PriveVel.Controls
     /// Time picker with optional focus, click and long-press callbacks; a colour key in the
     /// properties takes precedence over code-set background colours.
     /// </summary>
-    public class WkTimePicker : TimePicker, IWkTimePicker, global::Interfaces.IWkGrafikElement
+    public class WkTimePicker : TimePicker, IWkTimePicker, global::Interfaces.IWkGrafikElement, global::Interfaces.IWkEventClick
     {
         public void InvalidateThis()
         {

@@ -3,6 +3,9 @@
 // (the phone's network: connected over the host's network), Android.Provider, Android.Webkit.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Views;
 
@@ -296,12 +299,24 @@ namespace Android.Webkit
 		Android.Net.Uri Url { get; }
 	}
 
-	/// <summary>A web view keeps what it was given to show; the phone does not render it.</summary>
+	/// <summary>
+	/// A web view keeps what it was given to show; the phone does not render it. A finger on an
+	/// element of the page runs the element's handler as the page would: a link (href or
+	/// location.href) goes to the client, and a press that the page's script reports on touch end
+	/// (startPress with the element's key) reaches the OnClick of the script's bridge.
+	/// </summary>
 	public partial class WebView : ViewGroup
 	{
+		static readonly Regex Touchable = new Regex(@"<(\w+)[^>]*?\b(?:ontouchstart=""startPress\(this,\s*\d+,\s*'(?<key>[^']*)'\)""|onclick=""location\.href='(?<url>[^']*)'""|href=""(?<url>[^""]*)"")[^>]*>(?<body>.*?)</\1>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+
+		readonly Dictionary<string, Java.Lang.Object> m_Bridges = new Dictionary<string, Java.Lang.Object>();
+		WebViewClient m_Client;
+
 		public WebView(Context context) : base(context)
 		{
 		}
+
+		public WebSettings Settings { get; } = new WebSettings();
 
 		public string Url { get; private set; }
 
@@ -319,6 +334,47 @@ namespace Android.Webkit
 			Data = data;
 		}
 
+		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => m_Bridges[interfaceName] = obj;
+
+		public void SetWebViewClient(WebViewClient client) => m_Client = client;
+
+		/// <summary>The texts of the page's elements that answer a touch, in page order.</summary>
+		public IList<string> TouchableTexts()
+		{
+			return Touchable.Matches(Data ?? "").Select(m => Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(m.Groups["body"].Value, "<[^>]*>", " ")), @"\s+", " ").Trim()).ToList();
+		}
+
+		/// <summary>A finger on the page's touchable element at index (a short press, no hold).</summary>
+		public void Touch(int index)
+		{
+			var match = Touchable.Matches(Data ?? "")[index];
+			if (match.Groups["url"].Success)
+			{
+				var url = match.Groups["url"].Value;
+				if (m_Client == null || !m_Client.ShouldOverrideUrlLoading(this, new Request(Android.Net.Uri.Parse(url))))
+					LoadUrl(url);
+				return;
+			}
+			if (!Settings.JavaScriptEnabled)
+				return;
+			foreach (var bridge in m_Bridges.Values)
+			{
+				var onClick = bridge.GetType().GetMethods().FirstOrDefault(m => m.GetCustomAttribute<JavascriptInterfaceAttribute>() != null && m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == "OnClick");
+				onClick?.Invoke(bridge, new object[] { match.Groups["key"].Value });
+			}
+		}
+
+		sealed class Request : IWebResourceRequest
+		{
+			public Request(Android.Net.Uri url) => Url = url;
+
+			public Android.Net.Uri Url { get; }
+		}
+	}
+
+	public partial class WebSettings : Java.Lang.Object
+	{
+		public bool JavaScriptEnabled { get; set; }
 	}
 
 	public partial class WebViewClient : Java.Lang.Object

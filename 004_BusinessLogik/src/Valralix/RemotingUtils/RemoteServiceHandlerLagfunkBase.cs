@@ -10,7 +10,7 @@ namespace Valralix.RemotingUtils
     /// </summary>
     public class RemoteServiceHandlerLagfunkBase
     {
-        protected System.Security.Policy.Url m_Url;
+        protected System.Uri m_Url;
         protected string m_name;
         protected string m_pwd;
         protected string m_loginPrefix;
@@ -18,7 +18,7 @@ namespace Valralix.RemotingUtils
         public void SetURL(string url)
         {
             // Throws if the text cannot be parsed as a URL, leaving the previous value unchanged.
-            m_Url = new System.Security.Policy.Url(url);
+            m_Url = new System.Uri(url);
         }
 
         public void SetCertparams(string alias, string PKCStype)

@@ -46,6 +46,29 @@ public class CustomWebView : WebView
         }
 
 
+        protected override void OnElementChanged(ElementChangedEventArgs<WkWebView> e) {
+            base.OnElementChanged(e);
+            if (e.NewElement == null) {
+                return;
+            }
+
+            // The native view with the page's script bridge and the client for internal:// clicks.
+            var webView = new CustomWebView(Context);
+            webView.Settings.JavaScriptEnabled = WkHtmlGenerator.bJavaScriptNotLimited;
+            webView.AddJavascriptInterface(new WkJavaScriptInterface(e.NewElement, NOWKT("CSharp")), NOWKT("CSharp"));
+            webView.SetWebViewClient(new WkWebViewClient(e.NewElement));
+            SetNativeControl(webView);
+
+            e.NewElement.SetHtmlAction = SetHtml;
+            e.NewElement.ScrollToPositionAction = ScrollToPosition;
+            e.NewElement.GetScrollX = GetScrollX;
+            e.NewElement.GetScrollY = GetScrollY;
+            e.NewElement.SaveContentAsImageFunc = SaveContentAsImage;
+            if (e.NewElement.Html != null) {
+                SetHtml(e.NewElement.Html);
+            }
+        }
+
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
             base.OnElementPropertyChanged(sender, e);
             if (e.PropertyName == WkWebView.PaddingProperty.PropertyName) {

@@ -1,0 +1,243 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+using static UITests.Screens;
+
+namespace FuelTests
+{
+	/// <summary>
+	/// Job 16, fuel and gas delivery: the delivery at a stop, from the arrival through the fuel
+	/// tabs and the signature, and the product transfer between the truck's tanks; each checked
+	/// in the database and the records for the office.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class FuelTests : IClassFixture<PrabordDBFixture>, IDisposable
+	{
+		const string Gas = "Gas-/Gefahr- u. Kühltransport", Merkmale = "Tour-/Tourpositionsmerkmale";
+		static readonly FieldInfo Signatur = typeof(CAufgaben).GetField("m_Signature", BindingFlags.NonPublic | BindingFlags.Static);
+
+		PageBase.CMDEPage m_Host;
+		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID, m_strFahrzeugVorher = CBcSetup.Instance.m_strFahrzeug;
+		readonly object m_SignaturVorher = Signatur.GetValue(null);
+
+		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public void Dispose()
+		{
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "BrennTreibstoffe", "0");
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "GasRueckerfassen", "0");
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "Wasserstoff", "0");
+			// The arrival reads this setting as a number and the INI keeps it so; the dashboard
+			// reads it as text, as the file holds it.
+			WkSessionData.Instance.INI_Ablauf.Set(Merkmale, "LadevorgangKurz", WkSessionData.Instance.INI_Ablauf.GetString(Merkmale, "LadevorgangKurz", "0"));
+			// The stop dialog keeps the tab order of the fuel mode for later stops.
+			Signatur.SetValue(null, m_SignaturVorher);
+			CBcSetup.Instance.m_strTourID = m_strTourVorher;
+			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
+			CBcSetup.Instance.m_strFahrzeug = m_strFahrzeugVorher;
+		}
+
+		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		static void WaitFor(Func<bool> done)
+		{
+			Stopwatch sw = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(sw.Elapsed < TimeSpan.FromSeconds(20), "timed out on " + Current?.GetType().Name);
+				Thread.Sleep(50);
+			}
+		}
+
+		/// <summary>The page behind a tab of the stop dialog, as its tab bar holds it.</summary>
+		static T Tab<T>(CAufgaben aufgaben) where T : class
+		{
+			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
+			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
+			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
+		}
+
+		/// <summary>A finger on the row of a list whose key (first column) is the one given.</summary>
+		static void TapRow(PageBase.CMDEPage page, string list, string key) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)page.GetElement(list);
+				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == key);
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+
+		/// <summary>
+		/// A stop of a new tour with one fuel order as the office sends it (not yet loaded or
+		/// unloaded), the driver's current stop in fuel mode; the arrival on its stop page opens the
+		/// stop dialog with the fuel tabs, the customer tab shown.
+		/// </summary>
+		CAufgaben Arrive(IWkGrafik adapter, out string tour, out string stop, out string ve)
+		{
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "BrennTreibstoffe", "1");
+			tour = NewId("T");
+			stop = tour + "-1";
+			ve = NewId("V");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, ?, 'K', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", stop, tour, "K" + tour);
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_VOLUMEN, VE_BESTELL_NR, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, '', ?, 'HEL', 'Heizoel', 3000, 'B1', 0, 0, 0)", ve, stop);
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CBrennTreibstoffeKundenInfo.KundenDatenClear();
+			CAktionenZiel ziel = null;
+			string t = tour, s = stop;
+			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), t, s, false, 0));
+
+			// The arrival after the device checks (their start asks the activity for the app version).
+			Press(ziel, "OnAnkunftBestaetigenBEGIN");
+			return (CAufgaben)Current.m_Parent;
+		}
+
+		/// <summary>
+		/// The quantity entered on the delivery tab and confirmed, then the customer's signature
+		/// and its confirmation; the stop is closed in the background, and the driver goes on to
+		/// the next stop.
+		/// </summary>
+		static void DeliverAndSign(CAufgaben aufgaben, string ve, string menge)
+		{
+			var page = Tab<CBrennTreibstoffeLiefern>(aufgaben);
+			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(page));
+			Type(page, "IDC_EDIT_MENGE_IST_" + ve, menge);
+			PressOk(page);
+			var sign = Assert.IsType<CUnterschrift>(Current);
+			// A stroke of 41 points, as the pad's touch handling caches them.
+			var pad = (PriveVel.Controls.WkUnterSchrift)sign.GetElement("UNTERSCHRIFT");
+			pad.scale = 1;
+			pad.LineCashe = Enumerable.Range(0, 41).Select(n => new IntPointXY(n, 2 * n)).ToArray();
+			pad.lineIdx = 41;
+			PressOk(sign);
+			Answer(0);
+			WaitFor(() => Current is CAnkunftBestaetigen);
+		}
+
+		/// <summary>
+		/// Delivery at a stop (fuel mode): the quantity delivered for the order and the
+		/// customer's signature close the stop and report the delivered order (record 130) and
+		/// the signed stop (record 120).
+		/// </summary>
+		[Fact]
+		public void DeliveryAtTheStopIsReportedAndClosesIt()
+		{
+			var aufgaben = Arrive(Session(), out string tour, out string stop, out string ve);
+
+			DeliverAndSign(aufgaben, ve, "2850");
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+				Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
+			}
+			Assert.Equal(1, Records("130\t%\t" + ve + "\t100\t%\t2850\t%\tHEL\t%"));
+			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t\t000001020204%"));
+		}
+
+		/// <summary>
+		/// The customer's address corrected on the customer tab of the stop goes to the office with
+		/// the closed stop as changed customer data, under the customer's number and kind
+		/// (record 102).
+		/// </summary>
+		[Fact]
+		public void CorrectedCustomerAddressIsReportedWithTheStop()
+		{
+			var aufgaben = Arrive(Session(), out string tour, out string stop, out string ve);
+
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseAnzeigen");
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseBearbeiten");
+			var edit = (CBrennTreibstoffeKundenInfo)aufgaben.Tabholder.GetAktuelleTabPage();
+			Type(edit, "IDC_EDIT_TELEFON", "0221 12345");
+			Press(edit, "OnAdresskorrekturUebernahme");
+			Answer(0);
+			DeliverAndSign(aufgaben, ve, "2850");
+
+			Assert.Equal(1, Records("102\t%\tK" + tour + "\tK\tMeier\t\tWeg 1\tOrt\t12345\t0221 12345\t%"));
+		}
+
+		/// <summary>
+		/// Product transfer (dashboard menu): the quantity moved between the two truck tanks and
+		/// products chosen in their lists goes to the office as a transfer (record 112, context 2).
+		/// </summary>
+		[Fact]
+		public void TransferBetweenTruckTanksIsReported()
+		{
+			var adapter = Session();
+			string von = NewId("L"), nach = NewId("L");
+			foreach (string kd in new[] { von, nach })
+				Execute("INSERT INTO Tank (TK_ID, TK_KDNR, TK_KDART, TK_TANKNR, TK_NAME, TK_STRASSE, TK_ORT, TK_GEBIET, TK_GUELTIG_BIS) VALUES (?, ?, 'L', '1', 'Tank A', '', 'Depot', '', '2999-12-31 00:00:00')", kd + "/L#1", kd);
+			Execute("INSERT OR REPLACE INTO Artikel (ARTIKEL_ID, ARTIKEL_NAME_1) VALUES ('470', 'Diesel')");
+			Execute("INSERT OR REPLACE INTO Artikel (ARTIKEL_ID, ARTIKEL_NAME_1) VALUES ('486', 'Diesel B')");
+			WkModalDlgResult result = null;
+			// As the dashboard's menu item opens it.
+			FormsTestPlatform.OnUiThread(() => CProduktUmladenSpuelen.ShowDialog(adapter, Host(adapter), CProduktUmladenSpuelen.KontextUmladenSpuelen.eUmladen).DoModalNotBlocking((s, r) => result = r));
+
+			Press(Assert.IsType<CProduktUmladenSpuelen>(Current), "OnAuswahlFahrzeug_VON");
+			TapRow(Assert.IsType<CAuswahlTank>(Current), "IDC_TANK_LISTE", von + "/L#1");
+			Press(Assert.IsType<CProduktUmladenSpuelen>(Current), "OnAuswahlProdukt_VON");
+			TapRow(Assert.IsType<CAuswahlArtikel>(Current), "IDC_ARTIKEL_LISTE", "470");
+			Press(Assert.IsType<CProduktUmladenSpuelen>(Current), "OnAuswahlFahrzeug_IN");
+			TapRow(Assert.IsType<CAuswahlTank>(Current), "IDC_TANK_LISTE", nach + "/L#1");
+			Press(Assert.IsType<CProduktUmladenSpuelen>(Current), "OnAuswahlProdukt_IN");
+			TapRow(Assert.IsType<CAuswahlArtikel>(Current), "IDC_ARTIKEL_LISTE", "486");
+			var page = Assert.IsType<CProduktUmladenSpuelen>(Current);
+			Type(page, "IDC_EDIT_MENGE_M", "500");
+			PressOk(page);
+
+			Assert.Equal(1, Records("112\t%\t470\t500\t%\t2\t486\t" + von + "\tL\t" + nach + "\tL\t%"));
+			Assert.Equal(WkModalDlgResult.OK, result.Status);
+		}
+
+		/// <summary>
+		/// Hydrogen pick-up at the tour's starting point (gas mode 9): the trailer typed on the page
+		/// becomes the vehicle, the quantity in CBM is kept as the stop's return capture for the
+		/// end point, and the stop is closed and reported (record 120).
+		/// </summary>
+		[Fact]
+		public void HydrogenTakenUpIsKeptWithTheTrailer()
+		{
+			var adapter = Session();
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "GasRueckerfassen", "9,0");
+			WkSessionData.Instance.INI_Ablauf.Set(Gas, "Wasserstoff", "1");
+			string tour = NewId("T"), stop = tour + "-1", trailer = NewId("H");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 1, 1, 'Q1', 'Q', 'Werk')", stop, tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 2, 0, 'K1', 'K', 'Meier')", tour + "-2", tour);
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CAktionenZiel ziel = null;
+			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), tour, stop, false, 0));
+
+			// The step of the arrival at a source after its checklist.
+			FormsTestPlatform.OnUiThread(() => typeof(CAktionenZiel).GetMethod("OnLadeQuelleLiefernKunde", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ziel, null));
+			var page = Assert.IsType<CWasserstoffAufnahmeTrailer>(Current);
+			Type(page, "IDC_TRAILER", trailer);
+			Type(page, "IDC_MENGE", "35");
+			PressOk(page);
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT RUECK_LIEFERMENGE_CBM, RUECK_EINHEIT_MENGE FROM Rueckerfassung WHERE RUECK_TOURPOS_ID = ?", stop);
+				Assert.Equal(35, cursor.GetDouble("RUECK_LIEFERMENGE_CBM"));
+				Assert.Equal("CBM", cursor.GetString("RUECK_EINHEIT_MENGE"));
+				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
+				Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
+			}
+			Assert.Equal(trailer, CBcSetup.Instance.m_strFahrzeug);
+			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
+		}
+	}
+}

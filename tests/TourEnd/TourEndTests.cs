@@ -1,0 +1,237 @@
+using System;
+using System.Reflection;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+using static UITests.Screens;
+
+namespace TourEndTests
+{
+	/// <summary>
+	/// Job 13, finishing and handing in a tour: from the dashboard (PrabordDlg) through the
+	/// project's own chain of steps to the closed tour and its record for the office.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class TourEndTests : IClassFixture<PrabordDBFixture>, IDisposable
+	{
+		PageBase.CMDEPage m_Host;
+		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
+		readonly int m_iTourStatusVorher = CBcSetup.Instance.m_iTourStatus;
+		readonly PrabordDlg m_DashboardVorher = WkSessionData.Instance.m_PrabordDlg;
+		readonly WkEnvironment m_EnvironmentVorher = WkEnvironment.Instance;
+
+		readonly MobileMain m_MobileMainVorher = MobileMain.GetInstance();
+
+		public TourEndTests()
+		{
+			// The app's module, as the phone's start creates it (the dashboard calls back to it).
+			if (m_MobileMainVorher == null)
+				new MobileMain();
+			// The readings kept across starts, as the start-up hands them to the session.
+			if (WkSessionData.Instance.ResidentParameters == null)
+				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
+			PhoneEnvironment.Install(m_EnvironmentVorher);
+		}
+
+		/// <summary>A plain page for the dashboard to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		/// <summary>
+		/// Waits for the dashboard's own delayed step (PrabordDlg.Epilog, 1.2 to 2.7 s after a
+		/// dashboard is built), which must find its page still there.
+		/// </summary>
+		static void Settle() => System.Threading.Thread.Sleep(3000);
+
+		const string GasSection = "Gas-/Gefahr- u. Kühltransport";
+
+		/// <summary>The gas mode of the flows (first value of GasRueckerfassen); the test's end sets it back to 0.</summary>
+		static void GasMode(string mode) => WkSessionData.Instance.INI_Ablauf.Set(GasSection, "GasRueckerfassen", mode + ",0");
+
+		public void Dispose()
+		{
+			Settle();
+			WkSessionData.Instance.INI_Ablauf?.Set(GasSection, "GasRueckerfassen", "0");
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CBcSetup.Instance.m_strTourID = m_strTourVorher;
+			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
+			CBcSetup.Instance.m_iTourStatus = m_iTourStatusVorher;
+			WkSessionData.Instance.m_PrabordDlg = m_DashboardVorher;
+			PhoneEnvironment.Restore(m_EnvironmentVorher);
+			typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, m_MobileMainVorher);
+		}
+
+		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		/// <summary>A new tour begun, its one stop in the given state, made the driver's current tour.</summary>
+		static string NewTour(int stopStatus)
+		{
+			string tour = NewId("T");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 1, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_ORT) VALUES (?, ?, 1, ?, 'K1', 'Meier', 'Ort')", tour + "-1", tour, stopStatus);
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = tour + "-1";
+			return tour;
+		}
+
+		static int TourStatus(string tour)
+		{
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = ?", tour);
+				return cursor.GetInt("TOUR_STATUS");
+			}
+		}
+
+		PrabordDlg OpenDashboard(IWkGrafik adapter)
+		{
+			// As the start-up's settings leave it: a text (a number stored there by an earlier read
+			// as a number fails the dashboard's and the tour end's read of it as text).
+			WkSessionData.Instance.INI_Ablauf.Set("Tour-/Tourpositionsmerkmale", "LadevorgangKurz", "0");
+			PrabordDlg page = null;
+			FormsTestPlatform.OnUiThread(() => page = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
+			Settle();
+			return page;
+		}
+
+		/// <summary>
+		/// Finish: with every stop done, the dashboard's destination button closes the tour
+		/// (status 5), sends its closing record to the office (record 110) and shows the dashboard
+		/// again.
+		/// </summary>
+		[Fact]
+		public void DoneTourIsClosedAndReported()
+		{
+			var adapter = Session();
+			string tour = NewTour(5);
+			var dashboard = OpenDashboard(adapter);
+			Assert.Equal((int)TourenUtils.eTourStatus.TourAbgeben, CBcSetup.Instance.m_iTourStatus);
+
+			Press(dashboard, "ZielAdresseEventHandler");
+
+			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t0\t0\t0\t\t0\t0\t"));
+			Assert.IsType<PrabordDlg>(Current);
+		}
+
+		/// <summary>
+		/// Hand in (gas mode 10): the dashboard's hand-in item, once confirmed, passes the receipts
+		/// and asks for the odometer; the tour is closed and its record to the office carries the
+		/// reading entered.
+		/// </summary>
+		[Fact]
+		public void HandedInTourIsClosedWithTheEnteredReading()
+		{
+			var adapter = Session();
+			GasMode("10");
+			string tour = NewTour(0);
+			var dashboard = OpenDashboard(adapter);
+
+			Press(dashboard, "OnTourAbgeben");
+			Answer(0);
+			PressOk(Assert.IsType<CBelegeUebersicht>(Current));
+			var km = Assert.IsType<CKilometerBearb>(Current);
+			string reading = ((int)TourenUtils.GetKmManuell() + 100).ToString();
+			Type(km, "IDC_KILOMETER", reading);
+			Type(km, "IDC_KILOMETER_BESTAETIGT", reading);
+			PressOk(km);
+
+			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t%\t" + reading + "\t0\t\t0\t0\t"));
+		}
+
+		/// <summary>
+		/// Tour report (gas mode 9): finishing shows the report with the tank at the start, the
+		/// amount loaded, the amount delivered and the tank left (800 + 500 - 150 = 1150); OK,
+		/// without printing, closes the tour with that level in its record to the office.
+		/// </summary>
+		[Fact]
+		public void TourReportShowsTheTankBalanceWhichGoesToTheOffice()
+		{
+			var adapter = Session();
+			GasMode("9");
+			string tour = NewTour(5);
+			Execute("UPDATE Tourstation SET TOURPOS_KD_ART = 'K' WHERE TOURPOS_TOURID = ?", tour);
+			CTourBewegungsDaten.Instance.SetTankFuellstandTourStart(tour, 800);
+			Execute("INSERT INTO TourPosBewegungsDaten (TOURPOSBEWEG_TOURID, TOURPOSBEWEG_TOURPOSID, TOURPOSBEWEG_LADEMENGE_QUELLE) VALUES (?, ?, 500)", tour, tour + "-1");
+			Execute("INSERT INTO Rueckerfassung (RUECK_TOURPOS_ID, RUECK_TOURID, RUECK_LIEFERMENGE) VALUES (?, ?, 150)", tour + "-1", tour);
+			var dashboard = OpenDashboard(adapter);
+
+			Press(dashboard, "ZielAdresseEventHandler");
+			var report = Assert.IsType<CTourBerichtDrucken>(Current);
+			Assert.Equal(new[] { "800", "500", "150", "1150" }, Texts(report).GetRange(Texts(report).Count - 4, 4));
+			PressOk(report);
+			Answer(1);
+
+			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t1150\t0\t0\t%\t0\t0\t"));
+		}
+	}
+
+	/// <summary>
+	/// The phone's environment as the app's own code sees it (an Android BusinessImplEnvironment,
+	/// which the clean-up at the tour's end needs), over the test host's folder and logger.
+	/// </summary>
+	sealed class PhoneEnvironment : BusinessImplEnvironment
+	{
+		readonly WkEnvironment m_Host;
+
+		PhoneEnvironment(WkEnvironment host)
+		{
+			m_Host = host;
+			OS = OS_ANDROID;
+			Logger = host.Logger;
+		}
+
+		public static void Install(WkEnvironment host) => Instance = new PhoneEnvironment(host);
+		public static void Restore(WkEnvironment host) => Instance = host;
+
+		public override int GetScreenType() => m_Host.GetScreenType();
+		public override bool GetMemInfo(out long freeSize, out long totalSize, out long usedSize, out long maxMemory) => m_Host.GetMemInfo(out freeSize, out totalSize, out usedSize, out maxMemory);
+		public override void SetControlScalingInPercent(int percent) { }
+		public override int PreferredIconSize => m_Host.PreferredIconSize;
+		public override int PreferredIconSizeWebView => m_Host.PreferredIconSizeWebView;
+		public override int PreferredIconSizeSmall => m_Host.PreferredIconSizeSmall;
+		public override int PreferredIconSizeMedium => m_Host.PreferredIconSizeMedium;
+		public override int PreferredIconSizeLarge => m_Host.PreferredIconSizeLarge;
+		public override int PreferredIconSizeHuge => m_Host.PreferredIconSizeHuge;
+		public override int PreferredIconCtrlSize => m_Host.PreferredIconCtrlSize;
+		public override int PreferredTextSizeSmall => m_Host.PreferredTextSizeSmall;
+		public override int PreferredTextSize => m_Host.PreferredTextSize;
+		public override int PreferredTextSizeWebView => m_Host.PreferredTextSizeWebView;
+		public override int PreferredTextSizeLarge => m_Host.PreferredTextSizeLarge;
+		public override int PreferredTextSizeHuge => m_Host.PreferredTextSizeHuge;
+		public override int PreferredDashButtonSize => m_Host.PreferredDashButtonSize;
+		public override string GetAppHomeFiles() => m_Host.GetAppHomeFiles();
+		public override string GetApplicationDir() => m_Host.GetApplicationDir();
+		public override string GetUpdateDir() => m_Host.GetUpdateDir();
+		public override string GetLogDir() => m_Host.GetLogDir();
+		public override string GetLogDirPattern() => m_Host.GetLogDirPattern();
+		public override string GetDrawableDir() => m_Host.GetDrawableDir();
+		public override string GetHome() => m_Host.GetHome();
+		public override string GetExtSDDir() => m_Host.GetExtSDDir();
+		public override string GetRemovableSDDir() => m_Host.GetRemovableSDDir();
+		public override string GetUSB() => m_Host.GetUSB();
+		public override string GetExtSDAppDir() => m_Host.GetExtSDAppDir();
+		public override string GetResidentWritableAppHome() => m_Host.GetResidentWritableAppHome();
+		public override string GetResidentWritableValralixHome() => m_Host.GetResidentWritableValralixHome();
+		public override string GetRootDirectory() => m_Host.GetRootDirectory();
+		public override string GetDataDirectory() => m_Host.GetDataDirectory();
+		public override string GetDirectoryDownloads() => m_Host.GetDirectoryDownloads();
+		public override string GetDirectoryScreenshots() => m_Host.GetDirectoryScreenshots();
+		public override string GetDirectoryPictures() => m_Host.GetDirectoryPictures();
+		public override string GetResourcesRootUri() => m_Host.GetResourcesRootUri();
+		public override string GetDatabaseDirectory() => m_Host.GetDatabaseDirectory();
+		public override string GetUpdatePackageExtension() => m_Host.GetUpdatePackageExtension();
+		public override string GetExtApkPath() => m_Host.GetExtApkPath();
+		public override string GetDirectoryInternal() => m_Host.GetDirectoryInternal();
+		public override string GetArg(string key) => m_Host.GetArg(key);
+		public override void ClearArgs() { }
+		public override void RestartApp(string key) { }
+		protected override string GetEnvVar(string varname) => null;
+		public override bool OrientationPortrait() => m_Host.OrientationPortrait();
+	}
+}

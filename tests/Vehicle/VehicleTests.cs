@@ -1,0 +1,198 @@
+using System;
+using System.Data;
+using System.Linq;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+using static UITests.Screens;
+
+namespace VehicleTests
+{
+	/// <summary>
+	/// Job 14: the vehicle change, resource actions and parking, each opened from the screen that
+	/// offers it, filled, confirmed, and checked in the record for the office.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class VehicleTests : IClassFixture<PrabordDBFixture>, IDisposable
+	{
+		PageBase.CMDEPage m_Host;
+		readonly CBcSetup m_Setup = CBcSetup.Instance;
+		readonly string m_strTour = CBcSetup.Instance.m_strTourID, m_strTourPos = CBcSetup.Instance.m_strTourPosID,
+			m_strFahrzeug = CBcSetup.Instance.m_strFahrzeug, m_strTrailer = CBcSetup.Instance.m_strTrailer,
+			m_strWABFahrzeug = CBcSetup.Instance.m_strWABFahrzeug, m_strWABTrailer = CBcSetup.Instance.m_strWABTrailer;
+		readonly int m_iTourStatus = CBcSetup.Instance.m_iTourStatus, m_iRolle = CBcSetup.Instance.m_iRolle;
+		readonly double m_dKmManuell = CBcSetup.Instance.m_LaufendeKmManuell;
+
+		public VehicleTests()
+		{
+			// The readings kept across starts, as the start-up hands them to the session.
+			if (WkSessionData.Instance.ResidentParameters == null)
+				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
+		}
+
+		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public void Dispose()
+		{
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			m_Setup.m_strTourID = m_strTour;
+			m_Setup.m_strTourPosID = m_strTourPos;
+			m_Setup.m_strFahrzeug = m_strFahrzeug;
+			m_Setup.m_strTrailer = m_strTrailer;
+			m_Setup.m_strWABFahrzeug = m_strWABFahrzeug;
+			m_Setup.m_strWABTrailer = m_strWABTrailer;
+			m_Setup.m_iTourStatus = m_iTourStatus;
+			m_Setup.m_iRolle = m_iRolle;
+			m_Setup.m_LaufendeKmManuell = m_dKmManuell;
+		}
+
+		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		/// <summary>A finger on the row of a list whose key (first column) is the one given.</summary>
+		static void TapRow(PageBase.CMDEPage page, string list, string key) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)page.GetElement(list);
+				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == key);
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+
+		static void TypeOdometer(CKilometerBearb page, string km)
+		{
+			Type(page, "IDC_KILOMETER", km);
+			Type(page, "IDC_KILOMETER_BESTAETIGT", km);
+			PressOk(page);
+		}
+
+		CExtras OpenExtras(IWkGrafik adapter)
+		{
+			CExtras extras = null;
+			FormsTestPlatform.OnUiThread(() => extras = CExtras.ShowDialog(adapter, Host(adapter)));
+			return extras;
+		}
+
+		/// <summary>
+		/// Vehicle change from the actions of the running tour: the reading entered goes to the
+		/// office with the trailer left behind (record 190), and the trailer is uncoupled.
+		/// </summary>
+		[Fact]
+		public void VehicleChangeReportsTheLeftTrailerWithTheReading()
+		{
+			var adapter = Session();
+			string tour = NewId("T"), trailer = NewId("H");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 2, 1)", tour);
+			m_Setup.m_strTourID = tour;
+			m_Setup.m_iTourStatus = 2;
+			m_Setup.m_iRolle = 0;
+			m_Setup.m_strTrailer = trailer;
+			CDialogTourenUebersicht tours = null;
+			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, Host(adapter)).DoModalNotBlocking((s, r) => { }));
+			FormsTestPlatform.OnUiThread(() => tours.OnClickListItemHTML(tours.GetElement("IDC_TOUREN"), new WkStringArrEventArgs(tour)));
+
+			Press(Assert.IsType<CDialogTourenUebersichtActions>(Current), "OnFahrzeugWechsel");
+			TypeOdometer(Assert.IsType<CKilometerBearb>(Current), "1250");
+
+			Assert.Equal(1, Records("190\t%\t" + trailer + "\t1250\t\t0"));
+			Assert.Equal("", m_Setup.m_strTrailer);
+			FormsTestPlatform.OnUiThread(() => tours.Dispose());
+		}
+
+		/// <summary>
+		/// Unplanned resource change from the extras during a stop: the truck picked up, chosen
+		/// from the vehicle list, goes to the office as loaded for the stop (record 129), with the
+		/// odometer reading where the setting asks for one, and becomes the current truck.
+		/// </summary>
+		[Theory]
+		[InlineData(false, "0")]
+		[InlineData(true, "1250")]
+		public void UnplannedTruckPickupIsReported(bool kmAsked, string km)
+		{
+			var adapter = Session();
+			string fz = NewId("Z");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN, FAHRZEUG_GESTELL_FAHRZEUG) VALUES (?, ?, '0')", fz, "K-" + fz);
+			m_Setup.m_strTourID = NewId("T");
+			m_Setup.m_strTourPosID = m_Setup.m_strTourID + "-1";
+			m_Setup.m_strFahrzeug = m_Setup.m_strTrailer = m_Setup.m_strWABFahrzeug = m_Setup.m_strWABTrailer = "";
+			m_Setup.m_LaufendeKmManuell = 1000;
+			WkSessionData.Instance.INI_Ablauf.Set("RessourcenVerwaltung", "RessourcenWechselEingabeKM", kmAsked ? "1" : "0");
+			try
+			{
+				var extras = OpenExtras(adapter);
+
+				Press(extras, "OnRessourcenwechsel");
+				Press(Assert.IsType<CRessourcenAktion>(Current), "OnUngeplanteAktionen");
+				var page = Assert.IsType<CRessourcenAktion>(Current);
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("IDC_TRUCK")).ShortPressCommand.Execute(null));
+				Answer(0);
+				Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", fz);
+				PressOk(Assert.IsType<CRessourcenAktion>(Current));
+				if (kmAsked)
+					TypeOdometer(Assert.IsType<CKilometerBearb>(Current), km);
+
+				Assert.Equal(1, Records("129\t%\t" + m_Setup.m_strTourID + "\t" + m_Setup.m_strTourPosID + "\t" + fz + "\t0\tK-" + fz + "\t\t1\t0\t%\t" + km));
+				Assert.Equal(fz, m_Setup.m_strFahrzeug);
+				Assert.IsType<CExtras>(Current);
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Ablauf.Set("RessourcenVerwaltung", "RessourcenWechselEingabeKM", "0");
+			}
+		}
+
+		/// <summary>
+		/// Parking from the extras: the truck, the site and the parking space chosen in their lists
+		/// go to the office as a rebooking of the truck to that space (record 129).
+		/// </summary>
+		[Fact]
+		public void TruckRebookedToAParkingSpaceIsReported()
+		{
+			var adapter = Session();
+			string fz = NewId("Z"), site = NewId("S"), space = NewId("P");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
+			Execute("INSERT INTO Stellplatz (STP_ID, STP_STANDORT_NR, STP_STANDORT_TYP, STP_STANDORT_BEZ) VALUES (?, ?, 'D', 'Depot')", space, site);
+			var extras = OpenExtras(adapter);
+
+			Press(extras, "OnStellplatz");
+			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
+			Press(page, "OnFahrzeug");
+			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", fz);
+			Press(page, "OnStandort");
+			TapRow(Assert.IsType<CStandortAuswahl>(Current), "IDC_STANDORTE", site + "\tD");
+			Press(page, "OnStellplatz");
+			TapRow(Assert.IsType<CStellplatzAuswahl>(Current), "IDC_STELLPLAETZE", space);
+			PressOk(page);
+
+			Assert.Equal(1, Records("129\t%\t\t\t" + fz + "\t0\t\t\t2\t0\t\t\t\t1\t" + space + "\t0"));
+			Assert.IsType<CExtras>(Current);
+		}
+
+		/// <summary>
+		/// Parking, the trailer list opened after the truck was chosen: OK without a pick takes no
+		/// trailer (the truck chosen before is no trailer), so the list stays.
+		/// </summary>
+		[Fact]
+		public void TrailerListTakesNoTruckAsTrailer()
+		{
+			var adapter = Session();
+			string fz = NewId("Z");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
+			Press(OpenExtras(adapter), "OnStellplatz");
+			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
+			Press(page, "OnFahrzeug");
+			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", fz);
+
+			Press(page, "OnTrailer");
+			var list = Assert.IsType<CTrailerAuswahl>(Current);
+			PressOk(list);
+
+			Assert.Same(list, Current);
+			Answer(0);
+			Press(list, "OnCancel");
+		}
+	}
+}
