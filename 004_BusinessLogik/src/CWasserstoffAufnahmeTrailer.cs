@@ -6,8 +6,8 @@ using JalreRio;
 namespace BusinessLogik
 {
     /// <summary>
-    /// Hydrogen taken up at the starting point (gas mode 9): the trailer can be changed (Enter in
-    /// its field takes it over at once), and the quantity in CBM is kept in the starting point's
+    /// Hydrogen taken up at the starting point (gas mode 9): the trailer can be changed (taken over
+    /// with OK), and the quantity in CBM is kept in the starting point's
     /// Rueckerfassung row, from which the end point shows it for signing. CAktionenZiel completes
     /// the stop on OK and puts the old trailer back on cancel when m_bTrailerGeaendert is set.
     /// </summary>
@@ -43,6 +43,12 @@ namespace BusinessLogik
             using (CDbCursorSql cursor = new CDbCursorSql())
                 cursor.SQLExecute(CWKLNG.NOWKT("UPDATE Setup SET SETUP_FAHRZEUG = ?"), strTrailer);
             m_bTrailerGeaendert = true;
+        }
+
+        public override void OnOk(object sender, EventArgs e)
+        {
+            OnTrailerAendern(sender, e);
+            base.OnOk(sender, e);
         }
     }
 }

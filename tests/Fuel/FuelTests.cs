@@ -16,8 +16,8 @@ namespace FuelTests
 {
 	/// <summary>
 	/// Job 16, fuel and gas delivery: the delivery at a stop, from the arrival through the fuel
-	/// tabs and the signature, and the product transfer between the truck's tanks; each checked
-	/// in the database and the records for the office.
+	/// tabs and the signature, the product transfer between the truck's tanks and the hydrogen
+	/// pick-up; each checked in the database and the records for the office.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class FuelTests : IClassFixture<PrabordDBFixture>, IDisposable
@@ -46,7 +46,11 @@ namespace FuelTests
 			Signatur.SetValue(null, m_SignaturVorher);
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
-			CBcSetup.Instance.m_strFahrzeug = m_strFahrzeugVorher;
+			if (CBcSetup.Instance.m_strFahrzeug != m_strFahrzeugVorher)
+			{
+				CBcSetup.Instance.m_strFahrzeug = m_strFahrzeugVorher;
+				Execute("UPDATE Setup SET SETUP_FAHRZEUG = ?", m_strFahrzeugVorher);
+			}
 		}
 
 		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
@@ -214,7 +218,8 @@ namespace FuelTests
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "Wasserstoff", "1");
 			string tour = NewId("T"), stop = tour + "-1", trailer = NewId("H");
 			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
-			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 1, 1, 'Q1', 'Q', 'Werk')", stop, tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_TANK_ID) VALUES (?, ?, 1, 1, 'Q1', 'Q', 'Werk', ?)", stop, tour, tour);
+			Execute("INSERT INTO Tank (TK_ID, TK_TANKNR, TK_KDNR, TK_KDART, TK_NAME, TK_KZ_WASSERSTOFF) VALUES (?, ?, 'Q1', 'Q', 'Werk', 1)", "Q1/Q#" + tour, tour);
 			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 2, 0, 'K1', 'K', 'Meier')", tour + "-2", tour);
 			CBcSetup.Instance.m_strTourID = tour;
 			CBcSetup.Instance.m_strTourPosID = stop;

@@ -53,6 +53,9 @@ namespace TourEndTests
 		public void Dispose()
 		{
 			Settle();
+			var dashboard = WkSessionData.Instance.m_PrabordDlg;
+			if (dashboard != m_DashboardVorher)
+				FormsTestPlatform.OnUiThread(() => dashboard.Dispose());
 			WkSessionData.Instance.INI_Ablauf?.Set(GasSection, "GasRueckerfassen", "0");
 			if (m_Host != null)
 				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());

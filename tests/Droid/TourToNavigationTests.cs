@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace DroidTests
+{
+    // The whole program from its start: the office server stand-in has a tour in its outbox, the
+    // phone (stubs/AndroidHost) starts the app, the tour comes in with a ping and shows in the tour
+    // list, the driver activates it, opens its stop and taps the address, and the navigation app
+    // receives the stop's coordinates.
+    public class TourToNavigationTests : IDisposable
+    {
+        readonly string m_Device = Path.Combine(Path.GetTempPath(), "droid-tour-" + Guid.NewGuid().ToString("N"));
+        readonly string m_Office = Path.Combine(Path.GetTempPath(), "droid-office-" + Guid.NewGuid().ToString("N"));
+        readonly BlockingCollection<string> m_Output = new BlockingCollection<string>();
+        Process m_Host;
+
+        public void Dispose()
+        {
+            if (m_Host != null && !m_Host.HasExited)
+                m_Host.Kill(true);
+            try { Directory.Delete(m_Device, true); Directory.Delete(m_Office, true); } catch (IOException) { }
+        }
+
+        static string RepoRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (dir != null && !File.Exists(Path.Combine(dir, "TruckApp.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        void StartHost()
+        {
+            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false,
+            };
+            psi.Environment["DEVICE_ROOT"] = m_Device;
+            psi.Environment["ANDROID_ASSETS"] = Path.Combine(RepoRoot(), "003_PriveVel", "Assets");
+            m_Host = Process.Start(psi);
+            m_Host.OutputDataReceived += (s, e) => { if (e.Data != null) m_Output.Add(e.Data); };
+            m_Host.BeginOutputReadLine();
+        }
+
+        /// <summary>Sends a command and returns the screen the host prints after it, as its numbered lines (a line's text may run over several lines).</summary>
+        Dictionary<int, string> Send(string command)
+        {
+            m_Host.StandardInput.WriteLine(command);
+            while (true)
+            {
+                Assert.True(m_Output.TryTake(out var echo, TimeSpan.FromSeconds(90)), "no answer to " + command);
+                if (echo == "> " + command)
+                    break;
+            }
+            var lines = new List<string>();
+            int separators = 0;
+            while (separators < 2)
+            {
+                Assert.True(m_Output.TryTake(out var line, TimeSpan.FromSeconds(90)), "no screen after " + command);
+                if (line.StartsWith("-----"))
+                    separators++;
+                else if (separators == 1)
+                    lines.Add(line);
+            }
+            var screen = new Dictionary<int, string>();
+            int current = 0;
+            foreach (var line in lines)
+            {
+                var m = Regex.Match(line, @"^\s*(\d+) (.*)$");
+                if (m.Success && int.Parse(m.Groups[1].Value) == current + 1)
+                    screen[current = int.Parse(m.Groups[1].Value)] = m.Groups[2].Value;
+                else if (current > 0)
+                    screen[current] += "\n" + line;
+            }
+            return screen;
+        }
+
+        void Quit()
+        {
+            m_Host.StandardInput.WriteLine("quit");
+            Assert.True(m_Host.WaitForExit(30000), "the host did not end");
+        }
+
+        static int Line(Dictionary<int, string> screen, string text) =>
+            screen.Single(l => l.Value.Contains(text) && l.Value.Contains("(tap)") || l.Value.Contains("[" + text)).Key;
+
+        [Fact]
+        public void TourFromTheOfficeIsDrivenToItsStopWithTheNavigationApp()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using var office = new global::OfficeServer.Server(port, m_Office);
+            office.Start();
+            File.WriteAllText(Path.Combine(m_Office, "outbox", "tour.txt"),
+                "10\tBC4711\tT912\tWest\t\t1\t0\t\t\t" + DateTime.Now.ToString("yyyyMMdd") + "000100\t\t\t0\t1\r\n" +
+                "20\tBC4711\tT912-1\tT912\t1\tK7\tMeier GmbH\t\tHauptstr. 5\tD\t80331\tMuenchen\t\t\t\t\t\t\t\t\t\t\t\t\t0\t4813710\t1157540\t\t\t0\r\n");
+
+            // first start: the device id; the shipped settings then point at the stand-in's port
+            StartHost();
+            Send("type 3 BC4711");
+            Send("tap 1");
+            Quit();
+            string ini = Path.Combine(m_Device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", "App", "INI_Kommunikation.txt");
+            File.WriteAllText(ini, Regex.Replace(File.ReadAllText(ini), @"(?m)^serverport=\d+", "serverport=" + port));
+
+            StartHost();
+            var screen = Send("wait 25");
+            screen = Send("tap " + screen.Keys.Max());              // the menu of the navigation bar
+            screen = Send("tap " + Line(screen, "#17298"));         // tour list
+            screen = Send("tap " + Line(screen, "T912"));           // the tour's row in the web view
+            screen = Send("tap " + Line(screen, "#WKT_Tour_aktivieren"));
+            screen = Send("wait 3");
+            screen = Send("tap " + Line(screen, "Meier GmbH Hauptstr. 5"));   // the stop's row on the dashboard
+            Send("tap " + Line(screen, "Hauptstr. 5\nD 80331 Muenchen"));     // the stop's address
+            Send("wait 10");
+            Quit();
+
+            Assert.Contains("\t110\t", File.ReadAllText(Path.Combine(m_Office, "records.log")));
+            string navigation = File.ReadAllText(Directory.GetFiles(Path.Combine(m_Device, "navigation"), "de.velviren.maptrip*.log").Single());
+            Assert.Contains("destination 48.1371 11.5754", navigation);
+        }
+    }
+}
