@@ -47,10 +47,10 @@ namespace BusinessLogik
             m_bStopBeenden = bStopBeenden;
             m_eMessart = eMessart;
 
-            // The tank's own units, unless the measuring device fixes the quantity's unit.
+            // The tank's own units (a stop without a tank has none), unless the measuring device fixes the quantity's unit.
             DB_TANK_DATEN tank = DB_TANK_DATEN.GetTankDaten(TourenUtils.GetTourPosTankID(strTourPosID, strTourID), strTourPosID);
-            m_strEinheit = string.IsNullOrEmpty(tank.strRueckerfassungEinheit) ? CWKLNG.NOWKT("KG") : tank.strRueckerfassungEinheit;
-            m_strFuellstandEinheit = string.IsNullOrEmpty(tank.strFuellstandEinheit) ? m_strEinheit : tank.strFuellstandEinheit;
+            m_strEinheit = string.IsNullOrEmpty(tank?.strRueckerfassungEinheit) ? CWKLNG.NOWKT("KG") : tank.strRueckerfassungEinheit;
+            m_strFuellstandEinheit = string.IsNullOrEmpty(tank?.strFuellstandEinheit) ? m_strEinheit : tank.strFuellstandEinheit;
             if (eMessart == Messart.eWaage || eMessart == Messart.eLademengeWaage)
                 m_strEinheit = CWKLNG.NOWKT("KG");
             else if (eMessart == Messart.eFlowmeter)

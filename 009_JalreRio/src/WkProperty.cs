@@ -737,9 +737,8 @@ namespace JalreRio {
     /// The parameter is comma seperated. Multiple values are accessed by the index.
     /// </summary>
     public string GetString(object section, object key, string defaultVal, int idx) {
-      // The cast assumes a string value, so a number stored by GetInt or GetDouble fails here. idx
-      // must be at least 0.
-      string[] params1 = WkUtil.ToStringArray((string)Get(section, key, defaultVal), ',');
+      // A number stored by GetInt or GetDouble is read as its text. idx must be at least 0.
+      string[] params1 = WkUtil.ToStringArray(WkUtil.ToString(Get(section, key, defaultVal)), ',');
       if(params1 == null)
         return defaultVal;
       if(params1.Length <= idx)

@@ -91,8 +91,18 @@ namespace DroidTests
             Assert.True(m_Host.WaitForExit(30000), "the host did not end");
         }
 
-        static int Line(Dictionary<int, string> screen, string text) =>
-            screen.Single(l => l.Value.Contains(text) && l.Value.Contains("(tap)") || l.Value.Contains("[" + text)).Key;
+        /// <summary>Taps the line that shows text (a tappable line, or a button), once the screen shows it.</summary>
+        Dictionary<int, string> Tap(Dictionary<int, string> screen, string text)
+        {
+            for (int i = 0; ; i++)
+            {
+                var line = screen.FirstOrDefault(l => l.Value.Contains(text) && l.Value.Contains("(tap)") || l.Value.Contains("[" + text));
+                if (line.Key > 0)
+                    return Send("tap " + line.Key);
+                Assert.True(i < 20, text + " is not on the screen:\n" + string.Join("\n", screen.Values));
+                screen = Send("wait 1");
+            }
+        }
 
         [Fact]
         public void TourFromTheOfficeIsDrivenToItsStopWithTheNavigationApp()
@@ -116,20 +126,24 @@ namespace DroidTests
             File.WriteAllText(ini, Regex.Replace(File.ReadAllText(ini), @"(?m)^serverport=\d+", "serverport=" + port));
 
             StartHost();
-            var screen = Send("wait 25");
+            // the tour comes with a ping: the stand-in moves it to sent/ once the app confirmed it
+            for (int i = 0; i < 45 && !File.Exists(Path.Combine(m_Office, "outbox", "sent", "tour.txt")); i++)
+                Send("wait 2");
+            var screen = Send("wait 2");
             screen = Send("tap " + screen.Keys.Max());              // the menu of the navigation bar
-            screen = Send("tap " + Line(screen, "#17298"));         // tour list
-            screen = Send("tap " + Line(screen, "T912"));           // the tour's row in the web view
-            screen = Send("tap " + Line(screen, "#WKT_Tour_aktivieren"));
-            screen = Send("wait 3");
-            screen = Send("tap " + Line(screen, "Meier GmbH Hauptstr. 5"));   // the stop's row on the dashboard
-            Send("tap " + Line(screen, "Hauptstr. 5\nD 80331 Muenchen"));     // the stop's address
-            Send("wait 10");
+            screen = Tap(screen, "#17298");                         // tour list
+            screen = Tap(screen, "T912");                           // the tour's row in the web view
+            screen = Tap(screen, "#WKT_Tour_aktivieren");
+            screen = Tap(screen, "Meier GmbH Hauptstr. 5");          // the stop's row on the dashboard
+            Tap(screen, "Hauptstr. 5\nD 80331 Muenchen");            // the stop's address
+            // the navigation app gets the destination after the app's start delay
+            string navigation = Path.Combine(m_Device, "navigation", "de.velviren.maptrip.navi.license.log");
+            for (int i = 0; i < 30 && !(File.Exists(navigation) && File.ReadAllText(navigation).Contains("destination")); i++)
+                Send("wait 1");
             Quit();
 
             Assert.Contains("\t110\t", File.ReadAllText(Path.Combine(m_Office, "records.log")));
-            string navigation = File.ReadAllText(Directory.GetFiles(Path.Combine(m_Device, "navigation"), "de.velviren.maptrip*.log").Single());
-            Assert.Contains("destination 48.1371 11.5754", navigation);
+            Assert.Contains("destination 48.1371 11.5754", File.ReadAllText(navigation));
         }
     }
 }
