@@ -359,6 +359,10 @@ namespace AndroidHost
 						Add(lines, depth + 1, "- " + rows[i] + " (tap)", new WebRow(web, i));
 					return;
 				}
+				case View view when view.GetType().GetInterface("Interfaces.IWkLineCashe") != null:
+					// A signature pad: a surface the finger draws on (draw N).
+					Add(lines, depth, "(drawing area) (draw)", view);
+					return;
 				case View view when IsTappable(view):
 				{
 					var text = string.Join(" ", TextsOf(view));
@@ -485,6 +489,26 @@ namespace AndroidHost
 						touch.Execute(System.Enum.Parse(touchType, name));
 				}
 			}
+		}
+
+		/// <summary>A finger draws a stroke across the surface on line n: down, moves, up, each drawn by its native view.</summary>
+		public void Draw(int n)
+		{
+			RunOnMain(() =>
+			{
+				if (!m_Lines.TryGetValue(n, out var target) || !(target is View view))
+					throw new ArgumentException("line " + n + " cannot be drawn on");
+				var native = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(view) ?? Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(view, Activity)).View;
+				var canvas = new Android.Graphics.Canvas(Android.Graphics.Bitmap.CreateBitmap(Math.Max(native.Width, 400), Math.Max(native.Height, 120), Android.Graphics.Bitmap.Config.Argb8888));
+				// a wave of 60 points, as a hand writes a name
+				const int Points = 60;
+				for (int i = 0; i < Points; i++)
+				{
+					var action = i == 0 ? Android.Views.MotionEventActions.Down : (i == Points - 1 ? Android.Views.MotionEventActions.Up : Android.Views.MotionEventActions.Move);
+					native.DispatchTouchEvent(new Android.Views.MotionEvent(action, 10 + 6 * i, (float)(60 + 40 * Math.Sin(i / 2.0))));
+					native.Draw(canvas);
+				}
+			});
 		}
 
 		/// <summary>Types text into the entry, editor or picker on line n.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the phone (see Phone.cs): starts the app and reads the tester's fingers from
 // standard input, one command a line:
-//   tap N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit
+//   tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit
 // After each step the screen is printed. The phone's storage is ./device or $DEVICE_ROOT.
 using System;
 using System.Globalization;
@@ -53,6 +53,9 @@ namespace AndroidHost
 						case "tap":
 							phone.Tap(int.Parse(parts[1]));
 							break;
+						case "draw":
+							phone.Draw(int.Parse(parts[1]));
+							break;
 						case "type":
 							phone.Type(int.Parse(parts[1]), parts.Length > 2 ? parts[2] : "");
 							break;
@@ -69,7 +72,7 @@ namespace AndroidHost
 							Thread.Sleep(TimeSpan.FromSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture)));
 							break;
 						default:
-							Console.WriteLine("commands: tap N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit");
+							Console.WriteLine("commands: tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit");
 							continue;
 					}
 				}

@@ -13,8 +13,8 @@ namespace DroidTests
 {
     // The whole program from its start: the office server stand-in has a tour in its outbox, the
     // phone (stubs/AndroidHost) starts the app, the tour comes in with a ping and shows in the tour
-    // list, the driver activates it, opens its stop and taps the address, and the navigation app
-    // receives the stop's coordinates.
+    // list, the driver activates it, opens its stop and taps the address, the navigation app
+    // receives the stop's coordinates, and the customer's signature at the stop goes to the office.
     public class TourToNavigationTests : IDisposable
     {
         readonly string m_Device = Path.Combine(Path.GetTempPath(), "droid-tour-" + Guid.NewGuid().ToString("N"));
@@ -105,7 +105,7 @@ namespace DroidTests
         }
 
         [Fact]
-        public void TourFromTheOfficeIsDrivenToItsStopWithTheNavigationApp()
+        public void TourFromTheOfficeIsDrivenToItsStopAndSigned()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
@@ -135,15 +135,26 @@ namespace DroidTests
             screen = Tap(screen, "T912");                           // the tour's row in the web view
             screen = Tap(screen, "#WKT_Tour_aktivieren");
             screen = Tap(screen, "Meier GmbH Hauptstr. 5");          // the stop's row on the dashboard
-            Tap(screen, "Hauptstr. 5\nD 80331 Muenchen");            // the stop's address
+            screen = Tap(screen, "Hauptstr. 5\nD 80331 Muenchen");   // the stop's address
             // the navigation app gets the destination after the app's start delay
             string navigation = Path.Combine(m_Device, "navigation", "de.velviren.maptrip.navi.license.log");
             for (int i = 0; i < 30 && !(File.Exists(navigation) && File.ReadAllText(navigation).Contains("destination")); i++)
+                screen = Send("wait 1");
+            Assert.Contains("destination 48.1371 11.5754", File.ReadAllText(navigation));
+
+            // at the stop: arrival, its task done, the customer signs
+            screen = Tap(screen, "Meier GmbH Hauptstr. 5");
+            screen = Tap(screen, "#72962");
+            screen = Tap(screen, "#9766");
+            Send("draw " + screen.Single(l => l.Value.Contains("(draw)")).Key);
+            screen = Tap(screen, "#282");
+            string records = Path.Combine(m_Office, "records.log");
+            for (int i = 0; i < 60 && !Regex.IsMatch(File.ReadAllText(records), @"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X"); i++)
                 Send("wait 1");
             Quit();
 
-            Assert.Contains("\t110\t", File.ReadAllText(Path.Combine(m_Office, "records.log")));
-            Assert.Contains("destination 48.1371 11.5754", File.ReadAllText(navigation));
+            Assert.Contains("\t110\t", File.ReadAllText(records));
+            Assert.Matches(@"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X", File.ReadAllText(records));
         }
     }
 }

@@ -355,6 +355,20 @@ namespace Android.Views
 			return false;
 		}
 
+		/// <summary>A finger on the view: its touch listener gets the event first, else OnTouchEvent.</summary>
+		public virtual bool DispatchTouchEvent(MotionEvent e)
+		{
+			var handler = Touch;
+			if (handler != null)
+			{
+				var args = new TouchEventArgs(true, e);
+				handler(this, args);
+				if (args.Handled)
+					return true;
+			}
+			return OnTouchEvent(e);
+		}
+
 		public virtual bool DispatchKeyEvent(KeyEvent e)
 		{
 			return false;

@@ -55,6 +55,15 @@ namespace PriveVel.Droid.Renderers
             : base(context) {
         }
 
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.Image> e) {
+            base.OnElementChanged(e);
+            // The pad is set up for its element; clearing the signature draws it again.
+            if (e.NewElement is WkUnterSchrift wkUnterSchrift) {
+                InitControl(wkUnterSchrift);
+                wkUnterSchrift.InvalidateAction = Invalidate;
+            }
+        }
+
         /// <summary>
         /// Strokes are drawn before base.OnDraw, so the view base draws over the lines.
         /// </summary>
@@ -134,8 +143,11 @@ namespace PriveVel.Droid.Renderers
                 }
             }
 
+            // A side that is not given (e.g. the height -2 of a full-width pad) falls back to the
+            // screen width, as for the background above.
             if (_bitmap == null) {
-                _bitmap = Bitmap.CreateBitmap((int)width, (int)height, Bitmap.Config.Argb8888);
+                _bitmap = Bitmap.CreateBitmap(width > 0 ? (int)width : WkEnvironment.Instance.WidthPixels,
+                    height > 0 ? (int)height : WkEnvironment.Instance.WidthPixels, Bitmap.Config.Argb8888);
             }
 
             _canvas = new Canvas(_bitmap);
