@@ -273,8 +273,8 @@ namespace AndroidHost
 			public int Index { get; }
 		}
 
-		/// <summary>The native web view that draws the element: the phone draws it when the element's renderer is a web view's.</summary>
-		Android.Webkit.WebView WebViewOf(View view)
+		/// <summary>The native view of type T that draws the element (a web view, a spinner): the phone draws it when the element's renderer is one of T's.</summary>
+		T NativeOf<T>(View view) where T : Android.Views.View
 		{
 			var renderer = Xamarin.Forms.Platform.Android.Platform.GetRenderer(view);
 			if (renderer == null)
@@ -282,15 +282,15 @@ namespace AndroidHost
 				var type = Xamarin.Forms.Internals.Registrar.Registered.GetHandlerType(view.GetType());
 				for (var t = type; t != null && renderer == null; t = t.BaseType)
 				{
-					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Xamarin.Forms.Platform.Android.ViewRenderer<,>) && typeof(Android.Webkit.WebView).IsAssignableFrom(t.GetGenericArguments()[1]))
+					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Xamarin.Forms.Platform.Android.ViewRenderer<,>) && typeof(T).IsAssignableFrom(t.GetGenericArguments()[1]))
 						renderer = Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(view, Activity);
 				}
 			}
 			var group = renderer?.View as Android.Views.ViewGroup;
 			for (int i = 0; group != null && i < group.ChildCount; i++)
 			{
-				if (group.GetChildAt(i) is Android.Webkit.WebView web)
-					return web;
+				if (group.GetChildAt(i) is T native)
+					return native;
 			}
 			return null;
 		}
@@ -350,13 +350,20 @@ namespace AndroidHost
 							Add(lines, depth + 1, "- " + RowText(list, item), new ListRow(list, i++));
 					return;
 				}
-				case View view when WebViewOf(view) is Android.Webkit.WebView web:
+				case View view when NativeOf<Android.Webkit.WebView>(view) is Android.Webkit.WebView web:
 				{
 					// The page's rows that answer a touch; a page without any shows its text.
 					var rows = web.TouchableTexts();
 					Add(lines, depth, "web:" + (rows.Count > 0 ? "" : " " + System.Text.RegularExpressions.Regex.Replace(System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(web.Data ?? "", "<script.*?</script>|<style.*?</style>|<[^>]*>", " ", System.Text.RegularExpressions.RegexOptions.Singleline)), @"\s+", " ").Trim()), null);
 					for (int i = 0; i < rows.Count; i++)
 						Add(lines, depth + 1, "- " + rows[i] + " (tap)", new WebRow(web, i));
+					return;
+				}
+				case View view when NativeOf<Android.Widget.Spinner>(view) is Android.Widget.Spinner spinner:
+				{
+					// A combo box: its chosen item, then its drop-down's items (type N TEXT chooses one).
+					var items = ItemsOf(spinner);
+					Add(lines, depth, "combo: " + (spinner.SelectedItemPosition >= 0 && spinner.SelectedItemPosition < items.Count ? items[spinner.SelectedItemPosition] : "") + " (" + string.Join(" | ", items) + ")", spinner);
 					return;
 				}
 				case View view when view.GetType().GetInterface("Interfaces.IWkLineCashe") != null:
@@ -372,6 +379,15 @@ namespace AndroidHost
 			}
 			foreach (var child in ((IElementController)element).LogicalChildren)
 				AddElement(lines, child, depth + (element is Page ? 0 : 1));
+		}
+
+		/// <summary>A spinner's items as its adapter draws them.</summary>
+		static List<string> ItemsOf(Android.Widget.Spinner spinner)
+		{
+			var items = new List<string>();
+			for (int i = 0; spinner.Adapter != null && i < spinner.Adapter.Count; i++)
+				items.Add((spinner.Adapter.GetDropDownView(i, null, spinner) as Android.Widget.TextView)?.Text);
+			return items;
 		}
 
 		/// <summary>A list row as the phone draws it: the list's row template bound to the item.</summary>
@@ -511,7 +527,7 @@ namespace AndroidHost
 			});
 		}
 
-		/// <summary>Types text into the entry, editor or picker on line n.</summary>
+		/// <summary>Types text into the entry, editor or picker on line n, or chooses it in the combo box.</summary>
 		public void Type(int n, string text)
 		{
 			RunOnMain(() =>
@@ -529,6 +545,15 @@ namespace AndroidHost
 					case Picker picker:
 						picker.SelectedIndex = picker.Items.IndexOf(text);
 						return;
+					case Android.Widget.Spinner spinner:
+					{
+						// A finger chooses the item from the drop-down.
+						int index = ItemsOf(spinner).IndexOf(text);
+						if (index < 0)
+							throw new ArgumentException("line " + n + " has no item " + text);
+						spinner.SetSelection(index);
+						return;
+					}
 					default:
 						throw new ArgumentException("line " + n + " takes no text");
 				}

@@ -487,8 +487,11 @@ namespace Android.Widget
 			return args.Handled;
 		}
 
+		/// <summary>Selects the item; as on Android, ItemSelected is raised only when the selection changes.</summary>
 		public void SetSelection(int position)
 		{
+			if (position == SelectedItemPosition)
+				return;
 			SelectedItemPosition = position;
 			ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
 		}
@@ -535,6 +538,9 @@ namespace Android.Widget
 		public Spinner(Context context) : base(context)
 		{
 		}
+
+		/// <summary>The adapter that gives the spinner its items and draws them.</summary>
+		public ISpinnerAdapter Adapter { get; set; }
 	}
 
 	public partial class NumberPicker : LinearLayout

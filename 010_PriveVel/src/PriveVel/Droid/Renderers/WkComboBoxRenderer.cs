@@ -32,6 +32,25 @@ namespace PriveVel.Droid.Renderers
             : base(context) {
         }
 
+        protected override void OnElementChanged(ElementChangedEventArgs<WkComboBox> e) {
+            base.OnElementChanged(e);
+            if (e.NewElement == null) {
+                return;
+            }
+
+            // The spinner shows the element's items in its font and starts at its selection; a
+            // choice is handed on to the element, and the element's SetSelection moves the spinner.
+            SetNativeControl(new Spinner(Context));
+            SetWillNotDraw(false);
+            Control.Adapter = new StyledAdapter(Context, Resource.Layout.simplelistitem2, new List<string>(e.NewElement.TextArray ?? new string[0])) {
+                FontFamily = e.NewElement.FontFamily,
+                FontSize = e.NewElement.ElementProperties?.TextSize ?? Font.Default.FontSize
+            };
+            Control.SetSelection(e.NewElement.SelectedItemPosition);
+            Control.ItemSelected += SpinnerOnItemSelected;
+            e.NewElement.SetSelectionAction = Control.SetSelection;
+        }
+
         protected override void OnDraw(global::Android.Graphics.Canvas canvas) {
             base.OnDraw(canvas);
             if (Element.ElementProperties == null) {
