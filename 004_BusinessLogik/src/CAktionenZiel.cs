@@ -157,17 +157,17 @@ namespace BusinessLogik
                 AddMenueBarItem(PrabordIcons.IDI_PHONE_CALL, VISIBLE, LNG.DE(CWKLNG.WKT_TELEFONSUPPORT_12184), new EventHandler(StartPhoneSupport));
                 AddMenueBarSpace(0.7, 0.2);
             }
-            AddMenueBarItem(PrabordIcons.IDI_ZIEL_STORNO, VISIBLE, string.Empty, new EventHandler(OnZielStornieren));
+            AddMenueBarItem(PrabordIcons.IDI_ZIEL_STORNO, VISIBLE, CWKLNG.NOWKT("OnZielStornieren"), new EventHandler(OnZielStornieren));
             AddMenueBarSpace(0.7, 0.2);
-            AddMenueBarItem(PrabordIcons.IDI_TOURSTOP_ERFASSEN, VISIBLE, string.Empty, new EventHandler(OnTourstopErfassen));
+            AddMenueBarItem(PrabordIcons.IDI_TOURSTOP_ERFASSEN, VISIBLE, LNG.DE(CWKLNG.WKT_(76576)), new EventHandler(OnTourstopErfassen));
             AddMenueBarSpace(0.7, 0.2);
-            AddMenueBarItem(PrabordIcons.IDI_DELETE, VISIBLE, string.Empty, new EventHandler(OnDeleteTourPos));
+            AddMenueBarItem(PrabordIcons.IDI_DELETE, VISIBLE, CWKLNG.NOWKT("OnDeleteTourPos"), new EventHandler(OnDeleteTourPos));
             AddMenueBarSpace(0.7, 0.2);
-            AddMenueBarItem(PrabordIcons.IDI_ENTLADEN, VISIBLE, string.Empty, new EventHandler(OnNullEntladung));
+            AddMenueBarItem(PrabordIcons.IDI_ENTLADEN, VISIBLE, LNG.DE(CWKLNG.WKT_(11125)), new EventHandler(OnNullEntladung));
             if (m_bQuelle)
             {
                 AddMenueBarSpace(0.7, 0.2);
-                AddMenueBarItem(PrabordIcons.IDI_GAS_QUELLE, VISIBLE, string.Empty, new EventHandler(OnQuelleAendern));
+                AddMenueBarItem(PrabordIcons.IDI_GAS_QUELLE, VISIBLE, CWKLNG.NOWKT("OnQuelleAendern"), new EventHandler(OnQuelleAendern));
             }
 
             // ------------------------

@@ -107,7 +107,7 @@ namespace BusinessLogik
 
             if (!m_bShowOnly)
             {
-                AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(PrabordIcons.IDI_ADD, VISIBLE, CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
             }

@@ -192,6 +192,7 @@ namespace BusinessLogik
 			SetDefaultOrientationMode();
 
 			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
 
 			string strCurrency = TourenUtils.GetCurrencySymbol(false);
 			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(62707)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dInkassoBetragSoll.ToString("F2"), NullWkEventHandler);
@@ -365,6 +366,7 @@ namespace BusinessLogik
 			SetDefaultOrientationMode();
 
 			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
+			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
 
 			InsertListInkasso();
 

@@ -91,7 +91,7 @@ namespace BusinessLogik
         public override void RefreshDialog()
         {
             Interfaces.IWkModalDlgEventHandler weiter1 = m_ModalEvent;
-            CLademittel.ShowDialog(((PageBase.WkBasicDialog)(PageBase.CMDEPage)m_Parent).m_GrafikAdapter, m_Parent, TabName, m_bShowOnly, m_strTourPosID, m_strFilterKunde).DoModalNotBlocking(weiter1);
+            CLademittel.ShowDialog(((PageBase.WkBasicDialog)m_Parent).m_GrafikAdapter, m_Parent, TabName, m_bShowOnly, m_strTourPosID, m_strFilterKunde).DoModalNotBlocking(weiter1);
         }
 
         public void OnUnselectTabpage()
@@ -111,7 +111,7 @@ namespace BusinessLogik
             if (m_Parent is IWkIsTabHolderPage tabHoldingParent)
             {
                 Interfaces.IWkModalDlgEventHandler weiter1 = m_ModalEvent;
-                CLademittel tabpage = new CLademittel(((PageBase.WkBasicDialog)(PageBase.CMDEPage)m_Parent).m_GrafikAdapter, m_Parent, TabName, m_bShowOnly, m_strTourPosID, m_strFilterKunde);
+                CLademittel tabpage = new CLademittel(((PageBase.WkBasicDialog)m_Parent).m_GrafikAdapter, m_Parent, TabName, m_bShowOnly, m_strTourPosID, m_strFilterKunde);
                 tabpage.DoModalNotBlocking(weiter1);
                 tabHoldingParent.Tabholder.Select(this, tabpage);
                 return tabpage;

@@ -413,14 +413,14 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(LNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
-                AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnAuftragAnfordern));
+                AddMenueBarItem(PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnAuftragAnfordern"), new EventHandler(OnAuftragAnfordern));
             }
-            AddToolBarItem(PrabordIcons.IDI_KUNDE, VISIBLE, new EventHandler(OnAnsichtKundenbezug));
+            AddMenueBarItem(PrabordIcons.IDI_KUNDE, VISIBLE, CWKLNG.NOWKT("OnAnsichtKundenbezug"), new EventHandler(OnAnsichtKundenbezug));
             if (ExistsSortimente())
             {
-                AddToolBarItem(PrabordIcons.IDI_SORT_ASC, VISIBLE, new EventHandler(OnAnsichtSortimentsbezug));
+                AddMenueBarItem(PrabordIcons.IDI_SORT_ASC, VISIBLE, CWKLNG.NOWKT("OnAnsichtSortimentsbezug"), new EventHandler(OnAnsichtSortimentsbezug));
             }
-            AddToolBarItem(PrabordIcons.IDI_LADEN, VISIBLE, new EventHandler(OnAnsichtOhnesbezug));
+            AddMenueBarItem(PrabordIcons.IDI_LADEN, VISIBLE, CWKLNG.NOWKT("OnAnsichtOhnesbezug"), new EventHandler(OnAnsichtOhnesbezug));
 
             SetLadesperreLabel();
 

@@ -130,7 +130,7 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
-                AddToolBarItem(PrabordIcons.IDI_LEERGUT, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(PrabordIcons.IDI_LEERGUT, VISIBLE, CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
 
             IWkListAdapter<DataRow> rows = CreateDataRowList(InsertList(), new WkEventHandler(OnClickListItemHTML), new string[] { CWKLNG.NOWKT("ID") });

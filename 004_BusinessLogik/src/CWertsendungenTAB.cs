@@ -64,9 +64,9 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
-                AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
-            AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnAlleRegisterAnzeigen"), new EventHandler(OnAlleRegisterAnzeigen));
 
             WkDataTable dtEntladen = InsertListEntladen(out OffenEntladen, out ZuEntladenGesamt);
             WkDataTable dtLaden = InsertListLaden(out OffenLaden, out ZuLadenGesamt);

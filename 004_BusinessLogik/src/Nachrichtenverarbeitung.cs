@@ -293,14 +293,15 @@ namespace BusinessLogik
             }
         }
 
-        // Fields as WriteSA30 and TOURVE_SCANBARCODE build them: 0 BCID, 1 unit id, 2 loading
-        // stop, 3 unloading stop, 5 packs, 6 pack kind.
+        // Fields as TOURVE_SCANBARCODE builds them: 0 BCID, 1 unit id, 2 loading stop, 3 unloading
+        // stop, 5 packs, 6 pack kind, 7 goods description, 8 barcode (the scan finds the unit by
+        // it). The notes start empty.
         private int VersandeinheitAnlegen(string[] f)
         {
             if (f.Length < 7 || string.IsNullOrEmpty(f[1]))
                 return 0;
-            Execute(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, ?, ?, ?, ?, 0, 0, 0)"),
-                f[1], f[2], f[3], WkUtil.ToInt(f[5]), f[6]);
+            Execute(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_WAREN_BEZEICHNUNG, VE_BARCODE, VE_HINWEIS_LADEN, VE_HINWEIS_ENTLADEN, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, ?, ?, ?, ?, ?, ?, '', '', 0, 0, 0)"),
+                f[1], f[2], f[3], WkUtil.ToInt(f[5]), f[6], f.Length > 7 ? f[7] : "", f.Length > 8 ? f[8] : "");
             return 1;
         }
 

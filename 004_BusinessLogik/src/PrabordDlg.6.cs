@@ -282,16 +282,11 @@ namespace BusinessLogik
 
     public void OnAktionAuswahl(object sender, EventArgs e)
     {
-      // The caller's lock state is saved and restored when the dialog closes, so a lock held
-      // before opening is not lost.
-      var bActivityIsLocked = ThreadData.Instance.m_bActivityIsLocked;
+      // AktionAuswahl applies the chosen activity; it saves the caller's lock state and restores
+      // it when the dialog closes, so a lock held before opening is not lost.
+      AktionAuswahl();
       //Activity is locked during the dialog is open and reset to curvalue when dialog is closed.
       ThreadData.Instance.m_bActivityIsLocked = true;
-
-      CAktionAuswahl.ShowDialog(this.m_GrafikAdapter, this, false).DoModalNotBlocking(delegate (IWkModalDlg s, WkModalDlgResult r)
-      {
-        ThreadData.Instance.m_bActivityIsLocked = bActivityIsLocked;
-      });
     }
 
 

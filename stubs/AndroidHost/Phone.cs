@@ -587,9 +587,10 @@ namespace AndroidHost
 			Activity?.SendBroadcast(intent);
 		}
 
-		public void Gps(double latitude, double longitude)
+		/// <summary>A GPS fix, with the speed in m/s the receiver measures (0: standing).</summary>
+		public void Gps(double latitude, double longitude, float speed = 0)
 		{
-			Android.Locations.LocationManager.SetLocation(latitude, longitude);
+			Android.Locations.LocationManager.SetLocation(latitude, longitude, speed);
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the phone (see Phone.cs): starts the app and reads the tester's fingers from
 // standard input, one command a line:
-//   tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit
+//   tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON [SPEED] | wait S | quit
 // After each step the screen is printed. The phone's storage is ./device or $DEVICE_ROOT.
 using System;
 using System.Globalization;
@@ -66,13 +66,14 @@ namespace AndroidHost
 							phone.Scan(line.Substring(5).Trim());
 							break;
 						case "gps":
-							phone.Gps(double.Parse(parts[1], CultureInfo.InvariantCulture), double.Parse(parts[2], CultureInfo.InvariantCulture));
+							var fix = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+							phone.Gps(double.Parse(fix[1], CultureInfo.InvariantCulture), double.Parse(fix[2], CultureInfo.InvariantCulture), fix.Length > 3 ? float.Parse(fix[3], CultureInfo.InvariantCulture) : 0);
 							break;
 						case "wait":
 							Thread.Sleep(TimeSpan.FromSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture)));
 							break;
 						default:
-							Console.WriteLine("commands: tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON | wait S | quit");
+							Console.WriteLine("commands: tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON [SPEED] | wait S | quit");
 							continue;
 					}
 				}

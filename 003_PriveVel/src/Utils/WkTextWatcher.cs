@@ -41,6 +41,9 @@ namespace PriveVel.Utils
             if ((_onTextChanged == null) || (s == null)) return;
             if (anOldText == null)
                 anOldText = string.Empty;
+            // A text set from none to empty is no change for the watcher, as on Android.
+            if (anOldText == s)
+                return;
 
             Length = s.Length;
             lastchar = '\0';

@@ -21,6 +21,7 @@ namespace WkAndroidComponents
         private double[] m_Buffer;
         private double m_Frequency = 1000;
         private Timer m_StopTimer;
+        private int m_Beep;
 
         private WkAudioHandler()
         {
@@ -41,19 +42,35 @@ namespace WkAndroidComponents
         }
 
         /// <summary>
-        /// nTimes tones with a pause of durationSleepInMS after each.
+        /// nTimes tones with a pause of durationSleepInMS after each, played in the background
+        /// (the caller may be the UI thread) until they are done or StopSound ends them.
         /// </summary>
         public void Beep(int nTimes, int durationSleepInMS)
         {
-            for (int i = 0; i < nTimes; i++)
+            int beep;
+            lock (m_Lock)
+                beep = ++m_Beep;
+            new Thread(() =>
             {
-                var buffer = m_Buffer;
-                Play(buffer != null ? Array.ConvertAll(buffer, v => (short)(Math.Max(-1, Math.Min(1, v)) * short.MaxValue)) : Tone(m_Frequency, ToneMillis, 100));
-                Thread.Sleep(ToneMillis + Math.Max(0, durationSleepInMS));
-            }
+                for (int i = 0; i < nTimes && beep == m_Beep; i++)
+                {
+                    var buffer = m_Buffer;
+                    Play(buffer != null ? Array.ConvertAll(buffer, v => (short)(Math.Max(-1, Math.Min(1, v)) * short.MaxValue)) : Tone(m_Frequency, ToneMillis, 100));
+                    Thread.Sleep(ToneMillis + Math.Max(0, durationSleepInMS));
+                }
+            }) { IsBackground = true }.Start();
         }
 
         public void StopSound()
+        {
+            lock (m_Lock)
+            {
+                m_Beep++;
+                ToneEnded();
+            }
+        }
+
+        private void ToneEnded()
         {
             lock (m_Lock)
             {
@@ -98,7 +115,7 @@ namespace WkAndroidComponents
                 m_StopTimer?.Dispose();
                 SoundPlaying = true;
                 int millis = pcm.Length * 1000 / SampleRate;
-                m_StopTimer = new Timer(_ => StopSound(), null, millis, Timeout.Infinite);
+                m_StopTimer = new Timer(_ => ToneEnded(), null, millis, Timeout.Infinite);
             }
         }
     }
