@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using BusinessLogik;
+using Interfaces;
+using JalreRio;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+using static UITests.Screens;
+
+namespace StopWalkTests
+{
+	/// <summary>
+	/// Faults found by walking the jobs on the phone: a unit from the office found by its scanned
+	/// barcode at loading, the dashboard's activity chooser applying the activity, a load carrier
+	/// booked in the stop's task tabs, and a scanner field that fires its handler only on a typed
+	/// text.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class StopWalkTests : IClassFixture<PrabordDBFixture>, IDisposable
+	{
+		PageBase.CMDEPage m_Host;
+		PrabordDlg m_Dashboard;
+		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
+		readonly int m_iTourStatusVorher = CBcSetup.Instance.m_iTourStatus, m_nActivityVorher = ThreadData.Instance.m_nCurActivity;
+		readonly PrabordDlg m_DashboardVorher = WkSessionData.Instance.m_PrabordDlg;
+		readonly MobileMain m_MobileMainVorher = MobileMain.GetInstance();
+
+		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
+		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public void Dispose()
+		{
+			if (m_Dashboard != null)
+			{
+				// The dashboard's own delayed step (1.2 to 2.7 s after it is built) must find its page.
+				System.Threading.Thread.Sleep(3000);
+				var dashboard = WkSessionData.Instance.m_PrabordDlg;
+				if (dashboard != m_DashboardVorher)
+					FormsTestPlatform.OnUiThread(() => dashboard.Dispose());
+				WkSessionData.Instance.m_PrabordDlg = m_DashboardVorher;
+				typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, m_MobileMainVorher);
+				ThreadData.Instance.m_nCurActivity = m_nActivityVorher;
+				CBcSetup.Instance.WriteSetup(string.Format("SETUP_AKTION = {0}", m_nActivityVorher));
+			}
+			if (m_Host != null)
+				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CBcSetup.Instance.m_strTourID = m_strTourVorher;
+			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
+			CBcSetup.Instance.m_iTourStatus = m_iTourStatusVorher;
+		}
+
+		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		/// <summary>The page behind a tab of the stop dialog, as its tab bar holds it.</summary>
+		static T Tab<T>(CAufgaben aufgaben) where T : class
+		{
+			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
+			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
+			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
+		}
+
+		/// <summary>
+		/// A stop of a new tour, the driver's current stop; the arrival on its stop page opens the
+		/// stop dialog with its task tabs.
+		/// </summary>
+		CAufgaben Arrive(IWkGrafik adapter, string tour, string stop)
+		{
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CAktionenZiel ziel = null;
+			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), tour, stop, false, 0));
+			Press(ziel, "OnAnkunftBestaetigenBEGIN");
+			return (CAufgaben)Current.m_Parent;
+		}
+
+		static string NewStop(out string tour)
+		{
+			tour = NewId("T");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 2, 0, 'K1', 'K', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-2", tour);
+			return tour + "-2";
+		}
+
+		/// <summary>
+		/// Job 9, loading: a unit the office sends as record 30 is found by its barcode scanned on
+		/// the loading tab and marked loaded (its record 130 goes with the closed stop).
+		/// </summary>
+		[Fact]
+		public void UnitFromTheOfficeIsLoadedByItsScannedBarcode()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour);
+			string ve = NewId("V"), barcode = (Guid.NewGuid().GetHashCode() & 0x7fffffff).ToString("D10");
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, "BC1\t" + ve + "\t" + stop + "\t" + tour + "-9\t\t2\tPAL\tSchrauben\t" + barcode, '\t');
+			var aufgaben = Arrive(adapter, tour, stop);
+			var laden = Tab<CLaden>(aufgaben);
+			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(laden));
+
+			FormsTestPlatform.OnUiThread(() => WkScheduler<CommonUtilities.IWkScanResult>.Instance.ScheduleData(new PriveVel.Utils.WkScanResult("", barcode, "")));
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve);
+				Assert.Equal(200, cursor.GetInt("VE_LADEN_STATUS"));
+			}
+		}
+
+		/// <summary>
+		/// Job 10, load carriers: a count booked for a carrier in the stop's task tabs is stored
+		/// for the stop, and the tab is built anew with it.
+		/// </summary>
+		[Fact]
+		public void LoadCarrierBookedInTheTaskTabsIsStoredAndShown()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour);
+			int lm = 9000 + Environment.TickCount % 800;
+			Execute("INSERT OR REPLACE INTO Lademittel (LM_ID, LM_BEZEICHNUNG, LM_KONTOFUEHRUNG) VALUES (?, 'Gitterbox', 'J')", lm);
+			var aufgaben = Arrive(adapter, tour, stop);
+			var tab = Tab<CLademittel>(aufgaben);
+			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(tab));
+
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)tab.GetElement("IDC_LADEMITTEL");
+				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == lm.ToString());
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+			var edit = Assert.IsType<CLadeMittelBearb>(Current);
+			Type(edit, "IDC_EDIT_ZU", "3");
+			PressOk(edit);
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT LMB_ANZ_GELADEN FROM Lademittelbewegungen WHERE LMB_LM_ID = ? AND LMB_TOURPOS_ID = ?", lm, stop);
+				Assert.Equal(3, cursor.GetInt("LMB_ANZ_GELADEN"));
+			}
+			var fresh = Tab<CLademittel>(aufgaben);
+			Assert.NotSame(tab, fresh);
+			Assert.Same(fresh, aufgaben.Tabholder.GetAktuelleTabPage());
+		}
+
+		/// <summary>
+		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
+		/// driver's activity in the setup and goes to the office (record 211).
+		/// </summary>
+		[Fact]
+		public void ActivityChosenOnTheDashboardIsApplied()
+		{
+			var adapter = Session();
+			if (m_MobileMainVorher == null)
+				new MobileMain();
+			int id = 700000 + Environment.TickCount % 99999;
+			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR) VALUES (?, 'Warten', 0, 0)", id);
+			// As the start-up's settings leave it: a text.
+			WkSessionData.Instance.INI_Ablauf.Set("Tour-/Tourpositionsmerkmale", "LadevorgangKurz", "0");
+			FormsTestPlatform.OnUiThread(() => m_Dashboard = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
+			System.Threading.Thread.Sleep(3000);
+
+			Press(m_Dashboard, "OnAktionAuswahl");
+			var chooser = (PriveVel.WkChooser)Assert.IsType<CAktionAuswahl>(Current).GetElement("AKTION_" + id);
+			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
+
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT SETUP_AKTION FROM Setup");
+				Assert.Equal(id, cursor.GetInt("SETUP_AKTION"));
+			}
+			Assert.Equal(1, Records("211\t%\t" + id + "\t%"));
+		}
+
+		/// <summary>
+		/// A scanner field (here the value parcel's barcode) calls its handler, the page's OK, not
+		/// for the empty text it is built with, and once for a typed text.
+		/// </summary>
+		[Fact]
+		public void ScannerFieldFiresOnlyOnATypedText()
+		{
+			var adapter = Session();
+			var results = new List<WkModalDlgResult>();
+			CWertsendungBarcodes page = null;
+			FormsTestPlatform.OnUiThread(() => page = (CWertsendungBarcodes)CWertsendungBarcodes.ShowDialog(adapter, Host(adapter), NewId("T") + "-1").DoModalNotBlocking((s, r) => results.Add(r)));
+			Assert.Same(page, Current);
+			Assert.Empty(results);
+
+			Type(page, "IDC_BARCODE", "4711");
+
+			Assert.Equal(WkModalDlgResult.OK, Assert.Single(results).Status);
+		}
+	}
+}
