@@ -46,6 +46,7 @@ namespace BusinessLogik
             EnableBackButtonWithoutMessage();
             SetTitel("");
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+            SetHeader();
 
             AddLabel(CWKLNG.NOWKT("IDC_ADRESSE"), PageBase.CMDEPage.PlaceNotSpecified, Size_WrapContent, m_strAdresse, NullWkEventHandler);
             AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);

@@ -193,6 +193,7 @@ namespace BusinessLogik
 
 			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
 			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
 
 			string strCurrency = TourenUtils.GetCurrencySymbol(false);
 			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(62707)) + CWKLNG.COLONBL + strCurrency + CWKLNG.BL + m_dInkassoBetragSoll.ToString("F2"), NullWkEventHandler);
@@ -367,6 +368,7 @@ namespace BusinessLogik
 
 			SetTitel(LNG.DE(CWKLNG.WKT_(19711)));
 			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
+			SetHeader();
 
 			InsertListInkasso();
 

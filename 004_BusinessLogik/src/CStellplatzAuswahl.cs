@@ -105,6 +105,7 @@ namespace BusinessLogik
 
             SetTitel(TourenUtils.GetStandortBez(m_StandortNr));
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(this.OnOk), true);
+            SetHeader();
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             AddEditBox(CWKLNG.NOWKT("IDC_SUCHE"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(null, OnSearchTextChanged));

@@ -48,6 +48,7 @@ namespace BusinessLogik
 			SetDefaultOrientationMode();
 			SetTitel(string.Empty);
 			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true);
+			SetHeader();
 			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
 			AddMenueBarSpace(0.7, 0.5);
 			AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_LOESCHEN, VISIBLE, LNG.DE(CWKLNG.WKT_(22799)), new EventHandler(OnClear));

@@ -53,6 +53,7 @@ namespace BusinessLogik
             EnableBackButtonWithoutMessage();
             SetTitel(string.Empty);
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(this.OnOk), true);
+            SetHeader();
             AddMenueBarItem(PrabordIcons.IDI_CANCEL, CMDEPage.VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
             if (WkSessionData.Instance.INI_Ablauf.GetString("Gas-/Gefahr- u. Kühltransport", "ZertifikatEingabe", "1") == "1")
             {
