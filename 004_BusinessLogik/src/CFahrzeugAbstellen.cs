@@ -155,6 +155,7 @@ namespace BusinessLogik {
 					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STANDORT")),
 					    sStandortBez+CWKLNG.NOWKT(" (") + m_strStandortNr +CWKLNG.BRE);
 				}
+				s.ReturnToParent(false);
 			});
 		}
 
@@ -175,6 +176,7 @@ namespace BusinessLogik {
 					// Aktuelle Liste aktualisieren
 					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STELLPLATZ")), m_StrStellpatz);
 				}
+				s.ReturnToParent(false);
 			});
 		}
 

@@ -138,6 +138,7 @@ namespace BusinessLogik {
 					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STANDORT")),
 					    m_strStandortBez+CWKLNG.NOWKT(" (") + m_strStandortNr +CWKLNG.BRE);
 				}
+				s.ReturnToParent(false);
 			});
 		}
 
@@ -159,6 +160,7 @@ namespace BusinessLogik {
 				    // Aktuelle Liste aktualisieren
 					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STELLPLATZ")), m_StrStellpatz);
 				}
+				s.ReturnToParent(false);
 			});
 		}
 

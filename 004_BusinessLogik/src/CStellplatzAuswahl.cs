@@ -264,8 +264,6 @@ namespace BusinessLogik
         /// <param name="e">unused</param>
         public void OnOk(Object sender, EventArgs e)
         {
-            // The caller receives Cancel here, and the selected bay number in this result object
-            // is not passed on.
             WkModalDlgResult mdlgResult = new WkModalDlgResult(WkModalDlgResult.OK);
             mdlgResult.Value = new string[] { m_StellplatzNr};
             if (m_ModalEvent == null)
@@ -275,7 +273,7 @@ namespace BusinessLogik
             }
             else
             {
-                m_ModalEvent(this, WkModalDlgResult.Cancel);
+                m_ModalEvent(this, mdlgResult);
             }
             Dispose();
         }

@@ -300,11 +300,14 @@ namespace BusinessLogik
             }
         }
 
-        /// <summary>Removes old tours and, when the current tour went with them, clears it in the setup.</summary>
+        /// <summary>
+        /// Removes old tours and, when the current tour went with them (ExistTour -1) or is no
+        /// longer active (0), clears it in the setup.
+        /// </summary>
         public static void DeleteAlteTourenUndSchreibeSetup()
         {
             DeleteAlteTouren(false);
-            if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID) && ExistTour(CBcSetup.Instance.m_strTourID) == 0)
+            if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID) && ExistTour(CBcSetup.Instance.m_strTourID) <= 0)
             {
                 CBcSetup.Instance.m_strTourID = "";
                 CBcSetup.Instance.m_strTourPosID = "";

@@ -8,6 +8,7 @@
 //   uploads/     uploaded signature and photo files; INI and log files under uploads/<device id>/
 //   xchg/        served as /xchg/...: Attachments/<name>; an update is a folder of plain files,
 //                <relurl>/<version>/ (e.g. pup/<version>/ for the relurl /xchg/pup of a 700 record)
+//   telemetry/   answers of the telemetry service, <vhid>.txt (plate;driver id;km;...) or mode<n>.txt
 //   lagfunk/     answers of the warehouse service, <function number>.xml (an <s:Fault> element: a SOAP fault)
 using System;
 using System.IO;
@@ -83,6 +84,8 @@ namespace OfficeServer
                     answer = Upload(req, body);
                 else if (path.Equals("/ValralixMDEServer", StringComparison.OrdinalIgnoreCase))
                     answer = Soap(body, out status);
+                else if (path.Equals("/telemetry/Telemetry.aspx", StringComparison.OrdinalIgnoreCase))
+                    answer = Telemetry(req, out status);
                 else if (!(path.StartsWith("/xchg/", StringComparison.OrdinalIgnoreCase) && ServeFile(path, out answer)))
                 {
                     status = 404;
@@ -157,6 +160,19 @@ namespace OfficeServer
             else if (Directory.Exists(Path.GetDirectoryName(file)))
                 content = UpdatePackage(Path.GetDirectoryName(file), Path.GetFileName(file));
             return content != null;
+        }
+
+        /// <summary>
+        /// GET /telemetry/Telemetry.aspx: the vehicle's telemetry as the data folder holds it,
+        /// telemetry/&lt;vhid&gt;.txt (or telemetry/mode&lt;mode&gt;.txt for a request without a vehicle).
+        /// </summary>
+        private byte[] Telemetry(HttpListenerRequest req, out int status)
+        {
+            string vhid = req.QueryString["vhid"];
+            string name = string.IsNullOrEmpty(vhid) ? "mode" + req.QueryString["mode"] : vhid;
+            string file = Path.Combine(DataDir, "telemetry", Path.GetFileName(name) + ".txt");
+            status = File.Exists(file) ? 200 : 404;
+            return status == 200 ? File.ReadAllBytes(file) : Encoding.ASCII.GetBytes("not found");
         }
 
         private const int UPDATE_PART = 32768;
