@@ -408,8 +408,8 @@ namespace BusinessLogik
 
         public static void TourStatusSetzen()
         {   //Tourstatus setzen
-            // Without a current tour, the status is START_TOUR only when an open tour exists,
-            // otherwise KEINE_TOUR. With a tour it is ZIELFAHRT, unless every stop is done.
+            // Without a current tour, the status is TourOhneStop only when an open tour exists,
+            // otherwise Tourannahme. With a tour it is TourMitStop, or TourAbgeben once every stop is done.
             if (String.IsNullOrEmpty(CBcSetup.Instance.m_strTourID))
             {   CBcSetup.Instance.m_iTourStatus = (int)eTourStatus.Tourannahme;
 

@@ -220,9 +220,6 @@ namespace JalreRio {
 		{
 		}
 		/// <summary>
-		/// Handlers run on the caller's thread. With no subscribers this does nothing.
-		/// </summary>
-		/// <summary>
 		/// Alias of the client certificate in the key chain for https with client certificate;
 		/// none at this level, the business environment takes it from its settings.
 		/// </summary>
@@ -231,6 +228,9 @@ namespace JalreRio {
 			return null;
 		}
 
+		/// <summary>
+		/// Handlers run on the caller's thread. With no subscribers this does nothing.
+		/// </summary>
 		public virtual void OnAppThemeChanged( AppTheme theme )
 		{
 			if( AppThemeChanged != null)

@@ -7,46 +7,40 @@ namespace Tests.BusinessLogik
 {
     public class CBewegungsdatenContainerTests
     {
-        private class Item : IBewegungsdatenItem
-        {
-            public string Key { get; }
-            public int Anzahl;
-            public Item(string key, int anzahl) { Key = key; Anzahl = anzahl; }
-            public void Update(IBewegungsdatenItem item) { Anzahl += ((Item)item).Anzahl; }
-            public void SaveToDB() { }
-            public int CompareTo(object obj) { return string.Compare(Key, ((Item)obj).Key, StringComparison.Ordinal); }
-        }
+        // empties of an article booked at stop TP1 for stop TP2
+        static CLeergutBewegungsdatenItem Item(string artikel, int packs) =>
+            new CLeergutBewegungsdatenItem("P", artikel, "TP1", "TP2", packs, 0, "", "", "", "", "TP1", 0);
 
         [Fact]
         public void SameKeyIsMergedAndSortedEnumerationLeavesAddOrder()
         {
-            var container = new CBewegungsdatenContainer<Item>();
-            container.Add(new Item("C", 1));
-            container.Add(new Item("A", 2));
-            container.Add(new Item("C", 3));
+            var container = new CBewegungsdatenContainer<CLeergutBewegungsdatenItem>();
+            container.Add(Item("C", 1));
+            container.Add(Item("A", 2));
+            container.Add(Item("C", 3));
 
             Assert.Equal(2, container.Count);
             var sorted = new List<string>();
             var e = container.GetEnumeratorSorted();
             while (e.MoveNext())
-                sorted.Add(((Item)e.Current).Key);
+                sorted.Add(((CLeergutBewegungsdatenItem)e.Current).strArtikelNummer);
             Assert.Equal(new[] { "A", "C" }, sorted);
             var added = new List<string>();
-            foreach (Item i in container)
-                added.Add(i.Key + i.Anzahl);
+            foreach (CLeergutBewegungsdatenItem i in container)
+                added.Add(i.strArtikelNummer + i.iPackAnz);
             Assert.Equal(new[] { "C4", "A2" }, added);
         }
 
         [Fact]
         public void ProcessedFlagIsResetByChangesAndContextByClear()
         {
-            var container = new CBewegungsdatenContainer<Item>();
+            var container = new CBewegungsdatenContainer<CLeergutBewegungsdatenItem>();
             container.SetContext("TP1");
-            container.Add(new Item("A", 1));
+            container.Add(Item("A", 1));
             Assert.False(container.IsProcessed);
             container.SetProcessed(true);
             Assert.True(container.IsProcessed);
-            container.Add(new Item("A", 1));
+            container.Add(Item("A", 1));
             Assert.False(container.IsProcessed);
 
             Assert.True(container.IsContext("TP1"));

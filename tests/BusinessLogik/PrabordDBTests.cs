@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Tests.BusinessLogik
 {
-    /// <summary>The app's database: PrabordDB builds it on the device's SQLite through a minimal adapter over the SQLite stand-in (010's factory is not in the build yet).</summary>
+    /// <summary>The app's database: PrabordDB builds it on the device's SQLite through 010's connection factory, as WkActivity hands it on.</summary>
     public class PrabordDBFixture
     {
         public PrabordDBFixture()
         {
             NavigationTests.NavTestEnvironment.Ensure();
-            PrabordDB.CreateDB(new TestSqliteConnectionFactory());
+            PrabordDB.CreateDB(new PriveVel.Droid.DbConnection.CWkDbConnectionFactoryAndroid());
         }
     }
 

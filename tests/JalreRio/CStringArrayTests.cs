@@ -24,24 +24,15 @@ namespace JalreRioTests
             }
         }
 
-        private class Handler : PrinterHandler
-        {
-            public override string DEVICEADDRESS { get { return "00:11"; } }
-            public override string PRINTERNAME { get { return "ZQ520"; } }
-            public override int PRINTDELAY { get { return 0; } }
-            public override string PRINTCOMMANDSCHARS { get { return ""; } }
-            public override int PRINTERCONNECTION { get { return CONNECTION_BLUETOOTH; } }
-            public override void PrintObject(object obj, StringBuilder buffer, double scale, params string[] parms) { }
-        }
-
-        // printed lines go out in the encoding the line list carries, else one byte per character
+        // printed lines go out in the encoding the line list carries, else one byte per character;
+        // a USB printer handler takes the one printer attached
         [Theory]
         [InlineData("utf-8", new byte[] { 0x4D, 0xC3, 0xBC, 0x6C, 0x0A })]
         [InlineData(null, new byte[] { 0x4D, 0xFC, 0x6C, 0x0A })]
         public void LinesArePrintedInTheirEncoding(string encoding, byte[] expected)
         {
             Printer printer = new Printer();
-            Handler handler = new Handler();
+            var handler = new BusinessLogik.CWkPrinterHandler_USB_PL2303();
             handler.Init(new List<IWkExternalDevice> { printer }, null);
             CStringArray lines = new CStringArray();
             lines.ENCODING = encoding == null ? null : Encoding.GetEncoding(encoding);

@@ -13,6 +13,10 @@ namespace NavigationTests
 		{
 			Directory.CreateDirectory(m_Dir);
 			Logger = new WkLoggerConsole { DebugLevel = WkLogger.MIN };
+			// the phone's display density, read as WkEnvironmentAndroid reads it
+			var metrics = new Android.Util.DisplayMetrics();
+			new Android.App.Activity().WindowManager.DefaultDisplay.GetMetrics(metrics);
+			Density = metrics.Density;
 			Instance = this;
 		}
 

@@ -187,6 +187,7 @@ namespace TourEndTests
 			m_Host = host;
 			OS = OS_ANDROID;
 			Logger = host.Logger;
+			Density = host.Density;
 		}
 
 		public static void Install(WkEnvironment host) => Instance = new PhoneEnvironment(host);

@@ -1,17 +1,16 @@
 using System;
-using System.IO;
 using System.Threading.Tasks;
 using NavigationTests;
 using PriveVel;
-using PriveVel.Interfaces;
+using PriveVel.Droid;
 using Xamarin.Forms;
 
 namespace UITests
 {
 	/// <summary>
 	/// The Forms platform for the UI tests: the stand-in Android platform (Forms.Init with its UI
-	/// thread, the main looper), the app's assets from the Assets folder that 003 ships into the
-	/// output, and the project's own App with its main page and grafik adapter.
+	/// thread, the main looper) on the app's activity, 010's services, and the project's own App
+	/// with its main page and grafik adapter.
 	/// </summary>
 	static class FormsTestPlatform
 	{
@@ -26,10 +25,13 @@ namespace UITests
 					if (s_App == null)
 					{
 						NavTestEnvironment.Ensure();
-						var activity = new Android.App.Activity();
-						Xamarin.Essentials.Platform.Init(activity, null);
-						Forms.Init(activity, null);
-						DependencyService.Register<IAssetService, OutputAssets>();
+						// The app's activity as WkActivity.OnCreate sets it up (OnCreate itself starts the
+						// whole app and is not called here); Forms.Init then finds 010's Dependency services.
+						if (WkActivity.Instance == null)
+							typeof(WkActivity).GetProperty("Instance").SetValue(null, new WkActivity());
+						Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = WkActivity.Instance;
+						Xamarin.Essentials.Platform.Init(WkActivity.Instance, null);
+						Forms.Init(WkActivity.Instance, null);
 						OnUiThread(() => s_App = new App(null, null, null));
 					}
 					return s_App;
@@ -59,15 +61,5 @@ namespace UITests
 				throw new TimeoutException("UI thread");
 		}
 
-		class OutputAssets : IAssetService
-		{
-			static string PathOf(string file) => Path.Combine(AppContext.BaseDirectory, "Assets", file);
-
-			public string Read(string filePath) => File.ReadAllText(PathOf(filePath));
-
-			public Stream ReadStreamFromDrawable(string fileName) => File.OpenRead(PathOf(fileName));
-
-			public Stream ReadStream(string filePath) => File.OpenRead(PathOf(filePath));
-		}
 	}
 }

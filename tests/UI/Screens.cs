@@ -21,15 +21,6 @@ namespace UITests
 		public static IWkGrafik Session()
 		{
 			var adapter = FormsTestPlatform.MainPage.GrafikAdapter;
-			var measure = new TextLengthMeasure();
-			typeof(PriveVel.XFormsGrafikAdapter).GetField("_measureSizeService", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(adapter, measure);
-			Xamarin.Forms.DependencyService.RegisterSingleton<PriveVel.Utils.IMeasureSizeService>(measure);
-			Xamarin.Forms.DependencyService.Register<IWkKbdManager, NoSoftKeyboard>();
-			// 010's focus service, found by the assembly scan only when 010 was loaded before it ran.
-			Xamarin.Forms.DependencyService.Register<PriveVel.Utils.ICurrentFocusService, PriveVel.Droid.Services.CurrentFocusService>();
-			var focus = typeof(PriveVel.XFormsGrafikAdapter).GetField("_currentFocusService", BindingFlags.NonPublic | BindingFlags.Instance);
-			if (focus.GetValue(adapter) == null)
-				focus.SetValue(adapter, new PriveVel.Droid.Services.CurrentFocusService());
 			if (WkSessionData.Instance.INI_System == null)
 			{
 				string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "layouts2-ini") + System.IO.Path.DirectorySeparatorChar;
@@ -40,28 +31,10 @@ namespace UITests
 			var os = typeof(MobileMain).GetField("m_OsAdapter", BindingFlags.NonPublic | BindingFlags.Static);
 			if (os.GetValue(null) == null)
 			{
-				// The adapter runs its work on the activity, created as Android creates it (OnCreate starts the app and is not called here).
-				if (PriveVel.Droid.WkActivity.Instance == null)
-					typeof(PriveVel.Droid.WkActivity).GetProperty("Instance").SetValue(null, new PriveVel.Droid.WkActivity());
+				// The adapter runs its work on the activity that FormsTestPlatform set up.
 				os.SetValue(null, new WkAndroidComponents.AndroidOsAdapter());
 			}
 			return adapter;
-		}
-
-		/// <summary>Measures a text as ten pixels per character and one line high (the test host has no screen).</summary>
-		class TextLengthMeasure : PriveVel.Utils.IMeasureSizeService
-		{
-			public int MeasureHeight(string text, WkElementProperties props) => 20;
-			public int MeasureWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
-			public int MeasureButtonWidth(string text, WkElementProperties props) => 10 * (text ?? "").Length;
-			public int MeasureButtonHeight(string text, WkElementProperties props) => 40;
-		}
-
-		/// <summary>The test host has no soft keyboard, and no activity that 010's keyboard manager needs.</summary>
-		class NoSoftKeyboard : IWkKbdManager
-		{
-			public void HideSoftKbd() { }
-			public void ShowSoftKbd() { }
 		}
 
 		/// <summary>Calls a handler of a page as its button or menu item does.</summary>

@@ -18,45 +18,6 @@ namespace UITests
 	[Collection("Forms UI")]
 	public class XFormsGrafikAdapterTests
 	{
-		/// <summary>A page built the way the business pages build theirs (CMDEPage helpers).</summary>
-		class TourPage : CMDEPage
-		{
-			public int OkClicks;
-
-			public TourPage(IWkGrafik grafikAdapter) : base(grafikAdapter, 700, null, false)
-			{
-				InitializePage();
-			}
-
-			public override void InitializePage()
-			{
-				SetTitel("Tour 4711");
-				RootElement = AddEditBox("IDC_TOUR", PlaceNotSpecified, Size_WrapContent, "4711", NullWkEventHandler);
-				AddButton("IDC_OK", BelowPreviousElement, Size_WrapContent, "OK", new WkEventHandler((s, e) => OkClicks++));
-				var table = new System.Data.DataTable();
-				table.Columns.Add("ID");
-				table.Columns.Add("NAME");
-				table.Rows.Add("1", "Berlin");
-				table.Rows.Add("2", "Hamburg");
-				var rows = new WkArray<System.Data.DataRow>();
-				rows.SetData(table.Select());
-				AddListView("IDC_STOPS", BelowPreviousElement, Size_WrapContent, new WkElementContent("Stops"),
-					m_GrafikAdapter.CreateDataRowAdapter(rows, NullWkEventHandler, new[] { "ID" }));
-				ResumePageLayout(RootElement);
-			}
-
-			public override void SetActionBar(string dlgTitel)
-			{
-				IWkActionBarStandard ab = m_GrafikAdapter.CreateActionbarStandard(dlgTitel);
-				ab.SetTitle(DialogNummer, dlgTitel);
-				ab.SetActionBar();
-			}
-
-			public override void OnDestroy() { }
-
-			public override void OnCancel(object sender, EventArgs args) { }
-		}
-
 		static IEnumerable<Element> Tree(Element root)
 		{
 			yield return root;
@@ -65,41 +26,31 @@ namespace UITests
 					yield return e;
 		}
 
-		/// <summary>The one page on the main adapter (element names are unique per adapter).</summary>
-		static readonly Lazy<TourPage> s_TourPage = new Lazy<TourPage>(() =>
-		{
-			TourPage page = null;
-			FormsTestPlatform.OnUiThread(() => page = new TourPage(FormsTestPlatform.MainPage.GrafikAdapter));
-			return page;
-		});
-
-		static TourPage ShowTourPage() => s_TourPage.Value;
-
+		/// <summary>
+		/// The weight entry page (CMengeEingabeKGM) on the main adapter: its title, the weight field,
+		/// the button that adds the weight and the list of weights; a tap on the button adds the
+		/// typed weight to the list.
+		/// </summary>
 		[Fact]
-		public void PageShowsTitleEntryButtonAndList()
+		public void PageShowsItsElementsAndAButtonTapReachesItsHandler()
 		{
-			ShowTourPage();
-			var page = FormsTestPlatform.MainPage;
+			var adapter = Screens.Session();
+			BusinessLogik.CMengeEingabeKGM page = null;
+			FormsTestPlatform.OnUiThread(() => page = BusinessLogik.CMengeEingabeKGM.ShowDialog(adapter, null, "Tour 4711", "", 100, 0.3, null));
+			var shown = Tree(FormsTestPlatform.MainPage.Content).ToList();
 
-			var title = Tree(NavigationPage.GetTitleView(page)).OfType<Label>().Select(l => l.Text);
+			var title = Tree(NavigationPage.GetTitleView(FormsTestPlatform.MainPage)).OfType<Label>().Select(l => l.Text);
 			Assert.Contains(title, t => t != null && t.Contains("Tour 4711"));
-			var shown = Tree(page.Content).ToList();
-			Assert.Equal("4711", shown.OfType<WkEditText>().Single().Text);
-			Assert.Equal("OK", shown.OfType<WkButton>().Single().Text);
-			Assert.Equal(2, shown.OfType<WkListView>().Single().ItemsSource.Cast<object>().Count());
+			var list = shown.OfType<WkListView>().Single();
+			Assert.Empty(list.ItemsSource.Cast<object>());
 			Assert.Equal("blank.svg", ((FileImageSource)shown.OfType<WKSvgImage>().First().Source).File);
-		}
 
-		[Fact]
-		public void TapOnButtonReachesHandler()
-		{
-			var tourPage = ShowTourPage();
-			var button = Tree(FormsTestPlatform.MainPage.Content).OfType<WkButton>().Single();
-			int before = tourPage.OkClicks;
+			Screens.Type(page, "IDC_MENGEA", "12.5");
+			FormsTestPlatform.OnUiThread(() => ((IButtonController)shown.OfType<WkButton>().Single(b => b.Text == "+")).SendClicked());
 
-			FormsTestPlatform.OnUiThread(() => ((IButtonController)button).SendClicked());
-
-			Assert.Equal(before + 1, tourPage.OkClicks);
+			Assert.Single(list.ItemsSource.Cast<object>());
+			Assert.Equal("", shown.OfType<WkEditText>().Single().Text);
+			FormsTestPlatform.OnUiThread(() => page.Dispose());
 		}
 
 		[Fact]

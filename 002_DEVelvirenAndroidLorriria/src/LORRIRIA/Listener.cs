@@ -246,8 +246,8 @@ namespace LORRIRIA
 			{
 				NavigationStatus = JalreRio.eNavigationStatus.NavappStarted;
 
-				// Status is Navi_MapTrip_Started only while listeners run, then falls back to
-				// None, so a later read of NavigationStatus never sees it. Subscribers have to
+				// Status is NavappStarted only while listeners run, then falls back to
+				// undefined, so a later read of NavigationStatus never sees it. Subscribers have to
 				// read it inside the callback.
 				m_DataChangedListener?.Invoke(this, EventArgs.Empty);
 

@@ -34,7 +34,7 @@ namespace EnterpriseDT.Util.License
 	/// <summary>
 	/// Reads expiry date and product flags from a licence owner and key. Nothing in this project
 	/// can verify a key, so no key yields an expiry date: every date read is DateTime.MinValue and
-	/// every key reads as a trial of no product, which CheckLicense refuses.
+	/// every key reads as a trial of the base product, which CheckLicense refuses as expired.
 	/// </summary>
 	internal class LicenseReader
 	{
