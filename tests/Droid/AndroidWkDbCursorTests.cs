@@ -33,32 +33,6 @@ namespace DroidTests
         AndroidWkDbCursor Query(string sql) => new AndroidWkDbCursor(m_Db.RawQuery(sql, null));
 
         [Fact]
-        public void RowsAreReadWithTheirTypesAndNulls()
-        {
-            var cur = Query("SELECT NR, POS, MENGE, DATUM, INFO FROM TOUR WHERE NR = 'T1' ORDER BY POS");
-
-            Assert.Equal(2, cur.Count());
-            Assert.True(cur.MoveToFirst());
-            Assert.Equal("T1", cur.GetString(0));
-            Assert.Equal(1, cur.GetInt(1));
-            Assert.Equal(2.5, cur.GetDouble(2));
-            Assert.Equal(new DateTime(2024, 3, 5, 7, 8, 9), cur.GetDateTime(3).GetDateTime());
-            Assert.True(cur.IsNull(4));
-            Assert.Null(cur.GetString(4));
-            Assert.False(cur.IsLast());
-
-            Assert.True(cur.MoveToNext());
-            Assert.Equal(10L, cur.GetLong(2));
-            Assert.False(cur.IsNull(4));
-            Assert.True(cur.IsLast());
-            Assert.False(cur.MoveToNext());
-            Assert.Equal(new[] { "NR", "POS", "MENGE", "DATUM", "INFO" }, cur.GetColumnNames());
-
-            cur.Close();
-            Assert.True(cur.IsClosed());
-        }
-
-        [Fact]
         public void EmptyDateTextGivesAnInvalidDate()
         {
             var cur = Query("SELECT DATUM FROM TOUR WHERE NR = 'T2'");

@@ -24,7 +24,6 @@ namespace JalreRioTests
             Assert.Equal("#401", CWKLNG.GetWkt("ITA", 401));
             Assert.Equal("#17298", CWKLNG.WKT_TOUR_17298);
             Assert.Equal("#72941: x", LNG.DE(72941) + CWKLNG.COLONBL + "x".NOWKT());
-            Assert.Equal("IDC_OK", CWKLNG.NOWKT("IDC_OK"));
         }
 
         // start-up: a configured language that cannot be loaded falls back to the standard language

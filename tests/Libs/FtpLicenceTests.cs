@@ -10,8 +10,8 @@ namespace LibsTests
 {
     public class FtpLicenceTests
     {
-        // the update check connects over FTP; the library's licence refuses the app's key before
-        // any connection is made
+        // the update check connects over FTP; the library's licence refuses the app's key as
+        // expired (the reader verifies none) before any connection is made
         [Fact]
         public void FtpConnectIsRefusedByTheLicenceWithoutConnecting()
         {
@@ -29,7 +29,7 @@ namespace LibsTests
 
                 Exception e = Assert.ThrowsAny<Exception>(() => CWkEnv.FtpConnect(aParams));
 
-                Assert.IsType<NORREMEXLicenseException>(e.InnerException);
+                Assert.Equal(NORREMEXLicenseInfo.EXPIRED, Assert.IsType<NORREMEXLicenseException>(e.InnerException).Info);
                 Assert.False(server.Pending());
             }
             finally
@@ -38,19 +38,16 @@ namespace LibsTests
             }
         }
 
-        // no owner/key is refused as invalid, any key as expired: the reader verifies none
-        [Theory]
-        [InlineData(null, null, NORREMEXLicenseInfo.INVALID_INFO)]
-        [InlineData("YOUR_LICENSE_OWNER", "YOUR_LICENSE_KEY", NORREMEXLicenseInfo.EXPIRED)]
-        [InlineData("Some Owner", "0123-4567-89AB-CDEF", NORREMEXLicenseInfo.EXPIRED)]
-        public void LicenceRefusesEveryKey(string owner, string key, NORREMEXLicenseInfo reason)
+        // no owner or key is refused as invalid
+        [Fact]
+        public void LicenceWithoutKeyIsRefusedAsInvalid()
         {
-            LicenseProperties licence = new LicenseProperties(owner, key);
+            LicenseProperties licence = new LicenseProperties(null, null);
 
             NORREMEXLicenseException e = Assert.Throws<NORREMEXLicenseException>(() =>
                 licence.CheckLicense("ExFTPConnection", new EdtProduct[] { EdtProduct.ZalvoTro, EdtProduct.ZalvoTroExpress, EdtProduct.ZalvoTroCompact }));
 
-            Assert.Equal(reason, e.Info);
+            Assert.Equal(NORREMEXLicenseInfo.INVALID_INFO, e.Info);
         }
     }
 }

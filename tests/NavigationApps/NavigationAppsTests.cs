@@ -73,14 +73,46 @@ namespace NavigationAppsTests
         }
 
         [Theory]
-        [InlineData("de.velviren.maptrip.navi", MapTrip.Package)]
-        [InlineData("", NavApp.Package)]
-        public void StartNaviSendsTheDestinationToTheNavigationApp(string navApplication, string package)
+        [InlineData("de.velviren.maptrip.navi", MapTrip.Package, MapTrip.MapVersion)]
+        [InlineData("", NavApp.Package, NavApp.MapName)]
+        public void StartNaviSendsTheDestinationToTheNavigationApp(string navApplication, string package, string map)
         {
+            IWkNavigationInfo reported = null;
+            var versions = new ManualResetEventSlim();
+            m_Os.SetNavInfoCallBack((s, e) => { reported = (IWkNavigationInfo)s; if (!string.IsNullOrEmpty(reported.MapVersion)) versions.Set(); });
+
             StartNavi(navApplication);
 
             Assert.True(Logged(package, "destination 52.5 13.4"));
             Assert.True(Logged(package, "route to 52.5 13.4"));
+            // the app's init and map version, as the navigation app reported them
+            Assert.True(versions.Wait(20000));
+            Assert.True(reported.InitOk);
+            Assert.Contains(map, reported.MapVersion);
+        }
+
+        // MapTrip takes the stop's route options: via points before the destination, the
+        // alternative route, a follow-me route in place of the destination, a reference route file.
+        [Theory]
+        [InlineData(0, null, null, "via point 0 48.1 11.5")]
+        [InlineData(1, null, null, "alternative route to 52.5 13.4")]
+        [InlineData(0, "FM-1", null, "follow-me route FM-1")]
+        [InlineData(0, null, "route.csv", "reference route route.csv")]
+        public void StartNaviHandsTheRouteOptionsToMapTrip(int startOption, string followMeId, string refRouteFile, string logged)
+        {
+            ((IWkOs)m_Os).StartNavi(new WkAddress(0, 0) { xcoord = 13.4, ycoord = 52.5 }, 0, WkExtAppUri.MapTrip,
+                new[] { "48.1;11.5", "48.2;11.6", "48.3;11.7" }, refRouteFile, null, startOption, 1, 1, followMeId, null);
+
+            Assert.True(Logged(MapTrip.Package, logged));
+        }
+
+        // A stop without coordinates opens the NavApp's map without a destination.
+        [Fact]
+        public void StartNaviWithoutCoordinatesOpensTheNavAppsMap()
+        {
+            ((IWkOs)m_Os).StartNavi(new WkAddress(0, 0), 0, "", null, null, null, 0, 1, 1, "", null);
+
+            Assert.True(Logged(NavApp.Package, "show map geo:"));
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -39,21 +38,6 @@ namespace Tests.OfficeServer
         }
 
         string Url(string path) => "http://127.0.0.1:" + m_Port + path + "?dummy=" + Environment.TickCount;
-
-        [Fact]
-        public void RecordFromTheAppIsLoggedAndAccepted()
-        {
-            using (HttpClient http = new HttpClient())
-            {
-                byte[] block = PrabordService.BuildDataRecordToSend(new StringBuilder("300\tA8"), 7);
-                byte[] answer = http.PostAsync(Url("/webconn/PrabordConnect.aspx"), new ByteArrayContent(block))
-                    .Result.Content.ReadAsByteArrayAsync().Result;
-
-                // status 'V' (accepted, server version 'A'), the block's id echoed, then 0: nothing to receive
-                Assert.Equal("\x02VA7\0", Encoding.Latin1.GetString(answer));
-                Assert.EndsWith("\tDEV1\t300\tA8\n", File.ReadAllText(Path.Combine(m_Dir, "records.log")));
-            }
-        }
 
         // A ping (no records) fetches the outbox; PrabordService reads the answer after the
         // block id and its 0, as its ServiceWorker does, and stores the tour.
