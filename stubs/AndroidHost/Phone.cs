@@ -26,6 +26,7 @@ namespace AndroidHost
 		const string ScannerExtraCodeType = "m3scanner_code_type";
 
 		readonly Dictionary<int, object> m_Lines = new Dictionary<int, object>();
+		bool m_Shown;
 
 		public Activity Activity { get; private set; }
 
@@ -71,19 +72,45 @@ namespace AndroidHost
 			return null;
 		}
 
-		/// <summary>Launches the app: creates its launcher activity (or the one given) and calls OnCreate, OnStart and OnResume on the main thread.</summary>
-		public void Launch(Type activityType = null)
+		/// <summary>Launches the app: creates its launcher activity (or the one given) with the intent (else MAIN) and calls OnCreate, OnStart and OnResume on the main thread.</summary>
+		public void Launch(Type activityType = null, Intent intent = null)
 		{
 			var type = activityType ?? FindLauncherActivity() ?? throw new InvalidOperationException("The app has no activity marked MainLauncher.");
 			RunOnMain(() =>
 			{
 				var activity = (Activity)Activator.CreateInstance(type);
 				Activity = activity;
-				activity.Intent = new Intent(Intent.ActionMain);
+				activity.Intent = intent ?? new Intent(Intent.ActionMain);
 				activity.PerformCreate(null);
 				activity.PerformStart();
 				activity.PerformResume();
 			});
+		}
+
+		/// <summary>A link opened on the phone (VIEW intent), for the app's activity that declares its scheme.</summary>
+		public static Intent LinkIntent(string uri)
+		{
+			var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri));
+			intent.AddCategory(Intent.CategoryBrowsable);
+			var scheme = uri.Split(':')[0];
+			var type = FindLauncherActivity();
+			if (type == null || !type.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(Intent.ActionView) && f.Categories != null && f.Categories.Contains(Intent.CategoryBrowsable) && string.Equals(f.DataScheme, scheme, StringComparison.OrdinalIgnoreCase)))
+				throw new ArgumentException("no app on the phone opens " + uri);
+			return intent;
+		}
+
+		/// <summary>Opens a link: the running activity (single top) gets it as a new intent, else the app starts with it.</summary>
+		public void Link(string uri)
+		{
+			var intent = LinkIntent(uri);
+			if (Activity == null)
+			{
+				Launch(null, intent);
+				return;
+			}
+			if (Activity.GetType().GetCustomAttribute<ActivityAttribute>()?.LaunchMode != Android.Content.PM.LaunchMode.SingleTop)
+				throw new ArgumentException("the app's activity would start anew (its launch mode is not single top)");
+			RunOnMain(() => Activity.PerformNewIntent(intent));
 		}
 
 		/// <summary>Runs action on the main thread and waits for it; its exception is rethrown here.</summary>
@@ -148,8 +175,8 @@ namespace AndroidHost
 				{
 					return new[] { "(" + e.Message + ")" };
 				}
-				// An empty screen is the app still starting (splash), not a settled one.
-				if (!now.SequenceEqual(last) || now.Count == 0)
+				// An empty screen (at most the navigation bar, before any page showed lines) is the app still starting (splash), not a settled one.
+				if (!now.SequenceEqual(last) || now.Count == 0 || !m_Shown)
 				{
 					last = now;
 					stableSince = DateTime.UtcNow;
@@ -176,10 +203,11 @@ namespace AndroidHost
 				int before = lines.Count;
 				if (page != null)
 					AddElement(lines, page, 0);
+				m_Shown |= lines.Count > 0;
 				// The navigation bar's title view (the app's action bar with its menu button), listed
-				// after the page's lines and only once the page shows something (not while it starts).
+				// after the page's lines.
 				var titleView = page == null ? null : NavigationPage.GetTitleView(page);
-				if (titleView != null && lines.Count > before)
+				if (titleView != null)
 				{
 					// The phone draws the bar: it gets a native view (renderer) as the page's content has.
 					if (Xamarin.Forms.Platform.Android.Platform.GetRenderer(titleView) == null)
@@ -297,7 +325,7 @@ namespace AndroidHost
 
 		static bool IsTappable(View view)
 		{
-			return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || EffectCommand(view, "ClickEffect") != null || EffectCommand(view, "TouchEffect") != null;
+			return view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || EffectCommand(view, "ClickEffect") != null || EffectCommand(view, "TouchEffect") != null || EffectCommand(view, "LongPressedEffect") != null;
 		}
 
 		void AddElement(List<string> lines, Element element, int depth)
@@ -366,6 +394,10 @@ namespace AndroidHost
 					Add(lines, depth, "combo: " + (spinner.SelectedItemPosition >= 0 && spinner.SelectedItemPosition < items.Count ? items[spinner.SelectedItemPosition] : "") + " (" + string.Join(" | ", items) + ")", spinner);
 					return;
 				}
+				case View view when NativeOf<Android.Widget.NumberPicker>(view) is Android.Widget.NumberPicker wheel:
+					// A number wheel: its value, then its values (type N TEXT turns it to one).
+					Add(lines, depth, "wheel: " + WheelValues(wheel)[wheel.Value - wheel.MinValue] + " (" + string.Join(" | ", WheelValues(wheel)) + ")", wheel);
+					return;
 				case View view when view.GetType().GetInterface("Interfaces.IWkLineCashe") != null:
 					// A signature pad: a surface the finger draws on (draw N).
 					Add(lines, depth, "(drawing area) (draw)", view);
@@ -388,6 +420,12 @@ namespace AndroidHost
 			for (int i = 0; spinner.Adapter != null && i < spinner.Adapter.Count; i++)
 				items.Add((spinner.Adapter.GetDropDownView(i, null, spinner) as Android.Widget.TextView)?.Text);
 			return items;
+		}
+
+		/// <summary>The values a number wheel shows, from MinValue to MaxValue.</summary>
+		static List<string> WheelValues(Android.Widget.NumberPicker wheel)
+		{
+			return Enumerable.Range(wheel.MinValue, Math.Max(wheel.MaxValue - wheel.MinValue + 1, 0)).Select(v => wheel.DisplayedValues != null && v - wheel.MinValue < wheel.DisplayedValues.Length ? wheel.DisplayedValues[v - wheel.MinValue] : v.ToString()).ToList();
 		}
 
 		/// <summary>A list row as the phone draws it: the list's row template bound to the item.</summary>
@@ -434,13 +472,6 @@ namespace AndroidHost
 			return get?.Invoke(null, new object[] { element }) as ICommand;
 		}
 
-		static object EffectParameter(Element element, string effectName)
-		{
-			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects." + effectName)).FirstOrDefault(t => t != null);
-			var get = type?.GetMethod("GetCommandParameter", BindingFlags.Public | BindingFlags.Static);
-			return get?.Invoke(null, new object[] { element });
-		}
-
 		/// <summary>A finger on line n: press the button, tick the box, pick the row, or whatever the element's tap handler is.</summary>
 		public void Tap(int n)
 		{
@@ -482,29 +513,50 @@ namespace AndroidHost
 			});
 		}
 
-		static void TapView(View view)
+		void TapView(View view)
 		{
 			foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
 				tap.SendTapped(view);
-			var click = EffectCommand(view, "ClickEffect");
-			if (click != null)
+			// The finger touches the element's native view: its effects (click, touch) take it there.
+			var native = NativeViewOf(view);
+			native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Down, 1, 1));
+			native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 1, 1));
+		}
+
+		Android.Views.View NativeViewOf(View view)
+		{
+			return (Xamarin.Forms.Platform.Android.Platform.GetRenderer(view) ?? Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(view, Activity)).View;
+		}
+
+		/// <summary>A finger rests on line n past the long press timeout, then lifts.</summary>
+		public void Hold(int n)
+		{
+			Android.Views.View native = null;
+			RunOnMain(() =>
 			{
-				click.Execute(EffectParameter(view, "ClickEffect"));
-				return;
-			}
-			var touch = EffectCommand(view, "TouchEffect");
-			if (touch != null)
+				if (!m_Lines.TryGetValue(n, out var target) || !(target is View view))
+					throw new ArgumentException("line " + n + " cannot be held");
+				native = NativeViewOf(view);
+				native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Down, 1, 1));
+			});
+			Thread.Sleep(Android.Views.View.LongPressTimeout + 200);
+			RunOnMain(() => native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 1, 1)));
+		}
+
+		/// <summary>The keyboard's action key (Done, Next …) on the field on line n: the field is focused and its editor action runs.</summary>
+		public void Key(int n)
+		{
+			RunOnMain(() =>
 			{
-				// A tap is a touch that starts and completes (the TouchEffect's Started/Completed).
-				var touchType = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PriveVel.Effects.TouchType")).FirstOrDefault(t => t != null);
-				if (touchType == null)
-					return;
-				foreach (var name in new[] { "Started", "Completed" })
-				{
-					if (System.Enum.IsDefined(touchType, name))
-						touch.Execute(System.Enum.Parse(touchType, name));
-				}
-			}
+				if (!m_Lines.TryGetValue(n, out var target) || !(target is InputView field))
+					throw new ArgumentException("line " + n + " has no keyboard");
+				field.Focus();
+				if (!((Xamarin.Forms.Platform.Android.Platform.GetRenderer(field) as Android.Views.ViewGroup)?.GetChildAt(0) is Android.Widget.TextView edit))
+					throw new ArgumentException("line " + n + " has no native field");
+				// The keyboard sends the field's action; with none set, Done.
+				var action = edit.ImeOptions & Android.Views.InputMethods.ImeAction.ImeMaskAction;
+				edit.OnEditorAction(action == Android.Views.InputMethods.ImeAction.ImeNull ? Android.Views.InputMethods.ImeAction.Done : action);
+			});
 		}
 
 		/// <summary>A finger draws a stroke across the surface on line n: down, moves, up, each drawn by its native view.</summary>
@@ -545,6 +597,15 @@ namespace AndroidHost
 					case Picker picker:
 						picker.SelectedIndex = picker.Items.IndexOf(text);
 						return;
+					case Android.Widget.NumberPicker wheel:
+					{
+						// A finger turns the wheel to the value.
+						int index = WheelValues(wheel).IndexOf(text);
+						if (index < 0)
+							throw new ArgumentException("line " + n + " has no value " + text);
+						wheel.Value = wheel.MinValue + index;
+						return;
+					}
 					case Android.Widget.Spinner spinner:
 					{
 						// A finger chooses the item from the drop-down.
@@ -585,6 +646,17 @@ namespace AndroidHost
 			intent.PutExtra(ScannerExtraData, code);
 			intent.PutExtra(ScannerExtraCodeType, "");
 			Activity?.SendBroadcast(intent);
+		}
+
+		/// <summary>An NFC tag (NfcA) with the id in hex held to the phone's reader.</summary>
+		public void Nfc(string hexId)
+		{
+			var tag = new Android.Nfc.Tag(Convert.FromHexString(hexId), new[] { "android.nfc.tech.NfcA" });
+			RunOnMain(() =>
+			{
+				if (!Android.Nfc.NfcAdapter.Hold(tag))
+					Console.WriteLine("(no app takes the tag)");
+			});
 		}
 
 		/// <summary>A GPS fix, with the speed in m/s the receiver measures (0: standing).</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the phone (see Phone.cs): starts the app and reads the tester's fingers from
 // standard input, one command a line:
-//   tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON [SPEED] | wait S | quit
+//   tap N | hold N | key N | draw N | type N TEXT | back | scan CODE | nfc HEXID | link URI | gps LAT LON [SPEED] | wait S | quit
+// Started with the arguments `link URI`, the app starts from that link.
 // After each step the screen is printed. The phone's storage is ./device or $DEVICE_ROOT.
 using System;
 using System.Globalization;
@@ -15,19 +16,19 @@ namespace AndroidHost
 		{
 			// The app's own threads (service loop, GPS) run on; leaving the phone ends them as
 			// Android ends the process.
-			int rc = Run();
+			int rc = Run(args);
 			Console.Out.Flush();
 			System.Environment.Exit(rc);
 			return rc;
 		}
 
-		static int Run()
+		static int Run(string[] args)
 		{
 			var phone = new Phone();
 			Console.WriteLine("device: " + phone.DeviceRoot);
 			try
 			{
-				phone.Launch();
+				phone.Launch(null, args.Length > 1 && args[0] == "link" ? Phone.LinkIntent(args[1]) : null);
 			}
 			catch (Exception e)
 			{
@@ -53,6 +54,18 @@ namespace AndroidHost
 						case "tap":
 							phone.Tap(int.Parse(parts[1]));
 							break;
+						case "hold":
+							phone.Hold(int.Parse(parts[1]));
+							break;
+						case "key":
+							phone.Key(int.Parse(parts[1]));
+							break;
+						case "nfc":
+							phone.Nfc(parts[1]);
+							break;
+						case "link":
+							phone.Link(parts[1]);
+							break;
 						case "draw":
 							phone.Draw(int.Parse(parts[1]));
 							break;
@@ -73,7 +86,7 @@ namespace AndroidHost
 							Thread.Sleep(TimeSpan.FromSeconds(double.Parse(parts[1], CultureInfo.InvariantCulture)));
 							break;
 						default:
-							Console.WriteLine("commands: tap N | draw N | type N TEXT | back | scan CODE | gps LAT LON [SPEED] | wait S | quit");
+							Console.WriteLine("commands: tap N | hold N | key N | draw N | type N TEXT | back | scan CODE | nfc HEXID | link URI | gps LAT LON [SPEED] | wait S | quit");
 							continue;
 					}
 				}

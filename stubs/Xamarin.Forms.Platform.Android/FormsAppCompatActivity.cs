@@ -37,10 +37,25 @@ namespace Xamarin.Forms.Platform.Android
 				throw new ArgumentNullException(nameof(application));
 			_application = application;
 			Xamarin.Forms.Application.SetCurrentApplication(application);
+			// The pages shown get their renderers (as the platform's SetPage and PushModal do).
+			application.PropertyChanged += (s, e) =>
+			{
+				if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
+					Show(application.MainPage);
+			};
+			application.ModalPushed += (s, e) => Show(e.Modal);
+			application.ModalPopped += (s, e) => Platform.GetRenderer(e.Modal)?.Dispose();
+			Show(application.MainPage);
 			ApplicationLoaded?.Invoke(this, EventArgs.Empty);
 			// Loaded after the activity has started (as on a configuration change): start it now.
 			if (_started)
 				_application.SendStart();
+		}
+
+		void Show(Page page)
+		{
+			if (page != null && Platform.GetRenderer(page) == null)
+				Platform.CreateRendererWithContext(page, this);
 		}
 
 		protected override void OnStart()

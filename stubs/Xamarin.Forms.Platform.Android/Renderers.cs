@@ -11,6 +11,7 @@ using Android.Graphics;
 using Android.Widget;
 using Xamarin.Forms.Internals;
 using AView = Android.Views.View;
+using FocusChangeEventArgs = Android.Views.View.FocusChangeEventArgs;
 using AViewGroup = Android.Views.ViewGroup;
 using AListView = Android.Widget.ListView;
 using ACheckBox = Android.Widget.CheckBox;
@@ -156,7 +157,7 @@ namespace Xamarin.Forms.Platform.Android
 		Task LoadImageAsync(ImageSource imagesource, ImageView imageView, CancellationToken cancellationToken = default(CancellationToken));
 	}
 
-	public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+	public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
 	{
 		protected VisualElementRenderer(Context context) : base(context)
 		{
@@ -168,6 +169,9 @@ namespace Xamarin.Forms.Platform.Android
 
 		AView IVisualElementRenderer.View => this;
 
+		/// <summary>The native view that takes focus and effects: the control where there is one.</summary>
+		internal virtual AView NativeView => null;
+
 		public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
 
 		public void SetElement(TElement element)
@@ -175,12 +179,85 @@ namespace Xamarin.Forms.Platform.Android
 			var oldElement = Element;
 			Element = element;
 			Platform.Follow(this, oldElement, element, OnElementPropertyChanged);
+			if (oldElement != null)
+			{
+				oldElement.FocusChangeRequested -= OnFocusChangeRequested;
+				oldElement.ChildAdded -= OnChildAdded;
+				oldElement.ChildRemoved -= OnChildRemoved;
+			}
 			OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, element));
+			if (element == null)
+				return;
+			element.FocusChangeRequested += OnFocusChangeRequested;
+			if (NativeView != null)
+				NativeView.FocusChange += OnNativeFocusChange;
+			// The element's effects attach to its native views (as EffectUtilities.RegisterEffectControlProvider does).
+			element.EffectControlProvider = this;
+			// The children get their renderers inside this one (as Forms' VisualElementPackager does).
+			element.ChildAdded += OnChildAdded;
+			element.ChildRemoved += OnChildRemoved;
+			foreach (var child in ((IElementController)element).LogicalChildren)
+				OnChildAdded(element, new ElementEventArgs(child));
 		}
 
 		void IVisualElementRenderer.SetElement(VisualElement element)
 		{
 			SetElement((TElement)element);
+		}
+
+		void IEffectControlProvider.RegisterEffect(Effect effect)
+		{
+			if (effect is PlatformEffect platformEffect)
+			{
+				platformEffect.SetContainer(this);
+				platformEffect.SetControl(NativeView);
+			}
+		}
+
+		void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e)
+		{
+			var view = NativeView ?? this;
+			if (e.Focus)
+				e.Result = view.RequestFocus();
+			else
+			{
+				view.ClearFocus();
+				e.Result = true;
+			}
+		}
+
+		void OnNativeFocusChange(object sender, FocusChangeEventArgs e)
+		{
+			((IElementController)Element)?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.HasFocus);
+		}
+
+		void OnChildAdded(object sender, ElementEventArgs e)
+		{
+			if (e.Element is VisualElement child && Platform.GetRenderer(child) == null)
+				AddView(Platform.CreateRendererWithContext(child, Context).View);
+		}
+
+		void OnChildRemoved(object sender, ElementEventArgs e)
+		{
+			if (e.Element is VisualElement child && Platform.GetRenderer(child) is IVisualElementRenderer renderer)
+			{
+				RemoveView(renderer.View);
+				renderer.Dispose();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && Element != null)
+			{
+				var element = Element;
+				element.EffectControlProvider = null;
+				for (int i = ChildCount - 1; i >= 0; i--)
+					(GetChildAt(i) as IVisualElementRenderer)?.Dispose();
+				SetElement(null);
+				Platform.SetRenderer(element, null);
+			}
+			base.Dispose(disposing);
 		}
 
 		protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
@@ -201,6 +278,8 @@ namespace Xamarin.Forms.Platform.Android
 
 		public TNativeView Control { get; private set; }
 
+		internal override AView NativeView => Control;
+
 		protected virtual TNativeView CreateNativeControl()
 		{
 			return default(TNativeView);
@@ -215,14 +294,24 @@ namespace Xamarin.Forms.Platform.Android
 				AddView(control);
 		}
 
+		/// <summary>The control fills the renderer, so a finger on the element reaches the control first.</summary>
+		public override bool DispatchTouchEvent(global::Android.Views.MotionEvent e)
+		{
+			return (Control != null && Control.DispatchTouchEvent(e)) || base.DispatchTouchEvent(e);
+		}
+	}
+
+	/// <summary>The platform's own renderers create their native control on the first element (as EntryRenderer, LabelRenderer … do).</summary>
+	public abstract class ControlRenderer<TView, TNativeView> : ViewRenderer<TView, TNativeView> where TView : View where TNativeView : AView
+	{
+		protected ControlRenderer(Context context) : base(context)
+		{
+		}
+
 		protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
 		{
 			if (e.NewElement != null && Control == null)
-			{
-				var control = CreateNativeControl();
-				if (control != null)
-					SetNativeControl(control);
-			}
+				SetNativeControl(CreateNativeControl());
 			base.OnElementChanged(e);
 		}
 	}
@@ -250,7 +339,7 @@ namespace Xamarin.Forms.Platform.Android
 	}
 
 	/// <summary>Native text fields follow the element's text both ways.</summary>
-	public abstract class EditTextRendererBase<TElement> : ViewRenderer<TElement, FormsEditText> where TElement : InputView
+	public abstract class EditTextRendererBase<TElement> : ControlRenderer<TElement, FormsEditText> where TElement : InputView
 	{
 		protected EditTextRendererBase(Context context) : base(context)
 		{
@@ -296,7 +385,7 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class LabelRenderer : ViewRenderer<Label, TextView>
+	public class LabelRenderer : ControlRenderer<Label, TextView>
 	{
 		public LabelRenderer(Context context) : base(context)
 		{
@@ -322,7 +411,7 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class ImageRenderer : ViewRenderer<Image, ImageView>
+	public class ImageRenderer : ControlRenderer<Image, ImageView>
 	{
 		public ImageRenderer(Context context) : base(context)
 		{
@@ -334,7 +423,7 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class ListViewRenderer : ViewRenderer<ListView, AListView>
+	public class ListViewRenderer : ControlRenderer<ListView, AListView>
 	{
 		public ListViewRenderer(Context context) : base(context)
 		{
@@ -353,7 +442,7 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class DatePickerRenderer : ViewRenderer<DatePicker, EditText>
+	public class DatePickerRenderer : ControlRenderer<DatePicker, EditText>
 	{
 		public DatePickerRenderer(Context context) : base(context)
 		{
@@ -365,7 +454,7 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	public class TimePickerRenderer : ViewRenderer<TimePicker, EditText>
+	public class TimePickerRenderer : ControlRenderer<TimePicker, EditText>
 	{
 		public TimePickerRenderer(Context context) : base(context)
 		{

@@ -54,6 +54,12 @@ namespace Android.OS
 			looper.Post (action);
 			return true;
 		}
+
+		public bool PostDelayed (Action action, long delayMillis)
+		{
+			System.Threading.Tasks.Task.Delay ((int) delayMillis).ContinueWith (t => looper.Post (action));
+			return true;
+		}
 	}
 
 	[Register ("android/os/IBinder", "", "Android.OS.IBinderInvoker")]
@@ -161,6 +167,7 @@ namespace Android.Content
 
 		public string Action { get; set; }
 		public Android.Net.Uri Data { get; set; }
+		public string DataString => Data?.ToString ();
 		/// <summary>The package whose activity this intent starts.</summary>
 		public string Package { get; set; }
 	}

@@ -65,6 +65,7 @@ namespace Android.App
 		public string Icon { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
+		public LaunchMode LaunchMode { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -154,6 +155,10 @@ namespace Android.App
 		{
 		}
 
+		protected virtual void OnNewIntent(Intent intent)
+		{
+		}
+
 		protected virtual void OnStop()
 		{
 		}
@@ -214,6 +219,14 @@ namespace Android.App
 		}
 
 		public void PerformPause() => OnPause();
+
+		/// <summary>An intent for the activity on top that is not started anew (single top): paused, handed the intent, resumed.</summary>
+		public void PerformNewIntent(Intent intent)
+		{
+			PerformPause();
+			OnNewIntent(intent);
+			PerformResume();
+		}
 
 		public void PerformStop() => OnStop();
 

@@ -340,6 +340,8 @@ namespace Android.Content
 		public const string ActionPowerConnected = "android.intent.action.ACTION_POWER_CONNECTED";
 		public const string ActionPowerDisconnected = "android.intent.action.ACTION_POWER_DISCONNECTED";
 		public const string CategoryHome = "android.intent.category.HOME";
+		public const string CategoryDefault = "android.intent.category.DEFAULT";
+		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
 
 		readonly List<string> m_Categories = new List<string>();
 
@@ -454,6 +456,14 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
+	public enum LaunchMode
+	{
+		Multiple = 0,
+		SingleTop = 1,
+		SingleTask = 2,
+		SingleInstance = 3,
+	}
+
 	[Flags]
 	public enum ConfigChanges
 	{

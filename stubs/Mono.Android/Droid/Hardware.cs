@@ -209,21 +209,57 @@ namespace Android.Hardware.Usb
 
 namespace Android.Nfc
 {
-	/// <summary>The stand-in phone has no NFC: GetDefaultAdapter answers null.</summary>
+	/// <summary>The phone's NFC reader, switched on. A tag held to it goes to the activity that enabled foreground dispatch, as a new intent.</summary>
 	public sealed partial class NfcAdapter : Java.Lang.Object
 	{
+		public const string ActionTagDiscovered = "android.nfc.action.TAG_DISCOVERED";
 		public const string ExtraTag = "android.nfc.extra.TAG";
+		public const string ExtraId = "android.nfc.extra.ID";
+
+		static readonly NfcAdapter s_Adapter = new NfcAdapter();
+
+		Activity m_Activity;
+		PendingIntent m_Intent;
+		IntentFilter[] m_Filters;
 
 		NfcAdapter()
 		{
 		}
 
-		public static NfcAdapter GetDefaultAdapter(Context context) => null;
+		/// <summary>The tag in the reader's field: a technology connects to it while it is held.</summary>
+		internal static Tag InField { get; private set; }
 
-		public bool IsEnabled => false;
+		public static NfcAdapter GetDefaultAdapter(Context context) => s_Adapter;
+
+		public bool IsEnabled => true;
 
 		public void EnableForegroundDispatch(Activity activity, PendingIntent intent, IntentFilter[] filters, string[][] techLists)
 		{
+			m_Activity = activity;
+			m_Intent = intent;
+			m_Filters = filters;
+		}
+
+		/// <summary>A tag held to the phone (on the main thread): the foreground activity gets it while the tag is in the field; false when no activity takes it.</summary>
+		public static bool Hold(Tag tag)
+		{
+			var adapter = s_Adapter;
+			var intent = new Intent(ActionTagDiscovered);
+			intent.PutExtra(ExtraTag, tag);
+			intent.PutExtra(ExtraId, tag.GetId());
+			if (adapter.m_Activity == null || adapter.m_Activity.IsFinishing || (adapter.m_Filters != null && !Array.Exists(adapter.m_Filters, f => f.Matches(intent))))
+				return false;
+			InField = tag;
+			try
+			{
+				// The pending intent names the activity as single top: the activity on top gets it as a new intent.
+				adapter.m_Activity.PerformNewIntent(intent.AddFlags(adapter.m_Intent?.Intent?.Flags ?? 0));
+			}
+			finally
+			{
+				InField = null;
+			}
+			return true;
 		}
 	}
 
@@ -265,10 +301,12 @@ namespace Android.Nfc.Tech
 
 		public bool IsConnected { get; private set; }
 
-		/// <summary>A tag read from the phone's NFC: it has left the field by the time it is connected.</summary>
+		/// <summary>Connects to the tag while it is held to the phone; a tag that has left the field is lost.</summary>
 		public void Connect()
 		{
-			throw new Java.IO.IOException("Tag was lost.");
+			if (Tag == null || Tag != Android.Nfc.NfcAdapter.InField)
+				throw new Java.IO.IOException("Tag was lost.");
+			IsConnected = true;
 		}
 
 		public void Close()

@@ -217,6 +217,16 @@ namespace Android.Views
 			public MotionEvent Event { get; }
 		}
 
+		public class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool hasFocus)
+			{
+				HasFocus = hasFocus;
+			}
+
+			public bool HasFocus { get; }
+		}
+
 		public class LongClickEventArgs : EventArgs
 		{
 			public LongClickEventArgs(bool handled)
@@ -227,7 +237,12 @@ namespace Android.Views
 			public bool Handled { get; set; }
 		}
 
+		/// <summary>How long a finger rests on a view before it is a long press (ViewConfiguration's long press timeout).</summary>
+		public const int LongPressTimeout = 500;
+
 		int m_PaddingLeft, m_PaddingTop, m_PaddingRight, m_PaddingBottom;
+		int m_Press;
+		bool m_LongPressed;
 
 		public View(Context context)
 		{
@@ -288,6 +303,7 @@ namespace Android.Views
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
 		public event EventHandler<TouchEventArgs> Touch;
+		public event EventHandler<FocusChangeEventArgs> FocusChange;
 
 		public void SetPadding(int paddingLeft, int paddingTop, int paddingRight, int paddingBottom)
 		{
@@ -318,9 +334,30 @@ namespace Android.Views
 		{
 		}
 
+		/// <summary>The view takes the window's focus from the view that had it.</summary>
+		public bool RequestFocus()
+		{
+			if (!Focusable || !Enabled || Visibility != ViewStates.Visible)
+				return false;
+			if (HasFocus)
+				return true;
+			var activity = Context as Android.App.Activity;
+			activity?.CurrentFocus?.ClearFocus();
+			HasFocus = true;
+			if (activity != null)
+				activity.CurrentFocus = this;
+			FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
+			return true;
+		}
+
 		public void ClearFocus()
 		{
+			if (!HasFocus)
+				return;
 			HasFocus = false;
+			if (Context is Android.App.Activity activity && activity.CurrentFocus == this)
+				activity.CurrentFocus = null;
+			FocusChange?.Invoke(this, new FocusChangeEventArgs(false));
 		}
 
 		/// <summary>What the view wants: its padding plus its content (MeasureContent).</summary>
@@ -350,9 +387,43 @@ namespace Android.Views
 		{
 		}
 
+		/// <summary>A clickable view takes the touch: lifted before the long press timeout it is a click; held, a long click.</summary>
 		public virtual bool OnTouchEvent(MotionEvent e)
 		{
-			return false;
+			if (!Enabled || (!Clickable && !LongClickable))
+				return false;
+			switch (e.ActionMasked)
+			{
+				case MotionEventActions.Down:
+					int press = ++m_Press;
+					m_LongPressed = false;
+					if (LongClickable)
+						new Handler(Looper.MainLooper).PostDelayed(() =>
+						{
+							if (press == m_Press)
+								m_LongPressed = PerformLongClick();
+						}, LongPressTimeout);
+					break;
+				case MotionEventActions.Up:
+					m_Press++;
+					if (!m_LongPressed && Clickable)
+						PerformClick();
+					break;
+				case MotionEventActions.Cancel:
+					m_Press++;
+					break;
+			}
+			return true;
+		}
+
+		public bool PerformLongClick()
+		{
+			var handler = LongClick;
+			if (handler == null)
+				return false;
+			var args = new LongClickEventArgs(true);
+			handler(this, args);
+			return args.Handled;
 		}
 
 		/// <summary>A finger on the view: its touch listener gets the event first, else OnTouchEvent.</summary>

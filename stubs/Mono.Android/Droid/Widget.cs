@@ -150,6 +150,12 @@ namespace Android.Widget
 		{
 		}
 
+		/// <summary>The keyboard's action key: the field's editor action listener gets the action code.</summary>
+		public void OnEditorAction(ImeAction actionCode)
+		{
+			EditorAction?.Invoke(this, new EditorActionEventArgs(true, actionCode, null));
+		}
+
 		internal override Point MeasureContent()
 		{
 			var text = m_AllCaps ? m_Text.ToUpperInvariant() : m_Text;

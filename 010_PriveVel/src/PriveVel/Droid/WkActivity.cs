@@ -27,7 +27,8 @@ namespace PriveVel.Droid
     /// </summary>
     [Activity(Label = "PraBord", Theme = "@style/ValralixTheme.Splash", MainLauncher = true,
         ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize,
-        WindowSoftInputMode = SoftInput.AdjustResize)]
+        WindowSoftInputMode = SoftInput.AdjustResize, LaunchMode = LaunchMode.SingleTop)]
+    [IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "prabord")]
 
     public class WkActivity : Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
@@ -128,6 +129,13 @@ namespace PriveVel.Droid
             //##################
             //Umgebung ermitteln
             wkenvironment = new WkAndroidComponents.WkEnvironmentAndroid("Prabord");
+            // A link that started the app is read at the module's start under CallingUri.
+            if (Intent?.Data is not null)
+            {
+                Bundle args = new Bundle();
+                args.PutString(WkEnvironment.CallingUri, Intent.DataString);
+                ((WkAndroidComponents.WkEnvironmentAndroid)wkenvironment).SetBundle(args);
+            }
 
             OsAdapter = new AndroidOsAdapter();
             // OnDestroy unregisters these two receivers: battery state for the dashboard, Bluetooth devices coming and going.
@@ -561,6 +569,16 @@ namespace PriveVel.Droid
             return m_ServiceNFC;
         }
         #endregion
+
+        // A tag from the NFC foreground dispatch, or a link while the app runs.
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            if (intent?.Action == Android.Nfc.NfcAdapter.ActionTagDiscovered)
+                GetServiceNFC()?.HandleIntent(intent);
+            else if (intent?.Data is not null)
+                m_BusinessImplementierung?.OnExtenalUriReceived(intent.DataString);
+        }
 
         public override void OnLowMemory()
         {
