@@ -395,9 +395,12 @@ namespace AndroidHost
 					return;
 				}
 				case View view when NativeOf<Android.Widget.NumberPicker>(view) is Android.Widget.NumberPicker wheel:
-					// A number wheel: its value, then its values (type N TEXT turns it to one).
-					Add(lines, depth, "wheel: " + WheelValues(wheel)[wheel.Value - wheel.MinValue] + " (" + string.Join(" | ", WheelValues(wheel)) + ")", wheel);
+				{
+					// A number wheel: its value, then its values, a long range by its ends (type N TEXT turns it to one).
+					var values = WheelValues(wheel);
+					Add(lines, depth, "wheel: " + values[wheel.Value - wheel.MinValue] + " (" + (values.Count > 20 ? values[0] + " … " + values[^1] : string.Join(" | ", values)) + ")", wheel);
 					return;
+				}
 				case View view when view.GetType().GetInterface("Interfaces.IWkLineCashe") != null:
 					// A signature pad: a surface the finger draws on (draw N).
 					Add(lines, depth, "(drawing area) (draw)", view);
@@ -532,15 +535,29 @@ namespace AndroidHost
 		public void Hold(int n)
 		{
 			Android.Views.View native = null;
+			ListRow row = null;
 			RunOnMain(() =>
 			{
-				if (!m_Lines.TryGetValue(n, out var target) || !(target is View view))
+				m_Lines.TryGetValue(n, out var target);
+				row = target as ListRow;
+				if (row != null)
+				{
+					// The list draws the row's cell; the finger rests on the row.
+					_ = row.List.TemplatedItems[row.Index];
+					native = NativeOf<Android.Widget.ListView>(row.List);
+					return;
+				}
+				if (!(target is View view))
 					throw new ArgumentException("line " + n + " cannot be held");
 				native = NativeViewOf(view);
 				native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Down, 1, 1));
 			});
 			Thread.Sleep(Android.Views.View.LongPressTimeout + 200);
-			RunOnMain(() => native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 1, 1)));
+			// Forms' native list has its header at position 0, so a row's position is one past its index.
+			if (row != null)
+				RunOnMain(() => ((Android.Widget.ListView)native)?.PerformItemLongClick(row.Index + 1));
+			else
+				RunOnMain(() => native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 1, 1)));
 		}
 
 		/// <summary>The keyboard's action key (Done, Next …) on the field on line n: the field is focused and its editor action runs.</summary>
