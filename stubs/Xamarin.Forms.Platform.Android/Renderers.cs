@@ -1,6 +1,8 @@
 // Stand-in for the renderer base classes of Xamarin.Forms.Platform.Android. A renderer is a native
 // view group that follows its Forms element: it keeps the element, hands property changes to
-// OnElementPropertyChanged and creates its native control on the first element change.
+// OnElementPropertyChanged, gives the element's children their renderers, takes the element's focus
+// requests and effects to its native view; the platform's own renderers create their native control
+// on the first element change.
 using System;
 using System.ComponentModel;
 using System.Threading;

@@ -1,5 +1,6 @@
 // Part of the Mono.Android stand-in: the phone's radios and sensors as plain stand-ins.
-// Bluetooth: the adapter is on and has no paired devices. USB: no devices attached. NFC: no adapter.
+// Bluetooth: the adapter is on and has no paired devices. USB: no devices attached. NFC: a reader, on;
+// a tag held to it (the host's "nfc ID") goes to the activity of its foreground dispatch.
 // Location: the position the phone is given (the host's "gps LAT LON") reaches the listeners.
 // Telephony: no SIM, in service over the host's network.
 using System;
