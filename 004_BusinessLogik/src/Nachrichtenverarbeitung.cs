@@ -293,24 +293,23 @@ namespace BusinessLogik
             }
         }
 
-        // Fields as TOURVE_SCANBARCODE builds them: 0 BCID, 1 unit id, 2 loading stop, 3 unloading
-        // stop, 5 packs, 6 pack kind, 7 goods description, 8 barcode (the scan finds the unit by
-        // it). The notes start empty.
+        // Record 30 holds the columns of Versandeinheit in their order, without the columns the
+        // phone keeps itself (below); its builders (VE_ENTLADEN_DATA, VE_LADEN_DATA,
+        // TOURVE_SCANBARCODE.WriteSA30) place the preloaded status in field 22, article number and
+        // name in 36 and 37, the rack barcode in 60, container count and unit in 87 and 88.
         private int VersandeinheitAnlegen(string[] f)
         {
-            if (f.Length < 7 || string.IsNullOrEmpty(f[1]))
-                return 0;
-            Execute(CWKLNG.NOWKT("INSERT OR REPLACE INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_WAREN_BEZEICHNUNG, VE_BARCODE, VE_HINWEIS_LADEN, VE_HINWEIS_ENTLADEN, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, ?, ?, ?, ?, ?, ?, '', '', 0, 0, 0)"),
-                f[1], f[2], f[3], WkUtil.ToInt(f[5]), f[6], f.Length > 7 ? f[7] : "", f.Length > 8 ? f[8] : "");
-            return 1;
+            return SatzInTabelle(CWKLNG.NOWKT("Versandeinheit"), f, CWKLNG.NOWKT("VE_LADEN_ZEIT"), CWKLNG.NOWKT("VE_STATUS_KOMMENTAR"), CWKLNG.NOWKT("VE_INKASSO_ERHALTEN"),
+                CWKLNG.NOWKT("VE_TANK_FUELLSTAND_EINHEIT"), CWKLNG.NOWKT("VE_TANK_FKT_MESSUHR_FUELLSTAND"), CWKLNG.NOWKT("VE_TANK_FKT_MENGE_FUELLSTAND"), CWKLNG.NOWKT("VE_TANK_PROZENT_UEBERTANKUNG"),
+                CWKLNG.NOWKT("VE_STELLPLATZ"), CWKLNG.NOWKT("VE_MAIL5"), CWKLNG.NOWKT("VE_ZUORDNUNG_ART"), CWKLNG.NOWKT("VE_MW_HG"));
         }
 
         /// <summary>
         /// Writes fields 1.. of a record into the columns of the table in their order (a row with
-        /// the same key is replaced). Dates come as yyyyMMdd[HHmmss]; columns that are no text
-        /// and get an empty value keep their default.
+        /// the same key is replaced), leaving out the columns named in aOhne. Dates come as
+        /// yyyyMMdd[HHmmss]; columns that are no text and get an empty value keep their default.
         /// </summary>
-        private static int SatzInTabelle(string strTabelle, string[] f)
+        private static int SatzInTabelle(string strTabelle, string[] f, params string[] aOhne)
         {
             if (f.Length < 2 || string.IsNullOrEmpty(f[1]))
                 return 0;
@@ -322,6 +321,8 @@ namespace BusinessLogik
                 int iFeld = 1;
                 for (bool b = cursor.MoveFirst(); b && iFeld < f.Length; b = cursor.MoveNext())
                 {
+                    if (Array.IndexOf(aOhne, cursor.GetString(CWKLNG.NOWKT("NAME"))) >= 0)
+                        continue;
                     string strTyp = cursor.GetString(CWKLNG.NOWKT("TYPE")).ToUpperInvariant();
                     string strWert = f[iFeld++];
                     object oWert = strWert;
