@@ -859,6 +859,9 @@ namespace BusinessLogik
                         string tourDatum;
 
                         TourenUtils.GetTourNrTourDatum(value, out tourNr, out tourDatum);
+                        // A tour id without its date part ("number/date") shows the planned begin the office sent.
+                        if (tourDatum == string.Empty)
+                            tourDatum = dbCursor.GetValue(CWKLNG.NOWKT("TOUR_TOURBEGIN_PLAN")) ?? string.Empty;
 
                         rowItem.Add(CWKLNG.NOWKT("TOUR_ID"), value);
                         rowItem.Add(CWKLNG.NOWKT("TourNr"), tourNr);
