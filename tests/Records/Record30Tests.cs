@@ -1,7 +1,4 @@
-using System;
 using BusinessLogik;
-using Interfaces;
-using JalreRio;
 using Tests.BusinessLogik;
 using UITests;
 using Xunit;
