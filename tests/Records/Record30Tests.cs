@@ -41,6 +41,39 @@ namespace RecordsTests
 		}
 
 		/// <summary>
+		/// Issue 19: a fuel order the office sends as record 30 (article, quantity, unit, order
+		/// number, no unloading stop yet) is listed on the fuel loading page of its stop.
+		/// </summary>
+		[Fact]
+		public void FuelOrderFromTheOfficeIsOnTheFuelLoadingPage()
+		{
+			var adapter = Session();
+			string ve = NewId("V"), stop = NewId("P");
+			string[] f = new string[89];
+			f[0] = "BC1"; f[1] = ve; f[2] = stop; f[3] = ""; f[10] = "3000"; f[23] = "L"; f[31] = "0"; f[36] = "HEL"; f[37] = "Heizoel"; f[45] = "B1";
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, string.Join("\t", f), '\t');
+			string vorher = CBcSetup.Instance.m_strTourPosID;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			var artikel = new System.Collections.Generic.List<LADEN_ARTIKEL>();
+			CBrennTreibstoffeLaden page = null;
+			try
+			{
+				FormsTestPlatform.OnUiThread(() => page = new CBrennTreibstoffeLaden(adapter, null, artikel));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourPosID = vorher;
+			}
+
+			LADEN_AUFTRAG auftrag = Assert.Single(Assert.Single(artikel, a => a.strArtikelNr == "HEL").aListLadenAuftraege);
+			Assert.Equal(ve, auftrag.strAuftragNr);
+			Assert.Equal(3000, auftrag.dMengeSoll);
+			Assert.Equal("L", auftrag.strEinheit);
+			Assert.Equal("B1", auftrag.strAbholNr);
+			FormsTestPlatform.OnUiThread(() => page.Dispose());
+		}
+
+		/// <summary>
 		/// Issue 24.6: a tour whose id carries no date ("number/date") is listed with the planned
 		/// begin the office sent in record 10.
 		/// </summary>
