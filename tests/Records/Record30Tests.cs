@@ -1,0 +1,95 @@
+using BusinessLogik;
+using Tests.BusinessLogik;
+using UITests;
+using Xunit;
+using static UITests.Screens;
+
+namespace RecordsTests
+{
+	/// <summary>
+	/// Records from the office as the app stores and shows them: a shipping unit (record 30) in
+	/// the fields its builders place, and a tour's planned date (record 10) in the tour list.
+	/// </summary>
+	[Collection("Forms UI")]
+	public class Record30Tests : IClassFixture<PrabordDBFixture>
+	{
+		/// <summary>
+		/// Issue 19: a unit built as VE_ENTLADEN_DATA builds record 30 keeps its article, rack
+		/// barcode, container count and unit, and passes the THM lists' filter (VE_KENNZEICHEN3 = 0).
+		/// </summary>
+		[Fact]
+		public void UnitKeepsTheFieldsItsBuilderPlaces()
+		{
+			Session();
+			string ve = NewId("V"), laden = NewId("P"), entladen = NewId("P");
+			VE_ENTLADEN_DATA.WriteSA30("A100", "Schrauben", ve, laden, entladen, 0, 0, 5, "PAL", "KAR", "KAR", "G77");
+
+			using (VE_ENTLADEN_DATA unit = VE_ENTLADEN_DATA.Create(entladen))
+			{
+				Assert.Equal(ve, unit.strVEID);
+				Assert.Equal("A100", unit.strArtikelNummer);
+				Assert.Equal("G77", unit.strBarcodeGestell);
+				Assert.Equal(1, unit.iPackAnz);
+				Assert.Equal(5, unit.iGebindeAnz);
+				Assert.Equal("KAR", unit.strGebEinheit);
+			}
+			using (CDbCursorSql cursor = new CDbCursorSql())
+			{
+				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? AND VE_KENNZEICHEN3 = 0 AND VE_ARTIKEL_NAME_1 = 'Schrauben'", laden);
+				Assert.Equal(1, cursor.GetInt("ANZ"));
+			}
+		}
+
+		/// <summary>
+		/// Issue 19: a fuel order the office sends as record 30 (article, quantity, unit, order
+		/// number, no unloading stop yet) is listed on the fuel loading page of its stop.
+		/// </summary>
+		[Fact]
+		public void FuelOrderFromTheOfficeIsOnTheFuelLoadingPage()
+		{
+			var adapter = Session();
+			string ve = NewId("V"), stop = NewId("P");
+			string[] f = new string[89];
+			f[0] = "BC1"; f[1] = ve; f[2] = stop; f[3] = ""; f[10] = "3000"; f[23] = "L"; f[31] = "0"; f[36] = "HEL"; f[37] = "Heizoel"; f[45] = "B1";
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, string.Join("\t", f), '\t');
+			string vorher = CBcSetup.Instance.m_strTourPosID;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			var artikel = new System.Collections.Generic.List<LADEN_ARTIKEL>();
+			CBrennTreibstoffeLaden page = null;
+			try
+			{
+				FormsTestPlatform.OnUiThread(() => page = new CBrennTreibstoffeLaden(adapter, null, artikel));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourPosID = vorher;
+			}
+
+			LADEN_AUFTRAG auftrag = Assert.Single(Assert.Single(artikel, a => a.strArtikelNr == "HEL").aListLadenAuftraege);
+			Assert.Equal(ve, auftrag.strAuftragNr);
+			Assert.Equal(3000, auftrag.dMengeSoll);
+			Assert.Equal("L", auftrag.strEinheit);
+			Assert.Equal("B1", auftrag.strAbholNr);
+			FormsTestPlatform.OnUiThread(() => page.Dispose());
+		}
+
+		/// <summary>
+		/// Issue 24.6: a tour whose id carries no date ("number/date") is listed with the planned
+		/// begin the office sent in record 10.
+		/// </summary>
+		[Fact]
+		public void TourListShowsThePlannedDateOfRecord10()
+		{
+			var adapter = Session();
+			string tour = NewId("T");
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(10, "BC1\t" + tour + "\tSued\t\t1\t0\t\t\t20261215080000\t\t\t0\t1", '\t');
+
+			CDialogTourenUebersicht page = null;
+			FormsTestPlatform.OnUiThread(() => page = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => { }));
+
+			Assert.Equal("15.12.2026", page.m_mapTourData[tour]["TourDatum"]);
+			Assert.Equal("08:00", page.m_mapTourData[tour]["TourBeginnPlanOnlyTime"]);
+			FormsTestPlatform.OnUiThread(() => page.Dispose());
+		}
+	}
+}
