@@ -1298,6 +1298,9 @@ namespace BusinessLogik
             int nCurActivityBefCrash = CBcSetup.Instance.m_nActivity;
             WkSessionData.Instance.Set_VEHICLE_STATE(nCurActivityBefCrash); // default Aktion holen
             ThreadData.Instance.m_nCurActivity = nCurActivityBefCrash;
+            // the login ends the app (PrabordDlg Epilog): its driver and vehicle come back from the setup
+            ThreadData.Instance.m_strFahrer1ID = CBcSetup.Instance.m_strFahrer;
+            ThreadData.Instance.m_strFazKennzeichen = TourenUtils.GetKennzeichen(CBcSetup.Instance.m_strFahrzeug, 0);
             TourenUtils.GetAktionBez(nCurActivityBefCrash);
             ThreadData.Instance.m_odtPauseZeit = new COleDateTime();
 

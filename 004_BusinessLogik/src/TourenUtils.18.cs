@@ -501,16 +501,12 @@ namespace BusinessLogik
         }
 
         /// <summary>
-        /// Before the app ends after the login page, the vehicle state records (211) that the login
-        /// queued and that are not sent yet are removed from Nachrichtenausgang: the login after
-        /// the restart writes them again.
+        /// Before the app ends after the login page: the records the login queued (211 with the
+        /// new driver and vehicle) stay in Nachrichtenausgang, which outlives the process, and go
+        /// to the office after the next start; nothing of them is removed.
         /// </summary>
         public static void ClearAnmeldungDatenNachrichtenausgang()
         {
-            using (CDbCursorSql cursor = new CDbCursorSql())
-            {
-                cursor.SQLExecute(CWKLNG.NOWKT("DELETE FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?"), CWKLNG.NOWKT("211\t%"));
-            }
         }
     }
 }

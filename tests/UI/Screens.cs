@@ -110,6 +110,18 @@ namespace UITests
 			}
 		}
 
+		/// <summary>The office server stand-in on a free port of this machine, started, with the data folder dir.</summary>
+		public static global::OfficeServer.Server Office(string dir, out int port)
+		{
+			var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			free.Start();
+			port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			var office = new global::OfficeServer.Server(port, dir);
+			office.Start();
+			return office;
+		}
+
 		public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 	}
 }
