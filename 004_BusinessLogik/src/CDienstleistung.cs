@@ -355,10 +355,10 @@ namespace BusinessLogik
         private void DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe(object sender, EventArgs args)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
-            // With any recorded item the tab holder is just refreshed; the task is not marked as
-            // processed here.
+            // With any recorded item the task is done and the tab holder moves on.
             if (m_DienstleistungBewegungsdatenContainer.Count > 0)
             {
+                m_DienstleistungBewegungsdatenContainer.SetProcessed(true);
                 ((IWkIsTabHolderPage)m_Parent).RefreshTabhholder(this);
                 return;
             }

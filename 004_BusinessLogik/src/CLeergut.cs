@@ -593,6 +593,7 @@ namespace BusinessLogik
             if (m_LeergutBewegungsdatenContainer.Count > 0)
             {
                 // Update das Tabblatt Offene Leergutaufgaben erst, wenn der erste Eintrag manuell Leergut erzeugt wurde.
+                m_LeergutBewegungsdatenContainer.SetProcessed(true);
                 IWkIsTabHolderPage m_ParentAsTabHolderPage = (IWkIsTabHolderPage)m_Parent;
                 m_ParentAsTabHolderPage.RefreshTabhholder(this);
             }

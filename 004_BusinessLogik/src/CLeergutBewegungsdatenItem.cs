@@ -51,7 +51,8 @@ namespace BusinessLogik
             BeladstelleArt = beladestelleArt ?? "";
             EntladestellenNummer = entladestellenNummer ?? "";
             EntladestellenArt = entladestellenArt ?? "";
-            strTourPosID = tourPosID ?? (posIDEntladen ?? "");
+            // Without a stop given, the item belongs to the stop it was taken at (loading), else to its unloading stop.
+            strTourPosID = !string.IsNullOrEmpty(tourPosID) ? tourPosID : (strPosIDLaden.Length > 0 ? strPosIDLaden : strPosIDEntladen);
             Einheiten = einheiten;
             strArtikelName = "";
             strArtikelName5 = "";
@@ -131,7 +132,7 @@ namespace BusinessLogik
                     container.Add(item);
                 }
             }
-            container.SetProcessed(true);
+            container.SetProcessed(container.Count > 0);
         }
 
         protected static object[] Felder(CDbCursorSql c, string s)

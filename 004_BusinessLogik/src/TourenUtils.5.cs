@@ -278,6 +278,8 @@ namespace BusinessLogik
                 if (Item.iPackAnz > 0)
                 {
                     double dEinheiten = Item.Einheiten;
+                    // Empties go to the office as returns (Kommissionierung = 1), as when a stop is cancelled.
+                    Item.WriteSA132("", Item.strAuKopfNr, dEinheiten, 1);
                     Item.WriteToDB(bErster, iSatzNr--, dEinheiten);
                     bErster = false;
                 }
@@ -299,6 +301,7 @@ namespace BusinessLogik
                 if (Item.iPackAnz > 0)
                 {
                     double dEinheiten = Item.Einheiten;
+                    Item.WriteSA132("", Item.strAuKopfNr, dEinheiten, 0);
                     Item.WriteToDB(bErster, iSatzNr--, dEinheiten);
                     bErster = false;
                 }

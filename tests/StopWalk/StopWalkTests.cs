@@ -145,6 +145,72 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 10, empties and services: at a fresh stop the empties tab is open; the crates and
+		/// the service booked on their tabs finish each tab, the stop completes, and both go to the
+		/// office with their quantities (records 132).
+		/// </summary>
+		[Fact]
+		public void EmptiesAndServiceBookedAtAStopFinishTheirTabsAndGoToTheOffice()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), kiste = NewId("LG"), dienst = NewId("DL");
+			Execute("INSERT INTO Artikel (ARTIKEL_ID, ARTIKEL_NAME_1, ARTIKEL_TYP) VALUES (?, 'Kiste', 1), (?, 'Aufbau', 3)", kiste, dienst);
+			// an unloaded unit that asks for services at the stop
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KENNZEICHEN3) VALUES (?, ?, ?, 1, '', 200, 100, 1)", NewId("V"), tour + "-1", stop);
+			var ini = WkSessionData.Instance.INI_Ablauf;
+			string[] keys = { "Leergut", "Dienstleistung", "Lademittel" }, vorher = keys.Select(k => ini.GetString("LademittelLeergut", k, "0")).ToArray();
+			ini.Set("LademittelLeergut", "Leergut", "1");
+			ini.Set("LademittelLeergut", "Dienstleistung", "1");
+			ini.Set("LademittelLeergut", "Lademittel", "0");
+			try
+			{
+				Arrive(adapter, tour, stop);
+				Press(Assert.IsType<CEntladen>(OpenTab), "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+				Book(Assert.IsType<CLeergut>(OpenTab), kiste, 12);
+				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+				Book(Assert.IsType<CDienstleistung>(OpenTab), dienst, 3);
+				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+
+				var signature = Assert.IsType<CUnterschrift>(Current);
+				var pad = (PriveVel.Controls.WkUnterSchrift)signature.GetElement("UNTERSCHRIFT");
+				pad.scale = 1;
+				pad.LineCashe = Enumerable.Range(0, 40).Select(n => new IntPointXY(3 * n, n)).ToArray();
+				pad.lineIdx = 40;
+				PressOk(signature);
+
+				for (int i = 0; i < 50 && Records("132\t%\t" + stop + "\t%") < 2; i++)
+					System.Threading.Thread.Sleep(200);
+				Assert.Equal(1, Records("132\t%\t1\t\t\t" + tour + "\t" + stop + "\t%\t" + kiste + "\t12\t%"));
+				Assert.Equal(1, Records("132\t%\t0\t\t\t" + tour + "\t" + stop + "\t%\t" + dienst + "\t3\t%"));
+			}
+			finally
+			{
+				for (int i = 0; i < keys.Length; i++)
+					ini.Set("LademittelLeergut", keys[i], vorher[i]);
+			}
+		}
+
+		/// <summary>The tab the stop dialog shows.</summary>
+		static object OpenTab => ((CAufgaben)Current.m_Parent).Tabholder.GetAktuelleTabPage();
+
+		/// <summary>Books an article on an empties or services tab through its selection and quantity pages.</summary>
+		static void Book(PageBase.CMDEPage tab, string article, int count)
+		{
+			Press(tab, "OnNeu");
+			var auswahl = Assert.IsType<CAuswahlLeergut>(Current);
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)auswahl.GetElement("IDC_LEERGUT_LISTE");
+				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row["ARTIKEL_ID"].ToString() == article);
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+			var edit = Assert.IsType<CLeergutBearb>(Current);
+			FormsTestPlatform.OnUiThread(() => ((IWkStringItemContainer)edit.GetElement("IDC_ITEM_PICKER_GELADEN")).CurrentItemIndex = count);
+			PressOk(edit);
+			Press(auswahl, "OnFertig");
+		}
+
+		/// <summary>
 		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
 		/// driver's activity in the setup and goes to the office (record 211).
 		/// </summary>
