@@ -241,6 +241,7 @@ namespace PriveVel
 			// which raises MenuBarItemVisibleChanged.
 			var layoutparams = new WkToolbarItem(visible, OnMenuBarItemVisibleChanged)
 			{
+				Name = imgFileName,
 				Order = ToolbarItemOrder.Secondary,
 				IconImageSource = FileImageCustomSource.FromFile(string.Empty, imgFileName, p.width, true)
 			};

@@ -158,10 +158,12 @@ namespace StopWalkTests
 			// an unloaded unit that asks for services at the stop
 			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KENNZEICHEN3) VALUES (?, ?, ?, 1, '', 200, 100, 1)", NewId("V"), tour + "-1", stop);
 			var ini = WkSessionData.Instance.INI_Ablauf;
-			string[] keys = { "Leergut", "Dienstleistung", "Lademittel" }, vorher = keys.Select(k => ini.GetString("LademittelLeergut", k, "0")).ToArray();
-			ini.Set("LademittelLeergut", "Leergut", "1");
-			ini.Set("LademittelLeergut", "Dienstleistung", "1");
-			ini.Set("LademittelLeergut", "Lademittel", "0");
+			string[] keys = { "Leergut", "Dienstleistung", "Lademittel" }, werte = { "1", "1", "0" }, vorher = { "0", "0", "1" };
+			for (int i = 0; i < keys.Length; i++)
+			{
+				vorher[i] = ini.GetString("LademittelLeergut", keys[i], vorher[i]);
+				ini.Set("LademittelLeergut", keys[i], werte[i]);
+			}
 			try
 			{
 				Arrive(adapter, tour, stop);
@@ -237,6 +239,53 @@ namespace StopWalkTests
 				Assert.Equal(id, cursor.GetInt("SETUP_AKTION"));
 			}
 			Assert.Equal(1, Records("211\t%\t" + id + "\t%"));
+		}
+
+		/// <summary>
+		/// Checklists for an activity from a page's menu: the dashboard's item for an activity
+		/// set in [Checklisten] MainMenue_Taetigkeiten, and the fiscal number page's item for the
+		/// current activity, open that activity's checklist, whose answer goes out (record 401).
+		/// </summary>
+		[Fact]
+		public void MenuItemOfAnActivityOpensItsChecklist()
+		{
+			var adapter = Session();
+			if (m_MobileMainVorher == null)
+				new MobileMain();
+			int id = 800000 + Environment.TickCount % 99999;
+			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR, AKTION_CHECK_ID) VALUES (?, 'Tanken', 0, 0, ?)", id, id);
+			Execute("INSERT INTO Checks (CHECK_ID, CHECK_NAME, CHECK_BESCHREIBUNG, CHECK_TYP, CHECK_DATEN_TYP, CHECK_GRUPPEN_NAME, CHECK_REIHENFOLGE, CHECK_NAME_CHECKLISTE, CHECK_KENNZ_MUSSFELD, CHECK_VORBELEGUNG_WERT) VALUES (?, 'Reifen', '', ?, 1, '', 1, 'Tanken', 1, '')", id, id);
+			var ini = WkSessionData.Instance.INI_Ablauf;
+			string vorher = ini.GetString("Checklisten", "MainMenue_Taetigkeiten", "");
+			ini.Set("Checklisten", "MainMenue_Taetigkeiten", id.ToString());
+			try
+			{
+				FormsTestPlatform.OnUiThread(() => m_Dashboard = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
+				System.Threading.Thread.Sleep(3000);
+				AnswerChecklist(m_Dashboard, id);
+
+				ThreadData.Instance.m_nCurActivity = id;
+				CFiscalNrZertifikatQualitaet page = null;
+				FormsTestPlatform.OnUiThread(() => page = CFiscalNrZertifikatQualitaet.ShowDialog(adapter, m_Dashboard));
+				AnswerChecklist(page, id);
+			}
+			finally
+			{
+				ini.Set("Checklisten", "MainMenue_Taetigkeiten", vorher);
+			}
+			Assert.Equal(2, Records("401\t%\t" + id + "\t1\t%"));
+		}
+
+		/// <summary>Taps the page's menu item named for the activity and answers its checklist's question with yes.</summary>
+		static void AnswerChecklist(PageBase.CMDEPage page, int id)
+		{
+			var menu = (System.Collections.ArrayList)typeof(PageBase.CMDEPage).GetField("m_MenueBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+			var item = menu.Cast<IWkMenueElement[]>().Select(e => (IWkGrafikElement)e[0]).Single(e => e.Name == id.ToString());
+			FormsTestPlatform.OnUiThread(() => ((Xamarin.Forms.ToolbarItem)item).Command.Execute(null));
+			var checkliste = Assert.IsType<CCheckListe>(Current);
+			FormsTestPlatform.OnUiThread(() => typeof(CCheckListe).GetMethod("OnJa", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(checkliste, new object[] { checkliste.GetElement(id + "_JA_0"), EventArgs.Empty }));
+			PressOk(checkliste);
 		}
 
 		/// <summary>

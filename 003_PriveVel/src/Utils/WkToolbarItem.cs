@@ -8,9 +8,9 @@ namespace PriveVel.Utils
 {
     /// <summary>
     /// Toolbar item with its own visibility state and an optional long press, done through an
-    /// effect.
+    /// effect. It is the sender of its click, a grafik element named as its caller gives it.
     /// </summary>
-    public class WkToolbarItem : ToolbarItem, IWkMenueElement, IWkEventClick
+    public class WkToolbarItem : ToolbarItem, IWkMenueElement, IWkEventClick, IWkGrafikElement
     {
         private readonly Action _onVisibleChangedAction;
 
@@ -79,5 +79,28 @@ namespace PriveVel.Utils
         public void Enable(bool value) { IsEnabled = value; }
 
         string IWkMenueElement.Text { get => Text; set => Text = value; }
+
+        public string Name { get; set; }
+
+        // A menu item is not placed in a layout and takes no focus.
+        public FktDrawNext DrawNext { get; set; }
+        int IWkGrafikElement.Id { get => ControlID; set => ControlID = value; }
+        public bool IsMinimized => false;
+        public IWkGrafikElement NextFocusableElement => null;
+        public bool Activated { get; set; }
+        public int width => -2;
+        public int height => -2;
+        public void AddElementToView(IWkHasAddView sender) { }
+        public void Minimized(bool minimized) { }
+        public void SetNextFocus(IWkGrafikElement element) { }
+        public void DoFocus(int iInputMethod = 1) { }
+        public void ClearFocus() { }
+        public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh) { }
+        public object GetParent() => Parent;
+        public void BringtoFront() { }
+        public void SetNightMode(bool night) { }
+        public void SetEnabled(bool enabled) => Enable(enabled);
+        public void RemoveAllEvents() { Command = null; }
+        public void Dispose() { }
     }
 }
