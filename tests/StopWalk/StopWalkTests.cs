@@ -145,6 +145,74 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 10, empties and services: at a fresh stop the empties tab is open; the crates and
+		/// the service booked on their tabs finish each tab, the stop completes, and both go to the
+		/// office with their quantities (records 132).
+		/// </summary>
+		[Fact]
+		public void EmptiesAndServiceBookedAtAStopFinishTheirTabsAndGoToTheOffice()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), kiste = NewId("LG"), dienst = NewId("DL");
+			Execute("INSERT INTO Artikel (ARTIKEL_ID, ARTIKEL_NAME_1, ARTIKEL_TYP) VALUES (?, 'Kiste', 1), (?, 'Aufbau', 3)", kiste, dienst);
+			// an unloaded unit that asks for services at the stop
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KENNZEICHEN3) VALUES (?, ?, ?, 1, '', 200, 100, 1)", NewId("V"), tour + "-1", stop);
+			var ini = WkSessionData.Instance.INI_Ablauf;
+			string[] keys = { "Leergut", "Dienstleistung", "Lademittel" }, werte = { "1", "1", "0" }, vorher = { "0", "0", "1" };
+			for (int i = 0; i < keys.Length; i++)
+			{
+				vorher[i] = ini.GetString("LademittelLeergut", keys[i], vorher[i]);
+				ini.Set("LademittelLeergut", keys[i], werte[i]);
+			}
+			try
+			{
+				Arrive(adapter, tour, stop);
+				Press(Assert.IsType<CEntladen>(OpenTab), "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+				Book(Assert.IsType<CLeergut>(OpenTab), kiste, 12);
+				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+				Book(Assert.IsType<CDienstleistung>(OpenTab), dienst, 3);
+				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
+
+				var signature = Assert.IsType<CUnterschrift>(Current);
+				var pad = (PriveVel.Controls.WkUnterSchrift)signature.GetElement("UNTERSCHRIFT");
+				pad.scale = 1;
+				pad.LineCashe = Enumerable.Range(0, 40).Select(n => new IntPointXY(3 * n, n)).ToArray();
+				pad.lineIdx = 40;
+				PressOk(signature);
+
+				for (int i = 0; i < 50 && Records("132\t%\t" + stop + "\t%") < 2; i++)
+					System.Threading.Thread.Sleep(200);
+				Assert.Equal(1, Records("132\t%\t1\t\t\t" + tour + "\t" + stop + "\t%\t" + kiste + "\t12\t%"));
+				Assert.Equal(1, Records("132\t%\t0\t\t\t" + tour + "\t" + stop + "\t%\t" + dienst + "\t3\t%"));
+			}
+			finally
+			{
+				for (int i = 0; i < keys.Length; i++)
+					ini.Set("LademittelLeergut", keys[i], vorher[i]);
+			}
+		}
+
+		/// <summary>The tab the stop dialog shows.</summary>
+		static object OpenTab => ((CAufgaben)Current.m_Parent).Tabholder.GetAktuelleTabPage();
+
+		/// <summary>Books an article on an empties or services tab through its selection and quantity pages.</summary>
+		static void Book(PageBase.CMDEPage tab, string article, int count)
+		{
+			Press(tab, "OnNeu");
+			var auswahl = Assert.IsType<CAuswahlLeergut>(Current);
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)auswahl.GetElement("IDC_LEERGUT_LISTE");
+				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row["ARTIKEL_ID"].ToString() == article);
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+			var edit = Assert.IsType<CLeergutBearb>(Current);
+			FormsTestPlatform.OnUiThread(() => ((IWkStringItemContainer)edit.GetElement("IDC_ITEM_PICKER_GELADEN")).CurrentItemIndex = count);
+			PressOk(edit);
+			Press(auswahl, "OnFertig");
+		}
+
+		/// <summary>
 		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
 		/// driver's activity in the setup and goes to the office (record 211).
 		/// </summary>
@@ -171,6 +239,53 @@ namespace StopWalkTests
 				Assert.Equal(id, cursor.GetInt("SETUP_AKTION"));
 			}
 			Assert.Equal(1, Records("211\t%\t" + id + "\t%"));
+		}
+
+		/// <summary>
+		/// Checklists for an activity from a page's menu: the dashboard's item for an activity
+		/// set in [Checklisten] MainMenue_Taetigkeiten, and the fiscal number page's item for the
+		/// current activity, open that activity's checklist, whose answer goes out (record 401).
+		/// </summary>
+		[Fact]
+		public void MenuItemOfAnActivityOpensItsChecklist()
+		{
+			var adapter = Session();
+			if (m_MobileMainVorher == null)
+				new MobileMain();
+			int id = 800000 + Environment.TickCount % 99999;
+			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR, AKTION_CHECK_ID) VALUES (?, 'Tanken', 0, 0, ?)", id, id);
+			Execute("INSERT INTO Checks (CHECK_ID, CHECK_NAME, CHECK_BESCHREIBUNG, CHECK_TYP, CHECK_DATEN_TYP, CHECK_GRUPPEN_NAME, CHECK_REIHENFOLGE, CHECK_NAME_CHECKLISTE, CHECK_KENNZ_MUSSFELD, CHECK_VORBELEGUNG_WERT) VALUES (?, 'Reifen', '', ?, 1, '', 1, 'Tanken', 1, '')", id, id);
+			var ini = WkSessionData.Instance.INI_Ablauf;
+			string vorher = ini.GetString("Checklisten", "MainMenue_Taetigkeiten", "");
+			ini.Set("Checklisten", "MainMenue_Taetigkeiten", id.ToString());
+			try
+			{
+				FormsTestPlatform.OnUiThread(() => m_Dashboard = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
+				System.Threading.Thread.Sleep(3000);
+				AnswerChecklist(m_Dashboard, id);
+
+				ThreadData.Instance.m_nCurActivity = id;
+				CFiscalNrZertifikatQualitaet page = null;
+				FormsTestPlatform.OnUiThread(() => page = CFiscalNrZertifikatQualitaet.ShowDialog(adapter, m_Dashboard));
+				AnswerChecklist(page, id);
+			}
+			finally
+			{
+				ini.Set("Checklisten", "MainMenue_Taetigkeiten", vorher);
+			}
+			Assert.Equal(2, Records("401\t%\t" + id + "\t1\t%"));
+		}
+
+		/// <summary>Taps the page's menu item named for the activity and answers its checklist's question with yes.</summary>
+		static void AnswerChecklist(PageBase.CMDEPage page, int id)
+		{
+			var menu = (System.Collections.ArrayList)typeof(PageBase.CMDEPage).GetField("m_MenueBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+			var item = menu.Cast<IWkMenueElement[]>().Select(e => (IWkGrafikElement)e[0]).Single(e => e.Name == id.ToString());
+			FormsTestPlatform.OnUiThread(() => ((Xamarin.Forms.ToolbarItem)item).Command.Execute(null));
+			var checkliste = Assert.IsType<CCheckListe>(Current);
+			FormsTestPlatform.OnUiThread(() => typeof(CCheckListe).GetMethod("OnJa", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(checkliste, new object[] { checkliste.GetElement(id + "_JA_0"), EventArgs.Empty }));
+			PressOk(checkliste);
 		}
 
 		/// <summary>
