@@ -55,7 +55,7 @@ namespace BusinessLogik
 
         public void WriteSatzart110(string strTourID, long lTankfuellstand, double dKmStand, double dMaut, string strXENr, int iStatus, int iGrund, string strBemerkung = "")
         {
-            Write(110, strTourID, lTankfuellstand, dKmStand, dMaut, strXENr, iStatus, iGrund, strBemerkung);
+            Write(110, strTourID, lTankfuellstand, dKmStand, dMaut, strXENr, TourenUtils.GetTourStat(strTourID), iGrund, strBemerkung);
         }
 
         /// <summary>Loading quantity of an article (begin/end stock, time stamps, context, tanks).</summary>
@@ -138,10 +138,17 @@ namespace BusinessLogik
             Write(190, strAlt, dKmAlt, strNeu, dKmNeu);
         }
 
-        /// <summary>Vehicle position and state.</summary>
+        /// <summary>
+        /// Vehicle position and state as WkSessionData.WriteSA211 builds it: the fix (time, last
+        /// position, device, vehicle state, speed, driver, co-driver, trailer, distance) with the
+        /// setup's persons, then the telemetry fields.
+        /// </summary>
         public void WriteSatzart211(long lParam = 0, int iParam = 0)
         {
-            Write(211, lParam, iParam);
+            StringBuilder sb = new StringBuilder();
+            WkSessionData.Instance.MakeFixdaten(0.0, 0.0);
+            if (WkSessionData.Instance.WriteSA211(sb))
+                WriteSatzartIntern(211, sb.ToString().Substring(4), "");
         }
 
         /// <summary>Activity change with comment.</summary>
@@ -241,11 +248,11 @@ namespace BusinessLogik
             Execute(CWKLNG.NOWKT("INSERT INTO Postausgang (PA_ERSTELLZEIT, PA_KZ_GESENDET, PA_TEXT) VALUES (?, 0, ?)"), odtNow.ToSqlDateTime(), strText);
         }
 
-        /// <summary>Text for the driver, put into the inbox as a locally created message.</summary>
-        public void TextnachrichtAnFahrer(string strText)
+        /// <summary>Text for the driver, put into the inbox under the office's message id (-1: created locally).</summary>
+        public void TextnachrichtAnFahrer(string strText, long lOrgID = -1)
         {
             COleDateTime odtNow = COleDateTime.Current();
-            Execute(CWKLNG.NOWKT("INSERT INTO Posteingang (PE_EMPFANGSZEIT, PE_KZ_GELESEN, PE_TEXT, PE_ORGID) VALUES (?, 0, ?, -1)"), odtNow.ToSqlDateTime(), strText);
+            Execute(CWKLNG.NOWKT("INSERT INTO Posteingang (PE_EMPFANGSZEIT, PE_KZ_GELESEN, PE_TEXT, PE_ORGID) VALUES (?, 0, ?, ?)"), odtNow.ToSqlDateTime(), strText, lOrgID);
         }
 
         #endregion
@@ -285,7 +292,8 @@ namespace BusinessLogik
                         aFelder.Length > 2 ? aFelder[2] : "", aFelder.Length > 3 ? aFelder[3] : ""));
                     break;
                 case 300:
-                    TextnachrichtAnFahrer(aFelder[aFelder.Length - 1]);
+                    // 0 BCID, 1 the office's message id (read receipt 310 names it), last the text
+                    TextnachrichtAnFahrer(aFelder[aFelder.Length - 1], aFelder.Length > 2 ? WkUtil.ToLong(aFelder[1]) : -1);
                     break;
                 default:
                     WkEnvironment.Instance.Logger.log(LNG.DE(CWKLNG.NOWKT("Nachricht {0} nicht verarbeitet: {1}"), iSatzart, strDaten));

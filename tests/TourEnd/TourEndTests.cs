@@ -102,8 +102,8 @@ namespace TourEndTests
 
 		/// <summary>
 		/// Finish: with every stop done, the dashboard's destination button closes the tour
-		/// (status 5), sends its closing record to the office (record 110) and shows the dashboard
-		/// again.
+		/// (status 5), sends its closing record to the office (record 110, with that status) and
+		/// shows the dashboard again.
 		/// </summary>
 		[Fact]
 		public void DoneTourIsClosedAndReported()
@@ -116,14 +116,14 @@ namespace TourEndTests
 			Press(dashboard, "ZielAdresseEventHandler");
 
 			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
-			Assert.Equal(1, Records("110\t%\t" + tour + "\t0\t0\t0\t\t0\t0\t"));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t0\t0\t0\t\t5\t0\t"));
 			Assert.IsType<PrabordDlg>(Current);
 		}
 
 		/// <summary>
 		/// Hand in (gas mode 10): the dashboard's hand-in item, once confirmed, passes the receipts
 		/// and asks for the odometer; the tour is closed and its record to the office carries the
-		/// reading entered.
+		/// reading entered and the handed-in status (12) it was written under.
 		/// </summary>
 		[Fact]
 		public void HandedInTourIsClosedWithTheEnteredReading()
@@ -143,7 +143,7 @@ namespace TourEndTests
 			PressOk(km);
 
 			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
-			Assert.Equal(1, Records("110\t%\t" + tour + "\t%\t" + reading + "\t0\t\t0\t0\t"));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t%\t" + reading + "\t0\t\t12\t0\t"));
 		}
 
 		/// <summary>
@@ -170,7 +170,7 @@ namespace TourEndTests
 			Answer(1);
 
 			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
-			Assert.Equal(1, Records("110\t%\t" + tour + "\t1150\t0\t0\t%\t0\t0\t"));
+			Assert.Equal(1, Records("110\t%\t" + tour + "\t1150\t0\t0\t%\t5\t0\t"));
 		}
 	}
 
