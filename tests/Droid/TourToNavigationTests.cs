@@ -7,14 +7,16 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using Android.Database.Sqlite;
 using Xunit;
 
 namespace DroidTests
 {
     // The whole program from its start: the office server stand-in has a tour in its outbox, the
     // phone (stubs/AndroidHost) starts the app, the tour comes in with a ping and shows in the tour
-    // list, the driver activates it, opens its stop and taps the address, the navigation app
-    // receives the stop's coordinates, and the customer's signature at the stop goes to the office.
+    // list, the driver accepts and activates it, opens its stop and taps the address, the navigation
+    // app receives the stop's coordinates, and the customer's signature at the stop goes to the
+    // office. And a driver with co-driver logs in and drives off.
     public class TourToNavigationTests : IDisposable
     {
         readonly string m_Device = Path.Combine(Path.GetTempPath(), "droid-tour-" + Guid.NewGuid().ToString("N"));
@@ -104,26 +106,47 @@ namespace DroidTests
             }
         }
 
-        [Fact]
-        public void TourFromTheOfficeIsDrivenToItsStopAndSigned()
+        /// <summary>Taps the row of a list that shows text.</summary>
+        Dictionary<int, string> Row(Dictionary<int, string> screen, string text) =>
+            Send("tap " + screen.First(l => l.Value.Contains("- " + text)).Key);
+
+        /// <summary>
+        /// The office stand-in on a free port, and the first start: the device id; the shipped
+        /// settings then point at the stand-in's port.
+        /// </summary>
+        global::OfficeServer.Server FirstStart()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            using var office = new global::OfficeServer.Server(port, m_Office);
+            var office = new global::OfficeServer.Server(port, m_Office);
             office.Start();
-            File.WriteAllText(Path.Combine(m_Office, "outbox", "tour.txt"),
-                "10\tBC4711\tT912\tWest\t\t1\t0\t\t\t" + DateTime.Now.ToString("yyyyMMdd") + "000100\t\t\t0\t1\r\n" +
-                "20\tBC4711\tT912-1\tT912\t1\tK7\tMeier GmbH\t\tHauptstr. 5\tD\t80331\tMuenchen\t\t\t\t\t\t\t\t\t\t\t\t\t0\t4813710\t1157540\t\t\t0\r\n");
-
-            // first start: the device id; the shipped settings then point at the stand-in's port
             StartHost();
             Send("type 3 BC4711");
             Send("tap 1");
             Quit();
             string ini = Path.Combine(m_Device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", "App", "INI_Kommunikation.txt");
             File.WriteAllText(ini, Regex.Replace(File.ReadAllText(ini), @"(?m)^serverport=\d+", "serverport=" + port));
+            return office;
+        }
+
+        /// <summary>Waits until the office has a record that matches pattern; returns all it has.</summary>
+        string Records(string pattern)
+        {
+            string records = Path.Combine(m_Office, "records.log");
+            for (int i = 0; i < 60 && !(File.Exists(records) && Regex.IsMatch(File.ReadAllText(records), pattern)); i++)
+                Send("wait 1");
+            return File.ReadAllText(records);
+        }
+
+        [Fact]
+        public void TourFromTheOfficeIsDrivenToItsStopAndSigned()
+        {
+            using var office = FirstStart();
+            File.WriteAllText(Path.Combine(m_Office, "outbox", "tour.txt"),
+                "10\tBC4711\tT912\tWest\t\t1\t0\t\t\t" + DateTime.Now.ToString("yyyyMMdd") + "000100\t\t\t-1\t1\r\n" +
+                "20\tBC4711\tT912-1\tT912\t1\tK7\tMeier GmbH\t\tHauptstr. 5\tD\t80331\tMuenchen\t\t\t\t\t\t\t\t\t\t\t\t\t0\t4813710\t1157540\t\t\t0\r\n");
 
             StartHost();
             // the tour comes with a ping: the stand-in moves it to sent/ once the app confirmed it
@@ -133,6 +156,7 @@ namespace DroidTests
             screen = Send("tap " + screen.Keys.Max());              // the menu of the navigation bar
             screen = Tap(screen, "#17298");                         // tour list
             screen = Tap(screen, "T912");                           // the tour's row in the web view
+            screen = Tap(screen, "#WKT_Tour_akzeptieren");
             screen = Tap(screen, "#WKT_Tour_aktivieren");
             screen = Tap(screen, "Meier GmbH Hauptstr. 5");          // the stop's row on the dashboard
             screen = Tap(screen, "Hauptstr. 5\nD 80331 Muenchen");   // the stop's address
@@ -148,13 +172,44 @@ namespace DroidTests
             screen = Tap(screen, "#9766");
             Send("draw " + screen.Single(l => l.Value.Contains("(draw)")).Key);
             screen = Tap(screen, "#282");
-            string records = Path.Combine(m_Office, "records.log");
-            for (int i = 0; i < 60 && !Regex.IsMatch(File.ReadAllText(records), @"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X"); i++)
-                Send("wait 1");
+            string records = Records(@"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X");
             Quit();
 
-            Assert.Contains("\t110\t", File.ReadAllText(records));
-            Assert.Matches(@"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X", File.ReadAllText(records));
+            // record 110 of the accept and of the start, each with the tour's status (0 accepted, 1 begun)
+            Assert.Matches(@"\t110\t.*\tT912\t0\t0\t0\t\t0\t0\t", records);
+            Assert.Matches(@"\t110\t.*\tT912\t0\t0\t0\t\t1\t0\t", records);
+            Assert.Matches(@"\t120\t.*\tT912-1\t[^\t]*\t[0-9A-F]{150,}X", records);
+        }
+
+        /// <summary>
+        /// Job 2 and 21: a driver with co-driver logs in, then the truck drives off (two fixes at
+        /// 15 m/s). The login and the drive start each send record 211 as the session data build it
+        /// (time, latitude, longitude, device, activity, km/h, driver, co-driver, ...): the login
+        /// before any fix with 0 0, the drive start (activity 5) with the last fix.
+        /// </summary>
+        [Fact]
+        public void LoginWithCoDriverAndDriveStartReportBothPersonsAndThePosition()
+        {
+            using var office = FirstStart();
+            string db = Path.Combine(m_Device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", "files", "Database", "prabord.db3");
+            using (var conn = SQLiteDatabase.OpenDatabase(db, null, DatabaseOpenFlags.OpenReadwrite))
+                conn.ExecSQL("INSERT INTO Fahrer (FA_NR, FA_NAME, FA_VORNAME) VALUES ('F102', 'Berger', 'Anna'), ('F103', 'Kurz', 'Otto'); INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES ('LKW1', 'B-XY 1')");
+
+            StartHost();
+            var screen = Send("tap 1");                             // the dashboard's login
+            screen = Row(Tap(screen, "#72992"), "Berger Anna");
+            screen = Row(Tap(screen, "#72993"), "Kurz Otto");
+            screen = Tap(Row(Tap(screen, "#77825"), "B-XY 1"), "#282");
+            Tap(screen, "#282");
+            Records(@"\t211\t.*\tF102\tF103\t");
+            Send("gps 52.5200 13.4050 15");
+            Send("wait 2");
+            Send("gps 52.5210 13.4060 15");
+            string records = Records(@"\t211\t[^\t]*\t52\.521\t");
+            Quit();
+
+            Assert.Matches(@"\t211\t\d{14}[+-]\d{4}\t0\t0\tBC4711\t\d+\t0\tF102\tF103\t", records);
+            Assert.Matches(@"\t211\t\d{14}[+-]\d{4}\t52\.521\t13\.406\tBC4711\t5\t54\tF102\tF103\t", records);
         }
     }
 }

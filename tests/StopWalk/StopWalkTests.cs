@@ -170,7 +170,7 @@ namespace StopWalkTests
 				cursor.SQLQuery("SELECT SETUP_AKTION FROM Setup");
 				Assert.Equal(id, cursor.GetInt("SETUP_AKTION"));
 			}
-			Assert.Equal(1, Records("211\t%\t" + id + "\t%"));
+			Assert.Equal(1, Records("211\t%\t%\t%\t%\t" + id + "\t%"));   // time, position, device, activity
 		}
 
 		/// <summary>
