@@ -16,8 +16,8 @@ namespace StopWalkTests
 	/// <summary>
 	/// Faults found by walking the jobs on the phone: a unit from the office found by its scanned
 	/// barcode at loading, the dashboard's activity chooser applying the activity, a load carrier
-	/// booked in the stop's task tabs, and a scanner field that fires its handler only on a typed
-	/// text.
+	/// booked in the stop's task tabs, a scanner field that fires its handler only on a typed
+	/// text, and office messages each in its own inbox row.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class StopWalkTests : IClassFixture<PrabordDBFixture>, IDisposable
@@ -190,6 +190,32 @@ namespace StopWalkTests
 			Type(page, "IDC_BARCODE", "4711");
 
 			Assert.Equal(WkModalDlgResult.OK, Assert.Single(results).Status);
+		}
+
+		/// <summary>
+		/// Job 12, messages: two text messages from the office (record 300: 0 device, 1 the
+		/// message's id, 2 the text) are two rows of the inbox; a tap on one marks it read and
+		/// sends its read receipt (record 310) with its id.
+		/// </summary>
+		[Fact]
+		public void EachOfficeMessageIsItsOwnRowAndItsReceiptNamesIt()
+		{
+			var adapter = Session();
+			long id = 4700000 + Environment.TickCount % 99999;
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(300, "BC4711\t" + id + "\tRampe 3", '\t');
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(300, "BC4711\t" + (id + 1) + "\tLadung pruefen", '\t');
+			CPostEingang page = null;
+			FormsTestPlatform.OnUiThread(() => page = CPostEingang.ShowDialog(adapter, Host(adapter), false, false));
+
+			Assert.True(page.ExistsElement("PEID_" + (id + 1)));
+			var row = (PriveVel.WkChooser)page.GetElement("PEID_" + id);
+			FormsTestPlatform.OnUiThread(() => row.ShortPressCommand.Execute(null));
+
+			Assert.True(TourenUtils.NachrichtIstGelesen(id));
+			Assert.False(TourenUtils.NachrichtIstGelesen(id + 1));
+			Assert.Equal(1, Records("310\t%\t" + id.ToString("D20") + "\t%"));
+			// the inbox that the tap rebuilt
+			FormsTestPlatform.OnUiThread(() => Current.Dispose());
 		}
 	}
 }
