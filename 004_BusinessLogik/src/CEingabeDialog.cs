@@ -170,7 +170,6 @@ namespace BusinessLogik
             }
             this.bOk = true;
             this.m_ModalEvent(this, WkModalDlgResult.Ok);
-            Dispose();
         }
 
         /// <summary>
