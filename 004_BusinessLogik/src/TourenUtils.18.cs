@@ -262,18 +262,18 @@ namespace BusinessLogik
         }
 
         /// <summary>
-        /// Fit-for-duty test data of a person: with a stop, the test counts as done now for the
-        /// stop's tour; without one the record is cleared, so the next login tests again. An empty
-        /// person clears it for everyone.
+        /// Fit-for-duty test data of a person: with a test stage, the test counts as passed now on
+        /// the current tour; without one the record is cleared, so the next login tests again. An
+        /// empty person clears it for everyone.
         /// </summary>
-        public static void UpdateTestdaten(string strPersNr, string strTourPosID)
+        public static void UpdateTestdaten(string strPersNr, string strStufe)
         {
             object oZeit = null;
             string strTour = "";
-            if (!string.IsNullOrEmpty(strTourPosID))
+            if (!string.IsNullOrEmpty(strStufe))
             {
                 oZeit = COleDateTime.Current().ToSqlDateTime();
-                strTour = GetTourIdFromTourPosId(strTourPosID);
+                strTour = CBcSetup.Instance.m_strTourID ?? "";
             }
             using (CDbCursorSql cursor = new CDbCursorSql())
             {
@@ -301,13 +301,13 @@ namespace BusinessLogik
         }
 
         /// <summary>
-        /// Removes old tours and, when the current tour went with them (ExistTour -1) or is no
-        /// longer active (0), clears it in the setup.
+        /// Removes old tours and, when the current tour went with them (ExistTour -1), is no
+        /// longer active (0) or is finished (status 5, also after handing in), clears it in the setup.
         /// </summary>
         public static void DeleteAlteTourenUndSchreibeSetup()
         {
             DeleteAlteTouren(false);
-            if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID) && ExistTour(CBcSetup.Instance.m_strTourID) <= 0)
+            if (!string.IsNullOrEmpty(CBcSetup.Instance.m_strTourID) && (ExistTour(CBcSetup.Instance.m_strTourID) <= 0 || GetTourStat(CBcSetup.Instance.m_strTourID) == TourStatus.eBEENDET))
             {
                 CBcSetup.Instance.m_strTourID = "";
                 CBcSetup.Instance.m_strTourPosID = "";
