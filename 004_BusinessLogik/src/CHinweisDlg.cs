@@ -433,11 +433,11 @@ namespace BusinessLogik
             for (int iTour = 0; iTour < iAnzTouren; iTour++)
             {
                 string strTour = strArrTouren.GetAt(iTour);
-                m_strArrTouren.Add(strTour);
 
                 CStringArray daten = new CStringArray();
                 TourenUtils.DatenAufbereiten(strTour, daten, 2, cUnterTeiler);
                 string strTourNr = daten.GetAt(iPosTourNr);
+                m_strArrTouren.Add(strTourNr);
 
                 int iTourSchluessel = WkUtil.toInt(daten.GetAt(1));
             }

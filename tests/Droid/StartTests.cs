@@ -35,7 +35,11 @@ namespace DroidTests
             string output;
             using (var host = Process.Start(psi))
             {
-                // the first screen asks for the device id (line 3 the entry, line 1 OK)
+                // the first screen asks for the device id (line 3 the entry, line 1 OK); a wrong
+                // character shows an error (its OK on line 4), and the id is corrected
+                host.StandardInput.WriteLine("type 3 BC 47!1");
+                host.StandardInput.WriteLine("tap 1");
+                host.StandardInput.WriteLine("tap 4");
                 host.StandardInput.WriteLine("type 3 BC4711");
                 host.StandardInput.WriteLine("tap 1");
                 host.StandardInput.WriteLine("quit");
@@ -45,8 +49,9 @@ namespace DroidTests
             }
             var screens = output.Split("> ");
             Assert.Contains("entry: ()", screens[0]);
+            Assert.Contains("#73302", screens.First(s => s.StartsWith("tap 1")));
             // after OK: the dashboard with its no-tour text, the question gone
-            var dashboard = screens.Single(s => s.StartsWith("tap 1"));
+            var dashboard = screens.Last(s => s.StartsWith("tap 1"));
             Assert.Contains("#73144", dashboard);
             Assert.DoesNotContain("entry:", dashboard);
 

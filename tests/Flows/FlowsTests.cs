@@ -26,6 +26,8 @@ namespace FlowsTests
 
 		public void Dispose()
 		{
+			WkSessionData.Instance.INI_Ablauf?.Set("Fahreranmeldung", "TourenAnfordern", "");
+			WkSessionData.Instance.INI_Ablauf?.Set("Fahreranmeldung", "FitForDutyTest", "0");
 			if (m_Host != null)
 				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
@@ -324,6 +326,55 @@ namespace FlowsTests
 			}
 			CBelegeUebersicht.SendeBelegeAnZentrale(tour);
 			Assert.Equal(1, Records("450\t%\t" + tour + "\t%"));
+		}
+
+		/// <summary>
+		/// Request by a value (type 4): the office offers two tours with their keys (record 51);
+		/// the chosen one goes out by its tour number alone (record 100 mode 3).
+		/// </summary>
+		[Fact]
+		public void ChosenOfferedTourIsRequestedByItsNumber()
+		{
+			var adapter = Session();
+			WkSessionData.Instance.INI_Ablauf.Set("Fahreranmeldung", "TourenAnfordern", "4");
+			FormsTestPlatform.OnUiThread(() => CTourUebernehmen.TourenAnfordernTyp_4(adapter, Host(adapter)));
+			var request = Assert.IsType<CTourUebernehmen>(Current);
+			Type(request, "IDC_EDIT_WERT_ANFORDERN", "55");
+			PressOk(request);
+			Assert.IsType<CHinweisDlg>(Current);
+
+			string tour = NewId("T");
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(51, "BC4711\t2\tT5504,21;" + tour + ",22\t", '\t');
+			var offered = Assert.IsType<CDialogTourenUebersichtAnfordern>(Current);
+			FormsTestPlatform.OnUiThread(() => offered.OnTourAnfordern(offered.GetElement(tour), EventArgs.Empty));
+			Answer(0);
+
+			Assert.Equal(1, Records("100\t%\t3\t" + tour + "\t0"));
+		}
+
+		/// <summary>
+		/// A driver who passed the fit-for-duty test on the current tour is not asked again on
+		/// it; on another tour the test is due again.
+		/// </summary>
+		[Fact]
+		public void PassedFitForDutyTestIsNotAskedAgainOnTheTour()
+		{
+			var adapter = Session();
+			WkSessionData.Instance.INI_Ablauf.Set("Fahreranmeldung", "FitForDutyTest", "1");
+			string fahrer = NewId("F");
+			Execute("INSERT INTO Fahrer (FA_NR, FA_NAME, FA_VORNAME) VALUES (?, 'Muster', 'Max')", fahrer);
+			CBcSetup.Instance.m_strTourID = NewId("T");
+			CBcSetup.Instance.m_strTourPosID = "";
+			Assert.True(CFitForDutyDlg.ShowDialogAllowed(CBcSetup.Instance.m_strTourID, fahrer));
+
+			CFitForDutyDlg test = null;
+			FormsTestPlatform.OnUiThread(() => test = CFitForDutyDlg.ShowDialog(adapter, Host(adapter), CBcSetup.Instance.m_strTourID, fahrer));
+			test.DoModalNotBlocking((s, r) => s.ReturnToParent(false));
+			FormsTestPlatform.OnUiThread(() => test.OnOk(null, EventArgs.Empty));
+
+			Assert.False(CFitForDutyDlg.ShowDialogAllowed(CBcSetup.Instance.m_strTourID, fahrer));
+			CBcSetup.Instance.m_strTourID = NewId("T");
+			Assert.True(CFitForDutyDlg.ShowDialogAllowed(CBcSetup.Instance.m_strTourID, fahrer));
 		}
 	}
 }

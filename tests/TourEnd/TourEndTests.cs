@@ -121,6 +121,31 @@ namespace TourEndTests
 		}
 
 		/// <summary>
+		/// The finished tour is released: the dashboard no longer holds it, and the next accepted
+		/// tour, chosen from the tour list, offers its activation and becomes the current tour.
+		/// </summary>
+		[Fact]
+		public void FinishedTourIsReleasedAndTheNextTourActivated()
+		{
+			var adapter = Session();
+			string next = NewTour(5);
+			Execute("UPDATE Tourkopf SET TOUR_STATUS = 0, TOUR_KZ_REIHENFOLGE = 0, TOUR_KZ_EINGABE_KM_STAND = 0 WHERE TOUR_ID = ?", next);
+			string tour = NewTour(5);
+			var dashboard = OpenDashboard(adapter);
+
+			Press(dashboard, "ZielAdresseEventHandler");
+			Assert.Equal("", CBcSetup.Instance.m_strTourID);
+			CDialogTourenUebersicht tours = null;
+			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, dashboard).DoModalNotBlocking((s, r) => { }));
+			FormsTestPlatform.OnUiThread(() => tours.OnClickListItemHTML(tours.GetElement("IDC_TOUREN"), new WkStringArrEventArgs(next)));
+			var actions = Assert.IsType<CDialogTourenUebersichtActions>(Current);
+			Assert.Contains(LNG.DE(CWKLNG.WKT_Tour_aktivieren), Texts(actions));
+			Press(actions, "OnTourAktivieren");
+
+			Assert.Equal(next, CBcSetup.Instance.m_strTourID);
+		}
+
+		/// <summary>
 		/// Hand in (gas mode 10): the dashboard's hand-in item, once confirmed, passes the receipts
 		/// and asks for the odometer; the tour is closed and its record to the office carries the
 		/// reading entered.
