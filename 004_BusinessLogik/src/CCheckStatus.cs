@@ -60,7 +60,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
+            AddMenueBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, CWKLNG.NOWKT("OnTextbausteine"), new EventHandler(OnTextbausteine));
             if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Bilder"), CWKLNG.NOWKT("FotoFunktionen"), CWKLNG.NOWKT("0")) == CWKLNG.NOWKT("1"))
             {
                 AddMenueBarItem(PrabordIcons.IDI_FOTO, VISIBLE, LNG.DE(CWKLNG.WKT_(73725)), new EventHandler(OnFotoverwaltung));

@@ -91,7 +91,9 @@ namespace BusinessLogik
 
         /// <summary>
         /// One chooser per test print and per printer set-up (Bluetooth, USB); the page has no
-        /// text ids of its own, so the entries are numbered under the printer text.
+        /// text ids of its own, so the entries are numbered under the printer text. Entries 4 and
+        /// 5 (send a file as it is, print a file's lines) come once per file in PrinterDir, named
+        /// with a two-character prefix before the file's path, which their handlers read back.
         /// </summary>
         public override void InitializePage()
         {
@@ -107,8 +109,19 @@ namespace BusinessLogik
             EventHandler[] handlers = new EventHandler[] {
                 DruckerTest, DruckerTestGrafik, DruckerInitPrn, OnSendPlainFile, OnSendTxtFile,
                 DruckerTestLieferschein, DruckerTestTourBericht, DruckerTestBillOfLoading, DruckerTestSummary, DruckerTestAbholschein };
+            string[] files = Directory.Exists(PrabordPrinterUtils.PrinterDir) ? Directory.GetFiles(PrabordPrinterUtils.PrinterDir) : new string[0];
+            Array.Sort(files);
             for (int i = 0; i < handlers.Length; i++)
             {
+                if (i == 3 || i == 4)
+                {
+                    foreach (string file in files)
+                    {
+                        AddChooser(CWKLNG.NOWKT(i == 3 ? "P_" : "T_") + file, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_PRINTER),
+                            strPrinter + CWKLNG.BL + (i + 1) + CWKLNG.BL + Path.GetFileName(file), null, new WkEventHandler(handlers[i]));
+                    }
+                    continue;
+                }
                 AddChooser(AutoID, BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_PRINTER),
                     strPrinter + CWKLNG.BL + (i + 1), null, new WkEventHandler(handlers[i]));
             }

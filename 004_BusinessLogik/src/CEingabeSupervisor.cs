@@ -50,8 +50,8 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(282), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
-            AddToolBarItem(PrabordIcons.IDI_FAHRER_AB, VISIBLE, new EventHandler(OnAbmelden));
+            AddMenueBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, CWKLNG.NOWKT("OnTextbausteine"), new EventHandler(OnTextbausteine));
+            AddMenueBarItem(PrabordIcons.IDI_FAHRER_AB, VISIBLE, CWKLNG.NOWKT("OnAbmelden"), new EventHandler(OnAbmelden));
 
             AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(46379), NullWkEventHandler);
             AddEditBox(CWKLNG.NOWKT("IDC_EDIT_NAME"), BelowPreviousElement, EditTextProps(1), string.Empty, NullWkEventHandler).DoFocus();

@@ -359,17 +359,17 @@ namespace BusinessLogik
 
             if (!m_bShowOnly)
             {
-                AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnArtikellisteGesamt));
+                AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnArtikellisteGesamt"), new EventHandler(OnArtikellisteGesamt));
                 if (m_eAnzeigeModusListe == AnzeigeModusListe.eStandard)
-                    AddToolBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, new EventHandler(OnAnsichtAuftragsbezug));
+                    AddMenueBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, CWKLNG.NOWKT("OnAnsichtAuftragsbezug"), new EventHandler(OnAnsichtAuftragsbezug));
                 else
-                    AddToolBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, new EventHandler(OnAnsichtStandard));
-                AddToolBarItem(PrabordIcons.IDI_OK, VISIBLE, new EventHandler(OnDefaultStatusSetzen));
-                AddToolBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, new EventHandler(OnStatusManuell));
-                AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnAuftragAnfordern));
-                AddToolBarItem(PrabordIcons.IDI_PAUSE, VISIBLE, new EventHandler(OnTaetigkeitWechseln));
+                    AddMenueBarItem(PrabordIcons.IDI_NAVIGATION, VISIBLE, CWKLNG.NOWKT("OnAnsichtStandard"), new EventHandler(OnAnsichtStandard));
+                AddMenueBarItem(PrabordIcons.IDI_OK, VISIBLE, CWKLNG.NOWKT("OnDefaultStatusSetzen"), new EventHandler(OnDefaultStatusSetzen));
+                AddMenueBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, CWKLNG.NOWKT("OnStatusManuell"), new EventHandler(OnStatusManuell));
+                AddMenueBarItem(PrabordIcons.IDI_ADD, VISIBLE, CWKLNG.NOWKT("OnAuftragAnfordern"), new EventHandler(OnAuftragAnfordern));
+                AddMenueBarItem(PrabordIcons.IDI_PAUSE, VISIBLE, CWKLNG.NOWKT("OnTaetigkeitWechseln"), new EventHandler(OnTaetigkeitWechseln));
                 if (CInkassoUebersicht.InkassoVorhanden())
-                    AddToolBarItem(PrabordIcons.IDI_EURO, VISIBLE, new EventHandler(OnInkasso));
+                    AddMenueBarItem(PrabordIcons.IDI_EURO, VISIBLE, CWKLNG.NOWKT("OnInkasso"), new EventHandler(OnInkasso));
 
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();

@@ -265,11 +265,11 @@ namespace BusinessLogik
 
             if (!m_bShowOnly)
             {
-                AddToolBarItem(PrabordIcons.IDI_OK, VISIBLE, new EventHandler(StatusFuerOffene));
-                AddToolBarItem(PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(StatusFuerAlle));
+                AddMenueBarItem(PrabordIcons.IDI_OK, VISIBLE, CWKLNG.NOWKT("StatusFuerOffene"), new EventHandler(StatusFuerOffene));
+                AddMenueBarItem(PrabordIcons.IDI_OKOK, VISIBLE, CWKLNG.NOWKT("StatusFuerAlle"), new EventHandler(StatusFuerAlle));
                 if (m_Parent is IWkIsTabHolderPage)
                 {
-                    AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+                    AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnAlleRegisterAnzeigen"), new EventHandler(OnAlleRegisterAnzeigen));
                 }
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();

@@ -611,10 +611,10 @@ namespace BusinessLogik
 
             SetTitel(string.Empty);
 
-            AddToolBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, new EventHandler(OnClickHomeButton));
-            AddToolBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, new EventHandler(OnRefreshDialog));
-            AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnClickShowAllTours));
-            AddToolBarItem(PrabordIcons.IDI_TOUREN_NEU, VISIBLE, new EventHandler(OnClickTourGet));
+            AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_Abbrechen), new EventHandler(OnClickHomeButton));
+            AddMenueBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, CWKLNG.NOWKT("OnRefreshDialog"), new EventHandler(OnRefreshDialog));
+            AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnClickShowAllTours"), new EventHandler(OnClickShowAllTours));
+            AddMenueBarItem(PrabordIcons.IDI_TOUREN_NEU, VISIBLE, CWKLNG.NOWKT("OnClickTourGet"), new EventHandler(OnClickTourGet));
 
             m_mapTourData = new WkDataItemDictionary<WkDataItemDictionary<string>>();
             using (CDbCursorSql dbCursor = new CDbCursorSql())

@@ -78,8 +78,8 @@ namespace BusinessLogik
       AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
       SetHeader();
 
-      AddToolBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, new EventHandler(OnMengeBearbeiten));
-      AddToolBarItem(PrabordIcons.IDI_ADD, VISIBLE, new EventHandler(OnMengeHinzufuegen));
+      AddMenueBarItem(PrabordIcons.IDI_CHANGE, VISIBLE, CWKLNG.NOWKT("OnMengeBearbeiten"), new EventHandler(OnMengeBearbeiten));
+      AddMenueBarItem(PrabordIcons.IDI_ADD, VISIBLE, CWKLNG.NOWKT("OnMengeHinzufuegen"), new EventHandler(OnMengeHinzufuegen));
 
       TourenUtils.GetLademittelBewegAbZu(m_strTourPosID, m_LM_ID, out m_iEditBoxABValue, out m_iEditBoxZUValue);
 

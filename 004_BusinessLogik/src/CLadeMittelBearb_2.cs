@@ -68,9 +68,9 @@ namespace BusinessLogik
       AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
       SetHeader();
 
-      AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnMengeBearbeiten));
-      AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnMengeHinzufuegen));
-      AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnLoeschen));
+      AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnMengeBearbeiten"), new EventHandler(OnMengeBearbeiten));
+      AddMenueBarItem(PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnMengeHinzufuegen"), new EventHandler(OnMengeHinzufuegen));
+      AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, CWKLNG.NOWKT("OnLoeschen"), new EventHandler(OnLoeschen));
 
       TourenUtils.GetLademittelBewegAbZu(m_strTourPosID, m_LM_ID, out m_iEditBoxABValue, out m_iEditBoxZUValue);
 

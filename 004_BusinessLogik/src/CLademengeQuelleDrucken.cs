@@ -74,7 +74,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, new System.EventHandler(OnDrucken));
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, CWKLNG.NOWKT("OnDrucken"), new System.EventHandler(OnDrucken));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_aGasDaten.strArtikelNr + CWKLNG.BL + m_aGasDaten.strArtikelName1, NullWkEventHandler);

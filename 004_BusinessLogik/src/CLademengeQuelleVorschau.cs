@@ -127,7 +127,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnEditXEXF));
+            AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnEditXEXF"), new EventHandler(OnEditXEXF));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAdresseQuelle, NullWkEventHandler);

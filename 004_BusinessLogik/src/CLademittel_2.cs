@@ -105,7 +105,7 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(global::CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
-                AddToolBarItem(PrabordIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(PrabordIcons.IDI_LADEMITTEL, VISIBLE, global::CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
 
             GeneriereVorschlag_LMBuchungen();

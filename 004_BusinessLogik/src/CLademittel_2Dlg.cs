@@ -85,7 +85,7 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(OnOk), true);
                 SetHeader();
-                AddToolBarItem(ObdemexIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(ObdemexIcons.IDI_LADEMITTEL, VISIBLE, CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
 
             IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { "LM_ID" });

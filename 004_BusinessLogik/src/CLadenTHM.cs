@@ -85,9 +85,9 @@ namespace BusinessLogik
 			{
 				AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
 				SetHeader();
-				AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnNeuerAuftrag));
+				AddMenueBarItem(PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnNeuerAuftrag"), new EventHandler(OnNeuerAuftrag));
 			}
-			AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+			AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnAlleRegisterAnzeigen"), new EventHandler(OnAlleRegisterAnzeigen));
 
 			int iOffen;
 			WkDataTable dt = InsertList(out iOffen);

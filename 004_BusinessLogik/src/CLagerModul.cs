@@ -64,8 +64,9 @@ namespace BusinessLogik
 
     /// <summary>
     /// The tour to load as a chooser that starts the warehouse loading, the status line
-    /// IDC_TXT_TOUR_STATUS that the timer and the incoming records update, and the toolbar to
-    /// finish the loading or to skip it. While waiting for the tour, a one-second timer runs.
+    /// IDC_TXT_TOUR_STATUS that the timer and the incoming records update, the top button to finish
+    /// the loading and the menu item to skip it. While waiting for the tour, a one-second timer runs
+    /// and the page listens for the office's records 50 and 51.
     /// </summary>
     public override void InitializePage()
     {
@@ -74,8 +75,9 @@ namespace BusinessLogik
 
       SetTitel(m_strTourBez);
 
-      AddToolBarItem(PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(OnVerladenBeendenFrage));
-      AddToolBarItem(PrabordIcons.IDI_NOTOK, VISIBLE, new EventHandler(OnKeineVerladung));
+      AddTopButton(LNG.DE(WKT_(9766)), new WkEventHandler(OnVerladenBeendenFrage), true);
+      SetHeader();
+      AddMenueBarItem(PrabordIcons.IDI_NOTOK, VISIBLE, NOWKT("OnKeineVerladung"), new EventHandler(OnKeineVerladung));
 
       AddFiller(AutoID, BelowPreviousElement, 1);
       AddChooser(NOWKT("IDC_VERLADEN"), BelowPreviousElement, EditTextProps(1), m_GrafikAdapter.GetImage(PrabordIcons.IDI_LADEN),
@@ -93,6 +95,8 @@ namespace BusinessLogik
 
       if (m_bWaitForTour)
       {
+        WkScheduler<WkEingangSatzart50>.Instance.AddListener(new WkScheduler<WkEingangSatzart50>.ChangedEventHandler(EingangSatzart50));
+        WkScheduler<WkEingangSatzart51>.Instance.AddListener(new WkScheduler<WkEingangSatzart51>.ChangedEventHandler(EingangSatzart51));
         m_Timer_SEK = MobileMain.GetOsAdapter().CreateTimer(1000, new EventHandler(OnTimerSEK));
         m_Timer_SEK.StartTimer();
       }

@@ -48,7 +48,7 @@ namespace BusinessLogik
 			AddTopButton(LNG.DE(CWKLNG.WKT_(401)), new WkEventHandler(OnOk), true);
 			SetHeader();
 
-			AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnLoeschen));
+			AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, CWKLNG.NOWKT("OnLoeschen"), new EventHandler(OnLoeschen));
 
 			AddFiller(AutoID, BelowPreviousElement, 1);
 			AddItemPicker(CWKLNG.NOWKT("IDC_ITEM_PICKER_GELADEN"), BelowPreviousElement, BelowPreviousElement, 0, Math.Max(999, m_PackAnz), null);

@@ -180,7 +180,7 @@ namespace BusinessLogik
 
 			if (m_bScanEnable)
 			{
-				AddToolBarItem(PrabordIcons.IDI_KEYBOARD, VISIBLE, new EventHandler(OnScanUeberspringen));
+				AddMenueBarItem(PrabordIcons.IDI_KEYBOARD, VISIBLE, CWKLNG.NOWKT("OnScanUeberspringen"), new EventHandler(OnScanUeberspringen));
 			}
 
 			AddFiller(AutoID, BelowPreviousElement, 1);

@@ -84,7 +84,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(OnVollfuellung));
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_OKOK, VISIBLE, CWKLNG.NOWKT("OnVollfuellung"), new EventHandler(OnVollfuellung));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             WkElementProperties props = EditTextProps(0.5);

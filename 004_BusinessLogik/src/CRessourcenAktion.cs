@@ -834,12 +834,12 @@ namespace BusinessLogik
 					AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
 				}
 				SetHeader();
-				AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnUngeplanteAktionen));
-				AddToolBarItem(PrabordIcons.IDI_RESCHANGE, VISIBLE, new EventHandler(OnStellplatz));
+				AddMenueBarItem(PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnUngeplanteAktionen"), new EventHandler(OnUngeplanteAktionen));
+				AddMenueBarItem(PrabordIcons.IDI_RESCHANGE, VISIBLE, LNG.DE(WkT_.SETZESTELLPLATZUMBUCHEN), new EventHandler(OnStellplatz));
 			}
 			if (KontextAufgaben)
 			{
-				AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+				AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnAlleRegisterAnzeigen"), new EventHandler(OnAlleRegisterAnzeigen));
 			}
 			AddMenueBarItem(PrabordIcons.IDI_EXTRAS, VISIBLE, LNG.DE(CWKLNG.WKT_(22411)), new EventHandler(OnExtras));
 

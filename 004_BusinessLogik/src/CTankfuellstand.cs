@@ -271,7 +271,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, new EventHandler(OnTourBerichtDrucken));
+            AddMenueBarItem(PrabordIcons.IDI_PRINTER, VISIBLE, LNG.DE(CWKLNG.WKT_Tourabschlussbericht), new EventHandler(OnTourBerichtDrucken));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             WkElementProperties props = EditTextProps(0.5);

@@ -66,7 +66,7 @@ namespace BusinessLogik
 			AddMenueBarItem(PrabordIcons.IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)), new EventHandler(OnCancel));
 			AddMenueBarSpace(0.2, 0.1);
 			AddMenueBarItem(PrabordIcons.IDI_EXTRAS, VISIBLE, LNG.DE(CWKLNG.WKT_(22411)), new EventHandler(OnExtras));
-			AddToolBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, new EventHandler(OnTextbausteine));
+			AddMenueBarItem(PrabordIcons.IDI_BEMERKUNG, VISIBLE, CWKLNG.NOWKT("OnTextbausteine"), new EventHandler(OnTextbausteine));
 
 			AddFiller(AutoID, BelowPreviousElement, 1);
 			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strInfoText, NullWkEventHandler);

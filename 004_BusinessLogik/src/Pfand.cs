@@ -424,10 +424,10 @@ namespace BusinessLogik
 			AddTopButton(LNG.DE(CWKLNG.WKT_(73716)), new WkEventHandler(OnNachrichtSchreiben), true);
 			SetHeader();
 
-			AddToolBarItem(PrabordIcons.IDI_MAIL_NEW, VISIBLE, new EventHandler(OnRefreshNew));
-			AddToolBarItem(PrabordIcons.IDI_MAIL, VISIBLE, new EventHandler(OnRefreshAll));
-			AddToolBarItem(PrabordIcons.IDI_MAIL_WRITE, VISIBLE, new EventHandler(OnRefreshGeschriebeneNachrichten));
-			AddToolBarItem(PrabordIcons.IDI_REFRESH, VISIBLE, new EventHandler(OnRefresh));
+			AddMenueBarItem(PrabordIcons.IDI_MAIL_NEW, VISIBLE, CWKLNG.NOWKT("OnRefreshNew"), new EventHandler(OnRefreshNew));
+			AddMenueBarItem(PrabordIcons.IDI_MAIL, VISIBLE, CWKLNG.NOWKT("OnRefreshAll"), new EventHandler(OnRefreshAll));
+			AddMenueBarItem(PrabordIcons.IDI_MAIL_WRITE, VISIBLE, CWKLNG.NOWKT("OnRefreshGeschriebeneNachrichten"), new EventHandler(OnRefreshGeschriebeneNachrichten));
+			AddMenueBarItem(PrabordIcons.IDI_REFRESH, VISIBLE, CWKLNG.NOWKT("OnRefresh"), new EventHandler(OnRefresh));
 
 			Converter = new PE_ToImageConverter(m_GrafikAdapter);
 			AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);

@@ -202,9 +202,9 @@ namespace BusinessLogik {
 
 			m_ImgHandler = m_GrafikAdapter.GetImage(PrabordIcons.IDI_FOTO);
 
-			AddToolBarItem(PrabordIcons.IDI_FOTO, VISIBLE, new EventHandler(OnFotoErstellenOderSenden));
-			AddToolBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, new EventHandler(OnAktualisieren));
-			AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnFotoLoeschen));
+			AddMenueBarItem(PrabordIcons.IDI_FOTO, VISIBLE, CWKLNG.NOWKT("OnFotoErstellenOderSenden"), new EventHandler(OnFotoErstellenOderSenden));
+			AddMenueBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, CWKLNG.NOWKT("OnAktualisieren"), new EventHandler(OnAktualisieren));
+			AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, CWKLNG.NOWKT("OnFotoLoeschen"), new EventHandler(OnFotoLoeschen));
 
 			m_iPictureCount = InsertListPictures();
 

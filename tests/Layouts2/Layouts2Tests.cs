@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using BusinessLogik;
 using Interfaces;
 using JalreRio;
@@ -124,6 +128,82 @@ namespace Layouts2Tests
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
 			Assert.Equal(42.5, page.m_dBetragErhalten);
+		}
+
+		/// <summary>Chooses the item of the page's menu with this text, as the menu's choice runs it.</summary>
+		static void Menu(PageBase.CMDEPage page, string text) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var bar = (ArrayList)typeof(PageBase.CMDEPage).GetField("m_MenueBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+				var item = bar.Cast<IWkMenueElement[]>().Select(e => (Xamarin.Forms.ToolbarItem)e[0]).First(i => i.Text == text);
+				item.Command.Execute(null);
+			});
+
+		/// <summary>
+		/// Job 6 from the tour list: its menu's request-tours item asks and sends the request for a
+		/// new tour to the office (record 100, mode 1).
+		/// </summary>
+		[Fact]
+		public void TourListMenuRequestsTours()
+		{
+			var adapter = Session();
+			int before = Records("100\t%\t1\t\t%");
+			CDialogTourenUebersicht tours = null;
+			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => { }));
+
+			Menu(tours, CWKLNG.NOWKT("OnClickTourGet"));
+			Answer(0);
+
+			Assert.Equal(before + 1, Records("100\t%\t1\t\t%"));
+			FormsTestPlatform.OnUiThread(() => tours.Dispose());
+		}
+
+		/// <summary>
+		/// Job 15, printer test: each file in the printer folder has its entries; the one that
+		/// sends a file as it is asks with the file's name, the one that prints its lines prints
+		/// them (here to the printer's file).
+		/// </summary>
+		[Fact]
+		public void PrinterTestSendsAPrinterFile()
+		{
+			var adapter = Session();
+			string file = Path.Combine(PrabordPrinterUtils.PrinterDir, NewId("L") + ".txt");
+			string output = WkEnvironment.Instance.GetApplicationDir() + "PrintoutFile.txt";
+			Directory.CreateDirectory(PrabordPrinterUtils.PrinterDir);
+			File.WriteAllText(file, "ZEILE 1\r\nZEILE 2\r\n");
+			File.Delete(output);
+			string inDatei = WkSessionData.Instance.INI_Protokoll.GetString("Drucken", "DruckInDatei", "0");
+			WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", "2");
+			try
+			{
+				CDruckerTest page = null;
+				FormsTestPlatform.OnUiThread(() => page = CDruckerTest.ShowDialog(adapter, null));
+
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("P_" + file)).ShortPressCommand.Execute(null));
+				Assert.Contains(LNG.DE(CWKLNG.WKT_(92101), Path.GetFileName(file)), Question());
+				Answer(0);
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("T_" + file)).ShortPressCommand.Execute(null));
+
+				Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(output) && File.ReadAllText(output).Contains("ZEILE 2"), TimeSpan.FromSeconds(10)));
+				FormsTestPlatform.OnUiThread(() => page.Dispose());
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
+				File.Delete(file);
+			}
+		}
+
+		/// <summary>The texts of the question shown last.</summary>
+		static string Question()
+		{
+			string text = "";
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var dialog = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last(p => p.GetType().Name == "DialogPage");
+				text = string.Join("\n", ((Xamarin.Forms.StackLayout)dialog.Content).Children.OfType<Xamarin.Forms.Label>().Select(l => l.Text));
+			});
+			return text;
 		}
 	}
 }

@@ -148,7 +148,8 @@ namespace WarehouseTests
 		/// <summary>
 		/// Warehouse loading: on the tour's stop list a stop is opened, a package barcode entered
 		/// there is booked onto the tour in the warehouse; leaving the unfinished list sends the
-		/// tour to the office (record 100) to wait for its answer.
+		/// tour to the office (record 100) to wait for its answer; the office's record 50 reaches
+		/// the waiting screen and ends the stop's loading.
 		/// </summary>
 		[Fact]
 		public void LoadedPackageIsBookedAndTheTourSentToTheOffice()
@@ -172,6 +173,9 @@ namespace WarehouseTests
 
 			Assert.Equal(1, Records("100\t%\t3\t" + tour + "\t%"));
 			Assert.Equal(TourposStatus.BegonnenLager, Status(stop));
+
+			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(50, "BC4711\t" + tour, '\t');
+			Assert.Equal(TourposStatus.BeendetLager, Status(stop));
 		}
 
 		/// <summary>
