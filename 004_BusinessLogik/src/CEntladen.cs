@@ -347,7 +347,7 @@ namespace BusinessLogik
         /// <summary>
         /// The unloading list IDC_ENTLADEN: from the HTML template when one is given, else from
         /// InsertList as a web view (rack rows) or a list, with the done/total counter above it.
-        /// The list actions sit in the tool bar.
+        /// The list actions sit in the menu.
         /// </summary>
         public override void InitializePage()
         {

@@ -253,7 +253,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The stop's units as an HTML list keyed by VE_ID (OnClickListItemHTML); the status for
-        /// all or the open units from the tool bar.
+        /// all or the open units from the menu.
         /// </summary>
         public override void InitializePage()
         {

@@ -56,7 +56,7 @@ namespace BusinessLogik
     }
     /// <summary>
     /// The two quantity fields IDC_EDIT_AB (unloaded) and IDC_EDIT_ZU (loaded) that OnOk reads,
-    /// preset to the movement booked at this stop; the toolbar edits, adds to or clears them.
+    /// preset to the movement booked at this stop; the menu edits, adds to or clears them.
     /// </summary>
     public override void InitializePage()
     {

@@ -115,7 +115,7 @@ namespace BusinessLogik
         /// </summary>
         /// <summary>
         /// The source address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable through the
-        /// toolbar) and the products to load; OK takes the first product.
+        /// menu) and the products to load; OK takes the first product.
         /// </summary>
         public override void InitializePage()
         {

@@ -92,7 +92,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The load carriers booked at this stop as a web view IDC_LADEMITTEL (a tap sends LM_ID
-        /// to OnClickListItemHTML), the done button and the toolbar entry for a new carrier.
+        /// to OnClickListItemHTML), the done button and the menu entry for a new carrier.
         /// </summary>
         public override void InitializePage()
         {

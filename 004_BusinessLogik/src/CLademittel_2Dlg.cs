@@ -66,7 +66,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The load carriers of the shipping unit as an icon list (a tap edits a count in
-        /// OnClickListItemHTML); unless show-only, OK (OnOk) and a tool bar button for another
+        /// OnClickListItemHTML); unless show-only, OK (OnOk) and a menu item for another
         /// carrier (OnNeu). The customer is the one of the unloading stop of the unit.
         /// </summary>
         public override void InitializePage()

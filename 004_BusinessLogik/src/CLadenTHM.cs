@@ -72,7 +72,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The load carrier list IDC_LADEN as a web view (a tap sends the unit id to
-		/// OnClickListItemHTML), the done button and the toolbar for a new order and for all tabs.
+		/// OnClickListItemHTML), the done button and the menu for a new order and for all tabs.
 		/// </summary>
 		public override void InitializePage()
 		{

@@ -35,7 +35,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The quantity picker IDC_ITEM_PICKER_GELADEN, preset to the current number of packs,
-		/// that OnOk reads; the toolbar clears the quantity.
+		/// that OnOk reads; the menu clears the quantity.
 		/// </summary>
 		public override void InitializePage()
 		{

@@ -118,7 +118,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The customer number and address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable
-		/// through the toolbar) and the article to deliver.
+		/// through the menu) and the article to deliver.
 		/// </summary>
 		public override void InitializePage()
 		{

@@ -165,7 +165,7 @@ namespace BusinessLogik
 		/// <summary>
 		/// The quantity IDC_MENGE that OnOk reads: a text field, or (without input field) a
 		/// picker in steps of m_iSchrittweite with a second picker IDC_MENGE2 when a second
-		/// quantity is given. With scanning on, a scan fills the quantity and the toolbar skips
+		/// quantity is given. With scanning on, a scan fills the quantity and the menu skips
 		/// the scan.
 		/// </summary>
 		public override void InitializePage()

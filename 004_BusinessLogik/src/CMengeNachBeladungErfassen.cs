@@ -72,7 +72,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The quantity field IDC_MENGE (preset to the quantity loaded) that OnOk checks against
-        /// the load weight; the toolbar fills in a full tank.
+        /// the load weight; the menu fills in a full tank.
         /// </summary>
         public override void InitializePage()
         {

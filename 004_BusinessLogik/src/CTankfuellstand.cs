@@ -259,7 +259,7 @@ namespace BusinessLogik
         /// </summary>
         /// <summary>
         /// The tank level field IDC_MENGE (preset to the last or computed level, in the tour's
-        /// unit) that CheckData and OnOk read; the toolbar prints the tour report.
+        /// unit) that CheckData and OnOk read; the menu prints the tour report.
         /// </summary>
         public override void InitializePage()
         {

@@ -411,7 +411,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// One chooser per received message (PEID_ plus its original id, read back by
-		/// OnClickChooser) or, for the sent view, per written message; the toolbar switches the
+		/// OnClickChooser) or, for the sent view, per written message; the menu switches the
 		/// view and the top button writes a new message.
 		/// </summary>
 		public override void InitializePage()

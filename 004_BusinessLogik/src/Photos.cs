@@ -192,7 +192,7 @@ namespace BusinessLogik {
 
 		/// <summary>
 		/// One entry per photo in the camera directory (InsertListPictures / AddPhotoItem);
-		/// take or send, refresh and delete from the tool bar.
+		/// take or send, refresh and delete from the menu.
 		/// </summary>
 		public override void InitializePage() {
 			EnableBackButtonWithoutMessage();
