@@ -115,7 +115,7 @@ namespace BusinessLogik
         /// </summary>
         /// <summary>
         /// The source address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable through the
-        /// toolbar) and the products to load; OK takes the first product.
+        /// menu) and the products to load; OK takes the first product.
         /// </summary>
         public override void InitializePage()
         {
@@ -127,7 +127,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnEditXEXF));
+            AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnEditXEXF"), new EventHandler(OnEditXEXF));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAdresseQuelle, NullWkEventHandler);

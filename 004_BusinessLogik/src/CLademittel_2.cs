@@ -92,7 +92,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The load carriers booked at this stop as a web view IDC_LADEMITTEL (a tap sends LM_ID
-        /// to OnClickListItemHTML), the done button and the toolbar entry for a new carrier.
+        /// to OnClickListItemHTML), the done button and the menu entry for a new carrier.
         /// </summary>
         public override void InitializePage()
         {
@@ -105,7 +105,7 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(global::CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
                 SetHeader();
-                AddToolBarItem(PrabordIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(PrabordIcons.IDI_LADEMITTEL, VISIBLE, global::CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
 
             GeneriereVorschlag_LMBuchungen();

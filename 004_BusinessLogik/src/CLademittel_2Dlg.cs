@@ -66,7 +66,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The load carriers of the shipping unit as an icon list (a tap edits a count in
-        /// OnClickListItemHTML); unless show-only, OK (OnOk) and a tool bar button for another
+        /// OnClickListItemHTML); unless show-only, OK (OnOk) and a menu item for another
         /// carrier (OnNeu). The customer is the one of the unloading stop of the unit.
         /// </summary>
         public override void InitializePage()
@@ -85,7 +85,7 @@ namespace BusinessLogik
             {
                 AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(OnOk), true);
                 SetHeader();
-                AddToolBarItem(ObdemexIcons.IDI_LADEMITTEL, VISIBLE, new EventHandler(OnNeu));
+                AddMenueBarItem(ObdemexIcons.IDI_LADEMITTEL, VISIBLE, CWKLNG.NOWKT("OnNeu"), new EventHandler(OnNeu));
             }
 
             IWkListAdapter<DataRow> rows = CreateDataRowList(dt, new WkEventHandler(OnClickListItemHTML), new string[] { "LM_ID" });

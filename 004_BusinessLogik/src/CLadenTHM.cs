@@ -72,7 +72,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The load carrier list IDC_LADEN as a web view (a tap sends the unit id to
-		/// OnClickListItemHTML), the done button and the toolbar for a new order and for all tabs.
+		/// OnClickListItemHTML), the done button and the menu for a new order and for all tabs.
 		/// </summary>
 		public override void InitializePage()
 		{
@@ -85,9 +85,9 @@ namespace BusinessLogik
 			{
 				AddTopButton(LNG.DE(CWKLNG.WKT_(9766)), new WkEventHandler(DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe), true);
 				SetHeader();
-				AddToolBarItem(PrabordIcons.IDI_NEU, VISIBLE, new EventHandler(OnNeuerAuftrag));
+				AddMenueBarItem(PrabordIcons.IDI_NEU, VISIBLE, CWKLNG.NOWKT("OnNeuerAuftrag"), new EventHandler(OnNeuerAuftrag));
 			}
-			AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnAlleRegisterAnzeigen));
+			AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnAlleRegisterAnzeigen"), new EventHandler(OnAlleRegisterAnzeigen));
 
 			int iOffen;
 			WkDataTable dt = InsertList(out iOffen);

@@ -118,7 +118,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The customer number and address, the XE and XF numbers (IDC_XE_NR, IDC_XF_NR, editable
-		/// through the toolbar) and the article to deliver.
+		/// through the menu) and the article to deliver.
 		/// </summary>
 		public override void InitializePage()
 		{
@@ -130,7 +130,7 @@ namespace BusinessLogik
 			AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
 			SetHeader();
 
-			AddToolBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, new EventHandler(OnEditXEXF));
+			AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, CWKLNG.NOWKT("OnEditXEXF"), new EventHandler(OnEditXEXF));
 
 			AddFiller(AutoID, BelowPreviousElement, 1);
 			AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, m_strAdresseKunde, NullWkEventHandler);

@@ -72,7 +72,7 @@ namespace BusinessLogik
 
         /// <summary>
         /// The quantity field IDC_MENGE (preset to the quantity loaded) that OnOk checks against
-        /// the load weight; the toolbar fills in a full tank.
+        /// the load weight; the menu fills in a full tank.
         /// </summary>
         public override void InitializePage()
         {
@@ -84,7 +84,7 @@ namespace BusinessLogik
             AddTopButton(LNG.DE(CWKLNG.WKT_(282)), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
 
-            AddToolBarItem(PrabordBasePage.PrabordIcons.IDI_OKOK, VISIBLE, new EventHandler(OnVollfuellung));
+            AddMenueBarItem(PrabordBasePage.PrabordIcons.IDI_OKOK, VISIBLE, CWKLNG.NOWKT("OnVollfuellung"), new EventHandler(OnVollfuellung));
 
             AddFiller(AutoID, BelowPreviousElement, 1);
             WkElementProperties props = EditTextProps(0.5);

@@ -192,7 +192,7 @@ namespace BusinessLogik {
 
 		/// <summary>
 		/// One entry per photo in the camera directory (InsertListPictures / AddPhotoItem);
-		/// take or send, refresh and delete from the tool bar.
+		/// take or send, refresh and delete from the menu.
 		/// </summary>
 		public override void InitializePage() {
 			EnableBackButtonWithoutMessage();
@@ -202,9 +202,9 @@ namespace BusinessLogik {
 
 			m_ImgHandler = m_GrafikAdapter.GetImage(PrabordIcons.IDI_FOTO);
 
-			AddToolBarItem(PrabordIcons.IDI_FOTO, VISIBLE, new EventHandler(OnFotoErstellenOderSenden));
-			AddToolBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, new EventHandler(OnAktualisieren));
-			AddToolBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, new EventHandler(OnFotoLoeschen));
+			AddMenueBarItem(PrabordIcons.IDI_FOTO, VISIBLE, CWKLNG.NOWKT("OnFotoErstellenOderSenden"), new EventHandler(OnFotoErstellenOderSenden));
+			AddMenueBarItem(PrabordIcons.IDI_REFRESH_EMB, VISIBLE, CWKLNG.NOWKT("OnAktualisieren"), new EventHandler(OnAktualisieren));
+			AddMenueBarItem(PrabordIcons.IDI_LOESCHEN, VISIBLE, CWKLNG.NOWKT("OnFotoLoeschen"), new EventHandler(OnFotoLoeschen));
 
 			m_iPictureCount = InsertListPictures();
 
