@@ -84,8 +84,8 @@ namespace TelemetryTests
             Assert.DoesNotContain("#62143", next);
             Assert.Contains("#99217: 4712", screens.Single(s => s.StartsWith("wait 33")));
             Assert.Contains("Bernd B.", screens.Single(s => s.StartsWith("tap 4")));
-            Assert.Matches(@"\t211\t\d+\t4711\tFZ1\t", File.ReadAllText(records));
-            Assert.Matches(@"\t211\t\d+\t4712\tFZ1\t", File.ReadAllText(records));
+            Assert.Matches(@"\t211\t(?:[^\t]*\t){6}4711\t", File.ReadAllText(records));
+            Assert.Matches(@"\t211\t(?:[^\t]*\t){6}4712\t", File.ReadAllText(records));
             using (var conn = SQLiteDatabase.OpenDatabase(db, null, DatabaseOpenFlags.OpenReadonly))
             using (var cur = conn.RawQuery("SELECT SETUP_FAHRER_NR FROM Setup", null))
             {
