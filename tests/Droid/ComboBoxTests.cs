@@ -37,11 +37,7 @@ namespace DroidTests
             Type(page, "IDC_BETRAG", "7");
             PressOk(page);
 
-            using (CDbCursorSql cursor = new CDbCursorSql())
-            {
-                cursor.SQLQuery("SELECT BELEG_KATEGORIE_ID FROM Belege WHERE BELEG_TOUR_ID = ?", tour);
-                Assert.Equal(3, cursor.GetInt("BELEG_KATEGORIE_ID"));
-            }
+            Assert.Equal(3, QueryInt("BELEG_KATEGORIE_ID", "SELECT BELEG_KATEGORIE_ID FROM Belege WHERE BELEG_TOUR_ID = ?", tour));
         }
     }
 }

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
-using Android.Database.Sqlite;
 using Xunit;
+using static UITests.Screens;
 
 namespace DroidTests
 {
@@ -31,25 +29,9 @@ namespace DroidTests
             try { Directory.Delete(m_Device, true); Directory.Delete(m_Office, true); } catch (IOException) { }
         }
 
-        static string RepoRoot()
-        {
-            var dir = AppContext.BaseDirectory;
-            while (dir != null && !File.Exists(Path.Combine(dir, "TruckApp.sln")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
-
         void StartHost()
         {
-            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") + "\"")
-            {
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                UseShellExecute = false,
-            };
-            psi.Environment["DEVICE_ROOT"] = m_Device;
-            psi.Environment["ANDROID_ASSETS"] = Path.Combine(RepoRoot(), "003_PriveVel", "Assets");
-            m_Host = Process.Start(psi);
+            m_Host = StartPhone(m_Device);
             m_Host.OutputDataReceived += (s, e) => { if (e.Data != null) m_Output.Add(e.Data); };
             m_Host.BeginOutputReadLine();
         }
@@ -110,27 +92,6 @@ namespace DroidTests
         Dictionary<int, string> Row(Dictionary<int, string> screen, string text) =>
             Send("tap " + screen.First(l => l.Value.Contains("- " + text)).Key);
 
-        /// <summary>
-        /// The office stand-in on a free port, and the first start: the device id; the shipped
-        /// settings then point at the stand-in's port.
-        /// </summary>
-        global::OfficeServer.Server FirstStart()
-        {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            var office = new global::OfficeServer.Server(port, m_Office);
-            office.Start();
-            StartHost();
-            Send("type 3 BC4711");
-            Send("tap 1");
-            Quit();
-            string ini = Path.Combine(m_Device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", "App", "INI_Kommunikation.txt");
-            File.WriteAllText(ini, Regex.Replace(File.ReadAllText(ini), @"(?m)^serverport=\d+", "serverport=" + port));
-            return office;
-        }
-
         /// <summary>Waits until the office has a record that matches pattern; returns all it has.</summary>
         string Records(string pattern)
         {
@@ -143,7 +104,7 @@ namespace DroidTests
         [Fact]
         public void TourFromTheOfficeIsDrivenToItsStopAndSigned()
         {
-            using var office = FirstStart();
+            using var office = FirstStart(m_Device, m_Office);
             File.WriteAllText(Path.Combine(m_Office, "outbox", "tour.txt"),
                 "10\tBC4711\tT912\tWest\t\t1\t0\t\t\t" + DateTime.Now.ToString("yyyyMMdd") + "000100\t\t\t-1\t1\r\n" +
                 "20\tBC4711\tT912-1\tT912\t1\tK7\tMeier GmbH\t\tHauptstr. 5\tD\t80331\tMuenchen\t\t\t\t\t\t\t\t\t\t\t\t\t0\t4813710\t1157540\t\t\t0\r\n");
@@ -190,9 +151,8 @@ namespace DroidTests
         [Fact]
         public void LoginWithCoDriverAndDriveStartReportBothPersonsAndThePosition()
         {
-            using var office = FirstStart();
-            string db = Path.Combine(m_Device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", "files", "Database", "prabord.db3");
-            using (var conn = SQLiteDatabase.OpenDatabase(db, null, DatabaseOpenFlags.OpenReadwrite))
+            using var office = FirstStart(m_Device, m_Office);
+            using (var conn = PhoneDatabase(m_Device))
                 conn.ExecSQL("INSERT INTO Fahrer (FA_NR, FA_NAME, FA_VORNAME) VALUES ('F102', 'Berger', 'Anna'), ('F103', 'Kurz', 'Otto'); INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES ('LKW1', 'B-XY 1')");
 
             StartHost();

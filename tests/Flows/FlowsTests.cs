@@ -34,8 +34,6 @@ namespace FlowsTests
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
 		}
 
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
 		/// <summary>A stop of a new tour, open.</summary>
 		static string NewStop(out string tour)
 		{
@@ -156,11 +154,7 @@ namespace FlowsTests
 				Assert.Equal("5", Convert.ToString(CPalettenSaldo.GetPalettensaldoTable().Rows[0]["LMB_KONTO_AKTUELL"]));
 				PressOk(page);
 
-				using (CDbCursorSql cursor = new CDbCursorSql())
-				{
-					cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-					Assert.Equal(1, cursor.GetInt("TOURPOS_STATUS"));
-				}
+				Assert.Equal(1, QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop));
 				Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
 			}
 			finally
@@ -185,11 +179,7 @@ namespace FlowsTests
 			Press(caller, "OnWarenRueckgabe");
 			var page = Assert.IsType<CUnterschriftBerg>(Current);
 			Type(page, "IDC_KUNDE_NAME", name);
-			// A stroke of 41 points, as the pad's touch handling caches them.
-			var pad = (PriveVel.Controls.WkUnterSchrift)page.GetElement("UNTERSCHRIFT");
-			pad.scale = 1;
-			pad.LineCashe = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 41), n => new IntPointXY(n, 2 * n)));
-			pad.lineIdx = 41;
+			Sign(page);
 			Press(page, "OnOkBerg");
 
 			Assert.Equal(name, caller.m_strLetzterMitarbeiterName);

@@ -1,9 +1,6 @@
 using System;
-using System.Data;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using BusinessLogik;
 using Interfaces;
 using JalreRio;
@@ -53,35 +50,6 @@ namespace FuelTests
 			}
 		}
 
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
-		static void WaitFor(Func<bool> done)
-		{
-			Stopwatch sw = Stopwatch.StartNew();
-			while (!done())
-			{
-				Assert.True(sw.Elapsed < TimeSpan.FromSeconds(20), "timed out on " + Current?.GetType().Name);
-				Thread.Sleep(50);
-			}
-		}
-
-		/// <summary>The page behind a tab of the stop dialog, as its tab bar holds it.</summary>
-		static T Tab<T>(CAufgaben aufgaben) where T : class
-		{
-			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
-			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
-			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
-		}
-
-		/// <summary>A finger on the row of a list whose key (first column) is the one given.</summary>
-		static void TapRow(PageBase.CMDEPage page, string list, string key) =>
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var view = (Xamarin.Forms.ListView)page.GetElement(list);
-				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == key);
-				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
-			});
-
 		/// <summary>
 		/// A stop of a new tour with one fuel order as the office sends it (not yet loaded or
 		/// unloaded), the driver's current stop in fuel mode; the arrival on its stop page opens the
@@ -96,16 +64,9 @@ namespace FuelTests
 			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
 			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, ?, 'K', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", stop, tour, "K" + tour);
 			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_ARTIKEL_NR, VE_ARTIKEL_NAME_1, VE_VOLUMEN, VE_BESTELL_NR, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KZ_GELOESCHT) VALUES (?, '', ?, 'HEL', 'Heizoel', 3000, 'B1', 0, 0, 0)", ve, stop);
-			CBcSetup.Instance.m_strTourID = tour;
-			CBcSetup.Instance.m_strTourPosID = stop;
 			CBrennTreibstoffeKundenInfo.KundenDatenClear();
-			CAktionenZiel ziel = null;
-			string t = tour, s = stop;
-			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), t, s, false, 0));
-
 			// The arrival after the device checks (their start asks the activity for the app version).
-			Press(ziel, "OnAnkunftBestaetigenBEGIN");
-			return (CAufgaben)Current.m_Parent;
+			return Screens.Arrive(adapter, Host, tour, stop);
 		}
 
 		/// <summary>
@@ -120,11 +81,7 @@ namespace FuelTests
 			Type(page, "IDC_EDIT_MENGE_IST_" + ve, menge);
 			PressOk(page);
 			var sign = Assert.IsType<CUnterschrift>(Current);
-			// A stroke of 41 points, as the pad's touch handling caches them.
-			var pad = (PriveVel.Controls.WkUnterSchrift)sign.GetElement("UNTERSCHRIFT");
-			pad.scale = 1;
-			pad.LineCashe = Enumerable.Range(0, 41).Select(n => new IntPointXY(n, 2 * n)).ToArray();
-			pad.lineIdx = 41;
+			Sign(sign);
 			PressOk(sign);
 			Answer(0);
 			WaitFor(() => Current is CAnkunftBestaetigen);
@@ -142,11 +99,7 @@ namespace FuelTests
 
 			DeliverAndSign(aufgaben, ve, "2850");
 
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-				Assert.Equal(TourposStatus.Beendet, cursor.GetInt("TOURPOS_STATUS"));
-			}
+			Assert.Equal(TourposStatus.Beendet, QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop));
 			Assert.Equal(1, Records("130\t%\t" + ve + "\t100\t%\t2850\t%\tHEL\t%"));
 			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t\t000001020204%"));
 		}

@@ -106,11 +106,7 @@ namespace Layouts2Tests
 			PressOk(page);
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", "401\t%\t" + id + "\t1\t%");
-				Assert.Equal(1, cursor.GetInt("ANZ"));
-			}
+			Assert.Equal(1, Records("401\t%\t" + id + "\t1\t%"));
 		}
 
 		/// <summary>Job 11, cash: the amount typed in is what the page hands back.</summary>
@@ -148,8 +144,7 @@ namespace Layouts2Tests
 		{
 			var adapter = Session();
 			int before = Records("100\t%\t1\t\t%");
-			CDialogTourenUebersicht tours = null;
-			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => { }));
+			var tours = TourList(adapter, null);
 
 			Menu(tours, CWKLNG.NOWKT("OnClickTourGet"));
 			Answer(0);
@@ -184,7 +179,7 @@ namespace Layouts2Tests
 				Answer(0);
 				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("T_" + file)).ShortPressCommand.Execute(null));
 
-				Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(output) && File.ReadAllText(output).Contains("ZEILE 2"), TimeSpan.FromSeconds(10)));
+				WaitFor(() => File.Exists(output) && File.ReadAllText(output).Contains("ZEILE 2"));
 				FormsTestPlatform.OnUiThread(() => page.Dispose());
 			}
 			finally
@@ -192,18 +187,6 @@ namespace Layouts2Tests
 				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
 				File.Delete(file);
 			}
-		}
-
-		/// <summary>The texts of the question shown last.</summary>
-		static string Question()
-		{
-			string text = "";
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var dialog = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last(p => p.GetType().Name == "DialogPage");
-				text = string.Join("\n", ((Xamarin.Forms.StackLayout)dialog.Content).Children.OfType<Xamarin.Forms.Label>().Select(l => l.Text));
-			});
-			return text;
 		}
 	}
 }

@@ -150,11 +150,7 @@ namespace Layouts34Tests
 			Answer(0);
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-				Assert.Equal(4, cursor.GetInt("TOURPOS_STATUS"));
-			}
+			Assert.Equal(4, QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop));
 			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
 		}
 	
@@ -172,11 +168,7 @@ namespace Layouts34Tests
 			FormsTestPlatform.OnUiThread(() =>
 				page = (CUnterschrift)CUnterschrift.ShowDialog(adapter, null, "").DoModalNotBlocking((s, r) => result = r));
 
-			// A stroke of 41 points, as the pad's touch handling caches them.
-			var pad = (PriveVel.Controls.WkUnterSchrift)page.GetElement("UNTERSCHRIFT");
-			pad.scale = 1;
-			pad.LineCashe = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 41), n => new IntPointXY(n, 2 * n)));
-			pad.lineIdx = 41;
+			Sign(page);
 			PressOk(page);
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);

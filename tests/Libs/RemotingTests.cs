@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security;
 using Valralix.Mobile.Utils;
 using Valralix.Remoting;
@@ -19,13 +17,8 @@ namespace LibsTests
         [Fact]
         public void UpdateParamsAreReadFromTheSoapAnswer()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
             string dir = Path.Combine(Path.GetTempPath(), "remoting-" + Guid.NewGuid().ToString("N"));
-            using var office = new global::OfficeServer.Server(port, dir);
-            office.Start();
+            using var office = UITests.Screens.Office(dir, out int port);
             File.WriteAllText(Path.Combine(dir, "lagfunk", "65532.xml"), "<Root><AutoUpdate><Version>2.1.7</Version><UpdateMode>0</UpdateMode><FtpUrl>ftp://127.0.0.1/update</FtpUrl>"
                 + "<FtpUser>driver</FtpUser><FtpPassword>secret</FtpPassword><DetectChanges>1</DetectChanges><NoUpdate>1</NoUpdate></AutoUpdate></Root>");
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using BusinessLogik;
@@ -22,13 +20,8 @@ namespace Tests.OfficeServer
 
         public RecordExchangeTests()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            m_Port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
             CBcSetup.Instance.m_strBCID = "DEV1";
-            m_Server = new global::OfficeServer.Server(m_Port, m_Dir);
-            m_Server.Start();
+            m_Server = UITests.Screens.Office(m_Dir, out m_Port);
         }
 
         public void Dispose()

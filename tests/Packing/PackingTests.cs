@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using BusinessLogik;
 using Tests.BusinessLogik;
@@ -31,16 +29,12 @@ namespace PackingTests
 		public PackingTests()
 		{
 			Session();
-			var free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString();
-			free.Stop();
-			(m_Server = new global::OfficeServer.Server(int.Parse(port), m_Dir)).Start();
+			m_Server = Office(m_Dir, out int port);
 			var ini = WkSessionData.Instance.INI_Kommunikation;
 			m_strServerVorher = ini.GetString(Section, "servername", null);
 			m_strPortVorher = ini.GetString(Section, "serverport", null);
 			ini.Set(Section, "servername", "127.0.0.1");
-			ini.Set(Section, "serverport", port);
+			ini.Set(Section, "serverport", port.ToString());
 			// The warehouse session keeps its server once made; the next call makes a new one.
 			Valralix.RemotingAdapter.CLagFunkSession.ResetRemote();
 			// The loading list, as the reload after packing asks for it again (RF_LADELISTE).
@@ -59,8 +53,6 @@ namespace PackingTests
 				ini.Set(Section, "serverport", m_strPortVorher);
 			m_Server.Dispose();
 		}
-
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
 
 		/// <summary>The warehouse service's answer to the function with that number.</summary>
 		void Serve(string function, string xml) => File.WriteAllText(Path.Combine(m_Dir, "lagfunk", function + ".xml"), xml);

@@ -33,11 +33,7 @@ namespace RecordsTests
 				Assert.Equal(5, unit.iGebindeAnz);
 				Assert.Equal("KAR", unit.strGebEinheit);
 			}
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? AND VE_KENNZEICHEN3 = 0 AND VE_ARTIKEL_NAME_1 = 'Schrauben'", laden);
-				Assert.Equal(1, cursor.GetInt("ANZ"));
-			}
+			Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? AND VE_KENNZEICHEN3 = 0 AND VE_ARTIKEL_NAME_1 = 'Schrauben'", laden));
 		}
 
 		/// <summary>
@@ -84,8 +80,7 @@ namespace RecordsTests
 			string tour = NewId("T");
 			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(10, "BC1\t" + tour + "\tSued\t\t1\t0\t\t\t20261215080000\t\t\t0\t1", '\t');
 
-			CDialogTourenUebersicht page = null;
-			FormsTestPlatform.OnUiThread(() => page = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => { }));
+			var page = TourList(adapter, null);
 
 			Assert.Equal("15.12.2026", page.m_mapTourData[tour]["TourDatum"]);
 			Assert.Equal("08:00", page.m_mapTourData[tour]["TourBeginnPlanOnlyTime"]);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Reflection;
 using BusinessLogik;
@@ -53,30 +52,6 @@ namespace StopWalkTests
 			CBcSetup.Instance.m_iTourStatus = m_iTourStatusVorher;
 		}
 
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
-		/// <summary>The page behind a tab of the stop dialog, as its tab bar holds it.</summary>
-		static T Tab<T>(CAufgaben aufgaben) where T : class
-		{
-			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
-			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
-			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
-		}
-
-		/// <summary>
-		/// A stop of a new tour, the driver's current stop; the arrival on its stop page opens the
-		/// stop dialog with its task tabs.
-		/// </summary>
-		CAufgaben Arrive(IWkGrafik adapter, string tour, string stop)
-		{
-			CBcSetup.Instance.m_strTourID = tour;
-			CBcSetup.Instance.m_strTourPosID = stop;
-			CAktionenZiel ziel = null;
-			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), tour, stop, false, 0));
-			Press(ziel, "OnAnkunftBestaetigenBEGIN");
-			return (CAufgaben)Current.m_Parent;
-		}
-
 		static string NewStop(out string tour)
 		{
 			tour = NewId("T");
@@ -96,17 +71,13 @@ namespace StopWalkTests
 			string stop = NewStop(out string tour);
 			string ve = NewId("V"), barcode = (Guid.NewGuid().GetHashCode() & 0x7fffffff).ToString("D10");
 			PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, "BC1\t" + ve + "\t" + stop + "\t" + tour + "-9\t\t2\tPAL\tSchrauben\t" + barcode, '\t');
-			var aufgaben = Arrive(adapter, tour, stop);
+			var aufgaben = Arrive(adapter, Host, tour, stop);
 			var laden = Tab<CLaden>(aufgaben);
 			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(laden));
 
 			FormsTestPlatform.OnUiThread(() => WkScheduler<CommonUtilities.IWkScanResult>.Instance.ScheduleData(new PriveVel.Utils.WkScanResult("", barcode, "")));
 
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve);
-				Assert.Equal(200, cursor.GetInt("VE_LADEN_STATUS"));
-			}
+			Assert.Equal(200, QueryInt("VE_LADEN_STATUS", "SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve));
 		}
 
 		/// <summary>
@@ -120,25 +91,16 @@ namespace StopWalkTests
 			string stop = NewStop(out string tour);
 			int lm = 9000 + Environment.TickCount % 800;
 			Execute("INSERT OR REPLACE INTO Lademittel (LM_ID, LM_BEZEICHNUNG, LM_KONTOFUEHRUNG) VALUES (?, 'Gitterbox', 'J')", lm);
-			var aufgaben = Arrive(adapter, tour, stop);
+			var aufgaben = Arrive(adapter, Host, tour, stop);
 			var tab = Tab<CLademittel>(aufgaben);
 			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(tab));
 
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var view = (Xamarin.Forms.ListView)tab.GetElement("IDC_LADEMITTEL");
-				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == lm.ToString());
-				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
-			});
+			TapRow(tab, "IDC_LADEMITTEL", lm.ToString());
 			var edit = Assert.IsType<CLadeMittelBearb>(Current);
 			Type(edit, "IDC_EDIT_ZU", "3");
 			PressOk(edit);
 
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT LMB_ANZ_GELADEN FROM Lademittelbewegungen WHERE LMB_LM_ID = ? AND LMB_TOURPOS_ID = ?", lm, stop);
-				Assert.Equal(3, cursor.GetInt("LMB_ANZ_GELADEN"));
-			}
+			Assert.Equal(3, QueryInt("LMB_ANZ_GELADEN", "SELECT LMB_ANZ_GELADEN FROM Lademittelbewegungen WHERE LMB_LM_ID = ? AND LMB_TOURPOS_ID = ?", lm, stop));
 			var fresh = Tab<CLademittel>(aufgaben);
 			Assert.NotSame(tab, fresh);
 			Assert.Same(fresh, aufgaben.Tabholder.GetAktuelleTabPage());
@@ -166,7 +128,7 @@ namespace StopWalkTests
 			}
 			try
 			{
-				Arrive(adapter, tour, stop);
+				Arrive(adapter, Host, tour, stop);
 				Press(Assert.IsType<CEntladen>(OpenTab), "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
 				Book(Assert.IsType<CLeergut>(OpenTab), kiste, 12);
 				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
@@ -174,14 +136,10 @@ namespace StopWalkTests
 				Press(OpenTab, "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
 
 				var signature = Assert.IsType<CUnterschrift>(Current);
-				var pad = (PriveVel.Controls.WkUnterSchrift)signature.GetElement("UNTERSCHRIFT");
-				pad.scale = 1;
-				pad.LineCashe = Enumerable.Range(0, 40).Select(n => new IntPointXY(3 * n, n)).ToArray();
-				pad.lineIdx = 40;
+				Sign(signature);
 				PressOk(signature);
 
-				for (int i = 0; i < 50 && Records("132\t%\t" + stop + "\t%") < 2; i++)
-					System.Threading.Thread.Sleep(200);
+				WaitFor(() => Records("132\t%\t" + stop + "\t%") >= 2);
 				Assert.Equal(1, Records("132\t%\t1\t\t\t" + tour + "\t" + stop + "\t%\t" + kiste + "\t12\t%"));
 				Assert.Equal(1, Records("132\t%\t0\t\t\t" + tour + "\t" + stop + "\t%\t" + dienst + "\t3\t%"));
 			}
@@ -200,12 +158,7 @@ namespace StopWalkTests
 		{
 			Press(tab, "OnNeu");
 			var auswahl = Assert.IsType<CAuswahlLeergut>(Current);
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var view = (Xamarin.Forms.ListView)auswahl.GetElement("IDC_LEERGUT_LISTE");
-				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row["ARTIKEL_ID"].ToString() == article);
-				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
-			});
+			TapRow(auswahl, "IDC_LEERGUT_LISTE", article);
 			var edit = Assert.IsType<CLeergutBearb>(Current);
 			FormsTestPlatform.OnUiThread(() => ((IWkStringItemContainer)edit.GetElement("IDC_ITEM_PICKER_GELADEN")).CurrentItemIndex = count);
 			PressOk(edit);
@@ -233,11 +186,7 @@ namespace StopWalkTests
 			var chooser = (PriveVel.WkChooser)Assert.IsType<CAktionAuswahl>(Current).GetElement("AKTION_" + id);
 			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
 
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT SETUP_AKTION FROM Setup");
-				Assert.Equal(id, cursor.GetInt("SETUP_AKTION"));
-			}
+			Assert.Equal(id, QueryInt("SETUP_AKTION", "SELECT SETUP_AKTION FROM Setup"));
 			Assert.Equal(1, Records("211\t%\t%\t%\t%\t" + id + "\t%"));   // time, position, device, activity
 		}
 

@@ -67,8 +67,6 @@ namespace TourEndTests
 			typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, m_MobileMainVorher);
 		}
 
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
 		/// <summary>A new tour begun, its one stop in the given state, made the driver's current tour.</summary>
 		static string NewTour(int stopStatus)
 		{
@@ -80,14 +78,8 @@ namespace TourEndTests
 			return tour;
 		}
 
-		static int TourStatus(string tour)
-		{
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = ?", tour);
-				return cursor.GetInt("TOUR_STATUS");
-			}
-		}
+		static int TourStatus(string tour) =>
+			QueryInt("TOUR_STATUS", "SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = ?", tour);
 
 		PrabordDlg OpenDashboard(IWkGrafik adapter)
 		{
@@ -135,8 +127,7 @@ namespace TourEndTests
 
 			Press(dashboard, "ZielAdresseEventHandler");
 			Assert.Equal("", CBcSetup.Instance.m_strTourID);
-			CDialogTourenUebersicht tours = null;
-			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, dashboard).DoModalNotBlocking((s, r) => { }));
+			var tours = TourList(adapter, dashboard);
 			FormsTestPlatform.OnUiThread(() => tours.OnClickListItemHTML(tours.GetElement("IDC_TOUREN"), new WkStringArrEventArgs(next)));
 			var actions = Assert.IsType<CDialogTourenUebersichtActions>(Current);
 			Assert.Contains(LNG.DE(CWKLNG.WKT_Tour_aktivieren), Texts(actions));

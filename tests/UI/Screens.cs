@@ -10,7 +10,8 @@ namespace UITests
 {
 	/// <summary>
 	/// The app's screens as the tests drive them: the session that the start-up builds, the
-	/// page's OK and buttons, typing, the device database and the records out to the office.
+	/// page's OK and buttons, typing, the device database and the records out to the office;
+	/// the office stand-in and the phone (stubs/AndroidHost) as a program of its own.
 	/// </summary>
 	static class Screens
 	{
@@ -45,16 +46,87 @@ namespace UITests
 		/// <summary>The page's OK, as its top button calls it (where the button lands depends on the screen size).</summary>
 		public static void PressOk(object page) => Press(page, "OnOk");
 
+		/// <summary>The elements of the question shown last (none while none is shown).</summary>
+		static IEnumerable<Xamarin.Forms.View> Dialog() =>
+			(Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.LastOrDefault(p => p.GetType().Name == "DialogPage") as Xamarin.Forms.ContentPage)?.Content is Xamarin.Forms.StackLayout dialog
+				? dialog.Children : Enumerable.Empty<Xamarin.Forms.View>();
+
 		/// <summary>Presses a button of the question shown last (0 is yes/OK).</summary>
 		public static void Answer(int button) =>
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var dialog = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last(p => p.GetType().Name == "DialogPage");
-				((Xamarin.Forms.StackLayout)dialog.Content).Children.OfType<Xamarin.Forms.Button>().ElementAt(button).SendClicked();
-			});
+			FormsTestPlatform.OnUiThread(() => Dialog().OfType<Xamarin.Forms.Button>().ElementAt(button).SendClicked());
+
+		/// <summary>The texts of the question or message shown last.</summary>
+		public static string Question()
+		{
+			string text = "";
+			FormsTestPlatform.OnUiThread(() => text = string.Join("\n", Dialog().OfType<Xamarin.Forms.Label>().Select(l => l.Text)));
+			return text;
+		}
 
 		public static void Type(PageBase.CMDEPage page, string name, string text) =>
 			FormsTestPlatform.OnUiThread(() => ((IWkHasText)page.GetElement(name)).Text = text);
+
+		/// <summary>The page on the screen.</summary>
+		public static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
+
+		/// <summary>Waits until done holds (the screens take some steps in the background).</summary>
+		public static void WaitFor(Func<bool> done)
+		{
+			var sw = System.Diagnostics.Stopwatch.StartNew();
+			while (!done())
+			{
+				Xunit.Assert.True(sw.Elapsed < TimeSpan.FromSeconds(20), "timed out on " + Current?.GetType().Name);
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+
+		/// <summary>A stroke of 41 points on the page's signature pad, as the pad's touch handling caches them.</summary>
+		public static void Sign(PageBase.CMDEPage page)
+		{
+			var pad = (PriveVel.Controls.WkUnterSchrift)page.GetElement("UNTERSCHRIFT");
+			pad.scale = 1;
+			pad.LineCashe = Enumerable.Range(0, 41).Select(n => new IntPointXY(n, 2 * n)).ToArray();
+			pad.lineIdx = 41;
+		}
+
+		/// <summary>A finger on the row of a list whose key (first column) is the one given.</summary>
+		public static void TapRow(PageBase.CMDEPage page, string list, string key) =>
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				var view = (Xamarin.Forms.ListView)page.GetElement(list);
+				int n = view.ItemsSource.Cast<System.Data.DataRow>().ToList().FindIndex(row => row[0].ToString() == key);
+				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
+			});
+
+		/// <summary>The page behind a tab of the stop dialog, as its tab bar holds it.</summary>
+		public static T Tab<T>(CAufgaben aufgaben) where T : class
+		{
+			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
+			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
+			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
+		}
+
+		/// <summary>The tour list shown over the page parent.</summary>
+		public static CDialogTourenUebersicht TourList(IWkGrafik adapter, IWkBasicDialog parent)
+		{
+			CDialogTourenUebersicht tours = null;
+			FormsTestPlatform.OnUiThread(() => tours = (CDialogTourenUebersicht)CDialogTourenUebersicht.ShowDialog(adapter, parent).DoModalNotBlocking((s, r) => { }));
+			return tours;
+		}
+
+		/// <summary>
+		/// The stop made the driver's current tour and stop; the arrival on its stop page (over the
+		/// page that host makes) opens the stop dialog with its task tabs.
+		/// </summary>
+		public static CAufgaben Arrive(IWkGrafik adapter, Func<IWkGrafik, IWkBasicDialog> host, string tour, string stop)
+		{
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CAktionenZiel ziel = null;
+			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, host(adapter), tour, stop, false, 0));
+			Press(ziel, "OnAnkunftBestaetigenBEGIN");
+			return (CAufgaben)Current.m_Parent;
+		}
 
 		/// <summary>The texts of the elements a page placed under automatic ids.</summary>
 		public static List<string> Texts(PageBase.CMDEPage page)
@@ -73,15 +145,19 @@ namespace UITests
 				cursor.SQLExecute(sql, args);
 		}
 
-		/// <summary>The records waiting for the office whose data match the LIKE pattern.</summary>
-		public static int Records(string pattern)
+		/// <summary>The number in the column of the first row that the query finds.</summary>
+		public static int QueryInt(string column, string sql, params object[] args)
 		{
 			using (CDbCursorSql cursor = new CDbCursorSql())
 			{
-				cursor.SQLQuery("SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", pattern);
-				return cursor.GetInt("ANZ");
+				cursor.SQLQuery(sql, args);
+				return cursor.GetInt(column);
 			}
 		}
+
+		/// <summary>The records waiting for the office whose data match the LIKE pattern.</summary>
+		public static int Records(string pattern) =>
+			QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM Nachrichtenausgang WHERE NA_DATEN LIKE ?", pattern);
 
 		/// <summary>The office server stand-in on a free port of this machine, started, with the data folder dir.</summary>
 		public static global::OfficeServer.Server Office(string dir, out int port)
@@ -93,6 +169,59 @@ namespace UITests
 			var office = new global::OfficeServer.Server(port, dir);
 			office.Start();
 			return office;
+		}
+
+		/// <summary>A file or folder in the app's data folder on the phone's storage device.</summary>
+		public static string App(string device, string path) =>
+			System.IO.Path.Combine(device, "storage", "emulated", "0", "Android", "data", "com.valralix.prabord", path);
+
+		/// <summary>The phone's database on the storage device (made by the app's first start).</summary>
+		public static Android.Database.Sqlite.SQLiteDatabase PhoneDatabase(string device) =>
+			Android.Database.Sqlite.SQLiteDatabase.OpenDatabase(App(device, "files/Database/prabord.db3"), null, Android.Database.Sqlite.DatabaseOpenFlags.OpenReadwrite);
+
+		/// <summary>Sets a key of the phone's INI_name.txt (in each section that has it).</summary>
+		public static void Ini(string device, string name, string key, string value)
+		{
+			string file = App(device, "App/INI_" + name + ".txt");
+			System.IO.File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(System.IO.File.ReadAllText(file), "(?m)^" + key + "=[^\r\n]*", key + "=" + value));
+		}
+
+		/// <summary>The phone (stubs/AndroidHost) started with the arguments on the storage device, its input and output redirected.</summary>
+		public static System.Diagnostics.Process StartPhone(string device, string arguments = "")
+		{
+			string dir = AppContext.BaseDirectory;
+			while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "TruckApp.sln")))
+				dir = System.IO.Path.GetDirectoryName(dir);
+			var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + System.IO.Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") + "\" " + arguments) { RedirectStandardInput = true, RedirectStandardOutput = true };
+			start.Environment["DEVICE_ROOT"] = device;
+			start.Environment["ANDROID_ASSETS"] = System.IO.Path.Combine(dir, "003_PriveVel", "Assets");
+			return System.Diagnostics.Process.Start(start);
+		}
+
+		/// <summary>Runs the phone, types the commands and returns all it printed; it ends on quit or when the app ends itself.</summary>
+		public static string Phone(string device, string arguments, params string[] commands)
+		{
+			using var phone = StartPhone(device, arguments);
+			var output = phone.StandardOutput.ReadToEndAsync();
+			foreach (string command in commands)
+				phone.StandardInput.WriteLine(command);
+			bool ended = phone.WaitForExit(180000);
+			if (!ended)
+				phone.Kill(true);
+			Xunit.Assert.True(ended, "the phone did not end");
+			return output.Result;
+		}
+
+		/// <summary>
+		/// The office stand-in with the data folder office, and the phone's first start on the storage
+		/// device: the device id BC4711; the phone's settings then point at the stand-in's port.
+		/// </summary>
+		public static global::OfficeServer.Server FirstStart(string device, string office)
+		{
+			var server = Office(office, out int port);
+			Phone(device, "", "type 3 BC4711", "tap 1", "quit");
+			Ini(device, "Kommunikation", "serverport", port.ToString());
+			return server;
 		}
 
 		public static string NewId(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);

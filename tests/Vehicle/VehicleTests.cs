@@ -1,6 +1,4 @@
 using System;
-using System.Data;
-using System.Linq;
 using BusinessLogik;
 using Interfaces;
 using JalreRio;
@@ -50,17 +48,6 @@ namespace VehicleTests
 			m_Setup.m_iRolle = m_iRolle;
 			m_Setup.m_LaufendeKmManuell = m_dKmManuell;
 		}
-
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
-		/// <summary>A finger on the row of a list whose key (first column) is the one given.</summary>
-		static void TapRow(PageBase.CMDEPage page, string list, string key) =>
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var view = (Xamarin.Forms.ListView)page.GetElement(list);
-				int n = view.ItemsSource.Cast<DataRow>().ToList().FindIndex(row => row[0].ToString() == key);
-				((Xamarin.Forms.IListViewController)view).NotifyRowTapped(n, null);
-			});
 
 		static void TypeOdometer(CKilometerBearb page, string km)
 		{

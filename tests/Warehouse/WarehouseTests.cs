@@ -1,11 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using BusinessLogik;
 using Interfaces;
 using JalreRio;
@@ -34,12 +30,7 @@ namespace WarehouseTests
 		public WarehouseTests()
 		{
 			Session();
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			m_Server = new global::OfficeServer.Server(port, m_Dir);
-			m_Server.Start();
+			m_Server = Office(m_Dir, out int port);
 			m_strServerVorher = WkSessionData.Instance.INI_Kommunikation.GetString(Server, "servername", null);
 			m_strPortVorher = WkSessionData.Instance.INI_Kommunikation.GetString(Server, "serverport", null);
 			m_strLagerVorher = WkSessionData.Instance.INI_Ablauf.GetString(Merkmale, "Lagerfunktionen", "0");
@@ -71,40 +62,8 @@ namespace WarehouseTests
 		/// <summary>The stand-in's answer to the warehouse function with this number.</summary>
 		void Serve(string function, string xml) => File.WriteAllText(Path.Combine(m_Dir, "lagfunk", function + ".xml"), xml);
 
-		static PageBase.WkBasicDialog Current => PageBase.WkBasicDialog.CurrentPage;
-
-		/// <summary>Waits for the answers of the warehouse, which the screens take in the background.</summary>
-		static void WaitFor(Func<bool> done)
-		{
-			Stopwatch sw = Stopwatch.StartNew();
-			while (!done())
-			{
-				Assert.True(sw.Elapsed < TimeSpan.FromSeconds(20), "timed out");
-				Thread.Sleep(50);
-			}
-		}
-
-		static int Status(string stop)
-		{
-			using (CDbCursorSql cursor = new CDbCursorSql())
-			{
-				cursor.SQLQuery("SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
-				return cursor.GetInt("TOURPOS_STATUS");
-			}
-		}
-
-		/// <summary>The texts of the message or question shown last.</summary>
-		static string Message()
-		{
-			string text = "";
-			FormsTestPlatform.OnUiThread(() =>
-			{
-				var dialog = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.LastOrDefault(p => p.GetType().Name == "DialogPage");
-				if (dialog != null)
-					text = string.Join("\n", ((Xamarin.Forms.StackLayout)dialog.Content).Children.OfType<Xamarin.Forms.Label>().Select(l => l.Text));
-			});
-			return text;
-		}
+		static int Status(string stop) =>
+			QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop);
 
 		/// <summary>
 		/// The warehouse stop (customer 9000) of a new tour "number/date", made the driver's
@@ -190,7 +149,7 @@ namespace WarehouseTests
 			var lager = OpenWarehouse(out string tour, out string stop);
 
 			Press(lager, "OnVerladen");
-			WaitFor(() => Message().Contains("Tour gesperrt"));
+			WaitFor(() => Question().Contains("Tour gesperrt"));
 			Answer(0);
 			PressOk(Current);
 			Answer(1);
@@ -213,7 +172,7 @@ namespace WarehouseTests
 
 			Tap(list, "$POS0", handler);
 
-			WaitFor(() => Message().Contains("VpeLgt: Exception: "));
+			WaitFor(() => Question().Contains("VpeLgt: Exception: "));
 			Answer(0);
 		}
 	}
