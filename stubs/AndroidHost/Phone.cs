@@ -408,7 +408,8 @@ namespace AndroidHost
 				case View view when IsTappable(view):
 				{
 					var text = string.Join(" ", TextsOf(view));
-					Add(lines, depth, "(" + (text.Length > 0 ? text : view.GetType().Name) + ") (tap)", view);
+					// A picture without text shows its image file's name, as the phone shows the picture.
+					Add(lines, depth, "(" + (text.Length > 0 ? text : (view as Image)?.Source?.GetType().GetProperty("File")?.GetValue(((Image)view).Source) as string ?? view.GetType().Name) + ") (tap)", view);
 					return;
 				}
 			}
