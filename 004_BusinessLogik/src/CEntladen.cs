@@ -474,6 +474,7 @@ namespace BusinessLogik
             {
                 hsSammelBarcodes = TourenUtils.GetSammelBarcodes(false, m_strTourPosID);
             }
+            m_hsSammelBarcodes = hsSammelBarcodes;
 
             // One Firma value always uses the detail layout without WebView, whatever rack
             // barcodes exist.
@@ -870,8 +871,6 @@ namespace BusinessLogik
         private List<string> GetValidBarcodes(string TourPosID, DTO_Aufgabe dto_aufgabe)
         {
             List<string> valid_sammelBarcodes = new List<string>();
-            // m_hsSammelBarcodes is only set in its declaration in this class, so AddRange gets
-            // that value here.
             valid_sammelBarcodes.AddRange(m_hsSammelBarcodes);
             valid_sammelBarcodes.AddRange(GetValidBarcodesFromDB(TourPosID, dto_aufgabe));
 

@@ -536,10 +536,14 @@ namespace AndroidHost
 		{
 			Android.Views.View native = null;
 			ListRow row = null;
+			WebRow webRow = null;
 			RunOnMain(() =>
 			{
 				m_Lines.TryGetValue(n, out var target);
 				row = target as ListRow;
+				// A web view's row: the page's script times the press.
+				if ((webRow = target as WebRow) != null)
+					return;
 				if (row != null)
 				{
 					// The list draws the row's cell; the finger rests on the row.
@@ -554,7 +558,9 @@ namespace AndroidHost
 			});
 			Thread.Sleep(Android.Views.View.LongPressTimeout + 200);
 			// Forms' native list has its header at position 0, so a row's position is one past its index.
-			if (row != null)
+			if (webRow != null)
+				RunOnMain(() => webRow.Web.Hold(webRow.Index));
+			else if (row != null)
 				RunOnMain(() => ((Android.Widget.ListView)native)?.PerformItemLongClick(row.Index + 1));
 			else
 				RunOnMain(() => native.DispatchTouchEvent(new Android.Views.MotionEvent(Android.Views.MotionEventActions.Up, 1, 1)));

@@ -332,5 +332,27 @@ namespace StopWalkTests
 			// the inbox that the tap rebuilt
 			FormsTestPlatform.OnUiThread(() => Current.Dispose());
 		}
+
+		/// <summary>
+		/// Job 9, unloading: a long press on a rack's row of the unloading tab (its web view, as the
+		/// page's script reports it with the rack's barcode) opens the rack's articles.
+		/// </summary>
+		[Fact]
+		public void LongPressOnARackRowInUnloadingOpensItsArticles()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), rack = NewId("G");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_BARCODE_GESTELL, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 1, '', ?, 200, 0)", NewId("V"), tour + "-1", stop, rack);
+			var aufgaben = Arrive(adapter, tour, stop);
+			var entladen = Tab<CEntladen>(aufgaben);
+			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(entladen));
+
+			var web = (PriveVel.Controls.WkWebView)entladen.GetElement("IDC_ENTLADEN");
+			FormsTestPlatform.OnUiThread(() => web.OnLongClick(web, new WkStringArrEventArgs(rack)));
+
+			Assert.IsType<CArtikelinformation>(Current);
+			// the tab's scan listener goes with the stop dialog
+			FormsTestPlatform.OnUiThread(() => { Current.Dispose(); aufgaben.Dispose(); });
+		}
 	}
 }

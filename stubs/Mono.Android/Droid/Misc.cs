@@ -303,7 +303,8 @@ namespace Android.Webkit
 	/// A web view keeps what it was given to show; the phone does not render it. A finger on an
 	/// element of the page runs the element's handler as the page would: a link (href or
 	/// location.href) goes to the client, and a press that the page's script reports on touch end
-	/// (startPress with the element's key) reaches the OnClick of the script's bridge.
+	/// (startPress with the element's key) reaches the OnClick of the script's bridge, a held one
+	/// its OnLongClick.
 	/// </summary>
 	public partial class WebView : ViewGroup
 	{
@@ -362,6 +363,26 @@ namespace Android.Webkit
 				var onClick = bridge.GetType().GetMethods().FirstOrDefault(m => m.GetCustomAttribute<JavascriptInterfaceAttribute>() != null && m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == "OnClick");
 				onClick?.Invoke(bridge, new object[] { match.Groups["key"].Value });
 			}
+		}
+
+		/// <summary>
+		/// A finger resting on the page's touchable element at index past the press time its script
+		/// sets: the script asks the bridge's OnLongClick, and where none takes it, the touch end
+		/// clicks it. A link has no long press.
+		/// </summary>
+		public void Hold(int index)
+		{
+			var match = Touchable.Matches(Data ?? "")[index];
+			if (match.Groups["url"].Success || !Settings.JavaScriptEnabled)
+				return;
+			bool taken = false;
+			foreach (var bridge in m_Bridges.Values)
+			{
+				var onLongClick = bridge.GetType().GetMethods().FirstOrDefault(m => m.GetCustomAttribute<JavascriptInterfaceAttribute>() != null && m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == "OnLongClick");
+				taken |= onLongClick?.Invoke(bridge, new object[] { match.Groups["key"].Value }) is true;
+			}
+			if (!taken)
+				Touch(index);
 		}
 
 		sealed class Request : IWebResourceRequest
