@@ -292,7 +292,7 @@ namespace StopWalkTests
 			var adapter = Session();
 			string stop = NewStop(out string tour), rack = NewId("G");
 			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_BARCODE_GESTELL, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 1, '', ?, 200, 0)", NewId("V"), tour + "-1", stop, rack);
-			var aufgaben = Arrive(adapter, tour, stop);
+			var aufgaben = Arrive(adapter, Host, tour, stop);
 			var entladen = Tab<CEntladen>(aufgaben);
 			FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(entladen));
 
