@@ -1320,11 +1320,11 @@ namespace BusinessLogik
 										}
 									}
 
-									s.ReturnToParent(true);
+									s1.ReturnToParent(true);
 								}
 								else
 								{
-									s.ReturnToParent(true);
+									s1.ReturnToParent(true);
 								}
 							});
 						}
@@ -1429,11 +1429,11 @@ namespace BusinessLogik
 
 												 m_Retouren.Add(retourMenge, "", dialog1.StatusID, strVEID, strArt);
 
-												 s.ReturnToParent(true);
+												 s1.ReturnToParent(true);
 											 }
 											 else
 											 {
-												 s.ReturnToParent(true);
+												 s1.ReturnToParent(true);
 											 }
 										 }));
 									 }

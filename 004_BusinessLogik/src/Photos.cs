@@ -81,7 +81,7 @@ namespace BusinessLogik {
                     return;
                 }
                 int iAnzSendeprozessUebergeben = 0;
-                WkFileUtils.CreateDirectoryIfNotExist(m_strPictureDir);
+                WkFileUtils.CreateDirectoryIfNotExist(ExtractPath(m_strPictureDir));
                 string strBcId = CBcSetup.Instance.m_strBCID;
                 var cur = MobileMain.GetOsAdapter().WaitCursor();
                 cur.Start(LNG.DE(CWKLNG.WKT_(74535)) + CWKLNG.NOWKT(" ..."), 60, (s1, r1) => {
@@ -317,9 +317,7 @@ namespace BusinessLogik {
 			}
 			ShowQuestion(LNG.DE(CWKLNG.WKT_(73701)) + CWKLNG.CR + LNG.DE(CWKLNG.WKT_(75917)), (s, r) => {
 				int iAnzSendeprozessUebergeben = 0;
-				// m_strPictureDir ends in the "*.jpg" wildcard, so this is passed the pattern path
-				// rather than the bare directory.
-				WkFileUtils.CreateDirectoryIfNotExist(m_strPictureDir);
+				WkFileUtils.CreateDirectoryIfNotExist(ExtractPath(m_strPictureDir));
 				string strBcId = CBcSetup.Instance.m_strBCID;
 				var cur = MobileMain.GetOsAdapter().WaitCursor();
 				cur.Start(LNG.DE(CWKLNG.WKT_(74535)) + CWKLNG.NOWKT(" ..."), 60, (s1, r1) => {
@@ -620,7 +618,7 @@ namespace BusinessLogik {
 			BusinessLogik.CFotoViewer.ShowDialog(m_GrafikAdapter, this, strFileName).DoModalNotBlocking((s, r) => s.ReturnToParent(false));
 		}
 
-		private static string ExtractPath(string path) {
+		protected static string ExtractPath(string path) {
 			if (string.IsNullOrEmpty(path))
 				return path;
 

@@ -213,6 +213,35 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 9, returns: a return quantity entered in the unloading article list and its reason
+		/// chosen lead back to the list (built anew) through the reason page, with no error box
+		/// (the quantity page has closed itself by then).
+		/// </summary>
+		[Fact]
+		public void ReturnReasonChosenForAnArticleLeadsBackToTheArticleList()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), ve = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_ARTIKEL_NR, VE_WAREN_BEZEICHNUNG, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_HINWEIS_ENTLADEN) VALUES (?, ?, ?, 10, 'BIER', 'Bier', 200, 0, '')", ve, tour + "-1", stop);
+			Execute("INSERT OR IGNORE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN) VALUES (777, 'Bruch', 0, 1)");
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CArtikelinformation liste = null;
+			FormsTestPlatform.OnUiThread(() => liste = CArtikelinformation.ShowDialog(adapter, Host(adapter), false, "", ve, 0, AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop), false, CArtikelinformation.Context.Editable, false));
+			FormsTestPlatform.OnUiThread(() => liste.OnClickListItemHTML1(null, new WkStringArrEventArgs(ve)));
+			PressOk(Assert.IsType<CMengeEingabe>(Current));
+			var grund = Assert.IsType<CRetourenGrund>(Current);
+			Func<int> boxes = () => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count(p => p.GetType().Name == "DialogPage");
+			int vorher = boxes();
+
+			FormsTestPlatform.OnUiThread(() => grund.OnClickListItem(grund.GetElement("IDC_STATUS_777"), EventArgs.Empty));
+
+			var neu = Assert.IsType<CArtikelinformation>(Current);
+			Assert.Equal(vorher, boxes());
+			FormsTestPlatform.OnUiThread(() => neu.Dispose());
+		}
+
+		/// <summary>
 		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
 		/// driver's activity in the setup and goes to the office (record 211).
 		/// </summary>
