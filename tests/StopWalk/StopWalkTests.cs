@@ -242,6 +242,32 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 12, photos: a ticked photo sent from the photo page makes sure of the camera folder
+		/// itself, and no folder named after the "*.jpg" pattern appears in it.
+		/// </summary>
+		[Fact]
+		public void PhotoSentLeavesNoFolderNamedAfterThePattern()
+		{
+			var adapter = Session();
+			string camera = System.IO.Path.Combine(WkEnvironment.Instance.GetResidentWritableAppHome() + "/Foto/Camera"), pattern = System.IO.Path.Combine(camera, "*.jpg");
+			System.IO.Directory.CreateDirectory(camera);
+			if (System.IO.Directory.Exists(pattern))
+				System.IO.Directory.Delete(pattern);
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(camera, NewId("PRA_") + ".jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+			CFotoVerwaltung page = null;
+			FormsTestPlatform.OnUiThread(() => page = CFotoVerwaltung.ShowDialog(adapter, Host(adapter), CFotoVerwaltung.FOTO_OBJECT_UNDEFINED, "", null));
+
+			Press(page, "OnFotoSenden");
+			Answer(0);
+
+			Assert.False(System.IO.Directory.Exists(pattern));
+			// the hint that tells how many photos went out, then back to the host page
+			for (int i = 0; i < 50 && !Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Any(p => p.GetType().Name == "DialogPage"); i++)
+				System.Threading.Thread.Sleep(200);
+			Answer(0);
+		}
+
+		/// <summary>
 		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
 		/// driver's activity in the setup and goes to the office (record 211).
 		/// </summary>
