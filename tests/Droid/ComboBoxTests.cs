@@ -12,13 +12,7 @@ namespace DroidTests
     [Collection("Forms UI")]
     public class ComboBoxTests : IClassFixture<PrabordDBFixture>, IDisposable
     {
-        PageBase.CMDEPage m_Host;
-
-        public void Dispose()
-        {
-            if (m_Host != null)
-                FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
-        }
+        public void Dispose() => CloseHost();
 
         /// <summary>A receipt's category chosen on the spinner runs the category's handler (no quantity for it) and is the one stored.</summary>
         [Fact]
@@ -28,7 +22,7 @@ namespace DroidTests
             string tour = NewId("T");
             CBcSetup.Instance.m_strTourID = tour;
             CBeleg page = null;
-            FormsTestPlatform.OnUiThread(() => page = (CBeleg)CBeleg.ShowDialog(adapter, m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1), "").DoModalNotBlocking((s, r) => { }));
+            FormsTestPlatform.OnUiThread(() => page = (CBeleg)CBeleg.ShowDialog(adapter, Host(adapter), "").DoModalNotBlocking((s, r) => { }));
 
             var combo = (PriveVel.Controls.WkComboBox)page.GetElement("IDC_COMBO_KATEGORIE");
             FormsTestPlatform.OnUiThread(() =>

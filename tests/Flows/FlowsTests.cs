@@ -18,29 +18,15 @@ namespace FlowsTests
 	[Collection("Forms UI")]
 	public class FlowsTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		PageBase.CMDEPage m_Host;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
-
-		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
 
 		public void Dispose()
 		{
 			WkSessionData.Instance.INI_Ablauf?.Set("Fahreranmeldung", "TourenAnfordern", "");
 			WkSessionData.Instance.INI_Ablauf?.Set("Fahreranmeldung", "FitForDutyTest", "0");
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
-		}
-
-		/// <summary>A stop of a new tour, open.</summary>
-		static string NewStop(out string tour)
-		{
-			tour = NewId("T");
-			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
-			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 1, 0, 'K1', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-1", tour);
-			return tour + "-1";
 		}
 
 		/// <summary>A new stop, made the driver's current tour and stop.</summary>
@@ -84,7 +70,7 @@ namespace FlowsTests
 
 			using (CDbCursorSql cursor = new CDbCursorSql())
 			{
-				cursor.SQLQuery("SELECT TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", tour + "/2");
+				cursor.SQLQuery("SELECT TOURPOS_KDNR, TOURPOS_NAME1, TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", tour + "/3");
 				Assert.Equal(kd, cursor.GetString("TOURPOS_KDNR"));
 				Assert.Equal("Schulz", cursor.GetString("TOURPOS_NAME1"));
 				Assert.Equal(0, cursor.GetInt("TOURPOS_STATUS"));
@@ -102,9 +88,7 @@ namespace FlowsTests
 		public void ChosenTankBecomesTheStopsSource()
 		{
 			var adapter = Session();
-			const string section = "Gas-/Gefahr- u. Kühltransport";
-			WkSessionData.Instance.INI_Ablauf.Set(section, "GasRueckerfassen", "8,0");
-			try
+			WithIni(WkSessionData.Instance.INI_Ablauf, "Gas-/Gefahr- u. Kühltransport", () =>
 			{
 				string stop = NewStop(out string tour);
 				Execute("UPDATE Tourstation SET TOURPOS_KD_ART = 'Q' WHERE TOURPOS_ID = ?", stop);
@@ -125,11 +109,7 @@ namespace FlowsTests
 					Assert.Equal("7", cursor.GetString("TOURPOS_TANK_ID"));
 				}
 				Assert.Equal(1, Records("102\t%\t" + kd + "\tQ\tWerk\t%"));
-			}
-			finally
-			{
-				WkSessionData.Instance.INI_Ablauf.Set(section, "GasRueckerfassen", "0");
-			}
+			}, ("GasRueckerfassen", "8,0", "0"));
 		}
 
 		/// <summary>
@@ -141,8 +121,7 @@ namespace FlowsTests
 		public void OpenPalletAccountIsShownBeforeTheArrival()
 		{
 			var adapter = Session();
-			WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "1");
-			try
+			WithIni(WkSessionData.Instance.INI_Ablauf, "LademittelLeergut", () =>
 			{
 				string stop = NewCurrentStop(out string tour);
 				Execute("INSERT INTO Lademittelbewegungen (LMB_LM_ID, LMB_TOURPOS_ID, LMB_KONTO_AKTUELL) VALUES (4, ?, 5)", stop);
@@ -156,11 +135,7 @@ namespace FlowsTests
 
 				Assert.Equal(1, QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", stop));
 				Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
-			}
-			finally
-			{
-				WkSessionData.Instance.INI_Ablauf.Set("LademittelLeergut", "PalettenSaldo", "0");
-			}
+			}, ("PalettenSaldo", "1", "0"));
 		}
 
 		/// <summary>

@@ -22,17 +22,12 @@ namespace FuelTests
 		const string Gas = "Gas-/Gefahr- u. Kühltransport", Merkmale = "Tour-/Tourpositionsmerkmale";
 		static readonly FieldInfo Signatur = typeof(CAufgaben).GetField("m_Signature", BindingFlags.NonPublic | BindingFlags.Static);
 
-		PageBase.CMDEPage m_Host;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID, m_strFahrzeugVorher = CBcSetup.Instance.m_strFahrzeug;
 		readonly object m_SignaturVorher = Signatur.GetValue(null);
 
-		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
-
 		public void Dispose()
 		{
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "BrennTreibstoffe", "0");
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "GasRueckerfassen", "0");
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "Wasserstoff", "0");

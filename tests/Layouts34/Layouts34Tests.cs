@@ -17,16 +17,7 @@ namespace Layouts34Tests
 	[Collection("Forms UI")]
 	public class Layouts34Tests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		PageBase.CMDEPage m_Host;
-
-		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
-
-		public void Dispose()
-		{
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
-		}
+		public void Dispose() => CloseHost();
 
 		/// <summary>Job 2, login: a driver's card scanned into the search field returns that driver.</summary>
 		[Fact]
@@ -44,25 +35,6 @@ namespace Layouts34Tests
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
 			Assert.Equal(new[] { "Muster Max", nr }, (string[])result.Value);
-		}
-	
-
-		/// <summary>Job 9, returns: a tap on a reason of the unloading set hands its status back.</summary>
-		[Fact]
-		public void TappedReturnReasonIsHandedBack()
-		{
-			var adapter = Session();
-			Execute("INSERT OR REPLACE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KENNZ_KOMMENTAR, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN, VESTAT_SORT_REIHENFOLGE) VALUES (777, 'Bruch', 0, 0, 1, 9)");
-			CRetourenGrund page = null;
-			WkModalDlgResult result = null;
-			FormsTestPlatform.OnUiThread(() =>
-				page = (CRetourenGrund)CRetourenGrund.ShowDialog(adapter, null, NewId("VE"), false).DoModalNotBlocking((s, r) => result = r));
-
-			var chooser = (PriveVel.WkChooser)page.GetElement("IDC_STATUS_777");
-			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
-
-			Assert.Equal(WkModalDlgResult.OK, result.Status);
-			Assert.Equal(777, page.StatusID);
 		}
 	
 

@@ -24,7 +24,6 @@ namespace PackingTests
 		readonly global::OfficeServer.Server m_Server;
 		readonly string m_strServerVorher, m_strPortVorher;
 		readonly string m_V1 = NewId("V"), m_V2 = NewId("V");
-		PageBase.CMDEPage m_Host;
 
 		public PackingTests()
 		{
@@ -43,8 +42,7 @@ namespace PackingTests
 
 		public void Dispose()
 		{
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			Valralix.RemotingAdapter.CLagFunkSession.ResetRemote();
 			var ini = WkSessionData.Instance.INI_Kommunikation;
 			if (m_strServerVorher != null)
@@ -108,8 +106,7 @@ namespace PackingTests
 			CVpeLgtVerladen page = null;
 			FormsTestPlatform.OnUiThread(() =>
 			{
-				m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
-				page = (CVpeLgtVerladen)CVpeLgtVerladen.ShowDialog(adapter, m_Host, "T1", "20240305", stop, List()).DoModalNotBlocking((s, r) => { });
+				page = (CVpeLgtVerladen)CVpeLgtVerladen.ShowDialog(adapter, Host(adapter), "T1", "20240305", stop, List()).DoModalNotBlocking((s, r) => { });
 			});
 			Press(page, "OnVerdichten");
 			return Assert.IsType<TourPackingSourceDlg>(Current);

@@ -21,43 +21,24 @@ namespace StopWalkTests
 	[Collection("Forms UI")]
 	public class StopWalkTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		PageBase.CMDEPage m_Host;
 		PrabordDlg m_Dashboard;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
 		readonly int m_iTourStatusVorher = CBcSetup.Instance.m_iTourStatus, m_nActivityVorher = ThreadData.Instance.m_nCurActivity;
 		readonly PrabordDlg m_DashboardVorher = WkSessionData.Instance.m_PrabordDlg;
 		readonly MobileMain m_MobileMainVorher = MobileMain.GetInstance();
 
-		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
-
 		public void Dispose()
 		{
 			if (m_Dashboard != null)
 			{
-				// The dashboard's own delayed step (1.2 to 2.7 s after it is built) must find its page.
-				System.Threading.Thread.Sleep(3000);
-				var dashboard = WkSessionData.Instance.m_PrabordDlg;
-				if (dashboard != m_DashboardVorher)
-					FormsTestPlatform.OnUiThread(() => dashboard.Dispose());
-				WkSessionData.Instance.m_PrabordDlg = m_DashboardVorher;
-				typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, m_MobileMainVorher);
+				CloseDashboard(m_DashboardVorher, m_MobileMainVorher);
 				ThreadData.Instance.m_nCurActivity = m_nActivityVorher;
 				CBcSetup.Instance.WriteSetup(string.Format("SETUP_AKTION = {0}", m_nActivityVorher));
 			}
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
 			CBcSetup.Instance.m_iTourStatus = m_iTourStatusVorher;
-		}
-
-		static string NewStop(out string tour)
-		{
-			tour = NewId("T");
-			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
-			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 2, 0, 'K1', 'K', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-2", tour);
-			return tour + "-2";
 		}
 
 		/// <summary>
@@ -119,14 +100,7 @@ namespace StopWalkTests
 			Execute("INSERT INTO Artikel (ARTIKEL_ID, ARTIKEL_NAME_1, ARTIKEL_TYP) VALUES (?, 'Kiste', 1), (?, 'Aufbau', 3)", kiste, dienst);
 			// an unloaded unit that asks for services at the stop
 			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_KENNZEICHEN3) VALUES (?, ?, ?, 1, '', 200, 100, 1)", NewId("V"), tour + "-1", stop);
-			var ini = WkSessionData.Instance.INI_Ablauf;
-			string[] keys = { "Leergut", "Dienstleistung", "Lademittel" }, werte = { "1", "1", "0" }, vorher = { "0", "0", "1" };
-			for (int i = 0; i < keys.Length; i++)
-			{
-				vorher[i] = ini.GetString("LademittelLeergut", keys[i], vorher[i]);
-				ini.Set("LademittelLeergut", keys[i], werte[i]);
-			}
-			try
+			WithIni(WkSessionData.Instance.INI_Ablauf, "LademittelLeergut", () =>
 			{
 				Arrive(adapter, Host, tour, stop);
 				Press(Assert.IsType<CEntladen>(OpenTab), "DieseAufgabeErledigt_GeheZuNaechstenOffeneAufgabe");
@@ -142,12 +116,7 @@ namespace StopWalkTests
 				WaitFor(() => Records("132\t%\t" + stop + "\t%") >= 2);
 				Assert.Equal(1, Records("132\t%\t1\t\t\t" + tour + "\t" + stop + "\t%\t" + kiste + "\t12\t%"));
 				Assert.Equal(1, Records("132\t%\t0\t\t\t" + tour + "\t" + stop + "\t%\t" + dienst + "\t3\t%"));
-			}
-			finally
-			{
-				for (int i = 0; i < keys.Length; i++)
-					ini.Set("LademittelLeergut", keys[i], vorher[i]);
-			}
+			}, ("Leergut", "1", "0"), ("Dienstleistung", "1", "0"), ("Lademittel", "0", "1"));
 		}
 
 		/// <summary>The tab the stop dialog shows.</summary>
@@ -167,8 +136,8 @@ namespace StopWalkTests
 
 		/// <summary>
 		/// Job 9, returns: a return quantity entered in the unloading article list and its reason
-		/// chosen lead back to the list (built anew) through the reason page, with no error box
-		/// (the quantity page has closed itself by then).
+		/// tapped are booked with that reason and lead back to the list (built anew) through the
+		/// reason page, with no error box (the quantity page has closed itself by then).
 		/// </summary>
 		[Fact]
 		public void ReturnReasonChosenForAnArticleLeadsBackToTheArticleList()
@@ -179,18 +148,21 @@ namespace StopWalkTests
 			Execute("INSERT OR IGNORE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN) VALUES (777, 'Bruch', 0, 1)");
 			CBcSetup.Instance.m_strTourID = tour;
 			CBcSetup.Instance.m_strTourPosID = stop;
+			var retouren = AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop);
 			CArtikelinformation liste = null;
-			FormsTestPlatform.OnUiThread(() => liste = CArtikelinformation.ShowDialog(adapter, Host(adapter), false, "", ve, 0, AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop), false, CArtikelinformation.Context.Editable, false));
+			FormsTestPlatform.OnUiThread(() => liste = CArtikelinformation.ShowDialog(adapter, Host(adapter), false, "", ve, 0, retouren, false, CArtikelinformation.Context.Editable, false));
 			FormsTestPlatform.OnUiThread(() => liste.OnClickListItemHTML1(null, new WkStringArrEventArgs(ve)));
 			PressOk(Assert.IsType<CMengeEingabe>(Current));
 			var grund = Assert.IsType<CRetourenGrund>(Current);
 			Func<int> boxes = () => Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count(p => p.GetType().Name == "DialogPage");
 			int vorher = boxes();
 
-			FormsTestPlatform.OnUiThread(() => grund.OnClickListItem(grund.GetElement("IDC_STATUS_777"), EventArgs.Empty));
+			FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)grund.GetElement("IDC_STATUS_777")).ShortPressCommand.Execute(null));
 
 			var neu = Assert.IsType<CArtikelinformation>(Current);
 			Assert.Equal(vorher, boxes());
+			Assert.Equal(777, grund.StatusID);
+			Assert.True(retouren.Exists(ve));
 			FormsTestPlatform.OnUiThread(() => neu.Dispose());
 		}
 
@@ -228,14 +200,9 @@ namespace StopWalkTests
 		public void ActivityChosenOnTheDashboardIsApplied()
 		{
 			var adapter = Session();
-			if (m_MobileMainVorher == null)
-				new MobileMain();
 			int id = 700000 + Environment.TickCount % 99999;
 			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR) VALUES (?, 'Warten', 0, 0)", id);
-			// As the start-up's settings leave it: a text.
-			WkSessionData.Instance.INI_Ablauf.Set("Tour-/Tourpositionsmerkmale", "LadevorgangKurz", "0");
-			FormsTestPlatform.OnUiThread(() => m_Dashboard = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
-			System.Threading.Thread.Sleep(3000);
+			m_Dashboard = Dashboard(adapter);
 
 			Press(m_Dashboard, "OnAktionAuswahl");
 			var chooser = (PriveVel.WkChooser)Assert.IsType<CAktionAuswahl>(Current).GetElement("AKTION_" + id);
@@ -254,29 +221,19 @@ namespace StopWalkTests
 		public void MenuItemOfAnActivityOpensItsChecklist()
 		{
 			var adapter = Session();
-			if (m_MobileMainVorher == null)
-				new MobileMain();
 			int id = 800000 + Environment.TickCount % 99999;
 			Execute("INSERT INTO Aktion (AKTION_ID, AKTION_BEZ, AKTION_KENNZ_FAHRT, AKTION_KENNZ_KOMMENTAR, AKTION_CHECK_ID) VALUES (?, 'Tanken', 0, 0, ?)", id, id);
 			Execute("INSERT INTO Checks (CHECK_ID, CHECK_NAME, CHECK_BESCHREIBUNG, CHECK_TYP, CHECK_DATEN_TYP, CHECK_GRUPPEN_NAME, CHECK_REIHENFOLGE, CHECK_NAME_CHECKLISTE, CHECK_KENNZ_MUSSFELD, CHECK_VORBELEGUNG_WERT) VALUES (?, 'Reifen', '', ?, 1, '', 1, 'Tanken', 1, '')", id, id);
-			var ini = WkSessionData.Instance.INI_Ablauf;
-			string vorher = ini.GetString("Checklisten", "MainMenue_Taetigkeiten", "");
-			ini.Set("Checklisten", "MainMenue_Taetigkeiten", id.ToString());
-			try
+			WithIni(WkSessionData.Instance.INI_Ablauf, "Checklisten", () =>
 			{
-				FormsTestPlatform.OnUiThread(() => m_Dashboard = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
-				System.Threading.Thread.Sleep(3000);
+				m_Dashboard = Dashboard(adapter);
 				AnswerChecklist(m_Dashboard, id);
 
 				ThreadData.Instance.m_nCurActivity = id;
 				CFiscalNrZertifikatQualitaet page = null;
 				FormsTestPlatform.OnUiThread(() => page = CFiscalNrZertifikatQualitaet.ShowDialog(adapter, m_Dashboard));
 				AnswerChecklist(page, id);
-			}
-			finally
-			{
-				ini.Set("Checklisten", "MainMenue_Taetigkeiten", vorher);
-			}
+			}, ("MainMenue_Taetigkeiten", id.ToString(), ""));
 			Assert.Equal(2, Records("401\t%\t" + id + "\t1\t%"));
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using BusinessLogik;
 using Interfaces;
 using JalreRio;
@@ -17,7 +16,6 @@ namespace TourEndTests
 	[Collection("Forms UI")]
 	public class TourEndTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		PageBase.CMDEPage m_Host;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
 		readonly int m_iTourStatusVorher = CBcSetup.Instance.m_iTourStatus;
 		readonly PrabordDlg m_DashboardVorher = WkSessionData.Instance.m_PrabordDlg;
@@ -30,20 +28,9 @@ namespace TourEndTests
 			// The app's module, as the phone's start creates it (the dashboard calls back to it).
 			if (m_MobileMainVorher == null)
 				new MobileMain();
-			// The readings kept across starts, as the start-up hands them to the session.
-			if (WkSessionData.Instance.ResidentParameters == null)
-				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
+			KeepReadings();
 			PhoneEnvironment.Install(m_EnvironmentVorher);
 		}
-
-		/// <summary>A plain page for the dashboard to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
-
-		/// <summary>
-		/// Waits for the dashboard's own delayed step (PrabordDlg.Epilog, 1.2 to 2.7 s after a
-		/// dashboard is built), which must find its page still there.
-		/// </summary>
-		static void Settle() => System.Threading.Thread.Sleep(3000);
 
 		const string GasSection = "Gas-/Gefahr- u. Kühltransport";
 
@@ -52,19 +39,13 @@ namespace TourEndTests
 
 		public void Dispose()
 		{
-			Settle();
-			var dashboard = WkSessionData.Instance.m_PrabordDlg;
-			if (dashboard != m_DashboardVorher)
-				FormsTestPlatform.OnUiThread(() => dashboard.Dispose());
+			CloseDashboard(m_DashboardVorher, m_MobileMainVorher);
 			WkSessionData.Instance.INI_Ablauf?.Set(GasSection, "GasRueckerfassen", "0");
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			CBcSetup.Instance.m_strTourID = m_strTourVorher;
 			CBcSetup.Instance.m_strTourPosID = m_strTourPosVorher;
 			CBcSetup.Instance.m_iTourStatus = m_iTourStatusVorher;
-			WkSessionData.Instance.m_PrabordDlg = m_DashboardVorher;
 			PhoneEnvironment.Restore(m_EnvironmentVorher);
-			typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, m_MobileMainVorher);
 		}
 
 		/// <summary>A new tour begun, its one stop in the given state, made the driver's current tour.</summary>
@@ -81,17 +62,6 @@ namespace TourEndTests
 		static int TourStatus(string tour) =>
 			QueryInt("TOUR_STATUS", "SELECT TOUR_STATUS FROM Tourkopf WHERE TOUR_ID = ?", tour);
 
-		PrabordDlg OpenDashboard(IWkGrafik adapter)
-		{
-			// As the start-up's settings leave it: a text (a number stored there by an earlier read
-			// as a number fails the dashboard's and the tour end's read of it as text).
-			WkSessionData.Instance.INI_Ablauf.Set("Tour-/Tourpositionsmerkmale", "LadevorgangKurz", "0");
-			PrabordDlg page = null;
-			FormsTestPlatform.OnUiThread(() => page = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
-			Settle();
-			return page;
-		}
-
 		/// <summary>
 		/// Finish: with every stop done, the dashboard's destination button closes the tour
 		/// (status 5), sends its closing record to the office (record 110, with that status) and
@@ -102,7 +72,7 @@ namespace TourEndTests
 		{
 			var adapter = Session();
 			string tour = NewTour(5);
-			var dashboard = OpenDashboard(adapter);
+			var dashboard = Dashboard(adapter);
 			Assert.Equal((int)TourenUtils.eTourStatus.TourAbgeben, CBcSetup.Instance.m_iTourStatus);
 
 			Press(dashboard, "ZielAdresseEventHandler");
@@ -123,7 +93,7 @@ namespace TourEndTests
 			string next = NewTour(5);
 			Execute("UPDATE Tourkopf SET TOUR_STATUS = 0, TOUR_KZ_REIHENFOLGE = 0, TOUR_KZ_EINGABE_KM_STAND = 0 WHERE TOUR_ID = ?", next);
 			string tour = NewTour(5);
-			var dashboard = OpenDashboard(adapter);
+			var dashboard = Dashboard(adapter);
 
 			Press(dashboard, "ZielAdresseEventHandler");
 			Assert.Equal("", CBcSetup.Instance.m_strTourID);
@@ -147,7 +117,7 @@ namespace TourEndTests
 			var adapter = Session();
 			GasMode("10");
 			string tour = NewTour(0);
-			var dashboard = OpenDashboard(adapter);
+			var dashboard = Dashboard(adapter);
 
 			Press(dashboard, "OnTourAbgeben");
 			Answer(0);
@@ -177,7 +147,7 @@ namespace TourEndTests
 			CTourBewegungsDaten.Instance.SetTankFuellstandTourStart(tour, 800);
 			Execute("INSERT INTO TourPosBewegungsDaten (TOURPOSBEWEG_TOURID, TOURPOSBEWEG_TOURPOSID, TOURPOSBEWEG_LADEMENGE_QUELLE) VALUES (?, ?, 500)", tour, tour + "-1");
 			Execute("INSERT INTO Rueckerfassung (RUECK_TOURPOS_ID, RUECK_TOURID, RUECK_LIEFERMENGE) VALUES (?, ?, 150)", tour + "-1", tour);
-			var dashboard = OpenDashboard(adapter);
+			var dashboard = Dashboard(adapter);
 
 			Press(dashboard, "ZielAdresseEventHandler");
 			var report = Assert.IsType<CTourBerichtDrucken>(Current);

@@ -38,6 +38,71 @@ namespace UITests
 			return adapter;
 		}
 
+		static PageBase.CMDEPage s_Host;
+
+		/// <summary>A plain page for a screen to return to; CloseHost takes it off the screen after the test.</summary>
+		public static IWkBasicDialog Host(IWkGrafik adapter) => s_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+
+		public static void CloseHost()
+		{
+			var host = s_Host;
+			s_Host = null;
+			if (host != null)
+				FormsTestPlatform.OnUiThread(() => host.Dispose());
+		}
+
+		/// <summary>
+		/// The dashboard over a host page (the app's module made first, as the phone's start makes
+		/// it), once its own delayed step (PrabordDlg.Epilog, 1.2 to 2.7 s after it is built) has run.
+		/// </summary>
+		public static PrabordDlg Dashboard(IWkGrafik adapter)
+		{
+			if (MobileMain.GetInstance() == null)
+				new MobileMain();
+			// As the start-up's settings leave it: a text (a number stored there by an earlier read
+			// as a number fails the dashboard's and the tour end's read of it as text).
+			WkSessionData.Instance.INI_Ablauf.Set("Tour-/Tourpositionsmerkmale", "LadevorgangKurz", "0");
+			PrabordDlg page = null;
+			FormsTestPlatform.OnUiThread(() => page = PrabordDlg.ShowPage(adapter, Host(adapter), 0));
+			System.Threading.Thread.Sleep(3000);
+			return page;
+		}
+
+		/// <summary>Once the delayed step has run, takes the test's dashboard off the screen and puts back the dashboard and app module it found.</summary>
+		public static void CloseDashboard(PrabordDlg before, MobileMain mobileMainBefore)
+		{
+			System.Threading.Thread.Sleep(3000);
+			var dashboard = WkSessionData.Instance.m_PrabordDlg;
+			if (dashboard != before)
+				FormsTestPlatform.OnUiThread(() => dashboard.Dispose());
+			WkSessionData.Instance.m_PrabordDlg = before;
+			typeof(MobileMain).GetField("m_MobileMain", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mobileMainBefore);
+		}
+
+		/// <summary>Runs test with the INI keys of the section set (key, value, and the default it is read with), then puts back what they held.</summary>
+		public static void WithIni(WkProperty ini, string section, Action test, params (string key, string value, string fallback)[] keys)
+		{
+			var before = keys.Select(k => ini.GetString(section, k.key, k.fallback)).ToArray();
+			foreach (var k in keys)
+				ini.Set(section, k.key, k.value);
+			try
+			{
+				test();
+			}
+			finally
+			{
+				for (int i = 0; i < keys.Length; i++)
+					ini.Set(section, keys[i].key, before[i]);
+			}
+		}
+
+		/// <summary>The readings kept across starts, as the start-up hands them to the session.</summary>
+		public static void KeepReadings()
+		{
+			if (WkSessionData.Instance.ResidentParameters == null)
+				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
+		}
+
 		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
 		public static void Press(object page, string handler) =>
 			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
@@ -104,6 +169,15 @@ namespace UITests
 			object bar = typeof(PageBase.MDETabholder).GetField("m_Actionbar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aufgaben.Tabholder);
 			var tabs = (System.Collections.IEnumerable)bar.GetType().GetField("_tabs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar);
 			return tabs.Cast<object>().Select(tab => tab.GetType().GetProperty("TabPage").GetValue(tab)).OfType<T>().Single();
+		}
+
+		/// <summary>The second stop of a new tour, open (units loaded at the first stop name tour + "-1").</summary>
+		public static string NewStop(out string tour)
+		{
+			tour = NewId("T");
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 0, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_STRASSE, TOURPOS_LAND, TOURPOS_PLZ, TOURPOS_ORT) VALUES (?, ?, 2, 0, 'K1', 'K', 'Meier', 'Weg 1', 'D', '12345', 'Ort')", tour + "-2", tour);
+			return tour + "-2";
 		}
 
 		/// <summary>The tour list shown over the page parent.</summary>

@@ -16,7 +16,6 @@ namespace VehicleTests
 	[Collection("Forms UI")]
 	public class VehicleTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
-		PageBase.CMDEPage m_Host;
 		readonly CBcSetup m_Setup = CBcSetup.Instance;
 		readonly string m_strTour = CBcSetup.Instance.m_strTourID, m_strTourPos = CBcSetup.Instance.m_strTourPosID,
 			m_strFahrzeug = CBcSetup.Instance.m_strFahrzeug, m_strTrailer = CBcSetup.Instance.m_strTrailer,
@@ -24,20 +23,11 @@ namespace VehicleTests
 		readonly int m_iTourStatus = CBcSetup.Instance.m_iTourStatus, m_iRolle = CBcSetup.Instance.m_iRolle;
 		readonly double m_dKmManuell = CBcSetup.Instance.m_LaufendeKmManuell;
 
-		public VehicleTests()
-		{
-			// The readings kept across starts, as the start-up hands them to the session.
-			if (WkSessionData.Instance.ResidentParameters == null)
-				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
-		}
-
-		/// <summary>A plain page for a screen to return to; it leaves the screen after the test.</summary>
-		IWkBasicDialog Host(IWkGrafik adapter) => m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1);
+		public VehicleTests() => KeepReadings();
 
 		public void Dispose()
 		{
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			m_Setup.m_strTourID = m_strTour;
 			m_Setup.m_strTourPosID = m_strTourPos;
 			m_Setup.m_strFahrzeug = m_strFahrzeug;
@@ -106,8 +96,7 @@ namespace VehicleTests
 			m_Setup.m_strTourPosID = m_Setup.m_strTourID + "-1";
 			m_Setup.m_strFahrzeug = m_Setup.m_strTrailer = m_Setup.m_strWABFahrzeug = m_Setup.m_strWABTrailer = "";
 			m_Setup.m_LaufendeKmManuell = 1000;
-			WkSessionData.Instance.INI_Ablauf.Set("RessourcenVerwaltung", "RessourcenWechselEingabeKM", kmAsked ? "1" : "0");
-			try
+			WithIni(WkSessionData.Instance.INI_Ablauf, "RessourcenVerwaltung", () =>
 			{
 				var extras = OpenExtras(adapter);
 
@@ -124,11 +113,7 @@ namespace VehicleTests
 				Assert.Equal(1, Records("129\t%\t" + m_Setup.m_strTourID + "\t" + m_Setup.m_strTourPosID + "\t" + fz + "\t0\tK-" + fz + "\t\t1\t0\t%\t" + km));
 				Assert.Equal(fz, m_Setup.m_strFahrzeug);
 				Assert.IsType<CExtras>(Current);
-			}
-			finally
-			{
-				WkSessionData.Instance.INI_Ablauf.Set("RessourcenVerwaltung", "RessourcenWechselEingabeKM", "0");
-			}
+			}, ("RessourcenWechselEingabeKM", kmAsked ? "1" : "0", "0"));
 		}
 
 		/// <summary>

@@ -23,7 +23,6 @@ namespace WarehouseTests
 		const string Merkmale = "Tour-/Tourpositionsmerkmale", Server = "LagfunkServer";
 		readonly string m_Dir = Path.Combine(Path.GetTempPath(), "warehouse-" + Guid.NewGuid().ToString("N"));
 		readonly global::OfficeServer.Server m_Server;
-		PageBase.CMDEPage m_Host;
 		readonly string m_strTourVorher = CBcSetup.Instance.m_strTourID, m_strTourPosVorher = CBcSetup.Instance.m_strTourPosID;
 		readonly string m_strServerVorher, m_strPortVorher, m_strLagerVorher;
 
@@ -44,8 +43,7 @@ namespace WarehouseTests
 
 		public void Dispose()
 		{
-			if (m_Host != null)
-				FormsTestPlatform.OnUiThread(() => m_Host.Dispose());
+			CloseHost();
 			// The warehouse screen waits for the office's answer to a sent tour; its timer stops with the wait.
 			typeof(CLagerModul).GetField("m_bWaitForTour", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			Valralix.RemotingAdapter.CLagFunkSession.ResetRemote();
@@ -78,7 +76,7 @@ namespace WarehouseTests
 			CBcSetup.Instance.m_strTourID = tour;
 			CBcSetup.Instance.m_strTourPosID = stop;
 			CAktionenZiel ziel = null;
-			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, m_Host = CTextEingabe.ShowDialog(adapter, null, "", "", 1), t, s, false, 0));
+			FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), t, s, false, 0));
 			var chooser = (PriveVel.WkChooser)ziel.GetElement("IDC_ANKUNFT_BESTAETIGEN");
 			FormsTestPlatform.OnUiThread(() => chooser.ShortPressCommand.Execute(null));
 			return (CLagerModul)Current;
