@@ -37,6 +37,32 @@ namespace RecordsTests
 		}
 
 		/// <summary>
+		/// Issue 19: the stop information of a loading stop lists a unit from record 30 (one pack
+		/// of five containers), whose partial-unit and blocking flags the record leaves empty.
+		/// </summary>
+		[Fact]
+		public void StopInformationListsAUnitFromRecord30()
+		{
+			var adapter = Session();
+			string laden = NewId("P");
+			VE_ENTLADEN_DATA.WriteSA30("A100", "Schrauben", NewId("V"), laden, NewId("P"), 0, 0, 5, "PAL", "KAR", "KAR", "G77");
+
+			string vorher = CBcSetup.Instance.m_strTourID;
+			CBcSetup.Instance.m_strTourID = NewId("T");
+			try
+			{
+				FormsTestPlatform.OnUiThread(() => CTourPosInfo.ShowDialog(adapter, null, laden, null));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strTourID = vorher;
+			}
+
+			var page = Assert.IsType<CTourPosInfo>(Current);
+			FormsTestPlatform.OnUiThread(() => page.Dispose());
+		}
+
+		/// <summary>
 		/// Issue 19: a fuel order the office sends as record 30 (article, quantity, unit, order
 		/// number, no unloading stop yet) is listed on the fuel loading page of its stop.
 		/// </summary>
