@@ -15,12 +15,14 @@ namespace RecordsTests
 	{
 		/// <summary>
 		/// Issue 19: a unit built as VE_ENTLADEN_DATA builds record 30 keeps its article, rack
-		/// barcode, container count and unit, and passes the THM lists' filter (VE_KENNZEICHEN3 = 0).
+		/// barcode, container count and unit, passes the THM lists' filter (VE_KENNZEICHEN3 = 0), and
+		/// is listed in its loading stop's information, though the record leaves its partial-unit and
+		/// blocking flags empty.
 		/// </summary>
 		[Fact]
 		public void UnitKeepsTheFieldsItsBuilderPlaces()
 		{
-			Session();
+			var adapter = Session();
 			string ve = NewId("V"), laden = NewId("P"), entladen = NewId("P");
 			VE_ENTLADEN_DATA.WriteSA30("A100", "Schrauben", ve, laden, entladen, 0, 0, 5, "PAL", "KAR", "KAR", "G77");
 
@@ -34,18 +36,6 @@ namespace RecordsTests
 				Assert.Equal("KAR", unit.strGebEinheit);
 			}
 			Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? AND VE_KENNZEICHEN3 = 0 AND VE_ARTIKEL_NAME_1 = 'Schrauben'", laden));
-		}
-
-		/// <summary>
-		/// Issue 19: the stop information of a loading stop lists a unit from record 30 (one pack
-		/// of five containers), whose partial-unit and blocking flags the record leaves empty.
-		/// </summary>
-		[Fact]
-		public void StopInformationListsAUnitFromRecord30()
-		{
-			var adapter = Session();
-			string laden = NewId("P");
-			VE_ENTLADEN_DATA.WriteSA30("A100", "Schrauben", NewId("V"), laden, NewId("P"), 0, 0, 5, "PAL", "KAR", "KAR", "G77");
 
 			string vorher = CBcSetup.Instance.m_strTourID;
 			CBcSetup.Instance.m_strTourID = NewId("T");
@@ -57,7 +47,6 @@ namespace RecordsTests
 			{
 				CBcSetup.Instance.m_strTourID = vorher;
 			}
-
 			var page = Assert.IsType<CTourPosInfo>(Current);
 			FormsTestPlatform.OnUiThread(() => page.Dispose());
 		}
