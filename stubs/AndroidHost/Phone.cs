@@ -409,7 +409,7 @@ namespace AndroidHost
 				{
 					var text = string.Join(" ", TextsOf(view));
 					// A picture without text shows its image file's name, as the phone shows the picture.
-					Add(lines, depth, "(" + (text.Length > 0 ? text : (view as Image)?.Source?.GetType().GetProperty("File")?.GetValue(((Image)view).Source) as string ?? view.GetType().Name) + ") (tap)", view);
+					Add(lines, depth, "(" + (text.Length > 0 ? text : ((view as Image)?.Source as PriveVel.Utils.FileImageCustomSource)?.File ?? view.GetType().Name) + ") (tap)", view);
 					return;
 				}
 			}
