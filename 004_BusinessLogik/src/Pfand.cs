@@ -441,16 +441,14 @@ namespace BusinessLogik
 
 		public void OnRefreshNew( Object sender, EventArgs args )
 		{
-			// m_bAlle true lists all incoming messages, false only unread ones, so the handler
-			// names and values look swapped but match InsertListEmpfangen.
-			m_bAlle = true ;
+			m_bAlle = false ;
 			m_bGesendeteNA = false ;
 		    RefreshDialog() ;
 		}
 
 		public void OnRefreshAll( Object sender, EventArgs args )
 		{
-			m_bAlle = false ;
+			m_bAlle = true ;
 			m_bGesendeteNA = false ;
 		    RefreshDialog() ;
 		}
