@@ -108,7 +108,12 @@ namespace Android.Content
 			if (receiver != null)
 			{
 				lock (s_Receivers)
+				{
+					// Android keeps one registration for a receiver and an equal filter: registered again, it only answers the sticky broadcast.
+					if (s_Receivers.Any(p => p.Key == receiver && p.Value?.FilterEquals(filter) == true))
+						return sticky;
 					s_Receivers.Add(new KeyValuePair<BroadcastReceiver, IntentFilter>(receiver, filter));
+				}
 				// A new receiver gets the sticky broadcast at once.
 				if (sticky != null)
 				{
@@ -451,6 +456,10 @@ namespace Android.Content
 		public void AddCategory(string category) => m_Categories.Add(category);
 
 		public bool Matches(Intent intent) => intent != null && m_Actions.Contains(intent.Action);
+
+		/// <summary>The same actions and categories.</summary>
+		public bool FilterEquals(IntentFilter f) => f != null && m_Actions.Count == f.m_Actions.Count && m_Actions.All(f.m_Actions.Contains)
+			&& m_Categories.Count == f.m_Categories.Count && m_Categories.All(f.m_Categories.Contains);
 	}
 }
 
