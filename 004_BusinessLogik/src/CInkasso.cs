@@ -202,7 +202,7 @@ namespace BusinessLogik
 			WkElementProperties props = EditTextProps(0.5);
 			props.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassNumber | m_GrafikAdapter.KbdInputType.NumberFlagDecimal));
 			AddEditBox(CWKLNG.NOWKT("IDC_INKASSO_BETRAG_ERHALTEN"), BelowPreviousElement, props, m_dInkassoBetragIst.ToString("F2"), new WkEventHandler(OnUpdateRueckgeld)).DoFocus();
-			AddLabel(CWKLNG.NOWKT("IDC_RUECKGELD_BETRAG"), BelowPreviousElement, Size_WrapContent, 0.0.ToString("F2"), NullWkEventHandler);
+			AddLabel(CWKLNG.NOWKT("IDC_RUECKGELD_BETRAG"), BelowPreviousElement, Size_WrapContent, (m_dInkassoBetragIst - m_dInkassoBetragSoll).ToString("F2"), NullWkEventHandler);
 
 			ResumePageLayout(RootElement);
 		}
@@ -210,9 +210,9 @@ namespace BusinessLogik
 		public void OnUpdateRueckgeld(object sender, EventArgs e)
 		{
 			string strIst = ((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_INKASSO_BETRAG_ERHALTEN"))).Text;
-			// Change = amount entered minus the received total passed in; e.g. 50.00 entered
-			// against 42.30 gives 7.70.
-			double dRueckgeld = WkUtil.ToDouble(strIst) - m_dInkassoBetragIst;
+			// Change = amount entered minus the amount to collect; e.g. 50.00 entered against
+			// 42.30 gives 7.70.
+			double dRueckgeld = WkUtil.ToDouble(strIst) - m_dInkassoBetragSoll;
 
 			string strRueckgeld = dRueckgeld.ToString("F2");
 			m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_RUECKGELD_BETRAG")), strRueckgeld);

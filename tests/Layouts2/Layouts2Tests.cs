@@ -109,7 +109,10 @@ namespace Layouts2Tests
 			Assert.Equal(1, Records("401\t%\t" + id + "\t1\t%"));
 		}
 
-		/// <summary>Job 11, cash: the amount typed in is what the page hands back.</summary>
+		/// <summary>
+		/// Job 11, cash: the amount typed in is what the page hands back; the change page shows the
+		/// received amount less the amount to collect, and again for an amount typed in.
+		/// </summary>
 		[Fact]
 		public void CollectedAmountIsHandedBack()
 		{
@@ -124,6 +127,14 @@ namespace Layouts2Tests
 
 			Assert.Equal(WkModalDlgResult.OK, result.Status);
 			Assert.Equal(42.5, page.m_dBetragErhalten);
+
+			CInkassoRueckgeld change = null;
+			FormsTestPlatform.OnUiThread(() => change = CInkassoRueckgeld.ShowDialog(adapter, null, 84.3, 100));
+			Assert.Equal("15.70", ((IWkHasText)change.GetElement("IDC_RUECKGELD_BETRAG")).Text);
+			Type(change, "IDC_INKASSO_BETRAG_ERHALTEN", "120.00");
+			Press(change, "OnUpdateRueckgeld");
+			Assert.Equal("35.70", ((IWkHasText)change.GetElement("IDC_RUECKGELD_BETRAG")).Text);
+			FormsTestPlatform.OnUiThread(() => change.Dispose());
 		}
 
 		/// <summary>Chooses the item of the page's menu with this text, as the menu's choice runs it.</summary>
