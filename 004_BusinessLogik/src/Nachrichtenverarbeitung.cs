@@ -305,14 +305,16 @@ namespace BusinessLogik
         // phone keeps itself (below); its builders (VE_ENTLADEN_DATA, VE_LADEN_DATA,
         // TOURVE_SCANBARCODE.WriteSA30) place the preloaded status in field 22, article number and
         // name in 36 and 37, the rack barcode in 60, container count and unit in 87 and 88. States,
-        // the partial-unit and blocking flags and notes the record leaves empty start at 0 and empty.
+        // the partial-unit and blocking flags and notes the record leaves empty start at 0 and empty,
+        // and so do the text and number columns it leaves out.
         private int VersandeinheitAnlegen(string[] f)
         {
             if (SatzInTabelle(CWKLNG.NOWKT("Versandeinheit"), f, CWKLNG.NOWKT("VE_LADEN_ZEIT"), CWKLNG.NOWKT("VE_STATUS_KOMMENTAR"), CWKLNG.NOWKT("VE_INKASSO_ERHALTEN"),
                 CWKLNG.NOWKT("VE_TANK_FUELLSTAND_EINHEIT"), CWKLNG.NOWKT("VE_TANK_FKT_MESSUHR_FUELLSTAND"), CWKLNG.NOWKT("VE_TANK_FKT_MENGE_FUELLSTAND"), CWKLNG.NOWKT("VE_TANK_PROZENT_UEBERTANKUNG"),
                 CWKLNG.NOWKT("VE_STELLPLATZ"), CWKLNG.NOWKT("VE_MAIL5"), CWKLNG.NOWKT("VE_ZUORDNUNG_ART"), CWKLNG.NOWKT("VE_MW_HG")) == 0)
                 return 0;
-            Execute(CWKLNG.NOWKT("UPDATE Versandeinheit SET VE_HINWEIS_LADEN = COALESCE(VE_HINWEIS_LADEN, ''), VE_HINWEIS_ENTLADEN = COALESCE(VE_HINWEIS_ENTLADEN, ''), VE_LADEN_STATUS = COALESCE(VE_LADEN_STATUS, 0), VE_ENTLADEN_STATUS = COALESCE(VE_ENTLADEN_STATUS, 0), VE_KZ_GELOESCHT = COALESCE(VE_KZ_GELOESCHT, 0), VE_ANBRUCH = COALESCE(VE_ANBRUCH, 0), VE_SPERRKZ = COALESCE(VE_SPERRKZ, 0) WHERE VE_ID = ?"), f[1]);
+            Execute(CWKLNG.NOWKT("UPDATE Versandeinheit SET VE_HINWEIS_LADEN = COALESCE(VE_HINWEIS_LADEN, ''), VE_HINWEIS_ENTLADEN = COALESCE(VE_HINWEIS_ENTLADEN, ''), VE_LADEN_STATUS = COALESCE(VE_LADEN_STATUS, 0), VE_ENTLADEN_STATUS = COALESCE(VE_ENTLADEN_STATUS, 0), VE_KZ_GELOESCHT = COALESCE(VE_KZ_GELOESCHT, 0), VE_ANBRUCH = COALESCE(VE_ANBRUCH, 0), VE_SPERRKZ = COALESCE(VE_SPERRKZ, 0)")
+                + CWKLNG.NOWKT(", VE_STATUS_KOMMENTAR = ?, VE_TANK_FUELLSTAND_EINHEIT = ?, VE_STELLPLATZ = ?, VE_MAIL5 = ?, VE_INKASSO_ERHALTEN = ?, VE_TANK_FKT_MESSUHR_FUELLSTAND = ?, VE_TANK_FKT_MENGE_FUELLSTAND = ?, VE_TANK_PROZENT_UEBERTANKUNG = ?, VE_ZUORDNUNG_ART = ?, VE_MW_HG = ? WHERE VE_ID = ?"), "", "", "", "", 0, 0, 0, 0, 0, 0, f[1]);
             return 1;
         }
 

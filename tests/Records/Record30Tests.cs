@@ -17,7 +17,8 @@ namespace RecordsTests
 		/// Issue 19: a unit built as VE_ENTLADEN_DATA builds record 30 keeps its article, rack
 		/// barcode, container count and unit, passes the THM lists' filter (VE_KENNZEICHEN3 = 0), and
 		/// is listed in its loading stop's information, though the record leaves its partial-unit and
-		/// blocking flags empty.
+		/// blocking flags empty. Issue 31.1: a column the record leaves out (the tank's fill-level unit,
+		/// which the delivery note trims) starts empty, not NULL.
 		/// </summary>
 		[Fact]
 		public void UnitKeepsTheFieldsItsBuilderPlaces()
@@ -34,6 +35,7 @@ namespace RecordsTests
 				Assert.Equal(1, unit.iPackAnz);
 				Assert.Equal(5, unit.iGebindeAnz);
 				Assert.Equal("KAR", unit.strGebEinheit);
+				Assert.Equal("", unit.strFuellstandEinheit);
 			}
 			Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = ? AND VE_KENNZEICHEN3 = 0 AND VE_ARTIKEL_NAME_1 = 'Schrauben'", laden));
 
