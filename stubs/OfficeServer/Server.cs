@@ -9,6 +9,7 @@
 //   xchg/        served as /xchg/...: Attachments/<name>; an update is a folder of plain files,
 //                <relurl>/<version>/ (e.g. pup/<version>/ for the relurl /xchg/pup of a 700 record)
 //   telemetry/   answers of the telemetry service, <vhid>.txt (plate;driver id;km;...) or mode<n>.txt
+//   telemetryimport/ meter readings of the telemetry import service, <ident>.txt ('|'-separated lines)
 //   lagfunk/     answers of the warehouse service, <function number>.xml (an <s:Fault> element: a SOAP fault)
 using System;
 using System.IO;
@@ -86,6 +87,8 @@ namespace OfficeServer
                     answer = Soap(body, out status);
                 else if (path.Equals("/telemetry/Telemetry.aspx", StringComparison.OrdinalIgnoreCase))
                     answer = Telemetry(req, out status);
+                else if (path.Equals("/telemetryimport/TelemetryImport.aspx", StringComparison.OrdinalIgnoreCase))
+                    answer = DataFile("telemetryimport", req.QueryString["ident"], out status);
                 else if (!(path.StartsWith("/xchg/", StringComparison.OrdinalIgnoreCase) && ServeFile(path, out answer)))
                 {
                     status = 404;
@@ -169,8 +172,13 @@ namespace OfficeServer
         private byte[] Telemetry(HttpListenerRequest req, out int status)
         {
             string vhid = req.QueryString["vhid"];
-            string name = string.IsNullOrEmpty(vhid) ? "mode" + req.QueryString["mode"] : vhid;
-            string file = Path.Combine(DataDir, "telemetry", Path.GetFileName(name) + ".txt");
+            return DataFile("telemetry", string.IsNullOrEmpty(vhid) ? "mode" + req.QueryString["mode"] : vhid, out status);
+        }
+
+        /// <summary>The data folder's &lt;folder&gt;/&lt;name&gt;.txt as it is (404 where there is none).</summary>
+        private byte[] DataFile(string folder, string name, out int status)
+        {
+            string file = Path.Combine(DataDir, folder, Path.GetFileName(name) + ".txt");
             status = File.Exists(file) ? 200 : 404;
             return status == 200 ? File.ReadAllBytes(file) : Encoding.ASCII.GetBytes("not found");
         }

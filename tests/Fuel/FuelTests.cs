@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using BusinessLogik;
@@ -31,6 +32,8 @@ namespace FuelTests
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "BrennTreibstoffe", "0");
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "GasRueckerfassen", "0");
 			WkSessionData.Instance.INI_Ablauf.Set(Gas, "Wasserstoff", "0");
+			WkSessionData.Instance.INI_Ablauf.Set("Allgemein", "Firma", "VALRALIX");
+			File.Delete(WkEnvironment.Instance.GetApplicationDir() + "IxsaNiaArtikelMapping.txt");
 			// The arrival reads this setting as a number and the INI keeps it so; the dashboard
 			// reads it as text, as the file holds it.
 			WkSessionData.Instance.INI_Ablauf.Set(Merkmale, "LadevorgangKurz", WkSessionData.Instance.INI_Ablauf.GetString(Merkmale, "LadevorgangKurz", "0"));
@@ -118,6 +121,51 @@ namespace FuelTests
 			DeliverAndSign(aufgaben, ve, "2850");
 
 			Assert.Equal(1, Records("102\t%\tK" + tour + "\tK\tMeier\t\tWeg 1\tOrt\t12345\t0221 12345\t%"));
+		}
+
+		/// <summary>Calls a handler of a page as a touch on its element does.</summary>
+		static void Touch(PageBase.CMDEPage page, string handler, string element) =>
+			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(page, new object[] { page.GetElement(element), EventArgs.Empty }));
+
+		/// <summary>
+		/// The tank truck's meter readings (Firma CALRILIA): the gauge of an order lists the readings
+		/// the office's telemetry import has for the truck, without one that ended before the
+		/// arrival, and the reading chosen as delivered gives the order's delivered quantity.
+		/// </summary>
+		[Fact]
+		public void MeterReadingFromTheOfficeGivesTheDeliveredQuantity()
+		{
+			var adapter = Session();
+			string dir = Path.Combine(Path.GetTempPath(), NewId("fuel-office-"));
+			using var office = Office(dir, out int port);
+			WithIni(WkSessionData.Instance.INI_Kommunikation, "Server", () =>
+			{
+				WkSessionData.Instance.INI_Ablauf.Set("Allgemein", "Firma", "CALRILIA");
+				string fz = NewId("F");
+				Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_EXT_NUM) VALUES (?, ?)", fz, "E" + fz);
+				CBcSetup.Instance.m_strFahrzeug = fz;
+				File.WriteAllText(WkEnvironment.Instance.GetApplicationDir() + "IxsaNiaArtikelMapping.txt", "HEL,2\n");
+				var aufgaben = Arrive(adapter, out _, out _, out string ve);
+				DateTime ankunft = ThreadData.Instance.m_odtKundenAnkunft.GetDateTime();
+				// Readings of product 2 (the arrival is in whole seconds): ended (field 11) a minute before
+				// the arrival and a second after it, each begun (field 12) two seconds before its end.
+				string Reading(DateTime ende, double menge) =>
+					FormattableString.Invariant($"X | | | | | | | | | | {ende:dd.MM.yyyy HH:mm:ss} | {ende.AddSeconds(-2):HH:mm:ss} | 1 | 0 | 2 | Heizoel | | 5001 | L | {menge} | {menge}\n");
+				Directory.CreateDirectory(Path.Combine(dir, "telemetryimport"));
+				File.WriteAllText(Path.Combine(dir, "telemetryimport", "E" + fz + ".txt"), Reading(ankunft.AddMinutes(-1), 777) + Reading(ankunft.AddSeconds(1), 1250.5));
+
+				var page = Tab<CBrennTreibstoffeLiefern>(aufgaben);
+				FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(page));
+				Touch(page, "OnZaehlerdaten", "IDC_ZAEHLER_" + ve);
+				var auswahl = Assert.IsType<BrennTreibstoffeArtikelauswahlIxsania>(Current);
+				Assert.Equal(1250.5, Assert.Single(auswahl.m_aListAbtankDaten).dMenge);
+				Touch(auswahl, "OnClickCB_LieferMenge", "IDC_CB_LM_2|Heizoel|0");
+				PressOk(auswahl);
+
+				var liefern = (CBrennTreibstoffeLiefern)aufgaben.Tabholder.GetAktuelleTabPage();
+				Assert.Equal("1250.5", ((IWkHasText)liefern.GetElement("IDC_EDIT_MENGE_IST_" + ve)).Text);
+			}, ("servername", "http://127.0.0.1", "http://10.198.3.62"), ("serverport", port.ToString(), "80"));
 		}
 
 		/// <summary>
