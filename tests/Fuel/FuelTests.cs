@@ -165,7 +165,7 @@ namespace FuelTests
 
 				var liefern = (CBrennTreibstoffeLiefern)aufgaben.Tabholder.GetAktuelleTabPage();
 				Assert.Equal("1250.5", ((IWkHasText)liefern.GetElement("IDC_EDIT_MENGE_IST_" + ve)).Text);
-			}, ("servername", "http://127.0.0.1", "http://10.198.3.62"), ("serverport", port.ToString(), "80"));
+			}, ("servername", "http://127.0.0.1", "http://127.0.0.1"), ("serverport", port.ToString(), "8085"));
 		}
 
 		/// <summary>
