@@ -74,9 +74,8 @@ namespace BusinessLogik
 
             var paraeditTextBarcode = EditTextProps();
             paraeditTextBarcode.SetInputType(m_GrafikAdapter.GetKbdInputType(m_GrafikAdapter.KbdInputType.ClassText));
-            // OnOk is passed as the scanner field's confirm action, so a confirm on the field
-            // finishes the page rather than adding a barcode; adding runs through the click
-            // handler.
+            // OnOk is passed as the scanner field's confirm action; the click handler added
+            // below takes its place, so a confirm on the field adds the barcode.
             this.AddScannerTextField(NOWKT("IDC_BARCODE"), LocateRightOfPreviousElement, paraeditTextBarcode, true, MobileMain.GetOsAdapter().GetScannerHandler(), OnOk)
                 .DoFocus();
 

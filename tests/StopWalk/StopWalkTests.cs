@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using BusinessLogik;
@@ -15,8 +14,8 @@ namespace StopWalkTests
 	/// <summary>
 	/// Faults found by walking the jobs on the phone: a unit from the office found by its scanned
 	/// barcode at loading, the dashboard's activity chooser applying the activity, a load carrier
-	/// booked in the stop's task tabs, a scanner field that fires its handler only on a typed
-	/// text, and office messages each in its own inbox row.
+	/// booked in the stop's task tabs, a deposit code confirmed in its field and booked, and
+	/// office messages each in its own inbox row.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class StopWalkTests : IClassFixture<PrabordDBFixture>, IDisposable
@@ -250,22 +249,31 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// A scanner field (here the value parcel's barcode) calls its handler, the page's OK, not
-		/// for the empty text it is built with, and once for a typed text.
+		/// Job 10, deposit: a code typed into the deposit tab's field and confirmed with the
+		/// keyboard's action key is booked for the stop by the tab's own add handler and listed;
+		/// the tab stays open (it finishes only through its top button).
 		/// </summary>
 		[Fact]
-		public void ScannerFieldFiresOnlyOnATypedText()
+		public void DepositCodeConfirmedInTheFieldIsBookedAndListed()
 		{
 			var adapter = Session();
-			var results = new List<WkModalDlgResult>();
-			CWertsendungBarcodes page = null;
-			FormsTestPlatform.OnUiThread(() => page = (CWertsendungBarcodes)CWertsendungBarcodes.ShowDialog(adapter, Host(adapter), NewId("T") + "-1").DoModalNotBlocking((s, r) => results.Add(r)));
-			Assert.Same(page, Current);
-			Assert.Empty(results);
+			string stop = NewStop(out string tour), code = NewId("P");
+			WithIni(WkSessionData.Instance.INI_Ablauf, "LademittelLeergut", () =>
+			{
+				var aufgaben = Arrive(adapter, Host, tour, stop);
+				var pfand = Tab<CPfand>(aufgaben);
+				FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(pfand));
+				var entry = ((Xamarin.Forms.Layout<Xamarin.Forms.View>)((Xamarin.Forms.ContentView)pfand.GetElement("IDC_TALLONNR")).Content).Children.OfType<Xamarin.Forms.Entry>().Single();
+				Android.Widget.TextView native = null;
+				FormsTestPlatform.OnUiThread(() => native = (Android.Widget.TextView)((Android.Views.ViewGroup)Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(entry, PriveVel.Droid.WkActivity.Instance).View).GetChildAt(0));
 
-			Type(page, "IDC_BARCODE", "4711");
+				Type(pfand, "IDC_TALLONNR", code);
+				FormsTestPlatform.OnUiThread(() => { entry.Focus(); native.OnEditorAction(Android.Views.InputMethods.ImeAction.Done); });
 
-			Assert.Equal(WkModalDlgResult.OK, Assert.Single(results).Status);
+				Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM VEBarcodesBewegungsDaten WHERE VEBEWEG_BARCODES_TOURPOSID = ? AND VEBEWEG_BARCODES_BARCODE = ?", stop, code));
+				var tab = Assert.IsType<CPfand>(aufgaben.Tabholder.GetAktuelleTabPage());
+				Assert.Contains(code, ((Xamarin.Forms.ListView)tab.GetElement("listview1")).ItemsSource.Cast<System.Data.DataRow>().Select(row => row[1].ToString()));
+			}, ("BarcodeAufnehmen", "1", "0"));
 		}
 
 		/// <summary>

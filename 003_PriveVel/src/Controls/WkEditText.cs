@@ -120,6 +120,8 @@ namespace PriveVel.Controls
         #endregion
         public void DispatchKeyEvent(int mode)
         {
+            // As the keyboard's action key: the field's click handler takes the entry.
+            _click?.Invoke(this, EventArgs.Empty);
         }
         /// <summary>
         /// Appending to a null Text assigns the text directly instead of concatenating.

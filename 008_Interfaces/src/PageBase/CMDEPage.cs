@@ -2233,7 +2233,7 @@ namespace PageBase
                 if (curEle is IWkEditText)
                 {
                     // The text is written on the UI thread and waited for. The key event
-                    // afterwards fires the edit-changed callback as if the user had typed.
+                    // afterwards confirms it as if the user had typed it.
                     m_GrafikAdapter.RunOnUiThreadSync(() =>
                     {
                         m_GrafikAdapter.UpdateText(curEle, scanResult.Barcode);
@@ -2256,14 +2256,14 @@ namespace PageBase
             LayoutRuleList newLayoutRulesLandscape = layoutRulesLandscape;
             return AddEditBox(name, newLayoutRules, newLayoutRulesLandscape, size, "",
                 new WkEventHandler(
-                    onTextChanged: new EventHandler(delegate (object sender, EventArgs e)
+                    onClick: new EventHandler(delegate (object sender, EventArgs e)
                     {
-                        // The soft keyboard is hidden whenever the text changes, including changes
-                        // caused by a scan.
+                        // The soft keyboard is hidden when the entry is confirmed, by the
+                        // keyboard's action key or by a scan.
                         m_GrafikAdapter.GetKbdManager().HideSoftKbd();
                         OnEditTextChanged?.Invoke(sender, e);
                     }),
-                    onClick: new EventHandler(delegate (object sender, EventArgs e) { })));
+                    onTextChanged: new EventHandler(delegate (object sender, EventArgs e) { })));
         }
 
         public void ShowMessageBoxFrage(string strTitle, string strMessage,
