@@ -279,7 +279,8 @@ namespace StopWalkTests
 		/// <summary>
 		/// Job 12, messages: two text messages from the office (record 300: 0 device, 1 the
 		/// message's id, 2 the text) are two rows of the inbox; a tap on one marks it read and
-		/// sends its read receipt (record 310) with its id.
+		/// sends its read receipt (record 310) with its id; the menu's "all" view lists it, its
+		/// "new" view only the unread one.
 		/// </summary>
 		[Fact]
 		public void EachOfficeMessageIsItsOwnRowAndItsReceiptNamesIt()
@@ -298,7 +299,14 @@ namespace StopWalkTests
 			Assert.True(TourenUtils.NachrichtIstGelesen(id));
 			Assert.False(TourenUtils.NachrichtIstGelesen(id + 1));
 			Assert.Equal(1, Records("310\t%\t" + id.ToString("D20") + "\t%"));
-			// the inbox that the tap rebuilt
+			// the menu's views: all messages, then the unread ones
+			FormsTestPlatform.OnUiThread(() => ((CPostEingang)Current).OnRefreshAll(null, EventArgs.Empty));
+			Assert.True(((CPostEingang)Current).ExistsElement("PEID_" + id));
+			FormsTestPlatform.OnUiThread(() => ((CPostEingang)Current).OnRefreshNew(null, EventArgs.Empty));
+			page = (CPostEingang)Current;
+			Assert.False(page.ExistsElement("PEID_" + id));
+			Assert.True(page.ExistsElement("PEID_" + (id + 1)));
+			// the inbox that the menu rebuilt
 			FormsTestPlatform.OnUiThread(() => Current.Dispose());
 		}
 
