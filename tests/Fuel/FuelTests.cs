@@ -123,11 +123,6 @@ namespace FuelTests
 			Assert.Equal(1, Records("102\t%\tK" + tour + "\tK\tMeier\t\tWeg 1\tOrt\t12345\t0221 12345\t%"));
 		}
 
-		/// <summary>Calls a handler of a page as a touch on its element does.</summary>
-		static void Touch(PageBase.CMDEPage page, string handler, string element) =>
-			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(page, new object[] { page.GetElement(element), EventArgs.Empty }));
-
 		/// <summary>
 		/// The tank truck's meter readings (Firma CALRILIA): the gauge of an order lists the readings
 		/// the office's telemetry import has for the truck, without one that ended before the
@@ -157,10 +152,10 @@ namespace FuelTests
 
 				var page = Tab<CBrennTreibstoffeLiefern>(aufgaben);
 				FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(page));
-				Touch(page, "OnZaehlerdaten", "IDC_ZAEHLER_" + ve);
+				Press(page, "OnZaehlerdaten", page.GetElement("IDC_ZAEHLER_" + ve));
 				var auswahl = Assert.IsType<BrennTreibstoffeArtikelauswahlIxsania>(Current);
 				Assert.Equal(1250.5, Assert.Single(auswahl.m_aListAbtankDaten).dMenge);
-				Touch(auswahl, "OnClickCB_LieferMenge", "IDC_CB_LM_2|Heizoel|0");
+				Press(auswahl, "OnClickCB_LieferMenge", auswahl.GetElement("IDC_CB_LM_2|Heizoel|0"));
 				PressOk(auswahl);
 
 				var liefern = (CBrennTreibstoffeLiefern)aufgaben.Tabholder.GetAktuelleTabPage();

@@ -103,10 +103,10 @@ namespace UITests
 				typeof(WkSessionData).GetProperty("ResidentParameters").SetValue(WkSessionData.Instance, WkPropertyR.Instance);
 		}
 
-		/// <summary>Calls a handler of a page as its button or menu item does.</summary>
-		public static void Press(object page, string handler) =>
+		/// <summary>Calls a handler of a page as its button or menu item (or a touch on the element sender) does.</summary>
+		public static void Press(object page, string handler, object sender = null) =>
 			FormsTestPlatform.OnUiThread(() => page.GetType().GetMethod(handler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(page, new object[] { null, EventArgs.Empty }));
+				.Invoke(page, new object[] { sender, EventArgs.Empty }));
 
 		/// <summary>The page's OK, as its top button calls it (where the button lands depends on the screen size).</summary>
 		public static void PressOk(object page) => Press(page, "OnOk");
