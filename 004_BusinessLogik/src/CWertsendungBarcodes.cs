@@ -67,7 +67,7 @@ namespace BusinessLogik
 
 			// Label is built from customer number, country and name 1, plus name 2 after a slash
 			// when present.
-			string strKundennummer = data.strKdNr + global::CWKLNG.BL + data.strLand + global::CWKLNG.BL + data.strLand + data.strName1;
+			string strKundennummer = data.strKdNr + global::CWKLNG.BL + data.strLand + global::CWKLNG.BL + data.strName1;
 			if (!string.IsNullOrEmpty(data.strName2))
 				strKundennummer += global::CWKLNG.SLASH + data.strName2;
 
