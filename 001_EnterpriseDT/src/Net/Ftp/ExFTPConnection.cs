@@ -177,8 +177,8 @@ namespace EnterpriseDT.Net.Ftp
 				// client later calls go to.
 				CheckConnection(false);
 				// changed is computed before ftpType is updated, and the port conversion below
-				// tests the old protocol. So this ordering must stay: leaving FTP while on port 21
-				// moves to 80, and leaving HTTP while on port 80 moves to 21.
+				// tests the old protocol. So this ordering must stay: switching from FTP to HTTP
+				// while on port 21 moves to 80, and leaving HTTP while on port 80 moves to 21.
 				bool changed = !(ftpType == value);
 				if (value == FileTransferProtocol.HTTP)
 				{
@@ -196,7 +196,7 @@ namespace EnterpriseDT.Net.Ftp
 				// Convert default ports
 				if (changed)
 				{
-					if (ftpType.Equals(FileTransferProtocol.FTP) && ServerPort == 21)
+					if (ftpType.Equals(FileTransferProtocol.FTP) && value == FileTransferProtocol.HTTP && ServerPort == 21)
 					{
 						ServerPort = 80;
 					}
