@@ -233,7 +233,7 @@ namespace EnterpriseDT.Net.Ftp
 				foreach (FTPFile file in fileArray)
 				{
 					// Convert to a slash notation to match FTP representation
-					String relativePath = file.Path.Replace(rootDir, "").Replace("\\", "/");
+					String relativePath = (file.Path.StartsWith(rootDir) ? file.Path.Substring(rootDir.Length) : file.Path).Replace("\\", "/");
 					// A later entry with the same relative path overwrites an earlier one.
 					fileMap[relativePath] = file;
 					if (file.Dir)
@@ -480,12 +480,16 @@ namespace EnterpriseDT.Net.Ftp
 				}
 			}
 			// The counter is created without a callback, so Decrement never raises completion.
-			// When at least one transfer or remote delete was attempted, nothing in this method
-			// calls OnAllTransfersComplete either, and Synchronized is raised only through this
-			// branch.
+			// OnAllTransfersComplete is therefore called here once all pairs have been processed,
+			// whether or not any transfer or remote delete was attempted.
 			if (syncTask.transferCounter.AttemptCount == 0)
 			{
 				// no transfers actually requested - call OnAllTransfersComplete directly
+				OnAllTransfersComplete(syncTask);
+			}
+			else
+			{
+				// all transfers are synchronous and have completed - call OnAllTransfersComplete
 				OnAllTransfersComplete(syncTask);
 			}
 			log.Debug("SynchronizeFiles() - exit");
