@@ -959,12 +959,16 @@ namespace EnterpriseDT.Net.Ftp.Http
             catch (WebException ex)
             {
                 DebugResponse(response);
+                if (output != null)
+                    output.Close();
 
                 log.Error(ex.Message, ex);
                 throw new FTPException(ex.Message, ex);
             }
             catch (Exception ex1)
             {
+                if (output != null)
+                    output.Close();
                 log.Error(ex1.Message, ex1);
                 throw new FTPException(ex1.Message, ex1);
             }
@@ -1298,12 +1302,16 @@ namespace EnterpriseDT.Net.Ftp.Http
             catch (WebException ex)
             {
                 DebugResponse(response);
+                if (output != null)
+                    output.Close();
                 
                 log.Error(ex.Message, ex);
                 throw new FTPException(ex.Message, ex);
             }
             catch (Exception ex1)
             {
+                if (output != null)
+                    output.Close();
                 log.Error(ex1.Message, ex1);
                 throw new FTPException(ex1.Message, ex1);
             }
@@ -1312,6 +1320,13 @@ namespace EnterpriseDT.Net.Ftp.Http
             if (output == null)
             {
                 output = new BufferedStream(new FileStream(localPath, fileMode));
+            }
+            else if (resume && resumeMarker > 0 && response.StatusCode == HttpStatusCode.OK)
+            {
+                // a full reply to a ranged request replaces the partial file
+                output.Close();
+                output = new BufferedStream(new FileStream(localPath, System.IO.FileMode.Create));
+                resumeMarker = 0;
             }
 
             BufferedStream input = null;
