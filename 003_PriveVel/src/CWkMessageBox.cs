@@ -160,9 +160,17 @@ namespace PriveVel
                 {
                     // The timer fires once, because its period is Infinite. No reference to it is
                     // kept.
+                    IDisposable shownDialog = dialog;
                     System.Threading.Timer myTimer = new System.Threading.Timer((s) =>
                     {
-                        Thread.RunORunOnUiThreadAsync(() => Close());
+                        Thread.RunORunOnUiThreadAsync(() =>
+                        {
+                            // Only the dialog shown by this call is closed; a newer one in the
+                            // shared field stays.
+                            shownDialog?.Dispose();
+                            if (ReferenceEquals(dialog, shownDialog))
+                                dialog = null;
+                        });
                     }, null, timeMillis, System.Threading.Timeout.Infinite);
                 }
             });

@@ -94,6 +94,31 @@ namespace UITests
 			Assert.DoesNotContain(dialog, navigation.ModalStack);
 		}
 
+		/// <summary>
+		/// A message box that closes by itself, answered before its time is up, whose handler shows
+		/// the next message on the same box: the next message stays until it is answered.
+		/// </summary>
+		[Fact]
+		public void AnsweredAutoCloseBoxLeavesTheNextMessageOpen()
+		{
+			var navigation = FormsTestPlatform.App.MainPage.Navigation;
+			var box = FormsTestPlatform.MainPage.GrafikAdapter.CreateMessageBox();
+			var called = new List<int>();
+
+			FormsTestPlatform.OnUiThread(() => box.ShowMessageBoxAutoClose(0, "Title", "Message", 500, "B0",
+				(s, e) => box.ShowMessageBox(0, "Title", "Next", "B1", (s1, e1) => called.Add(1), null, null, null, null), null, null, null, null));
+			var first = navigation.ModalStack.Last();
+			FormsTestPlatform.OnUiThread(() => ((IButtonController)Tree(first).OfType<Button>().Single()).SendClicked());
+			var next = navigation.ModalStack.Last();
+			System.Threading.Thread.Sleep(1000);
+			FormsTestPlatform.OnUiThread(() => { });
+
+			Assert.NotSame(first, next);
+			Assert.Contains(next, navigation.ModalStack);
+			FormsTestPlatform.OnUiThread(() => ((IButtonController)Tree(next).OfType<Button>().Single()).SendClicked());
+			Assert.Equal(new[] { 1 }, called);
+		}
+
 		/// <summary>The radio-button choice (as the settings page offers the theme): another item hands it on and closes the popup.</summary>
 		[Fact]
 		public void RadioButtonChoiceHandsOnOtherItem()
