@@ -273,14 +273,15 @@ namespace PriveVel.Controls.Ancillary
 
         /// <summary>
         /// Minimizing sets the font size to 0 and hides the control; restoring uses the configured
-        /// text size, or the current FontSize when there are no properties.
+        /// text size, or WkLayout.TEXT_SIZE when there are no properties or the size is zero or below.
         /// </summary>
         public void Minimized(bool minimized)
         {
             double font = 0d;
             if (!minimized)
             {
-                font = _elementProperties?.TextSize ?? FontSize;
+                font = _elementProperties == null || _elementProperties.TextSize <= 0
+                    ? WkLayout.TEXT_SIZE : _elementProperties.TextSize;
             }
 
             Thread.RunOnUiThread(()=>{ FontSize = font; });
@@ -310,6 +311,7 @@ namespace PriveVel.Controls.Ancillary
             if (_textWatcher != null)
             {
                 _textWatcher = null;
+                OnTextChangedAdded = false;
                 TextChanged -= OnTextChanged;
             }
         }
@@ -347,16 +349,10 @@ namespace PriveVel.Controls.Ancillary
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-            {
-                Focused -= OnFocused;
-            }
+            Focused -= OnFocused;
             _onFocusEvh = evh;
             Focused += OnFocused;
-            if (_onUnfocusEvh != null)
-            {
-                Unfocused -= OnUnfocused;
-            }
+            Unfocused -= OnUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnUnfocused;
         }
