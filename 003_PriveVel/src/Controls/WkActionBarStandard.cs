@@ -282,7 +282,8 @@ namespace PriveVel.Controls
 
         public void SetText(string text)
         {
-            Thread.RunOnUiThread(() => { _dlgTitleLabel.Text = text; });
+            _title = text;
+            Thread.RunOnUiThread(() => { if (_dlgTitleLabel != null) _dlgTitleLabel.Text = text; });
         }
 
         public object AddButton(string text, int layoutRule, int textSize, EventHandler onclick)
