@@ -134,12 +134,15 @@ namespace PriveVel.Controls
                 SetTextcolor(elementProperties.Color);
             }
 
-            // These resource colours are applied after the property colour above, so the resource
-            // text colour replaces elementProperties.Color. The background colour is set here,
+            // These resource colours are applied after the property colour above; the resource
+            // text colour is used only when elementProperties.Color is not given. The background colour is set here,
             // before SetBgColorKey runs, because once a key is stored SetBgColor ignores every
             // call.
             SetBgColor(XFormsWkResources.Instance.InputFieldBackgroundColor);
-            SetTextcolor(XFormsWkResources.Instance.InputFieldTextColor);
+            if (elementProperties?.Color == null)
+            {
+                SetTextcolor(XFormsWkResources.Instance.InputFieldTextColor);
+            }
 
             SetTextColorKey(elementProperties?.TextColorKey);
             SetBgColorKey(elementProperties?.BgColorKey);
