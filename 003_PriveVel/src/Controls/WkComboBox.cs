@@ -170,12 +170,10 @@ namespace PriveVel.Controls
 
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-                Focused -= OnWkComboBoxFocused;
+            Focused -= OnWkComboBoxFocused;
             _onFocusEvh = evh;
             Focused += OnWkComboBoxFocused;
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnWkComboBoxUnfocused;
+            Unfocused -= OnWkComboBoxUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkComboBoxUnfocused;
         }
@@ -189,7 +187,10 @@ namespace PriveVel.Controls
         {
             if (!string.IsNullOrEmpty(ElementProperties?.BgColorKey))
                 return;
-            Thread.RunOnUiThread(() => { BackgroundColor = Color.Black; });
+            Thread.RunOnUiThread(() =>
+            {
+                BackgroundColor = night ? Color.Black : (ElementProperties?.BgColor?.ToXFColor() ?? Color.Default);
+            });
         }
 
         public void SetEnabled(bool enabled)
@@ -199,9 +200,8 @@ namespace PriveVel.Controls
 
         public void Visible(bool visible)
         {
-            // Once hidden, this returns early, so a hidden combo box can never be shown again
-            // through this method.
-            if (!IsVisible)
+            // Hiding an already hidden combo box returns early.
+            if (!IsVisible && !visible)
                 return;
             Thread.RunOnUiThread(() =>
             {
