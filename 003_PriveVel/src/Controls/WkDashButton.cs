@@ -83,7 +83,7 @@ namespace PriveVel.Controls
 
 
             // With no properties the constructor returns early: width and height stay -2, bHeight
-            // and bWidth stay 0, and Create would then fail on m_WkElementProperties.Margin.
+            // and bWidth stay 0, and Create then places the circle at a zero margin.
             if (size == null)
             {
                 width = -2;
@@ -120,8 +120,8 @@ namespace PriveVel.Controls
             }
             else
             {
-                // Create reads Margin.Left and Margin.Top without a null check, so a missing
-                // margin is replaced by zeros here.
+                // A missing margin is replaced by zeros here so Create reads Margin.Left and
+                // Margin.Top as zero.
                 size.Margin = new Offset(0, 0, 0, 0);
             }
         }
@@ -175,11 +175,11 @@ namespace PriveVel.Controls
             this._mainLayout.Children.Add(_circularView,
                 Constraint.RelativeToParent((parent) =>
                 {
-                    return m_WkElementProperties.Margin.Left;
+                    return m_WkElementProperties?.Margin?.Left ?? 0;
                 }),
                 Constraint.RelativeToParent((parent) =>
                 {
-                    return m_WkElementProperties.Margin.Top;
+                    return m_WkElementProperties?.Margin?.Top ?? 0;
                 }),
                 Constraint.RelativeToParent((parent) =>
                 {
