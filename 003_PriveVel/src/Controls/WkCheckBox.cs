@@ -262,15 +262,15 @@ namespace PriveVel.Controls
 
 
         /// <summary>
-        /// Minimizing sets the text size to zero and hides the box. Restoring it reads
-        /// ElementProperties.TextSize, so element properties must be present.
+        /// Minimizing sets the text size to zero and hides the box. Restoring it uses
+        /// ElementProperties.TextSize, or WkLayout.TEXT_SIZE as in the constructor.
         /// </summary>
         public void Minimized(bool minimized)
         {
             var size = 0;
             if (!minimized)
             {
-                size = ElementProperties.TextSize;
+                size = ElementProperties != null && ElementProperties.TextSize > 0 ? ElementProperties.TextSize : WkLayout.TEXT_SIZE;
             }
 
             Thread.RunOnUiThread(() =>
@@ -330,12 +330,10 @@ namespace PriveVel.Controls
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-                Focused -= OnWkCheckBoxFocused;
+            Focused -= OnWkCheckBoxFocused;
             _onFocusEvh = evh;
             Focused += OnWkCheckBoxFocused;
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnWkCheckBoxUnfocused;
+            Unfocused -= OnWkCheckBoxUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkCheckBoxUnfocused;
         }

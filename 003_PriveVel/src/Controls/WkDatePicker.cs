@@ -166,14 +166,12 @@ namespace PriveVel.Controls
         {
             // Handlers are detached before being attached again so repeated calls never subscribe
             // twice and fire each handler more than once.
-            if (_onFocusEvh != null)
-                Focused -= OnWkDatePickerFocused;
+            Focused -= OnWkDatePickerFocused;
 
             _onFocusEvh = evh;
             Focused += OnWkDatePickerFocused;
             // Control Focuslost
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnWkDatePickerUnfocused;
+            Unfocused -= OnWkDatePickerUnfocused;
 
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkDatePickerUnfocused;
@@ -185,7 +183,8 @@ namespace PriveVel.Controls
         }
 
         /// <summary>
-        /// Ignores the flag and always sets a black background, unless a background key is bound.
+        /// Sets a black background at night and the default one by day, unless a background key is
+        /// bound.
         /// </summary>
         public void SetNightMode(bool night)
         {
@@ -194,7 +193,7 @@ namespace PriveVel.Controls
 
             PriveVel.Utils.Thread.RunOnUiThread(() =>
             {
-                BackgroundColor = Color.Black;
+                BackgroundColor = night ? Color.Black : Color.Default;
             });
         }
 
