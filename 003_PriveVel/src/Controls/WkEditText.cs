@@ -233,9 +233,9 @@ namespace PriveVel.Controls
         }
         public void Minimized(bool minimized)
         {
-            // Restoring uses the configured text size, or the current FontSize when there are no
-            // properties; the value is read before the UI-thread call.
-            var size = minimized ? 0 : (ElementProperties?.TextSize ?? FontSize);
+            // Restoring uses the configured text size, or the layout default when there are no
+            // properties or the size is zero or below; the value is read before the UI-thread call.
+            var size = minimized ? 0 : ((ElementProperties == null || ElementProperties.TextSize <= 0) ? WkLayout.TEXT_SIZE : ElementProperties.TextSize);
             Thread.RunOnUiThread(() =>
             {
                 FontSize = size;
@@ -265,6 +265,7 @@ namespace PriveVel.Controls
             if (_textWatcher != null)
             {
                 _textWatcher = null;
+                OnTextChangedAdded = false;
                 TextChanged -= OnTextChanged;
             }
         }
@@ -289,10 +290,10 @@ namespace PriveVel.Controls
         {
             // Unsubscribe before subscribing so repeated calls do not stack duplicate handlers on
             // the event.
-            if (_onFocusEvh != null) Focused -= OnWkEditTextFocused;
+            Focused -= OnWkEditTextFocused;
             _onFocusEvh = evh;
             Focused += OnWkEditTextFocused;
-            if (_onUnfocusEvh != null) Unfocused -= OnWkEditTextUnfocused;
+            Unfocused -= OnWkEditTextUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkEditTextUnfocused;
         }
