@@ -171,6 +171,8 @@ namespace PriveVel.Controls
                 ClickCommand = new Command(() => { _onClick?.Invoke(this, EventArgs.Empty); });
                 var ceff = new ClickEffect();
                 ClickEffect.SetCommand(this, ClickCommand);
+                var oldClickEffect = Effects.FirstOrDefault(e => e is ClickEffect);
+                if (oldClickEffect != null) Effects.Remove(oldClickEffect);
                 Effects.Add(ceff);
             }
         }
@@ -205,14 +207,12 @@ namespace PriveVel.Controls
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-                Focused -= OnWkItemPickerFocused;
+            Focused -= OnWkItemPickerFocused;
 
             _onFocusEvh = evh;
             Focused += OnWkItemPickerFocused;
 
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnWkItemPickerUnfocused;
+            Unfocused -= OnWkItemPickerUnfocused;
 
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkItemPickerUnfocused;
@@ -225,8 +225,8 @@ namespace PriveVel.Controls
         }
 
         /// <summary>
-        /// The night flag is not read: any call without a background key paints both wheel and
-        /// layout black.
+        /// Without a background key, night mode paints both wheel and layout black and day mode
+        /// restores their default backgrounds.
         /// </summary>
         public void SetNightMode(bool night)
         {
@@ -238,9 +238,9 @@ namespace PriveVel.Controls
             Thread.RunOnUiThread(() =>
             {
                 if (NumberPicker != null)
-                    NumberPicker.BackgroundColor = Color.Black;
+                    NumberPicker.BackgroundColor = night ? Color.Black : Color.Transparent;
 
-                BackgroundColor = Color.Black;
+                BackgroundColor = night ? Color.Black : Color.Default;
             });
         }
 
@@ -442,7 +442,8 @@ namespace PriveVel.Controls
                 inputField = new WkInputField(_wkElementHandler,
                     Name + "input".NOWKT(),
                     WkGrafikHandler.NextId(), _layoutRules, _layoutRulesLandscape, size);
-                inputField.Inputtype = ElementProperties.Inputtype;
+                if (ElementProperties != null)
+                    inputField.Inputtype = ElementProperties.Inputtype;
                 // Only exact matches move the wheel; partial or unknown text leaves the index
                 // unchanged, and an empty box is ignored.
                 inputField.AddOnTextChanged((sender, args) =>
@@ -458,9 +459,9 @@ namespace PriveVel.Controls
                 });
 
                 // Runs before any ValueChanged handler is attached, so the text box starts from
-                // the backing field; an index set before Create is shown here, and -1 (null Items)
-                // would fail the lookup.
-                inputField.Text = NumberPicker.ItemsSource[_currentItemIndex]; 
+                // the backing field; an index set before Create is shown here, and -1 (no items)
+                // shows the placeholder entry.
+                inputField.Text = NumberPicker.ItemsSource[Math.Max(_currentItemIndex, 0)]; 
                 inputField.WidthRequest = 70;
                 Children.Add(inputField);
                 inputField.Create();
