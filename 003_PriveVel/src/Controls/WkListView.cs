@@ -265,6 +265,11 @@ namespace PriveVel.Controls
         {
             _onFocusEvh = evh;
             _onUnfocusEvh = unfocusEvh;
+
+            Focused -= OnWkListViewFocused;
+            Unfocused -= OnWkListViewUnfocused;
+            Focused += OnWkListViewFocused;
+            Unfocused += OnWkListViewUnfocused;
         }
         
         public void Visible(bool visible)

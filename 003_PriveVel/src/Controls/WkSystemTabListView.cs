@@ -195,8 +195,7 @@ namespace PriveVel.Controls
         }
 
         /// <summary>
-        /// Only detaches the handlers; SetOnFocus in this class never attaches them, so the stored
-        /// delegates are only cleared here.
+        /// Detaches the handlers that SetOnFocus attached and clears the stored delegates.
         /// </summary>
         public void RemoveAllEvents()
         {
@@ -224,13 +223,17 @@ namespace PriveVel.Controls
         }
 
         /// <summary>
-        /// Stores the callbacks only; they fire only if OnWkListViewFocused and
-        /// OnWkListViewUnfocused are attached to the events.
+        /// Stores the callbacks and attaches OnWkListViewFocused and OnWkListViewUnfocused once.
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
             _onFocusEvh = evh;
             _onUnfocusEvh = unfocusEvh;
+
+            this.Focused -= OnWkListViewFocused;
+            this.Unfocused -= OnWkListViewUnfocused;
+            this.Focused += OnWkListViewFocused;
+            this.Unfocused += OnWkListViewUnfocused;
         }
 
         public void Visible(bool visible)
