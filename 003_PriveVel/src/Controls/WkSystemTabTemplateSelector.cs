@@ -134,6 +134,8 @@ namespace PriveVel.Controls
                 };
                 Grid.SetRow(image, 0);
                 Grid.SetColumn(image, 1);
+                var commentTap = new TapGestureRecognizer();
+                image.GestureRecognizers.Add(commentTap);
 
                 var lbl = new WkLabel(
                     _handler,
@@ -168,12 +170,9 @@ namespace PriveVel.Controls
                     // ImageKey names a resource, so the icon follows resource changes.
                     image.SetDynamicResource(FFImageLoading.Forms.CachedImage.SourceProperty, item.ImageKey);
                     image.IsVisible = item.HasComment;
-                    // A new recognizer is added on every bind, so a recycled cell collects
-                    // several; the lambda captures this bind's item.
-                    image.GestureRecognizers.Add(new TapGestureRecognizer()
-                    {
-                        Command = new Command(() => item.CommentEventHandler?.GetOnClick()?.Invoke(image, EventArgs.Empty))
-                    });
+                    // The cell keeps one recognizer whose command is replaced on every bind;
+                    // the lambda captures this bind's item.
+                    commentTap.Command = new Command(() => item.CommentEventHandler?.GetOnClick()?.Invoke(image, EventArgs.Empty));
 
                     // Names are registered once; later rows bound into the same cell do not
                     // replace earlier entries.
@@ -220,6 +219,8 @@ namespace PriveVel.Controls
                 };
                 Grid.SetRow(image, 0);
                 Grid.SetColumn(image, 1);
+                var commentTap = new TapGestureRecognizer();
+                image.GestureRecognizers.Add(commentTap);
 
                 var inputField = new WkInputField(_handler, string.Empty, 0, null, null, WkElementProperties.CreateSize(1));
                 inputField.Create();
@@ -259,10 +260,7 @@ namespace PriveVel.Controls
                     image.Name = item.CommentName;
                     image.SetDynamicResource(FFImageLoading.Forms.CachedImage.SourceProperty, item.ImageKey);
                     image.IsVisible = item.HasComment;
-                    image.GestureRecognizers.Add(new TapGestureRecognizer()
-                    {
-                        Command = new Command(() => item.CommentEventHandler?.GetOnClick()?.Invoke(image, EventArgs.Empty))
-                    });
+                    commentTap.Command = new Command(() => item.CommentEventHandler?.GetOnClick()?.Invoke(image, EventArgs.Empty));
 
                     if (_elements.TryGetTarget(out var dictionary))
                     {
