@@ -240,7 +240,7 @@ namespace PriveVel.Controls
                 return;
             }
 
-            Thread.RunOnUiThread(() => BackgroundColor = Color.Black);
+            Thread.RunOnUiThread(() => BackgroundColor = night ? Color.Black : Color.Default);
         }
 
         /// <summary>
@@ -249,18 +249,12 @@ namespace PriveVel.Controls
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh is not null)
-            {
-                Focused -= OnWkTimePickerFocused;
-            }
+            Focused -= OnWkTimePickerFocused;
 
             _onFocusEvh = evh;
             Focused += OnWkTimePickerFocused;
 
-            if (_onUnfocusEvh is not null)
-            {
-                Unfocused -= OnWkTimePickerUnfocused;
-            }
+            Unfocused -= OnWkTimePickerUnfocused;
 
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkTimePickerUnfocused;
