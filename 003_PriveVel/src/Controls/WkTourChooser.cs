@@ -154,7 +154,7 @@ namespace PriveVel.Controls
                     VerticalOptions = LayoutOptions.Fill, 
                     VerticalTextAlignment = TextAlignment.Center,
                     HorizontalTextAlignment = TextAlignment.Start,
-                    Text = Text.Trim(),
+                    Text = Text?.Trim() ?? "",
                     FontFamily = XFormsWkResources.Instance.CustomFont,
                     FontSize = WkEnvironment.Instance.PreferredTextSize
                 };
