@@ -60,10 +60,12 @@ namespace PriveVel.Controls
 
             if (size?.BgColor != null)
                 BackgroundColor = size.BgColor.ToXFColor();
-
-            // This always overrides the color from the properties above, so the view starts out
-            // transparent.
-            BackgroundColor = Color.Transparent;
+            else
+            {
+                // Without a color in the properties above, the view starts out
+                // transparent.
+                BackgroundColor = Color.Transparent;
+            }
 
             Padding = new Thickness(WkLayout.PADDING);
         }
@@ -206,13 +208,11 @@ namespace PriveVel.Controls
         {
             // Handlers are detached first so that repeated calls do not subscribe the same handler
             // more than once.
-            if (_onFocusEvh != null)
-                Focused -= OnWkWebViewFocused;
+            Focused -= OnWkWebViewFocused;
             _onFocusEvh = evh;
             Focused += OnWkWebViewFocused;
 
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnWkWebViewUnfocused;
+            Unfocused -= OnWkWebViewUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkWebViewUnfocused;
         }
