@@ -43,7 +43,7 @@ namespace PriveVel.Utils
                 return false;
             }
 
-            string data = JalreRio.WkFileUtils.GetFileAsString(fn, -1);
+            byte[] data = System.IO.File.ReadAllBytes(fn);
             WriteToDrawableDir(fileName, data);
             return true;
         }
@@ -52,9 +52,11 @@ namespace PriveVel.Utils
         {
             if (System.IO.Path.GetExtension(fileName) != ".svg")
                 return false;
-            // A resolve or read that returns null reaches the StreamReader constructor, which
-            // throws for a null stream. So this step never returns false for an .svg file.
-            using (var reader = new System.IO.StreamReader( Xamarin.Forms.DependencyService.Resolve<IAssetService>()?.ReadStreamFromDrawable(fileName)))
+            // A resolve or read that returns null makes this step return false.
+            var stream = Xamarin.Forms.DependencyService.Resolve<IAssetService>()?.ReadStreamFromDrawable(fileName);
+            if (stream == null)
+                return false;
+            using (var reader = new System.IO.StreamReader(stream))
             {
                 WriteToDrawableDir(fileName, reader.ReadToEnd());            
                 return true;
@@ -80,9 +82,11 @@ namespace PriveVel.Utils
             var resourceID = thisAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains(filename));
             if (!string.IsNullOrEmpty(resourceID))
             {
-                using (var reader = new StreamReader(thisAssembly.GetManifestResourceStream(resourceID)))
+                using (var stream = thisAssembly.GetManifestResourceStream(resourceID))
+                using (var ms = new MemoryStream())
                 {
-                    WriteToDrawableDir(filename, reader.ReadToEnd());
+                    stream.CopyTo(ms);
+                    WriteToDrawableDir(filename, ms.ToArray());
                     return true;
                 }
             }
@@ -101,6 +105,13 @@ namespace PriveVel.Utils
             if (!System.IO.Directory.Exists(dir))
                 System.IO.Directory.CreateDirectory(dir);
             System.IO.File.WriteAllText(filePath, content);
+        }
+
+        private void WriteToDrawableDir(string fileName, byte[] content)
+        {
+            string filePath = System.IO.Path.Combine(WkEnv.Instance.GetDrawableDir(), fileName);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
+            System.IO.File.WriteAllBytes(filePath, content);
         }
     }
 
