@@ -288,11 +288,11 @@ namespace PriveVel
         /// </summary>
         public void SetOnFocus(System.EventHandler evh, System.EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null) Focused -= OnWkButtonFocused;
+            Focused -= OnWkButtonFocused;
             _onFocusEvh = evh;
             Focused += OnWkButtonFocused;
 
-            if (_onUnfocusEvh != null) Unfocused -= OnWkButtonUnfocused;
+            Unfocused -= OnWkButtonUnfocused;
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkButtonUnfocused;
         }
@@ -351,6 +351,7 @@ namespace PriveVel
             if (_onTextChanged != null)
             {
                 _onTextChanged = null;
+                OnTextChangedAdded = false;
                 PropertyChanged -= OnWkButtonPropertyChanged;
             }
         }
