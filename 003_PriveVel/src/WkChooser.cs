@@ -451,12 +451,14 @@ namespace PriveVel
         }
 
         /// <summary>
-        /// Requires Create to have run with a non-null Text, because m_TextView is used without a
-        /// null check. An empty string shows CWKLNG.BL and null shows nothing.
+        /// If Create ran with a null Text, no label exists and only the Text property is updated.
+        /// An empty string shows CWKLNG.BL and null shows nothing.
         /// </summary>
         public void SetText(string text)
         {
             Text = text;
+            if (m_TextView == null)
+                return;
             
             if (text != null) {
                 if (text.Length == 0) {
