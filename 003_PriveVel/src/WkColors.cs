@@ -12,8 +12,8 @@ namespace PriveVel
     public class WkColors : IWkColor
     {
         /// <summary>
-        /// Nothing in this class assigns this field, so it stays 0 and GetColor and ToColor build
-        /// their result from 0, not from the A, R, G, B channels.
+        /// Nothing in this class assigns this field, so it stays 0. GetColor and ToColor build
+        /// their result from the A, R, G, B channels instead.
         /// </summary>
         private int argb;
 
@@ -413,7 +413,7 @@ namespace PriveVel
 
         public Color GetColor()
         {
-            return new Color(argb);
+            return Color.FromRgba(R, G, B, A);
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace PriveVel
 
         public Color ToColor()
         {
-            return new Color(argb);
+            return Color.FromRgba(R, G, B, A);
         }
     }
 
