@@ -106,6 +106,7 @@ namespace PriveVel
         {
             _items = items;
             _args = args;
+            m_ColumnNames = null;
         }
 
         public void SetPadding(int left, int top, int right, int bottom)
