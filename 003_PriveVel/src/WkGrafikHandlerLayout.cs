@@ -140,6 +140,7 @@ namespace PriveVel
 				m_ElementIDs.Clear();
 				m_Container.Clear();
 				m_EventContainer.Clear();
+				prevElement = null;
 			}
 
 			// The pool is restarted after the maps are cleared, so ids given out after this can
@@ -436,7 +437,7 @@ namespace PriveVel
 			if (string.IsNullOrEmpty(name))
 				return NextId();
 			if (name.StartsWith("§§"))
-				return 1000000 + WkUtil.toInt(name.Substring(4));
+				return 1000000 + WkUtil.toInt(name.Substring(2));
 			return WkUtil.ComputeHashUiId(name);
 		}
 
@@ -631,8 +632,8 @@ namespace PriveVel
 				element.SetNightMode(true);
 
 			// prevElement is the tail of the DrawNext chain and is shared by AddElement,
-			// AddSystemTabListView and AddList. It is never reset in ClearContainer, so the first
-			// element after a clear is chained to the last element before it.
+			// AddSystemTabListView and AddList. It is reset in ClearContainer, so the first
+			// element after a clear starts a new chain.
 			prevElement = element;
 
 			return element;
