@@ -97,7 +97,7 @@ namespace PriveVel
                 SetTextSize(WkLayout.TEXT_SIZE);
             }
 
-            if (size != null && size.Color != null)
+            if (size != null && size.Color != null && string.IsNullOrEmpty(size.TextColorKey))
             {
                 SetTextcolor(size.Color);
             }
@@ -289,8 +289,7 @@ namespace PriveVel
         }
         
         /// <summary>
-        /// Restoring size needs m_WkElementProperties to be non-null. Its TextSize may be 0, which
-        /// would leave the label still at size 0.
+        /// Restoring size uses the configured TextSize, or the layout default when none is set.
         /// </summary>
         public void Minimized(bool minimized)
         {
@@ -298,7 +297,9 @@ namespace PriveVel
 
             if (!minimized)
             {
-                textSize = m_WkElementProperties.TextSize;
+                textSize = m_WkElementProperties != null && m_WkElementProperties.TextSize > 0
+                    ? m_WkElementProperties.TextSize
+                    : WkLayout.TEXT_SIZE;
             }
 
             FontSize = textSize;
