@@ -130,9 +130,9 @@ namespace PriveVel
                 return;
             }
 
-            // Only scrolls when the page content is the ScrollView built by GetContentView;
+            // Only scrolls when GetContentView has built the ScrollView inside the page layout;
             // otherwise this does nothing.
-            View view = this.grafikAdapter?.ContentPage?.Content;
+            View view = m_AbsoluteLayout?.Children.OfType<ScrollView>().FirstOrDefault();
             if (view is ScrollView scrollView)
             {
                 Device.BeginInvokeOnMainThread(async () =>
