@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Interfaces;
 using JalreRio;
 using PriveVel.Effects;
@@ -121,6 +122,8 @@ namespace PriveVel
                 ClickCommand = new Command(() => { _onClick?.Invoke(this, System.EventArgs.Empty); });
                 var clickEffect = new ClickEffect();
                 ClickEffect.SetCommand(this, ClickCommand);
+                var oldClickEffect = Effects.FirstOrDefault(e => e is ClickEffect);
+                if (oldClickEffect != null) Effects.Remove(oldClickEffect);
                 Effects.Add(clickEffect);
             }
 
@@ -209,24 +212,16 @@ namespace PriveVel
 
         /// <summary>
         /// The old subscription is removed before adding the new one, so repeated calls never
-        /// invoke a handler twice. This relies on both stored handlers being non-null after any
-        /// earlier call; if a null handler was passed before, that subscription is left in place
-        /// when replaced.
+        /// invoke a handler twice, also after a call with null handlers.
         /// </summary>
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-            {
-                Focused -= OnWkLineFocused;
-            }
+            Focused -= OnWkLineFocused;
 
             _onFocusEvh = evh;
             Focused += OnWkLineFocused;
 
-            if (_onUnfocusEvh != null)
-            {
-                Unfocused -= OnWkLineUnfocused;
-            }
+            Unfocused -= OnWkLineUnfocused;
 
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnWkLineUnfocused;

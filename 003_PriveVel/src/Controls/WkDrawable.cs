@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Interfaces;
 using JalreRio;
 using PriveVel.Effects;
@@ -122,6 +123,8 @@ namespace PriveVel.Controls
                 ClickCommand = new Command(() => { _onClick?.Invoke(this, EventArgs.Empty); });
                 ClickEffect toEffect = new ClickEffect();
                 ClickEffect.SetCommand(this, ClickCommand);
+                var oldClickEffect = Effects.FirstOrDefault(e => e is ClickEffect);
+                if (oldClickEffect != null) Effects.Remove(oldClickEffect);
                 Effects.Add(toEffect);
             }
         }
@@ -166,14 +169,12 @@ namespace PriveVel.Controls
 
         public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
         {
-            if (_onFocusEvh != null)
-                Focused -= OnControlFocused;
+            Focused -= OnControlFocused;
 
             _onFocusEvh = evh;
             Focused += OnControlFocused;
             // Control Focuslost
-            if (_onUnfocusEvh != null)
-                Unfocused -= OnControlUnfocused;
+            Unfocused -= OnControlUnfocused;
 
             _onUnfocusEvh = unfocusEvh;
             Unfocused += OnControlUnfocused;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PriveVel.Effects;
 using PriveVel.Utils;
 using Xamarin.Forms;
@@ -78,6 +79,8 @@ namespace PriveVel.Controls
                     });
                 var clickEffect = new ClickEffect();
                 ClickEffect.SetCommand(this, ClickCommand);
+                var oldClickEffect = Effects.FirstOrDefault(e => e is ClickEffect);
+                if (oldClickEffect != null) Effects.Remove(oldClickEffect);
                 Effects.Add(clickEffect);
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Interfaces;
 using Plugin.DeviceOrientation;
 using JalreRio;
@@ -147,6 +148,8 @@ namespace PriveVel.Controls
           });
         var effect = new ClickEffect();
         ClickEffect.SetCommand(this, ClickCommand);
+        var oldClickEffect = Effects.FirstOrDefault(e => e is ClickEffect);
+        if (oldClickEffect != null) Effects.Remove(oldClickEffect);
         Effects.Add(effect);
       }
     }
@@ -204,12 +207,10 @@ namespace PriveVel.Controls
     /// </summary>
     public void SetOnFocus(EventHandler evh, EventHandler unfocusEvh)
     {
-      if (_onFocusEvh != null)
-        Focused -= OnControlFocused;
+      Focused -= OnControlFocused;
       _onFocusEvh = evh;
       Focused += OnControlFocused;
-      if (_onUnfocusEvh != null)
-        Unfocused -= OnControlUnfocused;
+      Unfocused -= OnControlUnfocused;
       _onUnfocusEvh = unfocusEvh;
       Unfocused += OnControlUnfocused;
     }
