@@ -360,12 +360,14 @@ namespace PriveVel
         public void SetText(string text)
         {
             this.Text = text;
+            // If Create ran with a null Text, no label exists and only the Text property is updated.
+            if (this.m_TextView == null)
+                return;
             if (text != null)
             {
                 if (text.Length == 0)
                 {
-                    // The same empty-text rule as in Create. SetText requires Create to have run
-                    // with a non-null Text, because m_TextView is otherwise null.
+                    // The same empty-text rule as in Create.
                     this.m_TextView.Text = CWKLNG.BL;
                 }
                 else
@@ -522,13 +524,16 @@ namespace PriveVel
 
         public void Visible(bool visible)
         {
-            // This checks Image but then uses the imageView field, which is only ever set to null
-            // in the constructor; Create keeps the image in a local variable.
+            // This checks Image and uses it as a View, because Create keeps the image in a local
+            // variable rather than the imageView field.
             if (this.Image != null)
             {
                 Thread.RunOnUiThread(() =>
                 {
-                    imageView.IsVisible = visible;
+                    if (this.Image is View imageElement)
+                    {
+                        imageElement.IsVisible = visible;
+                    }
                     if (visible && WkDisplayMode.NightMode(this))
                     {
                         this.SetNightMode(true);
