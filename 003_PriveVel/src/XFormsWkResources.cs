@@ -108,7 +108,7 @@ namespace PriveVel
             {
                 string result = GetWebViewStyle("PriveVel.Resources.WebViewStyles.Dlg_200_WebViewStyle.txt");
                 // The web font size is 1.5 times the preferred size, so 12 gives "18px".
-                result = result.Replace("#FontSize", $"{WkEnvironment.Instance.PreferredTextSizeWebView * 1.5}px");
+                result = result.Replace("#FontSize", FormattableString.Invariant($"{WkEnvironment.Instance.PreferredTextSizeWebView * 1.5}px"));
                 if (Application.Current.Resources.TryGetValue(ActiveColorKey, out object activeColorDic) && activeColorDic is Color activeColor)
                 {
                     result = result.Replace("#ActiveColor", activeColor.ToRGBAString());
@@ -120,7 +120,7 @@ namespace PriveVel
                 // Android gets the radius scaled by screen density, iOS the raw value; for example
                 // radius 8 at density 2.5 gives 20px.
                 float radius = WkEnvironment.Instance.OS == WkEnvironment.OS_IOS ? PrimaryCornerRadius : PrimaryCornerRadius * WkEnvironment.Instance.Density;
-                result = result.Replace("#PrimaryCornerRadius", $"{radius}px");
+                result = result.Replace("#PrimaryCornerRadius", FormattableString.Invariant($"{radius}px"));
                 return result;
             }
         }
@@ -186,11 +186,12 @@ namespace PriveVel
         {
             string dstDir = WkEnvironment.Instance.GetBrandingDir();
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
-            // The dir argument is appended only when the base has no trailing slash.
+            // The dir argument is appended after a single slash separator.
             if (!dstDir.EndsWith("/"))
             {
-                dstDir = dstDir + "/" + dir;
+                dstDir += "/";
             }
+            dstDir += dir;
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
             dstDir += "/App/";
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
@@ -230,8 +231,9 @@ namespace PriveVel
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
             if (!dstDir.EndsWith("/"))
             {
-                dstDir = dstDir + "/" + dir;
+                dstDir += "/";
             }
+            dstDir += dir;
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
             dstDir += "/Skin/";
             WkFileUtils.CreateDirectoryIfNotExist(dstDir);
@@ -464,8 +466,9 @@ namespace PriveVel
             // runtime is used, or default when none matches.
             if (value is OnPlatform<T> onPlatform)
             {
-                return (T)(onPlatform.Platforms?.Where(x => x.Platform.Contains(Device.RuntimePlatform))
-                    .FirstOrDefault()?.Value);
+                object platformValue = onPlatform.Platforms?.Where(x => x.Platform.Contains(Device.RuntimePlatform))
+                    .FirstOrDefault()?.Value;
+                return platformValue == null ? default : (T)platformValue;
             }
             else
             {

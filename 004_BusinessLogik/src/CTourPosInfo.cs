@@ -634,13 +634,13 @@ namespace BusinessLogik
 				{
 					// On OS 1 the button height is one tenth of the screen height in dp, minus 10.
 					float fheight = WkElementProperties.CreateSize(1, 0.1).height / WkEnvironment.Instance.Density - 10;
-					strTableStyle = string.Format("class='signature_button' style='height: {0}px;' cellpadding='0'", fheight);
+					strTableStyle = string.Format(System.Globalization.CultureInfo.InvariantCulture, "class='signature_button' style='height: {0}px;' cellpadding='0'", fheight);
 					strButtonStyle = string.Format("style='font-size: {0}px;'", WkEnvironment.Instance.PreferredTextSizeLarge);
 				}
 				else
 				{
 					strTableStyle = "class='signature_button' style='height: 9%;' cellpadding='0'";
-					strButtonStyle = string.Format("style='font-size: {0}px;'", WkEnvironment.Instance.PreferredTextSizeLarge * WkEnvironment.Instance.ScaledDensity);
+					strButtonStyle = string.Format(System.Globalization.CultureInfo.InvariantCulture, "style='font-size: {0}px;'", WkEnvironment.Instance.PreferredTextSizeLarge * WkEnvironment.Instance.ScaledDensity);
 				}
 				strTableColor = "style='border-top:none;'";
 			}
