@@ -112,8 +112,8 @@ namespace BusinessLogik
 				else
 				{
 					aMengenAenderung.m_BewegId = cursor.GetInt(CWKLNG.NOWKT("MENGENBEWEG_ID"));
-					// The stored LfNr replaces 999, so numbering continues from the value saved
-					// with this row.
+					// The stored LfNr replaces 999; LoadItems then moves the counter below the
+					// LfNr of every stored item, so new entries never repeat one.
 					aMengenAenderung.m_LfNr = cursor.GetInt(CWKLNG.NOWKT("MENGENBEWEG_LFNR"));
 					if (CAufgaben.m_IstBarzahler)
 						TourenUtils.WriteBarzahlerLog("- AUFTRAG_MENGEN_AENDERUNG.GetCreate m_BewegId=" + aMengenAenderung.m_BewegId.ToString() + "  m_LfNr=" + aMengenAenderung.m_LfNr.ToString());
@@ -224,6 +224,8 @@ namespace BusinessLogik
 					string strMengenEinheit = cursor.GetString(CWKLNG.NOWKT("MENGENITEM_EINHEIT"));
 					int iStatus = cursor.GetInt(CWKLNG.NOWKT("MENGENITEM_STATUS"));
 					int iLfNr = cursor.GetInt(CWKLNG.NOWKT("MENGENITEM_LFNR"));
+					if (iLfNr <= m_LfNr)
+						m_LfNr = iLfNr - 1;
 					string strVersandeinheitID = cursor.GetString(CWKLNG.NOWKT("MENGENITEM_VEID"));
 					string strArtNr = cursor.GetString(CWKLNG.NOWKT("MENGENITEM_ARTID"));
 					iCount++;

@@ -166,6 +166,28 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 9, returns: a return booked at a stop whose earlier return was saved gets a running
+		/// number of its own, so deleting it leaves the earlier return stored.
+		/// </summary>
+		[Fact]
+		public void ReturnDeletedAfterReloadLeavesTheEarlierReturn()
+		{
+			Session();
+			string stop = NewStop(out string tour), ve1 = NewId("V"), ve2 = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 10, 200, 0), (?, ?, ?, 10, 200, 0)", ve1, tour + "-1", stop, ve2, tour + "-1", stop);
+			var retouren = AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop);
+			retouren.Add(2, "PAL", 777, ve1, "BIER");
+			retouren.SaveInDB();
+
+			retouren = AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop);
+			retouren.Add(3, "PAL", 777, ve2, "BIER");
+			retouren.SaveInDB();
+			retouren.DeleteLfnr(retouren.Entries.Single(e => e.strVEID == ve2).VEID);
+
+			Assert.True(AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop).Exists(ve1));
+		}
+
+		/// <summary>
 		/// Job 12, photos: a ticked photo sent from the photo page makes sure of the camera folder
 		/// itself, and no folder named after the "*.jpg" pattern appears in it.
 		/// </summary>
