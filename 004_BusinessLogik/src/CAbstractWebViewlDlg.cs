@@ -140,6 +140,10 @@ namespace BusinessLogik
                 // Assist
                 AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(73030)) + CWKLNG.CR + m_KeyGenerator.Select, NullWkEventHandler);
             }
+            finally
+            {
+                list.Close();
+            }
         }
 
         private String FillTemplate(String[] columNames, IWkDataItem dc, String template)
