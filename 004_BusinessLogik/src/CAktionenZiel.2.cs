@@ -34,9 +34,10 @@ namespace BusinessLogik
                         (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA")) ||
                         (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("RENVIVO")))
                     {
+                        RemoveScanListener();
                         CTourPosInfo.ShowDialogDisplayOnly(m_GrafikAdapter, this, m_strTourPosId).DoModalNotBlocking((s, r) =>
                         {
-                            RemoveScanListener();
+                            AddScanListener(OnProcessScanning);
                             s.ReturnToParent(false);
                         });
                     }
