@@ -577,6 +577,7 @@ namespace BusinessLogik
 					                      	WkSessionData.Instance.m_PrabordDlg.AktualisiereZielAdresseText();
 					                      	HauptDialogOeffnen();
 					                      });
+					return;
 				}
 			}
 

@@ -139,6 +139,26 @@ namespace FlowsTests
 		}
 
 		/// <summary>
+		/// Job 8, arrival at the tour's destination depot while an earlier stop is still open: the
+		/// hint is shown instead, and the depot is neither marked arrived nor reported (record 120).
+		/// </summary>
+		[Fact]
+		public void ArrivalAtTheDepotWithAnOpenStopIsNotConfirmed()
+		{
+			var adapter = Session();
+			NewCurrentStop(out string tour);
+			string depot = tour + "/ -2";
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 3, 0, 'L1', 'L', 'Lager')", depot, tour);
+			CBcSetup.Instance.m_strTourPosID = depot;
+			var ziel = OpenStop(adapter, tour, depot);
+
+			Press(ziel, "OnAnkunftBestaetigenBEGIN");
+
+			Assert.Equal(0, QueryInt("TOURPOS_STATUS", "SELECT TOURPOS_STATUS FROM Tourstation WHERE TOURPOS_ID = ?", depot));
+			Assert.Equal(0, Records("120\t%\t" + tour + "\t" + depot + "\t%"));
+		}
+
+		/// <summary>
 		/// Signature for a document (returned goods): from the activity page, the name and the
 		/// signature drawn on the new page are handed back to the caller, and the signed document
 		/// is entered in the tour's feedback file for the office.
