@@ -2276,6 +2276,13 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
 
         m_bServiceFahrzeugListe = false;
 
+        // The new instance swaps truck and trailer again, so the numbers go back to setup order first.
+        if (m_bTruckTrailerTauschen) {
+            string strTemp = m_strTrailerNr;
+            m_strTrailerNr = m_strTruckNr;
+            m_strTruckNr = strTemp;
+        }
+
         CAnmeldung anmeldung = new CAnmeldung(!m_bServiceFahrzeugListe, ((CMDEPage)m_Parent).m_GrafikAdapter, m_Parent, m_bRollenAuswahl, m_strFahrerNr, m_strBeifahrerNr, m_strTruckNr, m_strTrailerNr, m_bTourActivation, m_bGas10EingabeBeifahrer, m_bServiceFahrzeugListe, m_dOdometerKM, m_dFahrzeugWechsel_KmStandManuell, m_iModusFahrerBeifahrer);
 
         anmeldung.m_ModalEvent = m_ModalEvent; // Auf diesen Event soll man zurueckspringen
@@ -2348,6 +2355,9 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
             if(content != null) {
 
                 string[] values = ((IWkHolder<string[]>)content).Value;
+                // The "no data found" row carries "-1" and selects nothing.
+                if (values[0] == CWKLNG.NOWKT("-1"))
+                    return;
                 // The first tag value is the external vehicle number. An unknown number becomes
                 // both the truck number and the label.
                 m_strTruckExtNr = values[0];
