@@ -1245,7 +1245,8 @@ namespace BusinessLogik
 						{
 							// Only a return of exactly the listed amount sets the whole unit or
 							// rack to the OK load status; any smaller amount is recorded as
-							// partial returns and marks the rack with the missing-goods status.
+							// partial returns and marks the unit, or its rack, with the
+							// missing-goods status.
 							if (mengekg == WkUtil.toInt(menge))
 							{
 								// die gesamte VE wird zurückgegeben
@@ -1283,9 +1284,16 @@ namespace BusinessLogik
 									}
 								}
 
-                                // This call always targets the rack barcode, even when the unit
-                                // has none.
-                                TourenUtils.UpdateVEStatus(strBarcodeGestell, iStatusFehler, m_bLaden, iZuord, "", true);
+                                // Without a rack barcode the unit itself gets the status,
+                                // otherwise the rack.
+                                if (string.IsNullOrEmpty(strBarcodeGestell))
+                                {
+                                    TourenUtils.UpdateVEStatus(strVEID, iStatusFehler, m_bLaden, iZuord, "", false);
+                                }
+                                else
+                                {
+                                    TourenUtils.UpdateVEStatus(strBarcodeGestell, iStatusFehler, m_bLaden, iZuord, "", true);
+                                }
 
                                 s.ReturnToParent(true);
 							}
