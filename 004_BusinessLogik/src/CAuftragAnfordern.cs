@@ -53,20 +53,19 @@ namespace BusinessLogik
 								.DoModalNotBlocking((s1, r1) =>
 								{
 									var dlgWarten = (CWartenAuftragAngefordertDlg)s1;
-									// If no order was found, the input dialog is rebuilt with the
-									// same callback, so the driver can enter another number. The
-									// ping time stays at 10 in that case.
-									if (r1.Status == WkModalDlgResult.OK && dlgWarten.m_bKeinAuftragGefunden) {
-										dlg.RefreshDialog();
-										return;
-									}
-
 									// Pingtime aus inifile holen, mindestens 60
 									var iPingtime = WkSessionData.Instance.INI_Kommunikation.GetInt(CWKLNG.NOWKT("Server"), CWKLNG.NOWKT("pingtime"), 120);
 									// The INI value falls back to 120 and is raised to at least
 									// 60. A configured 30 becomes 60.
 									if (iPingtime < 60) iPingtime = 60;
 									PrabordService.Instance.SetNewPingTime(iPingtime);
+
+									// If no order was found, the input dialog is rebuilt with the
+									// same callback, so the driver can enter another number.
+									if (r1.Status == WkModalDlgResult.OK && dlgWarten.m_bKeinAuftragGefunden) {
+										dlg.RefreshDialog();
+										return;
+									}
 
 									var dlgAufgaben = (CAufgaben)parent;
 									dlgAufgaben.RefreshTabhholder(s1);
