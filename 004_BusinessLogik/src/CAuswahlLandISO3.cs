@@ -302,9 +302,9 @@ namespace BusinessLogik
             //den Pfad raustrennen
             foreach (string filepath in files)
             {
-                // Only '/' is taken as the separator, which matches Android paths; when none is
+                // Both '/' and '\' are taken as separators, which matches Android and desktop paths; when none is
                 // found i0 is -1 and the search starts at the first character.
-                i0 = filepath.LastIndexOf('/');
+                i0 = filepath.LastIndexOfAny(new char[] { '/', '\\' });
                 // The name ends at the first dot after the last separator, so
                 // "Lieferschein_DEU.old.txt" yields "Lieferschein_DEU".
                 i1 = filepath.IndexOf('.', i0 + 1);

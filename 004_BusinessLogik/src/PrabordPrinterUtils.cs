@@ -50,10 +50,10 @@ namespace BusinessLogik
 			{
 				try
 				{
-					// The key is the file name from after the last '/' up to its first dot. Files
-					// with an empty key are skipped, and a duplicate key throws inside the try, so
-					// only the first such file is kept.
-					start = f.LastIndexOf('/') + 1;
+					// The key is the file name from after the last '/' or '\' up to its first dot.
+					// Files with an empty key are skipped, and a duplicate key throws inside the try,
+					// so only the first such file is kept.
+					start = f.LastIndexOfAny(new char[] { '/', '\\' }) + 1;
 					end = f.IndexOf('.', start);
 					firma = f.Substring(start, end - start);
 					if (string.IsNullOrEmpty(firma))
