@@ -235,10 +235,12 @@ namespace BusinessLogik
 			string strLanguage = EscapeSql(WkSessionData.Instance.INI_Layout.GetString("Allgemein", "Language", CWKLNG.STANDARD));
 			string whereClause = "";
 
-			// Only types 1 and 3 get a WHERE clause. For other types the Verwalter filter below
-			// starts with AND and has no WHERE in front of it.
+			// Only types 1 and 3 filter by ARTIKEL_TYP. Other types get a neutral WHERE so the
+			// Verwalter filter below can start with AND.
 			if (m_iArtikelTyp == 1 || m_iArtikelTyp == 3)
 				whereClause = string.Format(" WHERE ARTIKEL_TYP = {0} ", m_iArtikelTyp);
+			else
+				whereClause = " WHERE 1=1 ";
 
 			if (!string.IsNullOrEmpty(m_strVerwalterNummer))
 			{
@@ -366,6 +368,7 @@ namespace BusinessLogik
             if (!string.IsNullOrEmpty(m_StrTextWatcherBuffer)
                 && String.IsNullOrEmpty(textWatcher.s))
             {
+                m_tws = textWatcher.s;
                 RefreshDialog();
                 return;
             }
