@@ -98,6 +98,9 @@ namespace BusinessLogik
                 object tag = ((IWkHasTag)sender).GetTag();
                 if (tag != null)
                 {
+                    // The placeholder row of an empty search carries "-1" and selects nothing.
+                    if (((IWkHolder<string[]>)tag).Value[0] == CWKLNG.NOWKT("-1"))
+                        return;
                     selected_ARTID = ((IWkHolder<string[]>)tag).Value[0];
                     OnOk(sender, args);
                 }

@@ -96,7 +96,11 @@ namespace BusinessLogik
                     String[] kategorie = ((IWkHolder<String[]>)o).Value;
                     // The tag holds { TK_ID, ... }, so index 0 is the tank id, not TK_TANKNR,
                     // despite the field name. A "no match" placeholder row carries "-1" here and
-                    // is returned as a normal selection.
+                    // is not a selection.
+                    if (kategorie[0] == CWKLNG.NOWKT("-1"))
+                    {
+                        return;
+                    }
                     m_strSelectedTankNr = kategorie[0];
                     OnOk(sender, args);
 
