@@ -376,9 +376,9 @@ namespace BusinessLogik
             string strKategorie = ((IWkHasText)this.GetElement(LNG.NOWKT("IDC_COMBO_KATEGORIE"))).Text;
 
             double dMenge= (((IWkHasText)this.GetElement(LNG.NOWKT("IDC_MENGE"))).Text).ToDouble();
-            // Quantity is checked only for this category; every other category accepts any
-            // quantity, including zero.
-            if (strKategorie == LNG.TXT_KEINE_POS.WKT && dMenge <= 0)
+            // Quantity is checked only for the multi-position categories; every other category
+            // accepts any quantity, including zero.
+            if ((strKategorie == LNG.TXT_MEHRERE_POS.WKT || strKategorie == LNG.TXT_MEHRERE_POS_INFO.WKT) && dMenge <= 0)
             {
                 ShowError(LNG.DE("Bitte geben Sie einen Betrag ein"));
                 GetElement(LNG.NOWKT("IDC_MENGE")).DoFocus(0);

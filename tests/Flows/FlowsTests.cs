@@ -301,6 +301,7 @@ namespace FlowsTests
 			Press(overview, "OnNeu");
 			var page = Assert.IsType<CBeleg>(Current);
 			Type(page, "IDC_BETRAG", "12.5");
+			Type(page, "IDC_MENGE", "1");
 			PressOk(page);
 
 			Assert.IsType<CBelegeUebersicht>(Current);
