@@ -638,9 +638,9 @@ namespace BusinessLogik
                 }
                 , (s1, r2) =>
                 {
-                    // KundenDatenINIT returns early while strKdNr is set, and strKdNr is not
-                    // touched by the edit, so this call leaves the values just copied from the
-                    // edit boxes in place.
+                    // The data is cleared first so KundenDatenINIT reloads it from the database
+                    // and the values just copied from the edit boxes are discarded.
+                    KundenDatenClear();
                     KundenDatenINIT();
                     m_eKontext = KontextKundenInfo.eAnzeigeKundenInfo;
                     this.RefreshDialog();

@@ -124,6 +124,27 @@ namespace FuelTests
 		}
 
 		/// <summary>
+		/// An address correction the driver discards (no to the question) is put back to the
+		/// customer's stored address, so the closed stop reports no changed customer data
+		/// (record 102).
+		/// </summary>
+		[Fact]
+		public void DiscardedAddressCorrectionIsNotReported()
+		{
+			var aufgaben = Arrive(Session(), out string tour, out string stop, out string ve);
+
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseAnzeigen");
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseBearbeiten");
+			var edit = (CBrennTreibstoffeKundenInfo)aufgaben.Tabholder.GetAktuelleTabPage();
+			Type(edit, "IDC_EDIT_TELEFON", "0221 12345");
+			Press(edit, "OnAdresskorrekturUebernahme");
+			Answer(1);
+			DeliverAndSign(aufgaben, ve, "2850");
+
+			Assert.Equal(0, Records("102\t%\tK" + tour + "\t%"));
+		}
+
+		/// <summary>
 		/// The tank truck's meter readings (Firma CALRILIA): the gauge of an order lists the readings
 		/// the office's telemetry import has for the truck, without one that ended before the
 		/// arrival, and the reading chosen as delivered gives the order's delivered quantity.
