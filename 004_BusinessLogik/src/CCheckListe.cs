@@ -169,6 +169,14 @@ namespace BusinessLogik
 			}
 		}
 
+		private static void CheckDataUpdateVorbelegtenWertByID(int iCheckID, string strWert)
+		{
+			using (CDbCursorSql dbCursor = new CDbCursorSql())
+			{
+				dbCursor.SQLExecute(PrabordDB.CWKLNG.NOWKT("UPDATE Checks SET CHECK_VORBELEGUNG_WERT = ? WHERE CHECK_ID = ?"), strWert, iCheckID);
+			}
+		}
+
 		public static void CheckDataDeleteVorbelegteWerte()
 		{
 			using (CDbCursorSql dbCursor = new CDbCursorSql())
@@ -253,7 +261,7 @@ namespace BusinessLogik
 					
 					// Stored input is reused as the next preset and takes priority over saved
 					// progress on the next load.
-					CheckDataUpdateVorbelegtenWert(aData.strCheckName, aData.strEingabe);
+					CheckDataUpdateVorbelegtenWertByID(aData.iCheckID, aData.strEingabe);
 				}
 			}
 		}
@@ -1024,10 +1032,9 @@ namespace BusinessLogik
 						}
 						else
 						{
-							// For numeric and text targets the referenced check's own dependency
-							// value is compared with this check's input, not with the target's
-							// input.
-							if (c.strDependencyCheckValue != aCheckData.strEingabe)
+							// For numeric and text targets this check's required dependency
+							// value is compared with the target's input.
+							if (aCheckData.strDependencyCheckValue != c.strEingabe)
 							{
 								bEnabled = false;
 								break;
@@ -1052,7 +1059,7 @@ namespace BusinessLogik
 						}
 						else
 						{
-							if (c.strDependencyCheckValue != aCheckData.strEingabe)
+							if (aCheckData.strDependencyCheckValue != c.strEingabe)
 							{
 								bEnabled = false;
 								break;
