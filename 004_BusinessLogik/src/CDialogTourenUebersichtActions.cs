@@ -1697,7 +1697,7 @@ namespace BusinessLogik
 						CBcSetup.Instance.m_strTourID   = "";
 						CBcSetup.Instance.m_strTourPosID= "";
 						m_mapValues[cwkl.NOWKT("TOUR_STATUS")]		= TourStatus.eNICHT_BEARBEITET.ToString();
-						TourenUtils.UpdateTourStat(TourStatus.eAKZEPTIERT, m_mapValues[cwkl.NOWKT("TOUR_ID")]);
+						TourenUtils.UpdateTourStat(TourStatus.eNICHT_BEARBEITET, m_mapValues[cwkl.NOWKT("TOUR_ID")]);
 					}
 
 					String msg1						= LNG.DE(WKT_Diese_Tour_kann_erst_am__0__gestartet_werden);
