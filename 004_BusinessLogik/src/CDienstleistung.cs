@@ -190,7 +190,7 @@ namespace BusinessLogik
 
                         Dienstleistung_SetPackAnz(item, "P", strARTID, m_strTourPosID, strZiellager, values[0], -1, "", "", "", "", "", 0.0);
                     }
-
+                    s.ReturnToParent(true);
                 });
 
             }
