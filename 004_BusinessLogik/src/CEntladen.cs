@@ -83,8 +83,7 @@ namespace BusinessLogik
         public static CEntladen ShowDialog(IWkGrafik grafikAdapter,IWkBasicDialog parent, bool showOnly, string strTourPosID, bool bUseHtmlTemplate, AnzeigeModusListe eAnzeigeModusListe, int iDefaultStatus)
         {
 
-           // iStatusDefault from the INI is used only on the template path. The plain path passes
-           // the caller's iDefaultStatus.
+           // iStatusDefault is read from the INI. Both paths pass the caller's iDefaultStatus.
            int iStatusDefault = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Aktionen"),CWKLNG.NOWKT("STATUS_ENTLADEN"), 100);
 
 
@@ -188,7 +187,7 @@ namespace BusinessLogik
             WkSqlQueryKeyContainer queryKeyContainer = new WkSqlQueryKeyContainer(keyGenerator, strQueryDetail, strQueryDetailUpdate);
 
             return new CEntladen(grafikAdapter, parent, showOnly, strTourPosID, strTemplateHtml,
-                    htmlGenerator, queryKeyContainer, eAnzeigeModusListe, iStatusDefault);
+                    htmlGenerator, queryKeyContainer, eAnzeigeModusListe, iDefaultStatus);
 
         }
 
@@ -1285,13 +1284,12 @@ namespace BusinessLogik
 					}
 					else
 					{
-						// The photo check uses selected_VEID, which may come from an earlier click
-						// rather than this scan.
-						if (TourenUtils.FotoZuAuftragNotwendig(selected_VEID, false))
+						// The photo check and the photos use the scanned unit.
+						if (TourenUtils.FotoZuAuftragNotwendig(m_LastScannedVE_ID, false))
 						{
 							MobileMain.GetOsAdapter().WaitCursor().Start(CWKLNG.WKT_(77786) + CWKLNG.NOWKT(" ..."), 60, ((s,r) =>
 							{
-								CFotoVerwaltungModal.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, selected_VEID, 0, true).DoModalNotBlocking(
+								CFotoVerwaltungModal.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID, m_LastScannedVE_ID, 0, true).DoModalNotBlocking(
 									(s1, r1) =>
 									{
 										// The status is written only after the photo dialog
@@ -2905,7 +2903,7 @@ namespace BusinessLogik
                     return;
                 }
             }
-            else if (!m_hsSammelBarcodes.Contains(strGestell))
+            else if (m_hsSammelBarcodes == null || !m_hsSammelBarcodes.Contains(strGestell))
             {
                 return;
             }
@@ -3213,7 +3211,7 @@ namespace BusinessLogik
                                 {
                                     // Base-deposit items are also keyed on the VAT rate. One
                                     // article at two rates gives two items. A repeat with the same
-                                    // key does not add to the pack count.
+                                    // key adds to the pack count.
                                     if (lbdTst.strArtikelNummer == strVE_LEERGUT_BASIS && lbdTst.strPosIDEntladen == strTourPosID && lbdTst.dUSt == dUSt)
                                     {
                                         lbd = lbdTst;
@@ -3225,6 +3223,10 @@ namespace BusinessLogik
                                     lbd = new CLeergutBewegungsdatenItem(CWKLNG.NOWKT("P"), strVE_LEERGUT_BASIS, "", strTourPosID, iPackAnz, dUSt
                                         , null, null, null, null, null, 0d);
                                     m_PfandBewegungsdatenContainer.Add(lbd);
+                                }
+                                else
+                                {
+                                    lbd.AddPackAnz(iPackAnz);
                                 }
                             }
                         }
