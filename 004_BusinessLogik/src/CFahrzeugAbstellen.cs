@@ -148,9 +148,9 @@ namespace BusinessLogik {
 
 				if (r.Status == WkModalDlgResult.OK) {
 					m_strStandortNr = ((string[])r.Value)[0];	// NR
-					// Only the site number is kept; the description is shown but the property
-					// keeps its old value.
+					// The site number and description are kept and the description is shown.
 					string sStandortBez = ((string[])r.Value)[1];	// Bez
+					m_strStandortBez = sStandortBez;
 					// Aktuelle Liste aktualisieren
 					m_GrafikAdapter.UpdateText(GetElement(CWKLNG.NOWKT("IDC_STANDORT")),
 					    sStandortBez+CWKLNG.NOWKT(" (") + m_strStandortNr +CWKLNG.BRE);
