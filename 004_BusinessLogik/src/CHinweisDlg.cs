@@ -202,11 +202,11 @@ namespace BusinessLogik
                                 {
                                     // Resuming the service and forcing modus 0 makes the rebuilt
                                     // dialog react to connection status again. The message of
-                                    // record type 100 with code 3 carries the current tour ID, and
+                                    // record type 100 with code 3 carries the requested tour number, and
                                     // the ping time is shortened to 10 before rebuilding.
                                     PrabordService.Instance.Pause = false;
                                     m_iModus = 0;
-                                    string strData = string.Format("{0}", m_strTourID);
+                                    string strData = string.Format("{0}", tourNr);
                                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart100(3, strData, 0);
                                     PrabordService.Instance.SetNewPingTime(10);
                                     RefreshDialog();
