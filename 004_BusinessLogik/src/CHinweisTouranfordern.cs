@@ -120,7 +120,7 @@ namespace BusinessLogik
 				Uri uri = new Uri( strURL );
 				// Waits at most 3000 ms for the connect; the socket is closed in every case,
 				// including when the URL cannot be parsed, which throws out of this method.
-				bOK = sock.BeginConnect(uri.DnsSafeHost, uri.Port, null, null).AsyncWaitHandle.WaitOne(3000, true);
+				bOK = sock.BeginConnect(uri.DnsSafeHost, uri.Port, null, null).AsyncWaitHandle.WaitOne(3000, true) && sock.Connected;
 			} 
 			finally
 			{
