@@ -104,6 +104,7 @@ namespace BusinessLogik
                              // The tour id is set in the setup object before any sign-in dialog
                              // opens. The setup row itself is written only on the paths that
                              // complete the reactivation.
+                             string strAlteTourID = CBcSetup.Instance.m_strTourID;
                              CBcSetup.Instance.m_strTourID = m_strTourId;
                              // Vehicle and trailer already set in the setup are kept. Only an
                              // empty one is taken from the tour's own data.
@@ -142,6 +143,7 @@ namespace BusinessLogik
                                      }
                                      else
                                      {
+                                         CBcSetup.Instance.m_strTourID = strAlteTourID;
                                          s.ReturnToParent(true);
                                      }
                                  }));
@@ -160,6 +162,7 @@ namespace BusinessLogik
                                      {
                                          if (r2.Status != WkModalDlgResult.OK)
                                          {
+                                             CBcSetup.Instance.m_strTourID = strAlteTourID;
                                              s2.ReturnToParent(false);
                                          }
                                          else
@@ -169,6 +172,7 @@ namespace BusinessLogik
                                              // reactivated.
                                              if (string.IsNullOrEmpty(CBcSetup.Instance.m_strFahrer))
                                              {
+                                                 CBcSetup.Instance.m_strTourID = strAlteTourID;
                                                  s2.ReturnToParent(false);
                                                  return;
                                              }
