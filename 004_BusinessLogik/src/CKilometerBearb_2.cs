@@ -22,6 +22,7 @@ namespace BusinessLogik
     private bool m_bKeinZertifikat;
     private bool m_bFahrzeugLeer;
     private bool m_bFahrzeugVoll;
+    private bool m_bLeergewichtAddiert;
     public string m_strBemerkung;
     private int m_iTourStatus;
     private double m_dKilometerLetzterWert;
@@ -164,6 +165,7 @@ namespace BusinessLogik
           // For example, a load of 12000 with tractor 8000 and trailer 6000 gives 26000.
           m_dGewichtFahrzeug += m_aDBTourFazTrailerDaten.iFazLeergewicht +
                                m_aDBTourFazTrailerDaten.iTrailerLeergewicht;
+          m_bLeergewichtAddiert = true;
         }
         // ... oder Fahrzeugleergewicht oder
         else if (m_bFahrzeugLeer)
@@ -526,7 +528,9 @@ namespace BusinessLogik
           m_Parent,
           m_iTourStatus,
           m_dKilometerLetzterWert,
-          m_dGewichtFahrzeug,
+          m_bLeergewichtAddiert
+            ? m_dGewichtFahrzeug - (m_aDBTourFazTrailerDaten.iFazLeergewicht + m_aDBTourFazTrailerDaten.iTrailerLeergewicht)
+            : m_dGewichtFahrzeug,
           m_bFahrzeugLeer,
           m_bFahrzeugVoll,
           m_dKmStandManuell,
@@ -535,8 +539,10 @@ namespace BusinessLogik
           m_bEditModus)
       {
         // Mit dem neuen Dialog geht man auf den Event geführte Callback weiter.
-        m_ModalEvent = this.m_ModalEvent
+        m_ModalEvent = this.m_ModalEvent,
+        m_strBemerkung = this.m_strBemerkung
       };
+      neuDialog.m_GrafikAdapter.UpdateText(neuDialog.GetElement(CWKLNG.NOWKT("IDC_BEMERKUNG")), neuDialog.m_strBemerkung);
 
       Dispose();
     }
@@ -564,7 +570,7 @@ namespace BusinessLogik
 
           // Titel Gewicht.fxd prüfen
           int iFahrzeugGewicht = 0;
-          // When only empty is checked, the weight stays 0 here.
+          // When only empty is checked, the weight is the empty weight of tractor plus trailer.
           if (!m_bFahrzeugLeer && !m_bFahrzeugVoll)
           {
             iFahrzeugGewicht = WkUtil.ToInt(strFahrzeugGewicht);
@@ -577,6 +583,10 @@ namespace BusinessLogik
             //  TuFLM (= Tankfüllstand vom Faz, der beim Tourende nach der Belademenge für den Trailer angegeben wird),
             //  TaFLM = Tankfüllstand vom Trailer(Belademenge) anzuzeigen. ausgegeben werden.
             iFahrzeugGewicht = BerechneGesamtGewicht_Tourstart_Tourende();
+          }
+          else if (m_bFahrzeugLeer)
+          {
+            iFahrzeugGewicht = m_aDBTourFazTrailerDaten.iFazLeergewicht + m_aDBTourFazTrailerDaten.iTrailerLeergewicht;
           }
 
           // Gesamtgewicht maximal: Gesamtgewicht + 10%

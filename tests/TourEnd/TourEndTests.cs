@@ -158,6 +158,29 @@ namespace TourEndTests
 			Assert.Equal(BusinessLogik.TourStatus.eBEENDET, TourStatus(tour));
 			Assert.Equal(1, Records("110\t%\t" + tour + "\t1150\t0\t0\t%\t5\t0\t"));
 		}
+
+		/// <summary>
+		/// Tank level at the tour's end: the vehicle weighed as empty on the weight page (tractor
+		/// and trailer empty) hands on no load, so the level kept for the tour is 0.
+		/// </summary>
+		[Fact]
+		public void EmptyVehicleAtTheTourEndHandsOnNoLoad()
+		{
+			var adapter = Session();
+			string tour = NewTour(5);
+			Execute("UPDATE Tourkopf SET TOUR_FAZ_LEERGEWICHT = 8000, TOUR_TRAILER_LEERGEWICHT = 6000 WHERE TOUR_ID = ?", tour);
+			CAuswahlKmBearbChecklist ende = null;
+			FormsTestPlatform.OnUiThread(() => ende = (CAuswahlKmBearbChecklist)CAuswahlKmBearbChecklist.ShowDialog(adapter, Host(adapter)).DoModalNotBlocking((s, r) => { }));
+
+			Press(ende, "OnEingabeGewichtFahrzeug");
+			var gewicht = Assert.IsType<CKilometerBearb_2>(Current);
+			FormsTestPlatform.OnUiThread(() => ((IWkHasChecked)gewicht.GetElement("CB_FAHRZEUG_LEER")).Checked = true);
+			Press(gewicht, "OnClickFahrzeugLeer");
+			PressOk(gewicht);
+
+			Assert.Equal(0, Assert.IsType<CAuswahlKmBearbChecklist>(Current).m_lTankfuellstand);
+			FormsTestPlatform.OnUiThread(() => Current.Dispose());
+		}
 	}
 
 	/// <summary>
