@@ -315,13 +315,13 @@ namespace BusinessLogik
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
 
             string[] strProdukteListe = m_strComboBoxProdukte.Split(',');
-            // Names in the list are trimmed but strArtikelName1 is not, so a name with surrounding
-            // spaces never matches here.
+            // Names in the list are trimmed, so strArtikelName1 is trimmed as well before it is
+            // compared.
             string strProdukt = strProdukteListe.GetValue(0).ToString();
 
             foreach (ARTIKEL_DATA aArtikel in m_aArtikelListe)
             {
-                if (aArtikel.strArtikelName1 == strProdukt)
+                if (aArtikel.strArtikelName1.Trim() == strProdukt)
                 {
                     m_aGasDaten.strArtikelNr = aArtikel.strArtikelNummer;
                     m_aGasDaten.strArtikelName1 = aArtikel.strArtikelName1;
