@@ -686,7 +686,7 @@ namespace BusinessLogik
 
                                 drNew[0] = iLM_ID;
                                 drNew[1] = 0;
-                                drNew[2] = 0;
+                                drNew[2] = iSumPackAnz;
                                 dTableSollLaden.Rows.Add(drNew);
                             }
                         }
@@ -721,7 +721,7 @@ namespace BusinessLogik
                             {
                                 DataRow drNew = dTableSollLaden.NewRow();
                                 drNew[0] = iLM_ID;
-                                drNew[1] = 0;
+                                drNew[1] = iSumPackAnz;
                                 drNew[2] = 0;
                                 dTableSollLaden.Rows.Add(drNew);
                             }
@@ -739,7 +739,7 @@ namespace BusinessLogik
 
                 if (iMengeGeladen <= 0 && iMengeEntladen <= 0)
                 {
-                    TourenUtils.UpdateInsertLademittelBeweg(m_strTourPosID, iLMID, 0, iMengeGeladen, iMengeEntladen, 0);
+                    TourenUtils.UpdateInsertLademittelBeweg(m_strTourPosID, iLMID, 0, WkUtil.toInt(drTemp[2]), WkUtil.toInt(drTemp[1]), 0);
                 }
             }                       
         }

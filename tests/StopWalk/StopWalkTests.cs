@@ -87,6 +87,31 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Job 10, load carriers: at a stop with no carrier booked yet, the carriers tab proposes
+		/// the carrier that the stop's orders name, with the counts they load and unload there.
+		/// </summary>
+		[Fact]
+		public void CarrierOfTheStopsOrdersIsProposedWithTheirCounts()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), geladen = NewId("V"), entladen = NewId("V");
+			int lm = 9000 + Environment.TickCount % 800;
+			Execute("INSERT OR REPLACE INTO Lademittel (LM_ID, LM_BEZEICHNUNG, LM_KONTOFUEHRUNG) VALUES (?, 'Gitterbox', 'J')", lm);
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 1, 0, 0), (?, ?, ?, 1, 200, 0)", geladen, stop, tour + "-3", entladen, tour + "-1", stop);
+			Execute("INSERT INTO Auftragsposition (AUPOS_AUPOSID, AUPOS_AUID, AUPOS_ID_TOURPOS_LADEN, AUPOS_ID_TOURPOS_ENTLADEN, AUPOS_PACK_ANZ, AUPOS_PACK_ART) VALUES (?, ?, ?, ?, 4, ?), (?, ?, ?, ?, 2, ?)",
+				geladen + "/1", geladen, stop, tour + "-3", lm.ToString(), entladen + "/1", entladen, tour + "-1", stop, lm.ToString());
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			CLademittel_2 tab = null;
+
+			FormsTestPlatform.OnUiThread(() => tab = new CLademittel_2(adapter, Host(adapter), "LM", false, stop));
+
+			Assert.Equal(4, QueryInt("LMB_ANZ_GELADEN", "SELECT LMB_ANZ_GELADEN FROM Lademittelbewegungen WHERE LMB_LM_ID = ? AND LMB_TOURPOS_ID = ?", lm, stop));
+			Assert.Equal(2, QueryInt("LMB_ANZ_ENTLADEN", "SELECT LMB_ANZ_ENTLADEN FROM Lademittelbewegungen WHERE LMB_LM_ID = ? AND LMB_TOURPOS_ID = ?", lm, stop));
+			FormsTestPlatform.OnUiThread(() => tab.Dispose());
+		}
+
+		/// <summary>
 		/// Job 10, empties and services: at a fresh stop the empties tab is open; the crates and
 		/// the service booked on their tabs finish each tab, the stop completes, and both go to the
 		/// office with their quantities (records 132).
@@ -352,6 +377,31 @@ namespace StopWalkTests
 			Assert.IsType<CArtikelinformation>(Current);
 			// the tab's scan listener goes with the stop dialog
 			FormsTestPlatform.OnUiThread(() => { Current.Dispose(); aufgaben.Dispose(); });
+		}
+
+		/// <summary>
+		/// Job 9, unloading: at the target depot, where no racks are listed, a long press on a row
+		/// of the unloading page opens nothing and the page stays.
+		/// </summary>
+		[Fact]
+		public void LongPressOnARowInUnloadingAtTheTargetDepotOpensNothing()
+		{
+			var adapter = Session();
+			NewStop(out string tour);
+			string depot = tour + " -2", ve = NewId("V");
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1) VALUES (?, ?, 9, 0, 'L1', 'L', 'Depot')", depot, tour);
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_BARCODE, VE_BARCODE_GESTELL, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 1, '', '', 200, 0)", ve, tour + "-1", depot);
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = depot;
+			CEntladen entladen = null;
+			FormsTestPlatform.OnUiThread(() => entladen = CEntladen.ShowDialog(adapter, Host(adapter), false, depot, false, CEntladen.AnzeigeModusListe.eStandard, 100));
+
+			// the row's long press, as the list hands it on with the row's unit
+			FormsTestPlatform.OnUiThread(() => typeof(CEntladen).GetMethod("OnLongClickTable", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(entladen, new object[] { entladen.GetElement("IDC_ENTLADEN"), new WkStringArrEventArgs(ve) }));
+
+			Assert.Same(entladen, Current);
+			FormsTestPlatform.OnUiThread(() => entladen.Dispose());
 		}
 	}
 }
