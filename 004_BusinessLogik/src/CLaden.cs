@@ -1207,7 +1207,6 @@ namespace BusinessLogik
                             {
                                 TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, m_iStatusLaden, true, iZuordnungArt, "", false);
                                 ScanningEnde_BorcodeAufnehmen();
-                                RefreshDialog();
                             }
                             else
                             {
@@ -1222,13 +1221,13 @@ namespace BusinessLogik
             {
                 bSammelbarcode = true;
             }
-            if (TourenUtils.FotoZuAuftragNotwendig(selected_VEID, true))
+            if (TourenUtils.FotoZuAuftragNotwendig(m_LastScannedVE_ID, true))
             {
                 MobileMain.GetOsAdapter().WaitCursor().Start(LNG.DE("Fotos erstellen") + LNG.NOWKT(" ..."), 60,
                     delegate(object s, EventArgs r)
                     {
                         CFotoVerwaltungModal.ShowDialog(m_GrafikAdapter, this, CFotoVerwaltung.FOTO_OBJECT_VE_ID,
-                            selected_VEID, 0, true)
+                            m_LastScannedVE_ID, 0, true)
                             .DoModalNotBlocking(delegate(IWkModalDlg s1, WkModalDlgResult r1)
                             {
                                 TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, m_iStatusLaden, true, iZuordnungArt, "", bSammelbarcode);
@@ -3285,7 +3284,7 @@ namespace BusinessLogik
                                return;
                            }
                            // Bestellung vorhanden, nachfragen
-                           CDokumentationWareneingang.ShowDialog(m_GrafikAdapter, this, selected_VEID)
+                           CDokumentationWareneingang.ShowDialog(m_GrafikAdapter, this, strSelectedVEID)
                                .DoModalNotBlocking(delegate(IWkModalDlg s1, WkModalDlgResult r1)
                                                        {
                                                            if (r1.Status == WkModalDlgResult.CANCEL) // x-Button clicked
