@@ -304,6 +304,11 @@ namespace BusinessLogik
 							strZielTourposId = csql.GetString(CWKLNG.NOWKT("TOURPOS_ID"));
 						}
 					}
+					if (strZielTourposId == null)
+					{
+						s.ReturnToParent(false);
+						return;
+					}
 
 					CLadeMittelBearbStd.ShowDialog(m_GrafikAdapter, dlg, iLMID, m_iCurrentTmpool_nr, null, true).DoModalNotBlocking((IWkModalDlg s1, WkModalDlgResult r1) =>
 					{
@@ -374,8 +379,8 @@ namespace BusinessLogik
 		{
 			// The new unit's ID is "A", the target stop ID with '/' and '-' turned into '_' and
 			// blanks removed, then "_", the sort position and "/0". Example: target "T1/4-2" with
-			// position "3" gives "AT1_4_2_3/0". Throws if no matching target stop was found,
-			// because the target ID is then null.
+			// position "3" gives "AT1_4_2_3/0". The caller only passes a target stop ID that was
+			// found, so it is not null.
 			string strVE_ID = CWKLNG.NOWKT("A") + strZielTourPosID.Replace('/', '_').Replace('-', '_').Replace(CWKLNG.BL, "").Trim() + CWKLNG.NOWKT("_") + strAuSubId + CWKLNG.NOWKT("/0");
 			int vzSatznr = 0;
 			// The 135 message is written before the 30 message and before the unit row is updated.
