@@ -173,7 +173,7 @@ namespace BusinessLogik
       res.Value = new int[] { iAb, iZu };
 
       // For these company settings a count above 99 on either side asks the driver first.
-      // "Beenden" still reports the result without disposing, and the other button does nothing,
+      // "Beenden" reports the result and closes the dialog, and the other button does nothing,
       // so the dialog stays open for a new value.
       if (WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "LANRIRIO" ||
          WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "DALMEDOR" ||
@@ -186,6 +186,7 @@ namespace BusinessLogik
           + CWKLNG.BL + "Neue Zahl eingeben?".DE(), "Beenden".DE(), delegate
           {
             m_ModalEvent(this, res);
+            Dispose();
           }, "Speichern und Beenden".DE(), null, null, null);
           return;
         }

@@ -144,6 +144,7 @@ namespace BusinessLogik
 								// The caller is notified only after the driver confirms; on
 								// Abbruch no callback is made and the dialog stays open.
 								m_ModalEvent(this, res);
+								Dispose();
 							},
 							LNG.DE(CWKLNG.WKT_(72936)), // Abbruch
 							null);
