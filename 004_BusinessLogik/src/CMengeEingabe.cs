@@ -262,10 +262,14 @@ namespace BusinessLogik
 					if (r.Status == WkModalDlgResult.OK)
 					{
 						// Skipping the scan needs a reason from CVKSTKommentar; the dialog then
-						// closes as OK with the entered quantity unchanged and the reason kept for
-						// the caller.
+						// closes as OK with the typed quantity, even an empty one, and the reason
+						// kept for the caller.
 						Manuell = true;
 						m_strVKSTKommentar = com.m_strGrund;
+						if (m_bInputField)
+						{
+							m_strMenge = ((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_MENGE"))).Text;
+						}
 						DialogBeenden();
 					}
 				});
