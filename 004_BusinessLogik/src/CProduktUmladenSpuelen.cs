@@ -260,6 +260,7 @@ namespace BusinessLogik
 					catch (WebException aException)
 					{
 						m_strErrorText_IXSANIA = aException.Message;
+						bResult = true;
 					}
 					catch (Exception aException)
 					{
