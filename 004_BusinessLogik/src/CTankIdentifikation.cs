@@ -261,8 +261,8 @@ namespace BusinessLogik
                 }
             }
 
-            // m_strTourPosTankID stays empty here, so any non-empty entry not matched above goes
-            // through the lookup and is rejected: the message depends only on whether the tank
+            // m_strTourPosTankID holds the stored tank ID, so any entry not matched above that differs
+            // from it goes through the lookup and is rejected: the message depends only on whether the tank
             // exists and whether it is on the tour.
             if (strValue != m_strTourPosTankID)
             {
