@@ -283,7 +283,7 @@ namespace BusinessLogik
 			{
 				IWkHasText txt = (IWkHasText)GetElement(global::CWKLNG.NOWKT("IDC_KENNZEICHEN"));
 				// Input wrapped in the BEE/BEB markers is a scan: the ID between them is looked up
-				// and, if a plate is found, returned at once as { plate, ID }. An unknown ID is
+				// and, if a plate is found, returned at once as { ID, plate }. An unknown ID is
 				// only written back to the field.
 				if (m_StrTextWatcherBuffer.StartsWith(global::CWKLNG.BEE))
 				{
@@ -301,8 +301,10 @@ namespace BusinessLogik
 							}
 							m_FazKennzeichen = cursor.GetString(global::CWKLNG.NOWKT("FAHRZEUG_KENNZEICHEN"));
 						}
+						m_strSelectedRessourcenID = m_Faz_ID;
+						m_strSelected_KENNZEICHEN = m_FazKennzeichen;
 						WkModalDlgResult result = new WkModalDlgResult(WkModalDlgResult.OK);
-						result.Value = new string[] { m_FazKennzeichen, m_Faz_ID };
+						result.Value = new string[] { m_Faz_ID, m_FazKennzeichen };
 						m_ModalEvent(this, result);
 						Dispose();
 					}
@@ -480,7 +482,7 @@ namespace BusinessLogik
 			m_GrafikAdapter.GetKbdManager().HideSoftKbd();
 			WkModalDlgResult result = new WkModalDlgResult(WkModalDlgResult.OK);
 
-			// The result is { ID, plate }, the reverse of the scan path's { plate, ID }.
+			// The result is { ID, plate }, the same order as the scan path.
 			if (string.IsNullOrEmpty(m_strSelected_KENNZEICHEN))
 			{
 				m_strSelected_KENNZEICHEN = TourenUtils.GetKennzeichen(m_strSelected_KENNZEICHEN, m_FzTyp);

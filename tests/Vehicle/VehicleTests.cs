@@ -144,6 +144,25 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Parking, the truck scanned into the vehicle list: the scanned truck is the one taken.
+		/// </summary>
+		[Fact]
+		public void ScannedTruckIsTakenForParking()
+		{
+			var adapter = Session();
+			string fz = NewId("Z");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
+			Press(OpenExtras(adapter), "OnStellplatz");
+			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
+			Press(page, "OnFahrzeug");
+
+			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", global::CWKLNG.BEE + fz + global::CWKLNG.BEB);
+
+			Assert.Same(page, Current);
+			Assert.Equal("K-" + fz + " (" + fz + ")", ((IWkHasText)page.GetElement("IDC_FZ_ID")).Text);
+		}
+
+		/// <summary>
 		/// Parking, the trailer list opened after the truck was chosen: OK without a pick takes no
 		/// trailer (the truck chosen before is no trailer), so the list stays.
 		/// </summary>
