@@ -519,11 +519,13 @@ namespace BusinessLogik
                         Block7 = string.Format(LNG.DE(CWKLNG.WKT_(75428)) + ": {0}" + "\r\n\r\n", strArrVKSTinfo.GetAt(8));
                     }
 
-                    // If the age check is the only content, the method returns before any text is
-                    // built. The constructor then skips the page and goes straight to the prompt.
+                    // If the age check is the only content and there is no stop remark, the method
+                    // returns before any text is built. The constructor then skips the page and goes
+                    // straight to the prompt.
                     if (m_bJugendschutz == true &&
                         string.IsNullOrEmpty(Block1) && string.IsNullOrEmpty(Block2) && string.IsNullOrEmpty(Block3) && string.IsNullOrEmpty(Block4) &&
-                        string.IsNullOrEmpty(Block5) && string.IsNullOrEmpty(Block6) && string.IsNullOrEmpty(Block7))
+                        string.IsNullOrEmpty(Block5) && string.IsNullOrEmpty(Block6) && string.IsNullOrEmpty(Block7) &&
+                        string.IsNullOrEmpty(m_strTourPosBemerkung))
                     {
                         m_bNurJugendschutz = true;
                         return;
