@@ -205,6 +205,7 @@ namespace BusinessLogik
 					NullWkEventHandler);
 				AddButton(AutoID, BelowPreviousElement, WkElementProperties.CreateSize(1), CWKLNG.WKT_(101928), new WkEventHandler((s, r) =>
 				{
+					m_strVpeLgtListXML = null;
 					RefreshDialog();
 				}));
 				ResumePageLayout(RootElement);
