@@ -200,9 +200,8 @@ namespace BusinessLogik
             // even if its field was edited.
             if (!m_bReadonlyESP && strIDC_SEQ_NR == "IDC_SEQ_NR_ESP")
             {
-                // Replace swaps every occurrence of the old running number, not only the tail, so
-                // a number that also appears earlier in the string is changed there too.
-                string strNeueSeqNrESP = m_strAktuelleSeqNrESP.Replace(m_strAktuelleLfNrESP, strSeqNr);
+                // Only the old running number at the end is swapped; the prefix stays as stored.
+                string strNeueSeqNrESP = m_strAktuelleSeqNrESP.Substring(0, m_strAktuelleSeqNrESP.Length - m_strAktuelleLfNrESP.Length) + strSeqNr;
                 // The setup entry is written before the tour movement data, so both hold the same
                 // full sequence string.
                 CBcSetup.Instance.WriteSetup(string.Format("SETUP_SEQ_NR_ESP = '{0}'", strNeueSeqNrESP));
@@ -210,7 +209,7 @@ namespace BusinessLogik
             }
             else if (!m_bReadonlyPOR && strIDC_SEQ_NR == "IDC_SEQ_NR_POR")
             {
-                string strNeueSeqNrPOR = m_strAktuelleSeqNrPOR.Replace(m_strAktuelleLfNrPOR, strSeqNr);
+                string strNeueSeqNrPOR = m_strAktuelleSeqNrPOR.Substring(0, m_strAktuelleSeqNrPOR.Length - m_strAktuelleLfNrPOR.Length) + strSeqNr;
                 CBcSetup.Instance.WriteSetup(string.Format("SETUP_SEQ_NR_POR = '{0}'", strNeueSeqNrPOR));
                 CTourBewegungsDaten.Instance.SetSeqNrPOR(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, strNeueSeqNrPOR);
             }

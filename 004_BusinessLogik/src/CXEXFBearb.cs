@@ -199,9 +199,8 @@ namespace BusinessLogik
                     #region XE-Nr
 
                     string newValueXE = m_strAktuelleXENrGesamt;
-                    // Replace swaps every occurrence of the old trailing part, not only the one at
-                    // the end, so the same digits earlier in the prefix change too.
-                    newValueXE = newValueXE.Replace(m_strAktuelleXENrRechts, newLeftValueXE);
+                    // Only the old trailing part at the end is swapped; the prefix stays as stored.
+                    newValueXE = newValueXE.Substring(0, newValueXE.Length - m_strAktuelleXENrRechts.Length) + newLeftValueXE;
 
                     // XE is written to both the setup and the tour data; XF below only goes to the
                     // setup.
@@ -233,7 +232,7 @@ namespace BusinessLogik
                 newLeftValueXF = string.Format(format, newValue);
                  
                 string newValueXF = m_strAktuelleXFNrGesamt;
-                newValueXF = newValueXF.Replace(m_strAktuelleXFNrRechts, newLeftValueXF);
+                newValueXF = newValueXF.Substring(0, newValueXF.Length - m_strAktuelleXFNrRechts.Length) + newLeftValueXF;
                 CBcSetup.Instance.WriteSetup(string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_XF_NR = '{0}'"), newValueXF));
             }
 
