@@ -118,9 +118,9 @@ namespace BusinessLogik
         {
           // The ID is parsed from the first cell of the row tag; the visible name is then looked
           // up again by that ID.
-          selected_AKTION_BEZEICHNUNG = ((IWkHolder<string[]>)m_Row).Value[0];
-          selected_AKTION_ID = WkUtil.ToInt(selected_AKTION_BEZEICHNUNG);
+          selected_AKTION_ID = WkUtil.ToInt(((IWkHolder<string[]>)m_Row).Value[0]);
           String strTaetigkeitBezeichnung = TourenUtils.GetAktionBez(selected_AKTION_ID);
+          selected_AKTION_BEZEICHNUNG = strTaetigkeitBezeichnung;
 
           m_CurrentRow.SetBgColor(this.m_GrafikAdapter.GetColor(this.m_GrafikAdapter.WkColor.Gray));
 
