@@ -95,7 +95,8 @@ namespace BusinessLogik
         /// </summary>
         public void Load(string strTourID, string strTyp)
         {
-            CDbCursorSql p = new CDbCursorSql();
+            using (CDbCursorSql p = new CDbCursorSql())
+            {
             string strSQLText = String.Format(CWKLNG.NOWKT("SELECT * FROM Tourstation WHERE TOURPOS_TOURID = '{0}'"), (strTourID ?? "").Replace("'", "''"));
 
             if (strTyp == CWKLNG.NOWKT("Q"))
@@ -149,6 +150,7 @@ namespace BusinessLogik
                 this.strStaatsCode = p.GetString(CWKLNG.NOWKT("TOURPOS_STAATS_CODE"));
                 this.iFeiertagsBelieferung = p.GetInt(CWKLNG.NOWKT("TOURPOS_FEIERTAGS_BELIEFERUNG"));
                 this.iPositionstyp = p.GetInt(CWKLNG.NOWKT("TOURPOS_POSITIONS_TYP"));
+            }
             }
         }
     }
