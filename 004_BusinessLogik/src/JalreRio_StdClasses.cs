@@ -486,6 +486,7 @@ namespace BusinessLogik
                 m_FixDatenZumZeitpunktDesStehenbleibens.AppendFixToRecord(szBuffer);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzartIntern(SA211, szBuffer.ToString(), lfd);
                 m_FixDatenZumZeitpunktDesStehenbleibens = null;
+                IsInDrivingState = false;
             }
             return true;
 
