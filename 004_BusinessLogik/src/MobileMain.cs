@@ -1811,16 +1811,17 @@ namespace BusinessLogik
                                     if (!bMessageFahrerKartennummerWechsel && aVehicle.FahrzeugBezeichnung == aVehicleContainerOld.FahrzeugBezeichnung && !string.IsNullOrEmpty(aVehicle.FahrzeugBezeichnung) && !string.IsNullOrEmpty(ThreadData.Instance.m_strFahrer1ID))
                                     {
                                         bMessageFahrerKartennummerWechsel = true;
+                                        string cardDriver = aVehicle.DriverId;
                                         m_GrafikAdapter?.RunOnUiThread(() =>
                                         {
                                             aMessageFahrerKartennummerWechsel = m_GrafikAdapter.ShowInformation(
                                                 LNG.DE(CWKLNG.WKT_(99215)) + CWKLNG.CRLF +
                                                 LNG.DE(CWKLNG.WKT_(99216)) + CWKLNG.COLONBL + ThreadData.Instance.m_strFahrer1ID + CWKLNG.CRLF +
-                                                LNG.DE(CWKLNG.WKT_(99217)) + CWKLNG.COLONBL + aVehicle.DriverId + CWKLNG.CRLF +
+                                                LNG.DE(CWKLNG.WKT_(99217)) + CWKLNG.COLONBL + cardDriver + CWKLNG.CRLF +
                                                 CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(99218)), (object sok, EventArgs rok) =>
                                                 {
                                                     aMessageFahrerKartennummerWechsel = null;
-                                                    string driver = aVehicle.DriverId;
+                                                    string driver = cardDriver;
                                                     // On confirmation the card from telemetry becomes
                                                     // the current driver. It goes into memory and into
                                                     // setup, and is reported with Satzart 211.

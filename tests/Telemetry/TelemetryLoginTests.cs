@@ -20,14 +20,15 @@ namespace TelemetryTests
 
         public void Dispose() => Directory.Delete(m_Root, true);
 
-        [Fact]
-        public void TelemetryLoginIsDoneOnceAndACardChangeIsStoredAndReported()
+        /// <summary>
+        /// The first start with telemetry on, drivers and vehicles: the login opens with the
+        /// telemetry vehicles; S-VX 707 brings its card driver; OK, OK: the app ends itself.
+        /// Returns the telemetry answer's file and the login's output.
+        /// </summary>
+        string TelemetryLogin(out string login)
         {
-            using var office = FirstStart(m_Device, m_Office);
             string telemetry = Path.Combine(Directory.CreateDirectory(Path.Combine(m_Office, "telemetry")).FullName, "VX707.txt");
             File.WriteAllText(telemetry, "S-VX 707;4711;123456\n");
-
-            // telemetry on, drivers and vehicles
             Ini(m_Device, "Ablauf", "FahrerID", "1");
             Ini(m_Device, "Ablauf", "Customer", "CUST1");
             using (var conn = PhoneDatabase(m_Device))
@@ -35,9 +36,15 @@ namespace TelemetryTests
                 conn.ExecSQL("INSERT INTO Fahrer (FA_NR, FA_NAME, FA_VORNAME) VALUES ('4711', 'Muster', 'Anna'), ('4712', 'Beispiel', 'Bernd')");
                 conn.ExecSQL("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN, FAHRZEUG_EXT_NUM) VALUES ('FZ1', 'S-VX 707', 'VX707'), ('FZ2', 'S-VX 808', 'VX808')");
             }
+            login = Phone(m_Device, "", "tap 4", "tap 2", "tap 2", "wait 5");
+            return telemetry;
+        }
 
-            // the login opens with the telemetry vehicles; S-VX 707 brings its card driver; OK, OK: the app ends itself
-            string login = Phone(m_Device, "", "tap 4", "tap 2", "tap 2", "wait 5");
+        [Fact]
+        public void TelemetryLoginIsDoneOnceAndACardChangeIsStoredAndReported()
+        {
+            using var office = FirstStart(m_Device, m_Office);
+            string telemetry = TelemetryLogin(out string login);
             Assert.Contains("#62143", login.Split("> ")[0]);
             Assert.Contains("4711", login.Split("> ").Single(s => s.StartsWith("tap 4")));
             Assert.DoesNotContain("> quit", login);
@@ -54,6 +61,35 @@ namespace TelemetryTests
             Assert.Contains("Bernd B.", screens.Single(s => s.StartsWith("tap 4")));
             Assert.Matches(@"\t211\t(?:[^\t]*\t){6}4711\t", File.ReadAllText(records));
             Assert.Matches(@"\t211\t(?:[^\t]*\t){6}4712\t", File.ReadAllText(records));
+            using (var conn = PhoneDatabase(m_Device))
+            using (var cur = conn.RawQuery("SELECT SETUP_FAHRER_NR FROM Setup", null))
+            {
+                Assert.True(cur.MoveToFirst());
+                Assert.Equal("4712", cur.GetString(0));
+            }
+        }
+
+        // The change question stays open while the telemetry answers nothing more: its OK takes the
+        // card driver that the question named.
+        [Fact]
+        public void CardChangeConfirmedAfterTheTelemetryFellSilentTakesTheNamedDriver()
+        {
+            using var office = FirstStart(m_Device, m_Office);
+            string telemetry = TelemetryLogin(out _);
+
+            File.WriteAllText(telemetry, "S-VX 707;4712;123500\n");
+            using var phone = StartPhone(m_Device);
+            phone.StandardInput.WriteLine("wait 33");
+            string line;
+            while ((line = phone.StandardOutput.ReadLine()) != null && !line.Contains("#99217: 4712"))
+                ;
+            Assert.NotNull(line);
+            File.Delete(telemetry);
+            phone.StandardInput.WriteLine("wait 25");
+            phone.StandardInput.WriteLine("tap 4");
+            phone.StandardInput.WriteLine("quit");
+            var rest = phone.StandardOutput.ReadToEndAsync();
+            Assert.True(phone.WaitForExit(180000), "the phone did not end");
             using (var conn = PhoneDatabase(m_Device))
             using (var cur = conn.RawQuery("SELECT SETUP_FAHRER_NR FROM Setup", null))
             {
