@@ -215,6 +215,10 @@ namespace BusinessLogik
 				}
 				grafikAdapter.ShowError(LNG.DE("Fehler beim Drucken") + BL + LNG.DE("Der Drucker mit dem Namen '{0}' konnte nicht im System gefunden werden.", printer), delegate (Object s, EventArgs r)
 				{
+					if (onFailCallback != null)
+					{
+						onFailCallback(ph, System.EventArgs.Empty);
+					}
 					return;
 				});
 				return;
@@ -231,6 +235,10 @@ namespace BusinessLogik
 					cur.Cancel();
 					grafikAdapter.ShowError(LNG.DE("Der Drucker mit dem Namen '{0}' ist offline.", printer), delegate (System.Object se, EventArgs re)
 					{
+						if (onFailCallback != null)
+						{
+							onFailCallback(ph, System.EventArgs.Empty);
+						}
 						return;
 					});
 					return;
