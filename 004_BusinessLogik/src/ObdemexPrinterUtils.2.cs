@@ -158,10 +158,8 @@ namespace BusinessLogik
                 strArtikelName4Z = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_4"));
                 strArtikelName5Z = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_5"));
                 strGGVS_NrZ = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"));
-                // The translation key for the GGVS names is the column name itself, not the GGVS
-                // number read from the cursor.
-                strGGVS_Name1Z = ObdemexBasePage.StammdatenUebersetzung(103, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
-                strGGVS_Name2Z = ObdemexBasePage.StammdatenUebersetzung(104, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
+                strGGVS_Name1Z = ObdemexBasePage.StammdatenUebersetzung(103, strGGVS_NrZ, odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
+                strGGVS_Name2Z = ObdemexBasePage.StammdatenUebersetzung(104, strGGVS_NrZ, odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
                 iRestlaufzeit = odbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("VE_RESTLAUFZEIT"));
                 sSenderName = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_NAME")); // Versand Name1 ist im Artikel gefllt
                 String sSenderName2 = odbCursor.GetString(PrabordDB.CWKLNG.NOWKT("VE_RKD_NAME2"));

@@ -159,8 +159,8 @@ namespace BusinessLogik
                 strARTName_5 = curSql.GetString(CWKLNG.NOWKT("VE_ARTIKEL_NAME_5"));
                 strGGVSNr = curSql.GetString(CWKLNG.NOWKT("VE_GGVS_NR"));
 
-                strGGVSName1 = ObdemexBasePage.StammdatenUebersetzung(103, CWKLNG.NOWKT("VE_GGVS_NR"), curSql.GetString(CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
-                strGGVSName2 = ObdemexBasePage.StammdatenUebersetzung(104, CWKLNG.NOWKT("VE_GGVS_NR"), curSql.GetString(CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
+                strGGVSName1 = ObdemexBasePage.StammdatenUebersetzung(103, strGGVSNr, curSql.GetString(CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
+                strGGVSName2 = ObdemexBasePage.StammdatenUebersetzung(104, strGGVSNr, curSql.GetString(CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
 
                 iRestlaufzeit = curSql.GetInt(CWKLNG.NOWKT("VE_RESTLAUFZEIT"));
                 strRKDName = curSql.GetString(CWKLNG.NOWKT("VE_RKD_NAME"));
@@ -262,7 +262,7 @@ namespace BusinessLogik
             DB_KUNDEN_DATEN buyerDB = null;
             DB_KUNDEN_DATEN supplierDB = null;
             // In the WASSERSTOFF flow, supplier and buyer are the starting and end stops of the
-            // transport, not the current stop. Unlike the other branch, these results are not
+            // transport, not the current stop. As in the other branch, missing results are
             // replaced by empty objects.
             if (TourenUtils.WASSERSTOFF_Ablauf())
             {
@@ -270,6 +270,10 @@ namespace BusinessLogik
                 GAS_WASSERSTOFF_DATEN aWasserstoffData = TourenUtils.GetWasserstoffDaten(CBcSetup.Instance.m_strTourID);
                 supplierDB = DB_KUNDEN_DATEN.GetKundenDaten(strTourId, aWasserstoffData.strStartingPointTourPosID);   // Starting point aka. the supplier
                 buyerDB = DB_KUNDEN_DATEN.GetKundenDaten(strTourId, aWasserstoffData.strEndPointTourPosID);           // End point aka. the buyer
+                if (supplierDB == null)
+                    supplierDB = new DB_KUNDEN_DATEN();
+                if (buyerDB == null)
+                    buyerDB = new DB_KUNDEN_DATEN();
             }
             else
             {
