@@ -615,8 +615,10 @@ namespace BusinessLogik
 		{
 			IWkGrafikElement elem = (IWkGrafikElement) sender;
 			// The element name is the prefix plus the id, so stripping the prefix length yields
-			// the id. Outgoing entries use orgPAIDPrefix, which has the same length, so a click on
-			// one of those yields its PA id here.
+			// the id. Outgoing entries use orgPAIDPrefix and are not incoming messages, so a click
+			// on one of those changes no read status.
+			if (elem.Name.StartsWith(orgPAIDPrefix))
+				return;
 			selected_OrgPEID = WkUtil.ToLong(elem.Name.Substring(orgPEIDPrefix.Length)) ;
 
 			// Toggles read status; only the unread-to-read direction writes a Satzart 310 record,
