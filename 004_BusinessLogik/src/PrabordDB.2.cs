@@ -168,10 +168,8 @@ namespace BusinessLogik
       // untouched.
       if (bInsert == true && Sql.ExistsTable("Setup") == true)
         {
-        // SETUP_LETZTE_XE_XF_SEQ_START_NR is read further down but is not in this SELECT list.
-        // Before changing the list, check how GetDateTime behaves for a column the query does not
-        // return.
-        Sql.Open("SELECT SETUP_XE_NR, SETUP_XF_NR, SETUP_SEQ_NR_POR, SETUP_SEQ_NR_ESP FROM Setup");
+        // SETUP_LETZTE_XE_XF_SEQ_START_NR is read further down, so it is in this SELECT list.
+        Sql.Open("SELECT SETUP_XE_NR, SETUP_XF_NR, SETUP_SEQ_NR_POR, SETUP_SEQ_NR_ESP, SETUP_LETZTE_XE_XF_SEQ_START_NR FROM Setup");
 
         // Only the first row is read; Setup is expected to hold a single row.
         if (Sql.MoveFirst() == true)
