@@ -394,12 +394,9 @@ namespace BusinessLogik
 						try
 						{
 							cursor.Open(sql);
-							// Without any load-carrier movements the callback returns here, so the
-							// tour is neither closed nor is the page left in this case.
-							if (!cursor.MoveFirst()) // ohne Lademittel-Bewegungen
-							{
-								return;
-							}
+							// Without any load-carrier movements the loop is skipped; the tour is
+							// still closed and the page left below.
+							if (cursor.MoveFirst()) // mit Lademittel-Bewegungen
 							do
 							{
 								int iLmId = cursor.GetInt("LMB_LM_ID");

@@ -107,6 +107,36 @@ namespace TourEndTests
 		}
 
 		/// <summary>
+		/// Unloader at the warehouse (firm LANRIRIO): confirming the stop info of the tour started
+		/// for unloading closes the tour for the unloader and reports it to the office (record 110
+		/// with status 9), also with no load-carrier movements booked.
+		/// </summary>
+		[Fact]
+		public void UnloaderConfirmingTheStopInfoClosesTheTour()
+		{
+			var adapter = Session();
+			string tour = NewTour(0);
+			Execute("DELETE FROM Lademittelbewegungen");
+			int rolle = CBcSetup.Instance.m_iRolle;
+			CBcSetup.Instance.m_iRolle = (int)RollenTyp.RT_ENTLADER;
+			try
+			{
+				WithIni(WkSessionData.Instance.INI_Ablauf, "Allgemein", () =>
+				{
+					var dashboard = Dashboard(adapter);
+					FormsTestPlatform.OnUiThread(() => dashboard.VorladerEntlader_START(adapter, dashboard, tour));
+					PressOk(Assert.IsType<CTourPosInfo>(Current));
+
+					Assert.Equal(1, Records("110\t%\t" + tour + "\t0\t0\t0\t\t" + BusinessLogik.TourStatus.eENTLADER_ENDE + "\t0\t%"));
+				}, ("Firma", "LANRIRIO", "VALRALIX"));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_iRolle = rolle;
+			}
+		}
+
+		/// <summary>
 		/// Hand in (gas mode 10): the dashboard's hand-in item, once confirmed, passes the receipts
 		/// and asks for the odometer; the tour is closed and its record to the office carries the
 		/// reading entered and the handed-in status (12) it was written under.
