@@ -169,9 +169,9 @@ namespace BusinessLogik
             
             // A null action name becomes "" before Trim, so Trim never sees null.
             string aktionsname = ((string) (WkUtil.Coalesce ( TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "" ))).Trim();
-			// LocateSameAsPreviousElement takes the position of the element added just before,
+			// BelowPreviousElement places the chooser below the element added just before,
 			// LINE_1.
-			AddChooser("IDC_AKTION", LocateSameAsPreviousElement, itemLayout, 
+			AddChooser("IDC_AKTION", BelowPreviousElement, itemLayout, 
 					   m_GrafikAdapter.GetImage(PrabordIcons.IDI_PAUSE), aktionsname, null, new WkEventHandler(OnAktionAuswahl)) ;
 
             // The separator under the action line is hidden on XForm.
