@@ -608,9 +608,9 @@ namespace BusinessLogik
 			            try
 			            {
 			                Interfaces.IWkGrafikElement feldAktion = GetElement(CWKLNG.NOWKT("IDC_AKTION"));
-			                // This uses recentActivity, the value read before the switch, so the
-			                // label shows the previous activity.
-			                String strTourAktion = TourenUtils.GetAktionBez(recentActivity);
+			                // This uses the activity just set, so the label shows the still
+			                // default.
+			                String strTourAktion = TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity);
 			                m_GrafikAdapter.UpdateText(feldAktion, strTourAktion);
 			            }
 			            catch
