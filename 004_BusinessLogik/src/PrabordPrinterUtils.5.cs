@@ -405,7 +405,7 @@ namespace BusinessLogik
 							// The rest is never shown below what still remains from the last
 							// source load. Example: loaded 2000 there, delivered 500 since, so the
 							// rest is at least 1500.
-							if ((int)tourPosDaten.dLademengeQuelle > 0) {
+							if (tourPosDaten != null && (int)tourPosDaten.dLademengeQuelle > 0) {
 								double lastQuelleMengeAbgetankt = TourenUtils.GetSumAbgetankteMengeSeitLetzterQuelle (strTourID, quellTourPosID);
 								int quelleRest = (int)tourPosDaten.dLademengeQuelle - (int)lastQuelleMengeAbgetankt;
 								if (restMenge < quelleRest) {
@@ -1002,7 +1002,7 @@ namespace BusinessLogik
 										} else if (kundenart == CWKLNG.NOWKT("Q")) {
 											// At a source stop, the rest is at least the quantity
 											// just loaded there.
-											if (restMenge < (int)tpBewegungsDaten.dLademengeQuelle) {
+											if (tpBewegungsDaten != null && restMenge < (int)tpBewegungsDaten.dLademengeQuelle) {
 												restMenge = (int)tpBewegungsDaten.dLademengeQuelle;
 											}
 										} else {
@@ -1036,7 +1036,7 @@ namespace BusinessLogik
 											quelleTourPosDaten = CTourBewegungsDaten.Instance.GET_TourPosDaten (strTourID, strTemp1);
 											// The rest is never shown below what remains from that
 											// source load, as in the header calculation.
-											if ((int)quelleTourPosDaten.dLademengeQuelle > 0) {
+											if (quelleTourPosDaten != null && (int)quelleTourPosDaten.dLademengeQuelle > 0) {
 												double quelleMengeAbgetankt = TourenUtils.GetSumAbgetankteMengeSeitLetzterQuelle (strTourID, strTemp1);
 												int quelleRest = (int)quelleTourPosDaten.dLademengeQuelle - (int)quelleMengeAbgetankt;
 												if (restMenge < quelleRest) {
@@ -1083,17 +1083,17 @@ namespace BusinessLogik
 									{
 										strInfo = CWKLNG.NOWKT("?RES TART?NYJ?RMU, UTOLS? RAKOM?NY");
 									}
-									else if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. K?hltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 11)
+									else if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 11)
 									{
 										FAHRZEUG_DATEN faz = new FAHRZEUG_DATEN();
 										TourenUtils.GetFahrzeugDaten (CBcSetup.Instance.m_strFahrzeug, faz);
 										if (faz.strTypIntern.ToUpper () == CWKLNG.NOWKT("TANKCONTAINER"))
 										{
-											strInfo = CWKLNG.NOWKT("?RES TANKKONT?NER, UTOLS? RAKOM?NY: ") + strGGVSName1;
+											strInfo = CWKLNG.NOWKT("ÜRES TANKKONTÉNER, UTOLSÓ RAKOMÁNY: ") + strGGVSName1;
 										}
 										else
 										{
-											strInfo = CWKLNG.NOWKT("?RES TART?NYJ?RMU, UTOLS? RAKOM?NY: ") + strGGVSName1;
+											strInfo = CWKLNG.NOWKT("ÜRES TARTÁNYJÁRMU, UTOLSÓ RAKOMÁNY: ") + strGGVSName1;
 										}
 									}
 									else if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Gas-/Gefahr- u. Kühltransport"), CWKLNG.NOWKT("GasRueckerfassen"), 0) == 11)
