@@ -126,9 +126,9 @@ namespace BusinessLogik
                 strArtName4 = dbArtikelUebersetzung.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_4"));
                 strArtName5 = dbArtikelUebersetzung.GetString(PrabordDB.CWKLNG.NOWKT("VE_ARTIKEL_NAME_5"));
                 strGgvsNr = dbArtikelUebersetzung.GetString(PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"));
-                strGgvsName1 = PrabordBasePage.StammdatenUebersetzung(103, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), dbArtikelUebersetzung.GetString(
+                strGgvsName1 = PrabordBasePage.StammdatenUebersetzung(103, strGgvsNr, dbArtikelUebersetzung.GetString(
                     PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_1")));
-                strGgvsName2 = PrabordBasePage.StammdatenUebersetzung(104, PrabordDB.CWKLNG.NOWKT("VE_GGVS_NR"), dbArtikelUebersetzung.GetString(
+                strGgvsName2 = PrabordBasePage.StammdatenUebersetzung(104, strGgvsNr, dbArtikelUebersetzung.GetString(
                     PrabordDB.CWKLNG.NOWKT("GGVS_BEZEICHNUNG_2")));
                 iRestlaufzeit = dbArtikelUebersetzung.GetInt(PrabordDB.CWKLNG.NOWKT("VE_RESTLAUFZEIT"));
                 strOrgaNr = dbArtikelUebersetzung.GetString(PrabordDB.CWKLNG.NOWKT("VE_ORGAUNR"));
@@ -230,32 +230,32 @@ namespace BusinessLogik
             for (int i = 0; i < arZeilen.GetSize(); i++)
             {
                 string strZeile = arZeilen.GetAt(i);
-                // This overwrites strDat, which was set to today's date. Every later #DATUM# on
-                // this line and on all following lines then prints the production date, so the
-                // order of these blocks changes the output.
+                // The production date is kept in its own variable, so strDat keeps today's date
+                // for every #DATUM# on this line and on all following lines.
                 if (strZeile.IndexOf(CWKLNG.NOWKT("#PROD_DATUM#")) != -1)
                 {
                     // A production date is used only if it is valid and its m_dt is positive.
                     // Otherwise the current value of strDat is kept.
+                    string strProdDat = strDat;
                     if (ptTourDaten != null &&
                         COleDateTime.IsValid(ptTourDaten.odtProduktionsDatum, DateTime.MinValue) &&
                         ptTourDaten.odtProduktionsDatum.m_dt > 0)
-                        strDat = ptTourDaten.odtProduktionsDatum.ToString(CWKLNG.NOWKT("dd.MM.yyyy"));
+                        strProdDat = ptTourDaten.odtProduktionsDatum.ToString(CWKLNG.NOWKT("dd.MM.yyyy"));
 
-                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#PROD_DATUM#"), strDat);
+                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#PROD_DATUM#"), strProdDat);
                 }
 
-                // This overwrites strDat in the same way, so a #DATUM# after this point prints the
-                // loading date. If both placeholders occur, the one handled later wins for the
-                // rest of the template.
+                // The loading date is likewise kept in its own variable, so a #DATUM# after this
+                // point still prints today's date.
                 if (strZeile.IndexOf(CWKLNG.NOWKT("#VERLADEDATUM#")) != -1)
                 {
+                    string strVerladeDat = strDat;
                     if (ptTourDaten != null &&
                         COleDateTime.IsValid(ptTourDaten.odtVerladeDatum, DateTime.MinValue) &&
                         ptTourDaten.odtVerladeDatum.m_dt > 0)
-                        strDat = ptTourDaten.odtVerladeDatum.ToString(CWKLNG.NOWKT("dd.MM.yyyy"));
+                        strVerladeDat = ptTourDaten.odtVerladeDatum.ToString(CWKLNG.NOWKT("dd.MM.yyyy"));
 
-                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#VERLADEDATUM#"), strDat);
+                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#VERLADEDATUM#"), strVerladeDat);
                 }
 
 
