@@ -111,9 +111,9 @@ namespace BusinessLogik
 			// low hex digit after '[', and 2 expects ']'. Example: "[1B]" becomes one byte 0x1B.
 			for (int i = 0; i < strZeile.Length; i++)
 			{
-				// One slot is always kept free at the end, so the checksum byte and the
+				// Two slots are always kept free at the end, so the checksum byte and the
 				// terminating zero still fit.
-				if (anz >= cLine.Length - 1) // minus 1 wg Prüfsummenzeichen danach
+				if (anz >= cLine.Length - 2) // minus 2 wg Prüfsummenzeichen und Endezeichen danach
 				{
 					return anz; /* diese Druckerzeile ist zu lang */
 				}
@@ -178,6 +178,10 @@ namespace BusinessLogik
 						}
 						else
 						{
+							if (anz + iUmlaut > cLine.Length - 2)
+							{
+								return anz; /* diese Druckerzeile ist zu lang */
+							}
 							cLine[anz] = bytearr[0];
 							for (int j = 1; j < iUmlaut; j++)
 							{
