@@ -1547,7 +1547,7 @@ namespace BusinessLogik
 				return iNAID;
 			}
 			CDbCursorSql cursor = new CDbCursorSql();
-			TimeSpan timespan = new TimeSpan(1000 * WkSessionData.Instance.INI_Kommunikation.GetInt(CWKLNG.NOWKT("Server"), CWKLNG.NOWKT("sendtime"), 3600));
+			TimeSpan timespan = TimeSpan.FromSeconds(WkSessionData.Instance.INI_Kommunikation.GetInt(CWKLNG.NOWKT("Server"), CWKLNG.NOWKT("sendtime"), 3600));
 			int database_score = 0;
 			int score = 0;
 			offset = 0;

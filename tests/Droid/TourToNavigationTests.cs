@@ -92,11 +92,14 @@ namespace DroidTests
         Dictionary<int, string> Row(Dictionary<int, string> screen, string text) =>
             Send("tap " + screen.First(l => l.Value.Contains("- " + text)).Key);
 
-        /// <summary>Waits until the office has a record that matches pattern; returns all it has.</summary>
+        /// <summary>
+        /// Waits until the office has a record that matches pattern; returns all it has. A record
+        /// whose score is below 100 (a 211 has 20) waits for more or for the next ping (pingtime, 120 s).
+        /// </summary>
         string Records(string pattern)
         {
             string records = Path.Combine(m_Office, "records.log");
-            for (int i = 0; i < 60 && !(File.Exists(records) && Regex.IsMatch(File.ReadAllText(records), pattern)); i++)
+            for (int i = 0; i < 150 && !(File.Exists(records) && Regex.IsMatch(File.ReadAllText(records), pattern)); i++)
                 Send("wait 1");
             return File.ReadAllText(records);
         }

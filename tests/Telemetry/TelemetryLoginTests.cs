@@ -50,10 +50,11 @@ namespace TelemetryTests
             Assert.DoesNotContain("> quit", login);
 
             // the next start: the dashboard with the stored driver, the login's 211 reaches the office;
-            // the card driver changes and the change question's OK takes the new one
+            // the card driver changes and the change question's OK takes the new one, whose 211
+            // (score 20) goes with the next ping (pingtime, 120 s)
             File.WriteAllText(telemetry, "S-VX 707;4712;123500\n");
             string records = Path.Combine(m_Office, "records.log");
-            string next = Phone(m_Device, "", "wait 2", "wait 33", "tap 4", "wait 20", "quit");
+            string next = Phone(m_Device, "", "wait 2", "wait 33", "tap 4", "wait 110", "quit");
             string[] screens = next.Split("> ");
             Assert.Contains("Anna M.", screens.First(s => s.StartsWith("wait 2")));
             Assert.DoesNotContain("#62143", next);
