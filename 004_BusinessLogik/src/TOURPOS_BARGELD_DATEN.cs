@@ -311,17 +311,16 @@ namespace BusinessLogik
                         }
                         else if (iPackAnz > 0 && false == string.IsNullOrEmpty(leergutBasis))
                         {
-                            string cmd = string.Format("SELECT ARTIKEL_PREIS, ARTIKEL_UST FROM Artikel WHERE ARTIKEL_ID = '{0}'", SqlText(leergutBasis));
+                            string cmd = string.Format("SELECT ARTIKEL_PREIS, ARTIKEL_UST, ARTIKEL_NAME_1 FROM Artikel WHERE ARTIKEL_ID = '{0}'", SqlText(leergutBasis));
                             using (var c = new CDbCursorSql())
                             {
                                 c.Open(cmd);
                                 if (c.MoveFirst())
                                 {
                                     dNettoBetrag = c.GetDouble("ARTIKEL_PREIS") * iPackAnz;
-                                    // The tax rate comes from the unloading row, not from the
-                                    // container article looked up just above; the price comes from
-                                    // that article.
-                                    dSteuersatz = WkUtil.ToDouble(aRow["ARTIKEL_UST"]);
+                                    // Price and tax rate come from the base article looked up
+                                    // just above.
+                                    dSteuersatz = c.GetDouble("ARTIKEL_UST");
                                     dMwstBetrag = aMwstBetraege.Calculate(dNetto, dNettoBetrag, dSteuersatz);
                                     dBruttoBetrag += WkCurrency.Round(dMwstBetrag);
                                     Log(c.GetString("ARTIKEL_NAME_1"), dSteuersatz, dNettoBetrag, dMwstBetrag, dBruttoBetrag, (iPackAnz) + "*" + leergutBasis);
