@@ -106,8 +106,8 @@ namespace BusinessLogik
             }
 
             // The unpacking runs inside the wait-cursor callback. The modal handler call and
-            // Dispose below are not ordered after that callback, so the caller can be notified
-            // before the unpacking has finished.
+            // Dispose happen only after a successful unpacking, so the caller is notified
+            // once the unpacking has finished.
             MobileMain.GetOsAdapter().WaitCursor().Start(LNG.DE("Lade Vpe/LGT") + " ..", 20000
 , (c1, c2) =>
 {
@@ -126,15 +126,9 @@ namespace BusinessLogik
     }
     else
     {
-        m_GrafikAdapter.RunOnUiThread(() => { ReturnToParent(true); });
-    }
-}
-catch (Exception ex)
-{
-    ShowError(ex.ToString());
-}
-});
-
+        m_GrafikAdapter.RunOnUiThread(() =>
+        {
+            ReturnToParent(true);
             if (m_ModalEvent == null)
             {
                 ShowError(LNG.DE("{0}: modal event not set", GetType().Name));
@@ -145,6 +139,14 @@ catch (Exception ex)
                 m_ModalEvent(this, WkModalDlgResult.Ok);
             }
             this.Dispose();
+        });
+    }
+}
+catch (Exception ex)
+{
+    ShowError(ex.ToString());
+}
+});
         }
 
         public override void OnCancel(object sender, EventArgs args)

@@ -163,6 +163,30 @@ namespace PackingTests
 			Assert.StartsWith("134\t", calls[1]);
 		}
 
+		/// <summary>
+		/// Splitting a package off its carrier (the unpacking screen, as CVpeLgtVerladen opens it
+		/// when the question is answered no): a split that the warehouse refuses shows its message
+		/// and keeps the screen; the loading list is not told of a split.
+		/// </summary>
+		[Fact]
+		public void RefusedSplitKeepsTheUnpackingScreen()
+		{
+			Serve("135", "<MDE_Output><Status>0</Status><Response><Text screen=\"MAIN\">gesperrt</Text></Response></MDE_Output>");
+			var adapter = Session();
+			TourUnpackingDlg unpacking = null;
+			Interfaces.WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				unpacking = (TourUnpackingDlg)TourUnpackingDlg.ShowDialog(adapter, Host(adapter), m_V1, "S77", "1", null).DoModalNotBlocking((s, r) => result = r));
+
+			Type(unpacking, "LT_TBTARGETVP", m_V2);
+			PressOk(unpacking);
+
+			Until(() => Question("gesperrt"));
+			Assert.Contains(Calls(), c => c.StartsWith("135\t"));
+			Assert.Null(result);
+			Assert.Same(unpacking, Current);
+		}
+
 		/// <summary>The target must be another package of the tour: the source itself and unknown packages are refused.</summary>
 		[Theory]
 		[InlineData(true)]
