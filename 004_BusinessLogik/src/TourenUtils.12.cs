@@ -672,7 +672,8 @@ namespace BusinessLogik
             }
             strSql += strWhere;
 
-            CDbCursorSql dbc = new CDbCursorSql();
+            using (CDbCursorSql dbc = new CDbCursorSql())
+            {
             dbc.Open(strSql);
             if (dbc.MoveFirst())
             {
@@ -684,6 +685,7 @@ namespace BusinessLogik
                 { 
                     iStatus = dbc.GetInt(NOWKT("VE_ENTLADEN_STATUS"));
                 }
+            }
             }
 
             return iStatus;
