@@ -2053,7 +2053,9 @@ namespace BusinessLogik
                         }
                         else
                         {
-                            TourenUtils.GestellIstGemischt(sammelBarcode, out gestellIstGemischtOderSortimentsbezeichung);
+                            // Only a mixed rack keeps its suffix; any other rack shows its sortiment.
+                            if (!TourenUtils.GestellIstGemischt(sammelBarcode, out gestellIstGemischtOderSortimentsbezeichung))
+                                gestellIstGemischtOderSortimentsbezeichung = string.Empty;
                             hsGestellIstGemischt.Add(sammelBarcode, gestellIstGemischtOderSortimentsbezeichung);
                         }
                         string text;

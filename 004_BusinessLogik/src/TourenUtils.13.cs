@@ -597,10 +597,10 @@ namespace BusinessLogik
 							{
 								continue;
 							}
-							// The return value is not used. A non-empty suffix alone marks the
-							// rack as mixed.
-							GestellIstGemischt(text4, out string value);
-							hashtable.Add(text4, value);
+							// The return value marks the rack as mixed. Only mixed racks store
+							// their suffix, other racks store null.
+							bool gemischt = GestellIstGemischt(text4, out string value);
+							hashtable.Add(text4, gemischt ? value : null);
 						}
 						DB_LADEN_SORT_DATEN dB_LADEN_SORT_DATEN = new DB_LADEN_SORT_DATEN();
 						dB_LADEN_SORT_DATEN.strVE_ID = text3;
@@ -615,7 +615,7 @@ namespace BusinessLogik
 						dB_LADEN_SORT_DATEN.strLadezone = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_LADEZONEBEZ"));
 						dB_LADEN_SORT_DATEN.strPackart = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_PACK_ART"));
 						string text5 = (string)hashtable[text4];
-						if (!string.IsNullOrEmpty(text5))
+						if (text5 != null)
 						{
 							dB_LADEN_SORT_DATEN.strSortimentName = JalreRio.LNG.DE(CWKLNG.WKT_(47346));
 							if (flag)
