@@ -303,9 +303,9 @@ namespace BusinessLogik
                     CStringArray TPOSARR = new CStringArray();
                     GetTourPositionenZurTour(strTourID, TPOSARR);
                     int i, anzPOSi = TPOSARR.GetCount();
-                    // The loop ends at count - 1, so the last position in the array is never
-                    // checked. The same bound is used in the two Exist..._TOUR methods below.
-                    for (i = 0; i < anzPOSi - 1; i++)
+                    // The loop covers every position in the array. The same bound is used in the
+                    // two Exist..._TOUR methods below.
+                    for (i = 0; i < anzPOSi; i++)
                     {
                         strTourPosID = TPOSARR.GetAt(i);
                         int iStatus = GetTourposStatus(strTourPosID);
@@ -332,7 +332,7 @@ namespace BusinessLogik
             CStringArray TPOSARR = new CStringArray();
             GetTourPositionenZurTour(strTourID, TPOSARR);
             int i, anzPOSi = TPOSARR.GetCount();
-            for (i = 0; i < anzPOSi - 1; i++)
+            for (i = 0; i < anzPOSi; i++)
             {
                 string strTourPosID = TPOSARR.GetAt(i);
                 if (ExistMedizinischeBeschraenkung_KUNDE(strTourID, strTourPosID))
@@ -375,7 +375,7 @@ namespace BusinessLogik
             CStringArray TPOSARR = new CStringArray();
             GetTourPositionenZurTour(strTourID, TPOSARR);
             int i, anzPOSi = TPOSARR.GetCount();
-            for (i = 0; i < anzPOSi - 1; i++)
+            for (i = 0; i < anzPOSi; i++)
             {
                 string strTourPosID = TPOSARR.GetAt(i);
                 if (ExistAbkuehlfahrtBeschraenkung_KUNDE(strTourPosID))
@@ -703,7 +703,7 @@ namespace BusinessLogik
 
         public static int GetAnzZuEntladen(string strTourPosID)
         {
-            // This cursor is not disposed here, unlike the other lookups.
+            // This cursor is closed explicitly here, unlike the other lookups that use a using block.
             CDbCursorSql recSet = new CDbCursorSql();
             string strSql;
 
@@ -720,6 +720,7 @@ namespace BusinessLogik
             {
                 i = recSet.GetInt(NOWKT("ANZ"));
             }
+            recSet.Close();
 
             return i;
         }
