@@ -351,7 +351,7 @@ namespace BusinessLogik
 
                 // The street is uppercased before the house number is split off, so strStrasse
                 // comes back uppercased. strHausNummer stays null when no digit is found.
-                string      strAdrStr   = strStrasse.ToUpper();
+                string      strAdrStr   = (strStrasse == null) ? null : strStrasse.ToUpper();
                                     
                 string      strAdrHnr   = GetHausNummer(ref strAdrStr);
 
@@ -366,9 +366,9 @@ namespace BusinessLogik
                 strVerortQualitaet      = crsTS.GetString(PrabordDB.CWKLNG.NOWKT("TOURPOS_VERORT_QUALITAET"));
             }
 
-            // Trim runs after the cursor is closed and needs a non-null country value. A null
-            // country column would throw here.
-            strLand = strLand.Trim();
+            // Trim runs after the cursor is closed. A null country column is passed on as null.
+            if (strLand != null)
+                strLand = strLand.Trim();
 
             return true;
         }
