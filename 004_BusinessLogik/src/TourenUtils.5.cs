@@ -66,7 +66,7 @@ namespace BusinessLogik
             {
                 if (iDeleteKontext == 2)
                     strSQL += ", ";
-                strSQL += " TOUR_TRAILER_NUMMER = '', TOUR_TRAILER_KENNZEICHEN = '', TOUR_TRAILER_LADEGEWICHT = 0, TOUR_TRAILER_LADEGEWICHT = 0, TOUR_TRAILER_LEERGEWICHT = 0, TOUR_TRAILER_GESAMTGEWICHT = 0";
+                strSQL += " TOUR_TRAILER_NUMMER = '', TOUR_TRAILER_KENNZEICHEN = '', TOUR_TRAILER_LADEGEWICHT = 0, TOUR_TRAILER_LEERGEWICHT = 0, TOUR_TRAILER_GESAMTGEWICHT = 0";
             }
             strSQL += string.Format(" WHERE TOUR_ID = '{0}'", EscapeSqlText(strTourID));
 
@@ -155,7 +155,10 @@ namespace BusinessLogik
                 {
                     DbCursor.Open(strSQL);
                     if (!DbCursor.MoveFirst())
+                    {
+                        PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(Nachrichtenverarbeitung.PRABORD_STATUS_BLOCK_ENDE);
                         return;
+                    }
 
                     int iLMID;
                     int iDifferenz;
@@ -172,6 +175,7 @@ namespace BusinessLogik
                         }
                     } while (DbCursor.MoveNext());
                 }
+                PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(Nachrichtenverarbeitung.PRABORD_STATUS_BLOCK_ENDE);
                 return;
             }
 
@@ -187,7 +191,10 @@ namespace BusinessLogik
             {
                 DbCursor.Open(strSQL);
                 if (!DbCursor.MoveFirst())
+                {
+                    PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart911(Nachrichtenverarbeitung.PRABORD_STATUS_BLOCK_ENDE);
                     return;
+                }
 
                 aLmbDaten.Clear();
                 do
@@ -330,6 +337,7 @@ namespace BusinessLogik
                 if (!DbCursor.MoveFirst())
                     return;
 
+                aWarentypen.bNormalWare = false;
                 do
                 {
                     int iVorgeladen = DbCursor.GetInt("VE_STATUS_VORGELADEN");

@@ -114,7 +114,7 @@ namespace StopWalkTests
 		/// <summary>
 		/// Job 10, empties and services: at a fresh stop the empties tab is open; the crates and
 		/// the service booked on their tabs finish each tab, the stop completes, and both go to the
-		/// office with their quantities (records 132).
+		/// office with their quantities (records 132); the stop's status block (record 911) is closed.
 		/// </summary>
 		[Fact]
 		public void EmptiesAndServiceBookedAtAStopFinishTheirTabsAndGoToTheOffice()
@@ -140,6 +140,7 @@ namespace StopWalkTests
 				WaitFor(() => Records("132\t%\t" + stop + "\t%") >= 2);
 				Assert.Equal(1, Records("132\t%\t1\t\t\t" + tour + "\t" + stop + "\t%\t" + kiste + "\t12\t%"));
 				Assert.Equal(1, Records("132\t%\t0\t\t\t" + tour + "\t" + stop + "\t%\t" + dienst + "\t3\t%"));
+				WaitFor(() => Records("911\t%\t" + tour + "\t" + stop + "\t%\t6") == 1);   // the stop's status block is closed
 			}, ("Leergut", "1", "0"), ("Dienstleistung", "1", "0"), ("Lademittel", "0", "1"));
 		}
 
