@@ -211,7 +211,8 @@ namespace BusinessLogik
                     strTourSender = strTourSender.Substring(0, 1);
                 }
 
-                CDbCursorSql dbC = new CDbCursorSql();
+                using (CDbCursorSql dbC = new CDbCursorSql())
+                {
                 string strSQL = string.Format("SELECT TOURPOS_ANSPRECH1, TOURPOS_LAND FROM Tourstation WHERE TOURPOS_ID = '{0}'", (strTourPosID ?? "").Replace("'", "''"));
                 dbC.Open(strSQL);
 
@@ -222,6 +223,7 @@ namespace BusinessLogik
                     // Only leading blanks are trimmed here as well, so the tags below must match
                     // exactly, trailing blanks included.
                     String strTourPosLand = dbC.GetString("TOURPOS_LAND").TrimStart().ToUpper();
+                }
                 }
 
                 // Any sender that does not start with "N", or an empty sender, leaves the address
