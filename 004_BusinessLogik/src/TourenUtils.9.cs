@@ -567,7 +567,8 @@ namespace BusinessLogik
                     if (aKdDaten.strKdArt == "Q")
                     {
                         TOURPOS_BEWEGUNGS_DATEN TPBewDaten = CTourBewegungsDaten.Instance.GET_TourPosDaten(CBcSetup.Instance.m_strTourID, strTourPosID);
-                        strTmp = String.Format(CWKLNG.NOWKT("{0:0.00}"), TPBewDaten.dLademengeQuelle);
+                        if (TPBewDaten != null)
+                            strTmp = String.Format(CWKLNG.NOWKT("{0:0.00}"), TPBewDaten.dLademengeQuelle);
                     }
                     else
                     {
@@ -781,7 +782,7 @@ namespace BusinessLogik
             if (String.IsNullOrEmpty(strNewSequenceNr) == false && strNewSequenceNr != strOldSequenceNr)
             {
                 //Dispo hat eine neue definiert
-                strFullNr = strFullNr.Replace(strOldSequenceNr, strNewSequenceNr);
+                strFullNr = strFullNr.Substring(0, strFullNr.Length - iStelleSeqNr) + strNewSequenceNr;
             }
             else
             {
@@ -798,7 +799,7 @@ namespace BusinessLogik
                 strPosition = strPosition + CWKLNG.NOWKT("}");
                 strNewSequenceNr = String.Format(strPosition, iNumber);
 
-                strFullNr = strFullNr.Replace(strOldSequenceNr, strNewSequenceNr);
+                strFullNr = strFullNr.Substring(0, strFullNr.Length - iStelleSeqNr) + strNewSequenceNr;
             }
             return strFullNr;
         }
