@@ -126,9 +126,12 @@ namespace BusinessLogik
             string strWhere = string.Format(CWKLNG.NOWKT("WHERE (VE_ID_TOURPOS_ENTLADEN = '{0}') "), SqlText(strTourPosID));
             strSql += strWhere;
             aOleDbSql.Open(strSql);
-            // The cursor opened above is not closed on this path.
+            // The cursor opened above is closed on this path.
             if (!aOleDbSql.MoveFirst())
+            {
+                aOleDbSql.Close();
                 return null;
+            }
 
             VE_ENTLADEN_DATA aDBDelData = new VE_ENTLADEN_DATA();
             // The cursor has to be attached before Load, since Load returns false without it.
