@@ -99,8 +99,9 @@ namespace BusinessLogik
             
             if (dt != null)
             {
-                // Setting the primary key throws if the result holds the same id and result pair
-                // twice.
+                // The same id and result pair is kept once, so setting the primary key does not
+                // throw.
+                dt = dt.DefaultView.ToTable(true, "id", "result");
                 dt.PrimaryKey = new DataColumn[] { dt.Columns["id"], dt.Columns["result"] };
                 foreach (DataRow dr in dt.Rows)
                     res.Add(dr["id"].ToString().Trim(), dr["result"].ToString().Trim());
