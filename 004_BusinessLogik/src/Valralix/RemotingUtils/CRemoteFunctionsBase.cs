@@ -1009,7 +1009,7 @@ namespace Valralix.RemotingUtils
                         strSoapInput =
                             string.Format(CWKLNG.NOWKT("<MDE_Input> <PLTO.toposnr>{0}</PLTO.toposnr> <PLVP.vp_lgtnr>{1}</PLVP.vp_lgtnr> ") +
                                           CWKLNG.NOWKT("<Bestaetigungsart>{2}</Bestaetigungsart> <Shuttle_PLAU.nr>{3}</Shuttle_PLAU.nr> <Shuttle_PLAU.unter_nr>{4}</Shuttle_PLAU.unter_nr> {5} {6}</MDE_Input>"),
-                                          strPos, strVpeLhm, isScan ? CWKLNG.NOWKT("3") : CWKLNG.NOWKT("1"), orderNo, orderSubNo, strLaderaumIdentifizierenXML, strNbaCodeXML);
+                                          strPos, strVpeLhm.PadLeft(10, '0'), isScan ? CWKLNG.NOWKT("3") : CWKLNG.NOWKT("1"), orderNo, orderSubNo, strLaderaumIdentifizierenXML, strNbaCodeXML);
                     }
                 }
             } // else
@@ -1162,6 +1162,7 @@ namespace Valralix.RemotingUtils
             if (strDitTyp == null || strDitTyp.Equals(CWKLNG.NOWKT("")) || strDitTyp.Equals(CWKLNG.NOWKT("0")))
             {
                 curDbType = DBType.dbtNone;
+                return;
             }
 
             switch (strDitTyp)
