@@ -676,7 +676,7 @@ namespace Valralix.RemotingUtils
         public static string PLAU_NEU_AU_UNTER_NR = CWKLNG.NOWKT("Neu_PLAU.unter_nr");
 
         public static string PLVP_VP_EXTERNER_BARCODE = CWKLNG.NOWKT("PLVP.vp_lgt_externer_barcode");
-        public static string PLVP_VP_PRODUKTIONS_BARCODE = CWKLNG.NOWKT("PLVP.vp_lgt_externer_barcode");
+        public static string PLVP_VP_PRODUKTIONS_BARCODE = CWKLNG.NOWKT("PLVP.vp_produktions_barcode");
 
         public static string PLAU_NR = CWKLNG.NOWKT("PLAU.nr");
         public static string PLAU_UNTER_NR = CWKLNG.NOWKT("PLAU.unter_nr");
