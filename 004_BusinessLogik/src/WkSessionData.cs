@@ -868,6 +868,7 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(bcId))
             {
                 grafikAdapter.ShowError(JalreRio.LNG.DE(CWKLNG.WKT_(91202)) + CWKLNG.BL + JalreRio.LNG.DE(CWKLNG.WKT_(91203), smatchcode) + CWKLNG.BL + JalreRio.LNG.DE(CWKLNG.WKT_(75626)), delegate (object s, EventArgs r) { MobileMain.GetOsAdapter().FinishApp(0, MAX_DEVICENUM); });
+                return "";
             }
             // Builds a 19-character ID: the prefix plus 18 characters. A system ID of 19 or more
             // characters keeps only its last 18.
