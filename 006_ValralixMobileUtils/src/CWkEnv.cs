@@ -349,8 +349,12 @@ namespace Valralix.Mobile.Utils
 
         static CWkEnv()
         {
-            s_sExecFileName = Assembly.GetCallingAssembly().GetName().CodeBase;
+            s_sExecFileName = (Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly()).GetName().CodeBase;
             s_sExecFileName = s_sExecFileName.Replace("file://", "");
+            if (Environment.OSVersion.Platform < PlatformID.WinCE)
+            {
+                s_sExecFileName = s_sExecFileName.TrimStart('/');
+            }
         }
 
         public static void InitialiseApp(string[] pCommandArguments)
