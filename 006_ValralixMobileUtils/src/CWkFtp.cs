@@ -175,7 +175,7 @@ namespace Valralix.Mobile.Utils
 						//Bilden wir den Relativpath
 						aFileInfo.FilePath = aFTPFile.Path;
 						if(LocalPath != "" && aFileInfo.FilePath.StartsWith(LocalPath.ToLower()))
-							aFileInfo.FilePath = aFileInfo.FilePath.Substring(LocalPath.Length);
+							aFileInfo.FilePath = aFileInfo.FilePath.Substring(LocalPath.Length).TrimStart('/');
 						//Wenn wir nur einer Dateien suchen, dann gibt der Ftp-Driver den gesamten Path zurück
 						if(sPattern != "")
 						{
