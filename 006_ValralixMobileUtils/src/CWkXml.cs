@@ -142,7 +142,7 @@ namespace Valralix.Mobile.Utils
 			for(XmlNode aNode = m_aNode.NextSibling ; aNode != null; aNode = aNode.NextSibling)
 			{
 				if(aNode is XmlElement)
-					return new CWkXml(this, (XmlElement)aNode);
+					return new CWkXml(m_aParent, (XmlElement)aNode);
 			}
 			return null;
 		}
@@ -303,13 +303,16 @@ namespace Valralix.Mobile.Utils
 		public CWkXml GetSubTag(string sName, bool bMustExist)
 		{
 			XmlNodeList aNodeList = ((XmlElement)m_aNode).GetElementsByTagName(sName);
-			if(aNodeList.Count == 0)
+			XmlElement aFound = null;
+			foreach(XmlNode aItem in aNodeList)
+				if(aItem.ParentNode == m_aNode) { aFound = (XmlElement)aItem; break; }
+			if(aFound == null)
 			{
 				if(bMustExist)
                     throw new System.Collections.Generic.KeyNotFoundException(string.Format("Xml-Tag <{0}> wurde nicht gefunden", sName));
 				return null;
 			}
-			return new CWkXml(this, (XmlElement)aNodeList[0]);
+			return new CWkXml(this, aFound);
 		}
 		//--------------------------------------------------------------------------
 		/// <summary>Die Funktion liefert den ersten Subtag innerhalb des aktuellen Nodes mit einem vordefinierten Namen für den Utf8-String.</summary>
