@@ -371,8 +371,8 @@ namespace Valralix.Remoting
                     if (fnOnDownloadFile != null)
                         fnOnDownloadFile(aFileInfo.FilePath, aFileInfo.m_nSize, nReceivedBytes);
                     // Requests chunks at the current offset until m_nSize bytes have arrived. If
-                    // the server returns an empty chunk before that, no progress is made and the
-                    // loop does not end.
+                    // the server returns an empty chunk before that, the loop stops with the bytes
+                    // received so far.
                     while (nReceivedBytes < aFileInfo.m_nSize)
                     {
                         CWkXml aSendXml = new CWkXml();
@@ -389,6 +389,8 @@ namespace Valralix.Remoting
                         new CWkXml(sXmlResult).GetSubTag("FileData", out sParameter, true);
 
                         var aResultBytes = Convert.FromBase64String(sParameter);
+                        if (aResultBytes.Length == 0)
+                            break;
                         nReceivedBytes += (UInt64)aResultBytes.Length;
                         aWriter.Write(aResultBytes);
                         if (fnOnDownloadFile != null)
