@@ -356,8 +356,8 @@ namespace Valralix.Remoting
             private void RemoteCall()
             {
                 // In break mode, KillRemoteSession is sent once before the normal call continues.
-                // If it times out, IsBreakSent and InBreakSending stay unset and remain set
-                // respectively, so a later iteration does not resend it.
+                // If it times out, IsBreakSent stays unset and InBreakSending is cleared, so a
+                // later iteration resends it.
                 if (InBreakMode && !IsBreakSent && !InBreakSending)
                 {
                     try
@@ -370,6 +370,8 @@ namespace Valralix.Remoting
                     }
                     catch (CWkRemoteRequestTimeoutException)    //nicht weiter testen. es wird versucht es nach timeout erneut zu senden.
                     {
+                        InBreakSending = false;
+                        throw;
                     }
                     catch (System.Exception)
                     {
