@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Xml;
 
 using Valralix.Mobile.Utils;
 namespace Valralix.Remoting
@@ -80,9 +82,20 @@ namespace Valralix.Remoting
 			// each node with its value.
 			for(CWkXml aParam = m_aXml_arrParams.GetFirstChild(); aParam != null; aParam = aParam.GetNextTag())
 			{
-				aParam.SetValue(arrParams[i].ToString());
+				aParam.SetValue(ToXsdString(arrParams[i]));
 				i++;
 			}
+		}
+
+		private static string ToXsdString(object aValue)
+		{
+			if (aValue is bool)
+				return XmlConvert.ToString((bool)aValue);
+			if (aValue is double)
+				return XmlConvert.ToString((double)aValue);
+			if (aValue is DateTime)
+				return XmlConvert.ToString((DateTime)aValue, XmlDateTimeSerializationMode.RoundtripKind);
+			return Convert.ToString(aValue, CultureInfo.InvariantCulture);
 		}
 	}
 }

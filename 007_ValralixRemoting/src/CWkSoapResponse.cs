@@ -73,7 +73,7 @@ namespace Valralix.Remoting
 			try
 			{
 				sValue = XmlResult.GetValueString();
-				aValue = (T)Convert.ChangeType(sValue, typeof(T));
+				aValue = (T)Convert.ChangeType(sValue, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception aE)
 			{
