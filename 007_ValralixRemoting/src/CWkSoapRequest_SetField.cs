@@ -1,3 +1,5 @@
+using System;
+using System.Xml;
 using Valralix.Mobile.Utils;
 namespace Valralix.Remoting
 {
@@ -29,14 +31,23 @@ namespace Valralix.Remoting
 		}
 
 		/// <summary>
-		/// The value is sent as its ToString() text, so the wire format of bool, double and
-		/// DateTime follows the current culture; a null aValue throws here.
+		/// The value is sent as its ToString() text, except bool, double and DateTime, which are
+		/// sent in XML schema form independent of the current culture; a null aValue throws here.
 		/// </summary>
 		public void SetParameters<T>(string sObjInstanceId, int nFieldId, T aValue)
 		{
 			m_aXml_sObjInstanceId.SetValue(sObjInstanceId);
 			m_aXml_nFieldId.SetValue(nFieldId);
-			m_aXml_aValue.SetValue(aValue.ToString());
+			m_aXml_aValue.SetValue(ToWireText(aValue));
+		}
+
+		private static string ToWireText<T>(T aValue)
+		{
+			object aBoxed = aValue;
+			if (aBoxed is bool) return XmlConvert.ToString((bool)aBoxed);
+			if (aBoxed is double) return XmlConvert.ToString((double)aBoxed);
+			if (aBoxed is DateTime) return XmlConvert.ToString((DateTime)aBoxed, XmlDateTimeSerializationMode.RoundtripKind);
+			return aValue.ToString();
 		}
 	}
 }
