@@ -344,7 +344,8 @@ namespace Valralix.Remoting
 
                 foreach (CWkFileVersionInfo aFileInfo in refChangedFilesInfo)
                 {
-                    DownloadFile(refDownloadInfo, aFileInfo, aLoader.ReferencePath, aDownloader, OnFileDownloading);
+                    if (!DownloadFile(refDownloadInfo, aFileInfo, aLoader.ReferencePath, aDownloader, OnFileDownloading))
+                        throw new Exception(string.Format("Die Datei '{0}' konnte für das Software-Update nicht heruntergeladen werden.", aFileInfo.FilePath));
                 }
 
                 string sTimeStamp = "0";
