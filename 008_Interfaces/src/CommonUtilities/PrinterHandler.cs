@@ -263,27 +263,27 @@ namespace CommonUtilities
         }
 
         /// <summary>
-        /// The whole buffer is kept so that PrintAgain can resend it. The copy has one spare byte,
-        /// and it always starts at index 0, so ofs is not applied to it.
+        /// The whole buffer is kept so that PrintAgain can resend it. The copy has one spare byte
+        /// and holds the len bytes from ofs on, so it is printed from index 0.
         /// </summary>
         public int Print(byte[] buffer, int ofs, int len)
         {
             m_Printbuffer = buffer;
 
             byte[] nBuffer = new byte[len + 1];
-            Array.Copy(m_Printbuffer, nBuffer, len);
+            Array.Copy(m_Printbuffer, ofs, nBuffer, 0, len);
 
             m_ofs = ofs;
             m_len = len;
-            return PrintInternal(nBuffer, ofs, len);
+            return PrintInternal(nBuffer, 0, len);
         }
 
         public int PrintAgain()
         {
             byte[] nBuffer = new byte[m_len + 1];
-            Array.Copy(m_Printbuffer, nBuffer, m_len);
+            Array.Copy(m_Printbuffer, m_ofs, nBuffer, 0, m_len);
 
-            return PrintInternal(nBuffer, m_ofs, m_len);
+            return PrintInternal(nBuffer, 0, m_len);
         }
 
         /// <summary>
@@ -432,6 +432,8 @@ namespace CommonUtilities
                 return (PrintedLength = -11);
             }
             Stream s = null;
+            try
+            {
             if (m_Printmode != 2)
                 if (m_TimeoutSec > 0)
                     s = m_OsAdapter.GetOutputStream(m_ExternalDevice, m_TimeoutSec);
@@ -485,9 +487,12 @@ namespace CommonUtilities
                     s.Flush();
                 }
             }
-            // The file copy, the stream and the device are closed after every job. Close errors
-            // are ignored so that the written length is still returned.
-            CloseFileStream();
+            }
+            finally
+            {
+            // The stream and the device are closed after every job, also a failed one, and the
+            // file copy after a job that went through. Close errors are ignored so that the
+            // written length is still returned.
             try
             {
                 if (s != null)
@@ -504,6 +509,8 @@ namespace CommonUtilities
             catch
             {
             }
+            }
+            CloseFileStream();
             return len;
         }
 
