@@ -6,7 +6,7 @@ using Interfaces;
 namespace CommonUtilities
 {
     /// <summary>
-    /// Timer-Thread, der alle 1,5 Sekunden das OnTick-Ereignis im UI-Thread auslöst.
+    /// Timer-Thread, der alle timeInMs Millisekunden das OnTick-Ereignis im UI-Thread auslöst.
     /// </summary>
     public class WkTimerThread : Interfaces.IHasFktForUIThread
     {
@@ -48,7 +48,7 @@ namespace CommonUtilities
 
         /// <summary>
         /// Wird immer dann im UI-Thread aufgerufen, wenn der Timer abläuft, 
-        /// also alle 1,5 Sekunden, und löst das OnTick-Ereignis aus.
+        /// also alle timeInMs Millisekunden, und löst das OnTick-Ereignis aus.
         /// </summary>
         public void FkTForUIThread(Object tag)
         {
@@ -64,7 +64,7 @@ namespace CommonUtilities
                 // Posts the callback and does not wait for it, so ticks can pile up if the UI
                 // thread is busy.
                 OsAdapter.RunOnUiThread(this); // aktiviert this.FkTForUIThread(this)
-                SleepBreak(1500);
+                SleepBreak((int)timeInMs);
             }
             m_ExitDone = true;
         }
