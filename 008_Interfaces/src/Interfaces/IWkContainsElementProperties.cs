@@ -351,7 +351,7 @@ namespace Interfaces
         /// </summary>
         public WkElementProperties Clone()
         {
-            return new WkElementProperties { width = width, height = height, Color = Color, BgColor = BgColor, Border = Border, BorderColor = BorderColor, Inputtype = this.Inputtype, TextSize = this.TextSize, FontFamily = this.FontFamily, FontStyle = this.FontStyle, enabled = enabled, Padding = this.Padding, cacheImg = this.cacheImg };
+            return new WkElementProperties { width = width, height = height, Color = Color, BgColor = BgColor, Border = Border, BorderColor = BorderColor, Inputtype = this.Inputtype, TextSize = this.TextSize, FontFamily = this.FontFamily, FontStyle = this.FontStyle, enabled = enabled, Padding = this.Padding, cacheImg = this.cacheImg, BgColorKey = this.BgColorKey, TextColorKey = this.TextColorKey, Margin = this.Margin, CornerRadius = this.CornerRadius, BgColorOnFocus = this.BgColorOnFocus, ChooserSetting = this.ChooserSetting };
         }
 
         public static WkElementProperties CreateSizePx(int w, int h)
