@@ -1855,7 +1855,7 @@ namespace PageBase
             WkElementProperties size = EditTextProps(1.0);
             size.Border = 1;
             size.BorderColor = m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.LightGray);
-            if (WkEnvironment.Instance.IsXForm && size.ChooserSetting.ChooserStyle == WkChooserStyle.Vertical)
+            if (WkEnvironment.Instance.IsXForm && chooserStyle == WkChooserStyle.Vertical)
             {
                 PreviousElement = m_GrafikAdapter.AddVerticalChooser(name, content, CatchInvalidInstance(onclick), layoutRules, layoutRules, size);
             }
@@ -2195,7 +2195,7 @@ namespace PageBase
                 string curName = ((IWkGrafikElement)curEle).Name;
                 // With XForms it is enough that the registered name ends with the focused
                 // element's name.
-                if (m_GrafikAdapter.GetElement(((IWkGrafikElement)curEle).Name).Name.EndsWith(curName))
+                if (m_GrafikAdapter.GetElement(((IWkGrafikElement)curEle).Name)?.Name.EndsWith(curName) == true)
                 {
                     return curEle;
                 }
