@@ -196,14 +196,18 @@ namespace WkDbInterface
             if (m_nTransactionLevel < 0)
                 throw new WkException(LNG.DE("zu viele Transaktionen wurden beendet"));
             if (m_bRollbackInNestedTransaction)
+            {
+                if (m_nTransactionLevel == 0)
+                    m_iwkDbConnection.Rollback();
                 throw new WkException(LNG.DE("ein Rollback in einer inneren Transaktion wurde bereits ausgeführt. Es darf kein Commit aufgerufen werden."));
+            }
             if (m_nTransactionLevel == 0)
                 m_iwkDbConnection.Commit();
         }
 
         /// <summary>
         /// The inner Rollback calls only decrease the level. The real rollback happens at level 0,
-        /// and only that one sets the flag.
+        /// and every Rollback sets the flag.
         /// </summary>
         public void Rollback()
         {
@@ -212,10 +216,10 @@ namespace WkDbInterface
 
             if (m_nTransactionLevel < 0)
                 throw new WkException(LNG.DE("zu viele Transaktionen wurden beendet"));
+            m_bRollbackInNestedTransaction = true;
             if (m_nTransactionLevel == 0)
             {
                 m_iwkDbConnection.Rollback();
-                m_bRollbackInNestedTransaction = true;
             }
         }
 
