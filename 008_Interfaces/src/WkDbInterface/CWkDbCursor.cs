@@ -364,6 +364,7 @@ namespace WkDbInterface
         {
             this.CheckValidCursor();
             string[] columnNames = m_wkDbCursor.GetColumnNames();
+            if (columnNames == null) return null;
             // The adapter's array is changed in place before it is returned.
             for (int i = 0; i < columnNames.Length; i++)
             {
@@ -402,7 +403,7 @@ namespace WkDbInterface
         public bool IsNull(int i)
         {
             this.CheckValidCursor();
-            return m_wkDbCursor.IsLast();
+            return m_wkDbCursor.IsNull(i);
         }
 
         private int GetColumnIndex(string colname)
