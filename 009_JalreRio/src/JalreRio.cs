@@ -316,30 +316,33 @@ namespace JalreRio
             WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("CUpdateHandlerSSN versionname=") + versionname, new string[] { });
 
             // Thread, der die Updatedateien herunterlaedt und entpackt
+            CUpdateHandlerSSN thInst = Instance;
             new Thread(new ThreadStart(() =>
             {
                 WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("CUpdateHandlerSSN Thread start"), new string[] { });
                 while (delayInSec > 0)
                 {
-                    if (Instance.StopDone()) // Wenn schon vorher Update gestoppt wurde abbrechen ...
+                    if (thInst.g_bUpdateDoStop || thInst.StopDone()) // Wenn schon vorher Update gestoppt wurde abbrechen ...
                         return;
                     WkUtil.Sleep(1000);
                     delayInSec--;
                 }
+                if (thInst.g_bUpdateDoStop) // also when stopped in the last second of the delay
+                    return;
                 WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("CUpdateHandlerSSN Thread"), new string[] { });
                 WkEnvironment.Instance.Logger.Flush();
-                CUpdateHandlerSSN inst = Instance;
+                CUpdateHandlerSSN inst = thInst;
                 string downloadurl = MakeDownloadUrl(servername, port, versionname, relUrl);
                 string downloadDir = MakeDownloadDir(versionname);
                 string updateDir = MakeUpdateDir(versionname);
                 WkFileUtils.DeleteDir(downloadDir);
-                int ret = Instance.DownloadSSN(downloadurl, downloadDir, true);
+                int ret = inst.DownloadSSN(downloadurl, downloadDir, true);
                 WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("Instance.DownloadSSN1 anzahlDateien=")
                         + ret.ToString() + CWKLNG.NOWKT(" downloadDir=") + downloadDir + CWKLNG.NOWKT("  updateDir=") + updateDir, new string[] { });
                 WkIntEventArgs ev = new WkIntEventArgs(ret);
                 if (ret > 0)
                 {
-                    ret = Instance.DecodeFiles(downloadDir, updateDir, true);
+                    ret = inst.DecodeFiles(downloadDir, updateDir, true);
                     WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("Instance.DownloadSSN2 anzahlDateien=")
                             + ret.ToString(), new string[] { });
                     if (OnDonePrepareUpdate != null)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using BusinessLogik;
 using JalreRio;
 using PriveVel.Droid.HttpUtils;
@@ -75,6 +76,20 @@ namespace Tests.OfficeServer
 
             Assert.InRange(rc, -99, -1);
             Assert.False(File.Exists(Path.Combine(m_Dir, "uploads", "DEV1__sig2.png")));
+        }
+
+        // An update the office cancels (PrabordUpdate.StopUpdate) while it waits out its start delay is not fetched, so no result comes back.
+        [Fact]
+        public void UpdateCancelledInItsStartDelayIsNotDownloaded()
+        {
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                CUpdateHandlerSSN.StartUpdate(new WkAndroidWebClient(), "http://127.0.0.1", m_Port, "V910", "/xchg/pup", 1, (s, e) => done.Set());
+                PrabordUpdate.StopUpdate();
+
+                Assert.False(done.Wait(4000));
+            }
+            WkFileUtils.DeleteFile(CUpdateHandlerSSN.MakeVersionPath());
         }
     }
 }
