@@ -57,9 +57,13 @@ namespace JalreRio
                 return null;
             }
             Hashtable h = new Hashtable();
-            // Keys returns null for a missing section, and foreach over it then throws; only call
-            // this with existing sections.
-            foreach (string key in Keys(section))
+            // Keys returns null for a missing section, which gives null here as well.
+            ICollection keys = Keys(section);
+            if (keys == null)
+            {
+                return null;
+            }
+            foreach (string key in keys)
             {
                 h.Add(key, GetString(section, key));
             }
