@@ -145,12 +145,12 @@ namespace JalreRio
 			// Any file already at the target is removed so the move can take its name.
 			try   {  File.Delete(newName);   } catch { nRet |= 0x10;  }
 			try   {
-				WkFileUtils.Move(FileName, newName);
+				if (!WkFileUtils.Move(FileName, newName)) nRet |= 0x20;
 				WkUtil.Sleep(delay);
 			} catch { nRet |= 0x20;  } 
 
 			try   {  
-				m_FileStream = File.CreateText(FileName);
+				m_FileStream = (nRet & 0x20) != 0 ? File.AppendText(FileName) : File.CreateText(FileName);
 				return nRet;
 			} 
 			catch {
@@ -158,7 +158,7 @@ namespace JalreRio
 				// off.
 				try   {  
 					WkUtil.Sleep(2000);
-					m_FileStream = File.CreateText(FileName);
+					m_FileStream = (nRet & 0x20) != 0 ? File.AppendText(FileName) : File.CreateText(FileName);
 					return nRet;
 				} catch { return -2; }
 			}
