@@ -255,9 +255,9 @@ namespace JalreRio
 						DeleteFile(flist[i]);
 
 					} else {
-						// Age is measured from the creation time, not the last write time; a file
+						// Age is measured from the last write time; a file
 						// whose time cannot be read gets WkUtil.NODATE.
-						time = GetCreationTime(flist[i]);
+						time = GetLastWriteTime(flist[i]);
 						diff = DateTime.Now - time;
 
 						if (diff.TotalSeconds > timespan) {
@@ -652,7 +652,7 @@ namespace JalreRio
 
 			try {
 				sourceSubDirs = Directory.GetDirectories(sourceDirName);
-			} catch { }
+			} catch { return 0; }
 
 			string[] destSubDirs = null;
 			try {
@@ -672,11 +672,11 @@ namespace JalreRio
 					foreach (string path in sourceSubDirs) {
 						// Entries are reduced to names relative to the parent so that source and
 						// destination listings can be compared. Example: "/a/src/x" with source
-						// "/a/src" gives "/x", then "x". Only '/' is stripped, so a trailing
+						// "/a/src" gives "/x", then "x". A leading '/' or '\\' is stripped, so a trailing
 						// separator on the parent leaves the name already clean.
 						string sn = path.Substring(sourceDirName.Length);
 
-						if (sn.StartsWith("/")) {
+						if (sn.StartsWith("/") || sn.StartsWith("\\")) {
 							sn = sn.Substring(1);
 						}
 
@@ -689,7 +689,7 @@ namespace JalreRio
 					foreach (string path in destSubDirs) {
 						string sn = path.Substring(destDirName.Length);
 
-						if (sn.StartsWith("/")) {
+						if (sn.StartsWith("/") || sn.StartsWith("\\")) {
 							sn = sn.Substring(1);
 						}
 
@@ -728,7 +728,7 @@ namespace JalreRio
 			if ((sourceFiles != null) && (sourceFiles.Length > 0)) {
 				foreach (string path in sourceFiles) {
 					string sn = path.Substring(sourceDirName.Length);
-					if (sn.StartsWith("/")) {
+					if (sn.StartsWith("/") || sn.StartsWith("\\")) {
 						sn = sn.Substring(1);
 					}
 					
@@ -740,7 +740,7 @@ namespace JalreRio
 			if (destFiles != null) {
 				foreach (string path in destFiles) {
 					string sn = path.Substring(destDirName.Length);
-					if (sn.StartsWith("/")) {
+					if (sn.StartsWith("/") || sn.StartsWith("\\")) {
 						sn = sn.Substring(1);
 					}
 
@@ -825,12 +825,12 @@ namespace JalreRio
 
 			// Get the subdirectories for the specified directory.
 			DirectoryInfo dirsource = new DirectoryInfo(sourceDirName);
-			// GetDirectories throws for a missing source directory, before the existence check
-			// below is reached.
-			DirectoryInfo[] dirs = dirsource.GetDirectories();
+			// Subdirectories are listed only for an existing source directory; a missing one
+			// returns 0 below.
+			DirectoryInfo[] dirs = dirsource.Exists ? dirsource.GetDirectories() : new DirectoryInfo[0];
 
 			// if source dir does not exists
-			if (!dirsource.Exists & doNotCopyFilesInRootDir)
+			if (!dirsource.Exists)
 				return 0;
 
 			if (!WkFileUtils.ExistsDirectory(destDirName)) {
@@ -1018,7 +1018,7 @@ namespace JalreRio
 
 			string pureDir;
 			if (l < 0)
-				pureDir = dest;
+				pureDir = "";
 			else
 				pureDir = StringUtils.Substring(dest, 0, l);
 
@@ -1108,8 +1108,8 @@ namespace JalreRio
 		/// <returns>0 if success</returns>
 		public static long MoveFile(string fileName, string srcDir, string destDir, bool forceCreateDirectory)
 		{
-			// fileName is checked twice while srcDir is not checked; a null or empty srcDir throws
-			// inside the try and gives -1.
+			// fileName is checked twice while srcDir is not checked; a null srcDir throws
+			// inside the try and gives -1, an empty one means the current directory.
 			if (string.IsNullOrEmpty(fileName) || string.IsNullOrEmpty(destDir) || string.IsNullOrEmpty(fileName))
 				return -2;
 
@@ -1131,7 +1131,7 @@ namespace JalreRio
 				}
 
 				string source;
-				if (srcDir[srcDir.Length - 1] != '/' && srcDir[srcDir.Length - 1] != '\\') {
+				if (srcDir.Length > 0 && srcDir[srcDir.Length - 1] != '/' && srcDir[srcDir.Length - 1] != '\\') {
 					source = srcDir + WkEnvironment.Instance.FileSep + fileName;
 				} else {
 					source = srcDir + fileName;
@@ -1375,9 +1375,9 @@ namespace JalreRio
 		public static bool WriteFile(string fileName, StringBuilder content)
 		{
 			try {
-				// OpenOrCreate does not truncate, so older longer content remains after the
+				// Create truncates an existing file, so no older content remains after the
 				// written bytes.
-				using (FileStream f = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write)) {
+				using (FileStream f = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
 
 					int l = content.Length;
 					for (int i = 0; i < l; i++) {
