@@ -74,11 +74,7 @@ public class WkHardware
                         {
                             continue;
                         }
-                        addr = string.Format(CWKLNG.NOWKT("[{0}.{1}.{2}.{3}]"),
-                            bytes[0].ToString(),
-                            bytes[1].ToString(),
-                            bytes[2].ToString(),
-                            bytes[3].ToString());
+                        addr = CWKLNG.NOWKT("[") + string.Join(CWKLNG.NOWKT("."), bytes) + CWKLNG.NOWKT("]");
                     }
                     // The set already ignores duplicates; the check only skips a redundant Add, so
                     // several adapters sharing an address give one entry.
