@@ -101,7 +101,8 @@ namespace JalreRio
             {
                 if (index < 0)
                 {
-                    result.m_FragmentList.Add(template);
+                    builder.Append(template);
+                    result.m_FragmentList.Add(builder.ToString());
                     break;
                 }
 
@@ -384,8 +385,8 @@ namespace JalreRio
                 return -1;
             }
             int count = 0;
-            // Once the running total reaches mcount, itemscount - count drops to zero or below,
-            // which the item handler treats as no limit.
+            // The loop stops once the running total reaches mcount, because a remaining limit of
+            // zero or below would mean no limit to the item handler.
             int itemscount = mcount <= 0 ? int.MaxValue : mcount;
             bool isNewHeader = false;
             do
@@ -399,6 +400,10 @@ namespace JalreRio
                     break;
                 }
                 count += retV;
+                if (count >= itemscount)
+                {
+                    break;
+                }
             } while (isNewHeader || !data.IsLast());
 
             return count;
