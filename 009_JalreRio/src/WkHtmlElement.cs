@@ -63,7 +63,7 @@ public class WkHtmlElement
         {
             if(String.IsNullOrEmpty(name)) continue;
             key = "#"+name+"#";
-             while(htmlTemplate.IndexOf(key) >= 0)
+             if(htmlTemplate.IndexOf(key) >= 0)
                 htmlTemplate = htmlTemplate.Replace(key, dc.GetString(name));
         }
         return htmlTemplate;
@@ -77,7 +77,7 @@ public class WkHtmlElement
     public string ToHtmlStringReplace(string key, string value)
     {
         if(String.IsNullOrEmpty(key) || value == null) return ToHtmlString();
-        return m_Html.Replace(key, value).ToString();
+        return m_Html.ToString().Replace(key, value);
     }
 
     public WkHtmlElement Replace(string key, string value)
