@@ -154,8 +154,11 @@ public class WkHtmlTableGenerator : WkHtmlGenerator, IWkRequiresJavaScript
                      obj.focus();
                      break;
                   case 40:
+                     if(!document.getElementById(selectedPos+1)){
+                        break;
+                     }
                      CSharp.Unselect(selectedPos);
-                     setUnSelected();
+                     if (obj) setUnSelected();
                      obj = document.getElementById(selectedPos+=1);
                      setSelected(obj);
                      obj.focus();
@@ -364,6 +367,9 @@ public class WkHtmlTableGenerator : WkHtmlGenerator, IWkRequiresJavaScript
                      break;
                   case 'SetColorSelect':
                      SetColorSelect(JSON.stringify(params));
+                     break;
+                  case 'IsSelected':
+                     IsSelected(JSON.stringify(params));
                      break;
                }
             }
