@@ -12,7 +12,7 @@ namespace JalreRio
 		/// Each field is followed by a line break; null text fields are left out, the index is
 		/// always written.
 		/// </summary>
-		public string ToString() {
+		public override string ToString() {
 
 			string s = CWKLNG.NOWKT("Index: ") + index.ToString() + CWKLNG.CRLF;
 
