@@ -36,7 +36,7 @@ public class WkSqlQueryKeyContainer : WkQueryKeyContainer<string>
             key = "#"+name+"#";
             string value = d.GetString(name);
             if(value != null) value = value.Replace("'", "''");
-             while(s.IndexOf(key) >= 0)
+             if(s.IndexOf(key) >= 0)
                 s = s.Replace(key, value);
         }
         return s;
