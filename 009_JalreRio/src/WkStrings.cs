@@ -28,14 +28,15 @@ namespace JalreRio
         {
             // Checked again at invocation time because Dispose may have cleared the handler after
             // the wrapper was handed out.
-            if (m_OnClick == null)
+            System.EventHandler handler = m_OnClick;
+            if (handler == null)
                 return;
             // Each click starts a new dedicated thread, so rapid clicks can run the handler
             // concurrently and out of order; an exception thrown inside it is not caught here.
             System.Threading.Thread t = new System.Threading.Thread(
                 (System.Threading.ThreadStart)delegate ()
                 {
-                    m_OnClick(sender, args);
+                    handler(sender, args);
                 });
             t.Start();
         }
@@ -48,12 +49,13 @@ namespace JalreRio
         }
         private void AsyncOnTextChangedEventhandler(object sender, System.EventArgs args)
         {
-            if (m_OnTextChanged == null)
+            System.EventHandler handler = m_OnTextChanged;
+            if (handler == null)
                 return;
             System.Threading.Thread t = new System.Threading.Thread(
                 (System.Threading.ThreadStart)delegate ()
                 {
-                    m_OnTextChanged(sender, args);
+                    handler(sender, args);
                 });
             t.Start();
         }
@@ -66,12 +68,13 @@ namespace JalreRio
         }
         private void AsyncOnLongClickEventhandler(object sender, System.EventArgs args)
         {
-            if (m_OnLongClick == null)
+            System.EventHandler handler = m_OnLongClick;
+            if (handler == null)
                 return;
             System.Threading.Thread t = new System.Threading.Thread(
                 (System.Threading.ThreadStart)delegate ()
                 {
-                    m_OnLongClick(sender, args);
+                    handler(sender, args);
                 });
             t.Start();
         }
@@ -93,15 +96,16 @@ namespace JalreRio
             {
                 // Cancel may already have disposed the timer and nulled the field before the
                 // callback ran; in that case nothing is raised.
-                if (timer == null)
+                System.Threading.Timer t = System.Threading.Interlocked.Exchange(ref timer, null);
+                if (t == null)
                     return;
-                timer.Change(-1, -1);
+                t.Change(-1, -1);
                 // Runs on a thread-pool thread, not the UI thread, so the handler must marshal any
                 // view access itself.
                 m_OnClick(this, System.EventArgs.Empty);
-                timer.Dispose();
-                timer = null;
-            }, null, timeMillis, -1);
+                t.Dispose();
+            }, null, -1, -1);
+            timer.Change(timeMillis, -1);
         }
 
         public virtual System.EventHandler GetEvhOnTimeElapsed()
@@ -110,10 +114,10 @@ namespace JalreRio
         }
         public virtual void Cancel()
         {
-            if (timer == null)
+            System.Threading.Timer t = System.Threading.Interlocked.Exchange(ref timer, null);
+            if (t == null)
                 return;
-            timer.Dispose();
-            timer = null;
+            t.Dispose();
         }
     }
     /// <summary>
