@@ -164,8 +164,8 @@ namespace JalreRio
 		public static string BytesToHex(byte[] ba,int len)
 		{
 			StringBuilder hex = new StringBuilder(ba.Length * 2);
-			foreach (byte b in ba)
-				hex.AppendFormat("{0:x2}", b);
+			for (int i = 0; i < len && i < ba.Length; i++)
+				hex.AppendFormat("{0:x2}", ba[i]);
 			return hex.ToString();
 		}
 
