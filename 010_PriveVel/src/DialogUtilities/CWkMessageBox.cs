@@ -273,6 +273,9 @@ namespace DialogUtilities
 			// they are built.
 			Interfaces.IWkCountDownTimer timer = null;
 
+			// The dialog created by this call, so the timer closes only this one.
+			Android.App.AlertDialog shownDialog = null;
+
 			string ico = null;
 
 			if (iIcon == 0)
@@ -343,6 +346,7 @@ namespace DialogUtilities
 			PriveVel.Droid.WkActivity.Instance.RunOnUiThread(() =>
 			{
 				dialog = builder.Create();
+				shownDialog = dialog;
 				dialog.SetCancelable(false);
 
 				dialog.Show();
@@ -358,12 +362,13 @@ namespace DialogUtilities
 			  {
 				  PriveVel.Droid.WkActivity.Instance.RunOnUiThread(() =>
 				  {
-					  // The dismissal is posted to the UI thread, and the null check covers a
-					  // button that already closed the dialog.
-					  if (dialog != null)
-						  dialog.Dismiss();
+					  // The dismissal is posted to the UI thread and acts only on the dialog
+					  // shown by this call, leaving a newer one in the shared field alone.
+					  if (shownDialog != null)
+						  shownDialog.Dismiss();
 
-					  dialog = null;
+					  if (dialog == shownDialog)
+						  dialog = null;
 				  });
 			  });
 			timer.StartTimer();
