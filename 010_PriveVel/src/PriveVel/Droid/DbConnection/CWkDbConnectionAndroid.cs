@@ -30,6 +30,8 @@ namespace PriveVel.Droid.DbConnection
 
         private SQLiteDatabase m_db;
 
+        private bool m_isMemory;
+
         public int GetCountExec()
         {
             return m_CountExec;
@@ -68,6 +70,7 @@ namespace PriveVel.Droid.DbConnection
                     memory = true;
                 }
                 m_db = m_SQLiteHelper.WritableDatabase;
+                m_isMemory = true;
 
                 WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("CWkDbConnectionAndroid.Open ") + memory + CWKLNG.NOWKT(" m_db=") + m_db);
                 WkEnvironment.Instance.Logger.Flush();
@@ -115,9 +118,9 @@ namespace PriveVel.Droid.DbConnection
 
         public void Close()
         {
-            // With the shared in-memory helper present, Close leaves the database open, because
+            // When this connection uses the shared in-memory database, Close leaves it open, because
             // closing it would discard its contents.
-            if (m_SQLiteHelper != null)
+            if (m_isMemory)
             {
                 return;
             }
