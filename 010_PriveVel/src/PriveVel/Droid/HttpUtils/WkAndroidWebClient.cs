@@ -58,6 +58,7 @@ namespace PriveVel.Droid.HttpUtils
             {
                 if (String.IsNullOrEmpty(alias))
                 {   // Dialog abgebrochen
+                    IsInit = false;
                     return;
                 }
                 else
@@ -279,6 +280,11 @@ namespace PriveVel.Droid.HttpUtils
                 }
                 return (-1);
             }
+            if (chain == null)
+            {
+                KeyChainHandler.Instance.ChoosePrivateKeyAlias();
+                return (-1);
+            }
             Java.Security.IPrivateKey pk = Android.Security.KeyChain.GetPrivateKey(WkActivity.Instance, alias);
             Java.Security.Cert.X509Certificate cert = chain[0];
             Java.Security.Cert.CertificateFactory cf = Java.Security.Cert.CertificateFactory.GetInstance(CWKLNG.NOWKT("X.509"));
@@ -387,6 +393,11 @@ namespace PriveVel.Droid.HttpUtils
                     {
                         return (-2);
                     }
+                    return (-1);
+                }
+                if (chain == null)
+                {
+                    KeyChainHandler.Instance.ChoosePrivateKeyAlias();
                     return (-1);
                 }
                 Java.Security.IPrivateKey pk = Android.Security.KeyChain.GetPrivateKey(WkActivity.Instance, alias);
@@ -526,6 +537,11 @@ namespace PriveVel.Droid.HttpUtils
                     {
                         return null;
                     }
+                    return null;
+                }
+                if (chain == null)
+                {
+                    KeyChainHandler.Instance.ChoosePrivateKeyAlias();
                     return null;
                 }
                 Java.Security.IPrivateKey pk = Android.Security.KeyChain.GetPrivateKey(WkActivity.Instance, alias);
