@@ -270,10 +270,12 @@ namespace PriveVel.Droid.Renderers
             }
             else
             {
+                var original = _originalImage;
+                _originalImage = null;
                 WkActivity.Instance.RunOnUiThread(() =>
                 {
-                    if (_originalImage != null)
-                        Control.SetImageDrawable(_originalImage);
+                    if (original != null)
+                        Control.SetImageDrawable(original);
                 });
             }
             // Visibility uses Invisible, not Gone, so the view keeps its layout space while
