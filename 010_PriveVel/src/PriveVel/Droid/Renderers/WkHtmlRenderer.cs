@@ -46,7 +46,7 @@ namespace PriveVel.Droid.Renderers
 
                 // Text is parsed as HTML and kept spannable so the markup spans survive; Control
                 // may still be null here.
-                Control?.SetText(Android.Text.Html.FromHtml(Element.Text), TextView.BufferType.Spannable);
+                Control?.SetText(Android.Text.Html.FromHtml(Element.Text ?? string.Empty), TextView.BufferType.Spannable);
             }
 
         
