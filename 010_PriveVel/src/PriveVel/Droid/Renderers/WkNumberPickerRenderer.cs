@@ -46,13 +46,13 @@ namespace PriveVel.Droid.Renderers
 
                 _numberPicker = CreateNativeControl();
 
-                // An empty ItemsSource gives MaxValue -1; Element.Value must lie within
+                // An empty ItemsSource shows no text values and keeps MaxValue at 0; Element.Value must lie within
                 // 0..Length-1.
                 var items = Element.ItemsSource.ToArray();
 
-                _numberPicker.SetDisplayedValues(items);
+                _numberPicker.SetDisplayedValues(items.Length > 0 ? items : null);
                 _numberPicker.MinValue = 0;
-                _numberPicker.MaxValue = items.Length -1;
+                _numberPicker.MaxValue = System.Math.Max(0, items.Length - 1);
                 _numberPicker.Value = Element.Value;
                 // Changes are pushed back through SetValueFromRenderer to avoid feeding the change
                 // back into the renderer.
