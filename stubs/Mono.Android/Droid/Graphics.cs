@@ -322,6 +322,10 @@ namespace Android.Graphics
 		}
 
 		public int SaveLayerAlpha(float left, float top, float right, float bottom, int alpha) => SaveLayerAlpha(left, top, right, bottom, alpha, SaveFlags.All);
+
+		public int SaveCount => Sk.SaveCount;
+
+		public void RestoreToCount(int saveCount) => Sk.RestoreToCount(saveCount);
 	}
 
 	public partial class Paint : Java.Lang.Object

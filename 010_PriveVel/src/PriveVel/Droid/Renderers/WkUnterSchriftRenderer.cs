@@ -191,11 +191,12 @@ namespace PriveVel.Droid.Renderers
             // signing.
             PreventScrolling();
             var action = args.Event.Action;
+            var saveCount = _canvas.SaveCount;
             try {
                 switch (action) {
                     case MotionEventActions.Down:
                         // Each of these calls saves a layer with alpha 90 on the backing canvas,
-                        // and no matching Restore is shown.
+                        // and the layer is restored after the switch.
                         _canvas.SaveLayerAlpha(0, 0, trackPad.width, trackPad.height, 90,
                             global::Android.Graphics.SaveFlags.HasAlphaLayer);
                         lock (_drawSemaphore) {
@@ -281,6 +282,8 @@ namespace PriveVel.Droid.Renderers
             }
             catch (Exception) {
             }
+
+            _canvas.RestoreToCount(saveCount);
 
             // The event is always consumed, so parent views never receive these touches.
             args.Handled = true;
