@@ -37,13 +37,13 @@ namespace PriveVel.Droid.Utils
 				builder.SetAdapter(adapter, (sender, args) => config.Options[args.Which].Action?.Invoke());
 			}
 
-			// Options 0, 1 and 2 become the positive, negative and neutral buttons. The list must
-			// hold at least three entries, or the indexing throws.
-			if (config.Options[0] != null)
+			// Options 0, 1 and 2 become the positive, negative and neutral buttons. Missing
+			// entries are skipped.
+			if (config.Options.Count > 0 && config.Options[0] != null)
 				builder.SetPositiveButton(config.Options[0].Text, (sender, args) => config.Options[0].Action?.Invoke());
-			if (config.Options[1] != null)
+			if (config.Options.Count > 1 && config.Options[1] != null)
 				builder.SetNegativeButton(config.Options[1].Text, (sender, args) => config.Options[1].Action?.Invoke());
-			if (config.Options[2] != null)
+			if (config.Options.Count > 2 && config.Options[2] != null)
 				builder.SetNeutralButton(config.Options[2].Text, (sender, args) => config.Options[2].Action?.Invoke());
 
 			return builder.Create();
