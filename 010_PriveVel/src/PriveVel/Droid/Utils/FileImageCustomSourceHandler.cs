@@ -182,7 +182,7 @@ namespace PriveVel.Droid.Utils
 				// InJustDecodeBounds reads only the header to fill OutWidth/OutHeight and
 				// allocates no pixels.
 				BitmapFactory.Options o = new BitmapFactory.Options { InJustDecodeBounds = true };
-				var stream = new FileStream(filePath, FileMode.Open);
+				var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
 				BitmapFactory.DecodeStream(stream, null, o);
 				stream.Close();
 

@@ -170,7 +170,7 @@ namespace PriveVel.Droid.Utils
 			Bitmap mBitmap = BitmapFactory.DecodeResource(WkActivity.Instance.Resources, id);
 			// CreateScaledBitmap ignores aspect ratio, so 100x40 stretches the image to exactly
 			// that size.
-			mBitmap = Bitmap.CreateScaledBitmap(mBitmap, imgWidth, imgHeight, true);
+			mBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
 			var dw = mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
 
 			return dw;
@@ -187,7 +187,7 @@ namespace PriveVel.Droid.Utils
 			}
 
 			Bitmap mBitmap = await BitmapFactory.DecodeResourceAsync(WkActivity.Instance.Resources, id);
-			mBitmap = Bitmap.CreateScaledBitmap(mBitmap, imgWidth, imgHeight, true);
+			mBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
 			var dw = mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
 
 			return dw;
@@ -398,7 +398,7 @@ namespace PriveVel.Droid.Utils
 
 			try
 			{
-				stream = new FileStream(pathfn, FileMode.Open);
+				stream = new FileStream(pathfn, FileMode.Open, FileAccess.Read);
 				BitmapFactory.DecodeStream(stream, null, o);
 			}
 			catch (System.Exception)
@@ -420,7 +420,7 @@ namespace PriveVel.Droid.Utils
 
 			try
 			{
-				stream = new FileStream(pathfn, FileMode.Open);
+				stream = new FileStream(pathfn, FileMode.Open, FileAccess.Read);
 				await BitmapFactory.DecodeStreamAsync(stream, null, o).ConfigureAwait(false);
 			}
 			catch (System.Exception)
@@ -488,7 +488,7 @@ namespace PriveVel.Droid.Utils
 
 			try
 			{
-				stream = new FileStream(pathfn, FileMode.Open);
+				stream = new FileStream(pathfn, FileMode.Open, FileAccess.Read);
 				resizedImage = BitmapFactory.DecodeStream(stream, null, o2);
 			}
 			catch
@@ -511,7 +511,7 @@ namespace PriveVel.Droid.Utils
 
 			try
 			{
-				stream = new FileStream(pathfn, FileMode.Open);
+				stream = new FileStream(pathfn, FileMode.Open, FileAccess.Read);
 				resizedImage = await BitmapFactory.DecodeStreamAsync(stream, null, o2).ConfigureAwait(false);
 			}
 			catch
