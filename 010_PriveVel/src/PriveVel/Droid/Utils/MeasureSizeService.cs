@@ -138,13 +138,14 @@ namespace PriveVel.Droid.Utils
 
 			// props.width is in pixels. It is turned into Forms units by dividing by density (720
 			// / 2 = 360), then the horizontal margins are removed.
-			float width = props.width / WkEnvironment.Instance.Density;
-			width = width - (float)props.Margin.Left - (float)props.Margin.Right;
+			float width = (props == null) ? float.PositiveInfinity : props.width / WkEnvironment.Instance.Density;
+			if (props != null)
+				width = width - (float)props.Margin.Left - (float)props.Margin.Right;
 
 			// -2 passes an unconstrained height.
 			double height = ((bt != null) ? bt.Measure(width, -2).Request.Height : -1.0);
 
-			height += (height == -1 ? 0 : (props.Margin.Top + props.Margin.Bottom));
+			height += ((height == -1 || props == null) ? 0 : (props.Margin.Top + props.Margin.Bottom));
 
 			// Converts back to pixels and rounds up, e.g. 40.3 * 2 = 80.6 becomes 81.
 			return (int)Math.Ceiling((height * WkEnvironment.Instance.Density));
