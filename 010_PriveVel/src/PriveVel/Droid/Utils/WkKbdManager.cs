@@ -34,7 +34,12 @@ namespace PriveVel.Droid.Utils
 			{
 				var imm = (InputMethodManager) WkActivity.Instance.GetSystemService( Android.Content.Context.InputMethodService );
 
-				imm.ShowSoftInput( WkActivity.Instance.CurrentFocus, ShowFlags.Forced );
+				var csr = WkActivity.Instance.CurrentFocus;
+
+				if( csr == null )
+					return;
+
+				imm.ShowSoftInput( csr, ShowFlags.Forced );
 			});
 		}
 	}
