@@ -46,6 +46,7 @@ namespace PriveVel.Droid
         public WkDbInterface.IWkDbConnectionFactory DbAdapter;
         public IStartableModule m_BusinessImplementierung;
         private PowerManager.WakeLock m_WakeLock;
+        private bool m_KeepAwake;
         public IWkOs OsAdapter;
         private JalreRio.WkEnvironment wkenvironment;
 
@@ -653,9 +654,10 @@ namespace PriveVel.Droid
 
             try //avoid onResume error
             {
-                // This re-acquires a wake lock that exists only after SetStatusKeepAwakeAndroid
-                // created it. The null check makes it a no-op otherwise.
-                m_WakeLock?.Acquire();
+                // This re-acquires the wake lock only while keep-awake is switched on and the lock
+                // is not already held. It is a no-op otherwise.
+                if (m_KeepAwake && m_WakeLock is not null && !m_WakeLock.IsHeld)
+                    m_WakeLock.Acquire();
             }
             catch { }
 
@@ -744,6 +746,23 @@ namespace PriveVel.Droid
             base.OnPostResume();
         }
 
+        protected override void OnPause()
+        {
+            try
+            {
+                this.UnregisterReceiver(DataWedgeBroadcastReceiver);
+            }
+            catch { }
+
+            try
+            {
+                this.UnregisterReceiver(M3BroadcastReceiver);
+            }
+            catch { }
+
+            base.OnPause();
+        }
+
         protected override void OnDestroy()
         {
             if (wkenvironment is not null)
@@ -828,6 +847,7 @@ namespace PriveVel.Droid
                 // Release runs only while the lock is held, so a false call without an earlier
                 // Acquire does nothing. Exceptions from acquiring or releasing are caught and
                 // dropped.
+                m_KeepAwake = bAwake;
                 if (bAwake)
                     m_WakeLock.Acquire();
                 else
