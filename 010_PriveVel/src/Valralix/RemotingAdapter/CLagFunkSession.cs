@@ -254,8 +254,9 @@ namespace Valralix.RemotingAdapter
                     }
                     catch (CWkRemoteException ex)
                     {
-                        // Any other remote error is logged, and the empty output is returned.
+                        // Any other remote error is logged and passed on to the caller.
                         WkEnvironment.Instance.Logger.log("ERROR CallFunctionWithStringInOutViaSoap6: " + ex.ToString());
+                        throw;
                     }
 
                     return strXMLOutput;
