@@ -13,6 +13,7 @@ namespace Valralix.RemotingAdapter
 		/// Lazy creates the single instance thread-safely on first access.
 		/// </summary>
 		private static readonly Lazy<RemoteServiceHandlerLagfunk> lazyInstance = new Lazy<RemoteServiceHandlerLagfunk>(() => { return new RemoteServiceHandlerLagfunk(); });
+		private static readonly object xmlOutputLock = new object();
 		public static RemoteServiceHandlerLagfunk Instance()
 		{
 			return lazyInstance.Value;
@@ -79,7 +80,7 @@ namespace Valralix.RemotingAdapter
 			CWkErr err;
 			// xmlOutput is a shared static field. The lock keeps the login call and the reading of
 			// its result together, so no other call overwrites the answer in between.
-			lock (CRemoteFunctionsBase.xmlOutput)
+			lock (xmlOutputLock)
 			{
 				err = rfc.ExchangeUserData(m_loginPrefix, m_name, m_pwd, nlsgId);
 				// On failure, Data holds the CWkErr and the code is -1; on success it holds the
