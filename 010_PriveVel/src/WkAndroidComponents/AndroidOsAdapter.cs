@@ -1464,6 +1464,7 @@ namespace WkAndroidComponents
                 // die gawken sich nach ein sekunden so lange sie tun müssen
                 do
                 {
+                    bAllStopped = true;
                     foreach (DictionaryEntry currWkService in m_StartedServices)
                     {
                         aWorker = (IWkServiceWorker)currWkService.Key;
@@ -1497,7 +1498,6 @@ namespace WkAndroidComponents
                     }
                     WkUtil.Sleep(1000);
                     timeoutInSec -= 1;
-                    bAllStopped = true;
                 } while (timeoutInSec > 0);
             }
             catch (Exception excStop)
@@ -1563,7 +1563,7 @@ namespace WkAndroidComponents
             cur.Start(JalreRio.LNG.DE(CWKLNG.WKT_(75626)) + CWKLNG.NOWKT(" ..."), 60, (s, r) =>
             {
                 WkUtil.Sleep(1000);
-                (WkActivity.Instance.m_BusinessImplementierung as IWkStoppable).StopRequest();
+                (WkActivity.Instance.m_BusinessImplementierung as IWkStoppable)?.StopRequest();
                 bool doKillProcess = true;
                 if (doKillProcess)
                 {
@@ -1593,7 +1593,7 @@ namespace WkAndroidComponents
                     }
                     if (!StoppedBusinessImpl)
                     {
-                        StoppedBusinessImpl = (WkActivity.Instance.m_BusinessImplementierung as IWkStoppable).StopDone();
+                        StoppedBusinessImpl = (WkActivity.Instance.m_BusinessImplementierung as IWkStoppable)?.StopDone() ?? true;
                         if (StoppedBusinessImpl)
                         {
                             WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("BusinessImplementierung Stop ... Done"));
@@ -1795,8 +1795,14 @@ namespace WkAndroidComponents
             WebClient webClient = new WebClient();
             webClient.DownloadDataCompleted += new System.Net.DownloadDataCompletedEventHandler((sender, e) =>
                {
-                   // Reading Result throws if the download failed or was cancelled. The handler is
-                   // called only after the file is written.
+                   // A failed or cancelled download writes no file, and the handler is called
+                   // without it; otherwise it is called after the file is written.
+                   if (e.Cancelled || e.Error != null)
+                   {
+                       WkEnvironment.Instance.Logger.error(CWKLNG.NOWKT("DownloadAsync() failed ") + (e.Error != null ? e.Error.ToString() : CWKLNG.NOWKT("cancelled")));
+                       downloadCompleted(this, new EventArgs());
+                       return;
+                   }
                    byte[] buffer = e.Result;
                    if (buffer == null)
                        return;
