@@ -46,5 +46,21 @@ namespace DroidTests
             Assert.Equal(symbol, result.Symbol);
             Assert.Equal(symbol != '\0', result.IsAIM);
         }
+
+        [Fact]
+        public void ScannerBroadcastWithoutExtrasBecomesAnUnknownScan()
+        {
+            NavTestEnvironment.Ensure();
+
+            WkScanResult result;
+            lock (s_Scans)
+            {
+                s_Scans.Clear();
+                new M3BroadcastReceiver().OnReceive(null, new Intent(M3BroadcastReceiver.SCANNER_ACTION_BARCODE));
+                result = Assert.IsType<WkScanResult>(Assert.Single(s_Scans));
+            }
+
+            Assert.Equal("SCANNER-UNKOWN", result.Barcode);
+        }
     }
 }

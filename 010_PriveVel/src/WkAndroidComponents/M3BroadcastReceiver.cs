@@ -107,7 +107,7 @@ namespace WkAndroidComponents
                                     // A broadcast with exactly the two extras "symbology" and
                                     // "value" matches the parameter intent sent by EnablePlugin,
                                     // and it is not treated as a scan.
-                                    if (extras.Size() == 2)
+                                    if (extras != null && extras.Size() == 2)
                                     {
                                         WkEnvironment.Instance.Logger.log("M3BroadcastReceiver: size=2 - Test Init");
                                         if (extras.KeySet().Contains("symbology") &&
@@ -133,7 +133,7 @@ namespace WkAndroidComponents
                                         WkEnvironment.Instance.Logger.error("M3BroadcastReceiver e1: " + e1.ToString());
                                     }
 
-                                    WkEnvironment.Instance.Logger.log("M3BroadcastReceiver: SCANNER-UNKOWN size=" + intent.Extras.Size().ToString());
+                                    WkEnvironment.Instance.Logger.log("M3BroadcastReceiver: SCANNER-UNKOWN size=" + (extras != null ? extras.Size() : 0).ToString());
                                     // A placeholder is still scheduled, so the consumer sees that
                                     // a scan happened even when no data could be read.
                                     strDecoded = "SCANNER-UNKOWN";
