@@ -33,8 +33,7 @@ namespace WkAndroidComponents {
 
     /// <summary>
     /// Matches the short action name produced by Action; "FOUND" and "ACL_CONNECTED" are the last
-    /// segment of the Android broadcast actions. A bond state change is never returned, it maps to
-    /// UNKNOWN.
+    /// segment of the Android broadcast actions. A bond state change maps to BOND_STATE_CHANGED.
     /// </summary>
     public int ActionId {
       get {
@@ -42,7 +41,7 @@ namespace WkAndroidComponents {
         if (action == CWKLNG.NOWKT("FOUND")) return FOUND;
         if (action == CWKLNG.NOWKT("ACL_CONNECTED")) return ACL_CONNECTED;
         if (action == CWKLNG.NOWKT("ACL_DISCONNECT_REQUESTED")) return ACL_DISCONNECT_REQUESTED;
-        if (action == CWKLNG.NOWKT("ACL_CONNECTED")) return ACL_CONNECTED;
+        if (action == CWKLNG.NOWKT("BOND_STATE_CHANGED")) return BOND_STATE_CHANGED;
         if (action == CWKLNG.NOWKT("ACL_DISCONNECTED")) return ACL_DISCONNECTED;
         return UNKNOWN;
       }
