@@ -36,6 +36,7 @@ namespace WkAndroidComponents
         {
             m_millisInFuture = millisInFuture;
             m_countDownInterval = countDownInterval;
+            callbackHourly = new TimerCallback(MyJob);
         }
 
         public void CancelTimer()
