@@ -201,6 +201,10 @@ namespace WkAndroidComponents
 				{
 					m_LocMgr = static_locMgr;
 				}
+				else
+				{
+					m_LocMgr = (LocationManager)AndroidApp.Context.GetSystemService(Context.LocationService);
+				}
 				static_locMgr = null;
 				try
 				{
@@ -296,6 +300,10 @@ namespace WkAndroidComponents
 		public override void OnDestroy()
 		{
 			m_ServiceIsRunning = false;
+			if (m_LocMgr != null)
+			{
+				m_LocMgr.RemoveUpdates(this);
+			}
 			base.OnDestroy();
 
 		}

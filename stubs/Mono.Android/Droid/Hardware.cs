@@ -494,6 +494,12 @@ namespace Android.Locations
 					m_Listeners.Add(listener);
 		}
 
+		public void RemoveUpdates(ILocationListener listener)
+		{
+			lock (m_Listeners)
+				m_Listeners.Remove(listener);
+		}
+
 		/// <summary>The phone's GPS fix: kept as the last location and sent to the listeners on the main loop.</summary>
 		public static void SetLocation(double latitude, double longitude, float speed = 0)
 		{
