@@ -68,7 +68,7 @@ namespace WkAndroidComponents
             {
                 // Exec only starts chmod and does not wait for it. True means the process was
                 // launched, not that the mode changed.
-                Java.Lang.Runtime.GetRuntime().Exec(new string[] { "chmod", "777", m_Filename });
+                Java.Lang.Runtime.GetRuntime().Exec(new string[] { "chmod", "u+w", m_Filename });
                 return true;
             }
             catch
@@ -184,11 +184,10 @@ namespace WkAndroidComponents
             {
                 fos = null;
 
-                // Passing false as the second argument widens the permissions to all users, not
-                // just the owner.
-                tmpFile.SetExecutable(true, false);
-                tmpFile.SetReadable(true, false);
-                tmpFile.SetWritable(true, false);
+                // Passing true as the second argument applies the permissions to the owner only.
+                tmpFile.SetExecutable(true, true);
+                tmpFile.SetReadable(true, true);
+                tmpFile.SetWritable(true, true);
 
                 // The result of RenameTo is not checked, so a failed rename is silent and leaves
                 // the .tmp file behind.
@@ -311,7 +310,7 @@ namespace WkAndroidComponents
             string cmd = "**04*" + oldPin + "*" + newPin + "*" + newPin + "#";
             // The code is dialled through an ACTION_CALL intent with a tel: URI, so the result is
             // only the start of the dial. True does not mean the SIM accepted the new PIN.
-            PriveVel.Droid.WkActivity.Instance.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionCall, Android.Net.Uri.Parse("tel:" + cmd)));
+            PriveVel.Droid.WkActivity.Instance.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionCall, Android.Net.Uri.Parse("tel:" + Android.Net.Uri.Encode(cmd))));
             return true;
         }
 

@@ -207,6 +207,20 @@ namespace Android.Net
 
 		public static Uri FromParts(string scheme, string ssp, string fragment) => Parse(scheme + ":" + ssp + (fragment == null ? "" : "#" + fragment));
 
+		/// <summary>Percent-encodes the UTF-8 bytes of s, all but letters, digits and _-!.~'()*.</summary>
+		public static string Encode(string s)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(s))
+			{
+				if ((b >= 'a' && b <= 'z') || (b >= 'A' && b <= 'Z') || (b >= '0' && b <= '9') || "_-!.~'()*".IndexOf((char)b) >= 0)
+					sb.Append((char)b);
+				else
+					sb.Append('%').Append(b.ToString("X2"));
+			}
+			return sb.ToString();
+		}
+
 		public string Scheme
 		{
 			get
