@@ -86,6 +86,20 @@ namespace FuelTests
 		}
 
 		/// <summary>
+		/// The customer's telephone corrected on the customer tab of the stop, and the question
+		/// whether to take the correction over answered with the given button.
+		/// </summary>
+		static void CorrectTelephone(CAufgaben aufgaben, int answer)
+		{
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseAnzeigen");
+			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseBearbeiten");
+			var edit = (CBrennTreibstoffeKundenInfo)aufgaben.Tabholder.GetAktuelleTabPage();
+			Type(edit, "IDC_EDIT_TELEFON", "0221 12345");
+			Press(edit, "OnAdresskorrekturUebernahme");
+			Answer(answer);
+		}
+
+		/// <summary>
 		/// Delivery at a stop (fuel mode): the quantity delivered for the order and the
 		/// customer's signature close the stop and report the delivered order (record 130) and
 		/// the signed stop (record 120).
@@ -112,12 +126,7 @@ namespace FuelTests
 		{
 			var aufgaben = Arrive(Session(), out string tour, out string stop, out string ve);
 
-			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseAnzeigen");
-			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseBearbeiten");
-			var edit = (CBrennTreibstoffeKundenInfo)aufgaben.Tabholder.GetAktuelleTabPage();
-			Type(edit, "IDC_EDIT_TELEFON", "0221 12345");
-			Press(edit, "OnAdresskorrekturUebernahme");
-			Answer(0);
+			CorrectTelephone(aufgaben, 0);
 			DeliverAndSign(aufgaben, ve, "2850");
 
 			Assert.Equal(1, Records("102\t%\tK" + tour + "\tK\tMeier\t\tWeg 1\tOrt\t12345\t0221 12345\t%"));
@@ -133,12 +142,7 @@ namespace FuelTests
 		{
 			var aufgaben = Arrive(Session(), out string tour, out string stop, out string ve);
 
-			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseAnzeigen");
-			Press(aufgaben.Tabholder.GetAktuelleTabPage(), "OnAdresseBearbeiten");
-			var edit = (CBrennTreibstoffeKundenInfo)aufgaben.Tabholder.GetAktuelleTabPage();
-			Type(edit, "IDC_EDIT_TELEFON", "0221 12345");
-			Press(edit, "OnAdresskorrekturUebernahme");
-			Answer(1);
+			CorrectTelephone(aufgaben, 1);
 			DeliverAndSign(aufgaben, ve, "2850");
 
 			Assert.Equal(0, Records("102\t%\tK" + tour + "\t%"));

@@ -54,6 +54,20 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Parking opened from the extras and its vehicle list opened, with a new truck in the
+		/// vehicles table.
+		/// </summary>
+		CFahrzeugUmbuchen OpenTruckListForParking(IWkGrafik adapter, out string fz)
+		{
+			fz = NewId("Z");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
+			Press(OpenExtras(adapter), "OnStellplatz");
+			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
+			Press(page, "OnFahrzeug");
+			return page;
+		}
+
+		/// <summary>
 		/// Vehicle change from the actions of the running tour: the reading entered goes to the
 		/// office with the trailer left behind (record 190), and the trailer is uncoupled.
 		/// </summary>
@@ -149,12 +163,7 @@ namespace VehicleTests
 		[Fact]
 		public void ScannedTruckIsTakenForParking()
 		{
-			var adapter = Session();
-			string fz = NewId("Z");
-			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
-			Press(OpenExtras(adapter), "OnStellplatz");
-			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
-			Press(page, "OnFahrzeug");
+			var page = OpenTruckListForParking(Session(), out string fz);
 
 			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", global::CWKLNG.BEE + fz + global::CWKLNG.BEB);
 
@@ -169,12 +178,7 @@ namespace VehicleTests
 		[Fact]
 		public void TrailerListTakesNoTruckAsTrailer()
 		{
-			var adapter = Session();
-			string fz = NewId("Z");
-			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
-			Press(OpenExtras(adapter), "OnStellplatz");
-			var page = Assert.IsType<CFahrzeugUmbuchen>(Current);
-			Press(page, "OnFahrzeug");
+			var page = OpenTruckListForParking(Session(), out string fz);
 			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", fz);
 
 			Press(page, "OnTrailer");
