@@ -268,7 +268,7 @@ namespace UITests
 				dir = System.IO.Path.GetDirectoryName(dir);
 			var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + System.IO.Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") + "\" " + arguments) { RedirectStandardInput = true, RedirectStandardOutput = true };
 			start.Environment["DEVICE_ROOT"] = device;
-			start.Environment["ANDROID_ASSETS"] = System.IO.Path.Combine(dir, "003_PriveVel", "Assets");
+			start.Environment["ANDROID_ASSETS"] = System.IO.Path.Combine(dir, "PriveVel", "Assets");
 			return System.Diagnostics.Process.Start(start);
 		}
 
