@@ -548,7 +548,7 @@ namespace LORRIRIA
 		{
 			WkUtil.Sleep(100);
 			bool bSuccess = false;
-			var lastRequestStatus = -2;
+			var lastRequestId = -2;
 			WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA wait for ReqRes=") + res + CWKLNG.NOWKT("  (glob ") + globalLastRequestId + CWKLNG.NOWKT(")"));
 			int i;
 			// The logged Time value is i / 2, which is the number of seconds waited, rounded down.
@@ -556,10 +556,10 @@ namespace LORRIRIA
 			{
 				lock (LORRIRIAApiListener.Instance)
 				{
-					lastRequestStatus = globalLastRequestId;
+					lastRequestId = globalLastRequestId;
 				}
 
-				if (lastRequestStatus >= res)
+				if (lastRequestId >= res)
 				{
 					bSuccess = true;
 					break;
@@ -568,9 +568,9 @@ namespace LORRIRIA
 			}
 
 			if (bSuccess)
-				WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("MIT wait success ReqRes=") + res + CWKLNG.NOWKT(" last=") + lastRequestStatus + CWKLNG.NOWKT(" Time=") + (i / 2));
+				WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("MIT wait success ReqRes=") + res + CWKLNG.NOWKT(" last=") + lastRequestId + CWKLNG.NOWKT(" Time=") + (i / 2));
 			else
-				WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA wait fail res=") + res + CWKLNG.NOWKT(" last=") + lastRequestStatus + CWKLNG.NOWKT(" Time=") + (i / 2));
+				WkEnvironment.Instance.Logger.log(CWKLNG.NOWKT("LORRIRIA wait fail res=") + res + CWKLNG.NOWKT(" last=") + lastRequestId + CWKLNG.NOWKT(" Time=") + (i / 2));
 			return bSuccess;
 		}
 

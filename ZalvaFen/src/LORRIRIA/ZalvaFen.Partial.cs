@@ -341,12 +341,12 @@ namespace LORRIRIA
                 DateTime etaUTC = WkUtil.toDateTimeFromSecs(etaInSekundenSeit1970);
                 DateTime etaLocalTime = WkUtil.ToLocalTime(etaUTC);
 
-                double geschw = 0;
-                double restzeitMS = 0;
+                double latitude = 0;
+                double longitude = 0;
 
-                // Speed and remaining time in ms are always passed as zero; only distance and
+                // Latitude and longitude are always passed as zero; only distance and
                 // remaining seconds carry data.
-                WkNavigationStatusInfo wks = new WkNavigationStatusInfo(geschw, restzeitMS, restmeter, restsekunden);
+                WkNavigationStatusInfo wks = new WkNavigationStatusInfo(latitude, longitude, restmeter, restsekunden);
                 WkScheduler<IWkNavigationStatusInfo>.Instance.ScheduleData(wks);
             }
         }
