@@ -1,4 +1,4 @@
-// Stand-in for the office server that the app talks to (PLAN.md, "Stand-ins"): the dispatch
+// Stand-in for the office server that the app talks to: the dispatch
 // server behind webconn/PrabordConnect.aspx (record exchange and ping), webconn/FileUpload.aspx
 // (signature, photo, INI and log files), xchg/ (attachments and update packages) and the
 // warehouse SOAP service /ValralixMDEServer. Plain: it plans no tours and holds no data of its

@@ -146,7 +146,7 @@ namespace DroidTests
         }
 
         /// <summary>
-        /// Job 2 and 21: a driver with co-driver logs in, then the truck drives off (two fixes at
+        /// A driver with co-driver logs in, then the truck drives off (two fixes at
         /// 15 m/s). The login and the drive start each send record 211 as the session data build it
         /// (time, latitude, longitude, device, activity, km/h, driver, co-driver, ...): the login
         /// before any fix with 0 0, the drive start (activity 5) with the last fix.

@@ -139,7 +139,7 @@ namespace FlowsTests
 		}
 
 		/// <summary>
-		/// Job 8, arrival at the tour's destination depot while an earlier stop is still open: the
+		/// Arrival at the tour's destination depot while an earlier stop is still open: the
 		/// hint is shown instead, and the depot is neither marked arrived nor reported (record 120).
 		/// </summary>
 		[Fact]
@@ -245,7 +245,7 @@ namespace FlowsTests
 		}
 
 		/// <summary>
-		/// Job 8, announcing the arrival at the next stop: the delay, moved to the next five
+		/// Announcing the arrival at the next stop: the delay, moved to the next five
 		/// minutes with plus and confirmed, goes to the office for the stop (record 121).
 		/// </summary>
 		[Fact]
@@ -264,7 +264,7 @@ namespace FlowsTests
 		}
 
 		/// <summary>
-		/// Job 4, activity change: a standing vehicle is offered the activities for standing, and
+		/// Activity change: a standing vehicle is offered the activities for standing, and
 		/// a tap on one hands it back to the dashboard.
 		/// </summary>
 		[Fact]
@@ -286,7 +286,7 @@ namespace FlowsTests
 		}
 
 		/// <summary>
-		/// Job 12, receipts: a new receipt entered from the overview is stored for the current
+		/// Receipts: a new receipt entered from the overview is stored for the current
 		/// tour, listed again, and sent to the office with the tour (record 450).
 		/// </summary>
 		[Fact]

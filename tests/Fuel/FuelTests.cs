@@ -13,7 +13,7 @@ using static UITests.Screens;
 namespace FuelTests
 {
 	/// <summary>
-	/// Job 16, fuel and gas delivery: the delivery at a stop, from the arrival through the fuel
+	/// Fuel and gas delivery: the delivery at a stop, from the arrival through the fuel
 	/// tabs and the signature, the product transfer between the truck's tanks and the hydrogen
 	/// pick-up; each checked in the database and the records for the office.
 	/// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace Layouts1Tests
 {
 	/// <summary>
-	/// Job 15, printing the transport document: the country page offers one chooser per print
+	/// Printing the transport document: the country page offers one chooser per print
 	/// template found beside the app, and a tap hands the chosen ISO3 code back to the caller.
 	/// </summary>
 	[Collection("Forms UI")]

@@ -14,14 +14,14 @@ using static UITests.Screens;
 namespace Layouts2Tests
 {
 	/// <summary>
-	/// Screens of the layouts part 2 as their jobs use them: the page is built by its own
+	/// Screens as the app uses them: the page is built by its own
 	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
 	/// </summary>
 	[Collection("Forms UI")]
 	public class Layouts2Tests : IClassFixture<PrabordDBFixture>
 	{
 		/// <summary>
-		/// Jobs 1 and 14, the odometer: a manual reading entered twice is taken only when it lies
+		/// The odometer: a manual reading entered twice is taken only when it lies
 		/// above the last one.
 		/// </summary>
 		[Theory]
@@ -52,7 +52,7 @@ namespace Layouts2Tests
 		}
 
 		/// <summary>
-		/// Job 7, the tour list: an active tour is listed with its values, and a driver in the
+		/// The tour list: an active tour is listed with its values, and a driver in the
 		/// loader role picks it with a tap on its row.
 		/// </summary>
 		[Fact]
@@ -86,7 +86,7 @@ namespace Layouts2Tests
 		}
 
 		/// <summary>
-		/// Job 5, checklists: the answer to each check of the list goes to the office (record 401)
+		/// Checklists: the answer to each check of the list goes to the office (record 401)
 		/// when the list is confirmed.
 		/// </summary>
 		[Fact]
@@ -110,7 +110,7 @@ namespace Layouts2Tests
 		}
 
 		/// <summary>
-		/// Job 11, cash: the amount typed in is what the page hands back; the change page shows the
+		/// Cash: the amount typed in is what the page hands back; the change page shows the
 		/// received amount less the amount to collect, and again for an amount typed in.
 		/// </summary>
 		[Fact]
@@ -147,7 +147,7 @@ namespace Layouts2Tests
 			});
 
 		/// <summary>
-		/// Job 6 from the tour list: its menu's request-tours item asks and sends the request for a
+		/// Request tours from the tour list: its menu's request-tours item asks and sends the request for a
 		/// new tour to the office (record 100, mode 1).
 		/// </summary>
 		[Fact]
@@ -165,7 +165,7 @@ namespace Layouts2Tests
 		}
 
 		/// <summary>
-		/// Job 15, printer test: each file in the printer folder has its entries; the one that
+		/// Printer test: each file in the printer folder has its entries; the one that
 		/// sends a file as it is asks with the file's name, the one that prints its lines prints
 		/// them (here to the printer's file).
 		/// </summary>

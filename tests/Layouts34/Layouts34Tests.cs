@@ -11,7 +11,7 @@ using static UITests.Screens;
 namespace Layouts34Tests
 {
 	/// <summary>
-	/// Screens of the layouts parts 3 and 4 as their jobs use them: the page is built by its own
+	/// Screens as the app uses them: the page is built by its own
 	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
 	/// </summary>
 	[Collection("Forms UI")]
@@ -19,7 +19,7 @@ namespace Layouts34Tests
 	{
 		public void Dispose() => CloseHost();
 
-		/// <summary>Job 2, login: a driver's card scanned into the search field returns that driver.</summary>
+		/// <summary>Login: a driver's card scanned into the search field returns that driver.</summary>
 		[Fact]
 		public void ScannedDriverCardReturnsTheDriver()
 		{
@@ -39,7 +39,7 @@ namespace Layouts34Tests
 	
 
 		/// <summary>
-		/// Job 10, empties: a tap on an article opens the pack count; the count confirmed there is
+		/// Empties: a tap on an article opens the pack count; the count confirmed there is
 		/// booked for this stop towards the depot.
 		/// </summary>
 		[Fact]
@@ -64,7 +64,7 @@ namespace Layouts34Tests
 	
 
 		/// <summary>
-		/// Job 6, request tours (handed-over tour): a tour number not on the device is requested
+		/// Request tours (handed-over tour): a tour number not on the device is requested
 		/// from the office as the first six characters with the tour date (record 100, mode 4).
 		/// </summary>
 		[Fact]
@@ -82,7 +82,7 @@ namespace Layouts34Tests
 		}
 	
 
-		/// <summary>Job 7, tour info: the tour's head and each stop with its customer are shown, OK closes.</summary>
+		/// <summary>Tour info: the tour's head and each stop with its customer are shown, OK closes.</summary>
 		[Fact]
 		public void TourInfoShowsTheTourAndItsStops()
 		{
@@ -104,7 +104,7 @@ namespace Layouts34Tests
 	
 
 		/// <summary>
-		/// Job 8, cancel stop: once the question is confirmed, the stop is closed as done and the
+		/// Cancel stop: once the question is confirmed, the stop is closed as done and the
 		/// cancellation goes to the office (record 120).
 		/// </summary>
 		[Fact]
@@ -128,7 +128,7 @@ namespace Layouts34Tests
 	
 
 		/// <summary>
-		/// Job 11, signature: a stroke drawn on the pad is handed back as its coordinates, two hex
+		/// Signature: a stroke drawn on the pad is handed back as its coordinates, two hex
 		/// digits each, ended by X.
 		/// </summary>
 		[Fact]
@@ -151,7 +151,7 @@ namespace Layouts34Tests
 	
 
 		/// <summary>
-		/// Job 12, messages: a message written from the mailbox is kept as sent mail and goes to
+		/// Messages: a message written from the mailbox is kept as sent mail and goes to
 		/// the office (record 300).
 		/// </summary>
 		[Fact]

@@ -12,7 +12,7 @@ using static UITests.Screens;
 namespace PackingTests
 {
 	/// <summary>
-	/// Job 9, loading: packing a package onto another from the loading list (CVpeLgtVerladen's
+	/// Loading: packing a package onto another from the loading list (CVpeLgtVerladen's
 	/// menu action), through the packing screens, to the warehouse service (the office server
 	/// stand-in on a free loopback port, whose log shows each call).
 	/// </summary>

@@ -14,10 +14,10 @@ namespace RecordsTests
 	public class Record30Tests : IClassFixture<PrabordDBFixture>
 	{
 		/// <summary>
-		/// Issue 19: a unit built as VE_ENTLADEN_DATA builds record 30 keeps its article, rack
+		/// A unit built as VE_ENTLADEN_DATA builds record 30 keeps its article, rack
 		/// barcode, container count and unit, passes the THM lists' filter (VE_KENNZEICHEN3 = 0), and
 		/// is listed in its loading stop's information, though the record leaves its partial-unit and
-		/// blocking flags empty. Issue 31.1: a column the record leaves out (the tank's fill-level unit,
+		/// blocking flags empty. A column the record leaves out (the tank's fill-level unit,
 		/// which the delivery note trims) starts empty, not NULL.
 		/// </summary>
 		[Fact]
@@ -54,7 +54,7 @@ namespace RecordsTests
 		}
 
 		/// <summary>
-		/// Issue 19: a fuel order the office sends as record 30 (article, quantity, unit, order
+		/// A fuel order the office sends as record 30 (article, quantity, unit, order
 		/// number, no unloading stop yet) is listed on the fuel loading page of its stop.
 		/// </summary>
 		[Fact]
@@ -87,7 +87,7 @@ namespace RecordsTests
 		}
 
 		/// <summary>
-		/// Issue 24.6: a tour whose id carries no date ("number/date") is listed with the planned
+		/// A tour whose id carries no date ("number/date") is listed with the planned
 		/// begin the office sent in record 10.
 		/// </summary>
 		[Fact]

@@ -12,7 +12,7 @@ using static UITests.Screens;
 namespace StopWalkTests
 {
 	/// <summary>
-	/// Faults found by walking the jobs on the phone: a unit from the office found by its scanned
+	/// Faults found by walking through the app on the phone: a unit from the office found by its scanned
 	/// barcode at loading, the dashboard's activity chooser applying the activity, a load carrier
 	/// booked in the stop's task tabs, a deposit code confirmed in its field and booked, and
 	/// office messages each in its own inbox row.
@@ -41,7 +41,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 9, loading: a unit the office sends as record 30 is found by its barcode scanned on
+		/// Loading: a unit the office sends as record 30 is found by its barcode scanned on
 		/// the loading tab and marked loaded (its record 130 goes with the closed stop).
 		/// </summary>
 		[Fact]
@@ -61,7 +61,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 10, load carriers: a count booked for a carrier in the stop's task tabs is stored
+		/// Load carriers: a count booked for a carrier in the stop's task tabs is stored
 		/// for the stop, and the tab is built anew with it.
 		/// </summary>
 		[Fact]
@@ -87,7 +87,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 10, load carriers: at a stop with no carrier booked yet, the carriers tab proposes
+		/// Load carriers: at a stop with no carrier booked yet, the carriers tab proposes
 		/// the carrier that the stop's orders name, with the counts they load and unload there.
 		/// </summary>
 		[Fact]
@@ -112,7 +112,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 10, empties and services: at a fresh stop the empties tab is open; the crates and
+		/// Empties and services: at a fresh stop the empties tab is open; the crates and
 		/// the service booked on their tabs finish each tab, the stop completes, and both go to the
 		/// office with their quantities (records 132); the stop's status block (record 911) is closed.
 		/// </summary>
@@ -160,7 +160,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 9, returns: a return quantity entered in the unloading article list and its reason
+		/// Returns: a return quantity entered in the unloading article list and its reason
 		/// tapped are booked with that reason and lead back to the list (built anew) through the
 		/// reason page, with no error box (the quantity page has closed itself by then).
 		/// </summary>
@@ -192,7 +192,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 9, returns: a return booked at a stop whose earlier return was saved gets a running
+		/// Returns: a return booked at a stop whose earlier return was saved gets a running
 		/// number of its own, so deleting it leaves the earlier return stored.
 		/// </summary>
 		[Fact]
@@ -214,7 +214,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 12, photos: a ticked photo sent from the photo page makes sure of the camera folder
+		/// Photos: a ticked photo sent from the photo page makes sure of the camera folder
 		/// itself, and no folder named after the "*.jpg" pattern appears in it.
 		/// </summary>
 		[Fact]
@@ -240,7 +240,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 4, activity change: an activity tapped in the dashboard's chooser becomes the
+		/// Activity change: an activity tapped in the dashboard's chooser becomes the
 		/// driver's activity in the setup and goes to the office (record 211).
 		/// </summary>
 		[Fact]
@@ -297,7 +297,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 10, deposit: a code typed into the deposit tab's field and confirmed with the
+		/// Deposit: a code typed into the deposit tab's field and confirmed with the
 		/// keyboard's action key is booked for the stop by the tab's own add handler and listed;
 		/// the tab stays open (it finishes only through its top button).
 		/// </summary>
@@ -325,7 +325,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 12, messages: two text messages from the office (record 300: 0 device, 1 the
+		/// Messages: two text messages from the office (record 300: 0 device, 1 the
 		/// message's id, 2 the text) are two rows of the inbox; a tap on one marks it read and
 		/// sends its read receipt (record 310) with its id; the menu's "all" view lists it, its
 		/// "new" view only the unread one.
@@ -359,7 +359,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 9, unloading: a long press on a rack's row of the unloading tab (its web view, as the
+		/// Unloading: a long press on a rack's row of the unloading tab (its web view, as the
 		/// page's script reports it with the rack's barcode) opens the rack's articles.
 		/// </summary>
 		[Fact]
@@ -381,7 +381,7 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
-		/// Job 9, unloading: at the target depot, where no racks are listed, a long press on a row
+		/// Unloading: at the target depot, where no racks are listed, a long press on a row
 		/// of the unloading page opens nothing and the page stays.
 		/// </summary>
 		[Fact]

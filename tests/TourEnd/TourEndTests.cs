@@ -10,7 +10,7 @@ using static UITests.Screens;
 namespace TourEndTests
 {
 	/// <summary>
-	/// Job 13, finishing and handing in a tour: from the dashboard (PrabordDlg) through the
+	/// Finishing and handing in a tour: from the dashboard (PrabordDlg) through the
 	/// project's own chain of steps to the closed tour and its record for the office.
 	/// </summary>
 	[Collection("Forms UI")]

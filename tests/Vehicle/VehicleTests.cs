@@ -10,7 +10,7 @@ using static UITests.Screens;
 namespace VehicleTests
 {
 	/// <summary>
-	/// Job 14: the vehicle change, resource actions and parking, each opened from the screen that
+	/// The vehicle change, resource actions and parking, each opened from the screen that
 	/// offers it, filled, confirmed, and checked in the record for the office.
 	/// </summary>
 	[Collection("Forms UI")]

@@ -13,7 +13,7 @@ using static UITests.Screens;
 namespace WarehouseTests
 {
 	/// <summary>
-	/// Job 17, warehouse loading over SOAP: from the stop page of a warehouse stop, the loading
+	/// Warehouse loading over SOAP: from the stop page of a warehouse stop, the loading
 	/// screens call the warehouse service (the office server stand-in on a loopback port, answering
 	/// from its data folder's lagfunk/) and the stop's status follows the answers.
 	/// </summary>
