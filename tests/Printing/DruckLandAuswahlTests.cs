@@ -5,7 +5,7 @@ using JalreRio;
 using UITests;
 using Xunit;
 
-namespace Layouts1Tests
+namespace PrintingTests
 {
 	/// <summary>
 	/// Printing the transport document: the country page offers one chooser per print

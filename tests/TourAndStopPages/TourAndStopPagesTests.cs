@@ -8,14 +8,14 @@ using UITests;
 using Xunit;
 using static UITests.Screens;
 
-namespace Layouts34Tests
+namespace TourAndStopPagesTests
 {
 	/// <summary>
 	/// Screens as the app uses them: the page is built by its own
 	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
 	/// </summary>
 	[Collection("Forms UI")]
-	public class Layouts34Tests : IClassFixture<PrabordDBFixture>, IDisposable
+	public class TourAndStopPagesTests : IClassFixture<PrabordDBFixture>, IDisposable
 	{
 		public void Dispose() => CloseHost();
 

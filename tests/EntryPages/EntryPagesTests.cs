@@ -11,14 +11,14 @@ using UITests;
 using Xunit;
 using static UITests.Screens;
 
-namespace Layouts2Tests
+namespace EntryPagesTests
 {
 	/// <summary>
 	/// Screens as the app uses them: the page is built by its own
 	/// InitializePage on the stand-in Forms platform, filled, confirmed, and the result checked.
 	/// </summary>
 	[Collection("Forms UI")]
-	public class Layouts2Tests : IClassFixture<PrabordDBFixture>
+	public class EntryPagesTests : IClassFixture<PrabordDBFixture>
 	{
 		/// <summary>
 		/// The odometer: a manual reading entered twice is taken only when it lies
