@@ -214,7 +214,7 @@ namespace AndroidHost
 						Xamarin.Forms.Platform.Android.Platform.CreateRendererWithContext(titleView, Activity);
 					AddElement(lines, titleView, 0);
 				}
-				return (IList<string>)lines;
+				return lines;
 			});
 		}
 

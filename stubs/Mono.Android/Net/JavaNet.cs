@@ -153,7 +153,7 @@ namespace Java.Net
 
 		public HttpStatus ResponseCode
 		{
-			get { return (HttpStatus)(int)Response.StatusCode; }
+			get { return (HttpStatus)Response.StatusCode; }
 		}
 
 		public string ResponseMessage
