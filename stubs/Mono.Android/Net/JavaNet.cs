@@ -168,7 +168,7 @@ namespace Java.Net
 			{
 				if ((int)Response.StatusCode >= 400)
 				{
-					if ((int)Response.StatusCode == 404)
+					if (ResponseCode == HttpStatus.NotFound)
 						throw new Java.IO.FileNotFoundException(uri.ToString());
 					throw new Java.IO.IOException("Server returned HTTP response code: " + (int)Response.StatusCode + " for URL: " + uri);
 				}
