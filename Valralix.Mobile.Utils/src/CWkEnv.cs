@@ -85,26 +85,25 @@ namespace Valralix.Mobile.Utils
             FileInfo[] files = directoryInfo.GetFiles();
             foreach (FileInfo fileInfo in files)
             {
-                string text = Path.Combine(strDestination, fileInfo.Name);
+                string strDestFile = Path.Combine(strDestination, fileInfo.Name);
                 try
                 {
-                    FileForceDelete(text);
-                    fileInfo.CopyTo(text, overwrite: true);
+                    FileForceDelete(strDestFile);
+                    fileInfo.CopyTo(strDestFile, overwrite: true);
                 }
                 catch (Exception innerException)
                 {
-                    throw new Exception(string.Format("Die Datei konnte nicht kopiert werden. Source: '{0}', Destination: {1}", fileInfo.Name, text), innerException);
+                    throw new Exception(string.Format("Die Datei konnte nicht kopiert werden. Source: '{0}', Destination: {1}", fileInfo.Name, strDestFile), innerException);
                 }
             }
             if (!bCopySubDirs)
             {
                 return;
             }
-            DirectoryInfo[] array = directories;
-            foreach (DirectoryInfo directoryInfo2 in array)
+            foreach (DirectoryInfo subDirInfo in directories)
             {
-                string text2 = Path.Combine(strDestination, directoryInfo2.Name);
-                DirectoryCopy(directoryInfo2.FullName, text2, bCopySubDirs);
+                string strDestSubDir = Path.Combine(strDestination, subDirInfo.Name);
+                DirectoryCopy(subDirInfo.FullName, strDestSubDir, bCopySubDirs);
             }
         }
 

@@ -13,12 +13,12 @@ namespace Valralix.Mobile.Utils
                 try
                 {
                     string[] files = Directory.GetFiles(LogDir, "*.log");
-                    foreach (string text in files)
+                    foreach (string sFile in files)
                     {
-                        string text2 = Path.Combine(LogDir, text).ToLower();
-                        if (!text2.EndsWith(".0.log") && !text2.EndsWith(".1.log"))
+                        string sLogFile = Path.Combine(LogDir, sFile).ToLower();
+                        if (!sLogFile.EndsWith(".0.log") && !sLogFile.EndsWith(".1.log"))
                         {
-                            CWkEnv.FileTryDelete(text2);
+                            CWkEnv.FileTryDelete(sLogFile);
                         }
                     }
                 }
@@ -99,25 +99,25 @@ namespace Valralix.Mobile.Utils
         public static string GetLog(Exception ex, bool bIncludeTrace)
         {
             string text = "";
-            Exception ex2 = ex;
-            int num = 0;
-            while (ex2 != null)
+            Exception exInner = ex;
+            int nLevel = 0;
+            while (exInner != null)
             {
                 if (text != "")
                 {
                     text += "\r\n";
                 }
-                string message = ex2.Message;
-                if (bIncludeTrace && ex2.StackTrace != null)
+                string message = exInner.Message;
+                if (bIncludeTrace && exInner.StackTrace != null)
                 {
-                    text += $"[{num.ToString()}] {ex2.GetType().ToString()}: {message}\r\nStackTrace:\r\n{ex2.StackTrace}\r\n";
+                    text += $"[{nLevel.ToString()}] {exInner.GetType().ToString()}: {message}\r\nStackTrace:\r\n{exInner.StackTrace}\r\n";
                 }
                 else
                 {
-                    text += $"[{num.ToString()}] {ex2.GetType().ToString()}: {message}\r\n";
+                    text += $"[{nLevel.ToString()}] {exInner.GetType().ToString()}: {message}\r\n";
                 }
-                ex2 = ex2.InnerException;
-                num++;
+                exInner = exInner.InnerException;
+                nLevel++;
             }
             return text;
         }

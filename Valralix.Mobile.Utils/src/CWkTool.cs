@@ -51,7 +51,7 @@ namespace Valralix.Mobile.Utils
         public static byte[] ReadBytes(Stream aStream)
         {
             List<CBuffBlock> list = new List<CBuffBlock>();
-            int num = 0;
+            int nTotalLen = 0;
             while (true)
             {
                 CBuffBlock cBuffBlock = new CBuffBlock();
@@ -60,15 +60,15 @@ namespace Valralix.Mobile.Utils
                 {
                     break;
                 }
-                num += cBuffBlock.m_nLen;
+                nTotalLen += cBuffBlock.m_nLen;
                 list.Add(cBuffBlock);
             }
-            byte[] array = new byte[num];
-            int num2 = 0;
+            byte[] array = new byte[nTotalLen];
+            int nOffset = 0;
             foreach (CBuffBlock item in list)
             {
-                Array.Copy(item.m_arrBuff, 0, array, num2, item.m_nLen);
-                num2 += item.m_nLen;
+                Array.Copy(item.m_arrBuff, 0, array, nOffset, item.m_nLen);
+                nOffset += item.m_nLen;
             }
             return array;
         }
