@@ -573,7 +573,7 @@ namespace JalreRio
             using (FileStream fs1 = File.OpenRead(sourceDir + "/" + CWKLNG.NOWKT("lib_.ssn")))
             {
                 size1 = fs1.Read(bArray, 0, BLKSIZE);
-                anzahlDateien = (int)WkUtil.ToInt(WkUtil.ToString(bArray, size1));
+                anzahlDateien = WkUtil.ToInt(WkUtil.ToString(bArray, size1));
                 fs1.Close();
             }
 

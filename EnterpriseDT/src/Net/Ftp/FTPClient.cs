@@ -192,8 +192,7 @@ namespace EnterpriseDT.Net.Ftp
 				data.Close();
 				throw;
 			}
-			Stream stream = data.GetStream();
-			return stream;
+			return data.GetStream();
 		}
 
 		private Stream Decompressing(Stream stream)
