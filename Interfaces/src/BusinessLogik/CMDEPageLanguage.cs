@@ -113,7 +113,7 @@ namespace BusinessLogik
 
     public IWkActionBarStandard CreateStdActionBar(string txt) {
       IWkActionBarStandard ab = CreateBasicActionBar(txt);
-      if (QuestionTextIfBackpressed != null && WkEnvironment.Instance.OS == 3) {
+      if (QuestionTextIfBackpressed != null && WkEnvironment.Instance.OS == WkEnvironment.OS_IOS) {
         ab.SetReturnToParentAction(()=> OnCancel(this, new EventArgs()));
         ab.AddDrawable(CWKLNG.NOWKT("navigate_back.ico"), ab.PlaceNotSpecified,
           (s, r) => OnCancel(s, r));
