@@ -122,9 +122,9 @@ namespace Valralix.Mobile.Utils
                     FileForceDelete(fileInfo.FullName);
                 }
                 DirectoryInfo[] directories = directoryInfo.GetDirectories();
-                foreach (DirectoryInfo directoryInfo2 in directories)
+                foreach (DirectoryInfo subDirInfo in directories)
                 {
-                    DirectoryDelete(directoryInfo2.FullName);
+                    DirectoryDelete(subDirInfo.FullName);
                 }
             }
             catch (Exception innerException)
@@ -148,9 +148,9 @@ namespace Valralix.Mobile.Utils
                     FileForceDelete(fileInfo.FullName);
                 }
                 DirectoryInfo[] directories = directoryInfo.GetDirectories();
-                foreach (DirectoryInfo directoryInfo2 in directories)
+                foreach (DirectoryInfo subDirInfo in directories)
                 {
-                    DirectoryDelete(directoryInfo2.FullName);
+                    DirectoryDelete(subDirInfo.FullName);
                 }
                 directoryInfo.Attributes = FileAttributes.Normal;
                 directoryInfo.Delete();
@@ -286,23 +286,23 @@ namespace Valralix.Mobile.Utils
         {
             try
             {
-                IPAddress iPAddress = IPAddress.Parse("127.0.0.1");
-                IPAddress iPAddress2 = IPAddress.Parse("127.0.0.1");
+                IPAddress aLoopback = IPAddress.Parse("127.0.0.1");
+                IPAddress aMyAddress = IPAddress.Parse("127.0.0.1");
 
                 IPHostEntry hostByName = Dns.GetHostByName(Dns.GetHostName());
                 for (int i = 0; i < hostByName.AddressList.Length; i++)
                 {
-                    if (!iPAddress.Equals(hostByName.AddressList[i]))
+                    if (!aLoopback.Equals(hostByName.AddressList[i]))
                     {
                         if (!hostByName.AddressList[i].ToString().Contains(":"))
                         {
-                            iPAddress2 = hostByName.AddressList[i];
+                            aMyAddress = hostByName.AddressList[i];
                             break;
                         }
                     }
                 }
 
-                return iPAddress2;
+                return aMyAddress;
             }
             catch (Exception innerException)
             {
