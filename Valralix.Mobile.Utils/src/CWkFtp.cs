@@ -93,7 +93,7 @@ namespace Valralix.Mobile.Utils
 				{
 					//Bilden die Nachricht
 					string sMessage = !String.IsNullOrEmpty(e.Text) ?
-						((object[])e.Arguments != null ? string.Format(e.Text, (object[])e.Arguments) : e.Text) : "";
+						(e.Arguments != null ? string.Format(e.Text, e.Arguments) : e.Text) : "";
 					string sOutput = string.Format("[FTP.{0}]: {1}", e.LoggerName, sMessage);
 					CWkLog.Log(eLevel, sOutput);
 				}
