@@ -80,21 +80,21 @@ namespace Valralix.Remoting
 					while (nCachedConnections > 0)
 					{
 						nCachedConnections--;
-						CCachedConn aCachedConn2 = aConnections.Dequeue();
+						CCachedConn aPooledConn = aConnections.Dequeue();
 						// Bevor wir die Verbindung zurück geben, prüfen wir ob sie ziemlich katt ist, dann geben wir die frei
-						if (System.DateTime.Now - aCachedConn2.m_dtCreated > m_dtRenewConnection)
+						if (System.DateTime.Now - aPooledConn.m_dtCreated > m_dtRenewConnection)
 						{
-							aCachedConn2.Dispose();
+							aPooledConn.Dispose();
 						}
 						else
 						{
 							if (aCachedConn == null)
 							{
-								aCachedConn = aCachedConn2;
+								aCachedConn = aPooledConn;
 							}
 							else
 							{
-								aConnections.Enqueue(aCachedConn2);
+								aConnections.Enqueue(aPooledConn);
 							}
 						}
 					}
@@ -453,9 +453,9 @@ namespace Valralix.Remoting
 		    return sResult;
 	    }
 		
-		public string Create(string sObjCreateCreds2)
+		public string Create(string sObjCreateCreds)
 		{
-			return OnCreate(sObjCreateCreds2, Create2);
+			return OnCreate(sObjCreateCreds, Create2);
 		}
 
 		/// <summary>
@@ -466,13 +466,13 @@ namespace Valralix.Remoting
 		{
 			Delete();
 
-			string sObjCreateCreds2 = sObjCreateCreds; 
+			string sPlainCreateCreds = sObjCreateCreds; 
 		    m_aCrypt.EncryptCommunicationData(ref sObjCreateCreds);
 		    m_aReqCreate.SetParameters(sObjCreateCreds);
 		    string sResult = SoapRequest(m_aReqCreate).XmlResult.GetValueString();
 
 		    m_aCrypt.DecryptCommunicationData(ref sResult);
-		    OnChangeSession(sObjCreateCreds2, sResult);
+		    OnChangeSession(sPlainCreateCreds, sResult);
 		    return m_sSessionId;
 		}
 

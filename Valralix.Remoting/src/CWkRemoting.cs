@@ -337,14 +337,14 @@ namespace Valralix.Remoting
             // of the result root.
             CWkXml aResultXml = new CWkXml(aObj.CallFunctionWithStringInOut(65531, sXmlRequest));
 
-            CWkXml aResiltFiles = aResultXml.GetFirstChild().GetFirstChild();
-            while (aResiltFiles != null)
+            CWkXml aResultFile = aResultXml.GetFirstChild().GetFirstChild();
+            while (aResultFile != null)
             {
                 CWkFileVersionInfo aFileVersionInfo = new CWkFileVersionInfo();
-                aFileVersionInfo.ReadFromXml(aResiltFiles);
+                aFileVersionInfo.ReadFromXml(aResultFile);
                 aResultList.Add(aFileVersionInfo);
 
-                aResiltFiles = aResiltFiles.GetNextTag();
+                aResultFile = aResultFile.GetNextTag();
             }
             return aResultList;
         }

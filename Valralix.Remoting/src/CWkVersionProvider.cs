@@ -286,17 +286,17 @@ namespace Valralix.Remoting
                 }
 
                 {
-                    bool bDownloaderIsNull = true;
+                    bool bNoFilesFound = true;
                     // Only checks whether the list has at least one entry; an empty listing is an
                     // error, not a signal that nothing changed. A null listing, for an unknown
                     // mode, throws NullReferenceException.
                     foreach (CWkFileVersionInfo aFileInfo in refFilesInfo)
                     {
-                        bDownloaderIsNull = false;
+                        bNoFilesFound = false;
                         break;
                     }
 
-                    if (bDownloaderIsNull)
+                    if (bNoFilesFound)
                     {
                         if (refUpdateParams.m_eUpdateMode == CWkAppUpdateParams.EUpdateMode.eAndroidFtp)
                         {
