@@ -52,7 +52,7 @@ namespace Valralix.Remoting
 			{
 				// A Response with no child leaves XmlResult null; only GetResultValue then reports
 				// the missing Result.
-				XmlResult = (CWkXml)aSubTag.GetFirstChild();
+				XmlResult = aSubTag.GetFirstChild();
 				if (XmlResult != null && !XmlResult.GetName().EndsWith("Result"))
 					throw new KeyNotFoundException(string.Format ("Xml-Tag <{0}> wurde nicht gefunden", "Result"));
 			}
