@@ -173,13 +173,13 @@ namespace BusinessLogik
       AddMenueBarItem(IDI_CANCEL, VISIBLE, LNG.DE(CWKLNG.WKT_(37769)/*{Abbr&uchen}*/), OnCancel);
       AddMenueBarItem(IDI_OK, VISIBLE, LNG.DE(CWKLNG.WKT_(77636)/*{Bluetooth &Konfiguration}*/), OnClickBTconfig);
 
-      string grafik;
+      string txt;
       // The config chooser's label depends on whether Bluetooth is already on.
       if (m_OsAdapter.BtIsEnabled) {
-        grafik = LNG.DE(CWKLNG.WKT_(77636)/*{Bluetooth &Konfiguration}*/);
+        txt = LNG.DE(CWKLNG.WKT_(77636)/*{Bluetooth &Konfiguration}*/);
       }
       else {
-        grafik = LNG.DE(CWKLNG.WKT_(77920)/*{&Bluetooth einschalten}*/);
+        txt = LNG.DE(CWKLNG.WKT_(77920)/*{&Bluetooth einschalten}*/);
       }
 
       RootElement = AddLabel(AutoID, PlaceNotSpecified, Size_WrapContent, m_headline, NullWkEventHandler);
@@ -189,7 +189,7 @@ namespace BusinessLogik
           AutoID
         , BelowPreviousElement
         , m_GrafikAdapter.GetImage(IDI_BT_CONFIG)
-        , grafik
+        , txt
         , null
         , new WkEventHandler(OnClickBTconfig)
         , WkChooserStyle.Borderless
@@ -214,14 +214,14 @@ namespace BusinessLogik
 
       ICollection<IWkExternalDevice> ergebnis = m_OsAdapter.GetPairedBtDevices();
       if (ergebnis == null || ergebnis.Count == 0) {
-        grafik = LNG.DE(CWKLNG.WKT_(77922) + CWKLNG.NOWKT("!"));
+        txt = LNG.DE(CWKLNG.WKT_(77922) + CWKLNG.NOWKT("!"));
         if (!m_OsAdapter.BtIsEnabled) {
-          grafik += CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(77923) + CWKLNG.NOWKT("."));
+          txt += CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(77923) + CWKLNG.NOWKT("."));
         }
         else {
-          grafik += CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(77924) + CWKLNG.NOWKT(".")) + CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(92016)/*{Bluetooth-Ger&&ote koppeln}*/);
+          txt += CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(77924) + CWKLNG.NOWKT(".")) + CWKLNG.CRLF + LNG.DE(CWKLNG.WKT_(92016)/*{Bluetooth-Ger&&ote koppeln}*/);
         }
-        m_GrafikAdapter.ShowError(grafik, (s, r) => { });
+        m_GrafikAdapter.ShowError(txt, (s, r) => { });
       }
       else {
         foreach (IWkExternalDevice dev in ergebnis) {

@@ -52,10 +52,10 @@ namespace WkDbInterface
             // call throws.
             m_wkDbConnection = CWkDbConnection.GetConnetion2ThreadId(Thread.CurrentThread.GetHashCode());
 
-            int id = GetConnCount();
-            if (id == m_iOldCount) return;
-            m_iOldCount = id;
-            WkEnvironment.Instance.Logger.debug("DbCursor-1: " + id);
+            int iCount = GetConnCount();
+            if (iCount == m_iOldCount) return;
+            m_iOldCount = iCount;
+            WkEnvironment.Instance.Logger.debug("DbCursor-1: " + iCount);
         }
 
         public int GetCountQuery()
