@@ -288,13 +288,13 @@ namespace PageBase
         }
 
         /// <summary>
-        /// Picks the opposite of the device's reported type: landscape devices get portrait and the
-        /// reverse; other types leave orientation unchanged.
+        /// Follows the device's reported screen type: portrait gives portrait and landscape gives
+        /// landscape; other types leave orientation unchanged.
         /// </summary>
         protected virtual void SetDefaultOrientationMode()
         {
             int iST = WkEnvironment.Instance.GetScreenType();
-            if (iST == ScreenOrientation.LANDSCAPE)
+            if (iST == WkEnvironment.SCREENTYPE_PORTRAIT)
             {
                 // The reverse flag comes from the last SetOrientation, so the mirrored form is
                 // kept across the switch.
@@ -302,7 +302,7 @@ namespace PageBase
             }
             else
             {
-                if (iST == ScreenOrientation.PORTRAIT)
+                if (iST == WkEnvironment.SCREENTYPE_LANDSCAPE)
                 {
                     this.SetOrientation(ThisDialogDisplayReverse == true ? ScreenOrientation.REVERSELANDSCAPE : ScreenOrientation.LANDSCAPE);
                 }
