@@ -2252,9 +2252,7 @@ namespace PageBase
             // Every scanner field registers the same scan listener, so the barcode goes to
             // whichever field has focus.
             AddScanListener(OnProcessScanningEdittext);
-            var newLayoutRules = layoutRules;
-            LayoutRuleList newLayoutRulesLandscape = layoutRulesLandscape;
-            return AddEditBox(name, newLayoutRules, newLayoutRulesLandscape, size, "",
+            return AddEditBox(name, layoutRules, layoutRulesLandscape, size, "",
                 new WkEventHandler(
                     onClick: new EventHandler(delegate (object sender, EventArgs e)
                     {
