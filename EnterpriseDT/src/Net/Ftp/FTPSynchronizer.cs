@@ -740,13 +740,13 @@ namespace EnterpriseDT.Net.Ftp
 		private FTPFile[] GetLocalFileListing(ExFTPConnection connection, String localDirectory, bool includeSubdirs)
 		{
 			log.Debug("GetLocalFileListing({0},{1})", localDirectory, includeSubdirs);
-			FTPFile[] hash = new FTPFile[0];
+			FTPFile[] listing = new FTPFile[0];
 			
 			// A local directory that does not exist gives an empty listing. Every remote file then
 			// counts as having no local partner.
 			if (Directory.Exists(localDirectory))
 			{
-				hash = connection.RecursiveOperations.LocalDirDetails(localDirectory, includeSubdirs);
+				listing = connection.RecursiveOperations.LocalDirDetails(localDirectory, includeSubdirs);
 			}
 			// Without subdirectories, directory entries are dropped, so they are never paired,
 			// created or deleted.
@@ -754,17 +754,17 @@ namespace EnterpriseDT.Net.Ftp
 			{
 				// filter out all directories
 				ArrayList vector = new ArrayList();
-				foreach (FTPFile file in hash)
+				foreach (FTPFile file in listing)
 				{
 					if (!file.Dir)
 					{
 						vector.Add(file);
 					}
 				}
-				hash = (FTPFile[]) vector.ToArray(typeof(FTPFile));
+				listing = (FTPFile[]) vector.ToArray(typeof(FTPFile));
 			}
 			log.Debug("GetLocalFileListing()");
-			return hash;
+			return listing;
 		}
 		
 		/// <summary> Method to establish the server working directory, based on the server directory</summary>
