@@ -133,14 +133,14 @@ namespace Valralix.Mobile.Utils
                 if (ExternLogger == null && m_sLogFileActual != null)
                 {
                     sMsg = sMsg.Replace("\r\n", "\n");
-                    string[] array = sMsg.Split(new char[1] { '\n' });
-                    if (array != null && array.Length != 0)
+                    string[] arrLines = sMsg.Split(new char[1] { '\n' });
+                    if (arrLines != null && arrLines.Length != 0)
                     {
-                        string obj = m_sLogFileActual;
+                        string sLock = m_sLogFileActual;
                         bool lockTaken = false;
                         try
                         {
-                            Monitor.Enter(obj, ref lockTaken);
+                            Monitor.Enter(sLock, ref lockTaken);
                             if (s_nLoggingErrors > 3)
                             {
                                 return;
@@ -150,8 +150,8 @@ namespace Valralix.Mobile.Utils
                                 FileInfo fileInfo = new FileInfo(m_sLogFileActual);
                                 s_nCurrSize = fileInfo.Exists ? fileInfo.Length : 0;
                             }
-                            long num = s_nCurrSize + sMsg.Length;
-                            if (num > s_nMaxSize / 2)
+                            long nNewSize = s_nCurrSize + sMsg.Length;
+                            if (nNewSize > s_nMaxSize / 2)
                             {
                                 if (File.Exists(m_sLogFilePrev))
                                 {
@@ -162,20 +162,20 @@ namespace Valralix.Mobile.Utils
                             }
                             else
                             {
-                                s_nCurrSize = num;
+                                s_nCurrSize = nNewSize;
                             }
                             using (StreamWriter streamWriter = new StreamWriter(m_sLogFileActual, append: true))
                             {
-                                string text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + eLevel.ToString() + ": ";
-                                streamWriter.Write(text);
-                                if (array.Length > 1 && array[0].Trim() != "")
+                                string sPrefix = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + eLevel.ToString() + ": ";
+                                streamWriter.Write(sPrefix);
+                                if (arrLines.Length > 1 && arrLines[0].Trim() != "")
                                 {
                                     streamWriter.WriteLine("");
                                 }
-                                for (int i = 0; i < array.Length; i++)
+                                for (int i = 0; i < arrLines.Length; i++)
                                 {
                                     streamWriter.Write('\t');
-                                    streamWriter.WriteLine(array[i]);
+                                    streamWriter.WriteLine(arrLines[i]);
                                 }
                                 streamWriter.WriteLine();
                             }
@@ -185,7 +185,7 @@ namespace Valralix.Mobile.Utils
                         {
                             if (lockTaken)
                             {
-                                Monitor.Exit(obj);
+                                Monitor.Exit(sLock);
                             }
                         }
                     }
@@ -197,18 +197,18 @@ namespace Valralix.Mobile.Utils
             }
             catch
             {
-                string obj2 = m_sLogFileActual;
-                bool lockTaken2 = false;
+                string sLock = m_sLogFileActual;
+                bool lockTaken = false;
                 try
                 {
-                    Monitor.Enter(obj2, ref lockTaken2);
+                    Monitor.Enter(sLock, ref lockTaken);
                     s_nLoggingErrors++;
                 }
                 finally
                 {
-                    if (lockTaken2)
+                    if (lockTaken)
                     {
-                        Monitor.Exit(obj2);
+                        Monitor.Exit(sLock);
                     }
                 }
             }
