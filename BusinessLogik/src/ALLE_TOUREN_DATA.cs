@@ -35,11 +35,11 @@ namespace BusinessLogik
                 strTourBezeichnung = aOleDbSql.GetString(global::CWKLNG.NOWKT("TOUR_BEZEICHNUNG")),
                 odtTourBeginnPlan = aOleDbSql.GetDateTime(global::CWKLNG.NOWKT("TOUR_TOURBEGIN_PLAN")),
                 odtTourEndePlan = aOleDbSql.GetDateTime(global::CWKLNG.NOWKT("TOUR_TOURENDE_PLAN")),
-                iTourStatus = (int)aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_STATUS")),
-                nKzReihenfolgeAenderbar = (int)aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_KZ_REIHENFOLGE")),
-                nKzEingabeKm = (int)aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_KZ_EINGABE_KM_STAND")),
+                iTourStatus = aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_STATUS")),
+                nKzReihenfolgeAenderbar = aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_KZ_REIHENFOLGE")),
+                nKzEingabeKm = aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_KZ_EINGABE_KM_STAND")),
                 strTourBemerkung = aOleDbSql.GetString(global::CWKLNG.NOWKT("TOUR_BEMERKUNG")),
-                iSollKilometer = (int)aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_SOLL_KM"))
+                iSollKilometer = aOleDbSql.GetInt(global::CWKLNG.NOWKT("TOUR_SOLL_KM"))
             };
 
         }

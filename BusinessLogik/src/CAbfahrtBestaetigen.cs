@@ -143,7 +143,7 @@ namespace BusinessLogik
 
             // Coalesce guards a null name so Trim cannot throw; an unknown activity shows an empty
             // chooser.
-            strAktionBez = (((string)WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "")).Trim());
+            strAktionBez = (WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "").Trim());
             AddChooser(CWKLNG.NOWKT("IDC_AKTION"), BelowPreviousElement, props, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_PAUSE), strAktionBez, null,
                new WkEventHandler(OnAktionAuswahl));
             AddFiller(AutoID, BelowPreviousElement, 1);

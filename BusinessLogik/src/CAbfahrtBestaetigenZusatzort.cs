@@ -150,7 +150,7 @@ namespace BusinessLogik
             props5.BorderColor = m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.LightGray);
             string strDetailaktion;             // string für Aktionsbez
             strDetailaktion = TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity);
-            string strAktionBez = (((string)WkUtil.Coalesce(strDetailaktion, "")).Trim());
+            string strAktionBez = (WkUtil.Coalesce(strDetailaktion, "").Trim());
             AddChooser(CWKLNG.NOWKT("IDC_AKTION"), BelowPreviousElement, props5, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_PAUSE), strAktionBez, null, new WkEventHandler(OnAktionAuswahl));
             // Pushes the name into the main dialog using an element looked up from this page, and
             // passes the raw name, which may be null, unlike the trimmed text shown here.

@@ -876,7 +876,7 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
                     cur.Cancel();
                     // If an import fails part way, the records processed up to that point remain
                     // imported.
-                    ShowMessageBoxFehler(LNG.DE(CWKLNG.WKT_(73073)), ((object)exc).ToString(), LNG.DE(CWKLNG.WKT_(22799)));
+                    ShowMessageBoxFehler(LNG.DE(CWKLNG.WKT_(73073)), exc.ToString(), LNG.DE(CWKLNG.WKT_(22799)));
                 }
             });
         }, delegate(object s2, EventArgs e2) {

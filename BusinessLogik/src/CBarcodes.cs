@@ -194,7 +194,7 @@ namespace BusinessLogik
             }
             // Digit-only rule applies only when the "Firma" setting in section "Allgemein" equals
             // this value; the default when unset is a different value.
-            if (WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR"))
+            if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR"))
             {
                 if (!StringUtils.StringIsValid(strBarcode, "0123456789"))     // nur Ziffern
                 {

@@ -184,7 +184,7 @@ namespace BusinessLogik
 
 			object[] args = new object[1];
 			// The device function receives 0 as its only argument.
-			args[0] = (int)0;
+			args[0] = 0;
 			String strResult = null;
 			try
 			{
