@@ -18,8 +18,7 @@ namespace BusinessLogik
 
         public static CAnzeigeTransportdokument ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, CStringArray arZeilen)
         {
-            CAnzeigeTransportdokument result = new CAnzeigeTransportdokument(grafikAdapter, parent, arZeilen);
-            return result;
+            return new CAnzeigeTransportdokument(grafikAdapter, parent, arZeilen);
         }
 
         public CAnzeigeTransportdokument(IWkGrafik grafikAdapter, IWkBasicDialog parent, CStringArray arZeilen) : base(

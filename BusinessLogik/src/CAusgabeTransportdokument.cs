@@ -135,8 +135,7 @@ namespace BusinessLogik
 
         public static CAusgabeTransportdokument ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTourID)
         {
-            CAusgabeTransportdokument result = new CAusgabeTransportdokument(grafikAdapter, parent, strTourID);
-            return result;
+            return new CAusgabeTransportdokument(grafikAdapter, parent, strTourID);
         }
 
         /// <summary>

@@ -18,8 +18,7 @@ namespace BusinessLogik
 		//---------------------------------------------------------------------------
 		public static CCANMonitor ShowDialog(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent)
 		{
-			CCANMonitor dlg = new CCANMonitor(grafikAdapter, parent);
-			return dlg;
+			return new CCANMonitor(grafikAdapter, parent);
 		}
 
 		//--------------------------------------------------------------------------------------------------------------------------------------

@@ -73,8 +73,7 @@ namespace BusinessLogik
 
         public static CDruckerTest ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent)
         {
-            CDruckerTest dlg = new CDruckerTest(grafikAdapter, parent);
-            return dlg;
+            return new CDruckerTest(grafikAdapter, parent);
         }
 
         /// <summary>

@@ -44,14 +44,12 @@ namespace BusinessLogik
 
         public static CEingabeDialog ShowPage(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTitel, string strText)
         {
-            CEingabeDialog page = new CEingabeDialog(grafikAdapter, parent, strTitel, strText, true);
-            return page;
+            return new CEingabeDialog(grafikAdapter, parent, strTitel, strText, true);
         }
 
         public static CEingabeDialog ShowPage(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTitel, string strText, Boolean bEnableBackButton)
         {
-            CEingabeDialog page = new CEingabeDialog(grafikAdapter, parent, strTitel, strText, bEnableBackButton);
-            return page;
+            return new CEingabeDialog(grafikAdapter, parent, strTitel, strText, bEnableBackButton);
         }
         #endregion
 

@@ -113,8 +113,7 @@ namespace BusinessLogik
         }
         public static CFitForDutyDlg ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTourID, string strFahrerNr)
         {
-            CFitForDutyDlg dlg = new CFitForDutyDlg(grafikAdapter, parent, strTourID, strFahrerNr);
-            return dlg;
+            return new CFitForDutyDlg(grafikAdapter, parent, strTourID, strFahrerNr);
         }
 
         public CFitForDutyDlg(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strTourID, string strFahrerNr)
