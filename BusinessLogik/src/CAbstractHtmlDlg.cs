@@ -60,7 +60,7 @@ namespace BusinessLogik
                     AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(73028)), NullWkEventHandler);
                     return;
                 }
-                string buffy;
+                string strKey;
                 int count = 0;
 
                 // initialize columNames array with actual column names
@@ -87,34 +87,34 @@ namespace BusinessLogik
                 do
                 {
                     // Rows whose filled template comes out empty are skipped and not counted.
-                    String buffyHtml = FillTemplate(names, list, m_HtmlTemplate);
-                    if (!string.IsNullOrEmpty(buffyHtml))
+                    String strHtml = FillTemplate(names, list, m_HtmlTemplate);
+                    if (!string.IsNullOrEmpty(strHtml))
                     {
                         if (m_KeyGenerator == null)
                         {
-                            buffy = AutoID;
+                            strKey = AutoID;
                         }
                         else
                         {
                             // Unlike the web view variant, this key is not escaped, because it is
                             // only used as the element id.
-                            buffy = m_KeyGenerator.KeyGenerator.GenKey(list);
-                            if (string.IsNullOrEmpty(buffy))
+                            strKey = m_KeyGenerator.KeyGenerator.GenKey(list);
+                            if (string.IsNullOrEmpty(strKey))
                             {
-                                buffy = AutoID;
+                                strKey = AutoID;
                             }
                         }
                         if (m_HtmlGenerator == null)
                         {
-                            elements = new JalreRio.WkHtmlElement(buffyHtml);
+                            elements = new JalreRio.WkHtmlElement(strHtml);
                         }
                         else
                         {
-                            elements = m_HtmlGenerator.Generate(new JalreRio.WkHtmlElement (buffyHtml), null);
+                            elements = m_HtmlGenerator.Generate(new JalreRio.WkHtmlElement (strHtml), null);
                         }
 
                         // Each row becomes its own HTML element, placed below the one before it.
-                        AddHtml(buffy, BelowPreviousElement, Size_WrapContent, elements, onclicklistitem);
+                        AddHtml(strKey, BelowPreviousElement, Size_WrapContent, elements, onclicklistitem);
                         count++;
                     }
                 } while (list.MoveNext());

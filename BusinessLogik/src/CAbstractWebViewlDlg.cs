@@ -63,7 +63,7 @@ namespace BusinessLogik
                     AddLabel(AutoID, BelowPreviousElement, Size_WrapContent, LNG.DE(CWKLNG.WKT_(73028)), NullWkEventHandler);
                     return;
                 }
-                String buffy;
+                String strKey;
                 int count = 0;
 
                 // initialize columNames array with actual column names
@@ -95,27 +95,27 @@ namespace BusinessLogik
 
                     if (m_KeyGenerator == null)
                     {
-                        buffy = AutoID;
+                        strKey = AutoID;
                     }
                     else
                     {
                         // Keys are URL-escaped because they are inserted into the click URL via
                         // #INTERNALKEY#.
-                        buffy = Uri.EscapeDataString(m_KeyGenerator.KeyGenerator.GenKey(list));
-                        if (string.IsNullOrEmpty(buffy))
+                        strKey = Uri.EscapeDataString(m_KeyGenerator.KeyGenerator.GenKey(list));
+                        if (string.IsNullOrEmpty(strKey))
                         {
-                            buffy = AutoID;
+                            strKey = AutoID;
                         }
                     }
                     // Rows alternate between a grey and a white background, starting with grey for
                     // the first row.
                     if (i1 % 2 == 0)
                     {
-                        innerHtml = m_HtmlTemplate.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), buffy).Replace(CWKLNG.NOWKT("#TOGGLECOLOR#"), CWKLNG.NOWKT("#D1D0CE"));
+                        innerHtml = m_HtmlTemplate.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), strKey).Replace(CWKLNG.NOWKT("#TOGGLECOLOR#"), CWKLNG.NOWKT("#D1D0CE"));
                     }
                     else
                     {
-                        innerHtml = m_HtmlTemplate.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), buffy).Replace(CWKLNG.NOWKT("#TOGGLECOLOR#"), CWKLNG.NOWKT("white"));
+                        innerHtml = m_HtmlTemplate.Replace(CWKLNG.NOWKT("#INTERNALKEY#"), strKey).Replace(CWKLNG.NOWKT("#TOGGLECOLOR#"), CWKLNG.NOWKT("white"));
                     }
                     // All rows go into one web view; count takes the value returned by the last
                     // Add call.

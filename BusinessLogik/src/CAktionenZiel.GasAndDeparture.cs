@@ -784,12 +784,12 @@ namespace BusinessLogik
 
     void Abfahrt_VonKunde()
     {
-      int stand, wait;
+      int iStandzeitSoll, iStandzeitIst;
       if (CAbweichendeStandzeiten.ShowDialogAllowed(CTourBewegungsDaten.Instance.
           GET_TourPosDaten(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID).odtKundeAnkunft,
-          out stand, out wait))
+          out iStandzeitSoll, out iStandzeitIst))
       {
-        CAbweichendeStandzeiten.ShowDialog(m_GrafikAdapter, this, stand, wait).DoModalNotBlocking(
+        CAbweichendeStandzeiten.ShowDialog(m_GrafikAdapter, this, iStandzeitSoll, iStandzeitIst).DoModalNotBlocking(
           delegate(IWkModalDlg s, WkModalDlgResult r)
           {
             Abfahrt_VonKunde1();

@@ -1380,9 +1380,9 @@ public partial class CAnmeldung : PrabordBasePage, IWkModalDlg {
                 ThreadData.Instance.m_bActivityIsLocked = true;
 
                 bool isAllowToExecuteJournalTabletFiller = true; // "STANDARD_SPEZIAL" already processed if isAllowToExecuteJournalTabletFiller = false
-                string T = WkSessionData.Instance.INI_Ablauf.GetIniValueFromPos(CWKLNG.NOWKT("Aktionen"), CWKLNG.NOWKT("AKTION_POSITIONS_TYP_8"), 2, 1, CWKLNG.NOWKT("1"));
-                if (!string.IsNullOrEmpty(T)) {
-                    int iAktionId = WkUtil.ToInt(T);
+                string strAktionIdPosTyp8 = WkSessionData.Instance.INI_Ablauf.GetIniValueFromPos(CWKLNG.NOWKT("Aktionen"), CWKLNG.NOWKT("AKTION_POSITIONS_TYP_8"), 2, 1, CWKLNG.NOWKT("1"));
+                if (!string.IsNullOrEmpty(strAktionIdPosTyp8)) {
+                    int iAktionId = WkUtil.ToInt(strAktionIdPosTyp8);
                     if (iLastActivity == iAktionId)
                         isAllowToExecuteJournalTabletFiller = false;
                 }

@@ -1192,8 +1192,8 @@ namespace BusinessLogik
 					return;
 				}
 
-				string reasony = null;
-				if (m_Retouren.ExistsLfnr(strVEID, reasony))
+				string strPackArt = null;
+				if (m_Retouren.ExistsLfnr(strVEID, strPackArt))
 				{
 					// VE enhält die Daten: Versandeinheiten nur komplett für die Retoure speichern
 					if (retourMenge == 0)
@@ -1392,8 +1392,8 @@ namespace BusinessLogik
 
 								 CMengeEingabe dialog = (CMengeEingabe)s;
 
-								 string reason = null;
-								 if (m_Retouren.ExistsLfnr(strVEID, reason))
+								 string strPackArt = null;
+								 if (m_Retouren.ExistsLfnr(strVEID, strPackArt))
 								 {
 									 // hier nicht mit true retour sondern exit
 									 if (WkUtil.ToInt(dialog.m_strMenge) == 0)

@@ -763,9 +763,9 @@ namespace BusinessLogik
         private string textOffenAnz(string auve_label)
         {
             // Shows done/total, e.g. 7 processed of 10 units gives "7/10 label".
-            int den = ItemCount - offenCount;
+            int iErledigt = ItemCount - offenCount;
             StringBuilder sb = new StringBuilder();
-            sb.Append(den);
+            sb.Append(iErledigt);
             sb.Append(CWKLNG.SLASH);
             sb.Append(ItemCount);
             sb.Append(CWKLNG.BL);
@@ -2311,7 +2311,7 @@ namespace BusinessLogik
                 {
                     string strVE_ID = cursor.GetString(CWKLNG.NOWKT("VE_ID"));
                     string strVE_BARCODE = cursor.GetString(CWKLNG.NOWKT("VE_BARCODE"));
-                    double strVE_GEWICHT = cursor.GetDouble(CWKLNG.NOWKT("VE_GEWICHT"));
+                    double dVE_GEWICHT = cursor.GetDouble(CWKLNG.NOWKT("VE_GEWICHT"));
                     string strVE_WAREN_BEZEICHNUNG = cursor.GetString(CWKLNG.NOWKT("VE_WAREN_BEZEICHNUNG"));
                     string auftragsnummern = string.Empty;
                     if (!showMergedLeergut)
@@ -2334,7 +2334,7 @@ namespace BusinessLogik
                         );
 				if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("HB"))
 				{
-					anbruchLabel = br + strVE_GEWICHT.ToString() + CWKLNG.NOWKT(" kg");
+					anbruchLabel = br + dVE_GEWICHT.ToString() + CWKLNG.NOWKT(" kg");
                     tmp.Rows.Add(new object[] { key
                                 , converter.ConvertToString(zaehlerOrderZaehler, typeof(IWkImage), current_status.ToString()),
                                 Translate(strSprache, current_status) + br + strVE_WAREN_BEZEICHNUNG + br + strVE_BARCODE + auftragsnummern,

@@ -141,7 +141,7 @@ namespace BusinessLogik
 		private void OnTimer(object sender, EventArgs args)
 		{
 			string	strText;
-			int		a,b,c;
+			int		iTourTeilweise,iPingTime,iSekundenSeitAntwort;
 			if ((m_Timer == null) || (m_GrafikAdapter == null))
 			{
 				m_Timer = null;
@@ -183,18 +183,18 @@ namespace BusinessLogik
 					return;
 				}
 
-				a = TourenUtils.ExistTourTeilweise();
+				iTourTeilweise = TourenUtils.ExistTourTeilweise();
 				// The ping interval is read in seconds with a floor of 60, so the last server
 				// answer counts as recent for at least a minute.
-				b = WkSessionData.Instance.INI_Kommunikation.GetInt(CWKLNG.NOWKT("Server"), CWKLNG.NOWKT("pingtime"), 120 );
-				if( b < 60 )
-					b = 60;
+				iPingTime = WkSessionData.Instance.INI_Kommunikation.GetInt(CWKLNG.NOWKT("Server"), CWKLNG.NOWKT("pingtime"), 120 );
+				if( iPingTime < 60 )
+					iPingTime = 60;
 				
 				// 999 s marks "no valid last answer", which is larger than any ping time below
 				// 999.
-				c = 999;
+				iSekundenSeitAntwort = 999;
 				if( COleDateTime.IsValid(ThreadData.Instance.g_odtLetzteServerantwort, WkUtil.DATETIME_2002) )
-					c = (int) ((COleDateTime.Current().m_dt - ThreadData.Instance.g_odtLetzteServerantwort.m_dt) * 24 * 60 * 60);
+					iSekundenSeitAntwort = (int) ((COleDateTime.Current().m_dt - ThreadData.Instance.g_odtLetzteServerantwort.m_dt) * 24 * 60 * 60);
 					
 				// The order of these branches sets priority: registration problems first, then a
 				// partial tour, an active receive, a recent answer, and last a live connection
@@ -207,7 +207,7 @@ namespace BusinessLogik
 				{
 					strText = string.Format( JalreRio.LNG.DE(CWKLNG.WKT_(73098)), CBcSetup.Instance.m_strBCID );
 				}
-				else if( (c <= b)  &&  (ThreadData.Instance.g_bDatenVorhanden_LetzteServerantwort)  &&  (a > 0) )
+				else if( (iSekundenSeitAntwort <= iPingTime)  &&  (ThreadData.Instance.g_bDatenVorhanden_LetzteServerantwort)  &&  (iTourTeilweise > 0) )
 				{
 					strText = CWKLNG.NOWKT("\n\n") + JalreRio.LNG.DE(CWKLNG.WKT_(99762));
 				}
@@ -215,7 +215,7 @@ namespace BusinessLogik
 				{
 					strText = CWKLNG.CR + JalreRio.LNG.DE(CWKLNG.WKT_(73100))+CWKLNG.NOWKT(".\n")+JalreRio.LNG.DE(CWKLNG.WKT_(73094));
 				}
-				else if( (c <= b)  &&  (WkVerbindungsStatus.GetCurrentStatus() < 7) )
+				else if( (iSekundenSeitAntwort <= iPingTime)  &&  (WkVerbindungsStatus.GetCurrentStatus() < 7) )
 				{
 					if( ! ThreadData.Instance.g_bDatenVorhanden_LetzteServerantwort )
 					{
