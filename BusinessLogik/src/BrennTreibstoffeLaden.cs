@@ -71,9 +71,7 @@ namespace BusinessLogik
         #region static
         public static CBrennTreibstoffeLaden ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent)
         {
-            var dlg = new CBrennTreibstoffeLaden(grafikAdapter, parent, new List<LADEN_ARTIKEL>());
-
-            return dlg;
+            return new CBrennTreibstoffeLaden(grafikAdapter, parent, new List<LADEN_ARTIKEL>());
         }
         #endregion
 

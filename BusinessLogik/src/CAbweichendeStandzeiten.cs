@@ -107,11 +107,8 @@ namespace BusinessLogik
 		public static CAbweichendeStandzeiten ShowDialog (Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, 
 			int iStandzeitSoll, int iStandzeitIst)
 		{
-			var dlg = new CAbweichendeStandzeiten (grafikAdapter, parent, iStandzeitSoll, iStandzeitIst,
+			return new CAbweichendeStandzeiten (grafikAdapter, parent, iStandzeitSoll, iStandzeitIst,
 				new List<AKTION_SZ_DATA> ());
-
-
-			return dlg;
 		}
 		public int m_iStandzeitSoll;
 		public int m_iStandzeitIst;
