@@ -18,13 +18,13 @@ namespace BusinessLogik
 			int iTourposStatus = TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId);
 			if (iTourposStatus < 1)
 			{
-				TourenUtils.UpdateTourPosStat(1);
+				TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 			}
 
-			if (iTourposStatus == 2)
+			if (iTourposStatus == TourposStatus.Abgebrochen)
 			{
-				TourenUtils.UpdateTourPosStat(3);
+				TourenUtils.UpdateTourPosStat(TourposStatus.WiederAufgenommen);
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 			}
 
@@ -205,7 +205,7 @@ namespace BusinessLogik
 				while (ve_entladeDaten.Next());
 			}
 
-			TourenUtils.UpdateTourPosStat(5);
+			TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 			PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 
 			if (bFzMussEntladenWerden)
@@ -559,8 +559,8 @@ namespace BusinessLogik
 					int iStatus = TourenUtils.GetTourposStatus(m_strTourId, strTourposId);
 					// Only statuses 4 and 5 count as finished; any other value on an earlier
 					// position triggers the hint and the jump to the next target.
-					if(iStatus != 4 
-					   && iStatus != 5)
+					if(iStatus != TourposStatus.Storniert 
+					   && iStatus != TourposStatus.Beendet)
 					{
 						bTourpositionenabgeschlossen = false;
 					}
@@ -736,7 +736,7 @@ namespace BusinessLogik
 				ShowQuestion(strKommentar,
 					(object s1, EventArgs r1) =>
 					{
-						TourenUtils.UpdateTourPosStat(1);
+						TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 						OnAnkunftBestaetigen4a();
 					},
 					(object s2, EventArgs r2) =>

@@ -29,7 +29,7 @@ namespace BusinessLogik
 				// yet, so a repeated confirmation does not send them again.
 				if (tourposStatus < 1)
 				{
-					TourenUtils.UpdateTourPosStat(1);
+					TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", bRueckerfassung: false, 0, 0.0, -999, -999, 0.0, m_iBestaetigungsart);
 					if (tourposStatus == TourposStatus.BeendetLager)
 					{
@@ -92,7 +92,7 @@ namespace BusinessLogik
 						// The unit rows are updated before the load states are sent. After that
 						// the stop gets status 5, the message is written, and departure runs last.
 						TourenUtils.SendeAlleLadestati_Entladen(null);
-						TourenUtils.UpdateTourPosStat(5);
+						TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 						TourenUtils.WriteSatzartenLMB();
 						ThreadData.Instance.m_odtZeitAbLadenEntladen = COleDateTime.Current();
 						PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", bRueckerfassung: false, 0, 0.0, -999, -999);
@@ -355,7 +355,7 @@ namespace BusinessLogik
 			// The customer arrival in the movement data is set only at status 0, so a repeated
 			// confirmation keeps the first time.
 			int tourPosStat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
-			if (tourPosStat == 0)
+			if (tourPosStat == TourposStatus.Offen)
 			{
 				COleDateTime oleTime = COleDateTime.Current();
 				CTourBewegungsDaten.Instance.SetKundeAnkunft(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, oleTime);
@@ -432,15 +432,15 @@ namespace BusinessLogik
 			{
 				// In mode 10, status 0 becomes 1 and status 2 or 6 becomes 3. Any other status is
 				// left unchanged.
-				if (tourPosStat == 0 || tourPosStat == 2 || tourPosStat == 6)
+				if (tourPosStat == TourposStatus.Offen || tourPosStat == TourposStatus.Abgebrochen || tourPosStat == TourposStatus.Unterbrochen)
 				{
-					if (tourPosStat == 0)
+					if (tourPosStat == TourposStatus.Offen)
 					{
-						tourPosStat = 1;
+						tourPosStat = TourposStatus.Begonnen;
 					}
 					else
 					{
-						tourPosStat = 3;
+						tourPosStat = TourposStatus.WiederAufgenommen;
 					}
 					TourenUtils.UpdateTourPosStat(tourPosStat);
 				}

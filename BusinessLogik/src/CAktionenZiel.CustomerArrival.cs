@@ -14,11 +14,11 @@ namespace BusinessLogik
         {
             int nStat = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 
-            if (nStat == 0 || nStat == 2 || nStat == 6)
+            if (nStat == TourposStatus.Offen || nStat == TourposStatus.Abgebrochen || nStat == TourposStatus.Unterbrochen)
             {
                 // Status 0 becomes 1 and statuses 2 and 6 both become 3. Only 1 and 3 reach the
                 // arrival record further down; any other status skips that write.
-                nStat = (nStat == 0) ? 1 : 3;
+                nStat = (nStat == TourposStatus.Offen) ? TourposStatus.Begonnen : TourposStatus.WiederAufgenommen;
                 // Status der Tourenposition neu setzen
                 TourenUtils.UpdateTourPosStat(nStat);
             }
@@ -77,7 +77,7 @@ namespace BusinessLogik
                 }
             }
 
-            if (nStat == 1 || nStat == 3)
+            if (nStat == TourposStatus.Begonnen || nStat == TourposStatus.WiederAufgenommen)
             {
                 // wenn manuelle Ankunftsbestaetigung,
                 // und es ist die Option "Tourstationen scannen" aus der INI-Datei gesetzt, und
@@ -163,7 +163,7 @@ namespace BusinessLogik
             {
                 if (!m_bAuftragVorhanden)
                 {
-                    TourenUtils.UpdateTourPosStat(5);
+                    TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                     // CWKProg 1.78 Satzart 120 hinzugefügt (20.07.2018)
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
                     Abfahrt_VonKunde();
@@ -294,7 +294,7 @@ namespace BusinessLogik
                                         TourenUtils.OffeneAuftraegeAutoErledigen(nStatOK, nStatNOK);
                                     }
 
-                                    TourenUtils.UpdateTourPosStat(5);
+                                    TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                                     // CWKProg 1.78 Satzart 120 hinzugefügt (20.07.2018)
                                     if (!string.IsNullOrEmpty(dlg.m_strLetzteUnterschrift))
                                     {
@@ -365,7 +365,7 @@ namespace BusinessLogik
 
                 TourenUtils.OffeneAuftraegeAutoErledigen(nStatOK, nStatNOK);
 
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                 // CWKProg 1.78 Satzart 120 hinzugefügt (20.07.2018)
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
                 Abfahrt_VonKunde();
@@ -383,7 +383,7 @@ namespace BusinessLogik
                                 s.ReturnToParent(false);
                                 return;
                             }
-                            TourenUtils.UpdateTourPosStat(5);
+                            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                             // CWKProg 1.78 Satzart 120 hinzugefügt (20.07.2018)
                             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
                             Abfahrt_VonKunde();
@@ -435,7 +435,7 @@ namespace BusinessLogik
                 // trimming closes with status 5 and goes straight to departure.
                 if (string.IsNullOrEmpty(strKundeName) || CWKLNG.NOWKT("Umladen").Equals(strKundeName))
                 {
-                    TourenUtils.UpdateTourPosStat(5);
+                    TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                     // CWKProg 1.78 Satzart 120 hinzugefügt (20.07.2018)
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
                     Abfahrt_VonKunde();
@@ -445,7 +445,7 @@ namespace BusinessLogik
 
             // Status 3 marks a tour that was interrupted and resumed. The load carrier lists are
             // kept in that case so data captured before the interruption is not lost.
-            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != 3) // bei Brechung der Tour mit Wiederaufnahme, ist der Status = 3
+            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != TourposStatus.WiederAufgenommen) // bei Brechung der Tour mit Wiederaufnahme, ist der Status = 3
             {
             CLademittel.Clear();
             CLademittel_2.Clear();
@@ -487,7 +487,7 @@ namespace BusinessLogik
         {
             // Mileage and arrival handling run only for a stop still at status 0. A stop that is
             // already started goes straight to the confirmation step.
-            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == 0)
+            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) == TourposStatus.Offen)
             {
                 // Kilometerstand-Änderung bei Ankunft möglich?
                 if (WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "MESSER" || WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "TORTARA" ||
@@ -549,7 +549,7 @@ namespace BusinessLogik
         }
         private void Anfahrtstelle_KundenAnkunft_A(double dKmStandManuell)
         {
-            TourenUtils.UpdateTourPosStat(1);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 
             JalreRio.COleDateTime tmpTime = JalreRio.COleDateTime.Current();
             CTourBewegungsDaten.Instance.SetKundeAnkunft(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, tmpTime);
@@ -633,7 +633,7 @@ namespace BusinessLogik
         {
             // Status 5 and the departure time are set before the open units are closed and the LMB
             // records are written, so those records see a finished stop.
-            TourenUtils.UpdateTourPosStat(5);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 
             CTourBewegungsDaten.Instance.SetKundeAbfahrt(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, JalreRio.COleDateTime.Current());
 

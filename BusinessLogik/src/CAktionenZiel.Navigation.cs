@@ -32,14 +32,14 @@ namespace BusinessLogik
                             CTourBewegungsDaten.Instance.SetKundeAnkunft(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, JalreRio.COleDateTime.Current());
                             // Status 1 is written before the first Satzart 120 so that this
                             // message reports the arrival; only statuses 1 and 5 are read for it.
-                            TourenUtils.UpdateTourPosStat(1);//für satzart120 wichtig (nur 1 und 5 werden gelesen)
+                            TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);//für satzart120 wichtig (nur 1 und 5 werden gelesen)
                             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
 
                             // Open orders are completed with the default load and unload statuses
                             // before status 5, so the departure message goes out after the orders
                             // are closed.
                             TourenUtils.OffeneAuftraegeAutoErledigen(CBcSetup.Instance.m_nVEStatLadenDefault, CBcSetup.Instance.m_nVEStatEntladenDefault);
-                            TourenUtils.UpdateTourPosStat(5);//für satzart120 wichtig (nur 1 und 5 werden gelesen)
+                            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);//für satzart120 wichtig (nur 1 und 5 werden gelesen)
                             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0, -999, -999);
                             // Departure is stamped after the status-5 message, and only then is
                             // the next target chosen, so the depot stop counts as arrived, worked

@@ -26,7 +26,7 @@ namespace BusinessLogik
                 int iTourPosStatus = TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId);
                 // Statuses 4 and 5 show only the stop info for the listed setups. Everything else
                 // opens the task dialog.
-                if (iTourPosStatus == 4 || iTourPosStatus == 5)
+                if (iTourPosStatus == TourposStatus.Storniert || iTourPosStatus == TourposStatus.Beendet)
                 {
                     if ((WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO")) ||
                         (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR")) ||
@@ -386,7 +386,7 @@ namespace BusinessLogik
                 // the value from before it was raised to 1.
                 if (tourPosStatus < 1)
                 {
-                    TourenUtils.UpdateTourPosStat(1);
+                    TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
                 }
 
@@ -418,7 +418,7 @@ namespace BusinessLogik
 
                 // A start depot ends finished (5). A destination depot only gets arrival status 1
                 // and an arrival time, and stays open for unloading.
-                iStatus = 5;
+                iStatus = TourposStatus.Beendet;
             }
             else
             {
@@ -431,7 +431,7 @@ namespace BusinessLogik
                     }
                 }
 
-                iStatus = 1;
+                iStatus = TourposStatus.Begonnen;
                 CTourBewegungsDaten.Instance.SetKundeAnkunft(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, COleDateTime.Current());
             }
 
@@ -501,7 +501,7 @@ namespace BusinessLogik
                 // Tour status 3 is also set when the tour is found finished in
                 // AktuelleTourposBereitsGeloescht, so a destination depot ends the tour here.
                 CBcSetup.Instance.m_iTourStatus = 3;
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             }
             if (bNewTargetSet)
@@ -559,19 +559,19 @@ namespace BusinessLogik
             // A position not yet at status 1 is closed only when it is the first of the tour. It
             // is then first set to 1 with a departure time, so the 1→5 order seen elsewhere is
             // kept.
-            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != 1)
+            if (TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) != TourposStatus.Begonnen)
             {
                 if (!(TourenUtils.IstErsteTourPosition(CBcSetup.Instance.m_strTourPosID)))
                 {
                     return;
                 }
 
-                TourenUtils.UpdateTourPosStat(1);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
                 CTourBewegungsDaten.Instance.SetKundeAbfahrt(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, COleDateTime.Current());
             }
 
-            TourenUtils.UpdateTourPosStat(5);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
 
             // Repeatedly advances the current stop to the next position, so the current-stop
@@ -592,10 +592,10 @@ namespace BusinessLogik
                     break;
                 }
 
-                TourenUtils.UpdateTourPosStat(1);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
 
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             }
         }
@@ -722,7 +722,7 @@ namespace BusinessLogik
         {
             if (TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId) < 1)
             {
-                TourenUtils.UpdateTourPosStat(1);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
             }
 
@@ -769,7 +769,7 @@ namespace BusinessLogik
         /// </summary>
         public static void ZusatzortAbfahrt(int iPositionstyp)
         {
-            TourenUtils.UpdateTourPosStat(5);
+            TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
             PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
 
             TourenUtils.SetNextTarget(true, true, null);

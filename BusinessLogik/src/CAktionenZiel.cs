@@ -331,7 +331,7 @@ namespace BusinessLogik
             {
                 // A cancelled stop (status 4) can only be approached again when TourPosAbbrechen
                 // is 2; the default of 1 switches this off.
-                if ((tourPosStatus == 4) && bTpAbbrechen)
+                if ((tourPosStatus == TourposStatus.Storniert) && bTpAbbrechen)
                 {
                     // POI neu anfahren
                     this.AddChooser(CWKLNG.NOWKT("IDC_ANKUNFT_BESTAETIGEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_KUNDE), LNG.DE(CWKLNG.WKT_(72960)), null, new WkEventHandler(OnAnkunftBestaetigenBEGIN), WkChooserStyle.Standard);
@@ -349,7 +349,7 @@ namespace BusinessLogik
                 int iAnmeldung = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Fahreranmeldung"), CWKLNG.NOWKT("Rollenauswahl"), 0);
 
                 // Fall 1: Auftragsstart-Lager und Abbruch-Lager
-                if (tourPosStatus != 4 && (CBcSetup.Instance.m_iRolle == 0 || CBcSetup.Instance.m_iRolle == 2))
+                if (tourPosStatus != TourposStatus.Storniert && (CBcSetup.Instance.m_iRolle == 0 || CBcSetup.Instance.m_iRolle == 2))
                 {
 					if (TourenUtils.IstZielLager(m_strTourPosId))
 					{
@@ -414,7 +414,7 @@ namespace BusinessLogik
                 }
 
                 // Status 1 always returns in this block, so the later checks never see it.
-                if ( tourPosStatus == 1 ) 
+                if ( tourPosStatus == TourposStatus.Begonnen ) 
                 {
                     // Fall 2: Start-Lager und kein Oeffnen am Lager/Ausgang
                     if (TourenUtils.IstStartLager(m_strTourPosId) && WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), 0) == 3)
@@ -427,14 +427,14 @@ namespace BusinessLogik
                 }
 
                 // Lademittellager, Statuswechsel auf natuerliche Art nicht moeglich daher wenn ankommen nur Text, der Dialog Lademittellager erledigt das automatisch
-                if (tourPosStatus == 2 || tourPosStatus == 3)
+                if (tourPosStatus == TourposStatus.Abgebrochen || tourPosStatus == TourposStatus.WiederAufgenommen)
                 {
                     this.AddChooser(CWKLNG.NOWKT("IDC_ANKUNFT_BESTAETIGEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_KUNDE), LNG.DE(CWKLNG.WKT_(73681)), null, new WkEventHandler(OnAnkunftBestaetigenPruefeUpdate), WkChooserStyle.Standard);
                     return;
                 }
 
                 // Fall 3: Start-Lager und kein Beenden, also den Auftrag von hier fortsetzen
-                if (tourPosStatus != 4)
+                if (tourPosStatus != TourposStatus.Storniert)
                 {
                     if (TourenUtils.IstStartLager(m_strTourPosId) && WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), 0) == 3)
                     {
@@ -460,7 +460,7 @@ namespace BusinessLogik
                         }
 
                         // A stop with status 5 gets no chooser here.
-                        if (tourPosStatus != 5)
+                        if (tourPosStatus != TourposStatus.Beendet)
                         {
                             this.AddChooser(CWKLNG.NOWKT("IDC_ANKUNFT_BESTAETIGEN"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_KUNDE), LNG.DE(CWKLNG.WKT_(72962)), null, new WkEventHandler(OnAnkunftBestaetigenPruefeUpdate), WkChooserStyle.Standard);
                         }
@@ -470,7 +470,7 @@ namespace BusinessLogik
             }
             // Stops other than the active one get next-target options only while they are neither
             // cancelled nor done.
-            if (tourPosStatus != 4 && tourPosStatus != 5)
+            if (tourPosStatus != TourposStatus.Storniert && tourPosStatus != TourposStatus.Beendet)
             {
                 if ((WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLBETIX")) && (m_iGasRueckerfassung == 9))
                 {
@@ -522,7 +522,7 @@ namespace BusinessLogik
 
                 this.AddChooser(CWKLNG.NOWKT("IDC_NEUES_ZIEL"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_NEUES_ZIEL), strText, null, new WkEventHandler(OnNeuesZiel), WkChooserStyle.Standard);
             }
-            else if ( tourPosStatus == 4 && bTpAbbrechen)
+            else if ( tourPosStatus == TourposStatus.Storniert && bTpAbbrechen)
             {
                 // Fall 4: Durchfahrt der Werktore
                 this.AddChooser(CWKLNG.NOWKT("IDC_NEUES_ZIEL"), BelowPreviousElement, m_GrafikAdapter.GetImage(PrabordBasePage.PrabordIcons.IDI_KUNDE), LNG.DE(CWKLNG.WKT_(72964)), null, new WkEventHandler(OnReaktivierenUndNeuesZiel), WkChooserStyle.Standard);
