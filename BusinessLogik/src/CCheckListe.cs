@@ -2897,8 +2897,8 @@ namespace BusinessLogik
 					
 					aCheckData.iPos = iPos;
 					aCheckData.iCheckID = dbCursor.GetInt(PrabordDB.CWKLNG.NOWKT("CHECK_ID"));
-					aCheckData.strCheckName = StammdatenUebersetzung(70, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_NAME")));
-					aCheckData.strCheckBeschreibung = StammdatenUebersetzung(71, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_BESCHREIBUNG")));
+					aCheckData.strCheckName = StammdatenUebersetzung((int)WkStammes.Checks, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_NAME")));
+					aCheckData.strCheckBeschreibung = StammdatenUebersetzung((int)WkStammes.CheckBeschreibung, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_BESCHREIBUNG")));
 					aCheckData.strGruppenName = StammdatenUebersetzung(72, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_GRUPPEN_NAME")));
 					aCheckData.strCheckListeName = StammdatenUebersetzung(73, aCheckData.iCheckID.ToString(), dbCursor.GetString(PrabordDB.CWKLNG.NOWKT("CHECK_NAME_CHECKLISTE")));
 					

@@ -1321,8 +1321,8 @@ namespace BusinessLogik
 			}
 
 			// A tour in status 4 is set to 3 once the first target has been set.
-			if( TourenUtils.GetTourStat(CBcSetup.Instance.m_strTourID) == 4 )
-				TourenUtils.UpdateTourStat(3, CBcSetup.Instance.m_strTourID);
+			if( TourenUtils.GetTourStat(CBcSetup.Instance.m_strTourID) == TourStatus.eABGEBROCHEN )
+				TourenUtils.UpdateTourStat(TourStatus.eWIEDER_AUFGENOMMEN, CBcSetup.Instance.m_strTourID);
 
 			if( WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", cwkl.NOWKT("VALRALIX"))	== cwkl.NOWKT("BERG") )
 			{
