@@ -728,17 +728,17 @@ namespace BusinessLogik {
                 }
 
                 try {
-                    int iTmp = 0;
+                    int iOffenLaden = 0;
                     if (ladenTab != null) {
-                        iTmp = ladenTab.offenCount;
+                        iOffenLaden = ladenTab.offenCount;
                     }
-                    int iTmp2 = 0;
+                    int iOffenEntladen = 0;
                     if (entladenTab != null) {
-                        iTmp2 = entladenTab.offenCount;
+                        iOffenEntladen = entladenTab.offenCount;
                     }
                     // The signature is taken right after the deposit step only when loading and
                     // unloading have no open items and no signature has been captured yet.
-                    if (m_bUnterschriftNachPfandAufrufen && bPfandIsDone && iTmp2 == 0 && iTmp == 0 && string.IsNullOrEmpty(m_strUnterschrift)) {
+                    if (m_bUnterschriftNachPfandAufrufen && bPfandIsDone && iOffenEntladen == 0 && iOffenLaden == 0 && string.IsNullOrEmpty(m_strUnterschrift)) {
                         if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("AnzeigeKundeninformation"), 0) == 0) {
                             DoUnterschrift(pfandTab, this, null);
                         }
@@ -1139,7 +1139,7 @@ namespace BusinessLogik {
                             int iEntladen = cursor.GetInt(CWKLNG.NOWKT("LMB_ANZ_ENTLADEN"));
                             int iLadenIst = cursor.GetInt(CWKLNG.NOWKT("LMB_ANZ_GELADEN_IST"));
                             int iEntladenIst = cursor.GetInt(CWKLNG.NOWKT("LMB_ANZ_ENTLADEN_IST"));
-                            int iTmp = cursor.GetInt(CWKLNG.NOWKT("LMB_TMPOOL_NR"));
+                            int iTmPoolNr = cursor.GetInt(CWKLNG.NOWKT("LMB_TMPOOL_NR"));
 
                             VE_LMB_DATA lmd = new VE_LMB_DATA();
                             lmd.iLMID = iLMID;
@@ -1159,7 +1159,7 @@ namespace BusinessLogik {
                                 lmd.iLaden -= lmd.iEntladen;
                                 lmd.iEntladen = 0;
                             }
-                            lmd.iTmpool_nr = iTmp;
+                            lmd.iTmpool_nr = iTmPoolNr;
                             arrLMB.Add(lmd);
                         } while (cursor.MoveNext());
                     }
