@@ -1516,18 +1516,18 @@ namespace BusinessLogik {
 
                 TourenUtils.WriteSatzartenLMB();
 
-                int iApniValue = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("LademittelLeergut"), CWKLNG.NOWKT("BarcodeAufnehmen"), 0);
+                int iBarcodeAufnehmen = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("LademittelLeergut"), CWKLNG.NOWKT("BarcodeAufnehmen"), 0);
                 // Barcode records are written only when deposits or returns exist or
                 // BarcodeAufnehmen is 2. SOLVONOR, CYRIVIK and any non-zero BarcodeAufnehmen send
                 // Satzart 150; all other cases write the barcode to the local database.
-                if (m_bPfandExist || m_bRetoureExist || iApniValue == 2) {
+                if (m_bPfandExist || m_bRetoureExist || iBarcodeAufnehmen == 2) {
                     bool bSend = false;
                     if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR") ||
                         WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CYRIVIK")) {
                         bSend = true;
                     }
 
-                    if (iApniValue != 0) {
+                    if (iBarcodeAufnehmen != 0) {
                         bSend = true;
                     }
 
@@ -1567,7 +1567,7 @@ namespace BusinessLogik {
                                 iZuordArt = tvebarcode.iZuordArt;
                                 strProduktKategory = tvebarcode.strProdukt;
 
-                                if (iApniValue == 2) {
+                                if (iBarcodeAufnehmen == 2) {
                                     strArtikelnummer_2 = tvebarcode.strVEID;
                                 }
 
