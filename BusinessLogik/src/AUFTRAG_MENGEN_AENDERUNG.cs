@@ -316,13 +316,13 @@ namespace BusinessLogik
 		/// Prüft, ob die Mengenänderung zur aktuellen TourPos gehört und die Versandeinheit enthält.
 		/// </summary>
 		/// <param name="aTatsaechlichAngenommen"></param>
-		/// <param name="pDatastrVEID"></param>
+		/// <param name="strVEID"></param>
 		/// <returns></returns>
-		public static bool ExistsStrVEID(AUFTRAG_MENGEN_AENDERUNG aTatsaechlichAngenommen, string pDatastrVEID)
+		public static bool ExistsStrVEID(AUFTRAG_MENGEN_AENDERUNG aTatsaechlichAngenommen, string strVEID)
 		{
 			if (!ExistsMengenAenderung(aTatsaechlichAngenommen))
 				return false;
-			return aTatsaechlichAngenommen.Exists(pDatastrVEID);
+			return aTatsaechlichAngenommen.Exists(strVEID);
 		}
 
 		private void Add(AUFTRAG_MENGEN_AENDERUNG_ITEM item)

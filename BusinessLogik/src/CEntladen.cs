@@ -211,10 +211,10 @@ namespace BusinessLogik
             m_Retouren = null;
         }
 
-        public static void SetRetourenStatusEntladen(string strGestell, DataRow[] dr2, int iStatusID)
+        public static void SetRetourenStatusEntladen(string strGestell, DataRow[] dataRows, int iStatusID)
         {
             // A null or empty rack, or no rows, leaves m_Retouren unchanged.
-            if (string.IsNullOrEmpty(strGestell) || dr2 == null) return;
+            if (string.IsNullOrEmpty(strGestell) || dataRows == null) return;
 
             if (m_Retouren == null || m_Retouren.TourPosID != CBcSetup.Instance.m_strTourPosID)
             {
@@ -222,7 +222,7 @@ namespace BusinessLogik
             }
             
             int iCount;
-            foreach (DataRow dr in dr2)
+            foreach (DataRow dr in dataRows)
             {
                 // If the container unit differs from the pack type, the container count is
                 // recorded with the container unit. Otherwise ANZAHL is used, falling back to the
