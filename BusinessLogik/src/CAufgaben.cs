@@ -1714,21 +1714,21 @@ namespace BusinessLogik {
                 strZeile2 = CWKLNG.WKT_(73006);
             }
             else if (strZeile2.Contains(CWKLNG.NOWKT("#AnzahlEinheiten_Geliefert#"))) {
-                int iValue = 0;
-                int iValue2 = 0;
+                int iPackAnzSumme = 0;
+                int iRetourSumme = 0;
 
-                AUFTRAG_MENGEN_AENDERUNG olArtnr = CEntladen.GetRetouren();
+                AUFTRAG_MENGEN_AENDERUNG olRetouren = CEntladen.GetRetouren();
                 VE_ENTLADEN_DATA entladen = VE_ENTLADEN_DATA.Create(CBcSetup.Instance.m_strTourPosID);
                 while (entladen != null) {
-                    iValue += entladen.iPackAnz;
-                    if (olArtnr != null) {
+                    iPackAnzSumme += entladen.iPackAnz;
+                    if (olRetouren != null) {
                         // Retours are subtracted only when they belong to the current stop.
-                        if (!(olArtnr.TourPosID != CBcSetup.Instance.m_strTourPosID)) {
-                            if (olArtnr.Exists(entladen.strVEID)) {
-                                AUFTRAG_MENGEN_AENDERUNG entladenFiltered = olArtnr.FilterVEID(entladen.strVEID);
+                        if (!(olRetouren.TourPosID != CBcSetup.Instance.m_strTourPosID)) {
+                            if (olRetouren.Exists(entladen.strVEID)) {
+                                AUFTRAG_MENGEN_AENDERUNG entladenFiltered = olRetouren.FilterVEID(entladen.strVEID);
                                 if (entladenFiltered != null) {
                                     foreach (AUFTRAG_MENGEN_AENDERUNG_ITEM item in entladenFiltered.Daten) {
-                                        iValue2 += item.iMenge;
+                                        iRetourSumme += item.iMenge;
                                     }
                                 }
                             }
@@ -1741,7 +1741,7 @@ namespace BusinessLogik {
                 if (entladen != null) entladen.Close();
 
                 string strValue = "";
-                strValue = (iValue - iValue2).ToString();
+                strValue = (iPackAnzSumme - iRetourSumme).ToString();
 
                 strZeile2 = strZeile2.Replace(CWKLNG.NOWKT("#AnzahlEinheiten_Geliefert#"), strValue);
             }
