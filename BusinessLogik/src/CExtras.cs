@@ -748,11 +748,11 @@ namespace BusinessLogik
             {
                 CPasswortDlg.ShowDialog(m_GrafikAdapter, this, 0).DoModalNotBlocking(delegate (IWkModalDlg s, WkModalDlgResult r)
                 {
-                    if (r.Status == (int)WkModalDlgResult.CANCEL)
+                    if (r.Status == WkModalDlgResult.CANCEL)
                     {
                         s.ReturnToParent(true);
                     }
-                    else if (r.Status == (int)WkModalDlgResult.OK)
+                    else if (r.Status == WkModalDlgResult.OK)
                     {
                         CSystemKonfig.ShowDialog(m_GrafikAdapter, this);
                     }
