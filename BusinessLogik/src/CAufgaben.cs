@@ -1298,7 +1298,7 @@ namespace BusinessLogik {
                     }
                     // The stop is marked with status 5 before the Lademittel messages and the
                     // final Satzart 120 are written.
-                    TourenUtils.UpdateTourPosStat(5);
+                    TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 
                     TourenUtils.WriteSatzartenLMB();
 
@@ -1507,7 +1507,7 @@ namespace BusinessLogik {
 
                 CDokumentationWareneingang.SendeSA232AnZentrale();
 
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 
                 // A cash amount of exactly 0 is not stored.
                 if (dBetrag != 0) {
@@ -1658,7 +1658,7 @@ namespace BusinessLogik {
                 ThreadData.Instance.m_nCurActivity = nOldCurActivity;
                 WkSessionData.Instance.Set_VEHICLE_STATE(nOldCurActivity);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart211(0, 0);
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
 
                 if (!string.IsNullOrEmpty(strUnterschrift)) {
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, m_strTourPosID, strMitarbeiterName, strUnterschrift, false, 0, 0, -999, -999, dBetrag);

@@ -524,7 +524,7 @@ namespace BusinessLogik
 			if( m_nTourStatus <= 0 )
 				return;
 
-			if( TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, selPosId) != 5 )
+			if( TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, selPosId) != TourposStatus.Beendet )
 				return;
 			if( TourenUtils.WASSERSTOFF_Ablauf() )
 			{
@@ -1447,7 +1447,7 @@ namespace BusinessLogik
 				{
 					if( WkSessionData.Instance.INI_Ablauf.GetInt("Tour-/Tourpositionsmerkmale", "Lagerfunktionen", 0) == 0 )
 					{
-						TourenUtils.UpdateTourPosStat(1);
+						TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 						bWriteSA120				= true;
 					}
 				}
