@@ -83,8 +83,7 @@ namespace PriveVel
             {
                 if (size.width > 0)
                 {
-                    // The cast to int truncates, so a width of 120.7 becomes 120.
-                    this.width = (int)size.width;
+                    this.width = size.width;
                 }
                 else
                 {
@@ -93,7 +92,7 @@ namespace PriveVel
 
                 if (size.height > 0)
                 {
-                    this.height = (int)size.height;
+                    this.height = size.height;
                 }
                 else
                 {

@@ -237,7 +237,7 @@ namespace AndroidScanner
                 }
                 if (!string.IsNullOrEmpty(error))
                 {
-                    ((Android.App.Activity)WkActivity.Instance).RunOnUiThread(() =>
+                    WkActivity.Instance.RunOnUiThread(() =>
                     {
                         Toast.MakeText(WkActivity.Instance, error, ToastLength.Long).Show();
                     });

@@ -52,7 +52,7 @@ namespace DialogUtilities
 		{
 			if (dialog == null || title == null) return;
 
-			((PriveVel.Droid.WkActivity)PriveVel.Droid.WkActivity.Instance).RunOnUiThread(() =>
+			PriveVel.Droid.WkActivity.Instance.RunOnUiThread(() =>
 			{
 				// Show is called again after retitling, so the dialog reappears even if it had
 				// been dismissed but is still referenced.
@@ -169,7 +169,7 @@ namespace DialogUtilities
 			TextView tvMessage = new TextView(PriveVel.Droid.WkActivity.Instance);
 			tvMessage.Text = strMessage;
 			// A fixed id lets the message view be found again by FindViewById.
-			tvMessage.Id = (int)1234354;
+			tvMessage.Id = 1234354;
 			tvMessage.SetPadding(8, 8, 8, 8);
 			// Scaled pixels, so the text follows the user's font size setting.
 			tvMessage.SetTextSize(ComplexUnitType.Sp, 18);

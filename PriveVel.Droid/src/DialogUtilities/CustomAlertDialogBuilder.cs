@@ -22,7 +22,7 @@ namespace DialogUtilities
 
 		public CustomAlertDialogBuilder(Context context, View customTitle, TextView title, ImageView icon, View customMessage, TextView message) : base(context)
 		{
-			mContext = (Context)context;
+			mContext = context;
 
 			mTitle = title;
 			mIcon = icon;

@@ -41,7 +41,7 @@ namespace WkAndroidComponents {
       // REQUEST_CODE_ENABLE_BT.
       if (!btAdapter.IsEnabled) {
         Intent enableBluetooth = new Intent(BluetoothAdapter.ActionRequestEnable);
-        ((Activity)WkActivity.Instance).StartActivityForResult(enableBluetooth, AndroidOsAdapter.REQUEST_CODE_ENABLE_BT);
+        WkActivity.Instance.StartActivityForResult(enableBluetooth, AndroidOsAdapter.REQUEST_CODE_ENABLE_BT);
       }
     }
 
@@ -75,8 +75,8 @@ namespace WkAndroidComponents {
       if (devices != null && devices.Count > 0) {
         foreach (var d in devices) {
           // An empty action gives ActionId UNKNOWN for paired devices.
-          var wbd = (Interfaces.IWkBluetoothDevice)WkBluetoothDevice.GetWkBluetoothDevice(d, "");
-          data.Add((IWkExternalDevice)wbd);
+          var wbd = WkBluetoothDevice.GetWkBluetoothDevice(d, "");
+          data.Add(wbd);
         }
       }
       return data;
@@ -89,8 +89,8 @@ namespace WkAndroidComponents {
 
       // The first device with a matching name wins; duplicate names after it are ignored.
       foreach(Interfaces.IWkBluetoothDevice dev in deviceList){
-        if (((IWkExternalDevice)dev).Name == name) {
-          return GetOutputStream((IWkExternalDevice)dev);
+        if (dev.Name == name) {
+          return GetOutputStream(dev);
         }
       }
       return null;

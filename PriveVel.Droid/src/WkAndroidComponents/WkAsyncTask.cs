@@ -35,7 +35,7 @@ namespace WkAndroidComponents
 		protected override  JObject DoInBackground(params JObject[] @params)
 		{
 			object[] oParams;
-			object[] objects = (object[])@params;
+			object[] objects = @params;
 			oParams = objects;
 			return  (JObject)m_TaskService.DoInBackground(oParams);
 		}

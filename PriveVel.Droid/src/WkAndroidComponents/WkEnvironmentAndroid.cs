@@ -155,8 +155,8 @@ namespace WkAndroidComponents
                 // API, reports a phone.
                 if ((int)Build.VERSION.SdkInt >= 13)
                 {
-                    Android.Content.Res.Configuration config = ((Context)WkActivity.Instance).Resources.Configuration;
-                    Java.Lang.Class ConfigClass = ((Java.Lang.Object)config).Class;
+                    Android.Content.Res.Configuration config = WkActivity.Instance.Resources.Configuration;
+                    Java.Lang.Class ConfigClass = config.Class;
                     Java.Lang.Reflect.Field SmallestScreenWidthDpField = ConfigClass.GetDeclaredField("smallestScreenWidthDp");
 
                     return SmallestScreenWidthDpField.GetInt(config) >= 600;
@@ -398,7 +398,7 @@ namespace WkAndroidComponents
 
                 try
                 {
-                    var appContext = ((Context)WkActivity.Instance).GetExternalFilesDir("");
+                    var appContext = WkActivity.Instance.GetExternalFilesDir("");
                     var homeDir = appContext.AbsolutePath;
                     // The trailing "/files" segment is stripped so home is the app's own external
                     // folder. If the lookup throws, "/data/data" is used instead.
@@ -458,7 +458,7 @@ namespace WkAndroidComponents
 
             if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
-                roots = ((Context)WkActivity.Instance).GetExternalFilesDirs(null);
+                roots = WkActivity.Instance.GetExternalFilesDirs(null);
             }
 
             // The second entry returned by GetExternalFilesDirs is the removable volume. Its
@@ -670,8 +670,8 @@ namespace WkAndroidComponents
 
         public bool DeviceDefaultOrientationIsLandscape()
         {
-            var configuration = ((Context)WkActivity.Instance).Resources.Configuration;
-            var displayRotation = ((Activity)WkActivity.Instance).WindowManager.DefaultDisplay.Rotation;
+            var configuration = WkActivity.Instance.Resources.Configuration;
+            var displayRotation = WkActivity.Instance.WindowManager.DefaultDisplay.Rotation;
             // The natural orientation is landscape when the current orientation disagrees with
             // what the rotation implies. Examples are landscape at 0 or 180 degrees, or portrait
             // at 90 or 270 degrees.
@@ -686,7 +686,7 @@ namespace WkAndroidComponents
 
         public override bool OrientationPortrait()
         {
-            if (((Context)WkActivity.Instance).Resources.Configuration.Orientation == Android.Content.Res.Orientation.Portrait)
+            if (WkActivity.Instance.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Portrait)
             {
                 return true;
             }
@@ -733,7 +733,7 @@ namespace WkAndroidComponents
             try
             {
                 DisplayMetrics metrics = new DisplayMetrics();
-                ((Activity)WkActivity.Instance).WindowManager.DefaultDisplay.GetMetrics(metrics);
+                WkActivity.Instance.WindowManager.DefaultDisplay.GetMetrics(metrics);
 
                 Density = (metrics.Density);
                 ScaledDensity = (metrics.ScaledDensity);

@@ -72,7 +72,7 @@ namespace PriveVel.Controls
             {
                 if (elementProperties.width > 0)
                 {
-                    width = (int) elementProperties.width;
+                    width = elementProperties.width;
                 }
                 else
                 {

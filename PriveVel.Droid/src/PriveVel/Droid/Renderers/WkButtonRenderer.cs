@@ -111,7 +111,7 @@ namespace PriveVel.Droid.Renderers
 
         void BringtoFront()
         {
-            (WkActivity.Instance as Android.App.Activity).RunOnUiThread(() =>
+            WkActivity.Instance.RunOnUiThread(() =>
             {
                 this.Control.BringToFront();
                 this.Control.RequestLayout();

@@ -94,10 +94,10 @@ namespace PriveVel.Droid.Renderers
             var stateList = new StateListDrawable();
             // While the box is pressed, the unselected-cross icon is shown whether it is checked
             // or not.
-            stateList.AddState(new[] { ADP.StateChecked, -(int)ADP.StatePressed }, checkedImage);
-            stateList.AddState(new[] { -(int)ADP.StateChecked, -(int)ADP.StatePressed }, uncheckedImage);
+            stateList.AddState(new[] { ADP.StateChecked, -ADP.StatePressed }, checkedImage);
+            stateList.AddState(new[] { -ADP.StateChecked, -ADP.StatePressed }, uncheckedImage);
             stateList.AddState(new[] { ADP.StatePressed, ADP.StateChecked }, unChecked);
-            stateList.AddState(new[] { ADP.StatePressed, -(int)ADP.StateChecked }, unChecked);
+            stateList.AddState(new[] { ADP.StatePressed, -ADP.StateChecked }, unChecked);
             // The renderer may have been disposed during the awaits, and in that case the drawable
             // is skipped.
             if (Control != null) {

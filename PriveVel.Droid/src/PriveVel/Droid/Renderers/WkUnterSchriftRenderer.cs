@@ -79,7 +79,7 @@ namespace PriveVel.Droid.Renderers
         /// </summary>
         private void InitControl(WkUnterSchrift wkUnterSchrift) {
             var displayMetrics = new DisplayMetrics();
-            ((Activity)WkActivity.Instance).WindowManager.DefaultDisplay.GetMetrics(displayMetrics);
+            WkActivity.Instance.WindowManager.DefaultDisplay.GetMetrics(displayMetrics);
             float width = displayMetrics.WidthPixels;
             float height = displayMetrics.HeightPixels;
             if (wkUnterSchrift.ElementProperties != null) {

@@ -219,7 +219,7 @@ public class CustomWebView : WebView
             }
 
             var args = new WkStringArrEventArgs(selectedPosition);
-            ((Activity)WkActivity.Instance).RunOnUiThread(() => { _webView.OnLongClick(_webView, args); });
+            WkActivity.Instance.RunOnUiThread(() => { _webView.OnLongClick(_webView, args); });
             return true;
         }
 
@@ -267,7 +267,7 @@ public class CustomWebView : WebView
             }
 
             var args = new WkStringArrEventArgs(selectedPosition);
-            ((Activity)WkActivity.Instance).RunOnUiThread(() => { _webView.OnClick(_webView, args); });
+            WkActivity.Instance.RunOnUiThread(() => { _webView.OnClick(_webView, args); });
         }
 
         [JavascriptInterface]

@@ -109,7 +109,7 @@ namespace PriveVel.Droid.Utils
 
 				if (dw == null)
 				{
-					((Android.App.Activity)WkActivity.Instance).RunOnUiThread(() =>
+					WkActivity.Instance.RunOnUiThread(() =>
 				   {
 					   Android.Widget.Toast.MakeText(
 						   WkActivity.Instance,
@@ -141,7 +141,7 @@ namespace PriveVel.Droid.Utils
 
 				if (dw == null)
 				{
-					((Android.App.Activity)WkActivity.Instance).RunOnUiThread(() =>
+					WkActivity.Instance.RunOnUiThread(() =>
 					{
 						Android.Widget.Toast.MakeText(
 							WkActivity.Instance,
@@ -295,10 +295,10 @@ namespace PriveVel.Droid.Utils
 
 			if (props?.BgColor != null)
 			{
-				var col = Android.Graphics.Color.Argb((int)props.BgColor.A,
-					(int)props.BgColor.R,
-					(int)props.BgColor.G,
-					(int)props.BgColor.B);
+				var col = Android.Graphics.Color.Argb(props.BgColor.A,
+					props.BgColor.R,
+					props.BgColor.G,
+					props.BgColor.B);
 
 				// Multiplying by white changes nothing, so white skips the filter and uses the
 				// untinted shape.

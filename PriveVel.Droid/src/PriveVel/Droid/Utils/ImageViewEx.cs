@@ -177,7 +177,7 @@ namespace PriveVel.Droid.Utils
 			}
 
 			// Last resort after both file lookups fail; the width and height arguments are 0.
-			realDrawable = (Android.Graphics.Drawables.Drawable)ImageUtils.GetDrawable(name + ext, suffix, 0, 0);
+			realDrawable = ImageUtils.GetDrawable(name + ext, suffix, 0, 0);
 			if (realDrawable != null)
 			{
 				if (realDrawable != null)
