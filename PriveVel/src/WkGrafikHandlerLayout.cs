@@ -851,8 +851,8 @@ namespace PriveVel
 				string cancel = null; // optional, can be null
 				string destruction = null;
 
-				// A cancel button is shown only when OS is 3. Otherwise cancel stays null.
-				if (WkEnvironment.Instance.OS == 3)
+				// A cancel button is shown only when OS is OS_IOS. Otherwise cancel stays null.
+				if (WkEnvironment.Instance.OS == WkEnvironment.OS_IOS)
 				{
 					cancel = CWKLNG.WKT_(6012);
 				}

@@ -726,7 +726,7 @@ namespace WkAndroidComponents
         public WkEnvironmentAndroid(String BussinessImplName)
         {
             m_ControlScalingInPercent = 100;
-            OS = 1;
+            OS = OS_ANDROID;
             FileSep = Path.DirectorySeparatorChar.ToString() ?? "";
             m_BusinessImplName = BussinessImplName;
 

@@ -46,7 +46,7 @@ namespace PriveVel.Droid.Renderers
                         return (ImeAction)field.GetValue(null);
                 }
             }
-            return (ImeAction) 0;
+            return ImeAction.ImeNull;
         }
     }
 
