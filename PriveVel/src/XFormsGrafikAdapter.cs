@@ -422,9 +422,9 @@ namespace PriveVel
             return this.m_WkGrafikHandler.CreateMenueElement(iconname, visible);
         }
 
-        public IWkMenueElement CreateTextMenueElement(string text, bool visible, int height, int wexact)
+        public IWkMenueElement CreateTextMenueElement(string text, bool visible, int height, int width)
         {
-            // The width is always 0 here, and the height and wexact arguments are not passed on.
+            // The width passed on is always 0, and the height and width arguments are not passed on.
             int w = 0;
             return this.m_WkGrafikHandler.CreateTextMenueElement(text, visible, w);
         }

@@ -2236,7 +2236,7 @@ namespace WkAndroidComponents
 
                 if (args != null && args.Length > 0)
                 {
-                    string iop, cav;
+                    string strKey, strValue;
                     int iEqual;
 
                     foreach (string equal in args)
@@ -2247,15 +2247,15 @@ namespace WkAndroidComponents
                         iEqual = equal.IndexOf('=');
                         if (iEqual < 0)
                         {
-                            iop = equal;
-                            cav = CWKLNG.NOWKT("");
+                            strKey = equal;
+                            strValue = CWKLNG.NOWKT("");
                         }
                         else
                         {
-                            iop = JalreRio.StringUtils.Substring(equal, 0, iEqual);
-                            cav = JalreRio.StringUtils.Substring(equal, iEqual + 1);
+                            strKey = JalreRio.StringUtils.Substring(equal, 0, iEqual);
+                            strValue = JalreRio.StringUtils.Substring(equal, iEqual + 1);
                         }
-                        LaunchIntent.PutExtra(iop, cav);
+                        LaunchIntent.PutExtra(strKey, strValue);
                     }
                 }
                 // The handler is registered and the activity started on the UI thread. The method
@@ -2298,7 +2298,7 @@ namespace WkAndroidComponents
 
                 if (args != null && args.Length > 0)
                 {
-                    string iop, cav;
+                    string strKey, strValue;
                     int iEqual;
 
                     foreach (string equal in args)
@@ -2306,15 +2306,15 @@ namespace WkAndroidComponents
                         iEqual = equal.IndexOf('=');
                         if (iEqual < 0)
                         {
-                            iop = equal;
-                            cav = CWKLNG.NOWKT("");
+                            strKey = equal;
+                            strValue = CWKLNG.NOWKT("");
                         }
                         else
                         {
-                            iop = JalreRio.StringUtils.Substring(equal, 0, iEqual);
-                            cav = JalreRio.StringUtils.Substring(equal, iEqual + 1);
+                            strKey = JalreRio.StringUtils.Substring(equal, 0, iEqual);
+                            strValue = JalreRio.StringUtils.Substring(equal, iEqual + 1);
                         }
-                        LaunchIntent.PutExtra(iop, cav);
+                        LaunchIntent.PutExtra(strKey, strValue);
                     }
                 }
                 WkActivity.Instance.RunOnUiThread(()=>
@@ -2363,7 +2363,7 @@ namespace WkAndroidComponents
 
                 if (args != null && args.Length > 0)
                 {
-                    string iop, cav;
+                    string strKey, strValue;
                     int iEqual;
 
                     foreach (string equal in args)
@@ -2371,15 +2371,15 @@ namespace WkAndroidComponents
                         iEqual = equal.IndexOf('=');
                         if (iEqual < 0)
                         {
-                            iop = equal;
-                            cav = CWKLNG.NOWKT("");
+                            strKey = equal;
+                            strValue = CWKLNG.NOWKT("");
                         }
                         else
                         {
-                            iop = JalreRio.StringUtils.Substring(equal, 0, iEqual);
-                            cav = JalreRio.StringUtils.Substring(equal, iEqual + 1);
+                            strKey = JalreRio.StringUtils.Substring(equal, 0, iEqual);
+                            strValue = JalreRio.StringUtils.Substring(equal, iEqual + 1);
                         }
-                        LaunchIntent.PutExtra(iop, cav);
+                        LaunchIntent.PutExtra(strKey, strValue);
                     }
                 }
                 WkActivity.Instance.RunOnUiThread(()=>
@@ -2421,7 +2421,7 @@ namespace WkAndroidComponents
 
                 if (args != null && args.Length > 0)
                 {
-                    string iop, cav;
+                    string strKey, strValue;
                     int iEqual;
 
                     foreach (string equal in args)
@@ -2429,15 +2429,15 @@ namespace WkAndroidComponents
                         iEqual = equal.IndexOf('=');
                         if (iEqual < 0)
                         {
-                            iop = equal;
-                            cav = CWKLNG.NOWKT("");
+                            strKey = equal;
+                            strValue = CWKLNG.NOWKT("");
                         }
                         else
                         {
-                            iop = JalreRio.StringUtils.Substring(equal, 0, iEqual);
-                            cav = JalreRio.StringUtils.Substring(equal, iEqual + 1);
+                            strKey = JalreRio.StringUtils.Substring(equal, 0, iEqual);
+                            strValue = JalreRio.StringUtils.Substring(equal, iEqual + 1);
                         }
-                        LaunchIntent.PutExtra(iop, cav);
+                        LaunchIntent.PutExtra(strKey, strValue);
                     }
                 }
                 WkActivity.Instance.RunOnUiThread(()=>

@@ -285,11 +285,11 @@ namespace PriveVel.Controls
             // Closes any open popups first so only one date popup is on the stack; the tasks are
             // not awaited.
             PopupNavigation.Instance.PopAllAsync();
-            var fog = new DateClick((a, b) =>
+            var popup = new DateClick((a, b) =>
             {
                 PopupNavigation.Instance.PopAllAsync();
             }, Click);
-            PopupNavigation.Instance.PushAsync(fog);
+            PopupNavigation.Instance.PushAsync(popup);
         }
         public void SetBgColorKey(string key)
         {
