@@ -92,7 +92,7 @@ namespace PriveVel
         {
             showWithTitle = title => ShowMessageBoxAutoClose(iIcon, title, strMessage, timeMillis, strTextBtn1, evHndBtn1,
                 strTextBtn2, evHndBtn2, strTextBtn3, evHndBtn3);
-            Thread.RunORunOnUiThreadAsync(() =>
+            Thread.RunOnUiThreadAsync(() =>
             {
                 // All three texts set gives an action sheet. Texts 1 and 2 give a confirm dialog.
                 // Text 1 alone gives an alert. A set text after an empty one is ignored, and with
@@ -163,7 +163,7 @@ namespace PriveVel
                     IDisposable shownDialog = dialog;
                     System.Threading.Timer myTimer = new System.Threading.Timer((s) =>
                     {
-                        Thread.RunORunOnUiThreadAsync(() =>
+                        Thread.RunOnUiThreadAsync(() =>
                         {
                             // Only the dialog shown by this call is closed; a newer one in the
                             // shared field stays.

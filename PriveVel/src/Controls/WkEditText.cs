@@ -221,7 +221,7 @@ namespace PriveVel.Controls
             // unchanged.
             if (iInputMethod > 0)
             {
-                Thread.RunORunOnUiThreadAsync(() =>
+                Thread.RunOnUiThreadAsync(() =>
                 {
                     Focus();
                 });
@@ -363,7 +363,7 @@ namespace PriveVel.Controls
         {
             // Posts the watcher call so it sees CursorPosition after the entry has applied the
             // change.
-            Thread.RunORunOnUiThreadAsync(() =>
+            Thread.RunOnUiThreadAsync(() =>
             {
                 _textWatcher?.OnTextChanged(e, CursorPosition);
             });

@@ -26,7 +26,7 @@ namespace PriveVel.Utils
         /// <summary>
         /// Always queues the action, even from the UI thread, so it never runs inline.
         /// </summary>
-        public static void RunORunOnUiThreadAsync(System.Action action)
+        public static void RunOnUiThreadAsync(System.Action action)
         {
             Device.BeginInvokeOnMainThread(action);
         }

@@ -262,7 +262,7 @@ namespace PriveVel.Controls.Ancillary
         {
             if (iInputMethod == 1)
             {
-                Thread.RunORunOnUiThreadAsync(()=>Focus());
+                Thread.RunOnUiThreadAsync(()=>Focus());
             }
         }
 
@@ -407,7 +407,7 @@ namespace PriveVel.Controls.Ancillary
         /// </summary>
         private void OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            Thread.RunORunOnUiThreadAsync(() =>
+            Thread.RunOnUiThreadAsync(() =>
             {
                 var position = GetCursorPosition?.Invoke();
                 if(position != null)_textWatcher?.OnTextChanged(e,position.Value);
