@@ -34,9 +34,7 @@ namespace PriveVel
         private static double getWidth(RelativeLayout parent, View view)
         {
             if (view == null) return -1;
-            var w = view.Measure(parent.Width, parent.Height, MeasureFlags.None).Request.Width;
-
-            return w;
+            return view.Measure(parent.Width, parent.Height, MeasureFlags.None).Request.Width;
         }
 
         private static double getHeight(RelativeLayout parent, View view)

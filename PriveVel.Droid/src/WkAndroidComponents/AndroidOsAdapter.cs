@@ -104,8 +104,7 @@ namespace WkAndroidComponents
 
         public int GetSdkInt()
         {
-            int iSdkVersion = (int)Android.OS.Build.VERSION.SdkInt;
-            return iSdkVersion;
+            return (int)Android.OS.Build.VERSION.SdkInt;
         }
 
         public string WkDeviceId { get; set; }
@@ -288,8 +287,7 @@ namespace WkAndroidComponents
         // Liefert die PID der App
         public int MyPid()
         {
-            int pid = Process.MyPid();
-            return pid;
+            return Process.MyPid();
         }
 
         // Liefert eine Referenz auf die OS eigene Activity
@@ -1006,8 +1004,7 @@ namespace WkAndroidComponents
                 modul.Rotate4 = Rotate4;
                 // hier nur Default verwenden
                 modul.Size = sizes[0];
-                bool ret = modul.StartFotoModul();
-                return ret;
+                return modul.StartFotoModul();
             }
             catch (RuntimeException rtex)
             {
@@ -1433,9 +1430,7 @@ namespace WkAndroidComponents
 
         private string ParseVersionName(System.IO.Stream inputStream)
         {
-            string versionName = null;
-
-            return versionName;
+            return null;
         }
         //------------------------------------------------------------------------------
         // der Service wieder runterfahren
@@ -1858,9 +1853,7 @@ namespace WkAndroidComponents
                     return streamlength;
                 }
 
-                long retLength = assetStream.Read(buffer, 0, buffer.Length);
-
-                return retLength;
+                return assetStream.Read(buffer, 0, buffer.Length);
             }
             catch
             {
@@ -2194,8 +2187,7 @@ namespace WkAndroidComponents
         // sonst ist das Ergebnis ein String
         public object OsCmd(string strCmd)
         {
-            object retCmdResult = CAndroidUtils.OsCmd(strCmd);
-            return retCmdResult;
+            return CAndroidUtils.OsCmd(strCmd);
         }
 
         public Hashtable MemInfo()
@@ -2535,9 +2527,7 @@ namespace WkAndroidComponents
 
             try
             {
-                var result = am.Open(fileName);
-
-                return result;
+                return am.Open(fileName);
             }
             catch
             {
@@ -2577,8 +2567,7 @@ namespace WkAndroidComponents
                     System.Reflection.MethodInfo instanceMethod = 
                         remotingClass.GetMethod(CWKLNG.NOWKT("Instance"));
                     object[] dummyargs = {};
-                    IWkRemotingHandler remotingHandler = (IWkRemotingHandler)instanceMethod.Invoke(null, null);
-                    return remotingHandler;
+                    return (IWkRemotingHandler)instanceMethod.Invoke(null, null);
                 }
             }
             catch (Exception exBinding)

@@ -21,13 +21,11 @@ namespace WkAndroidComponents
         }
         public static WkCountDownTimer1 Create(long millisInFuture)
         {
-            var hlp = new WkCountDownTimer1(millisInFuture, millisInFuture);
-            return hlp;
+            return new WkCountDownTimer1(millisInFuture, millisInFuture);
         }
         public static WkCountDownTimer1 Create(long millisInFuture, long coutnDownInterval)
         {
-            var hlp = new WkCountDownTimer1(millisInFuture, coutnDownInterval);
-            return hlp;
+            return new WkCountDownTimer1(millisInFuture, coutnDownInterval);
         }
 
         event EventHandler onFinished;

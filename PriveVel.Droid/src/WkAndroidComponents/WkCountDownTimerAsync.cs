@@ -29,13 +29,11 @@ namespace WkAndroidComponents
         }
         public static WkCountDownTimerAsync Create(long millisInFuture)
         {
-            var hlp = new WkCountDownTimerAsync(millisInFuture, millisInFuture);
-            return hlp;
+            return new WkCountDownTimerAsync(millisInFuture, millisInFuture);
         }
         public static WkCountDownTimerAsync Create(long millisInFuture, long coutnDownInterval)
         {
-            var hlp = new WkCountDownTimerAsync(millisInFuture, coutnDownInterval);
-            return hlp;
+            return new WkCountDownTimerAsync(millisInFuture, coutnDownInterval);
         }
 
         event EventHandler onFinished;

@@ -21,13 +21,11 @@ namespace WkAndroidComponents
         }
         public static WkCountDownTimerUI Create(long millisInFuture)
         {
-            var hlp = new WkCountDownTimerUI(millisInFuture, millisInFuture);
-            return hlp;
+            return new WkCountDownTimerUI(millisInFuture, millisInFuture);
         }
         public static WkCountDownTimerUI Create(long millisInFuture, long coutnDownInterval)
         {
-            var hlp = new WkCountDownTimerUI(millisInFuture, coutnDownInterval);
-            return hlp;
+            return new WkCountDownTimerUI(millisInFuture, coutnDownInterval);
         }
 
         event EventHandler onFinished;

@@ -572,24 +572,20 @@ namespace WkAndroidComponents
 
         public override String GetRootDirectory()
         {
-            var rootDir = Android.OS.Environment.RootDirectory+FileSep;
-            return rootDir;
+            return Android.OS.Environment.RootDirectory+FileSep;
         }
         public override String GetDataDirectory()
         {
-            var dataDir = Android.OS.Environment.DataDirectory + FileSep;
-            return dataDir;
+            return Android.OS.Environment.DataDirectory + FileSep;
         }
         public override String GetDirectoryDownloads()
         {
             // DirectoryDownloads and DirectoryPictures are folder names, not absolute paths.
-            var downloadDir = Android.OS.Environment.DirectoryDownloads + FileSep;
-            return downloadDir;
+            return Android.OS.Environment.DirectoryDownloads + FileSep;
         }
         public override String GetDirectoryPictures()
         {
-            var pictureDir = Android.OS.Environment.DirectoryPictures + FileSep;
-            return pictureDir;
+            return Android.OS.Environment.DirectoryPictures + FileSep;
         }
         public override String GetResourcesRootUri()
         {
@@ -662,9 +658,7 @@ namespace WkAndroidComponents
             string externalPath = WkEnvironment.Instance.GetResidentWritableAppHome() + "/" + "Download";
 
             // The result is <app home>/Download/files.
-            var filesDir = Path.Combine(externalPath, "files");
-
-            return filesDir;
+            return Path.Combine(externalPath, "files");
         }
 
 
@@ -814,8 +808,7 @@ namespace WkAndroidComponents
             }
 
             // Returns null when no bundle is set or the key is missing.
-            var Retval = m_Bundle.GetString(key);
-            return Retval;
+            return m_Bundle.GetString(key);
         }
 
 		public override void ClearArgs()

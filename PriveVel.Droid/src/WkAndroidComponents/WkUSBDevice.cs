@@ -174,8 +174,7 @@ namespace WkAndroidComponents {
       if (length == 0) return -2;
       if (mConnection == null) return -3;
       if (endpoint == null) return -4;
-      int value = mConnection.BulkTransfer(endpoint, buffer, length, timeout);
-      return value;
+      return mConnection.BulkTransfer(endpoint, buffer, length, timeout);
     }
 
     public void Close() {

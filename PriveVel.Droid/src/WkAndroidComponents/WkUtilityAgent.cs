@@ -591,8 +591,7 @@ namespace WkAndroidComponents
             }
 
             int nameColumn = mCur.GetColumnIndex("_id");
-            int _id_as_int = mCur.GetInt(nameColumn);
-            return _id_as_int;
+            return mCur.GetInt(nameColumn);
         }
 
 

@@ -109,8 +109,7 @@ namespace PriveVel.Utils
             string dir = Directory ?? "";
             if (dir.EndsWith("/") || dir.EndsWith("\\"))
                 dir = JalreRio.StringUtils.Substring(dir, 0, dir.Length - 1);
-            string strRet = dir + "§" + File + "§" + Suffix + "§" + "" + ResizeFactor;
-            return strRet;
+            return dir + "§" + File + "§" + Suffix + "§" + "" + ResizeFactor;
         }
 
         protected override void OnPropertyChanged(string propertyName = null)

@@ -36,8 +36,7 @@ namespace PriveVel.Droid.DbConnection
             int akt = m_dbCur.Position;
             // Example: at position 2, going to 5 gives an offset of 3.
             int offset = pos - akt;
-            bool suc = m_dbCur.Move(offset);
-            return suc;
+            return m_dbCur.Move(offset);
         }
 
         public bool MoveToNext()
@@ -75,8 +74,7 @@ namespace PriveVel.Droid.DbConnection
         /// </summary>
         public COleDateTime GetDateTime(int i)
         {
-            COleDateTime dt = new COleDateTime(GetString(i));
-            return dt;
+            return new COleDateTime(GetString(i));
         }
 
         public int Count()

@@ -94,8 +94,7 @@ namespace PriveVel.Droid.Renderers
 
         List<Android.Views.View> GetAllChildren(Android.Views.View v)
         {
-            var visited = new List<Android.Views.View> {v};
-            return visited;
+            return new List<Android.Views.View> {v};
         }
 
         private void SetNumberpickerColor(NumberPicker number_picker, Color textColor, Color dividerColor)

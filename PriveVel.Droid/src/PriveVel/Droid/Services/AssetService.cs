@@ -66,8 +66,7 @@ namespace PriveVel.Droid.Services
 
 			try
 			{
-				var memStr = assets.Open(filePath);
-				return memStr;
+				return assets.Open(filePath);
 			}
 			catch
 			{

@@ -107,8 +107,7 @@ namespace PriveVel.Droid.Utils
 					// stays on that object after this load.
 					if(fileSource.MaxImageSize > 0)
 						fileSource.ResizeFactor = this.CalculateResizeFactor(pathfn, fileSource.MaxImageSize);
-					var dw = ImageUtils.GetDrawableFromPath(pathfn, fileSource.ResizeFactor);
-					return dw;
+					return ImageUtils.GetDrawableFromPath(pathfn, fileSource.ResizeFactor);
 				});
 			}
 
@@ -118,8 +117,7 @@ namespace PriveVel.Droid.Utils
 				var pathfn = System.IO.Path.Combine(fileSource.Directory, fileSource.File);
 				if (fileSource.MaxImageSize > 0)
 					fileSource.ResizeFactor = this.CalculateResizeFactor(pathfn, fileSource.MaxImageSize);
-				var dw = ImageUtils.GetDrawableFromPath(pathfn, fileSource.ResizeFactor);
-				return dw;
+				return ImageUtils.GetDrawableFromPath(pathfn, fileSource.ResizeFactor);
 			});
 
 			// Load from Assets or Resources

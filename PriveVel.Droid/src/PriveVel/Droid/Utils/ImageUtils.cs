@@ -40,8 +40,7 @@ namespace PriveVel.Droid.Utils
 
 				istr = OpenAssetImageStream(imgName);
 				Bitmap mBitmap = BitmapFactory.DecodeStream(istr);
-				var nBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
-				return nBitmap;
+				return ScaleBitmap(mBitmap, imgWidth, imgHeight);
 			}
 			catch { }
 			finally
@@ -60,8 +59,7 @@ namespace PriveVel.Droid.Utils
 			{
 				istr = OpenAssetImageStream(imgName);
 				Bitmap mBitmap = await BitmapFactory.DecodeStreamAsync(istr).ConfigureAwait(false);
-				var nBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
-				return nBitmap;
+				return ScaleBitmap(mBitmap, imgWidth, imgHeight);
 			}
 			catch { }
 			finally
@@ -75,17 +73,13 @@ namespace PriveVel.Droid.Utils
 		public static Drawable GetDrawableFromAsset(string imgName, int imgWidth, int imgHeight)
 		{
 			var btmp = GetBitmapFromAsset(imgName, imgWidth, imgHeight);
-			var dw = btmp == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, btmp);
-
-			return dw;
+			return btmp == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, btmp);
 		}
 
 		public static async Task<Drawable> GetDrawableFromAssetAsync(string imgName, int imgWidth, int imgHeight)
 		{
 			var btmp = await GetBitmapFromAssetAsync(imgName, imgWidth, imgHeight).ConfigureAwait(false);
-			var dw = btmp == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, btmp);
-
-			return dw;
+			return btmp == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, btmp);
 		}
 
 		public static Drawable GetDrawableFromPath(string pathfn, double resizeFactor)
@@ -163,17 +157,14 @@ namespace PriveVel.Droid.Utils
 			// ContextCompat. Non-bitmap drawables such as XML shapes only load on this path.
 			if (imgWidth <= 0 || imgHeight <= 0)
 			{
-				var dw2 = ContextCompat.GetDrawable(WkActivity.Instance, id);
-				return dw2;
+				return ContextCompat.GetDrawable(WkActivity.Instance, id);
 			}
 
 			Bitmap mBitmap = BitmapFactory.DecodeResource(WkActivity.Instance.Resources, id);
 			// CreateScaledBitmap ignores aspect ratio, so 100x40 stretches the image to exactly
 			// that size.
 			mBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
-			var dw = mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
-
-			return dw;
+			return mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
 		}
 
 		public static async Task<Drawable> GetDrawableFromResourcesAsync(string nameOhneExt, string suffix, int imgWidth, int imgHeight)
@@ -188,9 +179,7 @@ namespace PriveVel.Droid.Utils
 
 			Bitmap mBitmap = await BitmapFactory.DecodeResourceAsync(WkActivity.Instance.Resources, id);
 			mBitmap = ScaleBitmap(mBitmap, imgWidth, imgHeight);
-			var dw = mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
-
-			return dw;
+			return mBitmap == null ? null : new BitmapDrawable(WkActivity.Instance.Resources, mBitmap);
 		}
 
 		public static Drawable GetDrawable(string imgName, string suffix, int imgWidth, int imgHeight)
@@ -384,9 +373,7 @@ namespace PriveVel.Droid.Utils
 			var o = await DecodeBoundsAsynch(pathfn).ConfigureAwait(false);
 			var maxImageSize = (int)(o.OutWidth * resizeFactor);
 
-			var result = await ResizeImageFileAsync(pathfn, maxImageSize).ConfigureAwait(false);
-
-			return result;
+			return await ResizeImageFileAsync(pathfn, maxImageSize).ConfigureAwait(false);
 		}
 
 		public static BitmapFactory.Options DecodeBounds(string pathfn)
