@@ -106,7 +106,7 @@ namespace PriveVel.Droid.Renderers
             SetPadding(WkLayout.PADDING, WkLayout.PADDING, WkLayout.PADDING, WkLayout.PADDING);
             // The cache has a fixed capacity of 1024 points, and DrawLine stops adding points once
             // lineIdx reaches it.
-            wkUnterSchrift.LineCashe = IntPointXY.Create(1024);
+            wkUnterSchrift.LineCashe = IntPointXY.Create(WkUnterSchrift.BufferSize);
             wkUnterSchrift.lineIdx = 0;
             SetWillNotDraw(false);
             if (wkUnterSchrift.ElementProperties?.AttachedGrafikElement is View background) {
@@ -347,7 +347,7 @@ namespace PriveVel.Droid.Renderers
 
             // When the cache is full, no more points are recorded, but the existing strokes are
             // still drawn.
-            if (line.lineIdx == 1024) {
+            if (line.lineIdx == WkUnterSchrift.BufferSize) {
                 return;
             }
 
