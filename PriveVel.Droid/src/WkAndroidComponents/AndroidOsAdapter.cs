@@ -777,9 +777,9 @@ namespace WkAndroidComponents
 
         // Starten einer Navigation
         // Bei Fehlern gibt's eine Meldung durchs OS
-        public void StartNavi(WkAddress addr, int navConfig, string navApplication, int n, int iDelayStart, int iDelayRun)
+        public void StartNavi(WkAddress addr, int navConfig, string navApplication, int iStartOption, int iDelayStart, int iDelayRun)
         {
-            StartNavi(addr, navConfig, navApplication, null, null, null, n, iDelayStart, iDelayRun, "", null);
+            StartNavi(addr, navConfig, navApplication, null, null, null, iStartOption, iDelayStart, iDelayRun, "", null);
         }
 
         public void StartNavi(WkAddress addr, int navConfig, string navApplication, string[] Wegepunkte,
