@@ -344,7 +344,7 @@ namespace BusinessLogik
             easyProp = EditTextProps(0.8);
             easyProp.Border = 2;
             easyProp.BorderColor = m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.LightGray);
-            string strAktionBez = ((string)WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "")).Trim(); ;
+            string strAktionBez = WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "").Trim(); ;
             AddChooser(CWKLNG.NOWKT("IDC_AKTION"), Place_at(Locate.Below, CWKLNG.NOWKT("IDC_FAHRER")), easyProp,
                              m_GrafikAdapter.GetImage(PrabordIcons.IDI_PAUSE), strAktionBez, null,
                 new WkEventHandler(OnAktionAuswahl));
@@ -465,7 +465,7 @@ namespace BusinessLogik
             // The first button is centred on the end of the first slot: margin + slot - half the
             // button width, converted from pixels by the density factor.
             double leftMarginFor1stButton = ((Barand + Ebereich - (pPixelBasierteDashBtnProp.width / 2)) / deviceScalingFact);
-            pPixelBasierteDashBtnProp.Margin = new  Offset((int)leftMarginFor1stButton, (int)(regularTextBoxHeight - m_GrafikAdapter.WkResources.GlobalPadding) /* obere Padding */, (int)0 /* rechte Padding */, (int)(regularTextBoxHeight) /* untere Padding */);
+            pPixelBasierteDashBtnProp.Margin = new  Offset((int)leftMarginFor1stButton, (regularTextBoxHeight - m_GrafikAdapter.WkResources.GlobalPadding) /* obere Padding */, 0 /* rechte Padding */, regularTextBoxHeight /* untere Padding */);
 
             Interfaces.WkElementProperties pPixelBasierteDashBtnProp2;
             // Größe des 2. Buttonen anpassen 
@@ -475,7 +475,7 @@ namespace BusinessLogik
             double leftMarginFor2ndButton = ((Ebereich * 2) - (pPixelBasierteDashBtnProp2.width / 2) -
                                      (pPixelBasierteDashBtnProp.width / 2)) / deviceScalingFact;
             pPixelBasierteDashBtnProp2.Margin = new Offset((int)leftMarginFor2ndButton,
-                                    (int)(regularTextBoxHeight - m_GrafikAdapter.WkResources.GlobalPadding), (int)0, (int)(regularTextBoxHeight));
+                                    (regularTextBoxHeight - m_GrafikAdapter.WkResources.GlobalPadding), 0, regularTextBoxHeight);
 
             if (btShowSofortmeldungLayout == true)
             {
@@ -549,8 +549,8 @@ namespace BusinessLogik
             Interfaces.WkElementProperties easyProp = EditTextProps(1.0);
             easyProp.Border = 2;
             easyProp.BorderColor = m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.LightGray); ;
-            string strAktionBez = ((string)WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "")).Trim(); ;
-            easyProp.Margin = new Offset(0, 0, (int)0,
+            string strAktionBez = WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "").Trim(); ;
+            easyProp.Margin = new Offset(0, 0, 0,
                                     (int)(this.EditTextProps(0.04).width / JalreRio.WkEnvironment.Instance.Density));
             easyProp.ChooserSetting = new WkChooserSetting() { ChooserStyle = WkChooserStyle.FixedDialogAtForm_0x2 };
             AddChooser(CWKLNG.NOWKT("IDC_AKTION"), BelowPreviousElement, easyProp,

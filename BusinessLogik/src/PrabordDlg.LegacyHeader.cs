@@ -168,7 +168,7 @@ namespace BusinessLogik
             itemLayout.BorderColor = m_GrafikAdapter.GetColor ( m_GrafikAdapter.WkColor.LightGray ) ;
             
             // A null action name becomes "" before Trim, so Trim never sees null.
-            string aktionsname = ((string) (WkUtil.Coalesce ( TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "" ))).Trim();
+            string aktionsname = WkUtil.Coalesce ( TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "" ).Trim();
 			// BelowPreviousElement places the chooser below the element added just before,
 			// LINE_1.
 			AddChooser("IDC_AKTION", BelowPreviousElement, itemLayout, 

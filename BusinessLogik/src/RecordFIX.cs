@@ -49,10 +49,10 @@ namespace BusinessLogik
             lock (this)
             {
                 this.m_HasGpsData = false;
-                this.m_Locationtime = WkUtil.toDateTimeNoTimeZone((object)null);
+                this.m_Locationtime = WkUtil.toDateTimeNoTimeZone(null);
                 this.m_Latitude = 0.0;
                 this.m_Longitude = 0.0;
-                this.m_Deviceno = (string)null;
+                this.m_Deviceno = null;
                 this.m_Speed = 0.0;
                 this.m_VehicleState = -1;
                 this.m_Driver = "";
@@ -167,8 +167,8 @@ namespace BusinessLogik
                 {
                     // Minutes are parsed first; if the degree part then fails, only minutes/60 is
                     // stored.
-                    num = WkUtil.ToDouble((object)sa.Substring(2)) / 60.0;
-                    double d = num + WkUtil.ToDouble((object)sa.Substring(0, 2));
+                    num = WkUtil.ToDouble(sa.Substring(2)) / 60.0;
+                    double d = num + WkUtil.ToDouble(sa.Substring(0, 2));
                     if ("S" == northsouth)
                         d = -d;
                     num = d;
@@ -197,13 +197,13 @@ namespace BusinessLogik
                 // "01322.5000" gives 13 + 22.5/60 = 13.375.
                 if (length == 6)
                 {
-                    num = WkUtil.ToDouble((object)sa.Substring(4)) / 60.0;
-                    num += WkUtil.ToDouble((object)sa.Substring(0, 4));
+                    num = WkUtil.ToDouble(sa.Substring(4)) / 60.0;
+                    num += WkUtil.ToDouble(sa.Substring(0, 4));
                 }
                 else
                 {
-                    num = WkUtil.ToDouble((object)sa.Substring(3)) / 60.0;
-                    num += WkUtil.ToDouble((object)sa.Substring(0, 3));
+                    num = WkUtil.ToDouble(sa.Substring(3)) / 60.0;
+                    num += WkUtil.ToDouble(sa.Substring(0, 3));
                 }
                 if ("W" == eastwest)
                     num = -num;
@@ -244,7 +244,7 @@ namespace BusinessLogik
         /// </summary>
         public void Set_VELOCITY_kts(string speedInKnots)
         {
-            double num = WkUtil.ToDouble((object)speedInKnots) * 1.852;
+            double num = WkUtil.ToDouble(speedInKnots) * 1.852;
             this.m_Speed = num;
         }
 

@@ -41,7 +41,7 @@ namespace BusinessLogik
       string strPosIDEntladen = StringUtils.Substring(this.strTourPosID, 0, this.strTourPosID.Length - 3) + " -2";
       TOURVE_SCANBARCODE.WriteSA30(strArtikelNummer, strArtikelName, strDummyAuNr, this.strTourPosID, strPosIDEntladen, iPackAnz, strTDN, strOrgAuNr);
       int int32 = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
-      string SqlString = string.Format("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0} WHERE VE_ID='{1}'", (object) int32, (object) TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr));
+      string SqlString = string.Format("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0} WHERE VE_ID='{1}'", int32, TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr));
       using (CDbCursorSql cdbCursorSql = new CDbCursorSql())
         cdbCursorSql.SQLExecute(SqlString);
     }
@@ -64,10 +64,10 @@ namespace BusinessLogik
       string empty = string.Empty;
       // 38 tab-separated fields in fixed positions; the receiving parser depends on this order, so
       // fields may not be inserted or removed.
-      string str = string.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}\t{12}\t{13}\t{14}\t{15}\t{16}\t{17}\t{18}\t{19}\t{20}\t{21}\t{22}\t{23}\t{24}\t{25}\t{26}\t{27}\t{28}\t{29}\t{30}\t{31}\t{32}\t{33}\t{34}\t{35}\t{36}\t{37}", (object) CBcSetup.Instance.m_strBCID, (object) strDummyAuNr, (object) strPosIDLaden, (object) strPosIDEntladen, (object) "", (object) iPackAnz, (object) "", (object) strArtikelName, (object) strTDN, (object) 0.0, (object) "0", (object) "0", (object) empty, (object) strOrgAuNr, (object) empty, (object) empty, (object) "0", (object) empty, (object) empty, (object) empty, (object) empty, (object) empty, (object) 200, (object) empty, (object) empty, (object) 0, (object) "0", (object) "0", (object) "0", (object) "0", (object) "0", (object) 0, (object) empty, (object) empty, (object) empty, (object) empty, (object) strArtikelNummer, (object) strArtikelName);
+      string str = string.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}\t{12}\t{13}\t{14}\t{15}\t{16}\t{17}\t{18}\t{19}\t{20}\t{21}\t{22}\t{23}\t{24}\t{25}\t{26}\t{27}\t{28}\t{29}\t{30}\t{31}\t{32}\t{33}\t{34}\t{35}\t{36}\t{37}", CBcSetup.Instance.m_strBCID, strDummyAuNr, strPosIDLaden, strPosIDEntladen, "", iPackAnz, "", strArtikelName, strTDN, 0.0, "0", "0", empty, strOrgAuNr, empty, empty, "0", empty, empty, empty, empty, empty, 200, empty, empty, 0, "0", "0", "0", "0", "0", 0, empty, empty, empty, empty, strArtikelNummer, strArtikelName);
       PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, str, '\t');
       using (CDbCursorSql cdbCursorSql = new CDbCursorSql())
-        cdbCursorSql.SQLExecute(string.Format("UPDATE Versandeinheit SET VE_KENNZ_INTERN = 1 WHERE VE_ID ='{0}' AND (VE_ID_TOURPOS_ENTLADEN LIKE '{1}%' OR VE_ID_TOURPOS_LADEN LIKE '{1}%')", (object) TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr), (object) TOURVE_SCANBARCODE.SqlQuote(CBcSetup.Instance.m_strTourID)));
+        cdbCursorSql.SQLExecute(string.Format("UPDATE Versandeinheit SET VE_KENNZ_INTERN = 1 WHERE VE_ID ='{0}' AND (VE_ID_TOURPOS_ENTLADEN LIKE '{1}%' OR VE_ID_TOURPOS_LADEN LIKE '{1}%')", TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr), TOURVE_SCANBARCODE.SqlQuote(CBcSetup.Instance.m_strTourID)));
     }
     /// <summary>
     /// Doubles single quotes so values can sit inside SQL string literals.

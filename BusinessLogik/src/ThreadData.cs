@@ -274,14 +274,14 @@ namespace BusinessLogik
         }
         if (PageBase.WkBasicDialog.CurrentPage is CAktionenZiel)
         {
-          WkEnvironment.Instance.Logger.warn("Activity locked in AktionenZiel " + (object) ++this.lockcount, new string[0]);
+          WkEnvironment.Instance.Logger.warn("Activity locked in AktionenZiel " + ++this.lockcount, new string[0]);
           if (this.lockcount <= 1)
             return this.bActivityIsLocked;
           this.bActivityIsLocked = false;
         }
         else if (PageBase.WkBasicDialog.CurrentPage is PrabordDlg)
         {
-          WkEnvironment.Instance.Logger.warn("Activity locked in PrabordDlg " + (object) ++this.lockcount, new string[0]);
+          WkEnvironment.Instance.Logger.warn("Activity locked in PrabordDlg " + ++this.lockcount, new string[0]);
           if (this.lockcount <= 1)
             return this.bActivityIsLocked;
           this.bActivityIsLocked = false;

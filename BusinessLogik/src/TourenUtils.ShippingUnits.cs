@@ -26,12 +26,12 @@ namespace BusinessLogik
 			if (bLaden)
 			{
 				text = PrabordDB.CWKLNG.NOWKT("SELECT VE_LADEN_BEMERKUNG FROM Versandeinheit ");
-				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}'"), (object)EscapeSqlLiteral(strVEID), (object)EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
+				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
 			}
 			else
 			{
 				text = PrabordDB.CWKLNG.NOWKT("SELECT VE_ENTLADEN_BEMERKUNG FROM Versandeinheit ");
-				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_ENTLADEN = '{1}'"), (object)EscapeSqlLiteral(strVEID), (object)EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
+				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_ENTLADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
 			}
 			text += str;
 			CDbCursorSql cDbCursorSql = new CDbCursorSql();
@@ -57,7 +57,7 @@ namespace BusinessLogik
 		{
 			dInkassoBetrag = 0.0;
 			dInkassoBetragErhalten = 0.0;
-			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_INKASSO, VE_INKASSO_ERHALTEN FROM Versandeinheit WHERE VE_ID = '{0}'"), (object)EscapeSqlLiteral(strVEID));
+			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_INKASSO, VE_INKASSO_ERHALTEN FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -77,7 +77,7 @@ namespace BusinessLogik
 		public static string GetHinweisLaden(string strVEID)
 		{
 			string text = "";
-			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_LADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), (object)EscapeSqlLiteral(strVEID));
+			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_LADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -92,7 +92,7 @@ namespace BusinessLogik
 		public static string GetHinweisEntladen(string strVEID)
 		{
 			string text = "";
-			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_ENTLADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), (object)EscapeSqlLiteral(strVEID));
+			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_ENTLADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -112,9 +112,9 @@ namespace BusinessLogik
 		public static bool FotoZuAuftragNotwendig(string strVEID, bool bLaden)
 		{
 			string text = CWKLNG.NOWKT("0");
-			if (!string.IsNullOrEmpty(strVEID) && !(WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Bilder"), (object)CWKLNG.NOWKT("FotoFunktionen"), CWKLNG.NOWKT("0")) == CWKLNG.NOWKT("0")))
+			if (!string.IsNullOrEmpty(strVEID) && !(WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Bilder"), CWKLNG.NOWKT("FotoFunktionen"), CWKLNG.NOWKT("0")) == CWKLNG.NOWKT("0")))
 			{
-				string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_FOTO_MODUS FROM Versandeinheit WHERE VE_ID = '{0}'"), (object)EscapeSqlLiteral(strVEID));
+				string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_FOTO_MODUS FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 				using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 				{
 					cDbCursorSql.Open(strStmt);
@@ -149,11 +149,11 @@ namespace BusinessLogik
 			{
 				return false;
 			}
-			if (!(WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("RENVIVO")))
+			if (!(WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("RENVIVO")))
 			{
 				return false;
 			}
-			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE VE_KENNZEICHEN3 = 1 AND (VE_ID_TOURPOS_ENTLADEN = '{0}' OR VE_ID_TOURPOS_LADEN = '{0}') LIMIT 1"), (object)EscapeSqlLiteral(strTourPosID));
+			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID FROM Versandeinheit WHERE VE_KENNZEICHEN3 = 1 AND (VE_ID_TOURPOS_ENTLADEN = '{0}' OR VE_ID_TOURPOS_LADEN = '{0}') LIMIT 1"), EscapeSqlLiteral(strTourPosID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -176,7 +176,7 @@ namespace BusinessLogik
 			{
 				return false;
 			}
-			if (WkSessionData.Instance.INI_Ablauf.GetInt((object)CWKLNG.NOWKT("LademittelLeergut"), (object)CWKLNG.NOWKT("Dienstleistung"), 0) == 0)
+			if (WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("LademittelLeergut"), CWKLNG.NOWKT("Dienstleistung"), 0) == 0)
 			{
 				return false;
 			}
@@ -184,11 +184,11 @@ namespace BusinessLogik
 			{
 				return false;
 			}
-			if (WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("OBTANO"))
+			if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("OBTANO"))
 			{
 				return true;
 			}
-			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_KENNZEICHEN3 FROM Versandeinheit WHERE (VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{0}') "), (object)EscapeSqlLiteral(strTourPosID));
+			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_KENNZEICHEN3 FROM Versandeinheit WHERE (VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{0}') "), EscapeSqlLiteral(strTourPosID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -215,11 +215,11 @@ namespace BusinessLogik
 			string strStmt;
 			if (bLaden)
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_LADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_LADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}'"), EscapeSqlLiteral(strTourposId));
 			}
 			else
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_ENTLADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}'"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_ENTLADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}'"), EscapeSqlLiteral(strTourposId));
 			}
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
@@ -234,7 +234,7 @@ namespace BusinessLogik
 
 		public static bool ExistVersandeinheiten(string strTourposId)
 		{
-			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), (object)EscapeSqlLiteral(strTourposId));
+			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' OR VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), EscapeSqlLiteral(strTourposId));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -244,7 +244,7 @@ namespace BusinessLogik
 
 		public static bool ExistEntladeVersandeinheiten(string strTourposId)
 		{
-			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), (object)EscapeSqlLiteral(strTourposId));
+			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), EscapeSqlLiteral(strTourposId));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -254,7 +254,7 @@ namespace BusinessLogik
 
 		public static bool ExistLadeVersandeinheiten(string strTourposId)
 		{
-			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' LIMIT 1"), (object)EscapeSqlLiteral(strTourposId));
+			string strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' LIMIT 1"), EscapeSqlLiteral(strTourposId));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -276,11 +276,11 @@ namespace BusinessLogik
 				// The join with Tourstation means a unit to be loaded is counted only if its
 				// unload stop exists in Tourstation. ExistOffeneVersandeinheiten uses the same
 				// join, so the two agree.
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_LADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit, Tourstation WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID AND (VE_LADEN_STATUS='000' OR VE_LADEN_STATUS='0') AND VE_ID_TOURPOS_LADEN =  '{0}'"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_LADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit, Tourstation WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID AND (VE_LADEN_STATUS='000' OR VE_LADEN_STATUS='0') AND VE_ID_TOURPOS_LADEN =  '{0}'"), EscapeSqlLiteral(strTourposId));
 			}
 			else
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_ENTLADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE (VE_ENTLADEN_STATUS='000' OR VE_ENTLADEN_STATUS='0') AND VE_ID_TOURPOS_ENTLADEN = '{0}'"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_ENTLADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE (VE_ENTLADEN_STATUS='000' OR VE_ENTLADEN_STATUS='0') AND VE_ID_TOURPOS_ENTLADEN = '{0}'"), EscapeSqlLiteral(strTourposId));
 			}
 			int num = 0;
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
@@ -307,11 +307,11 @@ namespace BusinessLogik
 				// The ORDER BY VE_ID is required. The loop below only merges rows whose VE_ID sits
 				// right next to the same VE_ID. For a partly opened unit (VE_ANBRUCH='1') the
 				// quantity is the pack count, otherwise the container count.
-				strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID,(CASE WHEN VE_ANBRUCH='1' THEN  VE_PACK_ANZ ELSE VE_GEBINDE_ANZ END) AS ANZAHL FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' ORDER BY VE_ID"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID,(CASE WHEN VE_ANBRUCH='1' THEN  VE_PACK_ANZ ELSE VE_GEBINDE_ANZ END) AS ANZAHL FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' ORDER BY VE_ID"), EscapeSqlLiteral(strTourposId));
 			}
 			else
 			{
-				strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID,(CASE WHEN VE_ANBRUCH='1' THEN  VE_PACK_ANZ ELSE VE_GEBINDE_ANZ END) AS ANZAHL FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' ORDER BY VE_ID"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID,(CASE WHEN VE_ANBRUCH='1' THEN  VE_PACK_ANZ ELSE VE_GEBINDE_ANZ END) AS ANZAHL FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' ORDER BY VE_ID"), EscapeSqlLiteral(strTourposId));
 			}
 			num = 0;
 			using (CDbCursorSql cDbCursorSql2 = new CDbCursorSql())
@@ -366,11 +366,11 @@ namespace BusinessLogik
 			string strStmt;
 			if (bLaden)
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit, Tourstation WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID AND (VE_LADEN_STATUS='000' OR VE_LADEN_STATUS='0') AND VE_ID_TOURPOS_LADEN =  '{0}' LIMIT 1"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_LADEN_STATUS FROM Versandeinheit, Tourstation WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID AND (VE_LADEN_STATUS='000' OR VE_LADEN_STATUS='0') AND VE_ID_TOURPOS_LADEN =  '{0}' LIMIT 1"), EscapeSqlLiteral(strTourposId));
 			}
 			else
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ENTLADEN_STATUS FROM Versandeinheit WHERE (VE_ENTLADEN_STATUS='000' OR VE_ENTLADEN_STATUS='0') AND VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ENTLADEN_STATUS FROM Versandeinheit WHERE (VE_ENTLADEN_STATUS='000' OR VE_ENTLADEN_STATUS='0') AND VE_ID_TOURPOS_ENTLADEN = '{0}' LIMIT 1"), EscapeSqlLiteral(strTourposId));
 			}
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
@@ -388,11 +388,11 @@ namespace BusinessLogik
 			string strStmt;
 			if (bLaden)
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_BARCODE_GESTELL FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_BARCODE_GESTELL FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			}
 			else
 			{
-				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_BARCODE_GESTELL FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), (object)EscapeSqlLiteral(strTourposId));
+				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT DISTINCT VE_BARCODE_GESTELL FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			}
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
@@ -418,7 +418,7 @@ namespace BusinessLogik
 			List<DB_ENTLADEN_SORT_DATEN> list = new List<DB_ENTLADEN_SORT_DATEN>();
 			string text = PrabordDB.CWKLNG.NOWKT("SELECT VE_ORGAUNR, VE_BARCODE, VE_ID, VE_ENTLADEN_STATUS, VE_SORTIMENT_ID, VE_ORGAUNR, TOURPOS_LFNR, TOURPOS_NAME1, VE_BARCODE_GESTELL, VE_WAREN_BEZEICHNUNG FROM Versandeinheit, Tourstation ");
 			text += PrabordDB.CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-			text += string.Format(PrabordDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), (object)EscapeSqlLiteral(strTourposId));
+			text += string.Format(PrabordDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			if (eAnzeigeModusListe == CEntladen.AnzeigeModusListe.eAuftragsBezug)
 			{
 				text += PrabordDB.CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_ORGAUNR DESC");
@@ -465,7 +465,7 @@ namespace BusinessLogik
 								dB_ENTLADEN_SORT_DATEN.strSortimentName = JalreRio.LNG.DE(CWKLNG.WKT_(47346));
 								// Only these configured Firma values get the " TK" suffix added to
 								// the mixed-rack label.
-								if (WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA"))
+								if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA"))
 								{
 									dB_ENTLADEN_SORT_DATEN.strSortimentName += suffix.TrimEnd();
 								}
@@ -503,7 +503,7 @@ namespace BusinessLogik
 				return false;
 			}
 			bool result = false;
-			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_SORTIMENT_ID FROM Versandeinheit WHERE VE_BARCODE_GESTELL='{0}'"), (object)EscapeSqlLiteral(strBarcodeGestell));
+			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_SORTIMENT_ID FROM Versandeinheit WHERE VE_BARCODE_GESTELL='{0}'"), EscapeSqlLiteral(strBarcodeGestell));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				int num = -1;
@@ -540,12 +540,12 @@ namespace BusinessLogik
 		public static List<DB_LADEN_SORT_DATEN> GetLadenSortDaten(string strTourposId, CLaden.AnzeigeModusListe eAnzeigeModusListe, ref bool isNotGestell)
 		{
 			List<DB_LADEN_SORT_DATEN> list = new List<DB_LADEN_SORT_DATEN>();
-			bool flag = WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA");
-			bool flag2 = WkSessionData.Instance.INI_Ablauf.GetString((object)CWKLNG.NOWKT("Allgemein"), (object)CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SYVEVEL");
+			bool flag = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA");
+			bool flag2 = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SYVEVEL");
 			long num = JalreRio.WkUtil.CurrentTimeMillis();
 			string text = CWKLNG.NOWKT("SELECT VE_BARCODE_GESTELL, VE_BARCODE, VE_ORGAUNR, VE_ID, VE_LADEN_STATUS, VE_SORTIMENT_ID, TOURPOS_LFNR, TOURPOS_NAME1, TOURPOS_NAME2, TOURPOS_KDNR, VE_MW_HG, VE_LADEZONEBEZ, VE_PACK_ART FROM Versandeinheit, Tourstation ");
 			text += CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-			text += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), (object)EscapeSqlLiteral(strTourposId));
+			text += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			if (eAnzeigeModusListe == CLaden.AnzeigeModusListe.eKundenbezug)
 			{
 				text += CWKLNG.NOWKT("ORDER BY Tourstation.TOURPOS_LFNR DESC, VE_BARCODE_GESTELL ASC");

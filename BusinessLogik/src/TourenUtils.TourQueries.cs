@@ -381,7 +381,7 @@ namespace BusinessLogik
 				if (!pListe.MoveFirst())
 					return iRes;
 
-				iRes = (int)pListe.GetInt(CWKLNG.NOWKT("ANZ"));
+				iRes = pListe.GetInt(CWKLNG.NOWKT("ANZ"));
 			}
 			return iRes;
 		}
@@ -496,7 +496,7 @@ namespace BusinessLogik
 				{
 					return iAnz;
 				}
-				iAnz = (int)pListe.GetInt(CWKLNG.NOWKT("ANZ"));
+				iAnz = pListe.GetInt(CWKLNG.NOWKT("ANZ"));
 			}
 			return iAnz;
 		}
@@ -517,7 +517,7 @@ namespace BusinessLogik
 				{
 					return iAnz;
 				}
-				iAnz = (int)pListe.GetInt(CWKLNG.NOWKT("ANZ"));
+				iAnz = pListe.GetInt(CWKLNG.NOWKT("ANZ"));
 			}
 			return iAnz;
 		}
@@ -543,7 +543,7 @@ namespace BusinessLogik
 				{
 					return iAnz;
 				}
-				iAnz = (int)pListe.GetInt(CWKLNG.NOWKT("ANZ"));
+				iAnz = pListe.GetInt(CWKLNG.NOWKT("ANZ"));
 			}
 			return iAnz;
 
