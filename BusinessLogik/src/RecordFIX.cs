@@ -162,21 +162,21 @@ namespace BusinessLogik
             {
                 if (northsouth == null)
                     northsouth = "";
-                double num = 0.0;
+                double latitude = 0.0;
                 try
                 {
                     // Minutes are parsed first; if the degree part then fails, only minutes/60 is
                     // stored.
-                    num = WkUtil.ToDouble(sa.Substring(2)) / 60.0;
-                    double d = num + WkUtil.ToDouble(sa.Substring(0, 2));
+                    latitude = WkUtil.ToDouble(sa.Substring(2)) / 60.0;
+                    double d = latitude + WkUtil.ToDouble(sa.Substring(0, 2));
                     if ("S" == northsouth)
                         d = -d;
-                    num = d;
+                    latitude = d;
                 }
                 catch
                 {
                 }
-                this.m_Latitude = num;
+                this.m_Latitude = latitude;
             }
         }
 
@@ -189,29 +189,29 @@ namespace BusinessLogik
                 return;
             if (eastwest == null)
                 eastwest = "";
-            int length = sa.IndexOf(".");
-            double num = 0.0;
+            int iPunktPos = sa.IndexOf(".");
+            double longitude = 0.0;
             try
             {
                 // A dot at index 6 means four degree digits; otherwise three are assumed, e.g.
                 // "01322.5000" gives 13 + 22.5/60 = 13.375.
-                if (length == 6)
+                if (iPunktPos == 6)
                 {
-                    num = WkUtil.ToDouble(sa.Substring(4)) / 60.0;
-                    num += WkUtil.ToDouble(sa.Substring(0, 4));
+                    longitude = WkUtil.ToDouble(sa.Substring(4)) / 60.0;
+                    longitude += WkUtil.ToDouble(sa.Substring(0, 4));
                 }
                 else
                 {
-                    num = WkUtil.ToDouble(sa.Substring(3)) / 60.0;
-                    num += WkUtil.ToDouble(sa.Substring(0, 3));
+                    longitude = WkUtil.ToDouble(sa.Substring(3)) / 60.0;
+                    longitude += WkUtil.ToDouble(sa.Substring(0, 3));
                 }
                 if ("W" == eastwest)
-                    num = -num;
+                    longitude = -longitude;
             }
             catch
             {
             }
-            this.m_Longitude = num;
+            this.m_Longitude = longitude;
         }
 
         public void Set_LONGITUDE(double x)

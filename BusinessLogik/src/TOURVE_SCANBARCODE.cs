@@ -40,16 +40,16 @@ namespace BusinessLogik
       // -2"; strTourPosID must not be null.
       string strPosIDEntladen = StringUtils.Substring(this.strTourPosID, 0, this.strTourPosID.Length - 3) + " -2";
       TOURVE_SCANBARCODE.WriteSA30(strArtikelNummer, strArtikelName, strDummyAuNr, this.strTourPosID, strPosIDEntladen, iPackAnz, strTDN, strOrgAuNr);
-      int int32 = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
-      string SqlString = string.Format("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0} WHERE VE_ID='{1}'", int32, TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr));
+      int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
+      string SqlString = string.Format("UPDATE Versandeinheit SET VE_LADEN_STATUS = {0} WHERE VE_ID='{1}'", iStatusLaden, TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr));
       using (CDbCursorSql cdbCursorSql = new CDbCursorSql())
         cdbCursorSql.SQLExecute(SqlString);
     }
     private static void WriteSA130(string strArtikelNummer, string strDummyAuNr, string strTDN, string strOrgAuNr)
     {
-      int int32_1 = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
+      int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
       int int32_2 = 1;
-      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, int32_1, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, int32_2, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
+      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, iStatusLaden, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, int32_2, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
     }
     private static void WriteSA30(string strArtikelNummer, string strArtikelName, string strDummyAuNr, string strPosIDLaden, string strPosIDEntladen, int iPackAnz, string strTDN, string strOrgAuNr)
     {

@@ -21,21 +21,21 @@ namespace BusinessLogik
 		public static string GetVEBemerkung(string strVEID, bool bLaden)
 		{
 			string result = "";
-			string text;
-			string str;
+			string strStmt;
+			string strWhere;
 			if (bLaden)
 			{
-				text = PrabordDB.CWKLNG.NOWKT("SELECT VE_LADEN_BEMERKUNG FROM Versandeinheit ");
-				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
+				strStmt = PrabordDB.CWKLNG.NOWKT("SELECT VE_LADEN_BEMERKUNG FROM Versandeinheit ");
+				strWhere = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
 			}
 			else
 			{
-				text = PrabordDB.CWKLNG.NOWKT("SELECT VE_ENTLADEN_BEMERKUNG FROM Versandeinheit ");
-				str = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_ENTLADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
+				strStmt = PrabordDB.CWKLNG.NOWKT("SELECT VE_ENTLADEN_BEMERKUNG FROM Versandeinheit ");
+				strWhere = string.Format(PrabordDB.CWKLNG.NOWKT("WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_ENTLADEN = '{1}'"), EscapeSqlLiteral(strVEID), EscapeSqlLiteral(CBcSetup.Instance.m_strTourPosID));
 			}
-			text += str;
+			strStmt += strWhere;
 			CDbCursorSql cDbCursorSql = new CDbCursorSql();
-			cDbCursorSql.Open(text);
+			cDbCursorSql.Open(strStmt);
 			if (cDbCursorSql.MoveFirst())
 			{
 				if (bLaden)
@@ -76,32 +76,32 @@ namespace BusinessLogik
 		/// </summary>
 		public static string GetHinweisLaden(string strVEID)
 		{
-			string text = "";
+			string strHinweis = "";
 			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_LADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
 				if (cDbCursorSql.MoveFirst())
 				{
-					text = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_HINWEIS_LADEN"));
+					strHinweis = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_HINWEIS_LADEN"));
 				}
 			}
-			return text.Trim();
+			return strHinweis.Trim();
 		}
 
 		public static string GetHinweisEntladen(string strVEID)
 		{
-			string text = "";
+			string strHinweis = "";
 			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_HINWEIS_ENTLADEN FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
 				if (cDbCursorSql.MoveFirst())
 				{
-					text = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_HINWEIS_ENTLADEN"));
+					strHinweis = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_HINWEIS_ENTLADEN"));
 				}
 			}
-			return text.Trim();
+			return strHinweis.Trim();
 		}
 
 		/// <summary>
@@ -111,7 +111,7 @@ namespace BusinessLogik
 		/// </summary>
 		public static bool FotoZuAuftragNotwendig(string strVEID, bool bLaden)
 		{
-			string text = CWKLNG.NOWKT("0");
+			string strFotoModus = CWKLNG.NOWKT("0");
 			if (!string.IsNullOrEmpty(strVEID) && !(WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Bilder"), CWKLNG.NOWKT("FotoFunktionen"), CWKLNG.NOWKT("0")) == CWKLNG.NOWKT("0")))
 			{
 				string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_FOTO_MODUS FROM Versandeinheit WHERE VE_ID = '{0}'"), EscapeSqlLiteral(strVEID));
@@ -120,19 +120,19 @@ namespace BusinessLogik
 					cDbCursorSql.Open(strStmt);
 					if (cDbCursorSql.MoveFirst())
 					{
-						text = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_FOTO_MODUS"));
+						strFotoModus = cDbCursorSql.GetString(PrabordDB.CWKLNG.NOWKT("VE_FOTO_MODUS"));
 					}
 				}
 			}
-			if (text == CWKLNG.NOWKT("0"))
+			if (strFotoModus == CWKLNG.NOWKT("0"))
 			{
 				return false;
 			}
-			if ((bLaden && text == CWKLNG.NOWKT("1")) || text == CWKLNG.NOWKT("3"))
+			if ((bLaden && strFotoModus == CWKLNG.NOWKT("1")) || strFotoModus == CWKLNG.NOWKT("3"))
 			{
 				return true;
 			}
-			if ((!bLaden && text == CWKLNG.NOWKT("2")) || text == CWKLNG.NOWKT("3"))
+			if ((!bLaden && strFotoModus == CWKLNG.NOWKT("2")) || strFotoModus == CWKLNG.NOWKT("3"))
 			{
 				return true;
 			}
@@ -282,7 +282,7 @@ namespace BusinessLogik
 			{
 				strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT COUNT(VE_ENTLADEN_STATUS) AS ITEM_COUNT FROM Versandeinheit WHERE (VE_ENTLADEN_STATUS='000' OR VE_ENTLADEN_STATUS='0') AND VE_ID_TOURPOS_ENTLADEN = '{0}'"), EscapeSqlLiteral(strTourposId));
 			}
-			int num = 0;
+			int iAnzahl = 0;
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
 				cDbCursorSql.Open(strStmt);
@@ -290,8 +290,8 @@ namespace BusinessLogik
 				{
 					return 0;
 				}
-				num = cDbCursorSql.GetInt(CWKLNG.NOWKT("ITEM_COUNT"));
-				if (num == 0)
+				iAnzahl = cDbCursorSql.GetInt(CWKLNG.NOWKT("ITEM_COUNT"));
+				if (iAnzahl == 0)
 				{
 					return 0;
 				}
@@ -300,7 +300,7 @@ namespace BusinessLogik
 			// count stands.
 			if (aRetouren == null || aRetouren.Count == 0 || aRetouren.TourPosID != strTourposId)
 			{
-				return num;
+				return iAnzahl;
 			}
 			if (bLaden)
 			{
@@ -313,7 +313,7 @@ namespace BusinessLogik
 			{
 				strStmt = string.Format(CWKLNG.NOWKT("SELECT VE_ID,(CASE WHEN VE_ANBRUCH='1' THEN  VE_PACK_ANZ ELSE VE_GEBINDE_ANZ END) AS ANZAHL FROM Versandeinheit WHERE VE_ID_TOURPOS_ENTLADEN = '{0}' ORDER BY VE_ID"), EscapeSqlLiteral(strTourposId));
 			}
-			num = 0;
+			iAnzahl = 0;
 			using (CDbCursorSql cDbCursorSql2 = new CDbCursorSql())
 			{
 				cDbCursorSql2.Open(strStmt);
@@ -321,41 +321,41 @@ namespace BusinessLogik
 				{
 					return 0;
 				}
-				string text = cDbCursorSql2.GetString(CWKLNG.NOWKT("VE_ID"));
-				string text2 = null;
-				int num2 = 0;
-				int num3 = 0;
+				string strVeIdVorher = cDbCursorSql2.GetString(CWKLNG.NOWKT("VE_ID"));
+				string strVeId = null;
+				int iMenge = 0;
+				int iRetouren = 0;
 				do
 				{
-					text2 = cDbCursorSql2.GetString(CWKLNG.NOWKT("VE_ID"));
+					strVeId = cDbCursorSql2.GetString(CWKLNG.NOWKT("VE_ID"));
 					// For a repeated VE_ID, both the quantity and aRetouren.Amount are added again
 					// for each row.
-					if (text2 == text)
+					if (strVeId == strVeIdVorher)
 					{
-						num2 += global::JalreRio.WkUtil.ToInt(cDbCursorSql2.GetString(PrabordDB.CWKLNG.NOWKT("ANZAHL")));
-						num3 += aRetouren.Amount(text2);
+						iMenge += global::JalreRio.WkUtil.ToInt(cDbCursorSql2.GetString(PrabordDB.CWKLNG.NOWKT("ANZAHL")));
+						iRetouren += aRetouren.Amount(strVeId);
 						continue;
 					}
-					text = text2;
+					strVeIdVorher = strVeId;
 					// A VE_ID group has just ended. It counts as open only if quantity is greater
 					// than returns. Example: A has quantity 4 and returns 4, so it is not counted.
 					// B has quantity 2 and returns 0, so it is counted. The result is 1.
-					if (num2 > num3)
+					if (iMenge > iRetouren)
 					{
-						num++;
+						iAnzahl++;
 					}
-					num2 = global::JalreRio.WkUtil.ToInt(cDbCursorSql2.GetString(PrabordDB.CWKLNG.NOWKT("ANZAHL")));
-					num3 = aRetouren.Amount(text2);
+					iMenge = global::JalreRio.WkUtil.ToInt(cDbCursorSql2.GetString(PrabordDB.CWKLNG.NOWKT("ANZAHL")));
+					iRetouren = aRetouren.Amount(strVeId);
 				}
 				while (cDbCursorSql2.MoveNext());
 				// The last group never reaches the branch above, so it is checked here after the
 				// loop.
-				if (num2 > num3)
+				if (iMenge > iRetouren)
 				{
-					num++;
+					iAnzahl++;
 				}
 			}
-			return num;
+			return iAnzahl;
 		}
 
 		/// <summary>
@@ -416,44 +416,44 @@ namespace BusinessLogik
 		public static List<DB_ENTLADEN_SORT_DATEN> GetEntladenSortDaten(string strTourposId, CEntladen.AnzeigeModusListe eAnzeigeModusListe)
 		{
 			List<DB_ENTLADEN_SORT_DATEN> list = new List<DB_ENTLADEN_SORT_DATEN>();
-			string text = PrabordDB.CWKLNG.NOWKT("SELECT VE_ORGAUNR, VE_BARCODE, VE_ID, VE_ENTLADEN_STATUS, VE_SORTIMENT_ID, VE_ORGAUNR, TOURPOS_LFNR, TOURPOS_NAME1, VE_BARCODE_GESTELL, VE_WAREN_BEZEICHNUNG FROM Versandeinheit, Tourstation ");
-			text += PrabordDB.CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-			text += string.Format(PrabordDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
+			string strStmt = PrabordDB.CWKLNG.NOWKT("SELECT VE_ORGAUNR, VE_BARCODE, VE_ID, VE_ENTLADEN_STATUS, VE_SORTIMENT_ID, VE_ORGAUNR, TOURPOS_LFNR, TOURPOS_NAME1, VE_BARCODE_GESTELL, VE_WAREN_BEZEICHNUNG FROM Versandeinheit, Tourstation ");
+			strStmt += PrabordDB.CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
+			strStmt += string.Format(PrabordDB.CWKLNG.NOWKT("AND VE_ID_TOURPOS_ENTLADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			if (eAnzeigeModusListe == CEntladen.AnzeigeModusListe.eAuftragsBezug)
 			{
-				text += PrabordDB.CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_ORGAUNR DESC");
+				strStmt += PrabordDB.CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_ORGAUNR DESC");
 			}
 			else
 			{
-				text += PrabordDB.CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_ENTLADEN_STATUS ASC, VE_ID ASC");
+				strStmt += PrabordDB.CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_ENTLADEN_STATUS ASC, VE_ID ASC");
 			}
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
-				cDbCursorSql.Open(text);
+				cDbCursorSql.Open(strStmt);
 				if (cDbCursorSql.MoveFirst())
 				{
 					// This starting key is chosen so it cannot equal a real order number or VE_ID,
 					// which lets the first row always start a new entry.
-					string text2 = CWKLNG.NOWKT("___@@@___");
+					string strLetzterKey = CWKLNG.NOWKT("___@@@___");
 					do
 					{
-						string text3 = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ID"));
-						string text4 = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ORGAUNR"));
+						string strVeId = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ID"));
+						string strOrgAuftragNr = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ORGAUNR"));
 						// The grouping key is the order number, or VE_ID when the order number is
 						// empty. Only keys that follow each other are merged. In status ordering,
 						// rows of one order need not be adjacent, so that order can appear more
 						// than once.
-						string text5 = text4;
-						if (string.IsNullOrEmpty(text5))
+						string strKey = strOrgAuftragNr;
+						if (string.IsNullOrEmpty(strKey))
 						{
-							text5 = text3;
+							strKey = strVeId;
 						}
-						if (!(text5 == text2))
+						if (!(strKey == strLetzterKey))
 						{
-							text2 = text5;
+							strLetzterKey = strKey;
 							DB_ENTLADEN_SORT_DATEN dB_ENTLADEN_SORT_DATEN = new DB_ENTLADEN_SORT_DATEN();
-							dB_ENTLADEN_SORT_DATEN.strVE_ID = text3;
-							dB_ENTLADEN_SORT_DATEN.strOrgAuNr = text4;
+							dB_ENTLADEN_SORT_DATEN.strVE_ID = strVeId;
+							dB_ENTLADEN_SORT_DATEN.strOrgAuNr = strOrgAuftragNr;
 							dB_ENTLADEN_SORT_DATEN.strBarcode = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_BARCODE"));
 							dB_ENTLADEN_SORT_DATEN.strWBZ = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_WAREN_BEZEICHNUNG"));
 							dB_ENTLADEN_SORT_DATEN.strTOURPOS_Name1 = cDbCursorSql.GetString(CWKLNG.NOWKT("TOURPOS_NAME1"));
@@ -474,7 +474,7 @@ namespace BusinessLogik
 							{
 								dB_ENTLADEN_SORT_DATEN.strSortimentName = GetSortimentBez(cDbCursorSql.GetString(CWKLNG.NOWKT("VE_SORTIMENT_ID")));
 							}
-							if (string.IsNullOrEmpty(text4))
+							if (string.IsNullOrEmpty(strOrgAuftragNr))
 							{
 								list.Add(dB_ENTLADEN_SORT_DATEN);
 							}
@@ -506,22 +506,22 @@ namespace BusinessLogik
 			string strStmt = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_SORTIMENT_ID FROM Versandeinheit WHERE VE_BARCODE_GESTELL='{0}'"), EscapeSqlLiteral(strBarcodeGestell));
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
-				int num = -1;
+				int iErsteSortimentId = -1;
 				cDbCursorSql.Open(strStmt);
 				if (cDbCursorSql.MoveFirst())
 				{
-					num = cDbCursorSql.GetInt(CWKLNG.NOWKT("VE_SORTIMENT_ID"));
+					iErsteSortimentId = cDbCursorSql.GetInt(CWKLNG.NOWKT("VE_SORTIMENT_ID"));
 					do
 					{
 						// The check uses the first row's id each time, so the " TK" suffix depends
 						// only on the first sortiment's name.
-						if (GetSortBezFromDb(num.ToString()).EndsWith(CWKLNG.NOWKT(" TK")))
+						if (GetSortBezFromDb(iErsteSortimentId.ToString()).EndsWith(CWKLNG.NOWKT(" TK")))
 						{
 							suffix = CWKLNG.NOWKT(" TK");
 						}
 						// As soon as one row differs, the rack is mixed, and the suffix is
 						// replaced by CWKLNG.BL for every later row.
-						if (cDbCursorSql.GetInt(CWKLNG.NOWKT("VE_SORTIMENT_ID")) != num)
+						if (cDbCursorSql.GetInt(CWKLNG.NOWKT("VE_SORTIMENT_ID")) != iErsteSortimentId)
 						{
 							result = true;
 							suffix = CWKLNG.BL;
@@ -540,23 +540,23 @@ namespace BusinessLogik
 		public static List<DB_LADEN_SORT_DATEN> GetLadenSortDaten(string strTourposId, CLaden.AnzeigeModusListe eAnzeigeModusListe, ref bool isNotGestell)
 		{
 			List<DB_LADEN_SORT_DATEN> list = new List<DB_LADEN_SORT_DATEN>();
-			bool flag = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA");
-			bool flag2 = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SYVEVEL");
-			long num = JalreRio.WkUtil.CurrentTimeMillis();
-			string text = CWKLNG.NOWKT("SELECT VE_BARCODE_GESTELL, VE_BARCODE, VE_ORGAUNR, VE_ID, VE_LADEN_STATUS, VE_SORTIMENT_ID, TOURPOS_LFNR, TOURPOS_NAME1, TOURPOS_NAME2, TOURPOS_KDNR, VE_MW_HG, VE_LADEZONEBEZ, VE_PACK_ART FROM Versandeinheit, Tourstation ");
-			text += CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
-			text += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
+			bool bMitTkSuffix = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("LANRIRIO") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("DALMEDOR") || WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("CALMEVIA");
+			bool bNurGestelle01 = WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SYVEVEL");
+			long lStart = JalreRio.WkUtil.CurrentTimeMillis();
+			string strStmt = CWKLNG.NOWKT("SELECT VE_BARCODE_GESTELL, VE_BARCODE, VE_ORGAUNR, VE_ID, VE_LADEN_STATUS, VE_SORTIMENT_ID, TOURPOS_LFNR, TOURPOS_NAME1, TOURPOS_NAME2, TOURPOS_KDNR, VE_MW_HG, VE_LADEZONEBEZ, VE_PACK_ART FROM Versandeinheit, Tourstation ");
+			strStmt += CWKLNG.NOWKT("WHERE Versandeinheit.VE_ID_TOURPOS_ENTLADEN = Tourstation.TOURPOS_ID ");
+			strStmt += string.Format(CWKLNG.NOWKT("AND VE_ID_TOURPOS_LADEN = '{0}' "), EscapeSqlLiteral(strTourposId));
 			if (eAnzeigeModusListe == CLaden.AnzeigeModusListe.eKundenbezug)
 			{
-				text += CWKLNG.NOWKT("ORDER BY Tourstation.TOURPOS_LFNR DESC, VE_BARCODE_GESTELL ASC");
+				strStmt += CWKLNG.NOWKT("ORDER BY Tourstation.TOURPOS_LFNR DESC, VE_BARCODE_GESTELL ASC");
 			}
 			else if (eAnzeigeModusListe == CLaden.AnzeigeModusListe.eSortimentsBezug)
 			{
-				text += CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_SORTIMENT_ID DESC, VE_BARCODE_GESTELL ASC");
+				strStmt += CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_SORTIMENT_ID DESC, VE_BARCODE_GESTELL ASC");
 			}
 			else
 			{
-				text += CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_LADEN_STATUS ASC, VE_ID ASC");
+				strStmt += CWKLNG.NOWKT("ORDER BY Versandeinheit.VE_LADEN_STATUS ASC, VE_ID ASC");
 			}
 			// Caches each rack's mixed-rack suffix and skips racks already seen. This matters
 			// because a rack can come back later in the sort order without being adjacent to its
@@ -564,47 +564,47 @@ namespace BusinessLogik
 			Hashtable hashtable = new Hashtable();
 			using (CDbCursorSql cDbCursorSql = new CDbCursorSql())
 			{
-				cDbCursorSql.Open(text);
+				cDbCursorSql.Open(strStmt);
 				if (cDbCursorSql.MoveFirst())
 				{
-					string text2 = CWKLNG.NOWKT("___@@@___");
+					string strLetzterKey = CWKLNG.NOWKT("___@@@___");
 					do
 					{
-						string text3 = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ID"));
-						string text4 = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_BARCODE_GESTELL"));
-						if (string.IsNullOrEmpty(text4))
+						string strVeId = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ID"));
+						string strBarcodeGestell = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_BARCODE_GESTELL"));
+						if (string.IsNullOrEmpty(strBarcodeGestell))
 						{
 							isNotGestell = true;
-							if (text3 == text2)
+							if (strVeId == strLetzterKey)
 							{
 								continue;
 							}
-							text2 = text3;
+							strLetzterKey = strVeId;
 						}
 						else
 						{
 							// This uses the same sentinel key as the unload list, but the key here
 							// is the rack barcode, or VE_ID when there is no rack.
-							if (text4 == text2)
+							if (strBarcodeGestell == strLetzterKey)
 							{
 								continue;
 							}
-							text2 = text4;
+							strLetzterKey = strBarcodeGestell;
 						}
-						if (!string.IsNullOrEmpty(text4))
+						if (!string.IsNullOrEmpty(strBarcodeGestell))
 						{
-							if (hashtable.Contains(text4))
+							if (hashtable.Contains(strBarcodeGestell))
 							{
 								continue;
 							}
 							// The return value marks the rack as mixed. Only mixed racks store
 							// their suffix, other racks store null.
-							bool gemischt = GestellIstGemischt(text4, out string value);
-							hashtable.Add(text4, gemischt ? value : null);
+							bool gemischt = GestellIstGemischt(strBarcodeGestell, out string value);
+							hashtable.Add(strBarcodeGestell, gemischt ? value : null);
 						}
 						DB_LADEN_SORT_DATEN dB_LADEN_SORT_DATEN = new DB_LADEN_SORT_DATEN();
-						dB_LADEN_SORT_DATEN.strVE_ID = text3;
-						dB_LADEN_SORT_DATEN.strVE_BarcodeGestell = text4;
+						dB_LADEN_SORT_DATEN.strVE_ID = strVeId;
+						dB_LADEN_SORT_DATEN.strVE_BarcodeGestell = strBarcodeGestell;
 						dB_LADEN_SORT_DATEN.strBarcode = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_BARCODE"));
 						dB_LADEN_SORT_DATEN.strOrgAuNr = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_ORGAUNR"));
 						dB_LADEN_SORT_DATEN.strTOURPOS_KdNr = cDbCursorSql.GetString(CWKLNG.NOWKT("TOURPOS_KDNR"));
@@ -614,26 +614,26 @@ namespace BusinessLogik
 						dB_LADEN_SORT_DATEN.strMW_HG = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_MW_HG"));
 						dB_LADEN_SORT_DATEN.strLadezone = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_LADEZONEBEZ"));
 						dB_LADEN_SORT_DATEN.strPackart = cDbCursorSql.GetString(CWKLNG.NOWKT("VE_PACK_ART"));
-						string text5 = (string)hashtable[text4];
-						if (text5 != null)
+						string strSuffix = (string)hashtable[strBarcodeGestell];
+						if (strSuffix != null)
 						{
 							dB_LADEN_SORT_DATEN.strSortimentName = JalreRio.LNG.DE(CWKLNG.WKT_(47346));
-							if (flag)
+							if (bMitTkSuffix)
 							{
-								dB_LADEN_SORT_DATEN.strSortimentName += text5.TrimEnd();
+								dB_LADEN_SORT_DATEN.strSortimentName += strSuffix.TrimEnd();
 							}
 						}
 						else
 						{
 							dB_LADEN_SORT_DATEN.strSortimentName = GetSortimentBez(cDbCursorSql.GetString(CWKLNG.NOWKT("VE_SORTIMENT_ID")));
 						}
-						if (string.IsNullOrEmpty(text4))
+						if (string.IsNullOrEmpty(strBarcodeGestell))
 						{
 							list.Add(dB_LADEN_SORT_DATEN);
 						}
-						else if (flag2)
+						else if (bNurGestelle01)
 						{
-							if (text4.StartsWith(CWKLNG.NOWKT("01")))
+							if (strBarcodeGestell.StartsWith(CWKLNG.NOWKT("01")))
 							{
 								list.Add(dB_LADEN_SORT_DATEN);
 							}
@@ -694,11 +694,11 @@ namespace BusinessLogik
 		{
 			strTourNr = "";
 			strTourDatum = "";
-			int num = strTourID.IndexOf(CWKLNG.NOWKT("/"));
-			if (num > 0)
+			int iSlashPos = strTourID.IndexOf(CWKLNG.NOWKT("/"));
+			if (iSlashPos > 0)
 			{
-				strTourNr = strTourID.Substring(0, num);
-				strTourDatum = global::JalreRio.StringUtils.Substring(strTourID, num + 1);
+				strTourNr = strTourID.Substring(0, iSlashPos);
+				strTourDatum = global::JalreRio.StringUtils.Substring(strTourID, iSlashPos + 1);
 				if (!string.IsNullOrEmpty(strTourDatum))
 				{
 					global::JalreRio.COleDateTime dateTime = DatumVonZentraleAufbereiten(strTourDatum);
