@@ -222,8 +222,7 @@ namespace BusinessLogik
 			}
 			else if (m_iGasRueckerfassung == 9)
 			{
-				int tmp = (int) QuelleMobGetStatus.Gl_QUELLEN_OFFEN_MONTAGE;
-				CAuswahlQuelleKunde.ShowDialog(m_GrafikAdapter, this, tmp).DoModalNotBlocking
+				CAuswahlQuelleKunde.ShowDialog(m_GrafikAdapter, this, (int) QuelleMobGetStatus.Gl_QUELLEN_OFFEN_MONTAGE).DoModalNotBlocking
 				(
 					delegate(IWkModalDlg s, WkModalDlgResult r)
 					{

@@ -244,8 +244,7 @@ namespace BusinessLogik
         /// </summary>
         public void Set_VELOCITY_kts(string speedInKnots)
         {
-            double num = WkUtil.ToDouble(speedInKnots) * 1.852;
-            this.m_Speed = num;
+            this.m_Speed = WkUtil.ToDouble(speedInKnots) * 1.852;
         }
 
         public void Set_VEHICLE_STATE(int n)
@@ -307,8 +306,7 @@ namespace BusinessLogik
             outs.Append(this.m_Locationtime.ToString("yyyyMMddHHmmsszz00"));
             outs.Append(RecordFIX.m_StrFieldDelim);
             // Stale GPS (over 6 minutes) is sent as 0/0 instead of the stored coordinates.
-            bool flag = ThreadData.Instance.RecentGPSDataAvailable();
-            if (!flag)
+            if (!ThreadData.Instance.RecentGPSDataAvailable())
             {
                 outs.Append("0");
                 outs.Append(RecordFIX.m_StrFieldDelim);
@@ -334,8 +332,7 @@ namespace BusinessLogik
             if (this.m_Trailer != null)
                 outs.Append(this.m_Trailer);
             // Distance is sent in kilometres: 12345 m gives 12.345.
-            double num = this.m_DistanceInMeter * 0.001;
-            outs.Append(RecordFIX.m_StrFieldDelim + WkUtil.ToString(num));
+            outs.Append(RecordFIX.m_StrFieldDelim + WkUtil.ToString(this.m_DistanceInMeter * 0.001));
             return true;
         }
     }

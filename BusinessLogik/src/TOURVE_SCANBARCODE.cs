@@ -48,8 +48,7 @@ namespace BusinessLogik
     private static void WriteSA130(string strArtikelNummer, string strDummyAuNr, string strTDN, string strOrgAuNr)
     {
       int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
-      int int32_2 = 1;
-      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, iStatusLaden, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, int32_2, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
+      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, iStatusLaden, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, 1, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
     }
     private static void WriteSA30(string strArtikelNummer, string strArtikelName, string strDummyAuNr, string strPosIDLaden, string strPosIDEntladen, int iPackAnz, string strTDN, string strOrgAuNr)
     {

@@ -664,10 +664,9 @@ namespace BusinessLogik
 				int year = global::JalreRio.WkUtil.ToInt(global::JalreRio.StringUtils.Substring(strDatum, 0, 4));
 				int month = global::JalreRio.WkUtil.ToInt(global::JalreRio.StringUtils.Substring(strDatum, 4, 2));
 				int day = global::JalreRio.WkUtil.ToInt(global::JalreRio.StringUtils.Substring(strDatum, 6, 2));
-				int num = 0;
-				int hour = num;
-				int minute = num;
-				int second = num;
+				int hour = 0;
+				int minute = 0;
+				int second = 0;
 				if (strDatum.Length > 9)
 				{
 					hour = global::JalreRio.WkUtil.ToInt(global::JalreRio.StringUtils.Substring(strDatum, 8, 2));
