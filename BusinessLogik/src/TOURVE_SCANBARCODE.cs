@@ -48,7 +48,7 @@ namespace BusinessLogik
     private static void WriteSA130(string strArtikelNummer, string strDummyAuNr, string strTDN, string strOrgAuNr)
     {
       int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt("Aktionen", "STATUS_LADEN", 200);
-      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, iStatusLaden, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, 1, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
+      PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart130(strDummyAuNr, iStatusLaden, "", COleDateTime.Current(), 0, "", COleDateTime.Current(), 0.0, 0.0, 1.0, "", strTDN, 0, 0, 0.0, 0, 0, TOURVE_SCANBARCODE.ZUORD_MANUELL, strArtikelNummer, strOrgAuNr, "", COleDateTime.Current(), COleDateTime.Current(), 0.0, 0.0, 0.0, "", 0, "", "", "", "");
     }
     private static void WriteSA30(string strArtikelNummer, string strArtikelName, string strDummyAuNr, string strPosIDLaden, string strPosIDEntladen, int iPackAnz, string strTDN, string strOrgAuNr)
     {
@@ -64,7 +64,7 @@ namespace BusinessLogik
       // 38 tab-separated fields in fixed positions; the receiving parser depends on this order, so
       // fields may not be inserted or removed.
       string str = string.Format("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\t{9}\t{10}\t{11}\t{12}\t{13}\t{14}\t{15}\t{16}\t{17}\t{18}\t{19}\t{20}\t{21}\t{22}\t{23}\t{24}\t{25}\t{26}\t{27}\t{28}\t{29}\t{30}\t{31}\t{32}\t{33}\t{34}\t{35}\t{36}\t{37}", CBcSetup.Instance.m_strBCID, strDummyAuNr, strPosIDLaden, strPosIDEntladen, "", iPackAnz, "", strArtikelName, strTDN, 0.0, "0", "0", empty, strOrgAuNr, empty, empty, "0", empty, empty, empty, empty, empty, 200, empty, empty, 0, "0", "0", "0", "0", "0", 0, empty, empty, empty, empty, strArtikelNummer, strArtikelName);
-      PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten(30, str, '\t');
+      PrabordDB.Instance.m_Nachrichtenverarbeitung.NachrichtVerarbeiten((int)NACH_TYP.SA30, str, '\t');
       using (CDbCursorSql cdbCursorSql = new CDbCursorSql())
         cdbCursorSql.SQLExecute(string.Format("UPDATE Versandeinheit SET VE_KENNZ_INTERN = 1 WHERE VE_ID ='{0}' AND (VE_ID_TOURPOS_ENTLADEN LIKE '{1}%' OR VE_ID_TOURPOS_LADEN LIKE '{1}%')", TOURVE_SCANBARCODE.SqlQuote(strDummyAuNr), TOURVE_SCANBARCODE.SqlQuote(CBcSetup.Instance.m_strTourID)));
     }
