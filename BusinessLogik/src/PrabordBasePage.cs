@@ -475,12 +475,12 @@ namespace BusinessLogik
 
     protected void OnShowVkstInfo(object sender, EventArgs args)
     {
-      // VKST number and date come from the currently selected tour position, not from the sender.
-      TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out string strVKSTNummer, out string strVKSTDatum);
+      // The VKST info comes from the currently selected tour position, not from the sender.
+      TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out string strVKSTInfo1, out string strVKSTInfo2);
       CVKSTInfo.ShowDialog(m_GrafikAdapter,
                            this,
-                           strVKSTNummer,
-                           strVKSTDatum,
+                           strVKSTInfo1,
+                           strVKSTInfo2,
                            "",
                            CBcSetup.Instance.m_strTourID,
                            CBcSetup.Instance.m_strTourPosID,

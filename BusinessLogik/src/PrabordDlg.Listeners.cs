@@ -805,8 +805,8 @@ namespace BusinessLogik
 						return;
 					}
 
-					String strHerkunft;
-					String strDestination;
+					String strVKSTInfo1;
+					String strVKSTInfo2;
 					String strBemerkung = "";
 
 					// Removes the six characters of the "VKST::" prefix.
@@ -816,8 +816,8 @@ namespace BusinessLogik
 					{
 						TourenUtils.GetTourPosLadeBemerkung(strAddress, CBcSetup.Instance.m_strTourID, out strBemerkung, false);
 					}
-					TourenUtils.GetVKSTInfo(strAddress, out strHerkunft, out strDestination);
-					CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strHerkunft, strDestination, 
+					TourenUtils.GetVKSTInfo(strAddress, out strVKSTInfo1, out strVKSTInfo2);
+					CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTInfo1, strVKSTInfo2, 
 						strBemerkung, CBcSetup.Instance.m_strTourID, strAddress,
 						new Interfaces.IWkModalDlgEventHandler((s, r) => { s.ReturnToParent(true); }));
 				}

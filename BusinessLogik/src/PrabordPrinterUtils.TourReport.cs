@@ -702,10 +702,10 @@ namespace BusinessLogik
 						}
 						string strHaltbarkeit = "";
 
-						string str;
-						string str2;
-						TourenUtils.GetVKSTInfo(strTourPosNR, out str, out str2);
-						string vkStInfo = WkUtil.DecodeString(str + str2);
+						string strVKSTInfo1;
+						string strVKSTInfo2;
+						TourenUtils.GetVKSTInfo(strTourPosNR, out strVKSTInfo1, out strVKSTInfo2);
+						string vkStInfo = WkUtil.DecodeString(strVKSTInfo1 + strVKSTInfo2);
 						CStringArray csVKSTInfo = new CStringArray();
 						BusinessLogik.TourenUtils.DatenAufbereiten(vkStInfo, csVKSTInfo, 3, '|');
 						// For these three Firma values, the shelf-life date comes from the second

@@ -392,13 +392,13 @@ namespace BusinessLogik
 			if (WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "MESSER" || WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "TORTARA" || WkSessionData.Instance.INI_Ablauf.GetString("Allgemein", "Firma", "VALRALIX") == "SWF")
 			{
 				// Vorgabe aus VKada lesen
-				string strName1;
-				string strName2;
+				string strVKSTInfo1;
+				string strVKSTInfo2;
 				strName = "LieferscheinPrn_";
 				strLand = "DEU";
-				if (TourenUtils.GetVKSTInfo(strTourPosId, out strName1, out strName2)) // verkaufsstellen-informationen aus vkada
+				if (TourenUtils.GetVKSTInfo(strTourPosId, out strVKSTInfo1, out strVKSTInfo2)) // verkaufsstellen-informationen aus vkada
 				{
-					string strLieferTemplate = WkUtil.DecodeString(strName1 + strName2);    // zwei 20 byte Texte in diesem Feld
+					string strLieferTemplate = WkUtil.DecodeString(strVKSTInfo1 + strVKSTInfo2);    // zwei 20 byte Texte in diesem Feld
 					CStringArray comarr = new CStringArray();
 					TourenUtils.DatenAufbereiten(strLieferTemplate, comarr, 3, '|');
 					// The third '|'-separated field of the decoded text holds the language name.
