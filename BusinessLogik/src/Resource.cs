@@ -2,7 +2,7 @@ namespace BusinessLogik
 {
 	/// <summary>
 	/// Layout ids of the two screens that name their Android layout (what the Android build
-	/// generates for a library as Resource.designer.cs). 004 cannot see 010's Resource class,
+	/// generates for a library as Resource.designer.cs). BusinessLogik cannot see PriveVel.Droid's Resource class,
 	/// so the ids stand here; the screens pass them on as their dialog number.
 	/// </summary>
 	public partial class Resource
