@@ -602,7 +602,7 @@ namespace BusinessLogik
 
             for (int pos = 0; pos < arrVEIDs.Count; pos++)
             {
-                String strVEID = (string)arrVEIDs.GetAt(pos);
+                String strVEID = arrVEIDs.GetAt(pos);
 
                 String sql = String.Format("SELECT AUPOS_PACK_ART FROM Auftragsposition WHERE (AUPOS_ID_TOURPOS_LADEN = '{0}' OR AUPOS_ID_TOURPOS_ENTLADEN = '{1}') AND AUPOS_AUID = '{2}'",
                                             SqlText(m_strTourPosID), SqlText(m_strTourPosID), SqlText(strVEID));
@@ -653,7 +653,7 @@ namespace BusinessLogik
             int iTrennzeichen = 0;
             for (int pos = 0; pos < arrVEIDs.Count; pos++)
             {
-                strVEID = (string)arrVEIDs.GetAt(pos);
+                strVEID = arrVEIDs.GetAt(pos);
 
                 GetSumAuPosPackArtPackAnz(false, m_strTourPosID, strVEID, arrPackArtPackAnz);
                 foreach (String zeile in arrPackArtPackAnz)

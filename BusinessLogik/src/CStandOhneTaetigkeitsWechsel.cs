@@ -110,7 +110,7 @@ namespace BusinessLogik
             EnableBackButtonWithoutMessage();
             SetDefaultOrientationMode();
 
-            string strAktionBez = ((string)WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "")).Trim();
+            string strAktionBez = WkUtil.Coalesce(TourenUtils.GetAktionBez(ThreadData.Instance.m_nCurActivity), "").Trim();
             SetTitel(strAktionBez);
 
             AddTopButton(TourenUtils.GetAktionBez(CBcSetup.Instance.m_nAnkunftDefault), new WkEventHandler(OnAnkunftBestaetigen), true);

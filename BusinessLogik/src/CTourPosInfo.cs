@@ -2449,7 +2449,7 @@ namespace BusinessLogik
 			htmlElement.Add(CWKLNG.NOWKT("<hr></td></tr>"));
 
 			// The gross amount is handed back rounded to the cent, as it is shown.
-			dBruttoBetrag = (double)erg.ToDoubleRoundCent();
+			dBruttoBetrag = erg.ToDoubleRoundCent();
 
 			if (CAufgaben.m_IstBarzahler == true)
 			{

@@ -311,7 +311,7 @@ namespace BusinessLogik
             int iLengthTransportdokumentIni = WkUtil.ToInt(WkSessionData.Instance.INI_Ablauf.GetIniValueFromPos("Gas-/Gefahr- u. Kühltransport", "TDNNummer", 2, 1, "0"));
             if (iLengthTransportdokumentIni > 0)
             {
-                if (m_strTDN.Length > (int)iLengthTransportdokumentIni)
+                if (m_strTDN.Length > iLengthTransportdokumentIni)
                 {
                     string strMessageError = string.Format(LNG.DE(CWKLNG.WKT_(77892)), iLengthTransportdokumentIni);
                     ShowMessageBoxFehler("", strMessageError, CWKLNG.WKT_(22799), null, null, null, null, null);
@@ -404,7 +404,7 @@ namespace BusinessLogik
             int iLengthTransportdokumentIni = WkUtil.ToInt(WkSessionData.Instance.INI_Ablauf.GetIniValueFromPos("Gas-/Gefahr- u. Kühltransport", "TDNNummer", 2, 1, "0"));
             if (iLengthTransportdokumentIni > 0)
             {
-                if (m_strTDN.Length > (int)iLengthTransportdokumentIni)
+                if (m_strTDN.Length > iLengthTransportdokumentIni)
                 {
                     string strMessageError = string.Format(LNG.DE(CWKLNG.WKT_(77892)), iLengthTransportdokumentIni);
                     ShowMessageBoxFehler("", strMessageError, CWKLNG.WKT_(22799), null, null, null, null, null);

@@ -205,7 +205,7 @@ namespace BusinessLogik
                     // XE is written to both the setup and the tour data; XF below only goes to the
                     // setup.
                     CBcSetup.Instance.WriteSetup(string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_XE_NR = '{0}'"), newValueXE));
-                    CTourBewegungsDaten.Instance.SetXENr(CBcSetup.Instance.m_strTourID, (string)newValueXE);
+                    CTourBewegungsDaten.Instance.SetXENr(CBcSetup.Instance.m_strTourID, newValueXE);
 
                     #endregion
                 }
