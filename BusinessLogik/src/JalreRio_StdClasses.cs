@@ -121,11 +121,11 @@ namespace BusinessLogik
         /// </summary>
         public bool VerbindungErr()
         {
-            return status >= 8;
+            return status >= EInstanzState.Disconnect;
         }
         public bool VerbindungOk()
         {
-            return status == 1;
+            return status == EInstanzState.Connected;
         }
         public static string GetMessage()
         {
@@ -134,17 +134,17 @@ namespace BusinessLogik
 
         public static string GetStatusText()
         {
-            if(status == 3)
+            if(status == EInstanzState.NetworkConnecting)
                 return CWKLNG.WKT_(6582);
-            if(status == 5)
+            if(status == EInstanzState.Uploading)
                 return CWKLNG.WKT_(79982);
-            if(status == 0)
+            if(status == EInstanzState.InitState)
                 return " ";
-            if(status == 1)
+            if(status == EInstanzState.Connected)
                 return CWKLNG.WKT_(46123);
-            if(status == 7)
+            if(status == EInstanzState.NetworkBusy)
                 return CWKLNG.WKT_(91865);
-            if(status > 7)
+            if(status > EInstanzState.NetworkBusy)
                 return CWKLNG.WKT_(3895);
 
             return CWKLNG.WKT_(9923);
