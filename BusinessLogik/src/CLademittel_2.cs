@@ -35,8 +35,7 @@ namespace BusinessLogik
                                              bool showOnly,
                                              String strTourPosID)
         {
-            CLademittel_2 Dialog = new CLademittel_2(grafikAdapter, parent, tabName, showOnly, strTourPosID);
-            return Dialog;
+            return new CLademittel_2(grafikAdapter, parent, tabName, showOnly, strTourPosID);
         }
 
         public String TabName { get; private set; }

@@ -394,8 +394,7 @@ namespace BusinessLogik
         /// <returns></returns>
         public static CLademittel_2Dlg ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, bool showOnly, string strVEID, string strRessource)
         {
-            CLademittel_2Dlg cladem = new CLademittel_2Dlg(grafikAdapter, parent, showOnly, strVEID, strRessource);
-            return cladem;
+            return new CLademittel_2Dlg(grafikAdapter, parent, showOnly, strVEID, strRessource);
         }
 
         #region VE-Stammdaetn

@@ -39,8 +39,7 @@ namespace BusinessLogik
     public static CLagerModul ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, String strTourId, String strTourBez,
                                           String strKundenNr, bool bWaitForTour)
     {
-      CLagerModul dlg = new CLagerModul(grafikAdapter, parent, strTourId, strTourBez, strKundenNr, bWaitForTour,false);
-      return dlg;
+      return new CLagerModul(grafikAdapter, parent, strTourId, strTourBez, strKundenNr, bWaitForTour,false);
     }
 
     public CLagerModul(IWkGrafik grafikAdapter, IWkBasicDialog parent, String strTourId, String strTourBez,

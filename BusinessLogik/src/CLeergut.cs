@@ -145,8 +145,7 @@ namespace BusinessLogik
         {
             // Builds the row ID that OnClickListItemHTML parses back. Fields are joined with "::"
             // after the "EID--" prefix, so no field may itself contain "::", or the parts shift.
-            string Id = VerwalterProcessingPrefix + EntladestellenNummer + ParamDelimiter + EntladestellenArt + ParamDelimiter + VerwalterNr + ParamDelimiter + VerwalterArt + ParamDelimiter + TourposId;
-            return Id;
+            return VerwalterProcessingPrefix + EntladestellenNummer + ParamDelimiter + EntladestellenArt + ParamDelimiter + VerwalterNr + ParamDelimiter + VerwalterArt + ParamDelimiter + TourposId;
         }
         #endregion
 

@@ -52,8 +52,7 @@ namespace BusinessLogik
 		{
 			// Opens with empty tanks, empty articles, zero amounts, the current time as the
 			// cut-off for telemetry records, and the telemetry lookup off.
-			CProduktUmladenSpuelen dlg = new CProduktUmladenSpuelen(grafikAdapter, parent, eKontext, new DB_TANK_DATEN(), new DB_TANK_DATEN(), new ARTIKEL_DATA(), new ARTIKEL_DATA(), 0.0, 0.0,COleDateTime.Current(), false);
-			return dlg;
+			return new CProduktUmladenSpuelen(grafikAdapter, parent, eKontext, new DB_TANK_DATEN(), new DB_TANK_DATEN(), new ARTIKEL_DATA(), new ARTIKEL_DATA(), 0.0, 0.0,COleDateTime.Current(), false);
 		}
 
 		//--------------------------------------------------------------------------------------------------------------------------------------

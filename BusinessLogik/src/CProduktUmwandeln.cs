@@ -25,8 +25,7 @@ namespace BusinessLogik
 
         public static CProduktUmwandeln ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strArtikelNr)
         {
-            var page = new CProduktUmwandeln(grafikAdapter, parent, strArtikelNr);
-            return page;
+            return new CProduktUmwandeln(grafikAdapter, parent, strArtikelNr);
         }
 
         public CProduktUmwandeln(IWkGrafik grafikAdapter, IWkBasicDialog parent, string strArtikelNr)

@@ -132,8 +132,7 @@ namespace BusinessLogik
 			// may be null, which switches the page to unplanned mode.
 			var ressourcenIst = new TourRessourcenHandler( );
 			ressourcenIst.LoadIstFromSetUp( );
-			var dlg = new CRessourcenAktion(grafikAdapter, parent, showOnly, strTourID, strTourPosID, ressourcenIst, ressourcenSoll, null, false);
-			return dlg;
+			return new CRessourcenAktion(grafikAdapter, parent, showOnly, strTourID, strTourPosID, ressourcenIst, ressourcenSoll, null, false);
 		}
 
 		/// <summary>

@@ -42,15 +42,13 @@ namespace BusinessLogik
         {
             // This overload passes no list, so m_aRessourcePlombe stays null for pages created
             // through it.
-            CRessourcenAuswahl dlg = new CRessourcenAuswahl(grafikAdapter, parent, null, bVisibleFahrzeug, bVisibleTrailer, bVisibleWAB1, bVisibleWAB2, iKontext);
-            return dlg;
+            return new CRessourcenAuswahl(grafikAdapter, parent, null, bVisibleFahrzeug, bVisibleTrailer, bVisibleWAB1, bVisibleWAB2, iKontext);
         }
 
         public static CRessourcenAuswahl ShowDialog(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, List<RESSOURCE_DATEN> aRessourcePlombe,
             bool bVisibleFahrzeug, bool bVisibleTrailer, bool bVisibleWAB1, bool bVisibleWAB2, int iKontext)
         {
-            CRessourcenAuswahl dlg = new CRessourcenAuswahl(grafikAdapter, parent, aRessourcePlombe, bVisibleFahrzeug, bVisibleTrailer, bVisibleWAB1, bVisibleWAB2, iKontext);
-            return dlg;
+            return new CRessourcenAuswahl(grafikAdapter, parent, aRessourcePlombe, bVisibleFahrzeug, bVisibleTrailer, bVisibleWAB1, bVisibleWAB2, iKontext);
         }
 
         /// <summary>

@@ -46,8 +46,7 @@ namespace BusinessLogik
 
         public static CTankIdentifikation ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent)
         {
-            CTankIdentifikation page = new CTankIdentifikation(grafikAdapter, parent);
-            return page;
+            return new CTankIdentifikation(grafikAdapter, parent);
         }
 
 

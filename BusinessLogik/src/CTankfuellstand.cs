@@ -47,8 +47,7 @@ namespace BusinessLogik
 
         public static CTankfuellstand ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, int iKontext)
         {
-            CTankfuellstand page = new CTankfuellstand(grafikAdapter, parent, iKontext);
-            return page;
+            return new CTankfuellstand(grafikAdapter, parent, iKontext);
         }
 
 

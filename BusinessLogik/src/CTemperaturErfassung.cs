@@ -33,8 +33,7 @@ namespace BusinessLogik
         }
         public static CTemperaturErfassung ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, Boolean bGHFD, Boolean bTHM3)
         {
-            CTemperaturErfassung page = new CTemperaturErfassung(grafikAdapter, parent, bGHFD, bTHM3);
-            return page;
+            return new CTemperaturErfassung(grafikAdapter, parent, bGHFD, bTHM3);
 
         }
         #endregion

@@ -27,10 +27,7 @@ namespace BusinessLogik
         /// </summary>
         public static CVKSTKommentar ShowDialog( IWkGrafik grafikAdapter, IWkBasicDialog parent )
         {
-            CVKSTKommentar dlgt;
-
-            dlgt = new CVKSTKommentar( grafikAdapter, parent );
-            return dlgt;
+            return new CVKSTKommentar( grafikAdapter, parent );
         }
         /// <summary>
         /// The handler stored here receives Ok or Cancel; it is read by the reason handlers, OnOk
@@ -191,10 +188,7 @@ namespace BusinessLogik
         }
         public static CEingabeLotNr ShowDialog( IWkGrafik grafikAdapter, IWkBasicDialog parent )
         {
-            CEingabeLotNr dlgt;
-
-            dlgt = new CEingabeLotNr( grafikAdapter, parent );
-            return dlgt;
+            return new CEingabeLotNr( grafikAdapter, parent );
         }
         public PageBase.WkBasicDialog DoModalNotBlocking( IWkModalDlgEventHandler weiter )
         {
