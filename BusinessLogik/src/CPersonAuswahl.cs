@@ -58,7 +58,7 @@ namespace BusinessLogik
             AddMenueBarSpace(0.2, 0.1);
 
             AddFiller(AutoID, BelowPreviousElement, 1);
-            AddEditBox(CWKLNG.NOWKT("IDC_NAME"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(acq, OnSearchTextChanged));
+            AddEditBox(CWKLNG.NOWKT("IDC_NAME"), BelowPreviousElement, EditTextProps(1), string.Empty, new WkEventHandler(OnHideKeyboard, OnSearchTextChanged));
             AddLine(AutoID, BelowPreviousElement, NullWkEventHandler);
 
             CDbCursorSql crs = new CDbCursorSql();
@@ -344,7 +344,7 @@ namespace BusinessLogik
                 return grafikAdapter.GetImage(PrabordIcons.IDI_FAHRER);
             }
         }
-        private void acq(object s, EventArgs r)
+        private void OnHideKeyboard(object s, EventArgs r)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
         }

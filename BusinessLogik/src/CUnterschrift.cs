@@ -175,7 +175,7 @@ namespace BusinessLogik
             if (WkSessionData.Instance.INI_Ablauf.GetInt(NOWKT("Gas-/Gefahr- u. K\u00fchltransport"), NOWKT("BrennTreibstoffe"), 0) != 0)
             {
                 AddMenueBarSpace(0.7, 0.5);
-                AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, "", new EventHandler(OnOnLieferdetails));
+                AddMenueBarItem(PrabordIcons.IDI_DETAILS, VISIBLE, "", new EventHandler(OnLieferdetails));
             }
             AddTopButton(LNG.DE(282), new WkEventHandler(OnOk), true); // Ok
             SetHeader();
@@ -421,7 +421,7 @@ namespace BusinessLogik
             Checkliste();
         }
 
-        private void OnOnLieferdetails(object sender, EventArgs args)
+        private void OnLieferdetails(object sender, EventArgs args)
         {
             if (WkSessionData.Instance.INI_Ablauf.GetInt(NOWKT("Gas-/Gefahr- u. K\u00fchltransport"), NOWKT("BrennTreibstoffe"), 0) == 0)
                 return;
