@@ -176,10 +176,10 @@ namespace BusinessLogik
                         Int32 iOldTourposStatus = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, m_strTourPosID);
                         string sqlStr;
 
-                        WkEnvironment.Instance.Logger.log(string.Format(CWKLNG.NOWKT("UpdateTourPosStat: bEAM_REGIME_2 {0} - {1} (TourPos: {2})  (Rolle: {3})"), iOldTourposStatus, (Int32)(TourposStatus.Storniert), m_strTourPosID, CBcSetup.Instance.m_iRolle));
+                        WkEnvironment.Instance.Logger.log(string.Format(CWKLNG.NOWKT("UpdateTourPosStat: bEAM_REGIME_2 {0} - {1} (TourPos: {2})  (Rolle: {3})"), iOldTourposStatus, TourposStatus.Storniert, m_strTourPosID, CBcSetup.Instance.m_iRolle));
 
                         sqlStr = string.Format(PrabordDB.CWKLNG
-                            .NOWKT("UPDATE Tourstation SET TOURPOS_STATUS={0} WHERE TOURPOS_ID = '{1}' AND TOURPOS_TOURID = '{2}'"), (Int32)(TourposStatus.Storniert), SqlText(m_strTourPosID), SqlText(CBcSetup.Instance.m_strTourID));
+                            .NOWKT("UPDATE Tourstation SET TOURPOS_STATUS={0} WHERE TOURPOS_ID = '{1}' AND TOURPOS_TOURID = '{2}'"), TourposStatus.Storniert, SqlText(m_strTourPosID), SqlText(CBcSetup.Instance.m_strTourID));
 
                         using(CDbCursorSql cursor = new CDbCursorSql())
                         {
