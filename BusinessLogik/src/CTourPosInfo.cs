@@ -658,7 +658,7 @@ namespace BusinessLogik
 
 			// Tour stop status 4 or 5, or display-only mode, shows a single close label and no
 			// signature.
-			if (ntposStatus == 4 || ntposStatus == 5 || m_bDisplayOnly)
+			if (ntposStatus == TourposStatus.Storniert || ntposStatus == TourposStatus.Beendet || m_bDisplayOnly)
 			{
 				htmlElement.Add(string.Format(str2, CWKLNG.NOWKT("&nbsp;&nbsp;&nbsp;&nbsp;") + LNG.DE(CWKLNG.WKT_(37551)) + CWKLNG.NOWKT("&nbsp;&nbsp;&nbsp;&nbsp;")));
 			}
