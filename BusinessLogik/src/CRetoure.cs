@@ -24,9 +24,9 @@ namespace BusinessLogik
 
         private IWkListAdapter<DataRow> m_ListAdapter;
 
-        public static CRetoure ShowDialog(IWkGrafik iWkGrafik, IWkBasicDialog m_Parent, bool showOnly, string strTourPosID)
+        public static CRetoure ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, bool showOnly, string strTourPosID)
         {
-            return new CRetoure(iWkGrafik, m_Parent, showOnly, strTourPosID);
+            return new CRetoure(grafikAdapter, parent, showOnly, strTourPosID);
         }
 
         public CRetoure(IWkGrafik grafikAdapter, IWkBasicDialog parent, bool showOnly, string strTourPosID)

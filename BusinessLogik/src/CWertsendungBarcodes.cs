@@ -23,9 +23,9 @@ namespace BusinessLogik
 		private Interfaces.IWkGrafikElement m_ListView = null;
 		private Interfaces.IWkListAdapter<DataRow> m_ListAdapter = null;
 
-		public static CWertsendungBarcodes ShowDialog(Interfaces.IWkGrafik iWkGrafik, Interfaces.IWkBasicDialog m_Parent, string strLSPosID)
+		public static CWertsendungBarcodes ShowDialog(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, string strLSPosID)
         {
-			return new CWertsendungBarcodes(iWkGrafik, m_Parent, strLSPosID);
+			return new CWertsendungBarcodes(grafikAdapter, parent, strLSPosID);
         }
 
 		public CWertsendungBarcodes(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, string strLSPosID)
