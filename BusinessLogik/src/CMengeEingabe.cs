@@ -39,7 +39,7 @@ namespace BusinessLogik
 		}
 
 		private double m_dBreiteEingabefeld = 0.3;
-		private double m_iSchrittweite      = 1;
+		private double m_dSchrittweite      = 1;
 
 		private IWkModalDlgEventHandler m_ModalEvent;
 		#endregion
@@ -79,36 +79,36 @@ namespace BusinessLogik
 		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
 		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
 		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
-		                                       double iSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2)
+		                                       double dSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2)
 		{
 			// A step of zero or less is replaced by 1.
-			if (iSchrittweite <= 0)
+			if (dSchrittweite <= 0)
 			{
-				iSchrittweite = 1;
+				dSchrittweite = 1;
 			}
 			return new CMengeEingabe(grafikAdapter, parent, strTitel,
-				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, iSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,0);
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, dSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,0);
 		}
 
 		public static CMengeEingabe ShowDialog(IWkGrafik grafikAdapter,
 		                                       IWkBasicDialog parent, string strTitel, string strText, string strMenge,
 		                                       double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
-		                                       double iSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2,
+		                                       double dSchrittweite, string strMengenEinheit, int iMenge2, string strMengenEinheit2,
 		                                       int iCurrentItemIndex)
 		{
-			if (iSchrittweite <= 0)
+			if (dSchrittweite <= 0)
 			{
-				iSchrittweite = 1;
+				dSchrittweite = 1;
 			}
 			return new CMengeEingabe(grafikAdapter, parent, strTitel,
-				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, iSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,
+				strText, strMenge, dBreiteEingabefeld, bScanEnable, bInputField, bAlphaNum, dSchrittweite, strMengenEinheit, null, iMenge2, strMengenEinheit2,
 			                        iCurrentItemIndex);
 		}
 
 		public CMengeEingabe(IWkGrafik grafikAdapter,
 		                     IWkBasicDialog parent, string strTitel, string strText, string strMenge,
 		                     double dBreiteEingabefeld, bool bScanEnable, bool bInputField, bool bAlphaNum,
-		                     double iSchrittweite, string strMengenEinheit, string editBoxLabel, int iMenge2, string strMengenEinheit2,
+		                     double dSchrittweite, string strMengenEinheit, string editBoxLabel, int iMenge2, string strMengenEinheit2,
 		                     int iCurrentItemIndex)
 			: base((int)Dialoge.DLG_BLMENGENEING,
 			       grafikAdapter,
@@ -137,7 +137,7 @@ namespace BusinessLogik
 			{
 				m_strMenge2 = null;
 			}
-			m_iSchrittweite = iSchrittweite;
+			m_dSchrittweite = dSchrittweite;
 			m_strMengenEinheit = strMengenEinheit;
 			m_strMengenEinheit2 = strMengenEinheit2;
 			m_dBreiteEingabefeld = dBreiteEingabefeld;
@@ -164,7 +164,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// The quantity IDC_MENGE that OnOk reads: a text field, or (without input field) a
-		/// picker in steps of m_iSchrittweite with a second picker IDC_MENGE2 when a second
+		/// picker in steps of m_dSchrittweite with a second picker IDC_MENGE2 when a second
 		/// quantity is given. With scanning on, a scan fills the quantity and the menu skips
 		/// the scan.
 		/// </summary>
@@ -202,13 +202,13 @@ namespace BusinessLogik
 			}
 			else
 			{
-				if (m_iSchrittweite == Math.Floor(m_iSchrittweite))
+				if (m_dSchrittweite == Math.Floor(m_dSchrittweite))
 				{
-					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0, (int)m_iSchrittweite, 999, null, new WkElementContent(string.Empty));
+					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0, (int)m_dSchrittweite, 999, null, new WkElementContent(string.Empty));
 				}
 				else
 				{
-					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0.0, m_iSchrittweite, 999, null);
+					AddItemPicker(CWKLNG.NOWKT("IDC_MENGE"), BelowPreviousElement, BelowPreviousElement, 0.0, m_dSchrittweite, 999, null);
 				}
 				IWkStringItemContainer cbmengen = (IWkStringItemContainer)GetElement(CWKLNG.NOWKT("IDC_MENGE"));
 				int index = m_iCurrentItemIndex > 0 ? m_iCurrentItemIndex : Array.IndexOf(cbmengen.Items, m_strMenge);

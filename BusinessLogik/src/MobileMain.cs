@@ -744,7 +744,7 @@ namespace BusinessLogik
 
             byte[] data = Client.Download(new WkUrl(BaseUrl + CWKLNG.NOWKT("config.txt")));
 
-            bool dOverwrite = false;
+            bool bOverwrite = false;
             bool bRestoreDefault = false;
             bool bIgnore = false;
 
@@ -762,7 +762,7 @@ namespace BusinessLogik
                     if (!string.IsNullOrEmpty(entry))
                     {
                         if (entry.Equals(CWKLNG.NOWKT("overwrite")))
-                            dOverwrite = true;
+                            bOverwrite = true;
                         if (entry.Equals(CWKLNG.NOWKT("restoredefault")))
                             bRestoreDefault = true;
                         if (entry.Equals(CWKLNG.NOWKT("ignore")))
@@ -801,15 +801,15 @@ namespace BusinessLogik
                 if (bRestoreDefault)
                     WkFileUtils.DeleteFile(WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("INI_PraUsr.txt"));
 
-                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Ablauf.txt"), dOverwrite, bRestoreDefault);
-                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_System.txt"), dOverwrite, bRestoreDefault);
-                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Layout.txt"), dOverwrite, bRestoreDefault);
-                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Kommunikation.txt"), dOverwrite, bRestoreDefault);
-                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("import.txt"), dOverwrite, bRestoreDefault);
+                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Ablauf.txt"), bOverwrite, bRestoreDefault);
+                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_System.txt"), bOverwrite, bRestoreDefault);
+                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Layout.txt"), bOverwrite, bRestoreDefault);
+                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("INI_Kommunikation.txt"), bOverwrite, bRestoreDefault);
+                RemoteFileHnd(Client, BaseUrl, CWKLNG.NOWKT("import.txt"), bOverwrite, bRestoreDefault);
             }
         }
         // returns number of bytes stored, 0 if the default is restored, -1 if the file already exists, -2 if no data is available or -3 if the data cannot be written to disk
-        private static int RemoteFileHnd(IWkWebClient client, string baseUrl, string fn, bool dOverwrite, bool bRestoreDefault)
+        private static int RemoteFileHnd(IWkWebClient client, string baseUrl, string fn, bool bOverwrite, bool bRestoreDefault)
         {
             string localFilename = WkEnvironment.Instance.GetApplicationDir() + fn;
 
@@ -819,7 +819,7 @@ namespace BusinessLogik
                 WkEnvironment.Instance.Logger.log(string.Format(CWKLNG.WKT_(99198), fn));
                 return 0;
             }
-            if (dOverwrite == false && WkFileUtils.Exists(localFilename))
+            if (bOverwrite == false && WkFileUtils.Exists(localFilename))
             {
                 WkEnvironment.Instance.Logger.log(string.Format(CWKLNG.WKT_(99199), fn) + CWKLNG.BL + CWKLNG.WKT_(99200));
                 return -1;
