@@ -84,12 +84,12 @@ namespace BusinessLogik
 
       String strTourPOS = String.Empty;
       String strSql = String.Format(PrabordDB.CWKLNG.NOWKT("SELECT TOURPOS_NAME1 FROM Tourstation WHERE TOURPOS_ID = '{0}'"), SqlEscape(strTouposID));
-      using (CDbCursorSql aTouposName = new CDbCursorSql())
+      using (CDbCursorSql aCursor = new CDbCursorSql())
       {
-        aTouposName.Open(strSql);
-        if(aTouposName.MoveFirst())
+        aCursor.Open(strSql);
+        if(aCursor.MoveFirst())
         {
-          strTourPOS = aTouposName.GetString("TOURPOS_NAME1").Trim();
+          strTourPOS = aCursor.GetString("TOURPOS_NAME1").Trim();
         }
       }
 

@@ -218,8 +218,8 @@ namespace BusinessLogik
 									return;
 								}
 
-				CRessourcenAuswahl atainer = (CRessourcenAuswahl)s;
-				if (atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.ePlombe)
+				CRessourcenAuswahl ressAuswahl = (CRessourcenAuswahl)s;
+				if (ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.ePlombe)
 				{
 					string strSQL;
 					foreach (RESSOURCE_DATEN ressource in aRessourcePlombe)
@@ -263,7 +263,7 @@ namespace BusinessLogik
 				string strRessourceBezeichnung = CWKLNG.NOWKT("Ressource1Bez");
 				int iTyp = -1;
 
-				if(atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.eFahrzeug)
+				if(ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eFahrzeug)
 				{
 					strIcon = PrabordIcons.IDI_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.Fahrzeug;
@@ -271,7 +271,7 @@ namespace BusinessLogik
 					iTyp = 0;
 				}
 
-				if(atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.eTrailer)
+				if(ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eTrailer)
 				{
 					strIcon = PrabordIcons.IDI_HAENGER;
 					strRessourceNr = CBcSetup.Instance.Trailer;
@@ -279,7 +279,7 @@ namespace BusinessLogik
 					iTyp = 1;
 				}
 
-				if (atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABFahrzeug)
+				if (ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABFahrzeug)
 				{
 					strIcon = PrabordIcons.IDI_WAB_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.m_strWABFahrzeug;
@@ -287,7 +287,7 @@ namespace BusinessLogik
 					iTyp = 2;
 				}
 
-				if (atainer.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABTRailer)
+				if (ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABTRailer)
 				{
 					strIcon = PrabordIcons.IDI_WAB;
 					strRessourceNr = CBcSetup.Instance.m_strWABTrailer;
@@ -295,7 +295,7 @@ namespace BusinessLogik
 					iTyp = 5;
 				}
 
-				CRessourceErfassen.ShowDialog(atainer.m_GrafikAdapter, atainer,
+				CRessourceErfassen.ShowDialog(ressAuswahl.m_GrafikAdapter, ressAuswahl,
 					CRessourceErfassen.RessourceArt.ePlombe,
 					strIcon,
 					strRessourceNr,
@@ -2784,8 +2784,8 @@ namespace BusinessLogik
 			ObjectMatrix ladenAktuell = new ObjectMatrix();
 			ObjectMatrix entladenAktuell = new ObjectMatrix();
 
-			bool isXmeLaden = false;
 			bool isEntladen = false;
+			bool isLaden = false;
 
 			foreach (DataRow drVE in dataSetVE.Rows)
 			{
@@ -2812,7 +2812,7 @@ namespace BusinessLogik
 							// The sums of the ten VE_TM columns are stored per description under
 							// TM_1 to TM_10.
 							int ietm = cursorVE.GetInt(CWKLNG.NOWKT("ETM_") + ir);
-							isXmeLaden = isXmeLaden || ietm > 0;
+							isEntladen = isEntladen || ietm > 0;
 							entladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + ir, ietm);
 						}
 						while (cursorVE.MoveNext())
@@ -2821,7 +2821,7 @@ namespace BusinessLogik
 							{
 								int ietm = entladenAktuell.GetInt(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + ir) +
 									cursorVE.GetInt(CWKLNG.NOWKT("ETM_") + ir);
-								isXmeLaden = isXmeLaden || ietm > 0;
+								isEntladen = isEntladen || ietm > 0;
 								entladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + ir, ietm);
 							}
 						}
@@ -2837,7 +2837,7 @@ namespace BusinessLogik
 					cursorVE.Open(strSQL);
 					if (cursorVE.MoveFirst())
 					{
-						isXmeLaden = true;
+						isEntladen = true;
 						// TM_0 marks that units with all ten counts at zero exist, so slot 0 then
 						// gets a row of its own.
 						entladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + 0, 0);
@@ -2861,7 +2861,7 @@ namespace BusinessLogik
 						for (int ir = 1; ir <= 10; ir++)
 						{
 							int ietm = cursorVE.GetInt(CWKLNG.NOWKT("LTM_") + ir);
-							isEntladen = isEntladen || ietm > 0;
+							isLaden = isLaden || ietm > 0;
 							ladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + ir, ietm);
 						}
 						while (cursorVE.MoveNext())
@@ -2870,7 +2870,7 @@ namespace BusinessLogik
 							{
 								int ietm = entladenAktuell.GetInt(strArtikelBezeichnung, CWKLNG.NOWKT("LTM_") + ir) +
 									cursorVE.GetInt(CWKLNG.NOWKT("LTM_") + ir);
-								isEntladen = isEntladen || ietm > 0;
+								isLaden = isLaden || ietm > 0;
 								ladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + ir, ietm);
 							}
 						}
@@ -2886,7 +2886,7 @@ namespace BusinessLogik
 					cursorVE.Open(strSQL);
 					if (cursorVE.MoveFirst())
 					{
-						isEntladen = true;
+						isLaden = true;
 						ladenAktuell.Put(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + 0, 0);
 					}
 				}
@@ -2894,11 +2894,11 @@ namespace BusinessLogik
 
 			// The table has two fixed columns plus one per direction that has any data.
 			int cntSpaltenbreite = 2;
-			if (isXmeLaden == true)
+			if (isEntladen == true)
 			{
 				cntSpaltenbreite++;
 			}
-			if (isEntladen == true)
+			if (isLaden == true)
 			{
 				cntSpaltenbreite++;
 			}
@@ -2949,12 +2949,12 @@ namespace BusinessLogik
 				htmlElement.Add(coustom + CWKLNG.WKT_(8273) + CWKLNG.NOWKT("</th>"));
 				htmlElement.Add(coustom + CWKLNG.WKT_(5800) + CWKLNG.NOWKT("</th>"));
 
-				if (isXmeLaden == true)
+				if (isEntladen == true)
 				{
 					htmlElement.Add(coustom + CWKLNG.WKT_(14636) + CWKLNG.NOWKT("</th>"));
 				}
 
-				if (isEntladen == true)
+				if (isLaden == true)
 				{
 					htmlElement.Add(coustom + CWKLNG.WKT_(73117) + CWKLNG.NOWKT("</th>"));
 				}
@@ -2985,11 +2985,11 @@ namespace BusinessLogik
 							htmlElement.Add(tcustom + (nriderg++) + CWKLNG.NOWKT("</td>"));
 							htmlElement.Add(tcustom + strBez + CWKLNG.NOWKT("</td>"));
 
-							if (isXmeLaden == true)
+							if (isEntladen == true)
 							{
 								htmlElement.Add(tcustom + iEntlade + CWKLNG.NOWKT("</td>"));
 							}
-							if (isEntladen == true)
+							if (isLaden == true)
 							{
 								htmlElement.Add(tcustom + iLade + CWKLNG.NOWKT("</td>"));
 							}
@@ -3052,17 +3052,17 @@ namespace BusinessLogik
 					dataSet = cursor.ToDataTable();
 				}
 
-				bool isNino = true;
+				bool isErsteSpalteLeer = true;
 				foreach (DataRow drx in dataSet.Rows)
 				{
 					if (string.IsNullOrEmpty(WkUtil.ToString(drx[0])) == false)
 					{
-						isNino = false;
+						isErsteSpalteLeer = false;
 						break;
 					}
 				}
 
-				if (isNino == true)
+				if (isErsteSpalteLeer == true)
 				{
 					// When every first-column value is empty, a running number 1, 2, 3 … is put
 					// there instead.

@@ -79,9 +79,9 @@ namespace BusinessLogik
 			aKundenDaten.strBemerkung2 = aOleDbSql.GetString(CWKLNG.NOWKT("TOURPOS_BEMERKUNG2")) ;
 			string strLadebemerkung = aOleDbSql.GetString(CWKLNG.NOWKT("TOURPOS_LADEBEMERKUNG")) ;
 			COleDateTime dtAnkunftPlan = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_ANKUNFT_PLAN")) ;
-			COleDateTime dtTerminYon1 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_VON")) ;
+			COleDateTime dtTerminVon1 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_VON")) ;
 			COleDateTime dtTerminBis1 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_BIS")) ;
-			COleDateTime dtTerminYon2 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_VON2")) ;
+			COleDateTime dtTerminVon2 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_VON2")) ;
 			COleDateTime dtTerminBis2 = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_TERMIN_BIS2")) ;
 			aKundenDaten.strKdKlassifizierung = aOleDbSql.GetString(CWKLNG.NOWKT("TOURPOS_KD_KLASSIFIZIERUNG")) ;
 			COleDateTime dtAbfahrtPlan = aOleDbSql.GetDateTime(CWKLNG.NOWKT("TOURPOS_ABFAHRT_PLAN")) ;
@@ -147,8 +147,8 @@ namespace BusinessLogik
 			string strZeitFenster1 = null ;
 			string strZeitFenster2 = null ;
 
-			int iStd1 = dtTerminYon1.GetHour() ;
-			int iMin1 = dtTerminYon1.GetMinute() ;
+			int iStd1 = dtTerminVon1.GetHour() ;
+			int iMin1 = dtTerminVon1.GetMinute() ;
 			int iStd2 = dtTerminBis1.GetHour() ;
 			int iMin2 = dtTerminBis1.GetMinute() ;
 
@@ -160,8 +160,8 @@ namespace BusinessLogik
 				strZeitFenster1 += string.Format(CWKLNG.NOWKT("{0:D2}:{1:D2}"), iStd2, iMin2);
 			}
 			
-			iStd1 = dtTerminYon2.GetHour() ;
-			iMin1 = dtTerminYon2.GetMinute() ;
+			iStd1 = dtTerminVon2.GetHour() ;
+			iMin1 = dtTerminVon2.GetMinute() ;
 			iStd2 = dtTerminBis2.GetHour() ;
 			iMin2 = dtTerminBis2.GetMinute() ;
 
