@@ -178,8 +178,7 @@ namespace BusinessLogik
             // Source stations and stops with sequence number 0 or 99 are excluded here. Only
             // delivery stops linked to a tank count.
             strSQL += PrabordDB.CWKLNG.NOWKT(@"(TOURPOS_KD_ART <> 'Q') AND (TOURPOS_LFNR <> 0) AND (TOURPOS_LFNR <> 99) AND ");
-            string strDLL = string.Format(PrabordDB.CWKLNG.NOWKT(@"(TOURPOS_TOURID = '{0}') AND "), SqlText(CBcSetup.Instance.m_strTourID));
-            strSQL += strDLL;
+            strSQL += string.Format(PrabordDB.CWKLNG.NOWKT(@"(TOURPOS_TOURID = '{0}') AND "), SqlText(CBcSetup.Instance.m_strTourID));
             if (iGT0_EQ0 == 0) strSQL += PrabordDB.CWKLNG.NOWKT(@"(TK_OPTIMIERUNGS_GRUPPE > 0) AND ");
             if (iGT0_EQ0 == 1) strSQL += PrabordDB.CWKLNG.NOWKT(@"(TK_OPTIMIERUNGS_GRUPPE = 0) AND ");
             strSQL += PrabordDB.CWKLNG.NOWKT(@"(TOURPOS_TANK_ID = TK_TANKNR) ORDER BY TK_OPTIMIERUNGS_GRUPPE DESC");
