@@ -145,13 +145,13 @@ namespace BusinessLogik
 
                 // Hat die Lademittelid Informationen zur Tmpool_nr mitbekommen?
                 int pos = LmInfo.IndexOf("|");
-                int iTmoolNr = -1;
+                int iTmpoolNr = -1;
 
                 if (pos > 0)
                 {
                     // Information liegt vor
                     selected_LM_ID = WkUtil.ToInt(LmInfo.Substring(0, pos));
-                    iTmoolNr = WkUtil.ToInt(LmInfo.Substring(pos + 1));
+                    iTmpoolNr = WkUtil.ToInt(LmInfo.Substring(pos + 1));
                 }
                 else
                 {
@@ -166,9 +166,9 @@ namespace BusinessLogik
                 string sql = String.Format("SELECT LMB_TMPOOL_NR FROM Lademittelbewegungen WHERE LMB_LM_ID = {0} AND LMB_TOURPOS_ID = '{1}'", selected_LM_ID, SqlText(m_strTourPosID));
 
                 // Tmpool übernehmen, sofern ein TmPool übergeben wurde 
-                if (iTmoolNr >= 0)
+                if (iTmpoolNr >= 0)
                 {
-                    sql += String.Format("  AND LMB_TMPOOL_NR= {0}", iTmoolNr);
+                    sql += String.Format("  AND LMB_TMPOOL_NR= {0}", iTmpoolNr);
                     dbCursor.Open(sql);
                     // If no movement matches carrier, stop and pool, the previous pool number
                     // stays in use.

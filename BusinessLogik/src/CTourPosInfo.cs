@@ -2216,8 +2216,8 @@ namespace BusinessLogik
 			dataSetPfand.Columns.Add(CWKLNG.NOWKT("VEBEWEG_BARCODES_ID"), typeof(int));
 			dataSetPfand.Columns.Add(CWKLNG.NOWKT("VEBEWEG_BARCODES_BARCODE"), typeof(string));
 
-			string strRetuoueVEID = CWKLNG.NOWKT("");
-			TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, null, strRetuoueVEID);
+			string strRetoureVEID = CWKLNG.NOWKT("");
+			TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, null, strRetoureVEID);
 
 			if (tourVEDaten != null)
 			{
@@ -2248,8 +2248,8 @@ namespace BusinessLogik
 			dataSetPfand.Columns.Add(CWKLNG.NOWKT("VEBEWEG_BARCODES_ID"), typeof(int));
 			dataSetPfand.Columns.Add(CWKLNG.NOWKT("VEBEWEG_BARCODES_BARCODE"), typeof(string));
 
-			string strRetuoueVEID = CWKLNG.NOWKT("");
-			TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID, strRetuoueVEID);
+			string strRetoureVEID = CWKLNG.NOWKT("");
+			TOURVE_BEWEGUNGS_DATEN[] tourVEDaten = CTourBewegungsDaten.Instance.GET_TourVEDaten(CBcSetup.Instance.m_strTourID, m_strTourPosID, strRetoureVEID);
 
 			if (tourVEDaten != null)
 			{
