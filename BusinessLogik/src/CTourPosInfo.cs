@@ -695,10 +695,10 @@ namespace BusinessLogik
 					}
 				}
 
-				bool bInawahrheitErweiterteGEodaten = GeofencingAbfahrt(m_strTourPosID);
+				bool bGeofencingAbfahrt = GeofencingAbfahrt(m_strTourPosID);
 				// The signature label is used only without geofencing and when the stop is not
 				// finished. A cash customer with an amount above 0 gets a different label.
-				if ((bUnterschrift) && (bInawahrheitErweiterteGEodaten == false) && (bFertig == false))
+				if ((bUnterschrift) && (bGeofencingAbfahrt == false) && (bFertig == false))
 				{
 					if (bKundeIstBarzahler)
 					{
@@ -2412,21 +2412,21 @@ namespace BusinessLogik
 			// Only VAT rates with a non-empty rounded amount get a line.
 			foreach (string str in tourPosBetraege.MwstKeys)
 			{
-				string sbetallErg;
-				sbetallErg = tourPosBetraege.GetFormattedRoundCent(str);
-				if (!string.IsNullOrEmpty(sbetallErg))
+				string strMwstBetrag;
+				strMwstBetrag = tourPosBetraege.GetFormattedRoundCent(str);
+				if (!string.IsNullOrEmpty(strMwstBetrag))
 				{
 					htmlElement.Add(CWKLNG.NOWKT("<tr><td>") + CWKLNG.WKT_(48370)
 						+ CWKLNG.BL);
 					htmlElement.Add(str);
 					htmlElement.Add(CWKLNG.NOWKT(" %</td><td><div align='right'>"));
-					htmlElement.Add(sbetallErg);
+					htmlElement.Add(strMwstBetrag);
 					htmlElement.Add(CWKLNG.BL + m_strCurreny + CWKLNG.NOWKT("</div></td></tr>"));
 
 					if (CAufgaben.m_IstBarzahler == true)
 					{
 						TourenUtils.WriteBarzahlerLog(GetType().Name + CWKLNG.NOWKT(" Mwst ")
-							+ str + CWKLNG.NOWKT(": ") + sbetallErg);
+							+ str + CWKLNG.NOWKT(": ") + strMwstBetrag);
 					}
 
 				}
@@ -2558,14 +2558,14 @@ namespace BusinessLogik
 			{
 				foreach (CDienstleistungBewegungsdatenItem item in dienstleistungBewegungsdaten)
 				{
-					string ddieinheit = TourenUtils.GetArtikelEinheit(item.strArtikelNummer);
+					string strEinheit = TourenUtils.GetArtikelEinheit(item.strArtikelNummer);
 
 					// Only services with a quantity above 0 are listed.
 					if (item.iPackAnz > 0)
 					{
 						dataSet.Rows.Add(new object[]
 						{
-							item.strArtikelNummer,item.strArtikelName, item.iPackAnz,ddieinheit
+							item.strArtikelNummer,item.strArtikelName, item.iPackAnz,strEinheit
 						});
 					}
 				}
@@ -2903,16 +2903,16 @@ namespace BusinessLogik
 				cntSpaltenbreite++;
 			}
 
-			string dcustom = CWKLNG.NOWKT("");
-			string dcustorw = CWKLNG.NOWKT("");
+			string strThStyle = CWKLNG.NOWKT("");
+			string strTdStyle = CWKLNG.NOWKT("");
 			if (WkEnvironment.Instance.IsXForm == false)
 			{
-				dcustom = CWKLNG.NOWKT("style='border-top:none;border-left:none;border-bottom:solid 1px;border-right:solid 1px;'");
-				dcustorw = CWKLNG.NOWKT("style='border-top:none;border-left:none;border-bottom:solid 1px;border-right:solid 1px;'");
+				strThStyle = CWKLNG.NOWKT("style='border-top:none;border-left:none;border-bottom:solid 1px;border-right:solid 1px;'");
+				strTdStyle = CWKLNG.NOWKT("style='border-top:none;border-left:none;border-bottom:solid 1px;border-right:solid 1px;'");
 			}
 
-			string tcustom = CWKLNG.NOWKT("<td ") + dcustorw + CWKLNG.NOWKT(">");
-			string coustom = CWKLNG.NOWKT("<th ") + dcustom + CWKLNG.NOWKT(">");
+			string strTd = CWKLNG.NOWKT("<td ") + strTdStyle + CWKLNG.NOWKT(">");
+			string strTh = CWKLNG.NOWKT("<th ") + strThStyle + CWKLNG.NOWKT(">");
 
 			bool bfirstv = true;
 
@@ -2946,22 +2946,22 @@ namespace BusinessLogik
 				htmlElement.Add(dze);
 
 				htmlElement.Add(CWKLNG.NOWKT("<tr>"));
-				htmlElement.Add(coustom + CWKLNG.WKT_(8273) + CWKLNG.NOWKT("</th>"));
-				htmlElement.Add(coustom + CWKLNG.WKT_(5800) + CWKLNG.NOWKT("</th>"));
+				htmlElement.Add(strTh + CWKLNG.WKT_(8273) + CWKLNG.NOWKT("</th>"));
+				htmlElement.Add(strTh + CWKLNG.WKT_(5800) + CWKLNG.NOWKT("</th>"));
 
 				if (isEntladen == true)
 				{
-					htmlElement.Add(coustom + CWKLNG.WKT_(14636) + CWKLNG.NOWKT("</th>"));
+					htmlElement.Add(strTh + CWKLNG.WKT_(14636) + CWKLNG.NOWKT("</th>"));
 				}
 
 				if (isLaden == true)
 				{
-					htmlElement.Add(coustom + CWKLNG.WKT_(73117) + CWKLNG.NOWKT("</th>"));
+					htmlElement.Add(strTh + CWKLNG.WKT_(73117) + CWKLNG.NOWKT("</th>"));
 				}
 				htmlElement.Add(CWKLNG.NOWKT("</tr>"));
 
-				int nriderg = 1;
-				bool onothere = false;
+				int nZeilenNr = 1;
+				bool bZeileGeschrieben = false;
 				for (int iri = 0; iri <= 10; iri++)
 				{
 					// Slot labels are looked up by LM_ID 0 to 10. A missing label falls back to a
@@ -2975,29 +2975,29 @@ namespace BusinessLogik
 						// Prüfe, ob der aktuelle Wert angezeigt werden soll
 						if (iri != 0 || entladenAktuell.Contains(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + iri) || ladenAktuell.Contains(strArtikelBezeichnung, CWKLNG.NOWKT("TM_") + iri))
 						{
-							onothere = true;
+							bZeileGeschrieben = true;
 							if (string.IsNullOrEmpty(strBez))
 							{
 								strBez = LNG.DE(CWKLNG.WKT_(97646));
 							}
 
 							htmlElement.Add(CWKLNG.NOWKT("<tr>"));
-							htmlElement.Add(tcustom + (nriderg++) + CWKLNG.NOWKT("</td>"));
-							htmlElement.Add(tcustom + strBez + CWKLNG.NOWKT("</td>"));
+							htmlElement.Add(strTd + (nZeilenNr++) + CWKLNG.NOWKT("</td>"));
+							htmlElement.Add(strTd + strBez + CWKLNG.NOWKT("</td>"));
 
 							if (isEntladen == true)
 							{
-								htmlElement.Add(tcustom + iEntlade + CWKLNG.NOWKT("</td>"));
+								htmlElement.Add(strTd + iEntlade + CWKLNG.NOWKT("</td>"));
 							}
 							if (isLaden == true)
 							{
-								htmlElement.Add(tcustom + iLade + CWKLNG.NOWKT("</td>"));
+								htmlElement.Add(strTd + iLade + CWKLNG.NOWKT("</td>"));
 							}
 							htmlElement.Add(CWKLNG.NOWKT("</tr>"));
 						}
 					}
 				}
-				if (onothere == true)
+				if (bZeileGeschrieben == true)
 				{
 					nreihe++;
 				}
@@ -3477,19 +3477,19 @@ namespace BusinessLogik
 		private void OnOk(object sender, EventArgs args)
 		{
 
-			bool bInawahrheitErweiterteGEodaten = GeofencingAbfahrt(m_strTourPosID);
+			bool bGeofencingAbfahrt = GeofencingAbfahrt(m_strTourPosID);
 			// Auto-close is turned off while the departure question is open. "No" turns it on
 			// again, and "yes" closes the page.
-			if ((bInawahrheitErweiterteGEodaten) && (TourenUtils.IstZielLager(m_strTourPosID) == false))
+			if ((bGeofencingAbfahrt) && (TourenUtils.IstZielLager(m_strTourPosID) == false))
 			{
 				this.m_bGeofencingAutoCloseEnabled = false;
 
-				string ausdercke = CWKLNG.WKT_(95289) + CWKLNG.CRLF;
-				ausdercke = ausdercke + CWKLNG.WKT_(95290) + CWKLNG.CRLF + CWKLNG.CRLF;
+				string strFrage = CWKLNG.WKT_(95289) + CWKLNG.CRLF;
+				strFrage = strFrage + CWKLNG.WKT_(95290) + CWKLNG.CRLF + CWKLNG.CRLF;
 
-				ausdercke += CWKLNG.WKT_(95291);
+				strFrage += CWKLNG.WKT_(95291);
 
-				ShowQuestion(ausdercke, 
+				ShowQuestion(strFrage, 
 					delegate (object s1, EventArgs r1) { DialogBeenden(); },
 					 delegate (object s2, EventArgs r2) { this.m_bGeofencingAutoCloseEnabled = true; });
 			}
