@@ -3203,20 +3203,20 @@ namespace BusinessLogik
 
 		#region HTML Support methods
 
-		public static int AppendHtmlTable(IWkGrafik grafilAdapter, WkHtmlElement htmlElement, string title, System.Data.DataTable dt,
+		public static int AppendHtmlTable(IWkGrafik grafikAdapter, WkHtmlElement htmlElement, string title, System.Data.DataTable dt,
 			string textIfEmpty, int colcount, params string[] colHeads)
 		{
 			if (dt == null)
 			{
-				return AppendHtmlTable(grafilAdapter, htmlElement, title, (DataRow[])null, textIfEmpty, colcount, colHeads);
+				return AppendHtmlTable(grafikAdapter, htmlElement, title, (DataRow[])null, textIfEmpty, colcount, colHeads);
 			}
 			else
 			{
-				return AppendHtmlTable(grafilAdapter, htmlElement, title, dt.Select(), textIfEmpty, colcount, colHeads);
+				return AppendHtmlTable(grafikAdapter, htmlElement, title, dt.Select(), textIfEmpty, colcount, colHeads);
 			}
 		}
 
-		public static int AppendHtmlTable(IWkGrafik grafilAdapter, WkHtmlElement htmlElement, string title, DataRow[] dataRows,
+		public static int AppendHtmlTable(IWkGrafik grafikAdapter, WkHtmlElement htmlElement, string title, DataRow[] dataRows,
 			string textIfEmpty, int colcount, params string[] colHeads)
 		{
 			// Return codes: -1 means no target element or no columns, -2 means fewer headings than
@@ -3258,7 +3258,7 @@ namespace BusinessLogik
 				"#b0b3b8");
 			}
 
-			htmlElement.Add(pageGenerator.Generate(headerAndFooter, grafilAdapter.WkResources.Dlg_200_WebViewStyle).ToHtmlString());
+			htmlElement.Add(pageGenerator.Generate(headerAndFooter, grafikAdapter.WkResources.Dlg_200_WebViewStyle).ToHtmlString());
 			return ergebnis;
 		}
 

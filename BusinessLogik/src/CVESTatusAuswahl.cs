@@ -168,11 +168,11 @@ namespace BusinessLogik {
                 m_iStatusID != CBcSetup.Instance.m_nVEStatEntladenDefault)
             {
                 //Frage an Fahrer
-                string strterenhinweis = CWKLNG.WKT_(73263) /*Prüfen Sie Falls Sie bei der Sichtkontrolle Leckage-Anzeichen festgestellt haben folgende Maßnahmen: Entfernen Sie das Gebinde aus der Transporteinheit (LKW). Stellen Sie das Gebinde in einen gut belüfteten Raum und schließen Sie das Ventil.
+                string strLeckageHinweis = CWKLNG.WKT_(73263) /*Prüfen Sie Falls Sie bei der Sichtkontrolle Leckage-Anzeichen festgestellt haben folgende Maßnahmen: Entfernen Sie das Gebinde aus der Transporteinheit (LKW). Stellen Sie das Gebinde in einen gut belüfteten Raum und schließen Sie das Ventil.
                                           Entsorgen Sie dieses Gebinde erst, wenn das Gas nicht mehr zu riechen ist bzw. Anzeichen von Ventilvereisung auftreten.*/;
-                strterenhinweis = strterenhinweis + CWKLNG.CRLF + CWKLNG.CRLF;
-                strterenhinweis = strterenhinweis + CWKLNG.WKT_(180) /*Status*/ + CWKLNG.COLONBL + TourenUtils.GetStatusBez(m_iStatusID) + CWKLNG.CRLF;
-                ShowQuestion(strterenhinweis, (s2, r2) => { BorcodeAufnehmen(); }, (s3, r3) => { });
+                strLeckageHinweis = strLeckageHinweis + CWKLNG.CRLF + CWKLNG.CRLF;
+                strLeckageHinweis = strLeckageHinweis + CWKLNG.WKT_(180) /*Status*/ + CWKLNG.COLONBL + TourenUtils.GetStatusBez(m_iStatusID) + CWKLNG.CRLF;
+                ShowQuestion(strLeckageHinweis, (s2, r2) => { BorcodeAufnehmen(); }, (s3, r3) => { });
             } else {
                 BorcodeAufnehmen();
             }
