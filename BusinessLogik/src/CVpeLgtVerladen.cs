@@ -18,7 +18,7 @@ namespace BusinessLogik
 		/// </summary>
 		public static bool LoadData(IWkGrafik gr, string tournummer, string tourdatum,
 			EventHandler OnSuccess, EventHandler OnFail, EventHandler OnException,
-			TourDataRec m_TourDataRec, TourPosPackagesList tp, string useExtBarcode, string datumBeginn, string datumEnde)
+			TourDataRec tourDataRec, TourPosPackagesList tp, string useExtBarcode, string datumBeginn, string datumEnde)
 		{
 			return LagfunkHandler.Instance.GetVpeLgtrData(tournummer, tourdatum, (s1, r1) =>
 			{
@@ -29,7 +29,7 @@ namespace BusinessLogik
 			}, (s3, r3) =>
 			{
 				OnException?.Invoke(s3, r3);
-			}, m_TourDataRec, tp, useExtBarcode, datumBeginn, datumEnde);
+			}, tourDataRec, tp, useExtBarcode, datumBeginn, datumEnde);
 		}
 
 		public static CVpeLgtVerladen ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent,
