@@ -477,10 +477,10 @@ namespace BusinessLogik
                                         " WHERE VE_ID_TOURPOS_LADEN = '{0}' AND VE_SORTIMENT_ID>0"),
                     CBcSetup.Instance.m_strTourPosID);
 
-            using (CDbCursorSql m_Db = new CDbCursorSql())
+            using (CDbCursorSql db = new CDbCursorSql())
             {
-                m_Db.Open(strQuery);
-                if (m_Db.MoveFirst())
+                db.Open(strQuery);
+                if (db.MoveFirst())
                 {
                     return true;
                 }
@@ -1066,7 +1066,7 @@ namespace BusinessLogik
                 }
                 return;
             }
-            CDbCursorSql m_Db = new CDbCursorSql();
+            CDbCursorSql db = new CDbCursorSql();
             string strBarcodeSql = strBarcode.Replace("'", "''");
             string strQuery;
             if (WkSessionData.Instance.INI_Ablauf.GetString(LNG.NOWKT("Allgemein"), LNG.NOWKT("Firma"), LNG.NOWKT("VALRALIX")) == LNG.NOWKT("RENSAVIA"))
@@ -1085,8 +1085,8 @@ namespace BusinessLogik
                         strBarcodeSql);
             }
 		
-            m_Db.Open(strQuery);
-            if (!m_Db.MoveFirst())
+            db.Open(strQuery);
+            if (!db.MoveFirst())
             {
                 PrabordBasePage.GetSoundGenerator_SoundFail(m_LautstaerkeFehlscannung);
                 string strMsg = LNG.CR + LNG.DE("{0}" + LNG.CR +
@@ -1110,12 +1110,12 @@ namespace BusinessLogik
             bool found = false;
             do
             {
-                if (m_Db.GetString(LNG.NOWKT("VE_ID_TOURPOS_LADEN")) == m_strTourPosID)
+                if (db.GetString(LNG.NOWKT("VE_ID_TOURPOS_LADEN")) == m_strTourPosID)
                 {
                     found = true;
                     break;
                 }
-            } while (m_Db.MoveNext());
+            } while (db.MoveNext());
 
 
             if (!found)
@@ -1144,7 +1144,7 @@ namespace BusinessLogik
 
             if (!m_MischpaletteEinzelVerarbeitung)
             {
-                string strBarcodeNVE = m_Db.GetString(LNG.NOWKT("VE_BARCODE_GESTELL"));
+                string strBarcodeNVE = db.GetString(LNG.NOWKT("VE_BARCODE_GESTELL"));
                 if (!string.IsNullOrEmpty(strBarcodeNVE))
                 {
                     ShowError(
@@ -1155,7 +1155,7 @@ namespace BusinessLogik
                     return;
                 }
             }
-            m_LastScannedVE_ID = m_Db.GetString(LNG.NOWKT("VE_ID"));
+            m_LastScannedVE_ID = db.GetString(LNG.NOWKT("VE_ID"));
             if (string.IsNullOrEmpty(m_LastScannedVE_ID))
             {
                 enableScanning();
@@ -1163,10 +1163,10 @@ namespace BusinessLogik
             }
             int iZuordnungArt = TOURVE_SCANBARCODE.ZUORD_GESCANNT;
 
-            int m_iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"),
+            int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"),
                                                                           LNG.NOWKT("STATUS_LADEN"), 200);
-            int iVeStatus = m_Db.GetInt(LNG.NOWKT("VE_LADEN_STATUS"));
-            if (iVeStatus == m_iStatusLaden)
+            int iVeStatus = db.GetInt(LNG.NOWKT("VE_LADEN_STATUS"));
+            if (iVeStatus == iStatusLaden)
             {
                 PrabordBasePage.GetSoundGenerator_SoundFail(m_LautstaerkeFehlscannung);
                 string strMsg = LNG.CR + LNG.DE("{0}" + LNG.CR + "ist bereits als {1} gescannt.", strBarcode,
@@ -1205,7 +1205,7 @@ namespace BusinessLogik
                         {
                             if (r.Status == WkModalDlgResult.OK)
                             {
-                                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, m_iStatusLaden, true, iZuordnungArt, "", false);
+                                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, iStatusLaden, true, iZuordnungArt, "", false);
                                 ScanningEnde_BorcodeAufnehmen();
                             }
                             else
@@ -1230,7 +1230,7 @@ namespace BusinessLogik
                             m_LastScannedVE_ID, 0, true)
                             .DoModalNotBlocking(delegate(IWkModalDlg s1, WkModalDlgResult r1)
                             {
-                                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, m_iStatusLaden, true, iZuordnungArt, "", bSammelbarcode);
+                                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, iStatusLaden, true, iZuordnungArt, "", bSammelbarcode);
                                 ScanningEnde_BorcodeAufnehmen();
                             });
                     }
@@ -1238,7 +1238,7 @@ namespace BusinessLogik
             }
             else
             {
-                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, m_iStatusLaden, true, iZuordnungArt, "", bSammelbarcode);
+                TourenUtils.UpdateVEStatus(m_LastScannedVE_ID, iStatusLaden, true, iZuordnungArt, "", bSammelbarcode);
                 ScanningEnde_BorcodeAufnehmen();
             }
         }
@@ -1294,9 +1294,9 @@ namespace BusinessLogik
         private void StatusSetzenSammelBarcode(string strSammelBarcode)
         {
             string strQuery = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT VE_ID, VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID_TOURPOS_LADEN = '{0}' AND VE_BARCODE_GESTELL = '{1}'"), SqlText(m_strTourPosID), SqlText(strSammelBarcode));
-            CDbCursorSql m_Db = new CDbCursorSql();
-            m_Db.Open(strQuery);
-            if (!m_Db.MoveFirst())
+            CDbCursorSql db = new CDbCursorSql();
+            db.Open(strQuery);
+            if (!db.MoveFirst())
             {
                 throw new BarcodeException(LNG.DE("Kein Packstück im Gestell!") + LNG.CR + LNG.CR + strSammelBarcode);
             }
@@ -1304,17 +1304,17 @@ namespace BusinessLogik
             int iZuordnungArt = TOURVE_SCANBARCODE.ZUORD_GESCANNT;
 
 
-            int m_iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"), LNG.NOWKT("STATUS_LADEN"), 200);
+            int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"), LNG.NOWKT("STATUS_LADEN"), 200);
             bool atLeastOne = false;
             do
             {
-                if (m_Db.GetInt(LNG.NOWKT("VE_LADEN_STATUS")) != m_iStatusLaden)
+                if (db.GetInt(LNG.NOWKT("VE_LADEN_STATUS")) != iStatusLaden)
                 {
-                    string strVEID = m_Db.GetString(LNG.NOWKT("VE_ID"));
-                    TourenUtils.UpdateVEStatus(strSammelBarcode, m_iStatusLaden, true, iZuordnungArt, "", true);
+                    string strVEID = db.GetString(LNG.NOWKT("VE_ID"));
+                    TourenUtils.UpdateVEStatus(strSammelBarcode, iStatusLaden, true, iZuordnungArt, "", true);
                     atLeastOne = true;
                 }
-            } while (m_Db.MoveNext());
+            } while (db.MoveNext());
 
             if (!atLeastOne)
             {
@@ -3160,14 +3160,14 @@ namespace BusinessLogik
             string strArtNr = null;
             string artBez = null;
 
-			using (CDbCursorSql m_Db = new CDbCursorSql())
+			using (CDbCursorSql db = new CDbCursorSql())
 			{
 				string strQuery = string.Format(
 				PrabordDB.CWKLNG.NOWKT("SELECT VE_ARTIKEL_NR AS ARTIKEL, VE_WAREN_BEZEICHNUNG AS BEZEICHNUNG, VE_PACK_ANZ AS ANZAHL, VE_GEBINDE_WERT AS GEBINDE, VE_ANBRUCH AS ANBRUCH, VE_LADEN_STATUS AS STATUS, VE_ID, VE_BARCODE_GESTELL, VE_GEBINDE_WERT, VE_GEBINDE_EINHEIT, VE_GEBINDE_ANZ, VE_PACK_ART, VE_LEERGUT_VERKAUF, VE_LEERGUT_BASIS, VE_BESTPFLICHTIG FROM Versandeinheit WHERE VE_ID = '{0}' AND VE_ID_TOURPOS_LADEN = '{1}'"),
 				SqlText(selected_VEID),
 				SqlText(CBcSetup.Instance.m_strTourPosID));
-				m_Db.Open(strQuery);
-                WkDataTable dtTourVE = m_Db.ToDataTable();
+				db.Open(strQuery);
+                WkDataTable dtTourVE = db.ToDataTable();
 
                 strLeergutArtNrVerkauf = (string) dtTourVE.Rows[0][LNG.NOWKT("VE_LEERGUT_VERKAUF")];
                 strLeergutArtNrGebindeeinheit = (string) dtTourVE.Rows[0][LNG.NOWKT("VE_LEERGUT_BASIS")];
@@ -3319,14 +3319,14 @@ namespace BusinessLogik
         private static void SetzeStatus(string strSelectedVEID, string menge, string strMengenEinheit, string strMengenEinheit2,
             int iAnbruch, string strArtNr, int retourMenge, int retourMenge2, int iTotalAmount, int iSperrKz)
         {
-            int m_iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"),
+            int iStatusLaden = WkSessionData.Instance.INI_Ablauf.GetInt(LNG.NOWKT("Aktionen"),
                 LNG.NOWKT("STATUS_LADEN"), 200);
             int iStatusRetourware = TourenUtils.LadestatusWareNichtVorhanden();
             int iZuordnungArt = TOURVE_SCANBARCODE.ZUORD_MANUELL;
             //Alles Quittiert: 
             if (iTotalAmount == WkUtil.toInt(menge)) // beides identisch                    
             {
-                TourenUtils.UpdateVEStatus(strSelectedVEID, m_iStatusLaden, true, iZuordnungArt,
+                TourenUtils.UpdateVEStatus(strSelectedVEID, iStatusLaden, true, iZuordnungArt,
                     "", false, iSperrKz);
             }
             else
@@ -3335,7 +3335,7 @@ namespace BusinessLogik
                 {
                     if (retourMenge > 0)
                     {
-                        m_TatsaechlichAngenommen.Add(retourMenge, strMengenEinheit, m_iStatusLaden,
+                        m_TatsaechlichAngenommen.Add(retourMenge, strMengenEinheit, iStatusLaden,
                             strSelectedVEID, strArtNr);
                     }
                 }
@@ -3343,12 +3343,12 @@ namespace BusinessLogik
                 {
                     if (retourMenge > 0)
                     {
-                        m_TatsaechlichAngenommen.Add(retourMenge, strMengenEinheit, m_iStatusLaden,
+                        m_TatsaechlichAngenommen.Add(retourMenge, strMengenEinheit, iStatusLaden,
                             strSelectedVEID, strArtNr);
                     }
                     if (retourMenge2 > 0)
                     {
-                        m_TatsaechlichAngenommen.Add(retourMenge2, strMengenEinheit2, m_iStatusLaden,
+                        m_TatsaechlichAngenommen.Add(retourMenge2, strMengenEinheit2, iStatusLaden,
                             strSelectedVEID, strArtNr);
                     }
                 }

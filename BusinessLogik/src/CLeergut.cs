@@ -593,8 +593,8 @@ namespace BusinessLogik
             {
                 // Update das Tabblatt Offene Leergutaufgaben erst, wenn der erste Eintrag manuell Leergut erzeugt wurde.
                 m_LeergutBewegungsdatenContainer.SetProcessed(true);
-                IWkIsTabHolderPage m_ParentAsTabHolderPage = (IWkIsTabHolderPage)m_Parent;
-                m_ParentAsTabHolderPage.RefreshTabhholder(this);
+                IWkIsTabHolderPage parentAsTabHolderPage = (IWkIsTabHolderPage)m_Parent;
+                parentAsTabHolderPage.RefreshTabhholder(this);
             }
             else
             {

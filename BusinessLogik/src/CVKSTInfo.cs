@@ -1254,7 +1254,7 @@ namespace BusinessLogik
 			sVKSTInfo2 = strArrVKSTinfo.GetAt(1);
 			sVKSTText1 = strArrVKSTinfo.GetAt(2);
 			string sVKSTText2 = strArrVKSTinfo.GetAt(3);
-			string m_sRemark = strArrVKSTinfo.GetAt(4);
+			string sRemark = strArrVKSTinfo.GetAt(4);
 
 			CStringArray strArrGasKlasseInfo = new CStringArray();
 
@@ -1845,7 +1845,7 @@ namespace BusinessLogik
 			AddLabel(CWKLNG.NOWKT("IDC_LINKS_36"), Place_at(Locate.Below, CWKLNG.NOWKT("IDC_LINKS_35"), Locate.Below, CWKLNG.NOWKT("IDC_RECHTS_35"), Locate.RightOf, CWKLNG.NOWKT("BLOCK1_SPALTE1")), cmdep,
 					sText1 + CWKLNG.COLONBL, NullWkEventHandler);
 			AddLabel(AutoID, LocateSameAsPreviousElement + Place_at(Locate.RightOf, CWKLNG.NOWKT("BLOCK2_SPALTE1")), Size_WrapContent,
-					m_sRemark, NullWkEventHandler);
+					sRemark, NullWkEventHandler);
 
 			sText1 = LNG.DE(CWKLNG.WKT_(12184));
 			AddLabel(CWKLNG.NOWKT("IDC_LINKS_37"), Place_at(Locate.Below, CWKLNG.NOWKT("IDC_LINKS_36"), Locate.RightOf, CWKLNG.NOWKT("BLOCK1_SPALTE1")), cmdep,

@@ -372,11 +372,11 @@ namespace BusinessLogik
 				// branch always returns early, so the empties lines are never written in it.
 				if (aConnectedTankDaten.bConnected && String.IsNullOrEmpty(aConnectedTankDaten.strNextTourPosID))
 				{
-					DTO_GAS m_aGasDaten = new DTO_GAS();
+					DTO_GAS aGasDaten = new DTO_GAS();
 
-					m_aGasDaten.dMengeKG = aConnectedTankDaten.dSUMLiefermenge_KG;		// Durchschnittliche Liefermenge
-					m_aGasDaten.dMengeCBM = aConnectedTankDaten.dSUMLiefermenge_CBM;	// Durchschnittliche Liefermenge
-					m_aGasDaten.dMengeLTR = aConnectedTankDaten.dSUMLiefermenge_LTR;	// Durchschnittliche Liefermenge
+					aGasDaten.dMengeKG = aConnectedTankDaten.dSUMLiefermenge_KG;		// Durchschnittliche Liefermenge
+					aGasDaten.dMengeCBM = aConnectedTankDaten.dSUMLiefermenge_CBM;	// Durchschnittliche Liefermenge
+					aGasDaten.dMengeLTR = aConnectedTankDaten.dSUMLiefermenge_LTR;	// Durchschnittliche Liefermenge
 
 					// Dialogtext bei Grund tanken oder Gasrückerfassung zusammen setzen
 					string groundingText = "";
@@ -404,17 +404,17 @@ namespace BusinessLogik
 
 						string kundenname = TourenUtils.GetKundenName(m_strTourID, m_strTourPosID);
 
-						string fuellstand = string.Format(CWKLNG.NOWKT("{0} KG"), m_aGasDaten.dMengeKG);
+						string fuellstand = string.Format(CWKLNG.NOWKT("{0} KG"), aGasDaten.dMengeKG);
 						ARTIKEL_DATA artikelDaten = ARTIKEL_DATA.GetArtikelDaten(TourenUtils.GetArtikelNrFromAuftrag(m_strTourPosID));
 						string artikeltext = PrabordBasePage.StammdatenUebersetzung(100, artikelDaten.strArtikelNummer, artikelDaten.strArtikelName1);
 						string nsis = "";
 
 						string tankid = TourenUtils.GetTourPosTankID(m_strTourPosID, m_strTourID);
-						if (!String.IsNullOrEmpty(m_aGasDaten.strTankID))
+						if (!String.IsNullOrEmpty(aGasDaten.strTankID))
 						{
 							DB_TANK_DATEN tankdaten;
 							tankdaten = null;
-							tankdaten = DB_TANK_DATEN.GetTankDaten(m_aGasDaten.strTankID, CBcSetup.Instance.m_strTourPosID);
+							tankdaten = DB_TANK_DATEN.GetTankDaten(aGasDaten.strTankID, CBcSetup.Instance.m_strTourPosID);
 							if (tankdaten != null) nsis = tankdaten.strNSIS;
 						}
 
@@ -440,7 +440,7 @@ namespace BusinessLogik
 						// Remaining quantity is the start level plus the amount loaded at the
 						// source, minus the amount already dispensed, minus this stop's quantity.
 						// Example: 1000 + 500 − 300 − 200 = 1000.
-						Int32 restMenge = iOldFuellstand + gesamtFuellstand - aktuFuellstand - (Int32)m_aGasDaten.dMengeKG;
+						Int32 restMenge = iOldFuellstand + gesamtFuellstand - aktuFuellstand - (Int32)aGasDaten.dMengeKG;
 						if (!String.IsNullOrEmpty(groundingText)) groundingText = groundingText + CWKLNG.CRLF + CWKLNG.CRLF;
 						groundingText = groundingText + innertext + CWKLNG.COLONBL + restMenge.ToString() + CWKLNG.BL + rueckerfassungEinheit;
 					}
@@ -466,18 +466,18 @@ namespace BusinessLogik
 							ShowQuestion(LNG.DE(CWKLNG.WKT_(84254)),  // War der Kunde mit dem Abfüllergebnis einverstanden?
 								delegate (object s1, EventArgs r1)
 								{
-									string m_PrintDevID = WkSessionData.Instance.INI_System.GetString(CWKLNG.NOWKT("Drucken"), CWKLNG.NOWKT("Drucker"), "");
+									string strPrintDevID = WkSessionData.Instance.INI_System.GetString(CWKLNG.NOWKT("Drucken"), CWKLNG.NOWKT("Drucker"), "");
 									byte[] btBytes = new byte[50000];
 									CStringArray lstPrintData = new CStringArray();
 
 									// Liefer- / Leerschein drucken
-									int theLen = PrabordPrinterUtils.PrintLieferschein(lstPrintData, btBytes, m_strTourID, m_strTourPosID, m_aGasDaten);
+									int theLen = PrabordPrinterUtils.PrintLieferschein(lstPrintData, btBytes, m_strTourID, m_strTourPosID, aGasDaten);
 									string file = WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("LieferscheinAusdruck.txt");
 
 									// Ausdruck
 									PrabordPrinterHandler.PrintPage(
 										this,
-										m_PrintDevID, // Eingabe Drk_ID
+										strPrintDevID, // Eingabe Drk_ID
 										lstPrintData, // Liste von strings mit zu druckenden Inhalt (Byte array ausdruck)
 										theLen, // Länge des zu druckenden Ausdrucks
 										file, // optional, wenn nicht leer, wird Datei ausgedruckt

@@ -1143,11 +1143,11 @@ namespace BusinessLogik
                             }
                             if (bNewVersion == true)
                             {
-                                string m_PrabordVersion = m_OsAdapter.GetVersionName();
+                                string strPrabordVersion = m_OsAdapter.GetVersionName();
                                 string strSQL;
-                                strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(m_PrabordVersion));
+                                strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(strPrabordVersion));
                                 CBcSetup.Instance.WriteSetup(strSQL);
-                                CBcSetup.Instance.m_ObdemexVersion = m_PrabordVersion;
+                                CBcSetup.Instance.m_ObdemexVersion = strPrabordVersion;
                             }
                             string ac = WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("MATCHCODE.ini");
                             if (WkFileUtils.Exists(ac))
@@ -1204,10 +1204,10 @@ namespace BusinessLogik
             if (bNewVersion)
             {
                 string strSQL;
-                String m_PrabordVersion = m_OsAdapter.GetVersionName();
-                strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(m_PrabordVersion));
+                String strPrabordVersion = m_OsAdapter.GetVersionName();
+                strSQL = string.Format(CWKLNG.NOWKT("SETUP_VERSION = '{0}'"), SqlText(strPrabordVersion));
                 CBcSetup.Instance.WriteSetup(strSQL);
-                CBcSetup.Instance.m_ObdemexVersion = m_PrabordVersion;
+                CBcSetup.Instance.m_ObdemexVersion = strPrabordVersion;
             }
             String settingAblauf = INI_Ablauf.GetIniValueFromPos(CWKLNG.NOWKT("Fahreranmeldung"), CWKLNG.NOWKT("TourenAnfordern"), 2, 0, CWKLNG.NOWKT("1"));
             strBC_ID = INI_prausr.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("BC_ID"), "");
