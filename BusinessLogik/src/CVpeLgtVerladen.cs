@@ -623,7 +623,7 @@ namespace BusinessLogik
 			}
 			else
 			{
-				m_ModalEvent((IWkModalDlg)this, WkModalDlgResult.Cancel);
+				m_ModalEvent(this, WkModalDlgResult.Cancel);
 			}
 			Dispose();
 		}
