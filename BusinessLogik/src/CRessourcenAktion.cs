@@ -290,7 +290,7 @@ namespace BusinessLogik
 				// Entries with iVorgabe 0 or 2 are left out of context 1, and all other entries
 				// are left out of context 2. For example, an entry with iVorgabe 1 appears in
 				// contexts 0 and 1 only.
-				if (rd.iVorgabe == 0 || rd.iVorgabe == 2)
+				if (rd.iVorgabe == 0 || rd.iVorgabe == (int)RESSOURCE_DATEN.Vorgabe.ABLADEN)
 				{
 					if (iKontext != 1)
 					{
@@ -2959,7 +2959,7 @@ namespace BusinessLogik
 						strFahrzeugKennzeichen = m_RessourcenIst.strFahrzeug;
 					}
 
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 0, m_bTauschFahrzeug, strFahrzeugKennzeichen, strFahrzeugNr, m_strFahrzeugStellplatz,
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.Fahrzeug, m_bTauschFahrzeug, strFahrzeugKennzeichen, strFahrzeugNr, m_strFahrzeugStellplatz,
 						m_RessourcenIst.strPlombennummer_Fahrzeug,
 						dKmStandAbfahrt);
 					CBcSetup.Instance.m_strFahrzeug = "";
@@ -2983,7 +2983,7 @@ namespace BusinessLogik
 						strFahrzeugKennzeichen = m_RessourcenIst.strTrailer;
 					}
 
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 1, m_bTauschTrailer, strFahrzeugKennzeichen, strFahrzeugNr, m_strTrailerStellplatz,
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.Trailer, m_bTauschTrailer, strFahrzeugKennzeichen, strFahrzeugNr, m_strTrailerStellplatz,
 						m_RessourcenIst.strPlombennummer_Trailer,
 						dKmStandAbfahrt);
 					CBcSetup.Instance.m_strTrailer = "";
@@ -2997,7 +2997,7 @@ namespace BusinessLogik
 				if (m_RessourcenEingabe.strWABFahrzeug != m_RessourcenIst.strWABFahrzeug || m_bWAB1Fremd)
 				{
 					string strFahrzeugeBezeichnung = m_RessourcenIst.GetWABFahrzeugBezeichnung(m_RessourcenIst.strWABFahrzeug);
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 2, m_bTauschWABFahrzeug, m_RessourcenIst.strWABFahrzeug, strFahrzeugeBezeichnung, m_strWABFahrzeugStellplatz,
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.WABFahrzeug, m_bTauschWABFahrzeug, m_RessourcenIst.strWABFahrzeug, strFahrzeugeBezeichnung, m_strWABFahrzeugStellplatz,
 						m_RessourcenIst.strPlombennummer_WABFahrzeug,
 						dKmStandAbfahrt);
 					CBcSetup.Instance.m_strWABFahrzeug = "";
@@ -3009,7 +3009,7 @@ namespace BusinessLogik
 				if (m_RessourcenEingabe.strWABTrailer != m_RessourcenIst.strWABTrailer || m_bWAB2Fremd)
 				{
 					string strFahrzeugeBezeichnung = m_RessourcenIst.GetWABTrailerBezeichnung(m_RessourcenIst.strWABTrailer);
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 5, m_bTauschWABTrailer, m_RessourcenIst.strWABTrailer, strFahrzeugeBezeichnung, m_strWABTrailerStellplatz,
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.WABTrailer, m_bTauschWABTrailer, m_RessourcenIst.strWABTrailer, strFahrzeugeBezeichnung, m_strWABTrailerStellplatz,
 						m_RessourcenIst.strPlombennummer_WABTrailer,
 						dKmStandAbfahrt);
 					CBcSetup.Instance.m_strWABTrailer = "";
@@ -3034,7 +3034,7 @@ namespace BusinessLogik
 							strFahrzeugKennzeichen = m_RessourcenIst.strFahrzeug;
 						}
 
-						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 0, m_bTauschFahrzeug, strFahrzeugKennzeichen, strFahrzeugNr, m_strFahrzeugStellplatz,
+						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.Fahrzeug, m_bTauschFahrzeug, strFahrzeugKennzeichen, strFahrzeugNr, m_strFahrzeugStellplatz,
 							m_RessourcenIst.strPlombennummer_Fahrzeug,
 							dKmStandAbfahrt);
 						CBcSetup.Instance.m_strFahrzeug = "";
@@ -3072,7 +3072,7 @@ namespace BusinessLogik
 							strPlombennummer = m_RessourcenSoll.strPlombennummer_Fahrzeug;
 						}
 					}
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, 0, m_bTauschFahrzeug, strKennzeichen, strFahrzeugNr, "", strPlombennummer, dKmStandSoll);
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, (int)RESSOURCE_DATEN.Ressource.Fahrzeug, m_bTauschFahrzeug, strKennzeichen, strFahrzeugNr, "", strPlombennummer, dKmStandSoll);
 					CBcSetup.Instance.m_strFahrzeug = m_RessourcenEingabe.strFahrzeug;
 					CBcSetup.Instance.m_strFahrzeugNrFremd = m_bFahrzeugFremd ? m_RessourcenEingabe.strFahrzeugNrFremd : string.Empty;
 					CBcSetup.Instance.m_strPlombennummer_Fahrzeug = strPlombennummer;
@@ -3098,7 +3098,7 @@ namespace BusinessLogik
 							strFahrzeugKennzeichen = m_RessourcenIst.strTrailer;
 						}
 
-						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 1, m_bTauschTrailer, strFahrzeugKennzeichen, strFahrzeugNr, m_strTrailerStellplatz,
+						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.Trailer, m_bTauschTrailer, strFahrzeugKennzeichen, strFahrzeugNr, m_strTrailerStellplatz,
 							m_RessourcenIst.strPlombennummer_Trailer,
 							dKmStandAbfahrt);
 						CBcSetup.Instance.m_strTrailer = "";
@@ -3132,7 +3132,7 @@ namespace BusinessLogik
 							strPlombennummer = m_RessourcenSoll.strPlombennummer_Trailer;
 						}
 					}
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, 1, m_bTauschTrailer, strKennzeichen, strFahrzeugNr, "", strPlombennummer, dKmStandIst);
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, (int)RESSOURCE_DATEN.Ressource.Trailer, m_bTauschTrailer, strKennzeichen, strFahrzeugNr, "", strPlombennummer, dKmStandIst);
 					CBcSetup.Instance.m_strTrailer = m_RessourcenEingabe.strTrailer;
 					CBcSetup.Instance.m_strTrailerNrFremd = m_bTrailerFremd ? m_RessourcenEingabe.strTrailerNrFremd : string.Empty;
 					CBcSetup.Instance.m_strPlombennummer_Trailer = strPlombennummer;
@@ -3148,7 +3148,7 @@ namespace BusinessLogik
 					if (!String.IsNullOrEmpty(m_RessourcenIst.strWABFahrzeug))
 					{
 						string strFahrzeugeBezeichnung = m_RessourcenIst.GetWABFahrzeugBezeichnung(m_RessourcenIst.strWABFahrzeug);
-						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 2, m_bTauschWABFahrzeug, m_RessourcenIst.strWABFahrzeug, strFahrzeugeBezeichnung, m_strWABFahrzeugStellplatz,
+						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.WABFahrzeug, m_bTauschWABFahrzeug, m_RessourcenIst.strWABFahrzeug, strFahrzeugeBezeichnung, m_strWABFahrzeugStellplatz,
 							m_RessourcenIst.strPlombennummer_WABFahrzeug,
 							dKmStandAbfahrt);
 						CBcSetup.Instance.m_strWABFahrzeug = "";
@@ -3169,7 +3169,7 @@ namespace BusinessLogik
 							strPlombennummer = m_RessourcenSoll.strPlombennummer_WABFahrzeug;
 						}
 					}
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, 2, m_bTauschWABFahrzeug, m_RessourcenEingabe.strWABFahrzeug, strFahrzeugTyp, "", strPlombennummer, dKmStandIst);
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, (int)RESSOURCE_DATEN.Ressource.WABFahrzeug, m_bTauschWABFahrzeug, m_RessourcenEingabe.strWABFahrzeug, strFahrzeugTyp, "", strPlombennummer, dKmStandIst);
 					CBcSetup.Instance.m_strWABFahrzeug = m_RessourcenEingabe.strWABFahrzeug;
 					CBcSetup.Instance.m_strPlombennummer_WABFahrzeug = strPlombennummer;
 				}
@@ -3184,7 +3184,7 @@ namespace BusinessLogik
 					if (!String.IsNullOrEmpty(m_RessourcenIst.strWABTrailer))
 					{
 						string strFahrzeugeBezeichnung = m_RessourcenIst.GetWABTrailerBezeichnung(m_RessourcenIst.strWABTrailer);
-						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, 5, m_bTauschWABTrailer, m_RessourcenIst.strWABTrailer, strFahrzeugeBezeichnung, m_strWABTrailerStellplatz,
+						SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.ABLADEN, (int)RESSOURCE_DATEN.Ressource.WABTrailer, m_bTauschWABTrailer, m_RessourcenIst.strWABTrailer, strFahrzeugeBezeichnung, m_strWABTrailerStellplatz,
 							m_RessourcenIst.strPlombennummer_WABTrailer,
 							dKmStandAbfahrt);
 						CBcSetup.Instance.m_strWABTrailer = "";
@@ -3205,7 +3205,7 @@ namespace BusinessLogik
 							strPlombennummer = m_RessourcenSoll.strPlombennummer_WABTrailer;
 						}
 					}
-					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, 5, m_bTauschWABTrailer, m_RessourcenEingabe.strWABTrailer, strFahrzeugTyp, "", strPlombennummer, dKmStandIst);
+					SetRessourceAktion((int)RESSOURCE_DATEN.Vorgabe.AUFLADEN, (int)RESSOURCE_DATEN.Ressource.WABTrailer, m_bTauschWABTrailer, m_RessourcenEingabe.strWABTrailer, strFahrzeugTyp, "", strPlombennummer, dKmStandIst);
 					CBcSetup.Instance.m_strWABTrailer = m_RessourcenEingabe.strWABTrailer;
 					CBcSetup.Instance.m_strPlombennummer_WABTrailer = strPlombennummer;
 				}
@@ -3546,7 +3546,7 @@ namespace BusinessLogik
 			// A resource is flagged as foreign only when its own slot's foreign flag is set. Type
 			// codes 0, 1, 2 and 5 select the truck, trailer, first swap body and second swap body
 			// flags respectively.
-			if (iTyp == 0 && m_bFahrzeugFremd || iTyp == 1 && m_bTrailerFremd || iTyp == 2 && m_bWAB1Fremd || iTyp == 5 && m_bWAB2Fremd)
+			if (iTyp == (int)RESSOURCE_DATEN.Ressource.Fahrzeug && m_bFahrzeugFremd || iTyp == (int)RESSOURCE_DATEN.Ressource.Trailer && m_bTrailerFremd || iTyp == (int)RESSOURCE_DATEN.Ressource.WABFahrzeug && m_bWAB1Fremd || iTyp == (int)RESSOURCE_DATEN.Ressource.WABTrailer && m_bWAB2Fremd)
 			{
 				rd.iEigenFremd = 1;
 			}
@@ -3555,7 +3555,7 @@ namespace BusinessLogik
 			// original value.
 			if (iVorgabe == 0 && String.IsNullOrEmpty(m_strTourPosID))
 			{
-				iVorgabe = 2;
+				iVorgabe = (int)RESSOURCE_DATEN.Vorgabe.ABLADEN;
 			}
 
 			// Unplanned actions outside the task context are sent as a message only. They are not

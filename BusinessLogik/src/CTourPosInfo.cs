@@ -226,25 +226,25 @@ namespace BusinessLogik
 					{
 						// iTyp 0, 1, 2 and 5 map to the vehicle, trailer, WAB vehicle and WAB
 						// trailer seal. Each one is written to the setup right away.
-						if (ressource.iTyp == 0)
+						if (ressource.iTyp == (int)RESSOURCE_DATEN.Ressource.Fahrzeug)
 						{
 							CBcSetup.Instance.m_strPlombennummer_Fahrzeug = ressource.strPlombennummer;
 							strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_FAHRZEUG = '{0}'"), SqlText(CBcSetup.Instance.m_strPlombennummer_Fahrzeug));
 							CBcSetup.Instance.WriteSetup(strSQL);
 						}
-						if (ressource.iTyp == 1)
+						if (ressource.iTyp == (int)RESSOURCE_DATEN.Ressource.Trailer)
 						{
 							CBcSetup.Instance.m_strPlombennummer_Trailer = ressource.strPlombennummer;
 							strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_HAENGER = '{0}'"), SqlText(CBcSetup.Instance.m_strPlombennummer_Trailer));
 							CBcSetup.Instance.WriteSetup(strSQL);
 						}
-						if (ressource.iTyp == 2)
+						if (ressource.iTyp == (int)RESSOURCE_DATEN.Ressource.WABFahrzeug)
 						{
 							CBcSetup.Instance.m_strPlombennummer_WABFahrzeug = ressource.strPlombennummer;
 							strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_FAHRZEUG = '{0}'"), SqlText(CBcSetup.Instance.m_strPlombennummer_WABFahrzeug));
 							CBcSetup.Instance.WriteSetup(strSQL);
 						}
-						if (ressource.iTyp == 5)
+						if (ressource.iTyp == (int)RESSOURCE_DATEN.Ressource.WABTrailer)
 						{
 							CBcSetup.Instance.m_strPlombennummer_WABTrailer = ressource.strPlombennummer;
 							strSQL = string.Format(PrabordDB.CWKLNG.NOWKT("SETUP_PLOMBE_WAB_HAENGER = '{0}'"), SqlText(CBcSetup.Instance.m_strPlombennummer_WABTrailer));
@@ -268,7 +268,7 @@ namespace BusinessLogik
 					strIcon = PrabordIcons.IDI_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.Fahrzeug;
 					strRessourceBezeichnung = TourRessourcenHandler.GetFahrzeugKennzeichen(strRessourceNr, strRessourceNr);
-					iTyp = 0;
+					iTyp = (int)RESSOURCE_DATEN.Ressource.Fahrzeug;
 				}
 
 				if(ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eTrailer)
@@ -276,7 +276,7 @@ namespace BusinessLogik
 					strIcon = PrabordIcons.IDI_HAENGER;
 					strRessourceNr = CBcSetup.Instance.Trailer;
 					strRessourceBezeichnung = TourRessourcenHandler.GetTrailerKennzeichen(strRessourceNr, strRessourceNr);
-					iTyp = 1;
+					iTyp = (int)RESSOURCE_DATEN.Ressource.Trailer;
 				}
 
 				if (ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABFahrzeug)
@@ -284,7 +284,7 @@ namespace BusinessLogik
 					strIcon = PrabordIcons.IDI_WAB_FAHRZEUG;
 					strRessourceNr = CBcSetup.Instance.m_strWABFahrzeug;
 					strRessourceBezeichnung = TourRessourcenHandler.GetWABFahrzeugBezeichnung(strRessourceNr, strRessourceNr);
-					iTyp = 2;
+					iTyp = (int)RESSOURCE_DATEN.Ressource.WABFahrzeug;
 				}
 
 				if (ressAuswahl.m_eRessourceArt == CRessourceErfassen.RessourceArt.eWABTRailer)
@@ -292,7 +292,7 @@ namespace BusinessLogik
 					strIcon = PrabordIcons.IDI_WAB;
 					strRessourceNr = CBcSetup.Instance.m_strWABTrailer;
 					strRessourceBezeichnung = TourRessourcenHandler.GetWABTrailerBezeichnung(strRessourceNr, strRessourceNr);
-					iTyp = 5;
+					iTyp = (int)RESSOURCE_DATEN.Ressource.WABTrailer;
 				}
 
 				CRessourceErfassen.ShowDialog(ressAuswahl.m_GrafikAdapter, ressAuswahl,
@@ -312,9 +312,8 @@ namespace BusinessLogik
 
 						CRessourceErfassen ressErf = (CRessourceErfassen)s1;
 
-						int i = 1;
 						bool add = true;
-					  List<RESSOURCE_DATEN> ressListe = CRessourcenAktion.GetRessourceAktionenTourPos(CBcSetup.Instance.m_strTourPosID, 0);
+					  List<RESSOURCE_DATEN> ressListe = CRessourcenAktion.GetRessourceAktionenTourPos(CBcSetup.Instance.m_strTourPosID, (int)RESSOURCE_DATEN.Kontext.KONTEXT_ABLAUF);
 						foreach (RESSOURCE_DATEN ra in ressListe)
 						{
 							// An existing action for the same resource number gets the new seal.
@@ -335,7 +334,7 @@ namespace BusinessLogik
 							TourenUtils.GetTourRessource(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, iTyp, strRessourceNr, rd);
 							// iVorgabe 1 gets its own label in Get_Ressourcen; 0 and 2 share
 							// another.
-							rd.iVorgabe = i;
+							rd.iVorgabe = (int)RESSOURCE_DATEN.Vorgabe.AUFLADEN;
 							rd.strPlombennummer = ressErf.m_strRessourceNr;
 
 							aRessourcePlombe.Add(rd);
@@ -491,7 +490,7 @@ namespace BusinessLogik
 			htmlElement.Add(CWKLNG.NOWKT("<div align='center'><b>") + LNG.DE(CWKLNG.WKT_(66682)) + CWKLNG.NOWKT("</b></div>"));
 			htmlElement.Add(CWKLNG.NOWKT("<br>"));
 
-			List<RESSOURCE_DATEN> ressListe = CRessourcenAktion.GetRessourceAktionenTourPos(m_strTourPosID, 0);
+			List<RESSOURCE_DATEN> ressListe = CRessourcenAktion.GetRessourceAktionenTourPos(m_strTourPosID, (int)RESSOURCE_DATEN.Kontext.KONTEXT_ABLAUF);
 			if (ressListe.Count == 0)
 			{
 				htmlElement.Add(CWKLNG.NOWKT("<div align='center'><i>"));
@@ -518,28 +517,28 @@ namespace BusinessLogik
 				htmlElement.Add(CWKLNG.NOWKT("<tr>"));
 
 				// Values 0 and 2 share one label; 1 has its own.
-				if (rd.iVorgabe == 0 || rd.iVorgabe == 2)
+				if (rd.iVorgabe == 0 || rd.iVorgabe == (int)RESSOURCE_DATEN.Vorgabe.ABLADEN)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='10%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(26576))));
 				}
-				if (rd.iVorgabe == 1)
+				if (rd.iVorgabe == (int)RESSOURCE_DATEN.Vorgabe.AUFLADEN)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='10%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(26579))));
 				}
 
-				if (rd.iTyp == 0)
+				if (rd.iTyp == (int)RESSOURCE_DATEN.Ressource.Fahrzeug)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='25%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(3942))));
 				}
-				else if (rd.iTyp == 1)
+				else if (rd.iTyp == (int)RESSOURCE_DATEN.Ressource.Trailer)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='25%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(13689))));
 				}
-				else if (rd.iTyp == 2)
+				else if (rd.iTyp == (int)RESSOURCE_DATEN.Ressource.WABFahrzeug)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='25%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(66852))));
 				}
-				else if (rd.iTyp == 5)
+				else if (rd.iTyp == (int)RESSOURCE_DATEN.Ressource.WABTrailer)
 				{
 					htmlElement.Add(string.Format(CWKLNG.NOWKT("<td width='25%'>{0}</td>"), LNG.DE(CWKLNG.WKT_(66853))));
 				}
