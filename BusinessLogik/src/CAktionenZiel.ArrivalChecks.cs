@@ -16,7 +16,7 @@ namespace BusinessLogik
 			// status 2 to 3, and each change is reported with record type 120 before the final
 			// jump to 5 below.
 			int iTourposStatus = TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId);
-			if (iTourposStatus < 1)
+			if (iTourposStatus < TourposStatus.Begonnen)
 			{
 				TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 				PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);

@@ -27,7 +27,7 @@ namespace BusinessLogik
 				ThreadData.Instance.m_bActivityIsLocked = true;
 				// Status 1 and message 120 are written only when the stop had not reached status 1
 				// yet, so a repeated confirmation does not send them again.
-				if (tourposStatus < 1)
+				if (tourposStatus < TourposStatus.Begonnen)
 				{
 					TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
 					PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", bRueckerfassung: false, 0, 0.0, -999, -999, 0.0, m_iBestaetigungsart);

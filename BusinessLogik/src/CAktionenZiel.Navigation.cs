@@ -141,13 +141,13 @@ namespace BusinessLogik
                             // Both paths return to the main dialog.
                             if (dlg.TourPosUnterbrechen)
                             {
-                                TourenUtils.UpdateTourPositionStatus(6);
+                                TourenUtils.UpdateTourPositionStatus(TourposStatus.Unterbrochen);
 
                                 dlg.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                             }
                             else
                             {
-                                TourenUtils.UpdateTourPositionStatus(2);
+                                TourenUtils.UpdateTourPositionStatus(TourposStatus.Abgebrochen);
                                 dlg.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                             }
                             // This page is disposed only after the dialog's result has been

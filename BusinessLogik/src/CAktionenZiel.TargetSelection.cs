@@ -384,7 +384,7 @@ namespace BusinessLogik
                 int tourPosStatus = TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
                 // The status is read once before the updates below, so the later comparisons see
                 // the value from before it was raised to 1.
-                if (tourPosStatus < 1)
+                if (tourPosStatus < TourposStatus.Begonnen)
                 {
                     TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                     PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);
@@ -720,7 +720,7 @@ namespace BusinessLogik
 
         protected void ZusatzortAnkunft(int iPositionstyp)
         {
-            if (TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId) < 1)
+            if (TourenUtils.GetTourposStatus(m_strTourId, m_strTourPosId) < TourposStatus.Begonnen)
             {
                 TourenUtils.UpdateTourPosStat(TourposStatus.Begonnen);
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0.0, -999, -999);

@@ -1047,14 +1047,14 @@ namespace BusinessLogik {
                             if (CBcSetup.Instance.m_iRolle <= 0)
                             {
                                 if (entladenUnterbrechen.TourPosUnterbrechen) {
-                                    TourenUtils.UpdateTourPositionStatus(6);
+                                    TourenUtils.UpdateTourPositionStatus(TourposStatus.Unterbrochen);
                                     entladenUnterbrechen.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                                 }
                                 else {
                                     CBrennTreibstoffeLiefern.Clear();
                                     CBrennTreibstoffeLiefern.ListLiefernAuftraegeClear();
                                     CBrennTreibstoffeLiefern.IXSANIAZugewieseMengenClear();
-                                    TourenUtils.UpdateTourPositionStatus(2);
+                                    TourenUtils.UpdateTourPositionStatus(TourposStatus.Abgebrochen);
                                     entladenUnterbrechen.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                                 }
                                 Dispose();
@@ -1088,11 +1088,11 @@ namespace BusinessLogik {
                         }
                         else {
                             if (entladenUnterbrechen.TourPosUnterbrechen) {
-                                TourenUtils.UpdateTourPositionStatus(6);
+                                TourenUtils.UpdateTourPositionStatus(TourposStatus.Unterbrochen);
                                 entladenUnterbrechen.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                             }
                             else {
-                                TourenUtils.UpdateTourPositionStatus(2);
+                                TourenUtils.UpdateTourPositionStatus(TourposStatus.Abgebrochen);
                                 entladenUnterbrechen.ReturnToThisPage(WkSessionData.Instance.m_PrabordDlg, true);
                             }
                             Dispose();

@@ -453,7 +453,7 @@ namespace BusinessLogik
                     "\n\nPause beenden", pauseStart, pausereDauer);
             }
 
-            if(m_iTourPosStatus != 6) {
+            if(m_iTourPosStatus != TourposStatus.Unterbrochen) {
                 return "";
             }
             

@@ -362,7 +362,7 @@ namespace BusinessLogik
             // Status 6 means the stop is interrupted. A manual pause that matches the default
             // pause activity also takes this branch. The setting below picks the event handler for
             // the chooser.
-            if (m_iTourPosStatus == 6 || bShowTourpositionManual)
+            if (m_iTourPosStatus == TourposStatus.Unterbrochen || bShowTourpositionManual)
             {
                 // Tourposition unterbrochen
                 strMessage = AnzeigeTourposUnterbrochen();

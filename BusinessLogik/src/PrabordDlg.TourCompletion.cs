@@ -77,10 +77,10 @@ namespace BusinessLogik
             // the 120 message is sent only once.
             if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Tour-/Tourpositionsmerkmale"), CWKLNG.NOWKT("LadevorgangKurz"), CWKLNG.NOWKT("0"), 0) == CWKLNG.NOWKT("3")
                 && TourenUtils.IstZielLager(CBcSetup.Instance.m_strTourPosID)
-                && TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) < 5)
+                && TourenUtils.GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID) < TourposStatus.Beendet)
             {
                 // status auf 'beendet'
-                TourenUtils.UpdateTourPosStat(5);
+                TourenUtils.UpdateTourPosStat(TourposStatus.Beendet);
                 // ggf nachricht nach zentrale schicken //Ladung hier immer 'fremd'
                 PrabordDB.Instance.m_Nachrichtenverarbeitung.WriteSatzart120(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID, "", "", false, 0, 0d, -999, -999);
             }

@@ -465,7 +465,7 @@ namespace BusinessLogik
 
             if (CBcSetup.Instance.m_iRolle == 1)
             {
-                if (iStatus != 5) // Entlager Auslager kann auf Ende (7) wechseln
+                if (iStatus != TourposStatus.Beendet) // Entlager Auslager kann auf Ende (7) wechseln
                     return;
 
                 iStatus = 7;
@@ -474,7 +474,7 @@ namespace BusinessLogik
             // Tour-Position-Status alten Wert holen ...
             int iTourPosStatus = GetTourposStatus(CBcSetup.Instance.m_strTourID, CBcSetup.Instance.m_strTourPosID);
 
-            if ((iStatus == 5) && (iTourPosStatus != 1) && (iTourPosStatus != 3))
+            if ((iStatus == TourposStatus.Beendet) && (iTourPosStatus != TourposStatus.Begonnen) && (iTourPosStatus != TourposStatus.WiederAufgenommen))
             {
                 string strInfo = string.Format(CWKLNG.NOWKT("Ungültiger Statuswechsel von ({0}) auf (5) (TourPos: {1})"), iTourPosStatus, CBcSetup.Instance.m_strTourPosID);
                 WkEnvironment.Instance.Logger.error(strInfo + System.Environment.StackTrace);
@@ -494,7 +494,7 @@ namespace BusinessLogik
             strSQLCmd += strSQLCmd2;
             tourstatusCursor.SQLExecute(strSQLCmd);
 
-            if (iStatus == 5)
+            if (iStatus == TourposStatus.Beendet)
             {
                 CBcSetup.Instance.m_strLastDoneTourPosID = CBcSetup.Instance.m_strTourPosID;
                 strSQLCmd2 = string.Format(CWKLNG.NOWKT("SETUP_LAST_DONE_TOUR_POS_ID = '{0}'"), SqlEscape(CBcSetup.Instance.m_strLastDoneTourPosID));
