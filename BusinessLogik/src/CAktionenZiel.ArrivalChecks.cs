@@ -436,9 +436,9 @@ namespace BusinessLogik
 			}
 
 			// liegt gerade einer der 3 erlaubten Status vor?
-			if ((WkVerbindungsStatus.GetCurrentStatus() == 7) ||
-				(WkVerbindungsStatus.GetCurrentStatus() == 8) ||
-				(WkVerbindungsStatus.GetCurrentStatus() == 9))
+			if ((WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.NetworkBusy) ||
+				(WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.Disconnect) ||
+				(WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.ResponseError))
 			{
 				iStatus = 3;
 			} else if (ThreadData.Instance.g_bDatenVorhanden_LetzteServerantwort)

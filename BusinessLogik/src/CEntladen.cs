@@ -3253,7 +3253,7 @@ namespace BusinessLogik
         {
             int iConnectionStatus = WkVerbindungsStatus.GetCurrentStatus();
             // Status 0 and values from 8 up count as no connection.
-            if (iConnectionStatus == 0 || iConnectionStatus >= 8)
+            if (iConnectionStatus == WkVerbindungsStatus.EInstanzState.InitState || iConnectionStatus >= WkVerbindungsStatus.EInstanzState.Disconnect)
             {
                 ShowInformation(LNG.DE(CWKLNG.WKT_(73104)));
                 return;

@@ -215,7 +215,7 @@ namespace BusinessLogik
 				{
 					strText = CWKLNG.CR + JalreRio.LNG.DE(CWKLNG.WKT_(73100))+CWKLNG.NOWKT(".\n")+JalreRio.LNG.DE(CWKLNG.WKT_(73094));
 				}
-				else if( (iSekundenSeitAntwort <= iPingTime)  &&  (WkVerbindungsStatus.GetCurrentStatus() < 7) )
+				else if( (iSekundenSeitAntwort <= iPingTime)  &&  (WkVerbindungsStatus.GetCurrentStatus() < WkVerbindungsStatus.EInstanzState.NetworkBusy) )
 				{
 					if( ! ThreadData.Instance.g_bDatenVorhanden_LetzteServerantwort )
 					{

@@ -994,12 +994,12 @@ namespace BusinessLogik
                                                      iconConnectionSize,
                                                      PrabordIcons.IDI_GPRS_VERBINDUNG,
                                                      new WkEventHandler((s, r) => { PrabordStatusDlg.ShowPage(m_GrafikAdapter, this); }));
-      imageConnection.Visible(status == 1 ||
-                              status == 3 ||
-                              status == 5);
+      imageConnection.Visible(status == WkVerbindungsStatus.EInstanzState.Connected ||
+                              status == WkVerbindungsStatus.EInstanzState.NetworkConnecting ||
+                              status == WkVerbindungsStatus.EInstanzState.Uploading);
 
-      AddDrawable(CWKLNG.NOWKT("IDC_SB_GPRS_KEINE_VERBINDUNG_ERR"), layoutConnection, iconConnectionSize, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG_ERR, new WkEventHandler((s, r) => { PrabordStatusDlg.ShowPage(m_GrafikAdapter, this); })).Visible(status > 7);
-      AddDrawable(CWKLNG.NOWKT("IDC_SB_GPRS_KEINE_VERBINDUNG"), layoutConnection, iconConnectionSize, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG, new WkEventHandler((s, r) => { PrabordStatusDlg.ShowPage(m_GrafikAdapter, this); })).Visible(status <= 7 && status != 1 && status != 3 && status != 5);
+      AddDrawable(CWKLNG.NOWKT("IDC_SB_GPRS_KEINE_VERBINDUNG_ERR"), layoutConnection, iconConnectionSize, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG_ERR, new WkEventHandler((s, r) => { PrabordStatusDlg.ShowPage(m_GrafikAdapter, this); })).Visible(status > WkVerbindungsStatus.EInstanzState.NetworkBusy);
+      AddDrawable(CWKLNG.NOWKT("IDC_SB_GPRS_KEINE_VERBINDUNG"), layoutConnection, iconConnectionSize, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG, new WkEventHandler((s, r) => { PrabordStatusDlg.ShowPage(m_GrafikAdapter, this); })).Visible(status <= WkVerbindungsStatus.EInstanzState.NetworkBusy && status != WkVerbindungsStatus.EInstanzState.Connected && status != WkVerbindungsStatus.EInstanzState.NetworkConnecting && status != WkVerbindungsStatus.EInstanzState.Uploading);
       if (modus == 0)
       {
         AddLabel(CWKLNG.NOWKT("IDC_SB_ANZ_NA_VERARB"),

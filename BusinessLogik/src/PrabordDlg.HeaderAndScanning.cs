@@ -312,18 +312,18 @@ namespace BusinessLogik
 
             AddDrawable(CWKLNG.NOWKT("IDC_GPRS_VERBINDUNG"), LocateSameAsPreviousElement, IconSizeLarge, PrabordIcons.IDI_GPRS_VERBINDUNG,
                 new WkEventHandler(PrabordStatusDlgShow))
-                .Visible(gprs_status == 1 ||
-                    gprs_status == 3 ||
-                    gprs_status == 5);
+                .Visible(gprs_status == WkVerbindungsStatus.EInstanzState.Connected ||
+                    gprs_status == WkVerbindungsStatus.EInstanzState.NetworkConnecting ||
+                    gprs_status == WkVerbindungsStatus.EInstanzState.Uploading);
             AddDrawable(CWKLNG.NOWKT("IDC_GPRS_KEINE_VERBINDUNG_ERR"), LocateSameAsPreviousElement, IconSizeLarge, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG_ERR,
                 new WkEventHandler(PrabordStatusDlgShow))
-                .Visible(gprs_status > 7);
+                .Visible(gprs_status > WkVerbindungsStatus.EInstanzState.NetworkBusy);
             AddDrawable(CWKLNG.NOWKT("IDC_GPRS_KEINE_VERBINDUNG"), LocateSameAsPreviousElement, IconSizeLarge, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG,
                 new WkEventHandler(PrabordStatusDlgShow))
-                .Visible(gprs_status <= 7 &&
-                    gprs_status != 1 &&
-                    gprs_status != 3 &&
-                    gprs_status != 5 &&
+                .Visible(gprs_status <= WkVerbindungsStatus.EInstanzState.NetworkBusy &&
+                    gprs_status != WkVerbindungsStatus.EInstanzState.Connected &&
+                    gprs_status != WkVerbindungsStatus.EInstanzState.NetworkConnecting &&
+                    gprs_status != WkVerbindungsStatus.EInstanzState.Uploading &&
                     !(gprs_status < 0)
                     );
 

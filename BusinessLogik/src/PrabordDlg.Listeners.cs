@@ -251,7 +251,7 @@ namespace BusinessLogik
 			WkVerbindungsStatus.GetCurrentStatus();
 			// Current status 8 sets the signal error flag before the visibility checks, so it is
 			// recorded even when the compact layout returns early.
-			if (WkVerbindungsStatus.GetCurrentStatus() == 8)
+			if (WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.Disconnect)
 			{
 				m_SIG_ERR = true;
 			}
@@ -276,7 +276,7 @@ namespace BusinessLogik
 				m_NO_CONN = false;
 				m_SIG_ERR = false;
 			}
-			else if (WkVerbindungsStatus.GetCurrentStatus() == 0)
+			else if (WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.InitState)
 			{
 				m_SIG_ERR = true;
 			}
@@ -302,7 +302,7 @@ namespace BusinessLogik
 				m_GrafikAdapter.UpdateText(feldStatusVerbindung, CWKLNG.BRB + status.ToString() + CWKLNG.BRE);
 			}
 			WkVerbindungsStatus.GetCurrentStatus();
-			if (WkVerbindungsStatus.GetCurrentStatus() == 8)
+			if (WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.Disconnect)
 			{
 
 				m_SIG_ERR = true;
@@ -340,7 +340,7 @@ namespace BusinessLogik
 					GetElement(CWKLNG.NOWKT("IDC_GPRS_KEINE_VERBINDUNG")).Visible(false);
 				}
 			}
-			else if (WkVerbindungsStatus.GetCurrentStatus() == 0)
+			else if (WkVerbindungsStatus.GetCurrentStatus() == WkVerbindungsStatus.EInstanzState.InitState)
 			{
 				m_SIG_ERR = true;
 			}

@@ -97,18 +97,18 @@ namespace BusinessLogik
             // other value up to 7 shows the plain "no connection" icon, so exactly one of the
             // three is visible.
             element.Visible(
-                verbindungsStatus == 1 ||
-                verbindungsStatus == 3 ||
-                verbindungsStatus == 5 );
+                verbindungsStatus == WkVerbindungsStatus.EInstanzState.Connected ||
+                verbindungsStatus == WkVerbindungsStatus.EInstanzState.NetworkConnecting ||
+                verbindungsStatus == WkVerbindungsStatus.EInstanzState.Uploading );
 
             AddDrawable(CWKLNG.NOWKT("IDC_GPRS_KEINE_VERBINDUNG_ERR"), LocateSameAsPreviousElement, iconProps, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG_ERR, new WkEventHandler(ShowGPRSVerbindungHandler))
-                .Visible( verbindungsStatus > 7 );
+                .Visible( verbindungsStatus > WkVerbindungsStatus.EInstanzState.NetworkBusy );
             AddDrawable(CWKLNG.NOWKT("IDC_GPRS_KEINE_VERBINDUNG"), LocateSameAsPreviousElement, iconProps, PrabordIcons.IDI_GPRS_KEINE_VERBINDUNG, new WkEventHandler(ShowGPRSVerbindungHandler))
                 .Visible(
-                    ( verbindungsStatus <= 7 ) &&
-                    ( verbindungsStatus != 1 ) &&
-                    ( verbindungsStatus != 3 )  &&
-                    ( verbindungsStatus != 5 ) );
+                    ( verbindungsStatus <= WkVerbindungsStatus.EInstanzState.NetworkBusy ) &&
+                    ( verbindungsStatus != WkVerbindungsStatus.EInstanzState.Connected ) &&
+                    ( verbindungsStatus != WkVerbindungsStatus.EInstanzState.NetworkConnecting )  &&
+                    ( verbindungsStatus != WkVerbindungsStatus.EInstanzState.Uploading ) );
 
             AddLabel(AutoID, LocateRightOfPreviousElement, editProps,
                 CWKLNG.BL + CWKLNG.WKT_(79974) + CWKLNG.COLONBL, NullWkEventHandler);
@@ -132,7 +132,7 @@ namespace BusinessLogik
                         // Resume is only triggered while the status is above 7; the button is
                         // greyed out on every tap, and VerbindusgstatusListener enables it again
                         // once the status is above 7.
-                        if (WkVerbindungsStatus.GetCurrentStatus() > 7) { PrabordService.Instance.Resume(); }
+                        if (WkVerbindungsStatus.GetCurrentStatus() > WkVerbindungsStatus.EInstanzState.NetworkBusy) { PrabordService.Instance.Resume(); }
 
                     // The sender is the tapped element, which has to support IWkHasText, since
                     // both the button and the label variant are cast to it.
@@ -160,7 +160,7 @@ namespace BusinessLogik
             }
             // The retry control starts disabled and grey unless the connection is in an error
             // state above 7.
-            if (WkVerbindungsStatus.GetCurrentStatus() <= 7)
+            if (WkVerbindungsStatus.GetCurrentStatus() <= WkVerbindungsStatus.EInstanzState.NetworkBusy)
             {
                 IWkGrafikElement versuchElement = m_GrafikAdapter.GetElement(CWKLNG.NOWKT("IDC_STATUS_VERBINDUNG_VERSUCH"));
                 versuchElement.SetEnabled(false);
@@ -206,7 +206,7 @@ namespace BusinessLogik
                     {
                         // The enabled state comes from GetCurrentStatus, not from the status
                         // passed in; both have the same above-7 rule as the initial setup.
-                        if (WkVerbindungsStatus.GetCurrentStatus() > 7)
+                        if (WkVerbindungsStatus.GetCurrentStatus() > WkVerbindungsStatus.EInstanzState.NetworkBusy)
                         {
                             element.SetEnabled(true);
                             ((IWkHasText)element).SetTextcolor(m_GrafikAdapter.GetColor(m_GrafikAdapter.WkColor.Black));
