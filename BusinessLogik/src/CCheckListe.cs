@@ -691,7 +691,7 @@ namespace BusinessLogik
 		/// Switches the vehicle state to the activity before showing its checklist. The handler
 		/// restores the previous activity on close, including after OK, and returns to the parent.
 		/// </summary>
-		public static void ChecklisteZurTaetigkeit(Interfaces.IWkGrafik m_GrafikAdapter, Interfaces.IWkBasicDialog parent, string strTaetigkeitFreieCheckliste, bool bEnableBackButton)
+		public static void ChecklisteZurTaetigkeit(Interfaces.IWkGrafik grafikAdapter, Interfaces.IWkBasicDialog parent, string strTaetigkeitFreieCheckliste, bool bEnableBackButton)
 		{
 			int iPrabordTaetigkeit = JalreRio.WkUtil.ToInt(strTaetigkeitFreieCheckliste);
 			
@@ -713,7 +713,7 @@ namespace BusinessLogik
 					return;
 				};
 
-				ShowDialog(m_GrafikAdapter, parent, iCheckTyp, strTaetigkeitFreieCheckliste, bEnableBackButton).DoModalNotBlocking(onCancel);
+				ShowDialog(grafikAdapter, parent, iCheckTyp, strTaetigkeitFreieCheckliste, bEnableBackButton).DoModalNotBlocking(onCancel);
 			}
 		}
 

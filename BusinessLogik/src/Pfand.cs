@@ -26,9 +26,9 @@ namespace BusinessLogik
 		IWkGrafikElement m_ListView;
 		IWkListAdapter<DataRow> m_ListAdapter;
 
-		public static CPfand ShowDialog(IWkGrafik iWkGrafik, IWkBasicDialog m_Parent, bool showOnly, string strTourPosID)
+		public static CPfand ShowDialog(IWkGrafik grafikAdapter, IWkBasicDialog parent, bool showOnly, string strTourPosID)
 		{
-			return new CPfand(iWkGrafik, m_Parent, showOnly, strTourPosID);
+			return new CPfand(grafikAdapter, parent, showOnly, strTourPosID);
 		}
 
 		public CPfand (IWkGrafik grafikAdapter, IWkBasicDialog parent, bool showOnly, string strTourPosID) : 
