@@ -473,9 +473,9 @@ namespace BusinessLogik
         if (artNr == CWKLNG.NOWKT("9018") || artNr == CWKLNG.NOWKT("9012"))
         {
           isVKSTPickUp = true;
-          string VerKennung, kstIndex;
-          TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out VerKennung, out kstIndex);
-          string pickupHelper = VerKennung + kstIndex;
+          string strVKSTInfo1, strVKSTInfo2;
+          TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out strVKSTInfo1, out strVKSTInfo2);
+          string pickupHelper = strVKSTInfo1 + strVKSTInfo2;
 
           // An empty combination of both VKST values marks the customer container as missing,
           // without decoding.

@@ -227,12 +227,12 @@ namespace BusinessLogik
         // Anzeige der Zusatzinformationen
         private void InitializePage_AnzeigeKundenInfo()
         {
-            string strVKSTSpeiseInfo, strVKSTGetraenkeInfo;
+            string strVKSTInfo1, strVKSTInfo2;
 
-            TourenUtils.GetVKSTInfo(m_strTourPosID, out strVKSTSpeiseInfo, out strVKSTGetraenkeInfo);
+            TourenUtils.GetVKSTInfo(m_strTourPosID, out strVKSTInfo1, out strVKSTInfo2);
             // GetVKSTInfo returns two parts; they are joined and decoded once so the "_!_" and
             // "_?_" markers below are looked for across the whole text, not per part.
-            string strVKSTInfo = strVKSTSpeiseInfo + strVKSTGetraenkeInfo;
+            string strVKSTInfo = strVKSTInfo1 + strVKSTInfo2;
             strVKSTInfo = WkUtil.DecodeString(strVKSTInfo);
             string strVKSTInfoText = strVKSTInfo;
             strVKSTInfoText = strVKSTInfoText.Replace("_!_", "");

@@ -4207,11 +4207,11 @@ namespace BusinessLogik
 				
 				if (WkSessionData.Instance.INI_Ablauf.GetString(CWKLNG.NOWKT("Allgemein"), CWKLNG.NOWKT("Firma"), CWKLNG.NOWKT("VALRALIX")) == CWKLNG.NOWKT("SOLVONOR"))
 				{
-					string strGEF = "";
-					string strVKST = "";
-					TourenUtils.GetVKSTInfo(strTourPosID, out strGEF, out strVKST);
+					string strVKSTInfo1 = "";
+					string strVKSTInfo2 = "";
+					TourenUtils.GetVKSTInfo(strTourPosID, out strVKSTInfo1, out strVKSTInfo2);
 
-					string strInkInfo = JalreRio.WkUtil.DecodeString(strGEF + strVKST);
+					string strInkInfo = JalreRio.WkUtil.DecodeString(strVKSTInfo1 + strVKSTInfo2);
 
 					JalreRio.CStringArray aInkInfo = new JalreRio.CStringArray();
 					

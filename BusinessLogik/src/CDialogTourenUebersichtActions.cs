@@ -489,10 +489,10 @@ namespace BusinessLogik
 			// row and its info icon. "AKTIONIMG_" does not contain "AKTION_", so the first call
 			// leaves image names alone and the second call strips them.
 			selPosId = selPosId.Replace(aktionPrefix, "").Replace(aktionPrefixImg, "");
-			string strInfo;
-			string strMemo;
-			TourenUtils.GetVKSTInfo(selPosId, out strInfo, out strMemo);
-			CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strInfo, strMemo, "", m_SelectedTourID, selPosId, (s, r) =>
+			string strVKSTInfo1;
+			string strVKSTInfo2;
+			TourenUtils.GetVKSTInfo(selPosId, out strVKSTInfo1, out strVKSTInfo2);
+			CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTInfo1, strVKSTInfo2, "", m_SelectedTourID, selPosId, (s, r) =>
 			{
 				s.ReturnToParent(true);
 			});

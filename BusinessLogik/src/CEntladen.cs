@@ -1417,10 +1417,10 @@ namespace BusinessLogik
 
         protected void ShowVKSTInfo(object sender, EventArgs args)
         {
-            string strVKSTBez, strVKSTThemaBez;
-            if (TourenUtils.GetVKSTInfo(m_strTourPosID, out strVKSTBez, out strVKSTThemaBez))
+            string strVKSTInfo1, strVKSTInfo2;
+            if (TourenUtils.GetVKSTInfo(m_strTourPosID, out strVKSTInfo1, out strVKSTInfo2))
             {
-                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTBez, strVKSTThemaBez, "", (IWkModalDlg s, WkModalDlgResult r) => { s.ReturnToParent(true); });
+                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTInfo1, strVKSTInfo2, "", (IWkModalDlg s, WkModalDlgResult r) => { s.ReturnToParent(true); });
             }
         }
 

@@ -1328,12 +1328,12 @@ namespace BusinessLogik
         /// </summary>
         protected void ShowVKSTInfo(object sender, EventArgs args)
         {
-            string strAnzahl;
-            string strText;
-            if (TourenUtils.GetVKSTInfo(m_strTourPosID, out strAnzahl, out strText))
+            string strVKSTInfo1;
+            string strVKSTInfo2;
+            if (TourenUtils.GetVKSTInfo(m_strTourPosID, out strVKSTInfo1, out strVKSTInfo2))
             {
                 // erstellt den Dialog
-                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strAnzahl, strText, string.Empty,
+                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTInfo1, strVKSTInfo2, string.Empty,
                     delegate(IWkModalDlg s, WkModalDlgResult r)
                     {
                         s.ReturnToParent(true);

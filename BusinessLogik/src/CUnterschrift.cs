@@ -705,11 +705,11 @@ namespace BusinessLogik
 
         protected void ShowVKSTInfo(object sender, EventArgs args)
         {
-            string strRegulationText;
-            string strTitle;
-            if (TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out strRegulationText, out strTitle))
+            string strVKSTInfo1;
+            string strVKSTInfo2;
+            if (TourenUtils.GetVKSTInfo(CBcSetup.Instance.m_strTourPosID, out strVKSTInfo1, out strVKSTInfo2))
             {
-                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strRegulationText, strTitle, NOWKT(""),
+                CVKSTInfo.ShowDialog(m_GrafikAdapter, this, strVKSTInfo1, strVKSTInfo2, NOWKT(""),
                     delegate(IWkModalDlg s, WkModalDlgResult r)
                     {
                         s.ReturnToParent();
