@@ -208,8 +208,8 @@ namespace BusinessLogik
                                 // of range nor checked in; for those two statuses the loop keeps
                                 // going, so a later position with the same code can overwrite the
                                 // selected tour position.
-                                if (eKundStatus != (int)TourposStatus.KUNDE_NICHT_IN_REICHWEITE
-                                 && eKundStatus != (int)TourposStatus.KUNDE_CHECKIN)
+                                if (eKundStatus != TourposStatus.KUNDE_NICHT_IN_REICHWEITE
+                                 && eKundStatus != TourposStatus.KUNDE_CHECKIN)
                                     break;
                             }
                         }
