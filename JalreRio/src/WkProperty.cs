@@ -315,8 +315,7 @@ namespace JalreRio {
       ObjectMatrix props = new ObjectMatrix();
       int i = Load(this.m_Filename, props);
       if(i > 0)
-        Add(this.m_Properties, props);
-      m_HasChanged = false;
+        Add(this.m_Properties, props, false);
       return i;
     }
 
