@@ -225,6 +225,7 @@ namespace BusinessLogik
                 return;
             }
             String outputFilePath = WkEnvironment.Instance.GetApplicationDir() + CWKLNG.NOWKT("PrintInitPrn.txt");
+            PrabordPrinterHandler.PrintPageBuffer(m_GrafikAdapter, printerName, m_buffer, rows, outputFilePath, 130, null, null, null);
         }
 
         private void OnSendPlainFile(object sender, EventArgs args)

@@ -199,5 +199,36 @@ namespace EntryPagesTests
 				File.Delete(file);
 			}
 		}
+
+		/// <summary>
+		/// Printer test, the printer's init file: its lines go to the printer (here to the
+		/// printer's file).
+		/// </summary>
+		[Fact]
+		public void PrinterTestSendsTheInitFile()
+		{
+			var adapter = Session();
+			string init = WkEnvironment.Instance.GetApplicationDir() + "InitPrn.txt";
+			string output = WkEnvironment.Instance.GetApplicationDir() + "PrintInitPrn.txt";
+			File.WriteAllText(init, "INIT 1\r\nINIT 2\r\n");
+			File.Delete(output);
+			string inDatei = WkSessionData.Instance.INI_Protokoll.GetString("Drucken", "DruckInDatei", "0");
+			WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", "2");
+			try
+			{
+				CDruckerTest page = null;
+				FormsTestPlatform.OnUiThread(() => page = CDruckerTest.ShowDialog(adapter, null));
+
+				Press(page, "DruckerInitPrn");
+
+				WaitFor(() => File.Exists(output) && File.ReadAllText(output).Contains("INIT 2"));
+				FormsTestPlatform.OnUiThread(() => page.Dispose());
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
+				File.Delete(init);
+			}
+		}
 	}
 }
