@@ -97,9 +97,6 @@ namespace BusinessLogik
           LNG.DE(CWKLNG.WKT_(73114), dTempKmStand));
         return;
       }
-      // The field is overwritten only after the check passes, so a rejected entry keeps the old
-      // lower bound.
-      m_dKilometerVorWechsel = dTempKmStand;
 
       // Kilometer nach dem Wechsel
       string strKilometerNach = ((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_EDIT_KILOMETER_NACH_WECHSEL"))).Text;
@@ -110,6 +107,9 @@ namespace BusinessLogik
         return;
       }
 
+      // The field is overwritten only once both readings are taken, so a rejected entry keeps the
+      // old lower bound.
+      m_dKilometerVorWechsel = dTempKmStand;
       m_dKilometerNachWechsel = WkUtil.ToDouble(strKilometerNach);
 
       if (m_ModalEvent == null)

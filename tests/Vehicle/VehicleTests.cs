@@ -94,6 +94,33 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Odometer at the trailer change: a higher reading before the change, confirmed without
+		/// the reading after it, and then lowered again to one still above the stored reading, is
+		/// taken with the reading after the change.
+		/// </summary>
+		[Fact]
+		public void VehicleChangeTakesACorrectedReadingBeforeTheChange()
+		{
+			var adapter = Session();
+			double km = TourenUtils.GetKmManuell();
+			CKilometerWechsel page = null;
+			WkModalDlgResult result = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CKilometerWechsel)CKilometerWechsel.ShowDialog(adapter, Host(adapter), "H1", "H2").DoModalNotBlocking((s, r) => result = r));
+
+			Type(page, "IDC_EDIT_KILOMETER_VOR_WECHSEL", (km + 500).ToString());
+			PressOk(page);
+			Answer(0);
+			Type(page, "IDC_EDIT_KILOMETER_VOR_WECHSEL", (km + 200).ToString());
+			Type(page, "IDC_EDIT_KILOMETER_NACH_WECHSEL", "300");
+			PressOk(page);
+
+			Assert.Equal(WkModalDlgResult.OK, result?.Status);
+			Assert.Equal(km + 200, page.m_dKilometerVorWechsel);
+			Assert.Equal(300, page.m_dKilometerNachWechsel);
+		}
+
+		/// <summary>
 		/// Unplanned resource change from the extras during a stop: the truck picked up, chosen
 		/// from the vehicle list, goes to the office as loaded for the stop (record 129), with the
 		/// odometer reading where the setting asks for one, and becomes the current truck.
