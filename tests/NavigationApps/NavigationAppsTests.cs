@@ -129,5 +129,27 @@ namespace NavigationAppsTests
             Assert.False(reported.InitOk);
             Assert.False(Logged(MapTrip.Package, "destination", 3000));
         }
+
+        // Api.init fails on the main thread: the binding's init, waiting on it from another
+        // thread, ends with false instead of waiting for ever.
+        [Fact]
+        public void InitEndsWithFalseWhenTheApiCallFailsOnTheMainThread()
+        {
+            JniHandler fail = c => throw new Java.Lang.IllegalStateException("init failed");
+            JniDispatcher.On("de/velviren/android/lorriria/Api", "init.()I", fail);
+            try
+            {
+                bool initOk = true;
+                var done = new ManualResetEventSlim();
+                new Thread(() => { initOk = LORRIRIA.LORRIRIABinding.InitDeviceName(WkActivity.Instance, (s, e) => { }, "BC4711", null); done.Set(); }) { IsBackground = true }.Start();
+
+                Assert.True(done.Wait(20000));
+                Assert.False(initOk);
+            }
+            finally
+            {
+                JniDispatcher.Off("de/velviren/android/lorriria/Api", "init.()I", fail);
+            }
+        }
     }
 }

@@ -501,6 +501,7 @@ namespace LORRIRIA
 		/// <summary>
 		/// Runs process on the main thread and blocks the caller until it has finished. Called on
 		/// the main thread, it runs inline to avoid a deadlock. m_Activity must already be set.
+		/// An exception thrown by process is thrown again to the caller, as when it runs inline.
 		/// </summary>
 		private static void RunOnUiThreadSync(Action process)
 		{
@@ -515,13 +516,25 @@ namespace LORRIRIA
 			else
 			{
 				EventWaitHandle syncWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+				Exception processError = null;
 				m_Activity.RunOnUiThread(() =>
 				{
-					process();
+					try
+					{
+						process();
+					}
+					catch (Exception e)
+					{
+						processError = e;
+					}
 					syncWaitHandle.Set();
 				});
 
 				syncWaitHandle.WaitOne();
+				if (processError != null)
+				{
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(processError).Throw();
+				}
 			}
 		}
 
