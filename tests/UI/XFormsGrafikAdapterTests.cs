@@ -119,6 +119,27 @@ namespace UITests
 			Assert.Equal(new[] { 1 }, called);
 		}
 
+		/// <summary>A group of several toolbar elements takes one toolbar position, the next group the next one.</summary>
+		[Fact]
+		public void ToolBarGroupTakesOnePosition()
+		{
+			var adapter = FormsTestPlatform.MainPage.GrafikAdapter;
+			var toolBar = new WkToolBar();
+			IWkMenueElement[] group = null, next = null;
+			FormsTestPlatform.OnUiThread(() =>
+			{
+				group = new[] { adapter.CreateMenueElement("left.png", true), adapter.CreateMenueElement("right.png", true) };
+				next = new[] { adapter.CreateMenueElement("ok.png", true) };
+			});
+
+			toolBar.AddElement(group, null);
+			toolBar.AddElement(next, null);
+
+			Assert.Equal(2, toolBar.Count);
+			Assert.Same(group, toolBar.GetElements(0));
+			Assert.Same(next[0], toolBar.GetVisibleElement(1));
+		}
+
 		/// <summary>The radio-button choice (as the settings page offers the theme): another item hands it on and closes the popup.</summary>
 		[Fact]
 		public void RadioButtonChoiceHandsOnOtherItem()

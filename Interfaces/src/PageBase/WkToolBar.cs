@@ -33,10 +33,8 @@ namespace PageBase
                 {
                     if (onclick != null && onclick.Length > i) ((IWkEventClick)element).AddClick(onclick[i]);
                 }
-                // The whole array is added once per element, so a group of n elements takes n
-                // consecutive entries.
-                this.Add(elements);
             }
+            this.Add(elements);
         }
 
         public IWkMenueElement[] GetElements(int idx)
