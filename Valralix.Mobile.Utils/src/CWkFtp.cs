@@ -52,6 +52,9 @@ namespace Valralix.Mobile.Utils
 		//--------------------------------------------------------------------------
 		private Dictionary<string, ulong> m_mapFiles = new Dictionary<string, ulong>();
 		//--------------------------------------------------------------------------
+		/// <summary>The path on the Ftp server, as the server spells it, of each file FindFiles listed, by its (lowercased) FilePath.</summary>
+		private Dictionary<string, string> m_mapRemotePaths = new Dictionary<string, string>();
+		//--------------------------------------------------------------------------
 		private void ftpNotify_BytesTransferred(object sender, BytesTransferredEventArgs e)
 		{
 			//Fortschritt berechnen und anzeigen
@@ -184,6 +187,7 @@ namespace Valralix.Mobile.Utils
 							aFileInfo.FilePath = aFileInfo.FilePath.Substring(0, aFileInfo.FilePath.Length - sRelativePath.Length)
 								+ Path.GetFileName(aFileInfo.FilePath);
 						}
+						m_mapRemotePaths[aFileInfo.FilePath] = Path.Combine(sRemoteDir, aFTPFile.Name).Replace('\\', '/');
 						aFileInfo.m_nSize = (ulong)aFTPFile.Size;
 						aFileInfo.m_sSignature = aFTPFile.LastModified.Ticks.ToString();
 						aListFiles.Add(aFileInfo);
@@ -212,7 +216,10 @@ namespace Valralix.Mobile.Utils
 			m_nFullSize = 0; m_nDownloadedSize = 0; m_mapFiles.Clear();
 			m_fnOnDownloadProgress = null; m_fnOnFileDownloading = fnOnFileDownloading;
 			m_nFullSize = aFileInfo.m_nSize;
-			try { DownloadFile(sLocalPath, Path.Combine(LocalPath, aFileInfo.FilePath).Replace('\\', '/')); }
+			string sRemotePath;
+			if(!m_mapRemotePaths.TryGetValue(aFileInfo.FilePath, out sRemotePath))
+				sRemotePath = Path.Combine(LocalPath, aFileInfo.FilePath).Replace('\\', '/');
+			try { DownloadFile(sLocalPath, sRemotePath); }
 			catch(FileTransferException e)
 			{
 				if(e.ReplyCode == 550) throw new FileNotFoundException(string.Format("ftp-Datei '{0}' ist nicht gefunden.",
