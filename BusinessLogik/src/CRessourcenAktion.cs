@@ -452,7 +452,7 @@ namespace BusinessLogik
 			{
 				if (!TourenUtils.GetWechselbrueckeDaten(m_RessourcenSoll.strWABFahrzeug, aDBWABDatenSoll))
 				{
-					m_bTrailerFremd = true;
+					m_bWAB1Fremd = true;
 				}
 				else
 				{
@@ -467,7 +467,7 @@ namespace BusinessLogik
 			{
 				if (!TourenUtils.GetWechselbrueckeDaten(m_RessourcenSoll.strWABTrailer, aDBWABDatenSoll))
 				{
-					m_bTrailerFremd = true;
+					m_bWAB2Fremd = true;
 				}
 				else
 				{

@@ -158,6 +158,36 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Planned resources of a stop: a planned swap body that is not in the swap body table is
+		/// taken as foreign (its scan icon opens the capture of a foreign resource), while the
+		/// planned own trailer is still chosen from the trailer list.
+		/// </summary>
+		[Fact]
+		public void UnknownPlannedSwapBodyIsForeignAndTheOwnTrailerStaysOwn()
+		{
+			var adapter = Session();
+			string trailer = NewId("H"), wab = NewId("W");
+			Execute("INSERT INTO Trailer (TRAILER_ID, TRAILER_KENNZEICHEN) VALUES (?, ?)", trailer, "K-" + trailer);
+			m_Setup.m_strTourID = NewId("T");
+			m_Setup.m_strTourPosID = m_Setup.m_strTourID + "-1";
+			m_Setup.m_strFahrzeug = m_Setup.m_strTrailer = m_Setup.m_strWABFahrzeug = m_Setup.m_strWABTrailer = "";
+			m_Setup.m_bDoneAktionTrailer = m_Setup.m_bDoneAktionWABFahrzeug = false;
+			var soll = new TourRessourcenHandler();
+			soll.SetRessource(1, trailer, "");
+			soll.SetRessource(2, wab, "");
+			CRessourcenAktion page = null;
+			FormsTestPlatform.OnUiThread(() => page = (CRessourcenAktion)CRessourcenAktion.ShowDialog(adapter, Host(adapter), false, m_Setup.m_strTourID, m_Setup.m_strTourPosID, soll).DoModalNotBlocking((s, r) => { }));
+
+			Press(page, "OnAuswahlTrailer", page.GetElement("IDC_TRAILER"));
+			Press(Assert.IsType<CTrailerAuswahl>(Current), "OnCancel");
+			page = Assert.IsType<CRessourcenAktion>(Current);
+			Press(page, "OnScan", page.GetElement("IDC_WABTRUCK_SCAN_ICO"));
+
+			Press(Assert.IsType<CRessourceErfassen>(Current), "OnCancel");
+			FormsTestPlatform.OnUiThread(() => Current.Dispose());
+		}
+
+		/// <summary>
 		/// Parking from the extras: the truck, the site and the parking space chosen in their lists
 		/// go to the office as a rebooking of the truck to that space (record 129).
 		/// </summary>
