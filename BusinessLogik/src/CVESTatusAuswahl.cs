@@ -485,9 +485,6 @@ namespace BusinessLogik {
                         UpdateVEStatusSperrKz(strStatusKommentar, iZuordnungArt, 0);                        
                         m_iStatusID = iTaetigkeit2;
                     }
-                    // OnOk also runs after UpdateVEStatusSperrKz has called it, so it may run
-                    // twice on this path.
-                    OnOk(this, EventArgs.Empty);
                     return;
                 }
 

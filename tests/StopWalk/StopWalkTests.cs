@@ -192,6 +192,32 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Unloading at a returns company: a status chosen for a unit is stored as unloaded and
+		/// the status page closes once, telling its caller once.
+		/// </summary>
+		[Fact]
+		public void StatusChosenForAUnitAtAReturnsCompanyClosesThePageOnce()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), ve = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_LADEN_STATUS, VE_ENTLADEN_STATUS, VE_HINWEIS_ENTLADEN) VALUES (?, ?, ?, 1, 200, 0, '')", ve, tour + "-1", stop);
+			Execute("INSERT OR IGNORE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN) VALUES (777, 'Bruch', 0, 1)");
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			WithIni(WkSessionData.Instance.INI_Ablauf, "Allgemein", () =>
+			{
+				int closed = 0;
+				CVEStatusAuswahl page = null;
+				FormsTestPlatform.OnUiThread(() => page = (CVEStatusAuswahl)CVEStatusAuswahl.ShowDialog(adapter, Host(adapter), ve, false, false, false, false).DoModalNotBlocking((s, r) => closed++));
+
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("IDC_STATUS_777")).ShortPressCommand.Execute(null));
+
+				Assert.Equal(1, closed);
+				Assert.Equal(100, QueryInt("VE_ENTLADEN_STATUS", "SELECT VE_ENTLADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve));
+			}, ("Firma", "LANRIRIO", "VALRALIX"));
+		}
+
+		/// <summary>
 		/// Returns: a return booked at a stop whose earlier return was saved gets a running
 		/// number of its own, so deleting it leaves the earlier return stored.
 		/// </summary>
