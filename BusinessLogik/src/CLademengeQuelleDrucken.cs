@@ -113,7 +113,11 @@ namespace BusinessLogik
                     m_GrafikAdapter.ShowQuestion(
                                                  LNG.DE("Was the print stored fine ? ")
                                                  ,
-                                                 delegate(object s1, System.EventArgs r1) //War der Ausdruck in Ordnung
+                                                 delegate(object s3, System.EventArgs r3) //War der Ausdruck in Ordnung
+                                                 {
+                                                     return;
+                                                 },
+                                                 delegate(object s1, System.EventArgs r1)
                                                  {
                                                      IWkWaitCursor cur= MobileMain.GetOsAdapter().WaitCursor();
                                                      // The wait cursor runs for up to 30 and calls this
@@ -126,10 +130,6 @@ namespace BusinessLogik
                                                                    ((CommonUtilities.PrinterHandler) s).PrintAgain();
                                                                    cur.Cancel();
                                                                });
-                                                 },
-                                                 delegate(object s3, System.EventArgs r3)
-                                                 {
-                                                     return;
                                                  }
                                                  );
                 });

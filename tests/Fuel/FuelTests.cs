@@ -260,5 +260,41 @@ namespace FuelTests
 			Assert.Equal(trailer, CBcSetup.Instance.m_strFahrzeug);
 			Assert.Equal(1, Records("120\t%\t" + tour + "\t" + stop + "\t%"));
 		}
+
+		/// <summary>
+		/// The loading quantity at the source of a tour with its production date, printed (here to
+		/// the printer's file): a printout the driver calls not fine is printed again, after which
+		/// the question comes back.
+		/// </summary>
+		[Fact]
+		public void SourcePrintoutCalledNotFineIsPrintedAgain()
+		{
+			var adapter = Session();
+			string template = WkEnvironment.Instance.GetApplicationDir() + "BillOfLoadingPrn_" + WkSessionData.Instance.INI_System.GetString("Drucken", "PrnTemplateLng", "DEU") + ".txt";
+			string question = LNG.DE("Was the print stored fine ? ");
+			File.WriteAllText(template, "LADUNG\r\n");
+			CBcSetup.Instance.m_strTourID = NewId("T");
+			CBcSetup.Instance.m_strTourPosID = CBcSetup.Instance.m_strTourID + "-1";
+			CTourBewegungsDaten.Instance.SetProduktionsDatum(CBcSetup.Instance.m_strTourID, COleDateTime.Current());
+			string inDatei = WkSessionData.Instance.INI_Protokoll.GetString("Drucken", "DruckInDatei", "0");
+			WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", "2");
+			try
+			{
+				CLademengeQuelleDrucken page = null;
+				FormsTestPlatform.OnUiThread(() => page = CLademengeQuelleDrucken.ShowDialog(adapter, Host(adapter), new DTO_GAS { strArtikelNr = "A1", strArtikelName1 = "Propan", strEinheit = "KG" }));
+
+				Press(page, "OnDrucken");
+				WaitFor(() => Question().Contains(question));
+				Answer(1);
+				WaitFor(() => Question().Contains(question));
+				Answer(0);
+				FormsTestPlatform.OnUiThread(() => page.Dispose());
+			}
+			finally
+			{
+				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
+				File.Delete(template);
+			}
+		}
 	}
 }
