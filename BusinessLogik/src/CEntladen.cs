@@ -311,12 +311,13 @@ namespace BusinessLogik
                 {
                     int ivestatus = vestatus1.m_iStatusID;
                     int iAnzeigeArt = TOURVE_SCANBARCODE.ZUORD_MANUELL;
-                    string SQL_Update_Current = m_SqlQueryKeyContainer.GetUpdate(m_SelectedHtmlItem);
+                    var args = new List<object>();
+                    string SQL_Update_Current = m_SqlQueryKeyContainer.GetUpdate(m_SelectedHtmlItem, args);
                     // Zuordnungsart, time, status and tour position replace their placeholders
                     // before the statement runs. Only the position is escaped.
                     SQL_Update_Current = SQL_Update_Current.Replace(PrabordDB.CWKLNG.NOWKT("#VE_ZUORDNUNG_ART#"), iAnzeigeArt.ToString()).Replace(CWKLNG.NOWKT("#VE_ENTLADEN_ZEIT#"), CWkDbConnection.DATETIME_NOW).
                         Replace(PrabordDB.CWKLNG.NOWKT("#VE_ENTLADEN_STATUS#"), ivestatus.ToString()).Replace(CWKLNG.NOWKT("#VE_ID_TOURPOS_ENTLADEN#"), EscapeSql(this.m_strTourPosID));
-                    new CDbCursorSql().SQLExecute(SQL_Update_Current);
+                    new CDbCursorSql().SQLExecute(SQL_Update_Current, args.ToArray());
                     sender1.ReturnToParent(true);
                     return;
                 }

@@ -235,14 +235,15 @@ namespace BusinessLogik
                         int iStatus = dlg.m_iStatusID;
                         int iZuordnungArt = TOURVE_SCANBARCODE.ZUORD_MANUELL;
 
-                        string update = m_SqlQueryKeyContainer.GetUpdate(m_SelectedHtmlItem);
+                        var args = new List<object>();
+                        string update = m_SqlQueryKeyContainer.GetUpdate(m_SelectedHtmlItem, args);
                         update = update.Replace(LNG.NOWKT("#VE_ZUORDNUNG_ART#"), iZuordnungArt.ToString())
                             .Replace(LNG.NOWKT("#VE_LADEN_ZEIT#"), 
                             CWkDbConnection.DATETIME_NOW)
                             .Replace(LNG.NOWKT("#VE_LADEN_STATUS#"), iStatus.ToString());
 
                         CDbCursorSql h = new CDbCursorSql();
-                        h.SQLExecute(update);
+                        h.SQLExecute(update, args.ToArray());
 
                         s.ReturnToParent(true);
                     }
