@@ -119,7 +119,7 @@ namespace UITests
 			Assert.Equal(new[] { 1 }, called);
 		}
 
-		/// <summary>A group of several toolbar elements takes one toolbar position, the next group the next one.</summary>
+		/// <summary>A group of several toolbar or menu bar elements takes one position, the next group the next one.</summary>
 		[Fact]
 		public void ToolBarGroupTakesOnePosition()
 		{
@@ -138,6 +138,12 @@ namespace UITests
 			Assert.Equal(2, toolBar.Count);
 			Assert.Same(group, toolBar.GetElements(0));
 			Assert.Same(next[0], toolBar.GetVisibleElement(1));
+
+			var menueBar = new WkMenueBar();
+			menueBar.AddElement(next, null);
+			menueBar.InsertElement(group, null, 0);
+			menueBar.AddElement(group, null);
+			Assert.Equal(new[] { group, next, group }, menueBar.Cast<IWkMenueElement[]>());
 		}
 
 		/// <summary>The radio-button choice (as the settings page offers the theme): another item hands it on and closes the popup.</summary>

@@ -26,10 +26,8 @@ namespace PageBase
                 {
                     if (onclick != null && onclick.Length > i) ((IWkEventClick)element).AddClick(onclick[i]);
                 }
-                // Adds the group once per element, as in the toolbar, so indexes shift by the
-                // group length.
-                this.Add(elements);
             }
+            this.Add(elements);
         }
 
         /// <summary>
@@ -46,10 +44,8 @@ namespace PageBase
                 {
                     if (onclick != null && onclick.Length > i) ((IWkEventClick)element).AddClick(onclick[i]);
                 }
-                // Every pass inserts at the same position, so the group's copies end up stacked at
-                // iPos and later entries move back by the group length.
-                this.Insert(iPos, elements);
             }
+            this.Insert(iPos, elements);
         }
 
         public IWkMenueElement[] GetElements(int idx)
