@@ -22,14 +22,6 @@ namespace BusinessLogik
 			GpsLogger instance = new GpsLogger(mode);
 			try
 			{
-				if (WkScheduler<IWkLocation>.Instance.Contains(instance.LocationListener))
-				{
-					WkEnvironment.Instance.Logger.log(NOWKT("WkScheduler<IWkLocation>.Instance.Contains(instance.LocationListener)"));
-				}
-				WkScheduler<IWkLocation>.Instance.AddOrReplaceListener(instance.LocationListener);
-			}
-			catch (Exception e)
-			{
 				if (mode > 1)
 				{
 					DateTime now = DateTime.Now;
@@ -42,6 +34,14 @@ namespace BusinessLogik
 				{
 					WkEnvironment.Instance.Logger.log(NOWKT("GpsLogger INIT"));
 				}
+				if (WkScheduler<IWkLocation>.Instance.Contains(instance.LocationListener))
+				{
+					WkEnvironment.Instance.Logger.log(NOWKT("WkScheduler<IWkLocation>.Instance.Contains(instance.LocationListener)"));
+				}
+				WkScheduler<IWkLocation>.Instance.AddOrReplaceListener(instance.LocationListener);
+			}
+			catch (Exception e)
+			{
 				instance = new GpsLogger(mode);
 				WkScheduler<IWkLocation>.Instance.AddListener(instance.LocationListener);
 				WkEnvironment.Instance.Logger.error(NOWKT("GPSLogger.init ") + e.ToString());

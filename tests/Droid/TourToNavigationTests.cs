@@ -174,5 +174,27 @@ namespace DroidTests
             Assert.Matches(@"\t211\t\d{14}[+-]\d{4}\t0\t0\tBC4711\t\d+\t0\tF102\tF103\t", records);
             Assert.Matches(@"\t211\t\d{14}[+-]\d{4}\t52\.521\t13\.406\tBC4711\t5\t54\tF102\tF103\t", records);
         }
+
+        /// <summary>
+        /// With the GPS log in detail mode (INI_Protokoll WriteGpsInOutPtk=2) the start opens a
+        /// status file GPSStatus_&lt;time&gt;.txt in the log folder, and each fix is written there.
+        /// </summary>
+        [Fact]
+        public void GpsDetailLogWritesEachFixToItsStatusFile()
+        {
+            using var office = FirstStart(m_Device, m_Office);
+            Ini(m_Device, "Protokoll", "WriteGpsInOutPtk", "2");
+
+            StartHost();
+            Send("wait 2");
+            Send("gps 52.5200 13.4050 15");
+            Send("wait 2");
+            Quit();
+
+            string status = Assert.Single(Directory.GetFiles(App(m_Device, "files/Log"), "GPSStatus_*.txt"));
+            string text = File.ReadAllText(status);
+            Assert.Contains("INIT", text);
+            Assert.Contains(" > CU: 52.52 13.405 ", text);
+        }
     }
 }
