@@ -110,18 +110,18 @@ namespace BusinessLogik
             // an empty string.
             String sContStringP = string.Format(CWKLNG.NOWKT(" WHERE (VE_ID_TOURPOS_LADEN = '{0}') "), (strTourPosID ?? "").Replace("'", "''"));
             sqlCommand += sContStringP;
-            // The configured company value is compared against two fixed names. Only for those is
-            // the result sorted by unload position, descending.
-            if (WkSessionData.Instance.INI_Ablauf.GetString(global::CWKLNG.NOWKT("Allgemein"), global::CWKLNG.NOWKT("Firma"), global::CWKLNG.NOWKT("VALRALIX")) == global::CWKLNG.NOWKT("BELVINO") || WkSessionData.Instance.INI_Ablauf.GetString(global::CWKLNG.NOWKT("Allgemein"), global::CWKLNG.NOWKT("Firma"), global::CWKLNG.NOWKT("VALRALIX")) == global::CWKLNG.NOWKT("CALRILIA") )
-            {
-                sqlCommand += CWKLNG.NOWKT(" ORDER BY VE_ID_TOURPOS_ENTLADEN DESC ");
-            }
             // The delivery note filter applies only when that ini value is "2" and a filter value
             // is set. An empty filter loads every unit of the tour position.
             if (TourenUtils.GetIniValueLSNrErfassen() == global::CWKLNG.NOWKT("2") && !string.IsNullOrEmpty(CBcSetup.Instance.m_strFilterLSNR) )
             {
                 sContStringP = string.Format(CWKLNG.NOWKT(" AND (VE_LSNR = '{0}')"), CBcSetup.Instance.m_strFilterLSNR.Replace("'", "''"));
                 sqlCommand += sContStringP;
+            }
+            // The configured company value is compared against two fixed names. Only for those is
+            // the result sorted by unload position, descending.
+            if (WkSessionData.Instance.INI_Ablauf.GetString(global::CWKLNG.NOWKT("Allgemein"), global::CWKLNG.NOWKT("Firma"), global::CWKLNG.NOWKT("VALRALIX")) == global::CWKLNG.NOWKT("BELVINO") || WkSessionData.Instance.INI_Ablauf.GetString(global::CWKLNG.NOWKT("Allgemein"), global::CWKLNG.NOWKT("Firma"), global::CWKLNG.NOWKT("VALRALIX")) == global::CWKLNG.NOWKT("CALRILIA") )
+            {
+                sqlCommand += CWKLNG.NOWKT(" ORDER BY VE_ID_TOURPOS_ENTLADEN DESC ");
             }
             oleDbSql.Open(sqlCommand);
             // No matching row yields null, not an empty instance.

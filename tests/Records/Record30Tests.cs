@@ -87,6 +87,38 @@ namespace RecordsTests
 		}
 
 		/// <summary>
+		/// The units of a loading stop as VE_LADEN_DATA reads them for a company that sorts them
+		/// (Firma BELVINO) while the delivery note filter is on (LSNrErfassen 2 and a filter
+		/// value): only the unit of that delivery note is read.
+		/// </summary>
+		[Fact]
+		public void LoadingUnitsOfASortingCompanyKeepTheDeliveryNoteFilter()
+		{
+			Session();
+			string laden = NewId("P"), ve1 = NewId("V"), ve2 = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_LSNR, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, 'E1', 1, 'LS1', 0, 0), (?, ?, 'E2', 1, 'LS2', 0, 0)", ve1, laden, ve2, laden);
+			string vorher = CBcSetup.Instance.m_strFilterLSNR;
+			CBcSetup.Instance.m_strFilterLSNR = "LS1";
+			try
+			{
+				WithIni(WkSessionData.Instance.INI_Ablauf, "Allgemein", () =>
+					WithIni(WkSessionData.Instance.INI_Ablauf, "Tour-/Tourpositionsmerkmale", () =>
+					{
+						using (VE_LADEN_DATA unit = VE_LADEN_DATA.Create(laden))
+						{
+							Assert.NotNull(unit);
+							Assert.Equal(ve1, unit.strVEID);
+							Assert.False(unit.Next());
+						}
+					}, ("LSNrErfassen", "2", "0")), ("Firma", "BELVINO", "VALRALIX"));
+			}
+			finally
+			{
+				CBcSetup.Instance.m_strFilterLSNR = vorher;
+			}
+		}
+
+		/// <summary>
 		/// A tour whose id carries no date ("number/date") is listed with the planned
 		/// begin the office sent in record 10.
 		/// </summary>
