@@ -457,7 +457,7 @@ namespace BusinessLogik
 
 
                 WkUtil.ReplaceStr(ref strLine, NOWKT("#TRANSPORT_DOKUMENT_NR#"), strTransDoc_Nr, dontReplaceIfValEmpty, valToUpper);
-                WkUtil.ReplaceStr(ref strLine, NOWKT("#TRANSPORT_DOKUMENT_NR#"), strTransDoc_ArtikelNr, dontReplaceIfValEmpty, valToUpper);
+                WkUtil.ReplaceStr(ref strLine, NOWKT("#AT_NR#"), strTransDoc_ArtikelNr, dontReplaceIfValEmpty, valToUpper);
                 WkUtil.ReplaceStr(ref strLine, NOWKT("#HALTBARKEIT#"), strHaltbarkeit, dontReplaceIfValEmpty, valToUpper);
                 WkUtil.ReplaceStr(ref strLine, NOWKT("#AIC_NR#"), strMedTableAic, dontReplaceIfValEmpty, valToUpper);
 
