@@ -917,8 +917,7 @@ namespace BusinessLogik
 
                 if (strZeile.IndexOf(CWKLNG.NOWKT("#FAHRZEUG_KENNZEICHEN#")) != -1)
                 {
-                    string strBefoerderer = TourenUtils.GetPersonNameVorname(CBcSetup.Instance.m_strFahrer, false);
-                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#FAHRZEUG_KENNZEICHEN#"), strBefoerderer);
+                    strZeile = strZeile.Replace(CWKLNG.NOWKT("#FAHRZEUG_KENNZEICHEN#"), dtFahrzeug.strKennzeichen);
                 }
                 //-----------------------------------------------------------------------
                 WkUtil.ReplaceStr(ref strZeile, CWKLNG.NOWKT("#TRANSPORT_DOKUMENT_NR#"), strTransportDokumentNr, dontReplaceIfValEmpty, valToUpper);
