@@ -365,10 +365,7 @@ namespace BusinessLogik
 
                 WkUtil.ReplaceStr(ref strZeile, CWKLNG.NOWKT("#TRANSPORT_DOKUMENT_NR#"),
                     strTDN, dontReplaceIfValEmpty, valToUpper);
-                // This placeholder was already handled in the call above, so this call can only
-                // take effect if that call left the placeholder in the line, for example when
-                // strTDN is empty.
-                WkUtil.ReplaceStr(ref strZeile, CWKLNG.NOWKT("#TRANSPORT_DOKUMENT_NR#"),
+                WkUtil.ReplaceStr(ref strZeile, CWKLNG.NOWKT("#AT_NR#"),
                     strATNr, dontReplaceIfValEmpty, valToUpper);
                 WkUtil.ReplaceStr(ref strZeile, CWKLNG.NOWKT("#HALTBARKEIT#"),
                     strTempHaltbarkeit, dontReplaceIfValEmpty, valToUpper);

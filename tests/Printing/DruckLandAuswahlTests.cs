@@ -37,7 +37,7 @@ namespace PrintingTests
 		}
 
 		/// <summary>
-		/// The delivery note of a stop, from its template beside the app: the vehicle plate
+		/// The delivery note and the bill of loading of a stop, from their templates beside the app: the vehicle plate
 		/// placeholder gets the plate of the vehicle in use, and the transport document line gets
 		/// both the document number and the transport article number of the stop.
 		/// </summary>
@@ -46,7 +46,7 @@ namespace PrintingTests
 		{
 			Session();
 			string tour = NewId("T"), pos = NewId("P"), fz = NewId("Z");
-			string template = WkEnvironment.Instance.GetApplicationDir() + "DeliveryNotePrn_DEU.txt";
+			string template = WkEnvironment.Instance.GetApplicationDir() + "DeliveryNotePrn_DEU.txt", bill = WkEnvironment.Instance.GetApplicationDir() + "BillOfLoadingPrn_DEU.txt";
 			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV, TOUR_SENDER, TOUR_FAHRER_NR, TOUR_BEIFAHRER_NR, TOUR_FAZ_NUMMER, TOUR_TRAILER_NUMMER) VALUES (?, 'Nord', 2, 1, '', '', '', '', '')", tour);
 			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_KDNR, TOURPOS_KD_ART, TOURPOS_NAME1, TOURPOS_ANSPRECH1, TOURPOS_LAND) VALUES (?, ?, 1, 0, 'K1', 'K', 'Meier', '', 'D')", pos, tour);
 			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN) VALUES (?, ?)", fz, "K-" + fz);
@@ -64,11 +64,18 @@ namespace PrintingTests
 				var obdemexNote = new CStringArray();
 				Assert.True(PrabordPrinterUtils.CAuswahlNeuesZiel_PrintDeliveryNote(obdemexNote, new byte[50000], tour, pos, false, false) > 0);
 				Assert.Equal("T:TD-1 A:AT-7", obdemexNote.GetAt(1));
+
+				File.Move(template, bill);
+				CTourBewegungsDaten.Instance.SetProduktionsDatum(tour, COleDateTime.Current());
+				var billOfLoading = new CStringArray();
+				Assert.True(PrabordPrinterUtils.CAuswahlNeuesZiel_PrintBillOfLoading(billOfLoading, new byte[50000], tour, pos) > 0);
+				Assert.Equal("T:TD-1 A:AT-7", billOfLoading.GetAt(1));
 			}
 			finally
 			{
 				CBcSetup.Instance.m_strFahrzeug = fahrzeug;
 				File.Delete(template);
+				File.Delete(bill);
 			}
 		}
 	}
