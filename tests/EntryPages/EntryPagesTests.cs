@@ -167,7 +167,7 @@ namespace EntryPagesTests
 		/// <summary>
 		/// Printer test: each file in the printer folder has its entries; the one that
 		/// sends a file as it is asks with the file's name, the one that prints its lines prints
-		/// them (here to the printer's file).
+		/// them, and so does the one for the printer's init file (here to the printer's files).
 		/// </summary>
 		[Fact]
 		public void PrinterTestSendsAPrinterFile()
@@ -175,9 +175,12 @@ namespace EntryPagesTests
 			var adapter = Session();
 			string file = Path.Combine(PrabordPrinterUtils.PrinterDir, NewId("L") + ".txt");
 			string output = WkEnvironment.Instance.GetApplicationDir() + "PrintoutFile.txt";
+			string init = WkEnvironment.Instance.GetApplicationDir() + "InitPrn.txt", initOutput = WkEnvironment.Instance.GetApplicationDir() + "PrintInitPrn.txt";
 			Directory.CreateDirectory(PrabordPrinterUtils.PrinterDir);
 			File.WriteAllText(file, "ZEILE 1\r\nZEILE 2\r\n");
+			File.WriteAllText(init, "INIT 1\r\nINIT 2\r\n");
 			File.Delete(output);
+			File.Delete(initOutput);
 			string inDatei = WkSessionData.Instance.INI_Protokoll.GetString("Drucken", "DruckInDatei", "0");
 			WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", "2");
 			try
@@ -191,42 +194,14 @@ namespace EntryPagesTests
 				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("T_" + file)).ShortPressCommand.Execute(null));
 
 				WaitFor(() => File.Exists(output) && File.ReadAllText(output).Contains("ZEILE 2"));
+				Press(page, "DruckerInitPrn");
+				WaitFor(() => File.Exists(initOutput) && File.ReadAllText(initOutput).Contains("INIT 2"));
 				FormsTestPlatform.OnUiThread(() => page.Dispose());
 			}
 			finally
 			{
 				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
 				File.Delete(file);
-			}
-		}
-
-		/// <summary>
-		/// Printer test, the printer's init file: its lines go to the printer (here to the
-		/// printer's file).
-		/// </summary>
-		[Fact]
-		public void PrinterTestSendsTheInitFile()
-		{
-			var adapter = Session();
-			string init = WkEnvironment.Instance.GetApplicationDir() + "InitPrn.txt";
-			string output = WkEnvironment.Instance.GetApplicationDir() + "PrintInitPrn.txt";
-			File.WriteAllText(init, "INIT 1\r\nINIT 2\r\n");
-			File.Delete(output);
-			string inDatei = WkSessionData.Instance.INI_Protokoll.GetString("Drucken", "DruckInDatei", "0");
-			WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", "2");
-			try
-			{
-				CDruckerTest page = null;
-				FormsTestPlatform.OnUiThread(() => page = CDruckerTest.ShowDialog(adapter, null));
-
-				Press(page, "DruckerInitPrn");
-
-				WaitFor(() => File.Exists(output) && File.ReadAllText(output).Contains("INIT 2"));
-				FormsTestPlatform.OnUiThread(() => page.Dispose());
-			}
-			finally
-			{
-				WkSessionData.Instance.INI_Protokoll.Set("Drucken", "DruckInDatei", inDatei);
 				File.Delete(init);
 			}
 		}
