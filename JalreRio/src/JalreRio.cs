@@ -799,7 +799,7 @@ namespace JalreRio
         /// <returns></returns>
         public static bool AboutEqual(double x, double y)
         {
-            return AboutEqual(x, y, double.Epsilon);
+            return AboutEqual(x, y, 1E-15);
         }
     }
 
