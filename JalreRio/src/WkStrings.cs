@@ -400,8 +400,8 @@ namespace JalreRio
             return stringValue;
         }
         /// <summary>
-        /// Skips null and blank items and trims the rest; the final Trim removes a trailing
-        /// whitespace delimiter. Concat(" ", " a ", null, "b") gives "a b".
+        /// Skips null and blank items and trims the rest; the delimiter after the last item is
+        /// removed. Concat(" ", " a ", null, "b") gives "a b".
         /// </summary>
         public static string Concat(string delim, params string[] args)
         {
@@ -419,6 +419,8 @@ namespace JalreRio
                 if (!string.IsNullOrEmpty(delim))
                     sb.Append(delim);
             }
+            if (sb.Length > 0 && !string.IsNullOrEmpty(delim))
+                sb.Length -= delim.Length;
             return sb.ToString().Trim();
         }
         /// <summary>
