@@ -1379,12 +1379,9 @@ namespace JalreRio
 				// written bytes.
 				using (FileStream f = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
 
-					int l = content.Length;
-					for (int i = 0; i < l; i++) {
-						// Each char is cut to its low byte, so only characters below 256 are
-						// written unchanged.
-						f.WriteByte((byte)content[i]);
-					}
+					// Written as UTF-8 without a byte order mark, as GetFileAsString reads it back.
+					byte[] bytes = Encoding.UTF8.GetBytes(content.ToString());
+					f.Write(bytes, 0, bytes.Length);
 				}
 			} catch {
 				return false;
