@@ -61,13 +61,14 @@ namespace BusinessLogik
         void OnOk(object sender, System.EventArgs args)
         {
             m_GrafikAdapter.GetKbdManager().HideSoftKbd();
-            // Only an empty check is made here; the typed ID is not stored in CustomerID or sent
-            // with the request.
+            // Only an empty check is made here; the typed ID is kept in CustomerID for the caller,
+            // it is not sent with the request.
             if (string.IsNullOrEmpty(((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_CUSTOMER_ID"))).Text))
             {
                 m_GrafikAdapter.ShowError("Kunden-ID ist leer");
                 return;
             }
+            CustomerID = ((IWkHasText)GetElement(CWKLNG.NOWKT("IDC_CUSTOMER_ID"))).Text;
             var cur = MobileMain.GetOsAdapter().WaitCursor();
             // The callback runs off the UI thread, so the result handler and Dispose are posted
             // back to it with RunOnUiThread.

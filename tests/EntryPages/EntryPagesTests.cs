@@ -137,6 +137,26 @@ namespace EntryPagesTests
 			FormsTestPlatform.OnUiThread(() => change.Dispose());
 		}
 
+		/// <summary>
+		/// The entrance page: the customer id typed in and confirmed is what the page hands
+		/// its caller once its files are loaded.
+		/// </summary>
+		[Fact]
+		public void EnteredCustomerIdIsHandedBack()
+		{
+			var adapter = Session();
+			CEntranceDlg page = null;
+			string customer = null;
+			FormsTestPlatform.OnUiThread(() =>
+				page = (CEntranceDlg)CEntranceDlg.ShowDialog(adapter, null).DoModalNotBlocking((s, r) => customer = ((CEntranceDlg)s).CustomerID ?? ""));
+
+			Type(page, "IDC_CUSTOMER_ID", "K4711");
+			PressOk(page);
+
+			WaitFor(() => customer != null);
+			Assert.Equal("K4711", customer);
+		}
+
 		/// <summary>Chooses the item of the page's menu with this text, as the menu's choice runs it.</summary>
 		static void Menu(PageBase.CMDEPage page, string text) =>
 			FormsTestPlatform.OnUiThread(() =>
