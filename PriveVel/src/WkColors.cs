@@ -45,12 +45,12 @@ namespace PriveVel
         }
 
         /// <summary>
-        /// The ints go straight to Color's double constructor without dividing by 255, so each
-        /// channel is read on the platform's 0..1 scale.
+        /// Takes each channel as a byte value 0..255, for example (255, 255, 64, 255) is an opaque
+        /// yellow.
         /// </summary>
         public WkColors(int r, int g, int b, int a)
         {
-            SetColor(new Color(r, g, b, a));
+            SetColor(Color.FromRgba(r, g, b, a));
         }
 
         /// <summary>

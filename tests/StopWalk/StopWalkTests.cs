@@ -42,7 +42,8 @@ namespace StopWalkTests
 
 		/// <summary>
 		/// Loading: a unit the office sends as record 30 is found by its barcode scanned on
-		/// the loading tab and marked loaded (its record 130 goes with the closed stop).
+		/// the loading tab and marked loaded (its record 130 goes with the closed stop); scanned
+		/// again, the message that it is loaded already shows on yellow.
 		/// </summary>
 		[Fact]
 		public void UnitFromTheOfficeIsLoadedByItsScannedBarcode()
@@ -58,6 +59,14 @@ namespace StopWalkTests
 			FormsTestPlatform.OnUiThread(() => WkScheduler<CommonUtilities.IWkScanResult>.Instance.ScheduleData(new PriveVel.Utils.WkScanResult("", barcode, "")));
 
 			Assert.Equal(200, QueryInt("VE_LADEN_STATUS", "SELECT VE_LADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve));
+
+			FormsTestPlatform.OnUiThread(() => WkScheduler<CommonUtilities.IWkScanResult>.Instance.ScheduleData(new PriveVel.Utils.WkScanResult("", barcode, "")));
+			var box = Assert.IsType<CWkMessageBox>(Current);
+			string prefix = box.AutoID.TrimEnd("0123456789".ToCharArray());
+			var message = Enumerable.Range(100, 200).Where(n => box.ExistsElement(prefix + n)).Select(n => box.GetElement(prefix + n))
+				.OfType<PriveVel.WkLabel>().Single(label => label.Text.Contains(barcode));
+			Assert.Equal(Xamarin.Forms.Color.FromRgb(255, 255, 64), message.BackgroundColor);
+			Press(box, "OnOk");
 		}
 
 		/// <summary>
