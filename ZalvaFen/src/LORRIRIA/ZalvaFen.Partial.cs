@@ -74,9 +74,10 @@ namespace LORRIRIA
                         res = vehicleProfile.isGas ? CWKLNG.NOWKT("EU_EXPLOSIVE") : string.Empty;
                         break;
                     case "VEHICLE_MEASURE_AXLE_WEIGHT":
-                        // Sums truck and trailer weight and scales by 1000, for example 12000 kg +
-                        // 8000 kg gives 20000000.
-                        res = ((vehicleProfile.TruckTotalWeightInKg + vehicleProfile.TrailerTotalWeightInKg) * 1000d);
+                        // Spreads truck and trailer weight over all their axles and scales by 1000,
+                        // for example 12000 kg + 8000 kg on 5 axles gives 4000000; no axles give no value.
+                        int axles = vehicleProfile.TruckNoOfAxles + vehicleProfile.TrailerNoOfAxles;
+                        res = axles > 0 ? (object)((vehicleProfile.TruckTotalWeightInKg + vehicleProfile.TrailerTotalWeightInKg) * 1000d / axles) : null;
                         break;
                     case "VEHICLE_MEASURE_HEIGHT":
                         // The combination's height is the larger of the two parts, not their sum.
