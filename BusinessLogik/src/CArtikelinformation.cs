@@ -1524,11 +1524,11 @@ namespace BusinessLogik
 					else
 					{
 						// alle VEs eines Gestells stornieren
-						CEntladen.SetRetourenStatusEntladen(m_strGestell, dataRows, dialog.StatusID);
+						CEntladen.SetRetourenStatusEntladen(string.IsNullOrEmpty(m_strGestell) ? m_strVEID : m_strGestell, dataRows, dialog.StatusID);
 
 						int iStatusEntladenOk = WkSessionData.Instance.INI_Ablauf.GetInt(CWKLNG.NOWKT("Aktionen"), CWKLNG.NOWKT("STATUS_ENTLADEN"), 100);
 
-						TourenUtils.UpdateVEStatus(m_strGestell, iStatusEntladenOk, m_bLaden, iZuord, "", true, 0);
+						TourenUtils.UpdateVEStatus(string.IsNullOrEmpty(m_strGestell) ? m_strVEID : m_strGestell, iStatusEntladenOk, m_bLaden, iZuord, "", !string.IsNullOrEmpty(m_strGestell), 0);
 					}
 				}
 

@@ -201,6 +201,37 @@ namespace StopWalkTests
 		}
 
 		/// <summary>
+		/// Returns at a returns company: the whole unit cancelled from its article list, opened
+		/// without a rack, is booked as a return of that unit and stored as unloaded; another unit
+		/// without a rack at the stop stays open.
+		/// </summary>
+		[Fact]
+		public void WholeUnitCancelledWithoutARackBooksOnlyThatUnit()
+		{
+			var adapter = Session();
+			string stop = NewStop(out string tour), ve = NewId("V"), other = NewId("V");
+			Execute("INSERT INTO Versandeinheit (VE_ID, VE_ID_TOURPOS_LADEN, VE_ID_TOURPOS_ENTLADEN, VE_PACK_ANZ, VE_PACK_ART, VE_GEBINDE_EINHEIT, VE_GEBINDE_ANZ, VE_ARTIKEL_NR, VE_BARCODE_GESTELL, VE_LADEN_STATUS, VE_ENTLADEN_STATUS) VALUES (?, ?, ?, 10, 'KRT', 'KRT', 10, 'BIER', '', 200, 0), (?, ?, ?, 4, 'KRT', 'KRT', 4, 'SAFT', '', 200, 0)", ve, tour + "-1", stop, other, tour + "-1", stop);
+			Execute("INSERT OR IGNORE INTO VEStatus (VESTAT_ID, VESTAT_BEZEICHNUNG, VESTAT_KZ_LADEN, VESTAT_KZ_ENTLADEN) VALUES (777, 'Bruch', 0, 1)");
+			CBcSetup.Instance.m_strTourID = tour;
+			CBcSetup.Instance.m_strTourPosID = stop;
+			WithIni(WkSessionData.Instance.INI_Ablauf, "Allgemein", () =>
+			{
+				CArtikelinformation liste = null;
+				FormsTestPlatform.OnUiThread(() => liste = CArtikelinformation.ShowDialog(adapter, Host(adapter), false, "", ve, 0, AUFTRAG_MENGEN_AENDERUNG.GetCreateEntladen(tour, stop), false, CArtikelinformation.Context.Editable, false));
+				FormsTestPlatform.OnUiThread(() => liste.DoModalNotBlocking((s, r) => s.ReturnToParent(true)));
+
+				Press(liste, "OnGesamtstorno");
+				var grund = Assert.IsType<CRetourenGrund>(Current);
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)grund.GetElement("IDC_STATUS_777")).ShortPressCommand.Execute(null));
+
+				Assert.Equal(100, QueryInt("VE_ENTLADEN_STATUS", "SELECT VE_ENTLADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", ve));
+				Assert.Equal(0, QueryInt("VE_ENTLADEN_STATUS", "SELECT VE_ENTLADEN_STATUS FROM Versandeinheit WHERE VE_ID = ?", other));
+				var retouren = (AUFTRAG_MENGEN_AENDERUNG)typeof(CEntladen).GetField("m_Retouren", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+				Assert.True(retouren.Exists(ve));
+			}, ("Firma", "LANRIRIO", "VALRALIX"));
+		}
+
+		/// <summary>
 		/// Unloading at a returns company: a status chosen for a unit is stored as unloaded and
 		/// the status page closes once, telling its caller once.
 		/// </summary>
