@@ -248,11 +248,12 @@ namespace JalreRio
 
 			for (int i = 0; i < flist.Length; i++) {
 				try {
-					// With a timespan of zero or less every matching file is deleted, but the
-					// count is not increased in this branch, so the result stays 0.
+					// With a timespan of zero or less every matching file is deleted.
 					if (timespan <= 0) {
 
-						DeleteFile(flist[i]);
+						if (DeleteFile(flist[i]) == true) {
+							deleted++;
+						}
 
 					} else {
 						// Age is measured from the last write time; a file

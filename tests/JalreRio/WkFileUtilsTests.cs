@@ -32,5 +32,17 @@ namespace JalreRioTests
 
             Assert.Equal(text, WkFileUtils.GetFileAsString(file, -1));
         }
+
+        // without an age every matching file is deleted and counted
+        [Fact]
+        public void DeleteOldFilesWithoutAgeCountsTheDeletedFiles()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "a.apk"), "a");
+            File.WriteAllText(Path.Combine(m_Dir, "b.apk"), "b");
+            File.WriteAllText(Path.Combine(m_Dir, "c.txt"), "c");
+
+            Assert.Equal(2, WkFileUtils.DeleteOldFiles(m_Dir, "*.apk"));
+            Assert.Equal(new[] { Path.Combine(m_Dir, "c.txt") }, Directory.GetFiles(m_Dir));
+        }
     }
 }
