@@ -303,6 +303,7 @@ namespace BusinessLogik {
     m_ObdemexVersion = nChild.GetString(PrabordDB.CWKLNG.NOWKT("SETUP_VERSION"));
     WkEnvironment.Instance.Logger.log ("Readsetup SETUP_VERSION=" + this.m_ObdemexVersion);
     }
+   nChild.Close ();
     
    // With an empty Setup table, a default row is inserted so that later WriteSetup calls have a
    // row to update. The in-memory fields keep their ClearSetup values in that case; nothing is
@@ -649,6 +650,7 @@ namespace BusinessLogik {
    nChild.Open (s);
    // ...wenn Hauptschluessel-Daten fehlen --> Fehler  
    if ( nChild.MoveFirst () == false ) {
+    nChild.Close ();
     throw new WkException(LNG.DE(CWKLNG.NOWKT("Es sind keine Setup-Daten vorhanden!")));
     }
    // Setup-Daten zusammenstellen aus Text und Parameter

@@ -51,7 +51,7 @@ namespace BusinessLogik
             if (string.IsNullOrEmpty(strTourId) || string.IsNullOrEmpty(strTourPosId))
                 return null;
 
-            CDbCursorSql aOleDbSql = new CDbCursorSql();
+            using CDbCursorSql aOleDbSql = new CDbCursorSql();
             // Single quotes are doubled so an id containing a quote stays inside its SQL literal
             // instead of ending it.
             string strSql = string.Format(PrabordDB.CWKLNG.NOWKT("SELECT * from Tourstation WHERE TOURPOS_ID = '{0}' AND TOURPOS_TOURID = '{1}'"), strTourPosId.Replace("'", "''"), strTourId.Replace("'", "''"));
