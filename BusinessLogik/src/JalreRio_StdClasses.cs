@@ -540,7 +540,6 @@ namespace BusinessLogik
             // Marks the odometer reading at trip start and clears the pause time.
             ThreadData.Instance.m_dFahrtBeginnKM = ThreadData.Instance.m_dLaufendeKM;
             COleDateTime.SetStatusInvalid(ThreadData.Instance.m_odtPauseZeit);
-            ThreadData.Instance.m_nCurActivity = FAHREN;
             WriteFahrzeugStatus(FAHREN);
         }
 

@@ -362,5 +362,42 @@ namespace FlowsTests
 			CBcSetup.Instance.m_strTourID = NewId("T");
 			Assert.True(CFitForDutyDlg.ShowDialogAllowed(CBcSetup.Instance.m_strTourID, fahrer));
 		}
+
+		/// <summary>
+		/// A drive started from an activity that the fit-for-duty entry lists (the pause, 4)
+		/// marks the test as due at the next customer's arrival.
+		/// </summary>
+		[Fact]
+		public void DriveStartFromAListedActivityMarksTheFitForDutyTestDue()
+		{
+			Session();
+			WkSessionData.Instance.INI_Ablauf.Set("Fahreranmeldung", "FitForDutyTest", "1,4,10,10,10,10,0");
+			int activity = ThreadData.Instance.m_nCurActivity;
+			bool locked = ThreadData.Instance.m_bActivityIsLocked;
+			double km = ThreadData.Instance.m_dLaufendeKM;
+			ThreadData.Instance.m_nCurActivity = 4;
+			ThreadData.Instance.m_bActivityIsLocked = false;
+			ThreadData.Instance.m_bKundenankunftFFD = false;
+			CWkFahren.Instance.SetDrivingState(false);
+			try
+			{
+				var fix = new SimulateLocation { Speed = 15 };
+				CWkFahren.Instance.LocationListener(fix);     // a fast fix is taken from the second one on
+				CWkFahren.Instance.LocationListener(fix);
+
+				Assert.Equal(CWkFahren.FAHREN, ThreadData.Instance.m_nCurActivity);
+				Assert.True(ThreadData.Instance.m_bKundenankunftFFD);
+			}
+			finally
+			{
+				CWkFahren.Instance.SetDrivingState(false);
+				CWkFahren.Instance.LocationListener(new SimulateLocation());
+				ThreadData.Instance.m_nCurActivity = activity;
+				ThreadData.Instance.m_bActivityIsLocked = locked;
+				ThreadData.Instance.m_bKundenankunftFFD = false;
+				ThreadData.Instance.m_dLaufendeKM = km;
+			}
+		}
+
 	}
 }
