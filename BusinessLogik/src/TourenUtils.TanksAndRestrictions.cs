@@ -256,13 +256,17 @@ namespace BusinessLogik
 
         /// <summary>
         /// A tank whose valid-until value is 2 or less counts as having no expiry and is accepted.
-        /// Otherwise the tank is valid while that date has not passed. GetTankDaten must return a
-        /// non-null object here, because no null check is made.
+        /// Otherwise the tank is valid while that date has not passed. No tank passes, as in
+        /// CheckOptimierungsgruppe.
         /// </summary>
         public static bool CheckTankDatum(string strTankNr)
         {
             bool bOk = false;
             DB_TANK_DATEN cDaten = DB_TANK_DATEN.GetTankDaten(strTankNr, "");
+            if (cDaten == null)
+            {
+                return true;
+            }
             if (cDaten.odtGueltigBis.m_dt <= 2)
             {
                 bOk = true;

@@ -399,5 +399,12 @@ namespace FlowsTests
 			}
 		}
 
+		/// <summary>A stop without a tank passes the tank's date check, as it passes the optimisation groups.</summary>
+		[Fact]
+		public void StopWithoutTankPassesTheTankDateCheck()
+		{
+			Session();
+			Assert.True(TourenUtils.CheckTankDatum(""));
+		}
 	}
 }
