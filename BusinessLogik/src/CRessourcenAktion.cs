@@ -311,7 +311,7 @@ namespace BusinessLogik
 
 		/// <summary>
 		/// Does nothing until some history has been loaded. Otherwise it deletes every stored row
-		/// for the setup's current position and rewrites them all from the cached list.
+		/// for the cached position and rewrites them all from the cached list.
 		/// </summary>
 		public static void SaveHistory()
 		{
@@ -320,9 +320,7 @@ namespace BusinessLogik
 				return;
 			}
 
-			// The delete uses the position from CBcSetup, not the cached position key checked
-			// above.
-			String strSQL = String.Format("DELETE FROM TourRessourcenHist WHERE TOUR_RESSOURCEHIST_TOURPOSID = '{0}'".NOWKT(), EscapeSql(CBcSetup.Instance.m_strTourPosID));
+			String strSQL = String.Format("DELETE FROM TourRessourcenHist WHERE TOUR_RESSOURCEHIST_TOURPOSID = '{0}'".NOWKT(), EscapeSql(m_CurrentRessourceAktionenTourPos));
 			using (CDbCursorSql cDbCursor = new CDbCursorSql())
 			{
 				cDbCursor.SQLExecute(strSQL);

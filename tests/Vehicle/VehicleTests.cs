@@ -188,6 +188,45 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Load carriers captured afterwards at the start depot once the tour has moved on: the
+		/// trailer picked up on the depot's resources tab is kept in the depot's resource history,
+		/// and the history of the stop the tour is at stays.
+		/// </summary>
+		[Fact]
+		public void DepotResourcesCapturedAfterwardsKeepTheCurrentStopsHistory()
+		{
+			var adapter = Session();
+			string tour = NewId("T"), depot = tour + " -1", stop = tour + "-K", fz = NewId("Z"), trailer = NewId("H");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN, FAHRZEUG_GESTELL_FAHRZEUG) VALUES (?, ?, '0')", fz, "K-" + fz);
+			Execute("INSERT INTO Trailer (TRAILER_ID, TRAILER_KENNZEICHEN, TRAILER_GESTELL_FAHRZEUG) VALUES (?, ?, '0')", trailer, "K-" + trailer);
+			Execute("INSERT INTO Tourkopf (TOUR_ID, TOUR_BEZEICHNUNG, TOUR_STATUS, TOUR_AKTIV) VALUES (?, 'Nord', 2, 1)", tour);
+			Execute("INSERT INTO Tourstation (TOURPOS_ID, TOURPOS_TOURID, TOURPOS_LFNR, TOURPOS_STATUS, TOURPOS_NAME1) VALUES (?, ?, 1, 5, 'Lager'), (?, ?, 2, 0, 'Meier')", depot, tour, stop, tour);
+			Execute("INSERT INTO TourRessourcen (TOUR_RESSOURCE_TOUR_ID, TOUR_RESSOURCE_NR, TOUR_RESSOURCE_TYP, TOUR_RESSOURCE_TOURPOSID_AUF, TOUR_RESSOURCE_TOURPOSID_AB) VALUES (?, ?, 1, ?, '')", tour, trailer, depot);
+			Execute("INSERT INTO TourRessourcenHist (TOUR_RESSOURCEHIST_TOUR_ID, TOUR_RESSOURCEHIST_TOURPOSID, TOUR_RESSOURCEHIST_NR, TOUR_RESSOURCEHIST_TYP, TOUR_RESSOURCEHIST_VORGABE) VALUES (?, ?, ?, 0, 1)", tour, stop, fz);
+			m_Setup.m_strTourID = tour;
+			m_Setup.m_strTourPosID = stop;
+			m_Setup.m_strFahrzeug = fz;
+			m_Setup.m_strTrailer = m_Setup.m_strWABFahrzeug = m_Setup.m_strWABTrailer = "";
+			m_Setup.m_bDoneAktionTrailer = false;
+			WithIni(WkSessionData.Instance.INI_Ablauf, "LademittelLeergut", () => WithIni(WkSessionData.Instance.INI_Ablauf, "RessourcenVerwaltung", () =>
+			{
+				CAktionenZiel ziel = null;
+				FormsTestPlatform.OnUiThread(() => ziel = CAktionenZiel.ShowDialog(adapter, Host(adapter), tour, depot, false, 3));
+				Press(ziel, "OnLademittelNacherfassen");
+				var aufgaben = (CAufgaben)Current.m_Parent;
+				var tab = Tab<CRessourcenAktionTAB>(aufgaben);
+				FormsTestPlatform.OnUiThread(() => aufgaben.Tabholder.Select(tab));
+				FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)tab.GetElement("IDC_TRAILER")).ShortPressCommand.Execute(null));
+				PressOk(Assert.IsType<CTrailerAuswahl>(Current));      // the planned trailer, as the list offers it
+				FormsTestPlatform.OnUiThread(() => typeof(CRessourcenAktion).GetMethod("OnOk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(aufgaben.Tabholder.GetAktuelleTabPage(), new object[] { null, EventArgs.Empty }));
+
+				Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM TourRessourcenHist WHERE TOUR_RESSOURCEHIST_TOURPOSID = ? AND TOUR_RESSOURCEHIST_NR = ?", depot, trailer));
+				Assert.Equal(1, QueryInt("ANZ", "SELECT COUNT(*) AS ANZ FROM TourRessourcenHist WHERE TOUR_RESSOURCEHIST_TOURPOSID = ? AND TOUR_RESSOURCEHIST_NR = ?", stop, fz));
+			}, ("RessourcenWechsel", "1", "0")), ("LademittelNacherfassung", "1", "0"));
+		}
+
+		/// <summary>
 		/// Parking from the extras: the truck, the site and the parking space chosen in their lists
 		/// go to the office as a rebooking of the truck to that space (record 129).
 		/// </summary>
