@@ -2321,7 +2321,6 @@ namespace BusinessLogik
 									m_RessourcenSoll.bSetOrRemoveWABTrailer = false;
 									m_RessourcenSoll.strWABTrailer = "";
 									m_RessourcenEingabe.strWABTrailer = "";
-									m_RessourcenIst.strWABTrailer = "";
 								}
 							}
 						}

@@ -188,6 +188,42 @@ namespace VehicleTests
 		}
 
 		/// <summary>
+		/// Unplanned resource change from the extras, with a swap body on the rack trailer: the
+		/// trailer dropped and a single trailer picked up drops the swap body too, which goes to
+		/// the office (record 129) and leaves the setup.
+		/// </summary>
+		[Fact]
+		public void SingleTrailerPickedDropsTheLoadedSwapBody()
+		{
+			var adapter = Session();
+			string fz = NewId("Z"), rack = NewId("H"), single = NewId("H"), wab = NewId("W");
+			Execute("INSERT INTO Fahrzeug (FAHRZEUG_ID, FAHRZEUG_KENNZEICHEN, FAHRZEUG_GESTELL_FAHRZEUG) VALUES (?, ?, '0')", fz, "K-" + fz);
+			Execute("INSERT INTO Trailer (TRAILER_ID, TRAILER_KENNZEICHEN, TRAILER_GESTELL_FAHRZEUG) VALUES (?, ?, '1'), (?, ?, '0')", rack, "K-" + rack, single, "K-" + single);
+			Execute("INSERT INTO Wechselbruecke (WAB_ID, WAB_BEZEICHNUNG, WAB_EIGEN_FREMD) VALUES (?, ?, '0')", wab, "B-" + wab);
+			m_Setup.m_strTourID = NewId("T");
+			m_Setup.m_strTourPosID = m_Setup.m_strTourID + "-1";
+			m_Setup.m_strFahrzeug = fz;
+			m_Setup.m_strTrailer = rack;
+			m_Setup.m_strWABFahrzeug = "";
+			m_Setup.m_strWABTrailer = wab;
+			Press(OpenExtras(adapter), "OnRessourcenwechsel");
+			Press(Assert.IsType<CRessourcenAktion>(Current), "OnUngeplanteAktionen");
+			var page = Assert.IsType<CRessourcenAktion>(Current);
+			FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("IDC_TRAILER")).ShortPressCommand.Execute(null));
+			Answer(0);
+			Answer(0);                                  // no parking space for the trailer at the stop
+			page = Assert.IsType<CRessourcenAktion>(Current);
+			FormsTestPlatform.OnUiThread(() => ((PriveVel.WkChooser)page.GetElement("IDC_TRAILER")).ShortPressCommand.Execute(null));
+			Answer(0);
+			Type(Assert.IsType<CTrailerAuswahl>(Current), "IDC_KENNZEICHEN", single);
+			PressOk(Assert.IsType<CRessourcenAktion>(Current));
+
+			Assert.Equal(1, Records("129\t%\t" + m_Setup.m_strTourID + "\t" + m_Setup.m_strTourPosID + "\t" + wab + "\t5\t%"));
+			Assert.Equal(single, m_Setup.m_strTrailer);
+			Assert.Equal("", m_Setup.m_strWABTrailer);
+		}
+
+		/// <summary>
 		/// Load carriers captured afterwards at the start depot once the tour has moved on: the
 		/// trailer picked up on the depot's resources tab is kept in the depot's resource history,
 		/// and the history of the stop the tour is at stays.
