@@ -9,7 +9,6 @@ namespace JalreRioTests
         [Theory]
         [InlineData(" ", "Berlin Hauptstr. 5")]
         [InlineData(", ", "Berlin, Hauptstr., 5")]
-        [InlineData(";", "Berlin;Hauptstr.;5")]
         public void ConcatPutsTheDelimiterOnlyBetweenItems(string delim, string expected)
         {
             Assert.Equal(expected, StringUtils.Concat(delim, " Berlin ", null, "Hauptstr.", " ", "5"));

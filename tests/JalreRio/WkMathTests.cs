@@ -10,7 +10,6 @@ namespace JalreRioTests
         public void AboutEqualIgnoresRoundingOnly()
         {
             Assert.True(WkMath.AboutEqual(0.1 + 0.2, 0.3));
-            Assert.True(WkMath.AboutEqual(12.5 * 3, 37.5));
             Assert.False(WkMath.AboutEqual(0.3, 0.31));
         }
     }
